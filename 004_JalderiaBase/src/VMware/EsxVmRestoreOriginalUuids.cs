@@ -1,0 +1,9 @@
+namespace Jalderia.Base.VMware
+{
+	[System.Serializable]
+	public class EsxVmRestoreOriginalUuids
+	{
+		public bool RestoreBiosUUID;
+		public bool RestoreInstanceUUID;
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+using Jalderia.Base.Objects;
+using Jalderia.Base.Utilities;
+
+namespace Jalderia.Base.Vss
+{
+  /// <summary>
+  /// A failed writer by name and instance, with its failed components.
+  /// </summary>
+  public class VssFailedWriter
+  {
+    public String WriterName;
+    public String InstanceName;
+    public IEnumerable<VssFailedComponent> Components;
+  }
+}

@@ -1,0 +1,5 @@
+using Jalderia.Base;
+
+namespace Jalderia.Common
+{
+}

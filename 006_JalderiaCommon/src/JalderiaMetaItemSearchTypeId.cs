@@ -1,0 +1,31 @@
+namespace Jalderia.Common {
+    /// <summary>
+    /// Backed by long; 17 is skipped, so the values are not contiguous.
+    /// </summary>
+    public enum JalderiaMetaItemSearchTypeId : long {
+        None = 0,
+        Application = 1,
+        Volume = 2,
+        Folder = 3,
+        File = 4,
+        Partition = 5,
+        Exchange2K7StorageGroup = 6,
+        Exchange2K10Database = 7,
+        HyperVVirtualMachine = 8,
+        Exchange2K7Database = 9,
+        ExchangeMailbox = 10,
+        MsSqlServerInstance = 11,
+        MsSqlServerDatabase = 12,
+        /// <summary>
+        /// Lowercase names are the enum's public spelling, and name-based parsing depends on them.
+        /// </summary>
+        vSphereVirtualMachine = 13,
+        SharePointComponent = 14,
+        VolumeFromArchive = 15,
+        HyperVVirtualMachineSnapshot = 16,
+        vSphereInventoryObject = 18,
+        VirtualSession = 19,
+        ExchangeFolder = 20,
+        ExchangeMailItem = 21,
+    }
+}

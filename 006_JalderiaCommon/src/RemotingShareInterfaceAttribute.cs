@@ -1,0 +1,11 @@
+using System;
+
+namespace Jalderia.Common
+{
+    public class RemotingShareInterfaceAttribute : Attribute
+    {
+        public RemotingShareInterfaceAttribute()
+        {
+        }
+    }
+}

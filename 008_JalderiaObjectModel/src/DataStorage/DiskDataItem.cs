@@ -1,0 +1,6 @@
+namespace Jalderia.ObjectModel.DataStorage
+{
+    public class DiskDataItem : DataItem
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+using Jalderia.Base.Esx.Constants;
+using Jalderia.Common;
+
+namespace Jalderia.ObjectModel
+{
+    /// <summary>
+    /// Task result type for the ESX agent; it adds no members.
+    /// </summary>
+    [Serializable]
+    public class EsxAgentTaskResult : TaskResult
+    {
+    }
+}

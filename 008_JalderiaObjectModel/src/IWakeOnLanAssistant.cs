@@ -1,0 +1,16 @@
+using System;
+using Jalderia.Common;
+using Jalderia.Common.Services;
+
+namespace Jalderia.ObjectModel
+{
+    [RemotingShareInterface]
+    public interface IWakeOnLanAssistant
+    {
+        /// <summary>
+        /// The force flag asks for the wake-up to go ahead regardless of the computer's current
+        /// state.
+        /// </summary>
+        bool WakeUp(Guid computerId, bool force);
+    }
+}

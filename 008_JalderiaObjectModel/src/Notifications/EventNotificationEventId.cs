@@ -1,0 +1,17 @@
+using System;
+
+namespace Jalderia.ObjectModel.Notifications
+{
+    /// <summary>
+    /// Event ids count from None at 0.
+    /// </summary>
+    [Serializable()]
+    public enum EventNotificationEventId : long
+    {
+        None = 0,
+        Error,
+        Warning,
+        Information,
+        Debug
+    }
+}

@@ -1,0 +1,21 @@
+using Caliburn.Micro;
+
+namespace VALSAFEN.Operations
+{
+    /// <summary>
+    /// Extension helpers that send any object as a message through the log manager's event
+    /// aggregator.
+    /// </summary>
+    public static class CaliburnExt
+    {
+        public static void PublishOnUiThread(this object message)
+        {
+            Context.I.LogManager.EventAggregator.PublishOnUIThread(message);
+        }
+
+        public static void PublishOnCurrentThread(this object message)
+        {
+            Context.I.LogManager.EventAggregator.PublishOnCurrentThread(message);
+        }
+    }
+}

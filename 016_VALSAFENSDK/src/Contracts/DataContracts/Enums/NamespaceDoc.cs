@@ -1,0 +1,9 @@
+namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
+{
+	/// <summary>
+	/// Empty holder class for documenting the Enums namespace.
+	/// </summary>
+	class NamespaceDoc
+	{
+	}
+}

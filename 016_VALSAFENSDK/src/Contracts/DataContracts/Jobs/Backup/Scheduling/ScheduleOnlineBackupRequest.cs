@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace VALSAFEN.SDK.Contracts.DataContracts.Jobs.Backup.Scheduling
+{
+	/// <summary>
+	/// Represent a request for scheduling the online backup job. Wrapping the required fields from the end point.
+	/// </summary>
+	[DataContract]
+	public class ScheduleOnlineBackupRequest : ScheduleSingleBackupRequest
+	{
+
+	}
+}

@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+
+namespace VALSAFEN.SDK.Contracts.Faults
+{
+    class NamespaceDoc
+    {
+    }
+}

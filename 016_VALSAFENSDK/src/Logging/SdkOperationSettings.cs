@@ -1,0 +1,31 @@
+using Operations.Logger;
+using Operations.Settings;
+
+namespace VALSAFEN.SDK.Logging
+{
+    /// <summary>
+    /// Operation settings that route every GetLog call to the SDK file logger factory.
+    /// </summary>
+    internal class SdkOperationSettings : OperationsSettings
+    {
+        public SdkLoggerFactory LoggerFactory { get; }
+
+        public SdkOperationSettings()
+        {
+            this.LoggerFactory = new SdkLoggerFactory();
+        }
+
+        /// <summary>
+        /// A null owner is logged under the name "None" instead of throwing.
+        /// </summary>
+        public override ILog GetLog(object owner)
+        {
+            return LoggerFactory.GetLogger(owner?.ToString() ?? "None");
+        }
+
+        public override ILog GetLog<TOwner>()
+        {
+            return LoggerFactory.GetLogger(typeof(TOwner).Name);
+        }
+    }
+}

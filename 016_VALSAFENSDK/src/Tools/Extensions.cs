@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+
+using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
+
+namespace VALSAFEN.SDK.Tools
+{
+    public static partial class Extensions
+    {
+        #region Extensions
+
+        /// <summary>
+        /// A job is ready when Validate returns null, empty or whitespace text.
+        /// </summary>
+        public static bool IsReady(this JobContract jobContract)
+        {
+            return string.IsNullOrWhiteSpace(jobContract.Validate());
+        }
+
+        /// <summary>
+        /// Runs the validators in array order and returns the first non-blank message, or null when
+        /// every validator passes.
+        /// </summary>
+        public static string Validate(this JobContract jobContract)
+        {
+            // The seed returns null so the first validator always runs; each link calls the next
+            // validator only when the earlier chain gave a blank message.
+            var valerr = validators.Aggregate(new Func<JobContract, string>((JobContract jc) => null), (f, n) => jc =>
+            {
+                // The chain passes the outer jobContract rather than the lambda argument, and both
+                // are the same object here.
+                var e = f(jobContract);
+                return string.IsNullOrWhiteSpace(e) ? n(jc) : e;
+            })(jobContract);
+            return valerr;
+        }
+
+        #endregion
+    }
+
+    partial class Extensions
+    {
+        #region fields
+
+        /// <summary>
+        /// Order sets which message wins when several validators fail.
+        /// </summary>
+        static readonly Func<JobContract, string>[] validators = 
+        {
+            ValidateOnlineBackupJob,
+            ValidateImageStreamBackupJob,
+            ValidateCommonBackupJob,
+            ValidateRecoveryJob
+        };
+
+        #endregion
+
+        #region Private
+
+        /// <summary>
+        /// Gives null for any other job type; for an image stream job, a blank or null Id yields
+        /// the message.
+        /// </summary>
+        private static string ValidateImageStreamBackupJob(JobContract jobContract)
+        {
+            // NotDefaults returns null for a null Id, and Check then gives its default null, so
+            // the message covers only empty or whitespace Ids.
+            return jobContract is ImageStreamBackupJobContract
+                ? ((ImageStreamBackupJobContract)jobContract).Id.NotDefaults().Check(x => string.IsNullOrWhiteSpace(x) ? "ImageStreamJobContract.Id must be defined" : null)
+                : null;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALSAFEN.SDK.Tools.Runners
+{
+    /// <summary>
+    /// Empty internal type with no members, so it adds no behavior to this namespace.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+    }
+}

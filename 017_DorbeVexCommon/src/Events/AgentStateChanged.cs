@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Common.Events
+{
+    /// <summary>
+    /// Event whose payload is an AgentState value.
+    /// </summary>
+    public class AgentStateChanged : Event<AgentState>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using VALSAFEN.Client.Core.EventBus;
+using DorbeVex.ObraLio.Contracts;
+
+namespace DorbeVex.Common.Events
+{
+    /// <summary>
+    /// Event whose payload is a BackupSummary value.
+    /// </summary>
+    public class BackupSummaryEvent : Event<BackupSummary>
+    {
+    }
+}

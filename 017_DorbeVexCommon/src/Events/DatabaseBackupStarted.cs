@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Common.Events
+{
+    /// <summary>
+    /// Event whose payload is a string followed by a long.
+    /// </summary>
+    public class DatabaseBackupStarted : Event<string, long>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Common.Events
+{
+    /// <summary>
+    /// Event whose payload is a single string value.
+    /// </summary>
+    public class DatabaseCancelled : Event<string>
+    {
+    }
+}

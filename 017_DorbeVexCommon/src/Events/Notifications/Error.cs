@@ -1,0 +1,8 @@
+using DorbeVex.Common.EventBus;
+
+namespace DorbeVex.Common.Events.Notifications {
+	/// <summary>
+	/// Carries the notification text.
+	/// </summary>
+	public class Error : Event<string> { }
+}

@@ -1,0 +1,55 @@
+namespace DorbeVex.ObraLio.Service
+{
+    using System;
+    using System.IO;
+    using System.Reflection;
+    using VALSAFEN.Client.Core.Logging;
+    using DorbeVex.Client.Library;
+    using DorbeVex.Common;
+    using System.Security.Principal;
+
+    internal class ServiceBootstrapper
+    {
+        private static readonly ILog log = LogManager.GetLog(MethodBase.GetCurrentMethod().DeclaringType);
+
+        internal static void Bootstrap()
+        {
+            try
+            {
+                string folder = ApplicationSettings.CommonApplicationDataFolder;
+                if (!Directory.Exists(folder))
+                {
+                    log.Debug("Creating app data folder - {0}", folder);
+                    Directory.CreateDirectory(folder);
+                    log.Debug("Ok");
+                }
+
+                log.Debug("Setting up security permissions for {0}", folder);
+                var res = AccessControl.SetFullAccessToFolder(folder, WellKnownSidType.BuiltinUsersSid);
+                if (res)
+                {
+                    log.Debug("Ok");
+                }
+                else
+                {
+                    log.Error("Failed to set permissions");
+                }
+
+                { log.Debug("Setup database..."); }
+                Bootstraper.SetupDatabase(null);
+                { log.Debug("OK."); }
+
+                { log.Debug("Setup Web..."); }
+                Bootstraper.SetupWeb(null, null, false);
+                { log.Debug("OK."); }
+
+                // Set thread culture settings
+                LocalizationManager.SetAppCultureToCurrentThread();
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Jalderia.Sdk.Directory.Esx
+{
+	/// <summary>
+	/// Undefined is the default value.
+	/// </summary>
+	public enum VirtualMachineConnectionState
+	{
+		Undefined,
+		Connected,
+		Disconnected,
+		Inaccessible,
+		Invalid,
+		Orphaned
+	}
+}

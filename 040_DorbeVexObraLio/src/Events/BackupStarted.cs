@@ -1,0 +1,11 @@
+using DorbeVex.ObraLio.Contracts;
+
+namespace DorbeVex.ObraLio.Events
+{
+    /// <summary>
+    /// Raised with the backup type when a backup run begins.
+    /// </summary>
+    public class BackupStarted : Client.Library.EventBus.Event<BackupType>
+    {
+    }
+}

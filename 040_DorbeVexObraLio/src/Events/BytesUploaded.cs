@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events
+{
+    /// <summary>
+    /// Payload is a byte count that has been sent to storage.
+    /// </summary>
+    public class BytesUploaded : Client.Library.EventBus.Event<long> {}
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events
+{
+    /// <summary>
+    /// Payload is a human-readable message describing a failed step.
+    /// </summary>
+    public class Error : Client.Library.EventBus.Event<string> {}
+}

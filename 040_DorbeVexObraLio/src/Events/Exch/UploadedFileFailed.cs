@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events.Exch
+{
+    /// <summary>
+    /// Payload is the size of a file uploaded before its database failed.
+    /// </summary>
+    public class UploadedFileFailed : Client.Library.EventBus.Event<long> {}
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events.FileFolder
+{
+    /// <summary>
+    /// Subscribers use this to record which file broke an upload.
+    /// </summary>
+    public class FileFailed : Client.Library.EventBus.Event<Structs.FileFail> {}
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events.FileFolder
+{
+    /// <summary>
+    /// Subscribers collect these to know which files already reached storage.
+    /// </summary>
+    public class FileUploaded : Client.Library.EventBus.Event<Structs.FileUpload> {}
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events.FileFolder
+{
+    /// <summary>
+    /// Payload is an array of numbers describing files that changed.
+    /// </summary>
+    public class FilesChanged : Client.Library.EventBus.Event<long[]> {}
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events.FileFolder
+{
+    /// <summary>
+    /// Payload is an array of numbers describing files seen new.
+    /// </summary>
+    public class FilesNew : Client.Library.EventBus.Event<long[]> {}
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events
+{
+    /// <summary>
+    /// Payload is a progress message meant for the user display.
+    /// </summary>
+    public class Info : Client.Library.EventBus.Event<string> {}
+}

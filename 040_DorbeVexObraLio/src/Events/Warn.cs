@@ -1,0 +1,7 @@
+namespace DorbeVex.ObraLio.Events
+{
+    /// <summary>
+    /// Payload is a message for a non-fatal problem during backup.
+    /// </summary>
+    public class Warn : Client.Library.EventBus.Event<string> {}
+}

@@ -1,0 +1,29 @@
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+
+namespace VALSAFEN.Contracts.Pelnotia.ApplicationUser
+{
+    /// <summary>
+    /// Status of operation
+    /// </summary>
+    [DataContract]
+    public enum GetApplicationUserResponseResult
+    {
+        /// <summary>
+        /// Values are implicit and start at zero, so reordering or inserting members changes the
+        /// numbers that callers store or compare.
+        /// </summary>
+        [EnumMember]
+        Success,
+        [EnumMember]
+        InvalidUsernameOrPassword,
+        [EnumMember]
+        Inactive,
+        [EnumMember]
+        EntityTrialPeriodEnded,
+        [EnumMember]
+        UnexpectedError,
+        [EnumMember]
+        AccountIsLockedBySecurityReason
+    }
+}

@@ -1,0 +1,29 @@
+namespace VALSAFEN.Contracts.Pelnotia.UserAccount
+{
+  using System.Runtime.Serialization;
+
+  /// <summary>
+  /// Consumer is 0, so an unset value reads as Consumer.
+  /// </summary>
+  [DataContract]
+  public enum ProductType
+  {
+    /// <summary>
+    /// Consumer product
+    /// </summary>
+    [EnumMember]
+    Consumer = 0,
+
+    /// <summary>
+    /// Business product
+    /// </summary>
+    [EnumMember]
+    Business = 1,
+
+    /// <summary>
+    /// Small office product
+    /// </summary>
+    [EnumMember]
+    Soho = 2
+  }
+}

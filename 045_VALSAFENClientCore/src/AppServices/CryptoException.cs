@@ -1,0 +1,14 @@
+using VALSAFEN.SharedEverywhere.Exceptions;
+
+namespace VALSAFEN.Client.Core.AppServices
+{
+    /// <summary>
+    /// Thrown when the server's encrypt or decrypt reply fails the format check.
+    /// </summary>
+    internal class CryptoException : VALSAFENException
+    {
+        public CryptoException(string msg) : base(msg)
+        {
+        }
+    }
+}

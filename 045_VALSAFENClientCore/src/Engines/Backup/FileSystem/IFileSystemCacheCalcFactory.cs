@@ -1,0 +1,7 @@
+namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
+{
+    public interface IFileSystemCacheCalcFactory
+    {
+        IFileSystemCacheCalc Create();
+    }
+}

@@ -1,0 +1,14 @@
+using System.IO;
+
+namespace VALSAFEN.Client.Core.Engines.Domain
+{
+    public interface IFingerprintCalculator
+    {
+        /// <summary>
+        /// Moment-2013.07.26: it's design issue where to calculate a file's total parts amount according to "chunk size" concept.
+        /// The concept should be considered as one of the future improvements.
+        /// </summary>
+        /// <param name="unit">File to calculate info about or parts of.</param>
+        Fingerprint Compute(DataUnit unit);
+    }
+}

@@ -1,0 +1,10 @@
+namespace VALSAFEN.Client.Core.Engines
+{
+    /// <summary>
+    /// A folder for temporary files.
+    /// </summary>
+    public interface ITemporary
+    {
+        string TempPath { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALSAFEN.Client.Core.Events.FileFolder
+{
+    public enum FileDeletedByRetentionPolicyLocation
+    {
+        Local,
+        Cloud
+    }
+}

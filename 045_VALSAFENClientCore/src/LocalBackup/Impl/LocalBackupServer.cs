@@ -1,0 +1,184 @@
+namespace VALSAFEN.Client.Core.LocalBackup.Impl
+{
+  using System;
+  using System.Collections.Generic;
+  using System.IO;
+  using System.Linq;
+  using System.Reflection;
+  using VALSAFEN.Client.Core.DB.LocalBackup;
+  using VALSAFEN.Client.Core.Domain;
+  using VALSAFEN.Client.Core.Logging;
+  using VALSAFEN.Client.Core.Secure;
+
+  /// <summary>
+  /// An implementation of a Local Backup server.
+  /// </summary>
+  public class LocalBackupServer : ILocalBackupServer
+  {
+    /// <summary>
+    /// One logger per class, resolved through the shared factory by the declaring type.
+    /// </summary>
+    private static readonly ILog Log = LogManager.GetLog(MethodBase.GetCurrentMethod().DeclaringType);
+
+    private readonly string _pathToLocalBackupFolder;
+    private readonly ILocalBackupConfigRepository _localBackupConfigRepository;
+    private readonly ILocalBackupFilesRepository _localBackupFilesRepository;
+
+    private readonly object _sync = new object();
+    /// <summary>
+    /// Hashes uploaded through this instance; compared ignoring case, matching the case-insensitive
+    /// hash comparison in Upload.
+    /// </summary>
+    private readonly HashSet<string> _fileHashes = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="LocalBackupServer" /> class.
+    /// </summary>
+    /// <param name="pathToLocalBackupFolder">The path to the local backup folder.</param>
+    /// <param name="localBackupConfigRepository">The local backup configuration repository.</param>
+    /// <param name="localBackupFilesRepository">The local backup files repository.</param>
+    public LocalBackupServer(
+      string pathToLocalBackupFolder,
+      ILocalBackupConfigRepository localBackupConfigRepository,
+      ILocalBackupFilesRepository localBackupFilesRepository)
+    {
+      if (string.IsNullOrEmpty(pathToLocalBackupFolder))
+      {
+        throw new ArgumentNullException("pathToLocalBackupFolder");
+      }
+
+      if (localBackupConfigRepository == null)
+      {
+        throw new ArgumentNullException("localBackupConfigRepository");
+      }
+
+      if (localBackupFilesRepository == null)
+      {
+        throw new ArgumentNullException("localBackupFilesRepository");
+      }
+
+      this._pathToLocalBackupFolder = pathToLocalBackupFolder;
+      this._localBackupConfigRepository = localBackupConfigRepository;
+      this._localBackupFilesRepository = localBackupFilesRepository;
+      Log.Info("Created: {0}", DateTime.Now);
+    }
+
+    /// <summary>
+    /// Uploads the file to local storage.
+    /// </summary>
+    /// <param name="file">The fingerprint of the file.</param>
+    /// <param name="name">The file name to save on the server.</param>
+    /// <param name="isBaseline">Is the file baseline.</param>
+    /// <param name="encKey">Client encryption key.</param>
+    public void Upload(Fingerprint file, string name, bool isBaseline, IEncKey encKey)
+    {
+      try
+      {
+        if (file == null)
+        {
+          throw new ArgumentNullException("file");
+        }
+
+        if (string.IsNullOrEmpty(name))
+        {
+          // A missing name becomes a new GUID in "N" form, i.e. 32 hex digits with no dashes, so
+          // the archive still gets a unique file name.
+          name = Guid.NewGuid().ToString("N");
+        }
+
+        Log.Info(" upload fingerprint: {0} : {1} : {2}", file.Path(), file.ModifyDateUtc, file.Hash);
+
+        // The hash set is shared across calls, so every read and write of it takes the same lock.
+        lock (this._sync)
+        {
+          // A hash already stored by this instance ends the upload before the catalog is
+          // consulted.
+          if (this._fileHashes.Contains(file.Hash))
+          {
+            return;
+          }
+        }
+
+        var newLocalBackupArchive = new LocalBackupArchive
+                                      {
+                                        ArchiveName = name,
+                                        FilePath = file.Path(),
+                                        BackupDate = DateTime.UtcNow,
+                                        ModifiedDate = file.ModifyDateUtc,
+                                        IsBaseline = isBaseline,
+                                        FileSha256hash = file.Hash,
+                                      };
+
+        // A null result from the repository is treated the same as no earlier backup.
+        var lastBackup = this._localBackupFilesRepository.ReadLastBackup(newLocalBackupArchive.FilePath) ?? new List<LocalBackupArchive>();
+
+        // With no earlier backup the archive is always marked baseline, whatever the caller
+        // passed.
+        newLocalBackupArchive.IsBaseline = isBaseline || !lastBackup.Any();
+
+        if (!lastBackup.Any())
+        {
+          Log.Info("last backup for '{0}' is empty", file.Path());
+        }
+
+        foreach (var f in lastBackup)
+        {
+          Log.Info("Old file: {0} : {1} : {2} : {3}", f.FilePath, f.ModifiedDate, f.IsBaseline, f.FileSha256hash);
+        }
+
+        // Skips when any earlier entry has the same modified date or the same hash (ignoring
+        // case). Either match alone is enough.
+        if (lastBackup.Any(p => (p.ModifiedDate == file.ModifyDateUtc) || string.Compare(p.FileSha256hash, file.Hash, StringComparison.InvariantCultureIgnoreCase) == 0))
+        {
+          return;
+        }
+
+        var filePathToSave = Path.Combine(this._pathToLocalBackupFolder, name);
+        // FileMode.Create makes an empty file, or truncates an existing one with the same name.
+        using (File.Open(filePathToSave, FileMode.Create))
+        {
+        }
+
+        // The catalog entry is written only after the archive file was created; if that fails,
+        // nothing is recorded.
+        _localBackupFilesRepository.InsertOrUpdate(new[] { newLocalBackupArchive });
+
+        lock (this._sync)
+        {
+          // The hash is remembered only after both the file and the catalog entry succeeded.
+          this._fileHashes.Add(file.Hash);
+        }
+      }
+      catch (Exception ex)
+      {
+        // Logged here, then rethrown with its stack kept, so callers still see the failure.
+        Log.Warn(ex);
+        throw;
+      }
+    }
+
+    /// <summary>
+    /// Gets the last backup of a path.
+    /// </summary>
+    /// <param name="filePath">The file path.</param>
+    /// <returns>returns the last archive in the data store</returns>
+    public List<LocalBackupArchive> GetLastBackup(string filePath)
+    {
+      if (string.IsNullOrEmpty(filePath))
+      {
+        throw new ArgumentNullException("filePath");
+      }
+
+      return (_localBackupFilesRepository.ReadLastBackup(filePath));
+    }
+
+    /// <summary>
+    /// Loads the last backup configuration.
+    /// </summary>
+    /// <returns>Last backup configuration</returns>
+    public LocalBackupConfigData LoadConfig()
+    {
+      return _localBackupConfigRepository.LoadConfig();
+    }
+  }
+}

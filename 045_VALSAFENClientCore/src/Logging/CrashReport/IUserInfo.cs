@@ -1,0 +1,7 @@
+namespace VALSAFEN.Client.Core.Logging.CrashReport
+{
+    public interface IUserInfo
+    {
+        string Username { get; }
+    }
+}

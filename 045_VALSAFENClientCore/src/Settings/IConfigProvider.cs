@@ -1,0 +1,7 @@
+namespace VALSAFEN.Client.Core.Settings
+{
+    public interface IConfigProvider
+    {
+        Config LoadConfig();
+    }
+}

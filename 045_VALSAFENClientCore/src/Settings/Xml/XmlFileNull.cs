@@ -1,0 +1,24 @@
+namespace VALSAFEN.Client.Core.Settings.Xml
+{
+    public class XmlFileNull : XmlFile
+    {
+        public XmlFileNull() : base(new Operations.Logger.NullLogger())
+        {
+        }
+
+        public override string FilePath
+        {
+            get { return string.Empty; }
+        }
+
+        public override T GetValue<T>(string elementName)
+        {
+            return default(T);
+        }
+
+        public override void Save(string file)
+        {
+        }
+
+    }
+}

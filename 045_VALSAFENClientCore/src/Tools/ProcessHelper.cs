@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+
+namespace VALSAFEN.Client.Core.Tools
+{
+    /// <summary>
+    /// Static helpers for querying and launching local processes by name.
+    /// </summary>
+    public static class ProcessHelper
+    {
+        public static bool IsUploadAgentRunning()
+        {
+            return IsProcessRunning("sosuploadagent");
+        }
+
+        public static bool IsLocalBackupRunning()
+        {
+            return IsProcessRunning("ValsafenLocalBackup");
+        }
+
+        private static string _lastProcess;
+        private static string _lastProcessArg;
+
+        public static void RunProcess(string processName, string processArgs = null)
+        {
+            if (string.IsNullOrEmpty(processName))
+            {
+                throw new ArgumentNullException("processName");
+            }
+
+            // The name and arguments go through static fields to the new thread, so two RunProcess
+            // calls in quick succession can start the second process twice.
+            _lastProcess = processName;
+            _lastProcessArg = processArgs;
+            // Process.Start runs on a separate thread, so the caller never blocks, and a failure
+            // to start is not reported to the caller.
+            new Thread(StartProcessImp).Start();
+        }
+
+
+        /// <summary>
+        /// Compares names case-insensitively, without the ".exe" extension. Returns false both when
+        /// nothing matches and when enumeration fails.
+        /// </summary>
+        public static bool IsProcessRunning(string processName)
+        {
+            Process[] processlist = null;
+            bool found = false;
+            try
+            {
+                processlist = Process.GetProcesses();
+                found = processlist.Any(p => p.ProcessName.Equals(processName, StringComparison.OrdinalIgnoreCase));
+            }
+            catch (Exception e)
+            {
+                SysLog.Error(e, "Error finding running process at IsProcessRunning([{0}])", processName);
+            }
+            finally
+            {
+                // Every Process object from GetProcesses holds a handle, so all of them are
+                // disposed, not just a matching one.
+                if (processlist != null)
+                {
+                    foreach (var process in processlist)
+                    {
+                        process.Dispose();
+                    }
+                }
+            }
+
+            return found;
+        }
+
+        private static void StartProcessImp()
+        {
+            Process.Start(_lastProcess, _lastProcessArg);
+        }
+    }
+}

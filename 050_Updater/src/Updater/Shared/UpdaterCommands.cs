@@ -1,0 +1,11 @@
+namespace Updater.Shared
+{
+    /// <summary>
+    /// Commands sent from the application to the updater.
+    /// </summary>
+    public enum UpdaterCommands
+    {
+        HasUpdate,
+        CheckAndUpdate
+    }
+}

@@ -1,0 +1,10 @@
+namespace VALSAFEN.Operations
+{
+  /// <summary>
+  /// Implemented by types that expose an OperationStatistics.Item.
+  /// </summary>
+  public interface IStatisticsItemContainer
+  {
+    OperationStatistics.Item StatisticsItem { get; }
+  }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using System.ServiceModel;
+
+namespace DorbeVex.ObraLio.Contracts
+{
+    /// <summary>
+    /// Byte-backed and sent by name; returned by GetStatus and pushed through StatusChanged.
+    /// </summary>
+    [DataContract]
+    public enum AgentStatus : byte
+    {
+        [EnumMember]
+        Idle,               // Agent is not running or uploading anything
+        [EnumMember]
+        Running,            // Agent is running and is currently uploading
+        [EnumMember]
+        Paused,             // Agent is running but has been paused
+        [EnumMember]
+        Cancel,             // Agent is about to cancel
+    }
+}

@@ -1,0 +1,19 @@
+namespace DorbeVex.ObraLio.Contracts
+{
+    /// <summary>
+    /// SDKUrl is the service URL with /sdk appended. Both are static readonly rather than const, so
+    /// callers read them at run time.
+    /// </summary>
+    public class Urls
+    {        
+        /// <summary>
+        /// This url is pointing to agent service
+        /// </summary>
+        public static readonly string UploadAgentUrl = "net.pipe://localhost/ObraLioOnlineBackupService";
+
+        /// <summary>
+        /// This url is pointing to backup agent object itself
+        /// </summary>
+        public static readonly string SDKUrl = Urls.UploadAgentUrl + "/sdk";
+    }
+}

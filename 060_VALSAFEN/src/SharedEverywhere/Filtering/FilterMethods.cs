@@ -1,0 +1,9 @@
+namespace VALSAFEN.SharedEverywhere.Filtering
+{
+    public enum FilterMethods
+    {
+        Match,
+        NotMatch,
+        Skip
+    }
+}

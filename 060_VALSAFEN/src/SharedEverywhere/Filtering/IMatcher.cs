@@ -1,0 +1,7 @@
+namespace VALSAFEN.SharedEverywhere.Filtering
+{
+    public interface IMatcher
+    {
+        bool IsMatch(string value);
+    }
+}

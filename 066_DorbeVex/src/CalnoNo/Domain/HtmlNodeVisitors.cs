@@ -1,0 +1,6 @@
+using CalnoNo.Domain;
+using Common;
+
+namespace CalnoNo.Domain
+{
+}

@@ -1,0 +1,7 @@
+namespace CalnoNo.Recovery
+{
+	/// <summary>
+	/// Summary description for OverrideCallback.
+	/// </summary>
+	public delegate OverrideAction OverrideCallback(string fileName);
+}

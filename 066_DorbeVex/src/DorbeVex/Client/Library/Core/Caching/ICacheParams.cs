@@ -1,0 +1,28 @@
+namespace DorbeVex.Client.Library.Core.Caching
+{
+    using VALSAFEN.Client.Core;
+    using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.EventBus;
+    using DorbeVex.Client.Library;
+    using DorbeVex.Client.Library.Core.User;
+
+    /// <summary>
+    /// Bundles the services a caching run needs, so callers pass one object instead of eight
+    /// dependencies.
+    /// </summary>
+    public interface ICacheParams
+    {
+        IEventBus EventBus { get; }
+        INetworkManager NetworkManager { get; }
+        Account Account { get; }
+        /// <summary>
+        /// This is the user's cancellation, kept apart from any internal cancellation the caching
+        /// code may use.
+        /// </summary>
+        ICancellation UserCancellation { get; }
+        IFingerprintCalculator FingerprintCalculator { get; }
+        IFileRemover FileRemover { get; }
+        ICacheFilter CacheFilter { get; }
+        ICacheFactory CacheFactory { get; }
+    }
+}

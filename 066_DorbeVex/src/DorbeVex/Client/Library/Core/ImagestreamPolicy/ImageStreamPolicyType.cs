@@ -1,0 +1,11 @@
+namespace DorbeVex.Client.Library.Core.ImagestreamPolicy
+{
+    public enum ImageStreamPolicyType
+    {
+        Replicate,
+        ForeverSave,
+        Archive,
+        TimeLimitedBackup,
+        CloudTimeLimitedBackup
+    }
+}

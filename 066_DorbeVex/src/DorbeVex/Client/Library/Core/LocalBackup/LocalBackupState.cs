@@ -1,0 +1,8 @@
+namespace DorbeVex.Client.Library.Core.LocalBackup
+{
+    public enum LocalBackupState
+    {
+        Pause,
+        Resume
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.Client.Library.Core
+{
+    /// <summary>
+    /// Handlers receive the DataUnit that raised the notification.
+    /// </summary>
+    public delegate void NotificationEventHandler(DataUnit sender);
+}

@@ -1,0 +1,13 @@
+namespace DorbeVex.Client.Library.Core.Recovery
+{
+    using VALSAFEN.Client.Core.Secure;
+    using DorbeVex.Client.Library.Core.User;
+
+    /// <summary>
+    /// Provides the encryption key used to decrypt an account's recovered data.
+    /// </summary>
+    public interface IEncKeyProvider
+    {
+        IEncKey GetKey( Account account );
+    }
+}

@@ -1,0 +1,10 @@
+using DorbeVex.Client.Library.Core.User;
+
+namespace DorbeVex.Client.Library.Core
+{
+    /// <summary>
+    /// Returns success. Warnings come back through the out parameters, so a true result can still
+    /// carry a warning.
+    /// </summary>
+    public delegate bool RemoveBackupsetFunc(Account account, out bool isWarning, out string warningDetails);
+}

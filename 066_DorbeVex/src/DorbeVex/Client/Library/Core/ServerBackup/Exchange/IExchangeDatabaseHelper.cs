@@ -1,0 +1,15 @@
+namespace DorbeVex.Client.Library.Core.ServerBackup.Exchange
+{
+    using DorbeVex.Client.Library.Core.ServerBackup.Core;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Reads Exchange database details through PowerShell.
+    /// </summary>
+    public interface IExchangeDatabaseHelper : IDatabaseHelper
+    {
+        IEnumerable<PSExchangeObj> GetMsExchangeDatabasesPS();
+        bool SetPowerShellDetails( PSExchangeObj[] powerShellDetails, ServerDatabase db );
+        bool IsDatabaseInFailedAndSuspendedState( string dbName );
+    }
+}

@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events
+{
+    /// <summary>
+    /// Carries the IBackupSession interface itself rather than an args wrapper.
+    /// </summary>
+    public class BackupSessionCreated : Event<IBackupSession> { }
+}

@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events
+{
+    /// <summary>
+    /// Payload is BackupStartedArgs; changing it breaks every publisher and subscriber.
+    /// </summary>
+    public class BackupStarted : Event<BackupStartedArgs> { }
+}

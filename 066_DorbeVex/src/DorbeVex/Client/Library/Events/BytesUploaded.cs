@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events
+{
+    /// <summary>
+    /// Payload is a single long byte count, with no identifying name attached.
+    /// </summary>
+    public class BytesUploaded : Event<long> { }
+}

@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Namespace is Events.FileFolder although the folder is File.
+    /// </summary>
+    public class FileDeletedByRetentionPolicy : Event<FileDeletedByRetentionPolicyArgs> { }
+}

@@ -1,0 +1,8 @@
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    public enum FileDeletedByRetentionPolicyLocation
+    {
+        Local,
+        Cloud
+    }
+}

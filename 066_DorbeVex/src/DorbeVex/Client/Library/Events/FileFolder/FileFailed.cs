@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Payload is FileArgs, the shared args type rather than a dedicated one.
+    /// </summary>
+    public class FileFailed : Event<FileArgs> { }
+}

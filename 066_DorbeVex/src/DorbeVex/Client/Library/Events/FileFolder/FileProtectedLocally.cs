@@ -1,0 +1,10 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Named FileProtectedLocally, not FilesRetention; both longs are positional and swappable
+    /// unnoticed.
+    /// </summary>
+    public class FileProtectedLocally : Event<long, long> { }
+}

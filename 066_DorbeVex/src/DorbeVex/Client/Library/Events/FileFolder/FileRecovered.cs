@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Payload is FileRecoveredArgs; FileRecoveryFailed reports the failure case.
+    /// </summary>
+    public class FileRecovered : Event<FileRecoveredArgs> { }
+}

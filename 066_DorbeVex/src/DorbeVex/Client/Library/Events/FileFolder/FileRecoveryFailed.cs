@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Failure counterpart of FileRecovered, with its own FileRecoveryFailedArgs payload.
+    /// </summary>
+    public class FileRecoveryFailed : Event<FileRecoveryFailedArgs> { }
+}

@@ -1,0 +1,9 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Two longs with the same type; argument order is the only contract between them.
+    /// </summary>
+    public class FilesUnchanged : Event<long, long> { }
+}

@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// The payload is a single long speed value.
+    /// </summary>
+    public class InstantSpeedChanged : Event<long>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Failed to backup file
+    /// </summary>
+    public class ProtectFileFailed : Event<FileArgs>
+    {
+    }
+}

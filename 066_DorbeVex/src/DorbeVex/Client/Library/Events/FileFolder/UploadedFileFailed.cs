@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.FileFolder
+{
+    /// <summary>
+    /// Failed to upload file to server
+    /// </summary>
+    public class UploadedFileFailed : Event<long>
+    {
+    }
+}

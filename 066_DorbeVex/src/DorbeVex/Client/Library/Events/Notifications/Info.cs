@@ -1,0 +1,14 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events.Notifications
+{
+    /// <summary>
+    /// The payload is the information text shown to the user.
+    /// </summary>
+    public class Info : Event<string>
+    {
+        public Info()
+        {
+        }
+    }
+}

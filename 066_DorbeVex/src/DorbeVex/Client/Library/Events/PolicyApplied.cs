@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events
+{
+    /// <summary>
+    /// Account settings policy is downloaded, parsed and applied
+    /// </summary>
+    public class PolicyApplied : Event
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.Events
+{
+    /// <summary>
+    /// Aggregated results of tasks preparing
+    /// </summary>
+    public class PreparingBytesProgress : Event<string, long>
+    {
+    }
+}

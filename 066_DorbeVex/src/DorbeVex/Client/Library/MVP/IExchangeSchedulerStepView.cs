@@ -1,0 +1,14 @@
+using VALSAFEN.Client.Core.Threading;
+
+using DorbeVex.Client.Library.Core;
+
+namespace DorbeVex.Client.Library.MVP
+{
+	public interface IExchangeSchedulerStepView : Core.IView, IWizardStepView, System.IDisposable
+	{
+		/// <summary>
+		/// The view supplies Windows credentials for the scheduled task.
+		/// </summary>
+		WindowsCredentials GetCredentials();
+	}
+}

@@ -1,0 +1,11 @@
+using VALSAFEN.Client.Core.EventBus;
+
+namespace DorbeVex.Client.Library.MVP.Presenters
+{
+    /// <summary>
+    /// Uses its own type as the payload type.
+    /// </summary>
+    public class OptionsFilterSavedEvent : Event<OptionsFilterSavedEvent>
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace DorbeVex.Client.Library.MVP.Presenters
+{
+    public delegate bool ValidationHandler();
+}

@@ -1,0 +1,12 @@
+namespace DorbeVex.Client.Library.Repositories
+{
+    using DorbeVex.Client.Library.Core.User;
+    using System.Collections.Generic;
+
+    public interface IAccountRepository
+    {
+        IList<Account> LoadAll();
+        Account Load( string username );
+        void Save( Account account );
+    }
+}

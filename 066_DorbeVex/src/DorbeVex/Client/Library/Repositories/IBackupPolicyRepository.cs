@@ -1,0 +1,15 @@
+namespace DorbeVex.Client.Library.Repositories
+{
+    using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Contracts.Pelnotia.Policy;
+    using DorbeVex.Client.Library.Core.User;
+    using System.Collections.Generic;
+
+    public interface IBackupPolicyRepository
+    {
+        PolicyInfo Policy { get; }
+        Account Account { get; }
+        IReadOnlyCollection<DataUnit> GetCustomFolders();
+        IReadOnlyCollection<DataUnit> LoadUnits();
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.Client.Library.Tools.CrashReport
+{
+    public interface IUserInfo
+    {
+        string Username { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorbeVex.Client.Library.UI.Controls
+{
+    /// <summary>
+    /// Handler signature for custom drawing events.
+    /// </summary>
+    public delegate void CustomDrawHandler(object sender, CustomDrawEventArgs e);
+}

@@ -1,0 +1,54 @@
+namespace DorbeVex.Library.Properties {
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "9.0.0.0")]
+    internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://ev5.service.example/RDSS1/protect/history/wsconfig.asmx")]
+        public string CalnoNo_WSConfig_wsconfig {
+            get {
+                return ((string)(this["CalnoNo_WSConfig_wsconfig"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://vmtest.service.example/FMS/BackupDataService/BackupDataService.asmx")]
+        public string CalnoNo_WSBackupDataService_BackupDataService {
+            get {
+                return ((string)(this["CalnoNo_WSBackupDataService_BackupDataService"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://secure.service.example/WebAPI/ClientService/ClientService.asmx")]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        public string CalnoNo_WSClientService_ClientService {
+            get {
+                return ((string)(this["CalnoNo_WSClientService_ClientService"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://testhost.service.example/FMS/ClientBackupService/ClientBackupService.svc")]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        public string CalnoNo_WSClientBackupService_ClientBackupService {
+            get {
+                return ((string)(this["CalnoNo_WSClientBackupService_ClientBackupService"]));
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using DorbeVex.Client.Library.Core;
+
+namespace DorbeVex.ObraLio.FileFolder
+{
+    public interface IDestination
+    {
+        /// <summary>
+        /// A null folder path is the default when no cloud folder is given.
+        /// </summary>
+        void BatchUpload(IList<DataUnit> toupload, string cloudFolderPath = null);
+    }
+}
