@@ -7,6 +7,19 @@ namespace Jalderia.Base
  	  /// </summary>
  	  Off = 0,
     MicrosoftBased = 1,
-    JalderiaNative = 2
+    JalderiaNative = 2,
+
+    // The same three modes under the names the Jalderia layer uses.
+    None = Off,
+    Plain = JalderiaNative,
+    Microsoft = MicrosoftBased,
+    Ad = MicrosoftBased,
+    Integrated = MicrosoftBased,
+    Native = JalderiaNative,
+    Sc = JalderiaNative,
+    Jalderia = JalderiaNative,
+
+    Secure = 3,
+    SecureOrInsecure = 4,
   }
 }

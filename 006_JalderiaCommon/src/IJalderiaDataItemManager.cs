@@ -4,7 +4,6 @@ using Jalderia.Base;
 using Jalderia.Base.Storage;
 using Jalderia.Common.Security;
 using System.Collections.Generic;
-using Jalderia.Base.Utils;
 
 namespace Jalderia.Common
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Jalderia.Base;
 using Jalderia.Base.Storage;
-using Jalderia.Base.Storage.Device;
 using Jalderia.Base.Storage.Hash;
 using Jalderia.Common.Security;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
 using Jalderia.Base;
-using Jalderia.Base.Storage.Device;
-using Jalderia.Base.Utils;
 using Jalderia.Common.Security;
 
 namespace Jalderia.Common

@@ -28,7 +28,7 @@ namespace Jalderia.Common
     /// Состояние проверок сессии
     /// </summary>
     [Flags]
-    public enum CheckIntegrityMode
+    public enum SessionCheckState
     {
         /// <summary>
         /// Проверки отключены

@@ -18,5 +18,15 @@ namespace Jalderia.Common
 			: base(Properties.Resources.ResourceManager.GetString(component.ToString()))
 		{
 		}
+
+		public LocalizableDescriptionAttribute()
+		{
+		}
+
+		public new string Description
+		{
+			get { return DescriptionValue; }
+			set { DescriptionValue = value; }
+		}
 	}
 }

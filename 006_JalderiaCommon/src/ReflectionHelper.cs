@@ -14,7 +14,7 @@ namespace Jalderia.Common
     {
         private static readonly ConcurrentDictionary<string, Type[]> assemblyTypesDict = new ConcurrentDictionary<string, Type[]>();
 
-        public static Type[] GetAssemblyTypes(Assembly assembly)
+        public static Type[] GetAssemblyTypes(this Assembly assembly)
         {
             // The value argument is evaluated before GetOrAdd runs, so GetTypes is called on every
             // lookup even when the entry already exists; only the stored array is reused.
@@ -119,7 +119,7 @@ namespace Jalderia.Common
         /// IndexOutOfRangeException when the value's text names no member, for example an undefined
         /// or combined flags value.
         /// </summary>
-        public static T[] GetEnumValueAttribute<T,TE>(TE userEnumValue) where T : class
+        public static T[] GetEnumValueAttribute<T,TE>(this TE userEnumValue) where T : class
         {
             Type enumType = typeof(TE);
             MemberInfo[] memInfo = enumType.GetMember(userEnumValue.ToString());
@@ -129,6 +129,17 @@ namespace Jalderia.Common
                 return null;
             }
             return (T[])attributes;
+        }
+
+        /// <summary>
+        /// The field's attribute of type T, or its DoNotLocalizeAttribute when it carries one; null
+        /// for a null field.
+        /// </summary>
+        public static Attribute GetFieldAttribute<T>(FieldInfo field) where T : Attribute
+        {
+            if (field == null) return null;
+            return field.GetCustomAttributes(false).OfType<Attribute>()
+                .FirstOrDefault(a => a is DoNotLocalizeAttribute || a is T);
         }
     }
 }

@@ -849,9 +849,23 @@ namespace Jalderia.Base.Errors {
         VimErrorAccessRightFile,
         VimUnknownError,
         VimTimeoutExpired,
-        #endregion
-
-
+        #endregion,
+        ImpersonationFailed = 10141,
+        LogonUserFailed = 10142,
+        AccountPermissionCheckFailed = 10143,
+        AmbiguousAccountDomain = 10144,
+        ComponentManagerNotConnected = 10145,
+        TokenServiceNoConfiguredServers = 10146,
+        ApiSecurityProtocolInvalidSecureInformation = 10147,
+        SmAgentAddressUpdatePermissionDenied = 10148,
+        LocalComputerIdNotFound = 10149,
+        JALDERIA_00049 = 10150,
+        OrgUnitCreationFailed = 10151,
+        GroupNotFoundAndNotCreated = 10152,
+        NotAllGroupsConfigured = 10153,
+        DataVersionStorageIncompatible = 10154,
+        DataVersionCatalogIncompatible = 10155,
+        DataVersionSessionIncompatible = 10156,
     }
 
 }

@@ -153,7 +153,8 @@ namespace Jalderia.Base.Storage
       None = 0,
       MacAddresses = 1,
       SymmetricKey = 2,
-   }
+        LocalElement = 3,
+    }
 
    /// <summary>
    /// Provides data verification mode.

@@ -20,7 +20,7 @@ namespace Jalderia.Base.Tracing
 			get { return (DateTime.Now - creationTime).TotalMilliseconds; }
 		}
 
-		public Chronograph(TraceSource traceSource, string description)
+		public Chronograph(TraceSource traceSource, string description = null)
 		{
 			this.traceSource = traceSource;
 			this.description = description;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Jalderia.Base.Objects;
-using Jalderia.Base.Utilities;
 
 namespace Jalderia.Base.Vss
 {

@@ -1,6 +1,5 @@
 using System;
 
-using Jalderia.Base.Utilities;
 
 namespace Jalderia.Base.Vss
 {

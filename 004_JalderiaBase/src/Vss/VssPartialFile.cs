@@ -1,7 +1,5 @@
 using System;
 
-using Jalderia.Base.Objects;
-using Jalderia.Base.Utilities;
 
 namespace Jalderia.Base.Vss
 {

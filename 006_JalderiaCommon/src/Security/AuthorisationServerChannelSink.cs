@@ -8,7 +8,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Services;
 using System.Security.Principal;
 using System.Threading;
-using Jalderia.Base.Helpers;
 using Jalderia.Base.Tracing;
 using Jalderia.Common.Security.Helpers;
 

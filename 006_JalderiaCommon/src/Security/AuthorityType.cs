@@ -24,6 +24,7 @@ namespace Jalderia.Common.Security
         Ads = 2,
         [AssemblyLoad("Jalderia.Security.JalderiaAuthority.dll", "Jalderia.Security.JalderiaAuthority.JalderiaAuthority")]
         Jalderia = 4,
+        WindowsNt = 0x8,
     };
 
 

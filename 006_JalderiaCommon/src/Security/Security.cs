@@ -53,33 +53,18 @@ namespace Jalderia.Common.Security
         /// Anonymous sits outside Any and is the role given to Token.Empty.
         /// </summary>
         Anonymous = 0x200,
-    }
 
-    [Flags]
-    [Obsolete]
-    [Serializable]
-    public enum AuthorityType
-    {
-        Unspecified = 0,
-        Workgroup = 1,
-        Ads = 2,
-        None = 4,
-    }
-
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Class)]
-    public class AllowedRoleAttribute : Attribute
-    {
-        private readonly Permission permission;
-
-        public AllowedRoleAttribute(Permission permission)
-        {
-            this.permission = permission;
-        }
-
-        public Permission Permission
-        {
-            get { return permission; }
-        }
+        BackupRestore = 0x400,
+        Editor = 0x800,
+        BackupOperator = 0x1000,
+        Read = 0x2000,
+        Write = 0x4000,
+        Execute = 0x8000,
+        Admin = 0x10000,
+        AgentMain = 0x20000,
+        AgentAdmin = 0x40000,
+        Network = 0x80000,
+        Unknown = 0x100000,
     }
 
     public class SynonimValueAttribute : Attribute

@@ -1,7 +1,6 @@
 using System;
 
 using Jalderia.Base.Errors;
-using Jalderia.Base.DataTypes.Validation;
 
 namespace Jalderia.Common.Security
 {
