@@ -1,6 +1,5 @@
 using System;
 
-using Jalderia.Base.Esx.Constants;
 using Jalderia.Common;
 
 namespace Jalderia.ObjectModel

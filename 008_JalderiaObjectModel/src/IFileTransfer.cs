@@ -5,7 +5,6 @@ using System.IO;
 using Jalderia.Common;
 using Jalderia.Common.Security;
 using Jalderia.ObjectModel.DataStorage;
-using Jalderia.ObjectModel.DataStorage.RetentionPolicy;
 
 namespace Jalderia.ObjectModel
 {

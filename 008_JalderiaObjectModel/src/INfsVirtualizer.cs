@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Jalderia.Common;
 using Jalderia.Common.Security;
-using Jalderia.Common.Services;
 using Jalderia.ObjectModel.Esx.Agent;
 
 namespace Jalderia.ObjectModel

@@ -2,7 +2,6 @@ using System;
 using Jalderia.Base;
 using Jalderia.Base.VirtualDisk;
 using Jalderia.Common;
-using Jalderia.Common.Remoting;
 using Jalderia.Common.Security;
 using Jalderia.ObjectModel.DataStorage;
 

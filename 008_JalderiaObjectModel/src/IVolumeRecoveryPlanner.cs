@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Jalderia.Common;
-using Jalderia.Common.Services;
 using Jalderia.Common.Security;
 using Jalderia.Base;
 using Jalderia.ObjectModel.Physical;

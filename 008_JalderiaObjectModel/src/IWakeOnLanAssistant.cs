@@ -1,6 +1,5 @@
 using System;
 using Jalderia.Common;
-using Jalderia.Common.Services;
 
 namespace Jalderia.ObjectModel
 {

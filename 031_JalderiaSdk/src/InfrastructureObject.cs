@@ -39,6 +39,17 @@ namespace Jalderia.Sdk
     /// Synchronization primitive.
     /// </summary>
     protected readonly object SyncRoot = new object();
+
+    // The same synchronization object under the names the derived classes lock on.
+    protected object Latch { get { return SyncRoot; } }
+    protected object sync { get { return SyncRoot; } }
+    protected object rulesLock { get { return SyncRoot; } }
+    protected object ea { get { return SyncRoot; } }
+    protected object LockObject { get { return SyncRoot; } }
+    protected object SynchronizerObject { get { return SyncRoot; } }
+    protected object Locker { get { return SyncRoot; } }
+    protected object SyncObj { get { return SyncRoot; } }
+    protected object RPolicyLatch { get { return SyncRoot; } }
     #endregion
   }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Jalderia.Base.Store;
 using Jalderia.Common.Security;
 
 

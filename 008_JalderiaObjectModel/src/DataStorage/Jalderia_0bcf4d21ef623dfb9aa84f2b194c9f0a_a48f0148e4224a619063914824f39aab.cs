@@ -1,6 +1,5 @@
 using System;
 
-using Jalderia.Base.Interop;
 using Jalderia.Base.VirtualDisk;
 using Jalderia.Base.Encryption;
 using Jalderia.Common;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using Jalderia.Base;
-using Jalderia.ObjectModel.Certification;
 
 namespace Jalderia.ObjectModel.Directory
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Jalderia.Base;
-using Jalderia.Base.ConnectionSettings;
 using Jalderia.Common;
 
 

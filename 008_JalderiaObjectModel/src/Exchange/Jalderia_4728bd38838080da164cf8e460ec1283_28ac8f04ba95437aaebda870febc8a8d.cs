@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Jalderia.Base.Exchange.Constants;
 using Jalderia.Common;
 
 namespace Jalderia.ObjectModel.Exchange

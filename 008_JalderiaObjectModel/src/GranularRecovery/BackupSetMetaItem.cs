@@ -1,7 +1,6 @@
 using System;
 
 using Jalderia.Common;
-using Jalderia.Base.GranularRecovery.Constants;
 
 namespace Jalderia.ObjectModel.GranularRecovery
 {

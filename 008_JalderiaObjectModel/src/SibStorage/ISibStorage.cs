@@ -5,7 +5,6 @@ using System.Linq;
 using Jalderia.Common;
 using Jalderia.Common.Security;
 using Jalderia.ObjectModel.DataStorage;
-using Jalderia.ObjectModel.Backup;
 
 #endregion
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Jalderia.Common;
 using Jalderia.Common.Security;
-using Jalderia.ObjectModel.Backup;
 using Jalderia.ObjectModel.DataStorage;
 using Jalderia.ObjectModel.StorageServices;
 

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using Jalderia.Common;
 using Jalderia.Base;
-using Jalderia.Base.Runtime;
 
 using Jalderia.ObjectModel.Esx.Autotest.Managers;
 

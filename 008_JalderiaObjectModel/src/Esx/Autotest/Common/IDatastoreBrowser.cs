@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Diagnostics.CodeAnalysis;
 using Jalderia.Common;
 using Jalderia.Base;
-using Jalderia.Base.Runtime;
 
 using Jalderia.ObjectModel.Esx.Autotest.Managers;
 

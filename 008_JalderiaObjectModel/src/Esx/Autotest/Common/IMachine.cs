@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
 using Jalderia.Base;
-using Jalderia.Base.Runtime;
 using Jalderia.Common;
 
 

@@ -6,7 +6,6 @@ using Jalderia.Common;
 
 
 using Jalderia.ObjectModel.Esx.Autotest.Managers;
-using Jalderia.Base.Runtime;
 
 
 namespace Jalderia.ObjectModel.Esx.Autotest.Common

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Jalderia.Common;
 using Jalderia.Base;
-using Jalderia.Base.Runtime;
 
 using Jalderia.ObjectModel.Esx.Autotest.Common;
 
