@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface;
 
 namespace Ixvetor.SlimPlatform.Wrapper.Shared
 {
@@ -29,10 +30,23 @@ namespace Ixvetor.SlimPlatform.Wrapper.Shared
 				MaxBufferPoolSize = int.MaxValue,
 				TransferMode = TransferMode.Buffered
 			};
+			ConnectionOrientedTransportBindingElement transport = transportBinding;
+			if (URLs.BaremetalBackupUrl.StartsWith("net.tcp:", StringComparison.OrdinalIgnoreCase))
+			{
+				// The URL settings chose TCP: the same transport settings over it.
+				transport = new TcpTransportBindingElement()
+				{
+					ChannelInitializationTimeout = transportBinding.ChannelInitializationTimeout,
+					MaxReceivedMessageSize = transportBinding.MaxReceivedMessageSize,
+					MaxBufferSize = transportBinding.MaxBufferSize,
+					MaxBufferPoolSize = transportBinding.MaxBufferPoolSize,
+					TransferMode = transportBinding.TransferMode
+				};
+			}
 			
 			// WCF requires the transport element to come last in a custom binding, so the encoder
 			// must precede it.
-			var binding = new CustomBinding(messageEncoding, transportBinding)
+			var binding = new CustomBinding(messageEncoding, transport)
 			{
 				ReceiveTimeout = TimeSpan.MaxValue,
 				SendTimeout = TimeSpan.FromSeconds(60),

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.ServiceModel;
 using Ixvetor.SlimPlatform.Wrapper.Shared.Commands;
@@ -10,12 +11,13 @@ namespace Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface
     /// <summary>
     /// Sessions are required because the duplex callback channel is tied to the client's session.
     /// All three contracts share one namespace, which is part of the message names, so changing it
-    /// breaks existing clients.
+    /// breaks existing clients. The contracts do not inherit IDisposable: Mono's contract reader
+    /// recurses without end on a contract that does (the client interface below still is one).
     /// </summary>
     [ServiceContract(SessionMode = SessionMode.Required,
         Namespace = "http://www.backupvendor.example/",
         CallbackContract = typeof(IBaremetalServiceCallback))]
-    public interface IBaremetalServiceCommon : IDisposable
+    public interface IBaremetalServiceCommon
     {
         [OperationContract]
         void Stop();
@@ -27,7 +29,7 @@ namespace Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface
     [ServiceContract(SessionMode = SessionMode.Required,
         Namespace = "http://www.backupvendor.example/",
         CallbackContract = typeof(IBaremetalServiceCallback))]
-    public interface IBaremetalServiceRestore : IBaremetalServiceCommon, IDisposable
+    public interface IBaremetalServiceRestore : IBaremetalServiceCommon
     {
         [OperationContract]
         void StartRestore(JalleroCommandRestore jalleroCommandRestore);
@@ -35,7 +37,7 @@ namespace Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface
 
     [ServiceContract(SessionMode = SessionMode.Required, Namespace = "http://www.backupvendor.example/",
         CallbackContract = typeof(IBaremetalServiceCallback))]
-    public interface IBaremetalServiceBackup : IBaremetalServiceCommon, IDisposable
+    public interface IBaremetalServiceBackup : IBaremetalServiceCommon
     {
         [OperationContract]
         void StartBackup(JalleroCommandBackup jalleroCommandBackup);
@@ -67,10 +69,11 @@ namespace Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface
     {
         /// <summary>
         /// net.pipe endpoints are reachable only from the local machine. Backup and restore listen
-        /// on separate addresses.
+        /// on separate addresses. The settings of the same names can point them elsewhere (net.tcp on
+        /// 127.0.0.1, one port each, where named pipes do not work).
         /// </summary>
-        public const string BaremetalBackupUrl = "net.pipe://localhost/ObraLioOnlineBackupService/BaremetalServiceBackup/";
-        public const string BaremetalRestoreUrl = "net.pipe://localhost/ObraLioOnlineBackupService/BaremetalServiceRestore/";
+        public static string BaremetalBackupUrl { get; set; } = ConfigurationManager.AppSettings["BaremetalBackupUrl"] ?? "net.pipe://localhost/ObraLioOnlineBackupService/BaremetalServiceBackup/";
+        public static string BaremetalRestoreUrl { get; set; } = ConfigurationManager.AppSettings["BaremetalRestoreUrl"] ?? "net.pipe://localhost/ObraLioOnlineBackupService/BaremetalServiceRestore/";
     }
 
     public interface IBaremetalClientCommon : IBaremetalServiceCommon, IDisposable

@@ -1,0 +1,104 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceModel;
+using System.Threading;
+using Ixvetor.SlimPlatform.Wrapper.Engines;
+using Ixvetor.SlimPlatform.Wrapper.Shared;
+using Ixvetor.SlimPlatform.Wrapper.Shared.Commands;
+using Ixvetor.SlimPlatform.Wrapper.Shared.Events;
+using Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface;
+using Xunit;
+using ErrorEventArgs = Ixvetor.SlimPlatform.Wrapper.Shared.Events.ErrorEventArgs;
+
+namespace VALSAFEN.Tests
+{
+    public class DevicesEnginesTests
+    {
+        private static Process StartProgram(string exe, string args)
+        {
+            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args)
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
+        }
+
+        // 001: the Backup command runs the engine with the settings the program sets and prints its events.
+        [Fact]
+        public void SlimPlatformBackupCommandRunsToCompletion()
+        {
+            var run = StartProgram("Ixvetor.SlimPlatform.Wrapper.exe", "Backup commands.xml");
+            string output = run.StandardOutput.ReadToEnd();
+            run.WaitForExit(30000);
+
+            Assert.Contains("AddVolume F", output);
+            Assert.Contains("Complete: Id=1, Status=Success", output);
+        }
+
+        private class Callback : IBaremetalServiceCallback
+        {
+            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+            public ResultStatus Status;
+            public void JobStarted(CommonEventArgs startedArgs) { }
+            public void JobProgress(ProgressEventArgs progressArgs) { }
+            public void JobCompleted(CompleteEventArgs completedArgs) { Status = completedArgs.Status; Done.Set(); }
+            public void JobEvents(MessageEventArgs eventsArgs) { }
+            public void JobError(ErrorEventArgs errorArgs) { }
+            public void KeepAlive() { }
+        }
+
+        // 001 Wcf: the program serves 002's backup contract (net.tcp on 127.0.0.1 here); a client's
+        // backup reports its completion through the callback contract.
+        [Fact]
+        public void SlimPlatformWcfServesBackupWithCallbacks()
+        {
+            var host = StartProgram("Ixvetor.SlimPlatform.Wrapper.exe", "Wcf");
+            try
+            {
+                Assert.Contains("Listening", ReadUntil(host, "Listening"));
+                URLs.BaremetalBackupUrl = "net.tcp://127.0.0.1:8741/ObraLioOnlineBackupService/BaremetalServiceBackup/";
+                var callback = new Callback();
+                var factory = new DuplexChannelFactory<IBaremetalServiceBackup>(new InstanceContext(callback),
+                    BaremetalBackupBinding.CreateBinding(), URLs.BaremetalBackupUrl);
+                var client = factory.CreateChannel();
+                client.SubscribeCallback(new SubscribeCallbackRequest());
+                client.StartBackup(new JalleroCommandBackup { DataCatalogPath = "catalog", Volumes = new[] { "C" } });
+
+                Assert.True(callback.Done.Wait(20000));
+                Assert.Equal(ResultStatus.Success, callback.Status);
+                factory.Abort();
+            }
+            finally
+            {
+                host.Kill();
+            }
+        }
+
+        private static string ReadUntil(Process process, string text)
+        {
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains(text)) { }
+            return line ?? "";
+        }
+
+        // A restore needs a data catalog and a backup id before anything reaches the engine.
+        [Fact]
+        public void RestoreRefusesSettingsWithoutBackupId()
+        {
+            var error = Assert.Throws<ArgumentException>(() => new RestoreEngine(new JalleroCommandRestore { DataCatalogPath = "catalog" }));
+            Assert.Equal("BackupId", error.Message);
+        }
+
+        // Backup sets made in a catalog are listed by the catalog's enumerator.
+        [Fact]
+        public void DataCatalogListsTheBackupsMadeInIt()
+        {
+            var catalog = "catalog-" + Guid.NewGuid().ToString("N");
+            using (var backup = new BackupEngine(new JalleroCommandBackup { DataCatalogPath = catalog, Volumes = new[] { "F" }, IsFullBackup = true }))
+                Assert.Equal(ResultStatus.Success, backup.ExecuteAsync(CancellationToken.None).Result);
+
+            int sets = 0;
+            using (var enumerator = new DataCatalogEnumeratorEngine(new JalleroDataCatalogEnumeratorCommand { DataCatalogPath = catalog }))
+                enumerator.EnumBackupSet(info => { sets++; Assert.True(info.IsFullBackup); Assert.Equal("F", info.Volumes); });
+            Assert.Equal(1, sets);
+        }
+    }
+}
