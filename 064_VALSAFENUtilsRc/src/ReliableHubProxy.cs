@@ -7,35 +7,6 @@ using System.Threading.Tasks;
 
 namespace VALSAFEN.Utils.Rc
 {
-    public interface IReliableHubProxy
-    {
-        ReliableHubProxyParams ProxyParams { get; }
-        string InternalName { get; set; }
-        HubConnectionState State { get; }
-        void WriteLine(HubLogLevel logLevel, string format, params object[] parameters);
-        void WriteLine(string format, params object[] parameters);
-        string GetConnectionID();
-        void OpenHubConnection();
-        void Disconnect();
-    }
-
-    public enum HubLogLevel
-    {
-        Debug = 0,
-        Info = 1,
-        Warn = 2,
-        Error = 3,
-        Fatal = 4
-    }
-
-    public enum HubConnectionState
-    {
-        Connecting,
-        Connected,
-        Reconnecting,
-        Disconnected
-    };
-
     public struct ReliableHubProxyParams
     {
         public bool AutoOpenConnection;
@@ -58,8 +29,8 @@ namespace VALSAFEN.Utils.Rc
         private string _loginPath;
         protected string _hubName;
 
-        private Microsoft.AspNet.SignalR.Client.Hubs.HubConnection _connection;
-        private Microsoft.AspNet.SignalR.Client.Hubs.IHubProxy _hubProxy;
+        private Microsoft.AspNet.SignalR.Client.HubConnection _connection;
+        private Microsoft.AspNet.SignalR.Client.IHubProxy _hubProxy;
         private ReliableHubProxyParams _proxyParams;
         private IHubConnectionEventsHandler _connectionEventsHandler;
         private IHubLog _hubLog;
@@ -609,7 +580,7 @@ namespace VALSAFEN.Utils.Rc
                 _hubProxy = null;
                 _connection = null;
 
-                var conn = new Microsoft.AspNet.SignalR.Client.Hubs.HubConnection(_hubUrl);
+                var conn = new Microsoft.AspNet.SignalR.Client.HubConnection(_hubUrl);
 
                 // Events are subscribed before start so that the state changes during the first
                 // connect are not missed.
@@ -813,7 +784,7 @@ namespace VALSAFEN.Utils.Rc
         /// </summary>
         protected void On<T>(CE @event, Action<T> onEvent)
         {
-            var subscr = HubProxyExtensions.On<T>(_hubProxy, @event.ToString(), onEvent);
+            var subscr = Microsoft.AspNet.SignalR.Client.HubProxyExtensions.On<T>(_hubProxy, @event.ToString(), onEvent);
             lock (_eventHandlers)
             {
                 _eventHandlers.Add(subscr);
@@ -822,7 +793,7 @@ namespace VALSAFEN.Utils.Rc
 
         protected void On(CE @event, Action onEvent)
         {
-            var subscr = HubProxyExtensions.On(_hubProxy, @event.ToString(), onEvent);
+            var subscr = Microsoft.AspNet.SignalR.Client.HubProxyExtensions.On(_hubProxy, @event.ToString(), onEvent);
             lock (_eventHandlers)
             {
                 _eventHandlers.Add(subscr);

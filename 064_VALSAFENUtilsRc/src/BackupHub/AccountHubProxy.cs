@@ -52,7 +52,7 @@ namespace VALSAFEN.Utils.Rc.BackupHub
 
         public Task PingServerAsync(DateTime clientTime, Action<Task<TimeSpan>> onCompleted)
         {
-            return Invoke<TimeSpan>(BackupClientsHubMethods.Ping, clientTime)
+            return Invoke<TimeSpan>(BackupClientsHubMethods.PingServer, clientTime)
                 .ContinueWith(onCompleted)
                 ;
         }

@@ -36,7 +36,7 @@ namespace VALSAFEN.Utils.Rc.BackupHub
 
         public void SubscribeOnDisconnect(Action onEvent)
         {
-            base.On(BackupClientsHubEvents.OnDisconnect, onEvent);
+            base.On(BackupClientsHubEvents.Disconnect, onEvent);
         }
 
     }

@@ -86,17 +86,17 @@ namespace VALSAFEN.Utils.Rc.Proxies
         {
             // Each subscription binds one hub event to a handler that takes the payload type that
             // event carries.
-            base.On(BackupClientsHubEvents.OnClientConnect, onEvent);
+            base.On(BackupClientsHubEvents.ClientConnected, onEvent);
         }
 
         public void SubscribeOnClientDisconnected(Action<HubUserInfo> onEvent)
         {
-            base.On(BackupClientsHubEvents.OnClientDisconnect, onEvent);
+            base.On(BackupClientsHubEvents.ClientDisconnected, onEvent);
         }
 
         public void SubscribeOnClientReconnected(Action<HubUserInfo> onEvent)
         {
-            base.On(BackupClientsHubEvents.OnClientReconnect, onEvent);
+            base.On(BackupClientsHubEvents.ClientReconnected, onEvent);
         }
 
 
@@ -104,8 +104,8 @@ namespace VALSAFEN.Utils.Rc.Proxies
 
         public void SubscribeOnDisconnect(Action onEvent)
         {
-            // OnDisconnect carries no payload, so the handler takes no arguments.
-            base.On(BackupClientsHubEvents.OnDisconnect, onEvent);
+            // Disconnect carries no payload, so the handler takes no arguments.
+            base.On(BackupClientsHubEvents.Disconnect, onEvent);
         }
 
 
@@ -113,12 +113,12 @@ namespace VALSAFEN.Utils.Rc.Proxies
 
         public void SubscribeOnScriptRecieved(Action<ScriptRecievedNotification> onEvent)
         {
-            base.On(BackupClientsHubEvents.OnScriptRecieved, onEvent);
+            base.On(BackupClientsHubEvents.ScriptRecieved, onEvent);
         }
 
         public void SubscribeOnScriptExecuted(Action<ScriptExecutedNotification> onEvent)
         {
-            base.On(BackupClientsHubEvents.OnScriptExecuted, onEvent);
+            base.On(BackupClientsHubEvents.ScriptExecuted, onEvent);
         }
 
 
