@@ -1,4 +1,4 @@
-using Updater.ChannelDescription.VersionDescription;
+using static Updater.VersionDescription;
 
 namespace VALSAFEN.SharedEverywhere.Exstensions
 {
