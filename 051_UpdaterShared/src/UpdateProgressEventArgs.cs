@@ -33,7 +33,7 @@ namespace Updater.Shared
         public bool IsIndeterminate { get; set; }
 
         /// <summary>
-        /// Produces one line: the header followed by the XML form with CRLF removed, so it survives
+        /// Produces one line: the header followed by the XML form with line breaks (Environment.NewLine) removed, so it survives
         /// line-based output reading.
         /// </summary>
         public string ToConsoleLine()
@@ -46,7 +46,7 @@ namespace Updater.Shared
                 xmlSerializer.Serialize(writer, this);
             }
 
-            return stringBuilder.ToString().Replace("\r\n", "");
+            return stringBuilder.ToString().Replace(Environment.NewLine, "");
         }
 
         public static UpdateProgressEventArgs GetProgress(string consoleLine)
