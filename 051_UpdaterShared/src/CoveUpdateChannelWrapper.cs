@@ -63,7 +63,7 @@ namespace Updater.Shared
 		/// </summary>
 		public override void CheckAndStartUpdateProcess(
 			string accountName,
-			IReadOnlyCollection<int> entityIds,
+			int entityId,
 			Version targetVersion,
 			CancellationToken cancel)
 		{
@@ -86,7 +86,7 @@ namespace Updater.Shared
 					return;
 				}
 
-				base.CheckAndStartUpdateProcess(accountName, entityIds, targetVersion, cancel);
+				base.CheckAndStartUpdateProcess(accountName, entityId, targetVersion, cancel);
 			}
 		}
 

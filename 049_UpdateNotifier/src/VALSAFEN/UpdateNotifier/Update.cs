@@ -90,7 +90,7 @@ namespace VALSAFEN.UpdateNotifier
 			{
 				// CurrentValue is set before IsIndeterminate, because a mode switch resets
 				// progress to zero.
-				vm.CurrentValue = e.Percent;
+				vm.CurrentValue = e.Progress;
 				vm.IsIndeterminate = e.IsIndeterminate;
 			}
 

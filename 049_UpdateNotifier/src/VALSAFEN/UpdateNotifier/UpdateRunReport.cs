@@ -72,7 +72,7 @@ namespace VALSAFEN.UpdateNotifier
 			if (m_AuthFailureLogin != null)
 				runs.Add(new ReportedUpdateRun(
 					accounts.First(),
-					UpdateVerdict.CheckFailed(UpdateGate.AuthenticationFailed, m_AuthFailureLogin)));
+					UpdateVerdict.CheckFailed(UpdateGate.Authentication, m_AuthFailureLogin)));
 
 			return runs;
 		}
@@ -117,8 +117,8 @@ namespace VALSAFEN.UpdateNotifier
 		{
 			return kind switch
 			{
-				UpdateVerdict.Kinds.Up => ClientUpdateEventType.UpToDate,
-				UpdateVerdict.Kinds.Behind => ClientUpdateEventType.UpdateAvailable,
+				UpdateVerdict.Kinds.UpToDate => ClientUpdateEventType.UpToDate,
+				UpdateVerdict.Kinds.Eligible => ClientUpdateEventType.UpdateAvailable,
 				_ => ClientUpdateEventType.CheckFailed
 			};
 		}
