@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading;
-using global::Integration.Ace.AceDllWrapped;
 using DorbeVex.Common;
 
 namespace DorbeVex.Integration.Ace
