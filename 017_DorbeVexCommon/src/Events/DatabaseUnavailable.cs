@@ -1,4 +1,4 @@
-using VALSAFEN.Client.Core.EventBus;
+using DorbeVex.Common.EventBus;
 
 namespace DorbeVex.Common.Events
 {
