@@ -6,10 +6,6 @@ using DorbeVex.Common;
 
 namespace VSBackup 
 {
-    public delegate void CopyStartEventHandler(string oldFileName, string newFileName);
-    public delegate void CopyProgressEventHandler(string oldFileName, string newFileName, int transferredKB, int fileSizeKB);
-    public delegate void CopyCompleteEventHandler(string oldFileName, string newFileName, CopyResult result);
-    public delegate void CopyErrorEventHandler(string oldFileName, string newFileName, CopyError errorMessage, string exceptionMessage);
 
     public class CopyProcess
     {
