@@ -39,7 +39,12 @@ namespace VALSAFEN.Contracts.Shared
         public enum SerializerTypes
         {
             Xml,
-            DataContract
+            DataContract,
+            Default,
+            Full,
+            Json,
+            XmlSerializer,
+            ProtoBufWithWcf
         }
     }
 }

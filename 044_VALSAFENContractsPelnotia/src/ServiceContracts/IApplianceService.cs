@@ -2,7 +2,6 @@ namespace VALSAFEN.Contracts.Pelnotia.ServiceContracts
 {
   using System.ServiceModel;
 
-  using DataContracts.Appliance;
   using DataContracts.PelnotiaApi.ApplianceService.Requests;
   using DataContracts.PelnotiaApi.ApplianceService.Results;
 

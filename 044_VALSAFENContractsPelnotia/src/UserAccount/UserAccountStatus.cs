@@ -42,6 +42,13 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     /// The user account is suspended
     /// </summary>
     [EnumMember]
-    Suspended = 5
+    Suspended = 5,
+
+    /// <summary>
+    /// The linked entity's state is not known yet (the server's number for it is not known; 6 is
+    /// the next free one)
+    /// </summary>
+    [EnumMember]
+    Pending = 6
   }
 }

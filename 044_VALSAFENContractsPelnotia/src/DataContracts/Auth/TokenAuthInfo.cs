@@ -78,7 +78,7 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.Auth
             get
             {
                 var type = HasExecutor ? InputData.ExecutorUser.Type : User.IfNull().Type;
-                return type == AuthenticationTokenType.BackupAccount
+                return type == AuthenticationTokenType.BackupUser
                            ? MfaAccountType.BackupAccount
                            : MfaAccountType.ApplicationUser;
             }

@@ -64,7 +64,7 @@ namespace VALSAFEN.Contracts.Pelnotia.Internal.BackupServerService
         List<BackupMetadataServer> GetMetadataServersByBackupCluster(string backupCluster);
 
         [OperationContract]
-        List<BackupServer> GetBackupServersByBackupCluster(string backupCluster);
+        List<DataContracts.PelnotiaApi.BackupServerService.BackupServer> GetBackupServersByBackupCluster(string backupCluster);
 
         [OperationContract]
         GetUsersWithRetentionPolicyResult GetUsersWithRetentionPolicy(GetUsersWithRetentionPolicyRequest request);

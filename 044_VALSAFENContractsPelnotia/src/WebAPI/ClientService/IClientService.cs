@@ -4,8 +4,6 @@ namespace VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService
 
   using BackupPolicy;
 
-  using ConsumerProductEnum;
-
   using Shared;
 
   using System;
@@ -20,11 +18,8 @@ namespace VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService
   using DataContracts.Ransomware.Requests;
   using DataContracts.Ransomware.Results;
   using Device;
-  using DataContracts.ImageStream;
   using DataContracts.Mfa;
   using DataContracts.UserAccount;
-
-  using global::VALSAFEN.SharedEverywhere.CommonMethods;
 
   using ImageStream;
 

@@ -4,7 +4,7 @@ namespace VALSAFEN.Contracts.Pelnotia.WebAPI.PartnerSpecific.VellaDor.ServiceCon
   using System;
   using System.ServiceModel;
 
-  using Pelnotia.Shared;
+  using Shared;
 
   using VALSAFEN.Contracts.Pelnotia.UserAccount;
 
