@@ -325,5 +325,40 @@ namespace VALSAFEN.Contracts.Shared
 
         [EnumMember]
         AccountIsSsoBackupAccount = 5040,
+
+        /// <summary>
+        /// Codes the client reads whose server numbers are not known; they take numbers from
+        /// 9000 that no server code uses.
+        /// </summary>
+        [EnumMember]
+        AccessDeniedByToken = 9000,
+
+        [EnumMember]
+        InvalidPasswordProvided = 9001,
+
+        [EnumMember]
+        RemoteServerAccessDenied = 9002,
+
+        [EnumMember]
+        InvalidSession = 9003,
+
+        [EnumMember]
+        PaymentFailed = 9004,
+
+        /// <summary>
+        /// Other names the client uses for codes above; not on the wire, so each value still
+        /// travels under its first name.
+        /// </summary>
+        [XmlIgnore]
+        OK = Success,
+
+        [XmlIgnore]
+        Succeeded = Success,
+
+        [XmlIgnore]
+        NoError = Success,
+
+        [XmlIgnore]
+        InvalidAuthenticationToken = InvalidAuthToken,
     }
 }

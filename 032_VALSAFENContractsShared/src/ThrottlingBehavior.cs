@@ -26,8 +26,9 @@ namespace VALSAFEN.Contracts.Shared
         public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
             // Adds one inspector per channel factory endpoint it is applied to; applying it twice
-            // would raise the event twice per request.
-            clientRuntime.ClientMessageInspectors.Add(new ThrottlingMessageInspector());
+            // would raise the event twice per request. MessageInspectors is the same list as
+            // ClientMessageInspectors, whose getter Mono does not implement.
+            clientRuntime.MessageInspectors.Add(new ThrottlingMessageInspector());
         }
     }
 }

@@ -30,10 +30,25 @@ namespace DorbeVex.ObraLio.Contracts
                                              TransferMode = TransferMode.Buffered,
                                          };
 
+            // The UploadAgentUrl setting chooses the transport: a net.tcp address gets the same
+            // settings over TCP (Mono has no duplex named pipes).
+            ConnectionOrientedTransportBindingElement transport = pipeBindingElement;
+            if (Urls.UploadAgentUrl.StartsWith(Uri.UriSchemeNetTcp + ":", StringComparison.OrdinalIgnoreCase))
+            {
+                transport = new TcpTransportBindingElement
+                                {
+                                    ChannelInitializationTimeout = pipeBindingElement.ChannelInitializationTimeout,
+                                    MaxReceivedMessageSize = pipeBindingElement.MaxReceivedMessageSize,
+                                    MaxBufferSize = pipeBindingElement.MaxBufferSize,
+                                    MaxBufferPoolSize = pipeBindingElement.MaxBufferPoolSize,
+                                    TransferMode = pipeBindingElement.TransferMode,
+                                };
+            }
+
             // A ReceiveTimeout of MaxValue keeps an idle session and its callback channel open
             // indefinitely. SendTimeout caps every request-reply call, callbacks included, at 60
             // seconds.
-            return new CustomBinding(encoding, pipeBindingElement)
+            return new CustomBinding(encoding, transport)
                    {
                        ReceiveTimeout = TimeSpan.MaxValue,
                        SendTimeout = TimeSpan.FromSeconds(60),

@@ -1,3 +1,5 @@
+using System.Configuration;
+
 namespace DorbeVex.ObraLio.Contracts
 {
     /// <summary>
@@ -7,9 +9,10 @@ namespace DorbeVex.ObraLio.Contracts
     public class Urls
     {        
         /// <summary>
-        /// This url is pointing to agent service
+        /// This url is pointing to agent service; the UploadAgentUrl app setting replaces it (a
+        /// net.tcp address there makes AgentBinding use TCP)
         /// </summary>
-        public static readonly string UploadAgentUrl = "net.pipe://localhost/ObraLioOnlineBackupService";
+        public static readonly string UploadAgentUrl = ConfigurationManager.AppSettings["UploadAgentUrl"] ?? "net.pipe://localhost/ObraLioOnlineBackupService";
 
         /// <summary>
         /// This url is pointing to backup agent object itself
