@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 
 namespace VALSAFEN.Contracts.CentralManagement.DataContracts
 {
@@ -60,6 +61,31 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
 		/// Snapshot collection is turned off.
 		/// </summary>
 		[EnumMember]
-		SnapshotCollectionOff
+		SnapshotCollectionOff,
+
+		// Outcomes the client reports that have no name above; the server's numbers for them are
+		// not known, so they follow on.
+		[EnumMember]
+		Collected,
+
+		[EnumMember]
+		None,
+
+		[EnumMember]
+		Interrupted,
+
+		// The client's names for outcomes above (not on the wire).
+		[XmlIgnore]
+		Sent = SnapshotSent,
+		[XmlIgnore]
+		TooLarge = ArtifactTooLarge,
+		[XmlIgnore]
+		NoKey = MigrationKeyMissing,
+		[XmlIgnore]
+		RecoveryOutdated = RecoveryDataUnavailable,
+		[XmlIgnore]
+		Failed = CollectionFailed,
+		[XmlIgnore]
+		SnapshotOff = SnapshotCollectionOff
 	}
 }

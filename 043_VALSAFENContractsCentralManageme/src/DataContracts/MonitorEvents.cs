@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 using System.Collections.Generic;
 
 namespace VALSAFEN.Contracts.CentralManagement.DataContracts
@@ -137,7 +138,24 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         BackupCheckFailed = 11,
         [EnumMember]
-        BackupCheckExecuted = 12
+        BackupCheckExecuted = 12,
+
+        // Names the client sends these events by (not on the wire: each value travels under its
+        // first name). A ping while a backup runs is its progress event.
+        [XmlIgnore]
+        BackupStart = BackupStarted,
+        [XmlIgnore]
+        BackupSuccess = BackupCompleted,
+        [XmlIgnore]
+        BackupFinished = BackupCompleted,
+        [XmlIgnore]
+        BackupFailure = BackupFailed,
+        [XmlIgnore]
+        BackupCancel = BackupCancelled,
+        [XmlIgnore]
+        BackupAborted = BackupCancelled,
+        [XmlIgnore]
+        Ping = BackupProgress
     }
 
     [DataContract]

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 
 namespace VALSAFEN.Contracts.Pelnotia.Device
 {
@@ -30,5 +31,14 @@ namespace VALSAFEN.Contracts.Pelnotia.Device
         // which allows then the device to retransfer the file).
         [EnumMember]
         RetransferFile = 2,
+        // Levels the client applies (always cache / never use IntelliCache); the server's numbers
+        // for them are not known, so they follow on.
+        [EnumMember]
+        AlwaysActive = 3,
+        [EnumMember]
+        NeverUseIntelliCache = 4,
+        // The client's name for Intellicache (not on the wire).
+        [XmlIgnore]
+        IntelliCache = Intellicache,
     }
 }

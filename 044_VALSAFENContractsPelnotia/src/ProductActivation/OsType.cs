@@ -1,6 +1,7 @@
 namespace VALSAFEN.Contracts.Pelnotia.ProductActivation
 {
   using System.Runtime.Serialization;
+  using System.Xml.Serialization;
 
   /// <summary>
   /// Undefined is 0, so an OsType that was never set reads as Undefined.
@@ -54,6 +55,19 @@ namespace VALSAFEN.Contracts.Pelnotia.ProductActivation
     /// Unix / Linux
     /// </summary>
     [EnumMember]
-    Unix = 7
+    Unix = 7,
+
+    // The client's names for the systems above (not on the wire: each value travels under its
+    // first name).
+    [XmlIgnore]
+    WindowsDesktopOrServer = Windows,
+    [XmlIgnore]
+    OsX = Mac,
+    [XmlIgnore]
+    iOS = iPhone,
+    [XmlIgnore]
+    WinPhone = WindowsPhone,
+    [XmlIgnore]
+    Linux = Unix
   }
 }

@@ -1,6 +1,7 @@
 namespace VALSAFEN.Contracts.Pelnotia.UserAccount
 {
   using System.Runtime.Serialization;
+  using System.Xml.Serialization;
 
   /// <summary>
   /// Undefined is 0, so an unset security type is Undefined instead of Regular.
@@ -25,6 +26,12 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     UltraSafe = 2,
 
     [EnumMember]
-    UltraSafeMax = 3
+    UltraSafeMax = 3,
+
+    // The client's spelling of the two above (not on the wire).
+    [XmlIgnore]
+    Ultrasafe = UltraSafe,
+    [XmlIgnore]
+    UltrasafeMax = UltraSafeMax
   }
 }

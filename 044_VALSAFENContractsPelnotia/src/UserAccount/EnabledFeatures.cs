@@ -60,6 +60,12 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
 		[DataMember]
 		public bool BareMetal { get; set; }
 
+		[DataMember]
+		public bool MigrationSnapshot { get; set; }
+
+		[DataMember]
+		public bool MigrationSettings { get; set; }
+
 		/// <summary>
 		/// Disables all features (use when client version is not supported)
 		/// </summary>

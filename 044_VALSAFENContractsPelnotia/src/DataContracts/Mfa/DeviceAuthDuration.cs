@@ -13,5 +13,13 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa
         Temporary,
         [EnumMember]
         Permanent,
+
+        // Durations the client asks for; the server's numbers for them are not known, so they
+        // follow on.
+        [EnumMember]
+        KeepForOneMoreOperation,
+
+        [EnumMember]
+        OneHour,
     }
 }
