@@ -17,5 +17,9 @@ namespace DorbeVex.ObraLio.Contracts
         Paused,             // Agent is running but has been paused
         [EnumMember]
         Cancel,             // Agent is about to cancel
+        [EnumMember]
+        Queuing,            // Agent has backups waiting in its queue (040); number not known
+        [EnumMember]
+        QueuePaused,        // Agent's backup queue is paused (040); number not known
     }
 }

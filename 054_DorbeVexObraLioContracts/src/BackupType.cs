@@ -9,7 +9,7 @@ namespace DorbeVex.ObraLio.Contracts
     /// 17. Members travel by name, so renaming one breaks deployed peers.
     /// </summary>
     [DataContract, Flags]
-    public enum BackupType
+    public enum BackupType : long
     {
         [EnumMember]
         None = 0,
@@ -42,5 +42,91 @@ namespace DorbeVex.ObraLio.Contracts
         BareMetal = 1 << 10,
         [EnumMember]
         BackupPolicy = 1 << 11,
+
+        // Kinds the client core uses that have no name above. Their numbers on the agent side are
+        // not known; each takes the next free bit (so the enum is long).
+        [EnumMember]
+        ManualOnline = 1L << 12,
+        [EnumMember]
+        MSExchange2010 = 1L << 13,
+        [EnumMember]
+        MSExchange2013 = 1L << 14,
+        [EnumMember]
+        MSExchange2016 = 1L << 15,
+        [EnumMember]
+        MSExchange2019 = 1L << 16,
+        [EnumMember]
+        MSSql2008 = 1L << 17,
+        [EnumMember]
+        MSSql2012 = 1L << 18,
+        [EnumMember]
+        MSSql2014 = 1L << 19,
+        [EnumMember]
+        MSSql2016 = 1L << 20,
+        [EnumMember]
+        MSSql2017 = 1L << 21,
+        [EnumMember]
+        MSSql2019 = 1L << 22,
+        [EnumMember]
+        Default = 1L << 23,
+        [EnumMember]
+        Normal = 1L << 24,
+        [EnumMember]
+        SystemImage = 1L << 25,
+        [EnumMember]
+        Database = 1L << 26,
+        [EnumMember]
+        Restore = 1L << 27,
+        [EnumMember]
+        BlockBased = 1L << 28,
+        [EnumMember]
+        ChangesSinceBackup = 1L << 29,
+        [EnumMember]
+        VSSSqlBackup = 1L << 30,
+        [EnumMember]
+        VSSExchangeBackup = 1L << 31,
+        [EnumMember]
+        VSSAllSqlInSinglePass = 1L << 32,
+        [EnumMember]
+        IncrementalOnly = 1L << 33,
+        [EnumMember]
+        Incremental = 1L << 34,
+        [EnumMember]
+        ForImagestream = 1L << 35,
+        [EnumMember]
+        TNLogOnly = 1L << 36,
+        [EnumMember]
+        DiffOnly = 1L << 37,
+        [EnumMember]
+        OpenMsSql = 1L << 38,
+        [EnumMember]
+        Outlook = 1L << 39,
+        [EnumMember]
+        OutlookPowershell = 1L << 40,
+        [EnumMember]
+        HyperV = 1L << 41,
+        [EnumMember]
+        LotusNotes = 1L << 42,
+        [EnumMember]
+        VmWareWin = 1L << 43,
+        [EnumMember]
+        SystemState = 1L << 44,
+        [EnumMember]
+        Backup = 1L << 45,
+        [EnumMember]
+        CustomizedFileOfflineBackup = 1L << 46,
+
+        // The client core's spellings of the kinds above (not on the wire: each value travels
+        // under its first name).
+        [System.Xml.Serialization.XmlIgnore]
+        Imagestream = ImageStream,
+        [System.Xml.Serialization.XmlIgnore]
+        Baremetal = BareMetal,
+        [System.Xml.Serialization.XmlIgnore]
+        MSSql = MsSql,
+        [System.Xml.Serialization.XmlIgnore]
+        OnlineBackup = Online,
+        [System.Xml.Serialization.XmlIgnore]
+        Policy = BackupPolicy,
     }
 }

@@ -26,5 +26,23 @@ namespace DorbeVex.ObraLio.Contracts
         PrepareBackup,
         [EnumMember]
         ProcessCompleted,
+        // States the client core reports that have no name above; the agent's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Preparing,
+        [EnumMember]
+        Prepared,
+        [EnumMember]
+        Creating,
+        [EnumMember]
+        Updating,
+        [EnumMember]
+        Uploaded,
+        [EnumMember]
+        Downloaded,
+        [EnumMember]
+        Finishing,
+        [EnumMember]
+        Cancelled,
     }
 }

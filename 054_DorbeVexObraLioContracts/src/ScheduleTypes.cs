@@ -14,5 +14,15 @@ namespace DorbeVex.ObraLio.Contracts
         Full,
         [EnumMember]
         Incremental,
+        // Kinds the client core uses that have no name above; their numbers are not known, so
+        // they follow on.
+        [EnumMember]
+        Forced,
+        [EnumMember]
+        OnlineBackup,
+        [EnumMember]
+        OldBackup,
+        [EnumMember]
+        OldSchedulerTask,
     }
 }

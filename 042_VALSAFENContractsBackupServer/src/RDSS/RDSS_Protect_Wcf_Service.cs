@@ -79,6 +79,17 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         [EnumMember] AdvancedFoldersBackup = 2,
         [EnumMember] MsSqlServerBackup = 3,
         [EnumMember] ExchangeBackup = 4,
-        [EnumMember] BareMetalBackup = 5
+        [EnumMember] BareMetalBackup = 5,
+
+        // Kinds the client sends that have no name above; the server's numbers for them are not
+        // known, so they follow on.
+        [EnumMember] LotusNotes = 6,
+        [EnumMember] Outlook = 7,
+        [EnumMember] SystemState = 8,
+        [EnumMember] Backup = 9,
+
+        // The client's names for kinds above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] MsSql = MsSqlServerBackup,
+        [System.Xml.Serialization.XmlIgnore] Exchange = ExchangeBackup
     }
 }
