@@ -20,7 +20,12 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         SoapUser,
         [EnumMember]
-        IcabEmail
+        IcabEmail,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Administrator
     }
 
     /// <summary>
@@ -73,7 +78,27 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         IcabDropBox,
         [EnumMember]
-        IcabGTeamDrive
+        IcabGTeamDrive,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Backup,
+        [EnumMember]
+        AfterBackup,
+        [EnumMember]
+        BareMetal,
+        [EnumMember]
+        Database,
+        [EnumMember]
+        LotusNotes,
+        [EnumMember]
+        Outlook,
+        [EnumMember]
+        Vmware,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] MsSql = MSSQL
     }
 
     /// <summary>
@@ -202,7 +227,12 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         AllRecordsFromUserWithThisBackupType,
         [EnumMember]
-        AllRecordsFromDevice
+        AllRecordsFromDevice,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Entity
     }
 
     /// <summary>

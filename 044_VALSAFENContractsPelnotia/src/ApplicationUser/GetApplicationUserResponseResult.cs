@@ -24,6 +24,9 @@ namespace VALSAFEN.Contracts.Pelnotia.ApplicationUser
         [EnumMember]
         UnexpectedError,
         [EnumMember]
-        AccountIsLockedBySecurityReason
+        AccountIsLockedBySecurityReason,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] InactiveAccount = Inactive
     }
 }

@@ -76,7 +76,16 @@ namespace VALSAFEN.Contracts.Pelnotia.BackupPolicy
         [EnumMember]
         IncludeByWildcard,
         [EnumMember]
-        ExcludeByWildCard
+        ExcludeByWildCard,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        IncludeItemsOnly,
+        [EnumMember]
+        ExcludeItems,
+        [EnumMember]
+        NodeScanLevel
     }
 
     [DataContract(Namespace = "dorbevex.com")]
@@ -112,6 +121,11 @@ namespace VALSAFEN.Contracts.Pelnotia.BackupPolicy
         [EnumMember]
         InvalidUserNameOrPassword,	
         [EnumMember]
-        UnexpectedError
+        UnexpectedError,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        RemotePolicy
     }
 }

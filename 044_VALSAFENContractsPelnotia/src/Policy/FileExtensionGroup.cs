@@ -12,6 +12,10 @@ namespace VALSAFEN.Contracts.Pelnotia.Policy
 		Images = 2,
 
 		// 'Custom' group
-		Custom = 3
+		Custom = 3,
+
+		// Members the client uses that have no name above; the server's numbers for them
+		// are not known, so they follow on.
+		FixedDrive
 	}
 }

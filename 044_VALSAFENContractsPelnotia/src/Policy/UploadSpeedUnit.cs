@@ -6,6 +6,10 @@ namespace VALSAFEN.Contracts.Pelnotia.Policy
 	public enum UploadSpeedUnit
 	{
 		Kbit,
-		Mbit
+		Mbit,
+
+		// The client's names for members above (not on the wire).
+		[System.Xml.Serialization.XmlIgnore] Kilobytes = Kbit,
+		[System.Xml.Serialization.XmlIgnore] Megabytes = Mbit
 	}
 }

@@ -21,6 +21,9 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     InvalidUserNameOrPassword = 2,
 
     [EnumMember]
-    UnexpectedError = 3
+    UnexpectedError = 3,
+
+    // The client's names for members above (not on the wire).
+    [System.Xml.Serialization.XmlIgnore] WrongCredentials = InvalidUserNameOrPassword
   }
 }

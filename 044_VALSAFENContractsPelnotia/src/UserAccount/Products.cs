@@ -36,6 +36,17 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     SqlBackup = 5,
 
     [EnumMember]
-    ExchangeBackup = 6
+    ExchangeBackup = 6,
+
+    // Members the client uses that have no name above; the server's numbers for them
+    // are not known, so they follow on.
+    [EnumMember]
+    OnlineBackup,
+    [EnumMember]
+    CloudBackup,
+    [EnumMember]
+    Drive,
+    [EnumMember]
+    SecurSync
   }
 }

@@ -200,7 +200,15 @@ namespace VALSAFEN.Contracts.BackupServer.FMS.BackupDataService
         InvalidUserNameOrPassword = 2,
 
         [EnumMember]
-        UnexpectedError = 3
+        UnexpectedError = 3,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        InvalidToken,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] Ok = Success
     }
 
     /// <summary>
@@ -232,13 +240,19 @@ namespace VALSAFEN.Contracts.BackupServer.FMS.BackupDataService
     {
         Name = 0,
         Size = 1,
-        BackupDate = 2
+        BackupDate = 2,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] FileName = Name
     }
 
     public enum SortDirection
     {
         Ascending = 0,
-        Descending = 1
+        Descending = 1,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] ASC = Ascending
     }
 }
 

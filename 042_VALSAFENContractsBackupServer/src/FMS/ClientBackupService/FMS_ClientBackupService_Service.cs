@@ -80,7 +80,11 @@ namespace VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService
         DeleteFolderQueued,
 
         [EnumMember]
-        DeleteFolderInProgress
+        DeleteFolderInProgress,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] Success = DeleteFolderSuccess,
+        [System.Xml.Serialization.XmlIgnore] Error = DeleteFolderUnexpectedError
     }
 
     [DataContract]
