@@ -108,6 +108,16 @@ namespace VALSAFEN.Tests
             Assert.False(UserAccountStatus.Pending.IsActiveAtAccountLevel());
         }
 
+        // Sign-in passes MFA only when it is Ok or not enabled for the account.
+        [Fact]
+        public void MfaStatePassesOnlyWhenOkOrDisabled()
+        {
+            Assert.True(MfaAuthStateEnum.Passed.IsSuccess());
+            Assert.True(MfaAuthStateEnum.NotUsed.IsSuccess());
+            Assert.False(MfaAuthStateEnum.NeedPin.IsSuccess());
+            Assert.False(MfaAuthStateEnum.Trusted.IsSuccess());
+        }
+
         // MFA is asked for the executor when there is one, else for the user; a missing user reads as empty.
         [Fact]
         public void MfaAccountFollowsExecutorFirst()

@@ -36,6 +36,25 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa
         [EnumMember]
         NeedTotpPin,
         [EnumMember]
-        Blocked
+        Blocked,
+
+        // States the client reads that have no name above; the server's numbers for them are not
+        // known, so they follow on.
+        [EnumMember]
+        AuthenticationPinSent,
+        [EnumMember]
+        OtpEmailSms,
+        [EnumMember]
+        Totp,
+        [EnumMember]
+        SignInExecutor,
+        [EnumMember]
+        Trusted,
+
+        // The client's names for states above (not on the wire); Passed and NotUsed are the two
+        // that MfaAuthStateEnum.IsSuccess lets through.
+        [System.Xml.Serialization.XmlIgnore] Passed = Ok,
+        [System.Xml.Serialization.XmlIgnore] NotUsed = Disabled,
+        [System.Xml.Serialization.XmlIgnore] Success = Ok
     }
 }
