@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 using System.Collections.Generic;
 
 namespace VALSAFEN.Contracts.CentralManagement.DataContracts
@@ -19,7 +20,12 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         SoapUser,
         [EnumMember]
-        IcabEmail
+        IcabEmail,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Administrator
     }
 
     /// <summary>
@@ -72,7 +78,27 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         IcabDropBox,
         [EnumMember]
-        IcabGTeamDrive
+        IcabGTeamDrive,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Backup,
+        [EnumMember]
+        AfterBackup,
+        [EnumMember]
+        BareMetal,
+        [EnumMember]
+        Database,
+        [EnumMember]
+        LotusNotes,
+        [EnumMember]
+        Outlook,
+        [EnumMember]
+        Vmware,
+
+        // The client's names for members above (not on the wire).
+        [System.Xml.Serialization.XmlIgnore] MsSql = MSSQL
     }
 
     /// <summary>
@@ -137,7 +163,24 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         BackupCheckFailed = 11,
         [EnumMember]
-        BackupCheckExecuted = 12
+        BackupCheckExecuted = 12,
+
+        // Names the client sends these events by (not on the wire: each value travels under its
+        // first name). A ping while a backup runs is its progress event.
+        [XmlIgnore]
+        BackupStart = BackupStarted,
+        [XmlIgnore]
+        BackupSuccess = BackupCompleted,
+        [XmlIgnore]
+        BackupFinished = BackupCompleted,
+        [XmlIgnore]
+        BackupFailure = BackupFailed,
+        [XmlIgnore]
+        BackupCancel = BackupCancelled,
+        [XmlIgnore]
+        BackupAborted = BackupCancelled,
+        [XmlIgnore]
+        Ping = BackupProgress
     }
 
     [DataContract]
@@ -184,7 +227,12 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
         [EnumMember]
         AllRecordsFromUserWithThisBackupType,
         [EnumMember]
-        AllRecordsFromDevice
+        AllRecordsFromDevice,
+
+        // Members the client uses that have no name above; the server's numbers for them
+        // are not known, so they follow on.
+        [EnumMember]
+        Entity
     }
 
     /// <summary>
