@@ -11,7 +11,7 @@ namespace VALSAFEN.SDK.Tools.Runners
     /// type serves as the started, progress and completed payload, and the identity is the start
     /// argument.
     /// </summary>
-    public class UpdateHDMJobRunner : JobRunnerBase<RunUpdateHDMJobSessionContract, RunUpdateHDMJobSessionContract, JobEventsContract, RunUpdateHDMJobSessionContract, IdentityContract>
+    public class UpdateHDMJobRunner : JobRunnerBase<RunUpdateHDMJobSessionContract, IdentityContract>
     {
         public UpdateHDMJobRunner(INorvolorClient client,
             Action<RunUpdateHDMJobSessionContract> onStarted = null,

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 
-using VALSAFEN.SDK.Contracts.DataContracts.Callbacks;
 
 namespace VALSAFEN.SDK.Contracts.DataContracts.Responses
 {
