@@ -7,6 +7,7 @@ using System.Runtime.Serialization.Json;
 using System.Security.Principal;
 using System.Text;
 using System.Threading;
+using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.SDK.Contracts;
 using VALSAFEN.SDK.Contracts.DataContracts;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
@@ -14,7 +15,6 @@ using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using VALSAFEN.SDK.Contracts.DataContracts.Responses;
-using VALSAFEN.SDK.Contracts.DataContracts.Settings.Backup;
 using VALSAFEN.SDK.Tools.Creators;
 
 namespace VALSAFEN.SDK.ConsoleApp
@@ -34,11 +34,11 @@ namespace VALSAFEN.SDK.ConsoleApp
 
             Console.SetWindowSize(120,50);
 
-            // The first command-line argument replaces the default named-pipe address of the
-            // agent's SDK endpoint.
+            // The first command-line argument replaces the default address of the agent's SDK
+            // endpoint (054 Urls.SDKUrl: the named pipe unless the UploadAgentUrl setting names another).
             _client = args.Length > 0
                           ? new NorvolorClient(args[0], true)
-                          : new NorvolorClient("net.pipe://localhost/ObraLioOnlineBackupService/sdk", true);
+                          : new NorvolorClient(Urls.SDKUrl, true);
             _client.Tracer = new ConsoleTraceListenerWithPrompt(PrintCommandLinePrompt);
 
             // Blocks, checking every 100 ms, until the client reports a connection, so no command

@@ -249,7 +249,7 @@ namespace VALSAFEN.SDK
 
                 var pipeFactory = new DuplexChannelFactory<INorvolorSdk>(
                     _nestedCallback,
-                    CreateBinding(),
+                    CreateBinding(_pipeUrl),
                     new EndpointAddress(_pipeUrl));
 
                 INorvolorSdk pipe;
@@ -669,7 +669,7 @@ namespace VALSAFEN.SDK
         /// Quotas and buffers are set close to their maximum so large job sessions and settings are
         /// not rejected by default WCF limits.
         /// </summary>
-        private static Binding CreateBinding()
+        private static Binding CreateBinding(string url)
         {
             var encoding = new BinaryMessageEncodingBindingElement
             {
@@ -692,7 +692,22 @@ namespace VALSAFEN.SDK
                 TransferMode = TransferMode.Buffered
             };
 
-            return new CustomBinding(encoding, transport)
+            // A net.tcp address (the UploadAgentUrl setting, 054 Urls) gets the same settings over
+            // TCP: Mono has no duplex named pipes.
+            ConnectionOrientedTransportBindingElement transportElement = transport;
+            if (url.StartsWith(Uri.UriSchemeNetTcp + ":", StringComparison.OrdinalIgnoreCase))
+            {
+                transportElement = new TcpTransportBindingElement
+                {
+                    ChannelInitializationTimeout = transport.ChannelInitializationTimeout,
+                    MaxReceivedMessageSize = transport.MaxReceivedMessageSize,
+                    MaxBufferSize = transport.MaxBufferSize,
+                    MaxBufferPoolSize = transport.MaxBufferPoolSize,
+                    TransferMode = transport.TransferMode
+                };
+            }
+
+            return new CustomBinding(encoding, transportElement)
             {
                 ReceiveTimeout = TimeSpan.MaxValue,
                 SendTimeout = TimeSpan.FromSeconds(60),

@@ -1,3 +1,4 @@
+using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.SDK;
 using VALSAFEN.SDK.Contracts.DataContracts;
 
@@ -17,7 +18,7 @@ namespace OlbConnector
             // connection.
             if (m_client == null)
             {
-                m_client = new VALSAFEN.SDK.NorvolorClient("net.pipe://localhost/ObraLioOnlineBackupService/sdk", true);
+                m_client = new VALSAFEN.SDK.NorvolorClient(Urls.SDKUrl, true);
             }
             return m_client;
         }

@@ -70,6 +70,39 @@ namespace VALSAFEN.SDK.Tools
                 : null;
         }
 
+        /// <summary>
+        /// An online backup job holds nothing of its own to check (IgnorePolicy is a flag); its
+        /// common backup fields are checked by ValidateCommonBackupJob.
+        /// </summary>
+        private static string ValidateOnlineBackupJob(JobContract jobContract)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Gives null for any other job type; a backup job needs the WindowsUser and
+        /// CallingProcessName that its contract marks as required.
+        /// </summary>
+        private static string ValidateCommonBackupJob(JobContract jobContract)
+        {
+            var backupJob = jobContract as BackupJobContract;
+            if (backupJob == null)
+                return null;
+            if (string.IsNullOrWhiteSpace(backupJob.WindowsUser))
+                return "BackupJobContract.WindowsUser must be defined";
+            return string.IsNullOrWhiteSpace(backupJob.CallingProcessName) ? "BackupJobContract.CallingProcessName must be defined" : null;
+        }
+
+        /// <summary>
+        /// Gives null for any other job type; a recovery job needs at least one item.
+        /// </summary>
+        private static string ValidateRecoveryJob(JobContract jobContract)
+        {
+            return jobContract is RecoveryJobContract
+                ? ((RecoveryJobContract)jobContract).Items.EvalIf(x => x == null || x.Length == 0, x => "RecoveryJobContract.Items must be defined")
+                : null;
+        }
+
         #endregion
     }
 }
