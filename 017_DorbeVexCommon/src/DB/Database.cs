@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using DorbeVex.Common.Logging;
+using DorbeVex.Common.DB;
+using Operations.Logger;
 
-namespace DorbeVex.Common.DB
+namespace VALSAFEN.Client.Core.DB
 {
     /// <summary>
     ///   Convenience class for executing sql against a database.
@@ -82,7 +83,7 @@ namespace DorbeVex.Common.DB
         /// <returns></returns>
         public IDbConnection NewConnection()
         {
-            return m_Adapter.Connection();
+            return m_Adapter.NewConnection();
         }
 
         /// <summary>
@@ -169,6 +170,50 @@ namespace DorbeVex.Common.DB
         {
             // The query text comes from the adapter. A null or DBNull result gives default(T).
             return ExecuteScalar<T>(m_Adapter.RowIDQuery(tableName));
+        }
+
+        /// <summary>
+        ///   Executes a SQL command on the command's connection (opened if closed) and returns
+        ///   all rows in a list.
+        /// </summary>
+        public IReadOnlyCollection<DatabaseRow> ExecuteQuery(IDbCommand command, params object[] parameters)
+        {
+            if (command == null) { throw new ArgumentNullException("command"); }
+            return ExecuteQueryInternal(command, false, parameters);
+        }
+
+        /// <summary>
+        ///   Replaces the command's parameters with the given values, bound positionally in order.
+        /// </summary>
+        public void SetParameters(IDbCommand command, params object[] parameters)
+        {
+            if (command == null) { throw new ArgumentNullException("command"); }
+
+            command.Parameters.Clear();
+            if (parameters != null)
+            {
+                foreach (object parameter in parameters)
+                {
+                    command.Parameters.Add(m_Adapter.Parameter(parameter));
+                }
+            }
+        }
+
+        /// <summary>
+        ///   Adds a named parameter to the command, keeping those already bound.
+        /// </summary>
+        public void AddParameterWithName(IDbCommand command, string parameterName, object parameter)
+        {
+            if (command == null) { throw new ArgumentNullException("command"); }
+            command.Parameters.Add(m_Adapter.ParameterWithName(parameterName, parameter));
+        }
+
+        /// <summary>
+        /// Does the table exist.
+        /// </summary>
+        public bool TableExists(string tableName)
+        {
+            return m_Adapter.TableExists(tableName);
         }
 
         /// <summary>
@@ -265,7 +310,7 @@ namespace DorbeVex.Common.DB
         /// <param name="sql">The SQL.</param>
         /// <param name="parameters">The parameters.</param>
         /// <returns></returns>
-        public List<DatabaseRow> ExecuteQuery(string sql, params object[] parameters)
+        public IReadOnlyCollection<DatabaseRow> ExecuteQuery(string sql, params object[] parameters)
         {
             // Every row is read into memory and the connection is closed before this returns,
             // unlike ExecuteReader.

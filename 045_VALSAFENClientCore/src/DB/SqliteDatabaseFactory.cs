@@ -18,9 +18,9 @@ namespace VALSAFEN.Client.Core.DB
 		public const string ConfigDbFileName = "ValleLin.db";
 
 		private static readonly ILog Log = Context.I.LogManager.GetLog("Sqlite");
-		private readonly string _recoverDbFileName;
+		private string _recoverDbFileName;
 
-		private readonly string _protectDbFileName;
+		private string _protectDbFileName;
 
 		private readonly string _rootPath;
 		private readonly string _statisticsDbFileName = "statistics.db";
@@ -70,6 +70,18 @@ namespace VALSAFEN.Client.Core.DB
 			{
 				_protectDbFileName = $"protect_{userName}.db";
 				_recoverDbFileName = $"recover_{userName}.db";
+			}
+		}
+
+		/// <summary>
+		/// The account whose protect and recover databases this factory opens (as the constructor's userName).
+		/// </summary>
+		public string UserName
+		{
+			set
+			{
+				_protectDbFileName = string.IsNullOrEmpty(value) ? null : $"protect_{value}.db";
+				_recoverDbFileName = string.IsNullOrEmpty(value) ? null : $"recover_{value}.db";
 			}
 		}
 
