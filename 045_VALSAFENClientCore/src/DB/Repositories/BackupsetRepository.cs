@@ -1,3 +1,4 @@
+using DorbeVex.Common.DB;
 using System;
 using System.Collections.Generic;
 using System.Data;

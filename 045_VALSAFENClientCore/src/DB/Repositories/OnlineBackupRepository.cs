@@ -1,3 +1,4 @@
+using DorbeVex.Common.DB;
 using System.Collections.Generic;
 using System.Linq;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
