@@ -7,6 +7,11 @@ namespace DorbeVex.Library.WSClientService {
     using System.Web.Services.Protocols;
     using System.Xml.Serialization;
     using System.ComponentModel;
+    using VALSAFEN.Contracts.Shared;
+    using VALSAFEN.Contracts.Pelnotia.UserAccount;
+    using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
+    using VALSAFEN.Contracts.BackupServer.FMS.RecoveryService;
+    using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;
     
     
     /// <remarks/>

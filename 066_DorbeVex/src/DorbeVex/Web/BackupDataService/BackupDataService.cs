@@ -4,7 +4,9 @@ using System.ComponentModel;
 using System.Web.Services.Protocols;
 using System;
 using System.Xml.Serialization;
-using DorbeVex.ErrorHandling;
+using VALSAFEN.Contracts.Shared;
+using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
+using VALSAFEN.Contracts.BackupServer.FMS.RecoveryService;
 
 namespace DorbeVex.Web.BackupDataService
 {
@@ -126,7 +128,7 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetRecoveryData", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode GetRecoveryData(int fileListID, int deltaID, string userName, ref int maxRowCount, out string[] recoveryData, out string errorMessage) {
+        public ResultCode GetRecoveryData(int fileListID, int deltaID, string userName, ref int maxRowCount, out string[] recoveryData, out string errorMessage) {
             object[] results = this.Invoke("GetRecoveryData", new object[] {
                         fileListID,
                         deltaID,
@@ -135,7 +137,7 @@ namespace DorbeVex.Web.BackupDataService
             maxRowCount = ((int)(results[1]));
             recoveryData = ((string[])(results[2]));
             errorMessage = ((string)(results[3]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -153,7 +155,7 @@ namespace DorbeVex.Web.BackupDataService
             maxRowCount = ((int)(results[1]));
             recoveryData = ((string[])(results[2]));
             errorMessage = ((string)(results[3]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -183,12 +185,12 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetAccountSystems", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode GetAccountSystems(string userName, string password, out SystemInfo[] systems) {
+        public ResultCode GetAccountSystems(string userName, string password, out SystemInfo[] systems) {
             object[] results = this.Invoke("GetAccountSystems", new object[] {
                         userName,
                         password});
             systems = ((SystemInfo[])(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -202,7 +204,7 @@ namespace DorbeVex.Web.BackupDataService
         public ResultCode EndGetAccountSystems(System.IAsyncResult asyncResult, out SystemInfo[] systems) {
             object[] results = this.EndInvoke(asyncResult);
             systems = ((SystemInfo[])(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -230,7 +232,7 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetAccountFilesAndFolders", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode GetAccountFilesAndFolders(string userName, string password, string systemName, string path, SortField sortField, SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out FileInfo[] items) {
+        public ResultCode GetAccountFilesAndFolders(string userName, string password, string systemName, string path, SortField sortField, SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out FileInfo[] items) {
             object[] results = this.Invoke("GetAccountFilesAndFolders", new object[] {
                         userName,
                         password,
@@ -242,7 +244,7 @@ namespace DorbeVex.Web.BackupDataService
                         pageSize});
             totalCount = ((int)(results[1]));
             items = ((FileInfo[])(results[2]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -263,7 +265,7 @@ namespace DorbeVex.Web.BackupDataService
             object[] results = this.EndInvoke(asyncResult);
             totalCount = ((int)(results[1]));
             items = ((FileInfo[])(results[2]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -297,7 +299,7 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/SearchFiles", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode SearchFiles(string userName, string password, string systemName, string path, string searchExpression, bool searchInSubfolders, SortField sortField, SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out FileInfo[] items) {
+        public ResultCode SearchFiles(string userName, string password, string systemName, string path, string searchExpression, bool searchInSubfolders, SortField sortField, SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out FileInfo[] items) {
             object[] results = this.Invoke("SearchFiles", new object[] {
                         userName,
                         password,
@@ -311,7 +313,7 @@ namespace DorbeVex.Web.BackupDataService
                         pageSize});
             totalCount = ((int)(results[1]));
             items = ((FileInfo[])(results[2]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -334,7 +336,7 @@ namespace DorbeVex.Web.BackupDataService
             object[] results = this.EndInvoke(asyncResult);
             totalCount = ((int)(results[1]));
             items = ((FileInfo[])(results[2]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -370,13 +372,13 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetFileVersions", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
-        public DorbeVex.ErrorHandling.ResultCode GetFileVersions(string userName, string password, int fileID, out FileVersion[] fileVersions) {
+        public ResultCode GetFileVersions(string userName, string password, int fileID, out FileVersion[] fileVersions) {
             object[] results = this.Invoke("GetFileVersions", new object[] {
                         userName,
                         password,
                         fileID});
             fileVersions = ((FileVersion[])(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -391,7 +393,7 @@ namespace DorbeVex.Web.BackupDataService
         public ResultCode EndGetFileVersions(System.IAsyncResult asyncResult, out FileVersion[] fileVersions) {
             object[] results = this.EndInvoke(asyncResult);
             fileVersions = ((FileVersion[])(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -420,13 +422,13 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetFileListItem", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode GetFileListItem(string userName, string password, int fileID, out FileList fileListItem) {
+        public ResultCode GetFileListItem(string userName, string password, int fileID, out FileList fileListItem) {
             object[] results = this.Invoke("GetFileListItem", new object[] {
                         userName,
                         password,
                         fileID});
             fileListItem = ((FileList)(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -441,7 +443,7 @@ namespace DorbeVex.Web.BackupDataService
         public ResultCode EndGetFileListItem(System.IAsyncResult asyncResult, out FileList fileListItem) {
             object[] results = this.EndInvoke(asyncResult);
             fileListItem = ((FileList)(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -470,11 +472,11 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetAccountUsedSpace", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
-        public DorbeVex.ErrorHandling.ResultCode GetAccountUsedSpace(string userName, out long usedSpaceInKB) {
+        public ResultCode GetAccountUsedSpace(string userName, out long usedSpaceInKB) {
             object[] results = this.Invoke("GetAccountUsedSpace", new object[] {
                         userName});
             usedSpaceInKB = ((long)(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -487,7 +489,7 @@ namespace DorbeVex.Web.BackupDataService
         public ResultCode EndGetAccountUsedSpace(System.IAsyncResult asyncResult, out long usedSpaceInKB) {
             object[] results = this.EndInvoke(asyncResult);
             usedSpaceInKB = ((long)(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -514,12 +516,12 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetAccountShares", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode GetAccountShares(string userName, string password, out ShareInfo[] shares) {
+        public ResultCode GetAccountShares(string userName, string password, out ShareInfo[] shares) {
             object[] results = this.Invoke("GetAccountShares", new object[] {
                         userName,
                         password});
             shares = ((ShareInfo[])(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -533,7 +535,7 @@ namespace DorbeVex.Web.BackupDataService
         public ResultCode EndGetAccountShares(System.IAsyncResult asyncResult, out ShareInfo[] shares) {
             object[] results = this.EndInvoke(asyncResult);
             shares = ((ShareInfo[])(results[1]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -561,13 +563,13 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/ValidateShareID", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
-        public DorbeVex.ErrorHandling.ResultCode ValidateShareID(string userName, string password, ShareType shareType, int shareID) {
+        public ResultCode ValidateShareID(string userName, string password, ShareType shareType, int shareID) {
             object[] results = this.Invoke("ValidateShareID", new object[] {
                         userName,
                         password,
                         shareType,
                         shareID});
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -582,7 +584,7 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         public ResultCode EndValidateShareID(System.IAsyncResult asyncResult) {
             object[] results = this.EndInvoke(asyncResult);
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -612,7 +614,7 @@ namespace DorbeVex.Web.BackupDataService
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("dorbevex.com/GetFolderDetails", RequestNamespace="dorbevex.com", ResponseNamespace="dorbevex.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DorbeVex.ErrorHandling.ResultCode GetFolderDetails(string userName, string password, string systemName, string folderPath, out long size, out long fileCount, out long folderCount) {
+        public ResultCode GetFolderDetails(string userName, string password, string systemName, string folderPath, out long size, out long fileCount, out long folderCount) {
             object[] results = this.Invoke("GetFolderDetails", new object[] {
                         userName,
                         password,
@@ -621,7 +623,7 @@ namespace DorbeVex.Web.BackupDataService
             size = ((long)(results[1]));
             fileCount = ((long)(results[2]));
             folderCount = ((long)(results[3]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>
@@ -639,7 +641,7 @@ namespace DorbeVex.Web.BackupDataService
             size = ((long)(results[1]));
             fileCount = ((long)(results[2]));
             folderCount = ((long)(results[3]));
-            return ((DorbeVex.ErrorHandling.ResultCode)(results[0]));
+            return ((ResultCode)(results[0]));
         }
         
         /// <remarks/>

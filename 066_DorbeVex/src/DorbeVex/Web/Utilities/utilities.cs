@@ -5,6 +5,7 @@ namespace DorbeVex.Web.Utilities {
     using System.Web.Services.Protocols;
     using System;
     using System.Xml.Serialization;
+    using VALSAFEN.Contracts.BackupServer.RDSS;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.4016")]
