@@ -1,0 +1,175 @@
+// Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
+// sign-in against the stored password, account info pointing the backup and upload hosts at this
+// stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
+// activations recorded, encryption-key check. Operations the client does not call are not supported.
+using System;
+using System.Linq;
+using System.ServiceModel;
+using VALSAFEN.Contracts.Pelnotia.ProductActivation;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
+using VALSAFEN.Contracts.Pelnotia.UserAccount;
+using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
+using VALSAFEN.Contracts.Shared;
+
+namespace VALSAFEN.Stubs.ServerStandIn
+{
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
+    public class ClientServiceStandIn : IClientService
+    {
+        private const int TrialDays = 30;
+        private const long AccountSizeInMB = 10 * 1024;
+        private readonly StandIn _host;
+
+        public ClientServiceStandIn(StandIn host)
+        {
+            _host = host;
+        }
+
+        public MethodResult CreateTrialAccount(string firstName, string userName, string password, string email, string customerTypeCode, bool isUltraSafe, string secretQuestion, string answer, string referralCode, string phoneNumber)
+        {
+            var code = _host.CreateAccount(userName, password, firstName, email, isUltraSafe, true);
+            return new MethodResult { Result = (int)code };
+        }
+
+        public ResultCode Authenticate(string userName, string password, out UserAccountStatus accountStatus, out string backupServerName)
+        {
+            var account = _host.Store.SignIn(userName, password, null);
+            accountStatus = UserAccountStatus.Active;
+            backupServerName = account == null ? null : _host.BackupHost;
+            return account == null ? ResultCode.InvalidUserNameOrPassword : ResultCode.Success;
+        }
+
+        public GetAccountInfoResult GetAccountInfo(GetAccountInfoRequest request)
+        {
+            var account = _host.Store.SignIn(request.UserName, request.Password, request.AuthenticationToken);
+            if (account == null)
+                return new GetAccountInfoResult { Result = GetAccountInfoResultEnum.InvalidUserNameOrPassword };
+            long usedKb = _host.Store.Read(d => d.Files.Where(f => f.UserName == account.UserName && !f.Deleted)
+                .SelectMany(f => f.Versions).Sum(v => v.Size)) / 1024;
+            return new GetAccountInfoResult
+            {
+                Result = GetAccountInfoResultEnum.Success,
+                MfaResult = MfaAuthStateEnum.NotUsed,
+                AccountInfo = new AccountInfo
+                {
+                    UserName = account.UserName,
+                    FirstName = account.FirstName,
+                    Email = account.Email,
+                    EntityID = account.EntityId,
+                    AccountStatus = UserAccountStatus.Active,
+                    AccountType = account.IsTrial ? UserAccountType.Trial : UserAccountType.Commercial,
+                    PaymentFrequency = PaymentFrequency.Annual,
+                    AccountSecurityType = account.IsUltraSafe ? AccountSecurityType.UltraSafe : AccountSecurityType.Regular,
+                    SignupDate = account.SignupDate,
+                    TrialDays = TrialDays,
+                    PlanStartDate = account.SignupDate,
+                    PlanEndDate = account.SignupDate.AddDays(account.IsTrial ? TrialDays : 365),
+                    AccountSizeInMB = AccountSizeInMB,
+                    UsedSpace = usedKb,
+                    BackupServerName = _host.BackupHost,
+                    UploadServerName = _host.BackupHost,
+                    AuthenticationToken = account.Token,
+                    AuthenticationTokenValidForTicks = TimeSpan.FromHours(1).Ticks,
+                    DeleteBackupDataEnabled = true
+                }
+            };
+        }
+
+        public MethodResult ChangeAccountPassword(string userName, string password, string newPassword)
+        {
+            if (_host.Store.SignIn(userName, password, null) == null)
+                return new MethodResult { Result = (int)ResultCode.InvalidUserNameOrPassword };
+            _host.Store.Change(d => d.Accounts.First(a => a.UserName == userName).Password = newPassword);
+            return new MethodResult { Result = (int)ResultCode.Success };
+        }
+
+        /// <summary>
+        /// No licence is ever held.
+        /// </summary>
+        public GetAccountLicensesResult GetAccountLicenses(GetAccountLicensesRequest request)
+        {
+            return new GetAccountLicensesResult { Result = GetAccountLicensesResultEnum.Success };
+        }
+
+        /// <summary>
+        /// Refused as unpaid unless a test has accepted this user's payment (StandIn.AcceptPayment).
+        /// </summary>
+        public CreateAccountResult CreateAccount(CreateAccountRequest request)
+        {
+            if (!_host.IsPaymentAccepted(request.Username))
+                return new CreateAccountResult { Result = (int)ResultCode.PaymentFailed, Message = "Payment not accepted." };
+            var code = _host.CreateAccount(request.Username, request.Password, request.FullName, request.Email, request.IsUltraSafe, false);
+            return new CreateAccountResult { Result = (int)code };
+        }
+
+        public AddProductActivationResult AddProductActivation(AddProductActivationRequest request)
+        {
+            _host.Store.Record("Activation", request.UserName,
+                string.Join(";", request.ProductName, request.ProductVersion, request.SystemName, request.InstallationId, request.LicenseKey));
+            return AddProductActivationResult.Success;
+        }
+
+        public GetAuthenticationTokenResult GetAuthenticationToken(GetAuthenticationTokenRequest request)
+        {
+            var account = _host.Store.SignIn(request.Username, request.Password, null);
+            return account == null
+                ? new GetAuthenticationTokenResult { Result = GetAccountInfoResultEnum.InvalidUserNameOrPassword }
+                : new GetAuthenticationTokenResult { Result = GetAccountInfoResultEnum.Success, Token = account.Token };
+        }
+
+        /// <summary>
+        /// A wrong hash answers UserExist, as the client reads it.
+        /// </summary>
+        public VerifyEncryptionKeyResult VerifyEncryptionKey(VerifyEncryptionKeyRequest request)
+        {
+            var account = _host.Store.SignIn(request.UserName, request.Password, request.AuthenticationToken);
+            ResultCode code;
+            if (account == null)
+                code = ResultCode.InvalidUserNameOrPassword;
+            else if (string.Equals(request.EncryptionKeyHash, StandIn.Sha256Hex(account.EncryptionKey), StringComparison.OrdinalIgnoreCase))
+                code = ResultCode.Success;
+            else
+                code = ResultCode.UserNameAlreadyTaken;
+            return new VerifyEncryptionKeyResult { Result = new MethodResult { Result = (int)code } };
+        }
+
+        public global::VALSAFEN.Contracts.Shared.ResultCode GetAccountUsedSpace(string userName, string password, out long usedSpaceInKB) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Shared.MethodResult GetAccountSystems(string userName, string password, string serverName, out global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SystemInfo[] systems) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Shared.MethodResult GetAccountFilesAndFolders(string userName, string password, string serverName, string systemName, string path, global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SortField sortField, global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.FileInfo[] items) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Shared.MethodResult GetFileVersions(string userName, string password, string serverName, long fileID, out global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.FileVersion[] fileVersions) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Shared.MethodResult SearchFilesEx(string userName, string password, string serverName, string systemName, string path, bool searchInSubfolders, string fileName, string fileType, string fileExtensions, long? fileSizeInKbFrom, long? fileSizeInKbTo, global::System.DateTime? backupDateFrom, global::System.DateTime? backupDateTo, global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SortField sortField, global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.FileInfo[] items) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountInfoFastResult GetAccountInfoFast(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountInfoFastRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.ApplicationUser.GetApplicationUserResponse GetApplicationUserInfo(string username, string password, string authenticationToken, global::VALSAFEN.Contracts.Pelnotia.ApplicationUser.GetAppUserAdditionalParameters additionalParameters) { throw new NotSupportedException(); }
+        public bool ValidateMonitoredUsernameByAuthToken(string authenticationToken, string username) { throw new NotSupportedException(); }
+        public global::System.Collections.Generic.List<global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.KeyValuePair<string, bool>> ValidateMonitoredUsernamesByAuthToken(string authenticationToken, global::System.Collections.Generic.List<string> usernames) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.MonitoredEntitiesValidationResponse ValidateMonitoredEntitiesByAuthToken(global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.MonitoredEntitiesValidationRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetTrialPlanByCTCResult GetTrialPlanByCTC(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetTrialPlanByCTCRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.BackupPolicy.GetBackupPolicyResponse GetBackupPolicyForAccount(string accountName, string password, string systemName) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Shared.ResultCode UpgradeAccountToAdmin(string username, string password) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAndSendResetPasswordLinkResult CreateAndSendResetPasswordLink(global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAndSendResetPasswordLinkRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ResetPasswordResult ResetPassword(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ResetPasswordRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.Tokens.IsTokenValidResult IsActivationCodeValid(global::VALSAFEN.Contracts.Pelnotia.Tokens.IsTokenValidRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.GetAccountPasswordAsAdminResult GetAccountPasswordAsAdmin(global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.GetAccountPasswordAsAdminRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAccountByTokenResult CreateAccountByToken(global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAccountByTokenRequest createAccountByTokenRequest) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetPasswordByTokenResult GetPasswordByToken(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetPasswordByTokenRequest getPasswordByTokenRequest) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.AssignPolicyResult AssignPolicy(global::VALSAFEN.Contracts.Pelnotia.UserAccount.AssignPolicyRequest assignPolicyRequest) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeResult ChangeAccountSecurityType(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyResult VerifyPrivateKey(global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ChangeEasybackupStateResponse ChangeEasybackupState(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeEasybackupStateRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsResult GetBackupAccountSettings(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsResult GetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsResult SetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult GetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.GetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Results.GetRansomwareSettingsResult GetRansomwareSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Requests.GetRansomwareSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.SetBareMetalSettingsResult SetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.SetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.SetBackupSetResult SetBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.SetBackupSetRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.GetBackupSetResult GetBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.GetBackupSetRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.DeleteBackupSetResult DeepDeleteBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.DeleteBackupSetRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa.RequestPinResult RequestPin(global::VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa.RequestPinRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.GetApplicationUserInfoFastResult GetApplicationUserInfoFast(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.GetApplicationUserInfoFastRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUrlResult ResolveUrl(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUrlRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelUrlResult ResolveUpdateChannelUrl(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountStorageConfigurationResult GetAccountStorageConfiguration(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountStorageConfigurationRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.Device.GetDeviceSettingsResult GetDeviceSettings(global::VALSAFEN.Contracts.Pelnotia.Device.GetDeviceSettingsRequest request) { throw new NotSupportedException(); }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the vendor's servers (see StandIn.cs): `mono bin/ServerStandIn.exe [dataFolder]
+// [httpPort] [httpsPort] [blobPort]` serves on 127.0.0.1 until stopped and prints the settings that point the
+// client at it.
+using System;
+using System.Threading;
+
+namespace VALSAFEN.Stubs.ServerStandIn
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+            string folder = args.Length > 0 ? args[0] : "standin-data";
+            int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8780;
+            int httpsPort = args.Length > 2 ? int.Parse(args[2]) : 8781;
+            int blobPort = args.Length > 3 ? int.Parse(args[3]) : 8782;
+            using (var standIn = new StandIn(folder, httpPort, httpsPort, blobPort))
+            {
+                standIn.Start();
+                Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
+                Console.WriteLine("UrlInfiniscale, UrlCentralManagement, UrlEmailRelay = " + standIn.BaseUrl);
+                Console.WriteLine("Backup and upload server = " + standIn.BackupHost);
+                var stop = new ManualResetEvent(false);
+                Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+                stop.WaitOne();
+            }
+        }
+    }
+}

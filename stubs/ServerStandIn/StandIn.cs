@@ -1,0 +1,309 @@
+// Stand-in for the vendor's servers as one process on 127.0.0.1: the account web API, central
+// management and the e-mail relay answer on an HTTP port (the client's UrlInfiniscale,
+// UrlCentralManagement and UrlEmailRelay settings point at BaseUrl); the backup server answers on an
+// HTTPS port (the account info names BackupHost as backup and upload server) with a test certificate
+// made at start; uploaded file contents are taken and given back under /blobs/ on a third port.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
+using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;
+using VALSAFEN.Contracts.BackupServer.FMS.ProtectService;
+using VALSAFEN.Contracts.BackupServer.RDSS;
+using VALSAFEN.Contracts.CentralManagement.ServiceContracts;
+using VALSAFEN.Contracts.Pelnotia.EmailRelay;
+using VALSAFEN.Contracts.Pelnotia.UMS.UserService;
+using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
+using VALSAFEN.Contracts.Shared;
+
+namespace VALSAFEN.Stubs.ServerStandIn
+{
+    public class StandIn : IDisposable
+    {
+        private readonly List<ServiceHost> _hosts = new List<ServiceHost>();
+        private readonly HashSet<string> _paidUsers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private HttpListener _blobs;
+
+        public StandIn(string dataFolder, int httpPort = 0, int httpsPort = 0, int blobPort = 0)
+        {
+            Store = new Store(dataFolder);
+            HttpPort = httpPort > 0 ? httpPort : FreePort();
+            HttpsPort = httpsPort > 0 ? httpsPort : FreePort();
+            BlobPort = blobPort > 0 ? blobPort : FreePort();
+        }
+
+        public Store Store { get; }
+        public int HttpPort { get; }
+        public int HttpsPort { get; }
+        // Mono's WCF hosts hold their whole port, so the file contents have a port of their own.
+        public int BlobPort { get; }
+        public string BaseUrl => "http://127.0.0.1:" + HttpPort;
+        public string BackupHost => "127.0.0.1:" + HttpsPort;
+        public string DownloadUrl => BlobUrl("download");
+
+        public string BlobUrl(string serverFileName)
+        {
+            return "http://127.0.0.1:" + BlobPort + "/blobs/" + serverFileName;
+        }
+
+        public void Start()
+        {
+            TestCertificate.InstallFor(HttpsPort);
+
+            Host<IClientService>(new ClientServiceStandIn(this), BaseUrl + "/WebAPI/ClientService/ClientService.asmx", MessageVersion.Soap12);
+            Host<IUserService>(new UserServiceStandIn(this), BaseUrl + "/UMS/UserService/UserService.asmx", MessageVersion.Soap11);
+            Host<ICentralManagementService>(new CentralManagementStandIn(this), BaseUrl + "/CM/CentralManagementService/CentralManagementService.svc", MessageVersion.Soap11);
+            Host<VALSAFEN.Contracts.Pelnotia.EmailRelay.IEmailUtilities>(new EmailRelayStandIn(this), BaseUrl + "/rdss/protect/utilities.asmx", MessageVersion.Soap12);
+
+            string backup = "https://" + BackupHost;
+            Host<IBackupDataService>(new BackupDataStandIn(this), backup + "/FMS/BackupDataService/BackupDataService.asmx", MessageVersion.Soap11);
+            Host<IClientBackupService>(new ClientBackupStandIn(this), backup + "/FMS/ClientBackupService/ClientBackupService.svc", MessageVersion.Soap11);
+            Host<IProtectService>(new ProtectServiceStandIn(this), backup + "/FMS/ProtectService/ProtectService.asmx", MessageVersion.Soap12);
+            Host<IRecover>(new RecoverStandIn(this), backup + "/RDSS/protect/recovervb/wsrecovervb.asmx", MessageVersion.Soap11);
+            Host<IUtilities>(new UtilitiesStandIn(this), backup + "/RDSS/protect/utilities.asmx", MessageVersion.Soap11);
+            Host<IProcess>(new ProcessStandIn(this), backup + "/RDSS/protect/dataprocessing/wsprocess1.asmx", MessageVersion.Soap11);
+            Host<IParamlist>(new ParamlistStandIn(this), backup + "/RDSS/protect/getparams/wsparamlist1.asmx", MessageVersion.Soap12);
+            Host<IProtectSvc>(new ProtectSvcStandIn(this), backup + "/RDSS/protect/protect/wsprotect.asmx", MessageVersion.Soap11);
+            Host<IBulkWebMethods>(new BulkWebMethodsStandIn(this), backup + "/RDSS/protect/bulkWebMethods.asmx", MessageVersion.Soap11);
+
+            _blobs = new HttpListener();
+            _blobs.Prefixes.Add(BlobUrl(string.Empty));
+            _blobs.Start();
+            new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
+        }
+
+        public void Dispose()
+        {
+            foreach (var host in _hosts)
+                host.Close(TimeSpan.FromSeconds(5));
+            _hosts.Clear();
+            if (_blobs != null)
+                _blobs.Close();
+            _blobs = null;
+            TestCertificate.RemoveFor(HttpsPort);
+        }
+
+        /// <summary>
+        /// Lets the next commercial sign-up of this user be paid; without it the payment is refused.
+        /// </summary>
+        public void AcceptPayment(string userName)
+        {
+            lock (_paidUsers) _paidUsers.Add(userName);
+        }
+
+        public bool IsPaymentAccepted(string userName)
+        {
+            lock (_paidUsers) return userName != null && _paidUsers.Contains(userName);
+        }
+
+        public ResultCode CreateAccount(string userName, string password, string firstName, string email, bool isUltraSafe, bool isTrial)
+        {
+            if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
+                return ResultCode.InvalidInputParameters;
+            return Store.Change(d =>
+            {
+                if (d.Accounts.Any(a => string.Equals(a.UserName, userName, StringComparison.OrdinalIgnoreCase)))
+                    return ResultCode.UserNameAlreadyTaken;
+                d.Accounts.Add(new StoredAccount
+                {
+                    UserName = userName, Password = password, FirstName = firstName, Email = email, IsUltraSafe = isUltraSafe,
+                    IsTrial = isTrial, EntityId = d.NextEntityId++, SignupDate = DateTime.UtcNow,
+                    Token = Guid.NewGuid().ToString("N"), EncryptionKey = Convert.ToBase64String(RandomBytes(32))
+                });
+                return ResultCode.Success;
+            });
+        }
+
+        /// <summary>
+        /// Adds a version to the user's file at this place (the file is made on its first version).
+        /// </summary>
+        public long AddVersion(string userName, string systemName, string folderPath, string fileName, long size, DateTime modifyDateUtc, string hash, string serverFileName)
+        {
+            return Store.Change(d =>
+            {
+                var file = d.Files.FirstOrDefault(f => f.UserName == userName && !f.Deleted && f.SystemName == systemName
+                                                       && TrimFolder(f.FolderPath) == TrimFolder(folderPath) && f.FileName == fileName);
+                if (file == null)
+                {
+                    file = new StoredFile { FileId = d.NextId++, UserName = userName, SystemName = systemName, FolderPath = folderPath, FileName = fileName };
+                    d.Files.Add(file);
+                }
+                var version = new StoredVersion
+                {
+                    VersionId = d.NextId++, Size = size, ModifyDateUtc = modifyDateUtc, BackupDate = DateTime.UtcNow, Hash = hash, ServerFileName = serverFileName
+                };
+                file.Versions.Add(version);
+                return version.VersionId;
+            });
+        }
+
+        public string Encrypt(string text)
+        {
+            if (text == null) return null;
+            using (var aes = NewAes())
+            using (var enc = aes.CreateEncryptor())
+            {
+                var bytes = Encoding.UTF8.GetBytes(text);
+                return Convert.ToBase64String(aes.IV.Concat(enc.TransformFinalBlock(bytes, 0, bytes.Length)).ToArray());
+            }
+        }
+
+        public string Decrypt(string text)
+        {
+            if (text == null) return null;
+            var bytes = Convert.FromBase64String(text);
+            using (var aes = NewAes())
+            {
+                aes.IV = bytes.Take(16).ToArray();
+                using (var dec = aes.CreateDecryptor())
+                    return Encoding.UTF8.GetString(dec.TransformFinalBlock(bytes, 16, bytes.Length - 16));
+            }
+        }
+
+        public static string Sha256Hex(string text)
+        {
+            using (var sha = SHA256.Create())
+                return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(text ?? string.Empty)).Select(b => b.ToString("x2")));
+        }
+
+        /// <summary>
+        /// Folder paths compare without separators at either end.
+        /// </summary>
+        public static string TrimFolder(string folder)
+        {
+            return (folder ?? string.Empty).Trim('\\', '/');
+        }
+
+        private Aes NewAes()
+        {
+            string key = Store.Change(d => d.SecretKey ?? (d.SecretKey = Convert.ToBase64String(RandomBytes(32))));
+            var aes = Aes.Create();
+            aes.Key = Convert.FromBase64String(key);
+            return aes;
+        }
+
+        private static byte[] RandomBytes(int count)
+        {
+            var bytes = new byte[count];
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(bytes);
+            return bytes;
+        }
+
+        /// <summary>
+        /// The same binding the client's WebService builds: text encoding of the given SOAP version
+        /// over HTTP or HTTPS, XmlSerializer unless the contract asks for data contracts.
+        /// </summary>
+        private void Host<T>(object service, string url, MessageVersion messageVersion)
+        {
+            bool https = url.StartsWith("https", StringComparison.OrdinalIgnoreCase);
+            var binding = new CustomBinding();
+            binding.Elements.Add(new TextMessageEncodingBindingElement { ReaderQuotas = XmlDictionaryReaderQuotas.Max, MessageVersion = messageVersion, WriteEncoding = Encoding.UTF8 });
+            binding.Elements.Add(https
+                ? new HttpsTransportBindingElement { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue }
+                : new HttpTransportBindingElement { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue });
+
+            var host = new ServiceHost(service);
+            var endpoint = host.AddServiceEndpoint(typeof(T), binding, url);
+            var attribute = typeof(T).GetCustomAttributes(typeof(EndpointIdentifierAttribute), false).FirstOrDefault() as EndpointIdentifierAttribute;
+            if (attribute == null || attribute.SerializerType == EndpointIdentifierAttribute.SerializerTypes.Xml)
+            {
+                // Mono's host does not apply the contracts' [XmlSerializerFormat] on its own.
+                foreach (var op in endpoint.Contract.Operations)
+                {
+                    var behavior = op.Behaviors.Find<XmlSerializerOperationBehavior>();
+                    if (behavior == null)
+                    {
+                        op.Behaviors.Remove<DataContractSerializerOperationBehavior>();
+                        behavior = new XmlSerializerOperationBehavior(op);
+                        op.Behaviors.Add(behavior);
+                    }
+                    behavior.XmlSerializerFormatAttribute.SupportFaults = true;
+                }
+            }
+            host.Open();
+            _hosts.Add(host);
+        }
+
+        private void ServeBlobs()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = _blobs.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => ServeBlob(context));
+            }
+        }
+
+        /// <summary>
+        /// PUT or POST /blobs/{name} keeps the body; GET /blobs/{name} or /blobs/download?rand2={fileId}&amp;rand3={versionId} gives it back.
+        /// </summary>
+        private void ServeBlob(HttpListenerContext context)
+        {
+            var response = context.Response;
+            try
+            {
+                string name = context.Request.Url.AbsolutePath.Substring("/blobs/".Length);
+                if (context.Request.HttpMethod == "PUT" || context.Request.HttpMethod == "POST")
+                {
+                    using (var file = File.Create(Store.BlobPath(name)))
+                        context.Request.InputStream.CopyTo(file);
+                    response.StatusCode = 200;
+                }
+                else
+                {
+                    if (name == "download")
+                    {
+                        long fileId, versionId;
+                        long.TryParse(context.Request.QueryString["rand2"], out fileId);
+                        long.TryParse(context.Request.QueryString["rand3"], out versionId);
+                        name = Store.Read(d => d.Files.Where(f => f.FileId == fileId && !f.Deleted).SelectMany(f => f.Versions)
+                            .Where(v => v.VersionId == versionId).Select(v => v.ServerFileName).FirstOrDefault());
+                    }
+                    string path = name == null ? null : Store.BlobPath(name);
+                    if (path == null || !File.Exists(path))
+                    {
+                        response.StatusCode = 404;
+                    }
+                    else
+                    {
+                        var bytes = File.ReadAllBytes(path);
+                        response.ContentLength64 = bytes.Length;
+                        response.OutputStream.Write(bytes, 0, bytes.Length);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                response.StatusCode = 500;
+            }
+            response.Close();
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}

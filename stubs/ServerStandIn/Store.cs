@@ -1,0 +1,141 @@
+// Stand-in for the vendor's account and backup databases: accounts, their backed-up files and
+// versions, activations, e-mails and monitoring events, kept in one XML file under the stand-in's
+// data folder (the uploaded file contents lie beside it, under blobs/).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+
+namespace VALSAFEN.Stubs.ServerStandIn
+{
+    public class StoredAccount
+    {
+        public string UserName;
+        public string Password;
+        public string FirstName;
+        public string Email;
+        public int EntityId;
+        public bool IsTrial;
+        public bool IsUltraSafe;
+        public string Token;
+        public string EncryptionKey;
+        public DateTime SignupDate;
+    }
+
+    public class StoredVersion
+    {
+        public long VersionId;
+        public long Size;
+        public DateTime ModifyDateUtc;
+        public DateTime BackupDate;
+        public string Hash;
+        public string ServerFileName;
+    }
+
+    public class StoredFile
+    {
+        public long FileId;
+        public string UserName;
+        public string SystemName;
+        public string FolderPath;
+        public string FileName;
+        public bool Deleted;
+        public List<StoredVersion> Versions = new List<StoredVersion>();
+    }
+
+    public class StoredRecord
+    {
+        public string Kind;
+        public string UserName;
+        public string Text;
+        public DateTime Date;
+    }
+
+    public class StoreData
+    {
+        public int NextEntityId = 1000;
+        public long NextId = 1;
+        public string SecretKey;
+        public List<StoredAccount> Accounts = new List<StoredAccount>();
+        public List<StoredFile> Files = new List<StoredFile>();
+        // E-mails relayed, product activations, central-management events and pings, as sent.
+        public List<StoredRecord> Records = new List<StoredRecord>();
+    }
+
+    /// <summary>
+    /// One lock guards everything; each change is written back to store.xml at once.
+    /// </summary>
+    public class Store
+    {
+        private static readonly XmlSerializer Serializer = new XmlSerializer(typeof(StoreData));
+        private readonly string _file;
+        private readonly StoreData _data;
+
+        public Store(string folder)
+        {
+            Folder = folder;
+            BlobFolder = Path.Combine(folder, "blobs");
+            Directory.CreateDirectory(BlobFolder);
+            _file = Path.Combine(folder, "store.xml");
+            if (File.Exists(_file))
+                using (var s = File.OpenRead(_file))
+                    _data = (StoreData)Serializer.Deserialize(s);
+            else
+                _data = new StoreData();
+        }
+
+        public string Folder { get; }
+        public string BlobFolder { get; }
+
+        public T Read<T>(Func<StoreData, T> read)
+        {
+            lock (_data) return read(_data);
+        }
+
+        public T Change<T>(Func<StoreData, T> change)
+        {
+            lock (_data)
+            {
+                var result = change(_data);
+                using (var s = File.Create(_file))
+                    Serializer.Serialize(s, _data);
+                return result;
+            }
+        }
+
+        public void Record(string kind, string userName, string text)
+        {
+            Change(d =>
+            {
+                d.Records.Add(new StoredRecord { Kind = kind, UserName = userName, Text = text, Date = DateTime.UtcNow });
+                return 0;
+            });
+        }
+
+        public StoredAccount Find(string userName)
+        {
+            return Read(d => d.Accounts.FirstOrDefault(a => string.Equals(a.UserName, userName, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
+        /// The account when the password or the token matches.
+        /// </summary>
+        public StoredAccount SignIn(string userName, string password, string token)
+        {
+            var account = Find(userName);
+            if (account == null)
+                return null;
+            if (!string.IsNullOrEmpty(password) && password == account.Password)
+                return account;
+            if (!string.IsNullOrEmpty(token) && token == account.Token)
+                return account;
+            return null;
+        }
+
+        public string BlobPath(string serverFileName)
+        {
+            return Path.Combine(BlobFolder, Path.GetFileName(serverFileName));
+        }
+    }
+}
