@@ -4,6 +4,7 @@ using System.Net.NetworkInformation;
 using System.Reflection;
 using Microsoft.Win32;
 using VALSAFEN.Client.Core.DB;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;

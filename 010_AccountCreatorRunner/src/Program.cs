@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Client.Library;
 

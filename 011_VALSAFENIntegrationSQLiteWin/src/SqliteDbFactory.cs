@@ -3,6 +3,7 @@ using System.IO;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Null;
 using VALSAFEN.Client.Core.DB.Schemas;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 
 namespace VALSAFEN.Integration.SQLite.Win {

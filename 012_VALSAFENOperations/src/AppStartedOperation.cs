@@ -4,9 +4,9 @@ using System.Reflection;
 using System.Runtime.Versioning;
 using System.Text;
 using System.Threading;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     /// <summary>
     /// Startup operation that logs application details once, then re-publishes a working heartbeat

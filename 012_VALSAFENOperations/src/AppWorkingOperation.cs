@@ -5,7 +5,7 @@ using System.Runtime.Versioning;
 using System.Text;
 using System.Threading;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     /// <summary>
     /// Root operation of the application session. The last constructed instance becomes Instance,
@@ -30,8 +30,8 @@ namespace VALSAFEN.Operations
         /// Publishing is delayed, so no start line is written until Publish is called; the first
         /// Publish also starts the still-working and statistics timers.
         /// </summary>
-        public AppWorkingOperation(Func<SharedContext.Logging.ILog> getLog = null) 
-            : base("App started", ReportLogModes.Publish, SharedContext.Logging.LogLevel.System, getLog, true)
+        public AppWorkingOperation(Func<Logger.ILog> getLog = null) 
+            : base("App started", ReportLogModes.Publish, Logger.LogLevel.System, getLog, true)
         {
             _instance = this;
             // GetCallingAssembly is read here, so the banner describes whichever assembly called

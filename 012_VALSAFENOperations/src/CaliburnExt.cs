@@ -1,6 +1,7 @@
+using System;
 using Caliburn.Micro;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     /// <summary>
     /// Extension helpers that send any object as a message through the log manager's event

@@ -1,6 +1,6 @@
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     /// <summary>
     /// Operation that is also sent to the user interface through the event aggregator each time it

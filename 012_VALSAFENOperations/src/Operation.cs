@@ -1,11 +1,11 @@
 using JetBrains.Annotations;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere.Exstensions;
 using System;
 using System.Diagnostics;
 using System.Threading;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     /// <summary>
     /// Timed unit of work. Construction makes it the current operation of the thread, and Dispose

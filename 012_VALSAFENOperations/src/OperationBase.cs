@@ -2,10 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using JetBrains.Annotations;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere.Exstensions;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     /// <summary>
     /// Tracks one operation: an id, a stopwatch and an optional weak parent link; it logs start,
@@ -83,6 +83,10 @@ namespace VALSAFEN.Operations
 
         public long Id => _id;
 
+        public long CurrentCount { get; set; }
+
+        public long TotalCount { get; set; }
+
         public ReportLogModes ReportLogMode { set; get; }
 
         public OperationTypes State { set; get; }
@@ -123,22 +127,6 @@ namespace VALSAFEN.Operations
 
         public LogLevel LogLevel => _logLevel;
 
-        [Flags]
-        public enum ReportLogModes
-        {
-            /// <summary>
-            /// None is 1 rather than 0, so it is a distinct flag and HasFlag(None) is not true for
-            /// every value.
-            /// </summary>
-            None = 1,
-            Start = 1 << 1,
-            Finish = 1 << 2,
-            /// <summary>
-            /// Publish also implies Start and Finish, so setting it logs all three phases.
-            /// </summary>
-            Publish = 1 << 3 | Start | Finish,
-            StartAndFinish = Start | Finish
-        }
 
         private readonly Stopwatch _timer = new Stopwatch();
 

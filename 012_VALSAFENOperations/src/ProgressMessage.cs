@@ -1,4 +1,4 @@
-namespace VALSAFEN.Operations
+namespace Operations
 {
     using Caliburn.Micro;
 

@@ -4,6 +4,7 @@ using System.ServiceProcess;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using System.ServiceModel.Description;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Client.Library;
 using DorbeVex.Common;

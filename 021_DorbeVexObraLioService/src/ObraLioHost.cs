@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.ServiceModel.Description;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Client.Library;
 using DorbeVex.ObraLio.Contracts;

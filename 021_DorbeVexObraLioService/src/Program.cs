@@ -4,6 +4,7 @@ using System.ServiceProcess;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Common;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Client.Library.Tools.CrashReport;
 

@@ -3,6 +3,7 @@ namespace DorbeVex.ObraLio.Service
     using System;
     using System.IO;
     using System.Reflection;
+    using Operations.Logger;
     using VALSAFEN.Client.Core.Logging;
     using DorbeVex.Client.Library;
     using DorbeVex.Common;

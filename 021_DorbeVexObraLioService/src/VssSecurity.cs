@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 
 namespace DorbeVex.ObraLio.Service

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Win32.TaskScheduler;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 
 namespace VALSAFEN.Integration.Scheduler2

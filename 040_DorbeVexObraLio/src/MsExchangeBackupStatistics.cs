@@ -10,6 +10,7 @@ using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Common.Localization;
 using DorbeVex.Client.Library.Events;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Common.Events;
 using DorbeVex.Common.Helpers;

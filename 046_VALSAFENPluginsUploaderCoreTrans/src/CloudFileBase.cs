@@ -17,6 +17,7 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Contracts.BackupServer.RDSS;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.ObraLio.Contracts;

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using Microsoft.Practices.Prism.Commands;
 using VALSAFEN.Client.Core.Domain;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.Contracts.Pelnotia.ImageStream;
 using DorbeVex.Client.Library;

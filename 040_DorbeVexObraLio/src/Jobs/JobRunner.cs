@@ -12,6 +12,7 @@ namespace DorbeVex.ObraLio.Jobs
     using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
     using VALSAFEN.SDK.Contracts.DataContracts.Requests;
     using VALSAFEN.SDK.Contracts.Faults;
+    using Operations.Logger;
     using VALSAFEN.SharedContext.Logging;
     using VALSAFEN.SharedEverywhere.Exstensions;
 

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Client.Core.Web;

@@ -1,3 +1,5 @@
+using Operations.Logger;
+
 namespace VALSAFEN.Client.Core.Logging
 {
 	/// <summary>

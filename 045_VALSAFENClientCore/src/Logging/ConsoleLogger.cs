@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Logging
 {

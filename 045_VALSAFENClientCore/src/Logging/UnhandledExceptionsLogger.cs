@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using System.Threading.Tasks;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Logging
 {

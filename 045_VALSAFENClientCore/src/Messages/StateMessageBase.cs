@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using JetBrains.Annotations;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.SharedEverywhere;
 

@@ -11,6 +11,7 @@ namespace VALSAFEN.Client.Core.RecoveryModel {
     using VALSAFEN.Client.Core.Threading;
     using VALSAFEN.Client.Core.Web;
     using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
+    using Operations.Logger;
     using VALSAFEN.SharedContext.Logging;
 
     public class RecoveryTree : Tree {

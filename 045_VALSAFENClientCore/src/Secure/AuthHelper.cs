@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Exceptions;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.Secure

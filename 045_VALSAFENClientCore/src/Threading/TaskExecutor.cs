@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 
 namespace VALSAFEN.Client.Core.Threading

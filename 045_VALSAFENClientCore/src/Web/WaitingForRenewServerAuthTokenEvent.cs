@@ -2,6 +2,7 @@ using System.Threading;
 using Caliburn.Micro;
 using Operations;
 using VALSAFEN.Client.Core.Exceptions;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.Web

@@ -13,6 +13,7 @@ using VALSAFEN.Contracts.Pelnotia.UMS.UserService;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.PartnerSpecific.VellaDor.ServiceContracts;
 using VALSAFEN.Contracts.Shared;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using Guard = System.Guard;
 

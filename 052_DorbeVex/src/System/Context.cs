@@ -1,28 +1,19 @@
-using Operations.Logger;
-using Operations.Logger.Destinations;
+using VALSAFEN.SharedContext;
 
 namespace System
 {
-    class Context
+    /// <summary>
+    /// The shared context of the process (log manager, application folder). SharedContext stores
+    /// itself here when it is built; the first read of I builds it.
+    /// </summary>
+    public static class Context
     {
-        static Context _context;
-        public Context()
+        static ISharedContext _context;
+
+        public static ISharedContext I
         {
-            LogManager = new DorbeVex.Features.Upgrade.Logging.UpgradeLogManager();
-        }
-
-        /// <summary>
-        /// The instance is created on the first read of I, and its log manager is set once in the
-        /// constructor.
-        /// </summary>
-        public static Context I => _context ?? (_context = new Context());
-
-        private DorbeVex.Features.Upgrade.Logging.UpgradeLogManager _logManager;
-
-        public DorbeVex.Features.Upgrade.Logging.UpgradeLogManager LogManager
-        {
-            get => _logManager;
-            private set => _logManager = value;
+            get => _context ?? VALSAFEN.SharedContext.SharedContext.I;
+            set => _context = value;
         }
     }
-} 
+}

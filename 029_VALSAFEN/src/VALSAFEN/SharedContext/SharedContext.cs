@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using Operations.Logger;
+using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.SharedContext

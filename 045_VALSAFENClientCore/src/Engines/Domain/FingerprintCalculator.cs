@@ -1,5 +1,6 @@
 using System.IO;
 using VALSAFEN.Client.Core.Helpers;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.Client.Core.Secure;
 

@@ -7,6 +7,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
   using System.Reflection;
   using VALSAFEN.Client.Core.DB.LocalBackup;
   using VALSAFEN.Client.Core.Domain;
+  using Operations.Logger;
   using VALSAFEN.Client.Core.Logging;
   using VALSAFEN.Client.Core.Secure;
 

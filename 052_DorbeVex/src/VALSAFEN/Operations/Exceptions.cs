@@ -4,9 +4,9 @@ using System.Runtime.CompilerServices;
 using JetBrains.Annotations;
 
 using VALSAFEN.SharedContext;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
     public static class OperationExt
     {
@@ -18,7 +18,7 @@ namespace VALSAFEN.Operations
         public static Operation Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            var op = new Operation(VALSAFEN.Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose);
+            var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose);
             return op;
         }
         [NotNull]
@@ -37,7 +37,7 @@ namespace VALSAFEN.Operations
         public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Action @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            using (var op = new Operation(VALSAFEN.Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, LogLevel.Debug, log, autoDispose))
+            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, LogLevel.Debug, log, autoDispose))
             {
                 try
                 {
@@ -56,7 +56,7 @@ namespace VALSAFEN.Operations
         public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Func<T> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            using (var op = new Operation(VALSAFEN.Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose))
+            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose))
             {
                 try
                 {
@@ -87,7 +87,7 @@ namespace VALSAFEN.Operations
             log = getLog(obj, log);
             // The Action overloads always pass LogLevel.Debug and ignore the level argument; the
             // Func overloads pass level through.
-            using (var op = new Operation(VALSAFEN.Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, LogLevel.Debug, log, autoDispose))
+            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, LogLevel.Debug, log, autoDispose))
             {
                 try
                 {
@@ -103,7 +103,7 @@ namespace VALSAFEN.Operations
         public static T Operation<T> ([NotNull] this object obj, [NotNull] string @do, [InstantHandle] [NotNull] Func<Operation, T> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            using (var op = new Operation(VALSAFEN.Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose))
+            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose))
             {
                 try
                 {
@@ -132,14 +132,15 @@ namespace VALSAFEN.Operations
             // When an Operation is the target, it becomes Operation.Current before the log is
             // picked, so nested operations started from it see it as current.
             if (op != null)
-                VALSAFEN.Operations.Operation.Current = op;
+                Operations.Operation.Current = op;
 
             // Log choice order: an explicit log wins, then the object's own ILogged.Log, then the
             // formatter's log for the object's type.
-            return log ?? logged?.Log ?? VALSAFEN.Operations.Operation.Formatter.GetLog(obj);
+            return log ?? logged?.Log ?? Operations.Operation.Formatter.GetLog(obj);
         }
     }
 
+#if OPERATION_MESSAGE_FORMATTER_052 // the same class stands in 012 Operation.cs (fuller); built once from there
     /// <summary>
     /// Override the virtual members and assign the instance to Operation.Formatter to change
     /// message text or where logs go.
@@ -184,4 +185,5 @@ namespace VALSAFEN.Operations
             return log;
         }
     }
+#endif
 }

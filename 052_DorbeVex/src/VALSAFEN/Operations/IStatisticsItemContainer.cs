@@ -1,4 +1,4 @@
-namespace VALSAFEN.Operations
+namespace Operations
 {
   /// <summary>
   /// Implemented by types that expose an OperationStatistics.Item.

@@ -8,11 +8,11 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using JetBrains.Annotations;
-using VALSAFEN.Diagnostics;
-using VALSAFEN.SharedContext.Logging;
+//using VALSAFEN.Diagnostics;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
 	/// <summary>
 	/// Keeps one tree of timing items per root title, shared by all threads; Report and Reset walk

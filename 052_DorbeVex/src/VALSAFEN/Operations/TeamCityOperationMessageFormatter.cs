@@ -1,6 +1,6 @@
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
-namespace VALSAFEN.Operations
+namespace Operations
 {
 	public class TeamCityOperationMessageFormatter : OperationMessageFormatter
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.ShortcutActions

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using Microsoft.Win32;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Pinvoke;

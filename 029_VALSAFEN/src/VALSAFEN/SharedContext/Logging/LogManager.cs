@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Operations.Logger;
+using VALSAFEN.Client.Core.Logging;
 
 namespace VALSAFEN.SharedContext.Logging
 {
@@ -26,6 +27,10 @@ namespace VALSAFEN.SharedContext.Logging
         }
 
         public NestedDiagnosticsContext NDC { get; private set; }
+
+        public LogSettings LogSettings { get; } = new LogSettings();
+
+        public Caliburn.Micro.IEventAggregator EventAggregator { get; } = new Caliburn.Micro.EventAggregator();
 
         public TimeSpan ElapsedFromAppStarted { get; private set; }
 

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Logging
 {

@@ -10,6 +10,7 @@ using VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Business;
 using DorbeVex.Operations;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.SharedContextMEF;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Client.Core.Engines.Backup.BackupsetFilter;

@@ -39,6 +39,7 @@ using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
 using VALSAFEN.Contracts.Pelnotia.ImageStream;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.ObraLio.Contracts;

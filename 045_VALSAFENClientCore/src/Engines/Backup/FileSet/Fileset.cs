@@ -6,6 +6,7 @@ using System.Linq;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Engines.Domain;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileSet

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Alphaleonis.Win32.Filesystem;
 using Alphaleonis.Win32.Vss;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.SharedEverywhere.Win;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Text;
 using System.Threading;
 
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   /// <summary>
   /// Keeps the most recent entries in memory and hands them all to Flush as soon as an entry

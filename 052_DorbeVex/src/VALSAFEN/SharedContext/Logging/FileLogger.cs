@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using VALSAFEN.Client.Core.Logging;
 
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   public class FileLogger : BufferedLogger
   {
@@ -14,7 +15,7 @@ namespace VALSAFEN.SharedContext.Logging
     /// <summary>
     /// Keeps the last 50 entries; the folder is created if it does not already exist.
     /// </summary>
-    public FileLogger (string logFolder, string logFilename, LogLevel level) : base (level, 50)
+    public FileLogger (string logFolder, string logFilename, LogLevel level = LogLevel.Full) : base (level, 50)
     {
       Guard.AgainstNullOrEmpty (logFolder, "logFolder");
       Guard.AgainstNullOrEmpty (logFilename, "logFilename");

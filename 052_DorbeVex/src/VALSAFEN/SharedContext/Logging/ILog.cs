@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   /// <summary>
   /// Level-based logging API shaped like NLog: generic overloads take any object and call ToString

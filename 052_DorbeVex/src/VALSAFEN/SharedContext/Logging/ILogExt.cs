@@ -1,4 +1,4 @@
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   public static class ILogExt
   {
@@ -20,7 +20,12 @@ namespace VALSAFEN.SharedContext.Logging
           log.Fatal (format, para);
           break;
         case LogLevel.Info:
+        case LogLevel.System:
+        case LogLevel.All:
           log.Info (format, para);
+          break;
+        case LogLevel.Trace:
+          log.Debug (format, para);
           break;
         case LogLevel.None:
           break;

@@ -1,4 +1,4 @@
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   /// <summary>
   /// Implemented by types that expose their own logger.

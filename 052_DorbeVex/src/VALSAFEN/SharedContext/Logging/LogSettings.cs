@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   /// <summary>
   /// Switches that turn extra logging on for individual topics; every switch starts out false.

@@ -1,6 +1,6 @@
 using System;
 
-namespace VALSAFEN.SharedContext.Logging
+namespace Operations.Logger
 {
   /// <summary>
   /// Logger that discards every message and reports every level as disabled, so code that checks

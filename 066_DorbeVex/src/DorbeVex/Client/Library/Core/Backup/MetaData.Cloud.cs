@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Contracts.BackupServer.RDSS;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.FileFolderPolicy;
 using DorbeVex.Client.Library.Events.FileFolder;

@@ -4,6 +4,7 @@ using System.Threading;
 using Operations;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Contracts.BackupServer.RDSS;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Recovery.Exceptions;
 using DorbeVex.Common;

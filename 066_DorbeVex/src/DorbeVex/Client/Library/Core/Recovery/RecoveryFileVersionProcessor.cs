@@ -11,6 +11,7 @@ using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.RDSS;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.LocalBackup;
 using DorbeVex.Client.Library.Core.Recovery.Exceptions;

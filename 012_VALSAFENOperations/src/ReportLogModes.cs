@@ -1,0 +1,35 @@
+using System;
+
+namespace Operations
+{
+    /// <summary>
+    /// Which lines an operation writes to its log: start, finish and publish (progress) lines.
+    /// </summary>
+    [Flags]
+    public enum ReportLogModes
+    {
+        /// <summary>
+        /// None is 1 rather than 0, so it is a distinct flag and HasFlag(None) is not true for
+        /// every value.
+        /// </summary>
+        None = 1,
+        Start = 1 << 1,
+        Finish = 1 << 2,
+        /// <summary>
+        /// Publish also implies Start and Finish, so setting it logs all three phases.
+        /// </summary>
+        Publish = 1 << 3 | Start | Finish,
+        StartAndFinish = Start | Finish,
+
+        /// <summary>
+        /// The names that OperationExt and its callers use: OnDebug writes the start line, OnFinish
+        /// the finish line.
+        /// </summary>
+        OnDebug = Start,
+        OnFinish = Finish,
+        Default = StartAndFinish,
+        StartAndEnd = StartAndFinish,
+        End = Finish,
+        All = Publish
+    }
+}
