@@ -157,7 +157,7 @@ public class CustomSilentBA : BootstrapperApplication
                 // A newer version is already installed. Setup warns, then quits without planning,
                 // so nothing is applied.
                 case PackageState.Obsolete:
-                    Engine.Log(LogLevel.Warning, Resources.I.DowngradeWarningMessage + ". PackageId: " + args.PackageId);
+                    Engine.Log(LogLevel.Standard, Resources.I.DowngradeWarningMessage + ". PackageId: " + args.PackageId);
 
                     MessageBox.Show(Resources.I.DowngradeWarningMessage, Resources.I.MsgBoxWarningCaption, 
                         MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -194,7 +194,7 @@ public class CustomSilentBA : BootstrapperApplication
                 // A repeat install is refused in the same way as a downgrade: a warning, then a
                 // quit.
                 case PackageState.Present:
-                    Engine.Log(LogLevel.Warning, Resources.I.AlreadyInstalledWarningMessage + ". PackageId: " + args.PackageId);
+                    Engine.Log(LogLevel.Standard, Resources.I.AlreadyInstalledWarningMessage + ". PackageId: " + args.PackageId);
 
                     MessageBox.Show(Resources.I.AlreadyInstalledWarningMessage, Resources.I.MsgBoxWarningCaption, 
                         MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -283,7 +283,7 @@ public class CustomSilentBA : BootstrapperApplication
         }
         catch (Exception e)
         {
-            Engine.Log(LogLevel.Warning, e.Message);
+            Engine.Log(LogLevel.Standard, e.Message);
             if (!IsSilentMode)
             {
                 MessageBox.Show(e.Message, Resources.I.CustomSilentBA_TryCheckForDotNetFrameworkVersion_Installation_Error,

@@ -8,6 +8,9 @@ using WixSharp.CommonTasks;
 
 namespace VALSAFEN.Installer.WixSharp.Tools
 {
+    using File = System.IO.File;
+    using Utils = global::WixSharp.Utils;
+
     internal static class MsiTool
     {
         /// <summary>

@@ -440,7 +440,7 @@ public static class StringExtensions
     /// <param name="passPhrase">Pass phrase required for AES decryption.</param>
     /// <returns>Decrypted value or an actual value if the decryption is not successful.</returns>
     public static string TryDecryptOrGetValue(
-        string value,
+        this string value,
         string passPhrase = default)
     {
         try
