@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    public class SetupProgramsTests
+    {
+        // 060: the installer program fills the WixSharp project from its own output folder (files,
+        // shortcuts, service, custom actions) and writes the WiX source; the MSI itself needs the
+        // Windows WiX tools, so the run ends with the program's own "not compiled" error.
+        [Fact]
+        public void InstallerWritesWixSourceFromOutputFolder()
+        {
+            string pc = Path.Combine(Path.GetTempPath(), "installer-" + Guid.NewGuid().ToString("N"));
+            string target = Path.Combine(pc, "out", "bin");
+            Directory.CreateDirectory(target);
+            foreach (string name in new[] { "VALSAFEN.Installer.WixSharp.exe", "VALSAFEN.Client.dll", "Microsoft.Deployment.WindowsInstaller.dll" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), Path.Combine(target, name));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VALSAFEN.Build.Home.dll"), Path.Combine(target, "VALSAFEN.Build.Home.dll"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VALSAFEN.Build.Home.dll"), Path.Combine(target, "VALSAFEN.Build.Home.Test.dll"));
+            File.WriteAllText(Path.Combine(target, "ValleLin.exe"), "");
+            File.WriteAllText(Path.Combine(target, "obralio.service.exe"), "");
+            File.WriteAllText(Path.Combine(target, "RebrandConfiguration.xml"),
+                "<RebrandConfiguration><ApplicationCaption>MyBackup</ApplicationCaption><ApplicationVersion>1.2.3.4</ApplicationVersion>" +
+                "<Manufacturer>Vendor</Manufacturer><MsiUpgradeCode>6f3c2a8e-1b7d-4c55-9a0e-2d9e0c1b7a11</MsiUpgradeCode>" +
+                "<OutputFileName>MyBackupSetup</OutputFileName><PCConfig_BuildType>Home</PCConfig_BuildType>" +
+                "<CreateShortcuts>true</CreateShortcuts><IsSignPcBinaries>false</IsSignPcBinaries></RebrandConfiguration>");
+
+            var run = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(target, "VALSAFEN.Installer.WixSharp.exe") + "\"")
+            { UseShellExecute = false, WorkingDirectory = pc, RedirectStandardOutput = true, RedirectStandardError = true });
+            string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
+            run.WaitForExit(60000);
+
+            Assert.Contains("The MSI was not compiled properly", output);
+            XDocument wxs = XDocument.Load(Path.Combine(pc, "out", "MyBackupSetup.wxs"));
+            var all = wxs.Descendants().ToList();
+            Assert.Contains(all, e => e.Name.LocalName == "File" && ((string)e.Attribute("Source")).EndsWith("ValleLin.exe"));
+            Assert.Contains(all, e => e.Name.LocalName == "Shortcut" && (string)e.Attribute("Id") == "INSTALLDIR_SHORTCUT");
+            Assert.Contains(all, e => e.Name.LocalName == "ServiceInstall" && (string)e.Attribute("Name") == "sagentservice");
+            Assert.Contains(all, e => e.Name.LocalName == "CustomAction" && (string)e.Attribute("Id") == "InitAccount");
+            Assert.DoesNotContain(all, e => e.Name.LocalName == "File" && ((string)e.Attribute("Source")).Contains("VALSAFEN.Build.Home"));
+        }
+    }
+}
