@@ -38,7 +38,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 UpgradeData();
 
                 Program.Log.Debug("Updating db-version");
-                StorageDb.ExecuteNonQuery("update DbVersion set Version = ?, UpgradeInProgress = ?", false);
+                StorageDb.ExecuteNonQuery("update DbVersion set Version = ?, UpgradeInProgress = ?", Version.ToString(), false);
             }
         }
 
