@@ -1,3 +1,5 @@
+using VALSAFEN.Client.Core.Engines.Domain;
+
 namespace VALSAFEN.Client.Core.Domain
 {
 
