@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Operations.Logger;
+using DorbeVex.Common.EventBus;
 
 namespace VALSAFEN.Client.Core.Events.EventBus
 {

@@ -4,7 +4,7 @@ using System.Threading;
 using Operations;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
-using VALSAFEN.Client.Core.Tools.Threading;
+using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 
