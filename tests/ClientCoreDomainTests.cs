@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using VALSAFEN.Client.Core.Domain.FileTree;
+using VALSAFEN.Client.Core.Exceptions;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    // 045 chunk A: the path tree, the data-unit tree, events and helpers.
+    public class ClientCoreDomainTests
+    {
+        // The file tree that recovery browsing builds: paths create their folders, and can be
+        // found, walked and removed again.
+        [Fact]
+        public void TreeAddsFindsWalksAndRemovesPaths()
+        {
+            var tree = new Tree();
+            var file = tree.AddFile(@"\PC\C:\Docs\a.txt");
+            tree.AddFolder(@"\PC\C:\Empty");
+
+            Assert.Equal(@"\PC\C:\Docs\a.txt", file.Path);
+            Assert.Same(file, tree.Find(@"\PC\C:\Docs\a.txt"));
+            Assert.Same(file, tree.AddFile(@"\PC\C:\Docs\a.txt"));
+            Assert.Null(tree.Find(@"\PC\D:"));
+            Assert.Equal(@"\PC\C:\Docs", tree.FindClosest(@"\PC\C:\Docs\missing\b.txt").Path);
+
+            var collector = new PathCollector();
+            tree.Root.Traverse(collector);
+            Assert.Equal(new[] { @"\", @"\PC", @"\PC\C:", @"\PC\C:\Docs", @"\PC\C:\Empty" }, collector.Folders.OrderBy(p => p, StringComparer.Ordinal));
+            Assert.Equal(new[] { @"\PC\C:\Docs\a.txt" }, collector.Files);
+
+            Assert.True(tree.Remove(@"\PC\C:\Docs"));
+            Assert.Null(tree.Find(@"\PC\C:\Docs\a.txt"));
+            Assert.False(tree.Remove(@"\PC\C:\Docs"));
+        }
+
+        // A folder keeps files and folders apart: one name may be both, but not twice the same kind.
+        [Fact]
+        public void FolderHoldsFileAndFolderOfOneNameButNoDuplicate()
+        {
+            var root = new FolderDictNode(@"\", null);
+            root.Add(new FileNode("x", root));
+            root.Add(new FolderDictNode("x", root));
+
+            Assert.False(root.GetFile("x").IsContainer);
+            Assert.True(root.GetFolder("x").IsContainer);
+            Assert.Throws<DuplicatedNameException>(() => root.Add(new FileNode("x", root)));
+
+            var stranger = new FileNode("y", new FolderDictNode("other", null));
+            Assert.Throws<ArgumentException>(() => root.Remove(stranger));
+        }
+
+        // The sorted folder lists names as the Finder does: case-insensitive first, then by case,
+        // and a folder before a file of the same name.
+        [Fact]
+        public void SortedFolderOrdersLikeFinder()
+        {
+            var root = new FolderListNode(@"\", null);
+            foreach (var node in new Node[] { new FileNode("b", root), new FileNode("a", root), new FileNode("B", root), new FolderListNode("b", root), new FileNode("C", root) })
+                root.Add(node);
+
+            Assert.Equal(new[] { "a", "B", "b", "b", "C" }, Enumerable.Range(0, root.NodesCount).Select(i => root.Get(i).Name));
+            Assert.True(root.Get(2).IsContainer);
+        }
+    }
+}
