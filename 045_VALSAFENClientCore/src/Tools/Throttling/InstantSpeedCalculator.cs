@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
+using DorbeVex.Client.Library.Core.Throttling;
 
 namespace VALSAFEN.Client.Core.Tools.Throttling
 {

@@ -1,5 +1,6 @@
 using System.Threading;
 using VALSAFEN.Client.Core.Settings;
+using DorbeVex.Client.Library.Core.Throttling;
 
 namespace VALSAFEN.Client.Core.Tools.Throttling
 {

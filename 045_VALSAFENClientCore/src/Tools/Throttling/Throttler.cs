@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere.Exstensions;
 using Operation = Operations.Operation;
+using DorbeVex.Client.Library.Core.Throttling;
 
 namespace VALSAFEN.Client.Core.Tools.Throttling
 {

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using DorbeVex.Client.Library.Core.Throttling;
 
 namespace VALSAFEN.Client.Core.Tools.Throttling
 {
