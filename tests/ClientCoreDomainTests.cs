@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using VALSAFEN.Client.Core.Domain.FileTree;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Properties;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -61,6 +62,16 @@ namespace VALSAFEN.Tests
 
             Assert.Equal(new[] { "a", "B", "b", "b", "C" }, Enumerable.Range(0, root.NodesCount).Select(i => root.Get(i).Name));
             Assert.True(root.Get(2).IsContainer);
+        }
+
+        // The core's texts come from its embedded resources, with the placeholders the callers fill.
+        [Fact]
+        public void CoreTextsResolveWithTheirPlaceholders()
+        {
+            var text = string.Format(Resources.OnlineBackupSession_Name__0__for_folder___1__, "Online", @"C:\Docs");
+            Assert.Contains("Online", text);
+            Assert.Contains(@"C:\Docs", text);
+            Assert.Contains("7", string.Format(Resources.MSSqlBackupPerformer_PurgePendingFolder_Couldn_t_complete_cleanup_for__0_1_2_EventMsg, "db", "x", 7));
         }
     }
 }
