@@ -259,6 +259,7 @@ namespace VALSAFEN.Client.Core.Web
         public virtual string UploadServerName { get { return _uploadServerName; } }
 
         public string InfiniscaleServerName { get; }
+        public string PelnotiaServerName => InfiniscaleServerName;
         public string CentralManagementServerName { get; }
         public string EmailRelayServerName { get; }
     }

@@ -1,14 +1,16 @@
 using System;
-using VALSAFEN.Client.Core.Exceptions;
+using System.Runtime.Serialization;
 
-namespace VALSAFEN.Client.Core.Web.Impl
+namespace VALSAFEN.Client.Core.Exceptions
 {
     /// <summary>
     /// Signals an unusable server response; the second form keeps the cause.
     /// </summary>
-    public class BadServerResponseException : VALSAFENException
+    [Serializable]
+    public class ServerBadResponseException : VALSAFENException
     {
-        public BadServerResponseException(string message) : base(message){}
-        public BadServerResponseException(string message, Exception inner) : base(message,inner){}
+        public ServerBadResponseException(string message) : base(message){}
+        public ServerBadResponseException(string message, Exception inner) : base(message,inner){}
+        protected ServerBadResponseException(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 }
