@@ -866,6 +866,19 @@ namespace Jalderia.Base.Errors {
         DataVersionStorageIncompatible = 10154,
         DataVersionCatalogIncompatible = 10155,
         DataVersionSessionIncompatible = 10156,
+        AccessDeniedIncorrectTransactionState = 10157,
+        AccessDeniedNoPermissionToken = 10158,
+        AccessDeniedBlocked = 10159,
+        AccessDeniedCannotProcessMessage = 10160,
+        CommonTokenIsNull = 10161,
+        CommonServerConnectionNotSecure = 10162,
+        CommonServerInvalidTransaction = 10163,
+        CommonServerSecureUserNameEmpty = 10164,
+        HandshakeFailed = 10165,
+        EncryptionMissingServerKey = 10166,
+        AuthenticationFailed = 10167,
+        SecureMessageProcessingFailed = 10168,
+        CommonServerSecurePasswordEmpty = 10169,
     }
 
 }

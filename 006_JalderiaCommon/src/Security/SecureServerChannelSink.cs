@@ -132,10 +132,10 @@ namespace Jalderia.Common.Security
                 "Enter processing authentication handshake response for clientId '{0}'", 
                 encriptionToken.GetLogId());
             Token token;
-            string userName = rsa.DecryptValue(requestHeaders, string.Empty);
-            string password = rsa.DecryptValue(requestHeaders, string.Empty);
-            string domain = rsa.DecryptValue(requestHeaders, string.Empty);
-            string clientMachineName = rsa.DecryptValue(requestHeaders, string.Empty);
+            string userName = rsa.DecryptValue(requestHeaders, CommonHeaders.Username);
+            string password = rsa.DecryptValue(requestHeaders, CommonHeaders.Password);
+            string domain = rsa.DecryptValue(requestHeaders, CommonHeaders.Domain);
+            string clientMachineName = rsa.DecryptValue(requestHeaders, CommonHeaders.UserMachineName);
             string lId = encriptionToken.GetShortLogId();
             if (lId.Contains("Console")) 
             {
