@@ -87,7 +87,7 @@ namespace Jalderia.ObjectModel
 
             // Both pipes are drained concurrently so neither can fill up and stall the process;
             // the lock keeps lines from interleaving mid-write.
-            Task readStdOutTask = Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task readStdOutTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 while (!process.StandardOutput.EndOfStream)
                 {
@@ -98,7 +98,7 @@ namespace Jalderia.ObjectModel
                 }
             });
 
-            Task readStdErrTask = Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task readStdErrTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 while (!process.StandardError.EndOfStream)
                 {

@@ -14,6 +14,8 @@ using Jalderia.Common.Security;
 
 namespace Jalderia.ObjectModel.Messaging
 {
+    using Task = System.Threading.Tasks.Task;
+
     /// <summary>
     /// This class implements a base component that receives messages
     /// </summary>
