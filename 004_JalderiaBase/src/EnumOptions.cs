@@ -14,5 +14,9 @@ namespace Jalderia.Base
     HostView = 0x10000,
     FolderView = 0x20000,
     DatastoreView = 0x40000,
+    EnumOptions_EnumStopAtVirtualApp = 0x1,
+    EnumOptions_EnumFromBottom = 0x2,
+    EnumOptions_EnumFromCertainItem = 0x4,
+    EnumOptions_EnumFromTop = 0x10,
   }
 }

@@ -19,6 +19,7 @@ namespace Jalderia.Base
     StoragePod,
     VirtualApp,
     VirtualMachine,
-    VmwareDistributedVirtualSwitch
+    VmwareDistributedVirtualSwitch,
+    Host = HostSystem,
   }
 }

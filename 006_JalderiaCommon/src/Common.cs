@@ -80,7 +80,8 @@ namespace Jalderia.Common
         None,
         Add,
         Update,
-        Delete
+        Delete,
+        Create = Add
     }
 
     [Serializable]

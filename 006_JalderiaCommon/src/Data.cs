@@ -447,6 +447,56 @@ namespace Jalderia.Common
 		StorageTransfer = 1L << 54,
 
 		/// <summary>
+		/// Names the SDK and object model use. None and NotAssigned are Unknown, "no component".
+		/// Components new here take the free bits 44 and 55 to 59; GLOBAL_DEDUPLICATION takes bit 60 alone.
+		/// A name for a role of an existing component is that component's bit with one or two of
+		/// the bits 60 to 62 added (as QTWizard adds bit 31 to 17), so every value stays unique and
+		/// HasFlag on the component's own bit still holds.
+		/// </summary>
+		None = Unknown,
+		NotAssigned = Unknown,
+		BmrMsiRepository = 1L << 44,
+		BareMetalRecoveryConfig = 1L << 55,
+		RelayUpdate = 1L << 56,
+		HyperV = 1L << 57,
+		Tool = 1L << 58,
+		Native = 1L << 59,
+		GLOBAL_DEDUPLICATION = 1L << 60,
+		HYPERV = 1L << 60 | HyperV,
+		JalderiaDirectoryManager = 1L << 60 | Directory,
+		DirectoryService = 1L << 61 | Directory,
+		Computer = 1L << 62 | Directory,
+		ComputerManager = 1L << 60 | 1L << 61 | Directory,
+		Task = 1L << 60 | TaskManager,
+		Tasks = 1L << 61 | TaskManager,
+		JalderiaTaskManager = 1L << 62 | TaskManager,
+		TaskManagerDB = 1L << 60 | 1L << 61 | TaskManager,
+		TaskMonitoringComponent = 1L << 60 | 1L << 62 | TaskManager,
+		JalderiaEventManager = 1L << 60 | EventManager,
+		EventManagerDB = 1L << 61 | EventManager,
+		EventMonitoringComponent = 1L << 62 | EventManager,
+		JalderiaNotificationManager = 1L << 60 | NotificationManager,
+		Notification = 1L << 61 | NotificationManager,
+		NotificationCollector = 1L << 62 | NotificationManager,
+		JalderiaCredentialsManager = 1L << 60 | CredentialsManager,
+		ESXAgent = 1L << 60 | EsxAgent,
+		Esx = 1L << 61 | EsxAgent,
+		ESX = 1L << 62 | EsxAgent,
+		PhysicalAgent = 1L << 60 | Agent,
+		Workstation = 1L << 61 | Agent,
+		JalderiaComponentFlag_PhysicalRecovery = 1L << 62 | Agent,
+		NFS = 1L << 60 | NfsVirtualizer,
+		Virtualization = 1L << 61 | NfsVirtualizer,
+		Storage = 1L << 60 | StorageAttendant,
+		StorageMgr = 1L << 61 | StorageAttendant,
+		StorageAttach = 1L << 62 | StorageAttendant,
+		NBaseStorageArchiving = 1L << 60 | StorageArchiver,
+		InstallService = 1L << 60 | InstallationServer,
+		GRU = 1L << 60 | GranularRecovery,
+		Emulation = 1L << 60 | AgentEmulator,
+		MessageBusComponent = 1L << 60 | MessageBus,
+
+		/// <summary>
 		/// All components.
 		/// </summary>
 		[LocalizableDescription(Description = "JalderiaComponentFlag.All")]

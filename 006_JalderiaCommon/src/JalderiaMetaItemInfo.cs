@@ -10,6 +10,12 @@ namespace Jalderia.Common
     [Serializable]
     public class JalderiaMetaItemInfo
     {
+        /// <summary>
+        /// Field id of the hasSubitems flag, and of the sub-items array that goes with it.
+        /// </summary>
+        public const long MI_FIELD_HAS_SUBITEMS = 4;
+        public const long MI_FIELD_SUBITEMS = 5;
+
         private long typeId;
         private Dictionary<long, object> fields = new Dictionary<long, object>();
 

@@ -27,5 +27,12 @@ namespace Jalderia.Common {
         VirtualSession = 19,
         ExchangeFolder = 20,
         ExchangeMailItem = 21,
+        // The same types under the names the object model uses.
+        AGENT_APP = Application,
+        EXCHANGE_DATABASE = Exchange2K10Database,
+        EXCHANGE_MAILBOX = ExchangeMailbox,
+        ESX_VM = vSphereVirtualMachine,
+        ESX_FOLDER = vSphereInventoryObject,
+        GRT_BACKUP_SET = 22,
     }
 }

@@ -44,5 +44,6 @@ namespace Jalderia.Base.Storage
         /// Тип резервной копии - инкрементальная
         /// </summary>
         Incremental = 4,
+        Synthetic = 5,
     }
 }

@@ -25,6 +25,7 @@ namespace Jalderia.ObjectModel.Physical
         Aligned = 0x1000,
         GptHidden = 0x1000000,
         GptPlatform = 0x2000000,
-        GptNoLetter = 0x4000000
+        GptNoLetter = 0x4000000,
+        Asr = 0x2000,
     }
 }
