@@ -932,5 +932,6 @@ namespace Jalderia.Common
         // Export Storage
         [JalderiaRuleParameterType(typeof(Base.Storage.BackupType))]
         DemandedBackupType = 1556,
+        CheckStorageIntegrity = 1557,
     }
 }

@@ -26,6 +26,17 @@ namespace Jalderia.Common
         [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        GenericDisk,
         HyperV,
         GenericDisk2,
+        Sequential,
+        StrictSequential,
+        Tape,
+
+        // The same media under the names the SDK uses; each keeps its medium's role attribute,
+        // since a value's name is looked up to read it.
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        disk = Disk,
+        [ComputerRoleAttribue(JalderiaComputerRole.EsxStorageMedium)]    ESX = Esx,
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        networkDrive = Network,
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        NetworkFileShare = Network,
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        Generic = GenericDisk,
     }
 
 

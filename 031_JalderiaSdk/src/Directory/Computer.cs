@@ -16,6 +16,7 @@ using Jalderia.Sdk.Directory.Roles;
 using Jalderia.Sdk.FileSystem;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Tasks;
+using Task = Jalderia.Sdk.Tasks.Task;
 
 namespace Jalderia.Sdk.Directory
 {

@@ -1,7 +1,6 @@
 namespace Jalderia.Sdk.Directory
 {
   using Jalderia.Base;
-  using Jalderia.Base.FilterSearch;
   using Jalderia.Common;
   using Jalderia.Sdk.Events;
 

@@ -1,7 +1,6 @@
 namespace Jalderia.Sdk.Directory
 {
   using System.Collections.Generic;
-  using Jalderia.Base.Types;
   using Jalderia.Common;
 
 

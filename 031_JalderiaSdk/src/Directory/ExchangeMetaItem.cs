@@ -2,7 +2,6 @@ namespace Jalderia.Sdk.Directory
 {
   using System.Collections.Generic;
   using Jalderia.Base;
-  using Jalderia.Base.Types;
   using Jalderia.Common;
 
   /// <summary>

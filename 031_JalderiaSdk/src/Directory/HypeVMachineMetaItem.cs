@@ -2,7 +2,6 @@ namespace Jalderia.Sdk.Directory
 {
   using System;
   using System.Collections.Generic;
-  using Jalderia.Base.Types;
   using Jalderia.Common;
   using Jalderia.ObjectModel.HyperV;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Jalderia.Common;
 using Jalderia.ObjectModel.Esx;
 using Jalderia.Sdk.Directory.Esx;
-using Jalderia.Sdk.Directory.FileSystem;
 using Jalderia.Sdk.FileSystem;
 using Jalderia.Sdk.Searching;
 using Jalderia.Base;

@@ -4,6 +4,7 @@ using System.Linq;
 using Jalderia.Base.Tracing;
 using Jalderia.Sdk.Directory.Policies;
 using Jalderia.ObjectModel;
+using Policy = Jalderia.Sdk.Directory.Policies.Policy;
 
 namespace Jalderia.Sdk.Directory
 {

@@ -1,8 +1,6 @@
 namespace Jalderia.Sdk.Directory
 {
     using Jalderia.Common;
-    using Jalderia.Common.Consts;
-    using Jalderia.ObjectModel.Components;
     /// <summary>
     /// Represents a SharePoint meta item.
     /// </summary>

@@ -3,10 +3,8 @@ namespace Jalderia.Sdk.Events
 {
     using System;
     using Jalderia.Common;
-    using Jalderia.ObjectModel.EventSession;
     using Jalderia.Base.Tracing;
     using System.Diagnostics;
-    using Jalderia.ObjectModel.Tasks;
 
     /// <summary>
     /// Read-only view over one logged event record; Refresh replaces the whole record under

@@ -63,6 +63,35 @@ namespace Jalderia.Sdk.Storages
         }
 
         /// <summary>
+        /// Reloads the catalogs of the storage. Existing Catalog objects are updated in place;
+        /// catalogs gone from storage are dropped.
+        /// </summary>
+        public override void Refresh()
+        {
+            lock (Latch)
+            {
+                var catalogInfos = ((IJalderiaDataCatalogManager)this.Storage.JalderiaStorage).EnumCatalogs();
+                foreach (var catalogInfo in catalogInfos)
+                {
+                    var catalog = List.FirstOrDefault(c => c.Id == catalogInfo.id);
+                    if (catalog != null)
+                    {
+                        catalog.CatalogInfo = catalogInfo;
+                    }
+                    else
+                    {
+                        List.Add(new Catalog(storage) { CatalogInfo = catalogInfo });
+                    }
+                }
+                foreach (var catalog in List.Where(c => catalogInfos.All(i => i.id != c.Id)).ToList())
+                {
+                    List.Remove(catalog);
+                }
+                Infrastructure.TraceSource.TraceMessage(TraceEventType.Information, "catalog collection has been initialized, catalogs count:{0}", List.Count);
+            }
+        }
+
+        /// <summary>
         /// Deletes from storage first, then from the local list; if the delete throws the list is
         /// unchanged.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using Jalderia.Common;
 
 namespace Jalderia.Sdk.Storages
 {

@@ -75,6 +75,35 @@ namespace Jalderia.Sdk.Storages
             List.Clear();
         }
         
+        /// <summary>
+        /// Reloads the sessions of the catalog. Existing Session objects are updated in place;
+        /// sessions gone from storage are dropped.
+        /// </summary>
+        public override void Refresh()
+        {
+            lock (Latch)
+            {
+                var sessionInfos = ((IJalderiaDataSessionManager)Catalog.Storage.JalderiaStorage).EnumSessions(_catalog.Id);
+                foreach (var sessionInfo in sessionInfos)
+                {
+                    var session = List.FirstOrDefault(s => s.Id == sessionInfo.id);
+                    if (session != null)
+                    {
+                        session.SessionInfo = sessionInfo;
+                    }
+                    else
+                    {
+                        List.Add(new Session(_catalog) { SessionInfo = sessionInfo });
+                    }
+                }
+                foreach (var session in List.Where(s => sessionInfos.All(i => i.id != s.Id)).ToList())
+                {
+                    List.Remove(session);
+                }
+                Infrastructure.TraceSource.TraceMessage(TraceEventType.Information, "session collection has been initialized, sessions count:{0}", List.Count);
+            }
+        }
+
         public override Boolean Remove(Session session)
         {
             try

@@ -11,6 +11,7 @@ using Jalderia.Sdk.Directory;
 using Jalderia.Sdk.Directory.Policies;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Tasks;
+using Computer = Jalderia.Sdk.Directory.Computer;
 
 namespace Jalderia.Sdk.Storages
 {

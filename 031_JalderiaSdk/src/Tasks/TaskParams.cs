@@ -7,6 +7,7 @@ using Jalderia.Common;
 using Jalderia.Sdk.Directory;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Base.Tracing;
+using TestParams = Jalderia.Base.Storage.TestParams;
 
 namespace Jalderia.Sdk.Tasks
 {

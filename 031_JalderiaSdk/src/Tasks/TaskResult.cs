@@ -1,4 +1,3 @@
-using Jalderia.Sdk.Utils;
 using System;
 using Jalderia.Sdk.Events;
 using Jalderia.Common;

@@ -6,12 +6,12 @@ using Jalderia.ObjectModel;
 using Jalderia.ObjectModel.Esx.Agent;
 using Jalderia.Sdk.Directory;
 using Jalderia.Sdk.Messaging;
-using Jalderia.Sdk.Policies;
 using Jalderia.Sdk.Security;
 using Jalderia.Sdk.Storages;
 using Jalderia.Sdk.Tasks;
 using System;
 using System.Linq;
+using Task = Jalderia.Sdk.Tasks.Task;
 
 namespace Jalderia.Sdk.VirtualizedSessions
 {

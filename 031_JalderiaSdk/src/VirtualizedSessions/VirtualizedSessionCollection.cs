@@ -1,4 +1,3 @@
-using Jalderia.Base.Security;
 using Jalderia.Base.Tracing;
 using Jalderia.ObjectModel;
 using Jalderia.ObjectModel.Esx.Agent;

@@ -1,7 +1,6 @@
 namespace Jalderia.Sdk.Directory.Esx
 {
   using Jalderia.Base;
-  using Jalderia.Base.Types;
   using Jalderia.ObjectModel.Esx;
 
   /// <summary>

@@ -1,6 +1,5 @@
 namespace Jalderia.Sdk.Directory.Esx
 {
-  using Jalderia.Base.Types;
   using Jalderia.Common;
   using Jalderia.ObjectModel.Esx;
 

@@ -1,7 +1,6 @@
 using System;
 
 using Jalderia.Common;
-using Jalderia.Utilities.Linq.Extensions;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

@@ -2,7 +2,6 @@ using System;
 
 using Jalderia.Common;
 using Jalderia.Sdk.Tasks;
-using Jalderia.Utilities.Linq.Extensions;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalderia.Common;
 using Jalderia.Sdk.Messaging;
+using Jalderia.Sdk.Simulator;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

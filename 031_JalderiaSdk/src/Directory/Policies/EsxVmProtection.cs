@@ -1,6 +1,5 @@
 using System;
 using Jalderia.ObjectModel;
-using Jalderia.Sdk.Configuration;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Jalderia.Sdk.VssNativeInterop;
 using Jalderia.Common;
 
 namespace Jalderia.Sdk.Directory.Policies

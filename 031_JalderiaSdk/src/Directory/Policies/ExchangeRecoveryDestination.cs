@@ -3,7 +3,6 @@ using System.IO;
 using Jalderia.Base;
 using Jalderia.Common;
 using Jalderia.ObjectModel;
-using Jalderia.Sdk.Configuration;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Searching;
 using Jalderia.Sdk.Storages;

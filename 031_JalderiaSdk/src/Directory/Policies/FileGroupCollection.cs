@@ -70,6 +70,29 @@ namespace Jalderia.Sdk.Directory.Policies
         }
 
         /// <summary>
+        /// Deletes every group from the directory; a group that fails to delete is still dropped
+        /// from the cache.
+        /// </summary>
+        public override void Clear()
+        {
+            lock (Latch)
+            {
+                foreach (var fileGroup in List.ToList())
+                {
+                    try
+                    {
+                        Remove(fileGroup);
+                    }
+                    catch
+                    {
+                    }
+                }
+
+                List.Clear();
+            }
+        }
+
+        /// <summary>
         /// Deletes the group from the directory first and then from the cache. If the delete
         /// throws, the group stays cached.
         /// </summary>

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using Jalderia.Common;
 using Jalderia.Sdk.Messaging;
-using Jalderia.Sdk.Scheduling;
 using Jalderia.Sdk.Tasks;
-using Jalderia.Sdk.Types;
 using Jalderia.Sdk.Directory;
 
 namespace Jalderia.Sdk.Directory.Policies

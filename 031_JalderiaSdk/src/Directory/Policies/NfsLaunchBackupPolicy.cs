@@ -1,12 +1,8 @@
 using System;
 
 using Jalderia.Common;
-using Jalderia.Sdk.Arguments;
 using Jalderia.Sdk.Messaging;
 
-using Jalderia.Utilities.Extensions;
-using Jalderia.Utilities.Helpers;
-using Jalderia.Utilities.Linq.Extensions;
 
 using String = System.String;
 

@@ -1,5 +1,4 @@
 using Jalderia.Common;
-using Jalderia.Sdk.Directory.Jobs;
 using Jalderia.Sdk.Messaging;
 
 namespace Jalderia.Sdk.Directory.Policies

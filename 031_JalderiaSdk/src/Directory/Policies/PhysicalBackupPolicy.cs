@@ -5,13 +5,7 @@ using System.Linq;
 using Jalderia.Base;
 using Jalderia.Base.Storage;
 using Jalderia.Common;
-using Jalderia.Common.Hardware;
-using Jalderia.Common.Helpers;
-using Jalderia.ObjectModel.SmartIncrement;
-using Jalderia.Sdk.FileGroups;
 using Jalderia.Sdk.Messaging;
-using Jalderia.Sdk.Nodes.Items;
-using Jalderia.Sdk.ProtectionPoliciesRuleSets;
 using Jalderia.Sdk.Storages;
 
 namespace Jalderia.Sdk.Directory.Policies

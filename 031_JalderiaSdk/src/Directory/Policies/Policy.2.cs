@@ -5,7 +5,6 @@ using Jalderia.Base.VirtualDisk;
 using Jalderia.Common;
 using Jalderia.ObjectModel;
 using Jalderia.ObjectModel.DataStorage;
-using Jalderia.Sdk.Configuration;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalderia.Common;
 using Jalderia.Sdk.Messaging;
-using Jalderia.Sdk.Scheduling;
 using Jalderia.Sdk.Storages;
 using Jalderia.Sdk.Tasks;
-using Jalderia.Sdk.Types;
 using Jalderia.Sdk.Directory;
 
 namespace Jalderia.Sdk.Directory.Policies

@@ -3,10 +3,8 @@ using System.Linq;
 
 using Jalderia.Common;
 using Jalderia.Base.Storage;
-using Jalderia.Sdk.Exceptions;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
-using Jalderia.Sdk.Arguments;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

@@ -1,5 +1,4 @@
 using Jalderia.Common;
-using Jalderia.Sdk.Exceptions;
 using Jalderia.Sdk.Messaging;
 
 namespace Jalderia.Sdk.Directory.Policies

@@ -1,5 +1,4 @@
 using Jalderia.Base;
-using Jalderia.Common.Settings;
 
 namespace Jalderia.Sdk.Directory.Roles
 {
