@@ -10,5 +10,6 @@ namespace Jalderia.Base
     Balanced,
     PassivePreferred,
     ActivePreferred,
-  }
+        AllNodes = 5,
+    }
 }

@@ -61,5 +61,7 @@ namespace Jalderia.Base
     NfsServer               = 0x400000000L,
     ComputerEnvironment     = 0x800000000L,
     BlockMounter            = 0x1000000000L,
-  }
+        Eventix = 0x80,
+        Scheduler = 0x20000,
+    }
 }

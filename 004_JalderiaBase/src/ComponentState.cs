@@ -14,5 +14,6 @@ namespace Jalderia.Base
     Started,
     StopPending,
     Stopped,
+    Running = Started,
   }
 }

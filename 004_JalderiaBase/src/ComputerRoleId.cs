@@ -61,5 +61,18 @@ namespace Jalderia.Base
     /// 0x100000000 is bit 32, beyond the 32-bit range.
     /// </summary>
     ChangedFilesTracking    = 0x100000000L,
-  }
+    None = Nothing,
+    CL_Cr_SibStorage = SibStorage,
+    CL_Cr_WebService = WebService,
+    CL_Cr_AIR560_Appliance = Appliance,
+    Removable = RemovableStorageMedium,
+    Remote = RemoteStorageMedium,
+    Gdi = GdiStorageMedium,
+    Nfs = NfsServer,
+    AuthorityService = AuthorityServer,
+        BackupAgent = 0x40000,
+        JalderiaServer = 0x400000,
+        Esx = 0x800000,
+        Virtualization = 0x4000000,
+    }
 }

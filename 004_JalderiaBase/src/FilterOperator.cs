@@ -13,5 +13,9 @@ namespace Jalderia.Base
     In = GreaterThan * 2,
     Between = In * 2,
     Like = Between * 2,
+    kNone = Undefined,
+    kIn = In,
+    kBetween = Between,
+    kLike = Like,
   }
 }

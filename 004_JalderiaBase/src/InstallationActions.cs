@@ -21,5 +21,6 @@ namespace Jalderia.Base
     External                = 0x100,
     ClearRolePendingOnRestart = 0x200,
     ForceMaintenanceMode    = 0x400,
+    InstallRoles = Install,
   }
 }

@@ -13,5 +13,7 @@ namespace Jalderia.Base
     SysLog,
     WinLog,
     File,
+    Unknown = None,
+    Syslog = SysLog,
   }
 }

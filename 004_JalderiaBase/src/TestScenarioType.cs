@@ -11,5 +11,6 @@ namespace Jalderia.Base
     Default = 0,
     VmBackup = 1,
     VmRestore = 2,
+    VmBackupScenario = VmBackup,
   }
 }

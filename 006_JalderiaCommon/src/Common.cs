@@ -155,7 +155,8 @@ namespace Jalderia.Common
         None,
         DoFinalReplication,
         PostponeDeinstallation,
-        CreateDeinstallationTask
+        CreateDeinstallationTask,
+        Forcibly = 4,
     }
 
     [Serializable]

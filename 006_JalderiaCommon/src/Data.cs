@@ -695,7 +695,14 @@ namespace Jalderia.Common
 		/// Domain distinguished name.
 		/// </summary>
 		DomainDescription = 10,
-	}
+        RolesProperties = 11,
+        DomainMachineDescription = 12,
+        HardwareInfo = 13,
+        PackageVersions = 14,
+        PartitionAlignmentInfo = 15,
+        ProductVersion = 16,
+        SoftwareInfo = 17,
+    }
 
 	/// <summary>
 	/// Only Id has an explicit value, so every other member is numbered by position: Name is 1,
@@ -936,8 +943,11 @@ namespace Jalderia.Common
         /// would sign-extend into all the upper bits once widened to long. This member takes bit
         /// 32, directly after Appliance at bit 31.
         /// </summary>
-        ChangedFilesTracking = 1L << 32
-	}
+        ChangedFilesTracking = 1L << 32,
+		None = Nothing,
+        ServerRemoteManagementConsole = 0x200000000L,
+        ClientConsole = 0x400000000L,
+    }
 
 	/// <summary>
 	/// Possible states of computer in JALDERIA.
@@ -1006,7 +1016,8 @@ namespace Jalderia.Common
 		/// Computer has been forced to be on maintenance.
 		/// </summary>
 		MaintenanceForced = 1 << 10,
-	}
+        Ready = 0x800,
+    }
 
 	/// <summary>
 	/// Disk size in bytes is totalSectors times sectorSize; for example, 2097152 sectors of 512
@@ -2234,7 +2245,10 @@ namespace Jalderia.Common
         /// Only for optimization
         /// </summary>
         IdentityName = 0x15,
-	}
+        AgentId = 22,
+        TaskTiming = 23,
+        ComponentId = 24,
+    }
 
 	/// <summary>
 	/// $Description {{Event handler.}}

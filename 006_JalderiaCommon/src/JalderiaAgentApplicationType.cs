@@ -62,5 +62,10 @@ namespace Jalderia.Common
         /// </summary>
         [ComputerRoleAttribue(JalderiaComputerRole.LinuxAgentApp)]
         Linux = 9,
+        MsExchange = Exchange,
+        MsHyperV = HyperV,
+        MsSharePoint = SharePoint,
+        MsSqlServer = SqlServer,
+        Volume = Volumes,
     }
 }

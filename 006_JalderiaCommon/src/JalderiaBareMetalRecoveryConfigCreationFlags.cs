@@ -30,5 +30,8 @@ namespace Jalderia.Common
         /// Uses bit 4. Bit 3 stays reserved for the obsolete flag.
         /// </summary>
         UseCurrentAdminPassword = (1 << 4),
+        UseCurrentAdminServer = UseCurrentAdminServerSettings,
+        UseDefaultAdminServer = UseDefaultPort,
+        WithoutAdminServer = 0x20,
     }
 }

@@ -15,5 +15,9 @@ namespace Jalderia.Common
 		Retention				= 1 << 1,
 		CheckIntegrity			= 1 << 2,
 		MaxSessionRetention     = 1 << 3,
-	}
+		StorageRetention = Retention,
+		StorageIntegrityCheck = CheckIntegrity,
+		IntegrityCheck = CheckIntegrity,
+        DeleteOldBackup = 0x10,
+    }
 }

@@ -163,5 +163,8 @@ namespace Jalderia.Common {
         LastLogonTime = 0x66A20040,
         MailboxOwnerDN = 0x676B001F,
         Associated = 0x67AA000B,
+        AgentRole = 1739194380,
+        VolumeName = 1739194381,
+        Root = 1739194382,
     }
 }

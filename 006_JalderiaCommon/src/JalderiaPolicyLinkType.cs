@@ -9,5 +9,6 @@ namespace Jalderia.Common {
         All = 0,
         Static = 1,
         Dynamic = 2,
+        Each = 3,
     }
 }

@@ -106,6 +106,8 @@ namespace Jalderia.Common
         /// <summary>
         /// Параметры, переданные в действие тестового сценария
         /// </summary>
-        TestActionParams
+        TestActionParams,
+        ValidationType = 14,
+        ActionTable = 15,
     }
 }

@@ -234,5 +234,22 @@ namespace Jalderia.Common
         [JalderiaComponentMask(JalderiaComponentFlag.EsxAgent)]
         [JalderiaPolicyTaskOptions(JalderiaPolicyTaskOptions.Configure)]
         EsxAgentConfiguration = 0x3D, //61
+        BACKUP = 62,
+        jalderiaPolicyTask = 63,
+        GranularRecoveryAppVirtualization = 64,
+        GranularRecoveryExchangeExport = 65,
+        LogsCollector = 66,
+        MAINTENANCE = 67,
+        ExportSessionDisks = 68,
+        ExportSessionVirtualMachine = 69,
+        jalderiaPolicyRestore = 70,
+        StorageArchiving = 71,
+        ReverseIncremental = 72,
+        Incremental = 73,
+        Core = 74,
+        StorageMaintenance = 75,
+        ArchiveMaintenance = 76,
+        DatabaseMaintenance = 77,
+        ConfigurationSynchronization = 78,
     }
 }

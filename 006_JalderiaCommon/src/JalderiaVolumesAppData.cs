@@ -42,6 +42,8 @@ namespace Jalderia.Common
         Letter,
         Label,
         UuidString,
+        label = Label,
+        uuid = Uuid,
     }
 
     #region JalderiaVolumesAppItemMetadata implementation

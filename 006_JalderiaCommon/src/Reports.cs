@@ -116,7 +116,14 @@ namespace Jalderia.Common
             Day,
             Week,
             Month,
-            Once
+            Once,
+            Minutely = Minute,
+            Hourly = Hour,
+            Daily = Day,
+            Weekly = Week,
+            Monthly = Month,
+            MINUTLY = Minute,
+        MonthlyByPeriodSpecifiedDate = 7,
     };
 
     /// <summary>

@@ -74,6 +74,14 @@ namespace Jalderia.Common
         CheckIntegrityInterval,
         RunCheckSessionOnComplete,
         CheckWithParentStreamsCRC,
+        EncryptionKey = 28,
+        SIBuuid = 29,
+        VirtualDiskParams = 30,
+        VirtualDiskCreationParams = 31,
+        ESXConnectionParams = 32,
+        ESXEndpointId = 33,
+        networkConnectionParams = 34,
+        JalderiaNetworkConnectionParam = 35,
     }
 
 
@@ -86,7 +94,8 @@ namespace Jalderia.Common
     {
         Unspecified = 0,
         Backup = 0x01, // allow only session streams/StreamName.SESSION
-        Archive = 0x02 // catalog/corporate
+        Archive = 0x02, // catalog/corporate,
+        Primary = Backup,
     }
 
     /// <summary>

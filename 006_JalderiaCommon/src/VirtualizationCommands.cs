@@ -12,5 +12,9 @@ namespace Jalderia.Common
         Virtualize = 1,
         StopVirtualize = 2,
         Detach = 3,
+        StopTestFailover = 4,
+        TestFailover = 5,
+        LaunchBackup = 6,
+        StopLaunchBackup = 7,
     };
 }

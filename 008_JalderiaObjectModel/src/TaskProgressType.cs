@@ -11,5 +11,6 @@ namespace Jalderia.ObjectModel
         /// </summary>
         Overall, // can be initialized before components are run
         Basic,
+        Total = Overall,
     }
 }

@@ -27,5 +27,8 @@ namespace Jalderia.ObjectModel
         Expired      = 0x0200,
         Timeout      = 0x0400,
         ShutDown     = 0x0800,
+        InProcess = Running,
+        Completed = Finished,
+        TaskCompleted = Finished,
     }
 }

@@ -50,6 +50,8 @@ namespace Jalderia.Sdk
     protected object Locker { get { return SyncRoot; } }
     protected object SyncObj { get { return SyncRoot; } }
     protected object RPolicyLatch { get { return SyncRoot; } }
+    protected object syncRoot { get { return SyncRoot; } }
+    protected object latch { get { return SyncRoot; } }
     #endregion
   }
 }

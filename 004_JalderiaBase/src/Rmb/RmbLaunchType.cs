@@ -22,7 +22,10 @@ namespace Jalderia.Base.Rmb {
         /// <summary>
         /// Использовать ISO образ
         /// </summary>
-        Standalone = 3
+        Standalone = 3,
+        CurrentAdmin = UseCurrentAdminServer,
+        DefaultAdminPort = UseDefaultPort,
+        SpecifiedAdmin = 4,
     }
 
 }

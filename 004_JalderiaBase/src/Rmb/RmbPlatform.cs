@@ -16,6 +16,7 @@ namespace Jalderia.Base.Rmb
 
         Linux,
 
-        LinuxX64
+        LinuxX64,
+        Amd64 = X64,
     }
 }

@@ -142,6 +142,8 @@ namespace Jalderia.Base.Storage
       DeleteSessionsPending = 4,
       RepairPending = 8,
       RebuildPending = 16,
+      WriteLocked = WriteLock,
+      Locked = 0x20,
    }
 
    [Serializable]
@@ -154,7 +156,7 @@ namespace Jalderia.Base.Storage
       MacAddresses = 1,
       SymmetricKey = 2,
         LocalElement = 3,
-    }
+   }
 
    /// <summary>
    /// Provides data verification mode.
@@ -179,7 +181,9 @@ namespace Jalderia.Base.Storage
       /// <summary>
       /// Verify the transformed data with stored fingerprints
       /// </summary>
-      High
+      High,
+      ChainAndContent = 4,
+      JalderiaChecknrepair = 5,
    }
 
    public enum IntegrityCheckState

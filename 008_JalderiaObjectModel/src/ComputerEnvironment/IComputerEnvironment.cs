@@ -68,6 +68,7 @@ namespace Jalderia.ObjectModel.ComputerEnvironment
 		Root,
 		Container,
 		Server,
-		Share
+		Share,
+		NetworkShare = Share,
 	}
 }

@@ -12,6 +12,10 @@ namespace Jalderia.ObjectModel.Messaging
         None = 0,
         Create = 1,
         Update = 2,
-        Delete = 4
+        Delete = 4,
+        Add = Create,
+        Local = 8,
+        Remote = 16,
+        Error = 32,
     }
 }

@@ -12,6 +12,7 @@ using Jalderia.Sdk.Directory.Policies;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Tasks;
 using Computer = Jalderia.Sdk.Directory.Computer;
+using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
 
 namespace Jalderia.Sdk.Storages
 {

@@ -30,7 +30,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     // Throws if Parameters is null, which is the case after null has been
                     // assigned. The projection runs lazily, outside the lock.
@@ -40,7 +40,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     if (value == null)
                     {

@@ -53,7 +53,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     // The parameters object is fetched, changed, then stored again.
                     // SetSingleRuleValue is what marks the change, so the write back is needed.
@@ -92,7 +92,7 @@ namespace Jalderia.Sdk.Directory.Policies
                     throw new ArgumentException("all computers - installation targets must be registered in the infrastructure");
                 }
 
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     InstallationParameters parameters = JalderiaInstallationRule ?? new InstallationParameters();
                     if(value != null)
@@ -127,7 +127,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     InstallationParameters parameters = JalderiaInstallationRule ?? new InstallationParameters();
                     if (value != null)
@@ -156,7 +156,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     InstallationParameters rule = null;
                     PolicyRule ruleSource = Rules.FirstOrDefault(rule1 => rule1.RuleType == JalderiaPolicyRuleType.Installation);
@@ -171,7 +171,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     SetSingleRuleValue(JalderiaPolicyRuleType.Installation, value);
                     IsDirty = true;

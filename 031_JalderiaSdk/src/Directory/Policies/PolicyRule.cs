@@ -61,7 +61,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.id;
                 }
@@ -73,7 +73,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.name;
                 }
@@ -88,7 +88,7 @@ namespace Jalderia.Sdk.Directory.Policies
                     throw new ArgumentNullException("policy rule name cannot be null or empty string");
                 }
 
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     ruleInfo.name = value;
                     IsDirty = true;
@@ -104,7 +104,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.creationTime;
                 }
@@ -116,7 +116,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.modificationTime;
                 }
@@ -128,7 +128,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.type;
                 }
@@ -140,7 +140,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.shared;
                 }
@@ -150,7 +150,7 @@ namespace Jalderia.Sdk.Directory.Policies
             // throws. Add relies on this flag to allow a rule with no policy.
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     if (Id != Guid.Empty)
                     {
@@ -170,7 +170,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo.parameters;
                 }
@@ -178,7 +178,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     ruleInfo.parameters = value;
                     IsDirty = true;
@@ -192,7 +192,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     return ruleInfo;
                 }
@@ -202,7 +202,7 @@ namespace Jalderia.Sdk.Directory.Policies
             // change, so a FileGroup can never take on data of another type.
             set
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     if (ruleInfo.type != value.type)
                     {
@@ -226,7 +226,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             try
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     if (Id == Guid.Empty)
                     {
@@ -271,7 +271,7 @@ namespace Jalderia.Sdk.Directory.Policies
             bool updated = false;
             try
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     if (Id == Guid.Empty)
                     {
@@ -319,7 +319,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             try
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     RuleInfo = info;
                 }
@@ -341,7 +341,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             try
             {
-                lock (InfrastructureObservableObject.SyncRoot)
+                lock (SyncRoot)
                 {
                     JalderiaPolicyRuleInfo info = RuleInfo;
                     if (string.IsNullOrWhiteSpace(info.name))
