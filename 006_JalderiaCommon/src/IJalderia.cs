@@ -31,6 +31,8 @@ namespace Jalderia.Common
 
         [AllowedRole(Permission.ReadOnly)]
         bool GetLastTerminationResult(out bool startAfterUnexpectedTermination);
+
+        ComponentState ComponentState { [AllowedRole(Permission.Anonymous)] get; }
     }
 
     [RemotingShareInterface]

@@ -7,7 +7,7 @@ namespace Jalderia.Common
     /// Обращаться к методам хранилища можно только при наличии активного аутентификатора.
     /// В противном случае все методы хранилища будут бросать исключения.
     /// </summary>
-    public interface IJalderiaStorage
+    public interface IJalderiaStorage : IJalderiaDataSessionManager
     {
         /// <summary>
         /// Read-only description of this storage.

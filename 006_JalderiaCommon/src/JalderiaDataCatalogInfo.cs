@@ -74,7 +74,7 @@ namespace Jalderia.Common
         /// Состояние хранилища
         /// </summary>
         [IgnoreFieldOnCompare()]
-        public StorageState state;
+        public Jalderia.Base.Storage.DataCatalogState state;
 
         /// <summary>
         /// Компоненты
@@ -185,7 +185,7 @@ namespace Jalderia.Common
             name = SerializationHelpers.GetValueOrDefault<string>(info, "name", enumKeys);
             creationTime = SerializationHelpers.GetValueOrDefault<DateTime>(info, "creationTime", enumKeys);
             modificationTime = SerializationHelpers.GetValueOrDefault<DateTime>(info, "modificationTime", enumKeys);
-            state = SerializationHelpers.GetValueOrDefault<StorageState>(info, "state", enumKeys);
+            state = SerializationHelpers.GetValueOrDefault<Jalderia.Base.Storage.DataCatalogState>(info, "state", enumKeys);
             Component = SerializationHelpers.GetValueOrDefault<JalderiaComponentFlag>(info, "Component", enumKeys);
             // This key is absent when the value was null on write, so it reads back as null.
             LastSessionTime = SerializationHelpers.GetValueOrDefault<DateTime?>(info, "LastSessionTime", enumKeys);
@@ -216,7 +216,7 @@ namespace Jalderia.Common
             info.AddValue("name", name, typeof(string));
             info.AddValue("creationTime", creationTime, typeof(DateTime));
             info.AddValue("modificationTime", modificationTime, typeof(DateTime));
-            info.AddValue("state", state, typeof(StorageState));
+            info.AddValue("state", state, typeof(Jalderia.Base.Storage.DataCatalogState));
             info.AddValue("Component", Component, typeof(JalderiaComponentFlag));
             // A null LastSessionTime is not written at all. The reader then sees a missing key and
             // restores null.

@@ -52,6 +52,9 @@ namespace Jalderia.Sdk
     protected object RPolicyLatch { get { return SyncRoot; } }
     protected object syncRoot { get { return SyncRoot; } }
     protected object latch { get { return SyncRoot; } }
+
+    // The SDK trace source, as Infrastructure.TraceSource.
+    protected static System.Diagnostics.TraceSource TraceSource { get { return Jalderia.Sdk.Infrastructure.TraceSource; } }
     #endregion
   }
 }

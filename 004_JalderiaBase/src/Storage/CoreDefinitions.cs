@@ -143,7 +143,7 @@ namespace Jalderia.Base.Storage
       RepairPending = 8,
       RebuildPending = 16,
       WriteLocked = WriteLock,
-      Locked = 0x20,
+      Locked = ReadLock | WriteLock,
    }
 
    [Serializable]

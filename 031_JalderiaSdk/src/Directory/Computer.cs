@@ -17,6 +17,7 @@ using Jalderia.Sdk.FileSystem;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Tasks;
 using Task = Jalderia.Sdk.Tasks.Task;
+using ComputerRole = Jalderia.Sdk.Directory.Roles.ComputerRole;
 
 namespace Jalderia.Sdk.Directory
 {
@@ -1348,7 +1349,7 @@ namespace Jalderia.Sdk.Directory
 				// The role mask is rebuilt from scratch as the union of each role id and its
 				// dependant roles. Properties are copied only from dirty roles, and null values
 				// are skipped.
-				computerInfo.role |= role.Id | role.DependantRoles;
+				computerInfo.role |= (JalderiaComputerRole)(role.Id | role.DependantRoles);
 				if (role.IsDirty)
 				{
 					foreach (DictionaryEntry item in role.Properties)
@@ -1390,7 +1391,7 @@ namespace Jalderia.Sdk.Directory
 			if (infos == null) return null;
 			return infos.Select(agentApplication => new AgentApplication{
 				Name = agentApplication.Name, 
-				ApplicationType = agentApplication.ApplicationType, 
+				ApplicationType = (AgentApplicationType)agentApplication.ApplicationType, 
 				Version = agentApplication.Version}).ToList();
 		}
 		#endregion

@@ -73,6 +73,13 @@ namespace Jalderia.Sdk.Storages
         /// </param>
         /// <param name="creationParams">The creation parameters for the virtual disk associated with the storage</param>
         /// <remarks>VhdVirtualDiskParams supported only with VhdxVirtualDiskParams</remarks>
+        /// <summary>
+        /// Wraps a storage that the infrastructure already holds.
+        /// </summary>
+        internal DiskStorage(Computer backupServer, JalderiaStorageInfo storageInfo)
+            : this(backupServer, storageInfo.address, JalderiaStorageMediumType.disk, false, null, storageInfo)
+        { }
+
         internal DiskStorage(
             Computer backupServer,
             string address,

@@ -78,6 +78,13 @@ namespace Jalderia.Sdk.Storages
         /// within the application infrastructure
         /// </param>
         /// <param name="creationParams">The creation parameters for the virtual disk associated with the storage</param>
+        /// <summary>
+        /// Wraps a storage that the infrastructure already holds.
+        /// </summary>
+        internal GenericStorage(Computer backupServer, JalderiaStorageInfo storageInfo, bool isTemporary)
+            : this(backupServer, storageInfo.address, isTemporary, null, storageInfo)
+        { }
+
         private GenericStorage(
             Computer backupServer,
             string address,

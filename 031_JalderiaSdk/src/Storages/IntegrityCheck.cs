@@ -1,6 +1,7 @@
 using System;
 
-using Jalderia.Base.Storage;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
+using IntegrityCheckState = Jalderia.Common.JalderiaCheckIntegrityState;
 
 namespace Jalderia.Sdk.Storages
 {

@@ -1,4 +1,5 @@
 using Jalderia.Base.Storage;
+using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
 
 namespace Jalderia.Sdk.Storages
 {

@@ -68,6 +68,13 @@ namespace Jalderia.Sdk.Storages
         /// within the application infrastructure
         /// </param>
         /// <param name="creationParams">The creation parameters for the virtual disk associated with the storage</param>
+        /// <summary>
+        /// Wraps a storage that the infrastructure already holds.
+        /// </summary>
+        internal NetworkStorage(Computer backupServer, JalderiaStorageInfo storageInfo)
+            : this(backupServer, storageInfo.address, JalderiaStorageMediumType.networkDrive, false, null, storageInfo)
+        { }
+
         internal NetworkStorage(
             Computer backupServer,
             string address,

@@ -13,6 +13,7 @@ using Jalderia.Sdk.Directory.Policies;
 using Jalderia.Sdk.FileSystem;
 using Jalderia.Sdk.Tasks;
 using Task = Jalderia.Sdk.Tasks.Task;
+using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
 
 namespace Jalderia.Sdk.Storages
 {

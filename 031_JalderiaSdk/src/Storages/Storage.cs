@@ -13,6 +13,7 @@ using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Tasks;
 using Computer = Jalderia.Sdk.Directory.Computer;
 using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
+using Jalderia.Base.Tracing;
 
 namespace Jalderia.Sdk.Storages
 {
@@ -886,7 +887,7 @@ namespace Jalderia.Sdk.Storages
             return new[] { serverPath, storagePath };
         }
 
-        protected static IEnumerable<JalderiaStorageInfo> LocateStorage(Computer backupServer, string path, bool recursive, JalderiaStorageMediumType mediumType, Hashtable properties)
+        protected static IEnumerable<JalderiaStorageInfo> LocateStorage(Computer backupServer, string path, bool recursive, JalderiaStorageMediumType mediumType, Hashtable properties = null)
         {
             if (null == backupServer)
             {

@@ -220,7 +220,7 @@ namespace Jalderia.Sdk.Tasks
             {
                 lock (latch)
                 {
-                    return objectModelTask.Id.Component;
+                    return (ComponentId)objectModelTask.Id.Component;
                 } 
             }
         }
@@ -722,7 +722,7 @@ namespace Jalderia.Sdk.Tasks
         /// <param name="taskParams">The task params.</param>
         /// <returns>Task wrapper object.</returns>
         /// <exception cref="ArgumentNullException">policy</exception>
-        public static Task Create(Policy policy, TaskParams taskParams)
+        public static Task Create(Policy policy, TaskParams taskParams = null)
         {
             // Only the policy is required. A null taskParams is submitted as null parameters.
             if (policy == null)
