@@ -127,7 +127,9 @@ namespace Jalderia.Common
         VolumeFileSystem = 256,
         StreamCRC = 512,
         ParentStreamsCRC = 1024,
-        DeduplicatonBlockCRC = 2048
+        DeduplicatonBlockCRC = 2048,
+        ChainAndContent = 0x10,
+        JalderiaChecknrepair = 0x1000,
     } ;
 
     public interface IDbRowUpdate

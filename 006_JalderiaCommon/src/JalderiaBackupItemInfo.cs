@@ -12,7 +12,7 @@ namespace Jalderia.Common
     {
         public string name;
         public string text;
-        public object tag;
+        public System.Collections.Generic.IDictionary<string, object> tag;
         public int itemCount;
     }
 }

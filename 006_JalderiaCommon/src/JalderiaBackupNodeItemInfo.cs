@@ -15,7 +15,7 @@ namespace Jalderia.Common
 		/// </summary>
 		public string name;
 		public string text;
-		public object tag;
+		public IDictionary<string, object> tag;
 		public int itemCount;
 		public IEnumerable<JalderiaBackupNodeItemInfo> childItems;
 	}

@@ -29,5 +29,9 @@ namespace Jalderia.Common
 		/// </summary>
 		Resident	= 0x40000000,
 		FSSpec		= 0x80000000,
+		Directory = Subdir,
+		Volume = VolID,
+		ReparsePoint = Link,
+		Drive = 0x1000,
     }
 }

@@ -1050,5 +1050,7 @@ namespace Jalderia.Common
         PurgeArchivedFilesOnly = 1672,
         StorageMaintenanceMode = 1673,
         FsClusterProtection = 1674,
+        MediaAccessGroup = 1675,
+        DeviceAccessGroup = 1676,
     }
 }

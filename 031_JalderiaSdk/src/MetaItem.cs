@@ -54,7 +54,7 @@ namespace Jalderia.Sdk
     /// Returns default(T) when the field is missing or its value is not of type T; it never throws
     /// because of a type mismatch.
     /// </summary>
-    protected T GetFieldValue<T>(long fieldId)
+    protected internal T GetFieldValue<T>(long fieldId)
     {
       T result = default(T);
       object fieldValue;

@@ -181,9 +181,7 @@ namespace Jalderia.Base.Storage
       /// <summary>
       /// Verify the transformed data with stored fingerprints
       /// </summary>
-      High,
-      ChainAndContent = 4,
-      JalderiaChecknrepair = 5,
+      High
    }
 
    public enum IntegrityCheckState

@@ -1,16 +1,15 @@
 namespace Jalderia.ObjectModel.Exchange
 {
     /// <summary>
-    /// Field ids of Exchange meta items (JalderiaMetaItemInfo fields). Ids 1 to 5 are the common
-    /// fields and the SDK reads mailboxes at 31 and database states at 33 to 35, so these take
-    /// other ids.
+    /// Field ids of Exchange meta items (JalderiaMetaItemInfo fields), as
+    /// Jalderia.Common.JalderiaMetaItemSearchFieldId gives them.
     /// </summary>
     public static class ExchangeMetaItem
     {
-        public const long MI_FIELD_AGENTAPP_VERSION = 11;
-        public const long MI_FIELD_AGENTAPP_INSTALLATION_PATH = 12;
-        public const long MI_FIELD_DATABASE_PATH = 21;
-        public const long MI_FIELD_DATABASE_LOG_PATH = 22;
-        public const long MI_FIELD_DATABASE_IS_MAILBOXDATABASE = 23;
+        public const long MI_FIELD_DATABASE_PATH = 1408;
+        public const long MI_FIELD_DATABASE_LOG_PATH = 1409;
+        public const long MI_FIELD_DATABASE_IS_MAILBOXDATABASE = 1410;
+        public const long MI_FIELD_AGENTAPP_VERSION = 1411;
+        public const long MI_FIELD_AGENTAPP_INSTALLATION_PATH = 1415;
     }
 }

@@ -1,3 +1,4 @@
+using JalderiaComponentId = Jalderia.Common.JalderiaComponentFlag;
 namespace Jalderia.Sdk.Directory
 {
     using System;
@@ -271,7 +272,7 @@ namespace Jalderia.Sdk.Directory
                     // The Esx bit in componentMask decides Esx versus physical. The mask is a
                     // long, so any set bit gives a result greater than 0 here, except when the bit
                     // is the sign bit, where the test is false.
-                    if ((policyInfo.componentMask & (long)JalderiaComponentId.Esx) > 0)
+                    if (((long)policyInfo.componentMask & (long)JalderiaComponentId.Esx) > 0)
                     {
                         if (createByInfo)
                         {
@@ -293,7 +294,7 @@ namespace Jalderia.Sdk.Directory
                     }
                     break;
                 case JalderiaPolicyType.Incremental:
-                    if ((policyInfo.componentMask & (long)JalderiaComponentId.Esx) > 0)
+                    if (((long)policyInfo.componentMask & (long)JalderiaComponentId.Esx) > 0)
                     {
                         if (createByInfo)
                         {

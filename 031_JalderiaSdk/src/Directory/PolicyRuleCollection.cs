@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Linq;
+using PolicyRuleType = Jalderia.Common.JalderiaPolicyRuleType;
 
 namespace Jalderia.Sdk.Directory
 {
@@ -122,6 +123,14 @@ namespace Jalderia.Sdk.Directory
 		/// Used for changes the server already knows about, so the dirty flag is not set. The
 		/// change is traced instead.
 		/// </summary>
+		/// <summary>
+		/// Parameters of the rules of one type, in collection order.
+		/// </summary>
+		internal IEnumerable<object> GetUnsortedGroup(PolicyRuleType ruleType)
+		{
+			return this.Where(rule => rule.RuleType == ruleType).Select(rule => rule.Parameters);
+		}
+
 		internal void AddInternal(PolicyRule rule)
 		{
 			lock (Latch)

@@ -67,32 +67,32 @@ namespace Jalderia.Sdk.FileSystem
       this.Attributes = FileAttributes.Directory;
 
       // Only these six remote flags are carried over; any other remote bit is dropped.
-      if ((directoryInfo.Attrib & Jalderia.Common.FileAttributes.Hidden) != 0)
+      if ((directoryInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Hidden) != 0)
       {
         this.Attributes |= FileAttributes.Hidden;
       }
 
-      if ((directoryInfo.Attrib & Jalderia.Common.FileAttributes.System) != 0)
+      if ((directoryInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.System) != 0)
       {
         this.Attributes |= FileAttributes.System;
       }
 
-      if ((directoryInfo.Attrib & Jalderia.Common.FileAttributes.Compressed) != 0)
+      if ((directoryInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Compressed) != 0)
       {
         this.Attributes |= FileAttributes.Compressed;
       }
 
-      if ((directoryInfo.Attrib & Jalderia.Common.FileAttributes.Encrypted) != 0)
+      if ((directoryInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Encrypted) != 0)
       {
         this.Attributes |= FileAttributes.Encrypted;
       }
 
-      if ((directoryInfo.Attrib & Jalderia.Common.FileAttributes.ReparsePoint) != 0)
+      if ((directoryInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.ReparsePoint) != 0)
       {
         this.Attributes |= FileAttributes.ReparsePoint;
       }
 
-      if ((directoryInfo.Attrib & Jalderia.Common.FileAttributes.ReadOnly) != 0)
+      if ((directoryInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.ReadOnly) != 0)
       {
         this.Attributes |= FileAttributes.ReadOnly;
       }
@@ -329,7 +329,7 @@ namespace Jalderia.Sdk.FileSystem
     {
       // Every item that has the Directory flag is made a child of this folder, even in a recursive
       // search, so Path and Parent for deeper items say this folder.
-      var resultItems = items.Where(item => ((item.Attrib & Jalderia.Common.FileAttributes.Directory) != 0)).Select(item =>
+      var resultItems = items.Where(item => ((item.Attrib & Jalderia.Common.JalderiaFileAttributes.Directory) != 0)).Select(item =>
         new SessionDirectoryInfo(item, this.LocationBrowser, this));
       return resultItems;
     }
@@ -343,7 +343,7 @@ namespace Jalderia.Sdk.FileSystem
     {
       // An item counts as a file only if none of the Drive, Directory or Volume flags is set.
       var resultItems = items
-        .Where(item => ((item.Attrib & (Jalderia.Common.FileAttributes.Drive | Jalderia.Common.FileAttributes.Directory | Jalderia.Common.FileAttributes.Volume)) == 0))
+        .Where(item => ((item.Attrib & (Jalderia.Common.JalderiaFileAttributes.Drive | Jalderia.Common.JalderiaFileAttributes.Directory | Jalderia.Common.JalderiaFileAttributes.Volume)) == 0))
         .Select(item => new SessionFileInfo(item, this.LocationBrowser, this));
       return resultItems;
     }

@@ -161,7 +161,7 @@ namespace Jalderia.Sdk.FileSystem
     {
       // Keeps only items flagged as directories; each is built by the root-folder constructor, so
       // its drive is this instance.
-      var resultItems = items.Where(item => (0 != (item.Attrib & Jalderia.Common.FileAttributes.Directory))).Select(item =>
+      var resultItems = items.Where(item => (0 != (item.Attrib & Jalderia.Common.JalderiaFileAttributes.Directory))).Select(item =>
         new SessionDirectoryInfo(item, this.LocationBrowser, this));
       return resultItems;
     }

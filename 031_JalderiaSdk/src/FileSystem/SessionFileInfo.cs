@@ -28,37 +28,37 @@ namespace Jalderia.Sdk.FileSystem
       // is only valid on its own.
       this.Attributes = FileAttributes.Normal;
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.Archive) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Archive) != 0)
       {
         this.Attributes |= FileAttributes.Archive;
       }
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.Hidden) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Hidden) != 0)
       {
         this.Attributes |= FileAttributes.Hidden;
       }
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.System) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.System) != 0)
       {
         this.Attributes |= FileAttributes.System;
       }
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.Compressed) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Compressed) != 0)
       {
         this.Attributes |= FileAttributes.Compressed;
       }
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.Encrypted) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.Encrypted) != 0)
       {
         this.Attributes |= FileAttributes.Encrypted;
       }
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.ReparsePoint) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.ReparsePoint) != 0)
       {
         this.Attributes |= FileAttributes.ReparsePoint;
       }
 
-      if ((fileInfo.Attrib & Jalderia.Common.FileAttributes.ReadOnly) != 0)
+      if ((fileInfo.Attrib & Jalderia.Common.JalderiaFileAttributes.ReadOnly) != 0)
       {
         this.Attributes |= FileAttributes.ReadOnly;
       }

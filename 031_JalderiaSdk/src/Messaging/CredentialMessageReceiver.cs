@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using CredentialType = Jalderia.Common.Security.JalderiaCredentialType;
 
 namespace Jalderia.Sdk.Messaging
 {

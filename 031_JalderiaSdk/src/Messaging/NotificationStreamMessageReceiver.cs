@@ -7,6 +7,7 @@ namespace Jalderia.Sdk.Messaging
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using NotificationStream = Jalderia.ObjectModel.Notifications.NotificationStream;
 
     internal class NotificationStreamMessageReceiver : MessageReceiverHelper
     {

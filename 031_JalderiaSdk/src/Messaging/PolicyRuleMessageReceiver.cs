@@ -8,6 +8,7 @@ namespace Jalderia.Sdk.Messaging
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;
+    using Policy = Jalderia.Sdk.Directory.Policies.Policy;
 
     internal class PolicyRuleMessageReceiver : MessageReceiverHelper
     {

@@ -416,7 +416,7 @@ namespace Jalderia.Sdk.Notifications
                     // IsDirty and raising change notifications while the lock is held.
                     streamId = objModelStream.StreamId;
                     name = objModelStream.Name;
-                    component = objModelStream.Component;
+                    component = (ComponentId)objModelStream.Component;
                     creationTime = objModelStream.CreationTime;
                     description = objModelStream.Description;
                     modificationTime = objModelStream.ModificationTime;
@@ -487,7 +487,7 @@ namespace Jalderia.Sdk.Notifications
                     else
                     {
                         objModelStream =
-                            new ObjectModel.Notifications.UnknownNotificationStream(this.Component, null, ((UnknownNotificationStream)this).Error);
+                            new ObjectModel.Notifications.UnknownNotificationStream((Jalderia.Common.JalderiaComponentFlag)this.Component, null, ((UnknownNotificationStream)this).Error);
                     }
 
                     objModelStream.Name = this.Name;

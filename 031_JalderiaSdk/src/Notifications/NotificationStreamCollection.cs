@@ -223,7 +223,7 @@ namespace Jalderia.Sdk.Notifications
             }
             else
             {
-                result = new UnknownNotificationStream(Infrastructure, jalderiaStream.Component) {Error = ((ObjectModel.Notifications.UnknownNotificationStream) jalderiaStream).Error};
+                result = new UnknownNotificationStream(Infrastructure, (ComponentId)jalderiaStream.Component) {Error = ((ObjectModel.Notifications.UnknownNotificationStream) jalderiaStream).Error};
             }
 
             result.CreationTime = jalderiaStream.CreationTime;

@@ -12,6 +12,8 @@ using Jalderia.Common;
 
 namespace Jalderia.Sdk.Rmb
 {
+    using Directory = System.IO.Directory;
+
     /// <summary>
     /// Collects installer packages and generated configs, lays them out under the build and console
     /// directories, and writes the wizard settings. Expected order: copy packages and generate

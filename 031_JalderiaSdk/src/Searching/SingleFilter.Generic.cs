@@ -71,7 +71,7 @@ namespace Jalderia.Sdk.Searching
 
             // The field id is stored as its 64-bit numeric value; the typed getter converts it
             // back to the enum.
-            jalderiaSearchFilter = new SearchFilter(Convert.ToInt64(fieldId), filterOperator, value);
+            jalderiaSearchFilter = new SearchFilter(Convert.ToInt64(fieldId), (SearchFilterOperator)filterOperator, value);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Jalderia.Sdk.Searching
         /// stored filter throws here.
         /// </summary>
         internal SingleFilter(SearchFilter jalderiaSearchFilter)
-            : this(jalderiaSearchFilter.filterOperator, (TFieldId)Enum.ToObject(typeof(TFieldId), jalderiaSearchFilter.fieldId), jalderiaSearchFilter.value)
+            : this((FilterOperator)jalderiaSearchFilter.filterOperator, (TFieldId)Enum.ToObject(typeof(TFieldId), jalderiaSearchFilter.fieldId), jalderiaSearchFilter.value)
         {
         }
 
@@ -97,7 +97,7 @@ namespace Jalderia.Sdk.Searching
         {
             get
             {
-                return JalderiaSearchFilter.filterOperator;
+                return (FilterOperator)JalderiaSearchFilter.filterOperator;
             }
         }
 

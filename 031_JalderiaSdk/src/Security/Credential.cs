@@ -5,6 +5,7 @@ using Jalderia.Base.Tracing;
 using Jalderia.Common.Security;
 using Jalderia.Sdk.Directory;
 using Jalderia.Sdk.Messaging;
+using CredentialType = Jalderia.Common.Security.JalderiaCredentialType;
 
 namespace Jalderia.Sdk.Security
 {

@@ -7,6 +7,7 @@ using Jalderia.Base.Tracing;
 using Jalderia.Sdk.Directory;
 using Jalderia.Base;
 using Jalderia.Common.Security;
+using CredentialType = Jalderia.Common.Security.JalderiaCredentialType;
 
 namespace Jalderia.Sdk.Security
 {

@@ -1,6 +1,7 @@
 using System;
 using Jalderia.Base;
 using Jalderia.Sdk.Messaging;
+using CredentialType = Jalderia.Common.Security.JalderiaCredentialType;
 
 namespace Jalderia.Sdk.Security
 {

@@ -14,6 +14,7 @@ using Jalderia.Sdk.Tasks;
 using Computer = Jalderia.Sdk.Directory.Computer;
 using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
 using Jalderia.Base.Tracing;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Storages
 {

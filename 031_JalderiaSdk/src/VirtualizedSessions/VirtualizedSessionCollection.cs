@@ -1,4 +1,5 @@
 using Jalderia.Base.Tracing;
+using Jalderia.Common;
 using Jalderia.ObjectModel;
 using Jalderia.ObjectModel.Esx.Agent;
 using Jalderia.Sdk.Directory;

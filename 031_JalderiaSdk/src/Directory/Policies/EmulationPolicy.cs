@@ -144,7 +144,7 @@ namespace Jalderia.Sdk.Directory.Policies
                         // Select is lazy: each enumeration of the cached sequence converts the raw
                         // params again and yields new objects, so IsDirty set on one enumeration's
                         // items is not seen by the next.
-                        volumeBackupEmulation = param.Select(VolumeBackupEmulation.FromJalderiaVolumeBackupEmulation);
+                        volumeBackupEmulation = param.Select(Jalderia.Sdk.Directory.Policies.VolumeBackupEmulation.FromJalderiaVolumeBackupEmulation);
                     }
                 }
 

@@ -267,7 +267,7 @@ namespace Jalderia.Sdk.Directory.Policies
 							var parameters = new PolicyRule(Infrastructure, JalderiaPolicyRuleType.VmAgentAssignmentRule)
 								{
 									Name = Name,
-									Parameters = new SearchFilter(JalderiaMetaItemSearchFieldId.AgentRole, SearchFilterOperator.Negation, JalderiaComputerRole.EsxAgent)
+									Parameters = new SearchFilter((long)JalderiaMetaItemSearchFieldId.AgentRole, SearchFilterOperator.Negation, JalderiaComputerRole.EsxAgent)
 								};
 							Rules.Add(parameters);
 						}
@@ -473,9 +473,9 @@ namespace Jalderia.Sdk.Directory.Policies
 					var values = new List<SearchFilter>();
 					foreach (var protection in group.Value)
 					{
-						values.Add(new SearchFilter(JalderiaMetaItemSearchFieldId.VolumeName, SearchFilterOperator.Equality, protection.VolumeName));
+						values.Add(new SearchFilter((long)JalderiaMetaItemSearchFieldId.VolumeName, SearchFilterOperator.Equality, protection.VolumeName));
 					}
-					var field = new SearchFilter(JalderiaMetaItemSearchFieldId.Root, SearchFilterOperator.Equality, group.Key) { filters = values.ToArray() };
+					var field = new SearchFilter((long)JalderiaMetaItemSearchFieldId.Root, SearchFilterOperator.Equality, group.Key) { filters = values.ToArray() };
 					fields.Add(field);
 				}
 				// The groups are OR-joined, so a volume matches under any listed root.

@@ -2,6 +2,7 @@ using System;
 
 using Jalderia.Base;
 using Jalderia.Common;
+using Exchange2K7DialtoneAction = Jalderia.Common.JalderiaExchange2K7DialtoneAction;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

@@ -7,6 +7,7 @@ using Jalderia.Base.Storage;
 using Jalderia.Common;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
+using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

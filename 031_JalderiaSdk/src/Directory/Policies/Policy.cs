@@ -971,7 +971,7 @@ namespace Jalderia.Sdk.Directory.Policies
         /// Returns true for an empty sequence. It stops querying once a rule is missing, because
         /// &amp;&amp; short-circuits.
         /// </summary>
-        protected bool GetAllRulesExistence(IEnumerable<JalderiaPolicyRuleType> ruleTypes)
+        protected bool GetAllRulesExistence(params JalderiaPolicyRuleType[] ruleTypes)
         {
             bool result = true;
             foreach (var ruleType in ruleTypes)
@@ -1051,7 +1051,9 @@ namespace Jalderia.Sdk.Directory.Policies
         /// <param name="ruleParameters">The rule parameters.</param>
         /// <param name="addEmptyRule">if set to <c>true</c> empty rule will be added to policy
         /// if supplied sequence of values is <c>null</c>.</param>
-        protected void SetMultipleRuleRawValues<TParameter>(JalderiaPolicyRuleType ruleType, IEnumerable<TParameter> ruleParameters, bool addEmptyRule = false)
+        /// <param name="throwIfMoreThenOneRuleOccure">Callers pass false: the rules of the type are
+        /// replaced however many there were.</param>
+        protected void SetMultipleRuleRawValues<TParameter>(JalderiaPolicyRuleType ruleType, IEnumerable<TParameter> ruleParameters, bool addEmptyRule = false, bool throwIfMoreThenOneRuleOccure = false)
         {
             lock (this.syncRoot)
             {

@@ -5,6 +5,7 @@ using Jalderia.Common;
 using Jalderia.Base.Storage;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Directory.Policies
 {

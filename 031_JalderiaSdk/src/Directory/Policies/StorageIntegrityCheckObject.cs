@@ -5,6 +5,7 @@ using System.Linq;
 using Jalderia.Base.Storage;
 
 using Jalderia.Sdk.Storages;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Directory.Policies
 {
@@ -72,21 +73,21 @@ namespace Jalderia.Sdk.Directory.Policies
         /// <summary>
         /// Gets catalog which chain integrity should be checked.
         /// </summary>
-        public Catalog Catalog { get; private set; }
+        public Catalog Catalog { get; internal set; }
 
         /// <summary>
         /// Gets collection of sub-sessions which chain integrity should be checked.
         /// </summary>
-        public IEnumerable<Session> Sessions { get; private set; }
+        public IEnumerable<Session> Sessions { get; internal set; }
 
         /// <summary>
         /// Gets chain integrity checking mode.
         /// </summary>
-        public IntegrityCheckMode Mode { get; private set; }
+        public IntegrityCheckMode Mode { get; internal set; }
 
         /// <summary>
         /// Gets flags for hash calculating and checking.
         /// </summary>
-        public bool UseHash { get; private set; }
+        public bool UseHash { get; internal set; }
     }
 }

@@ -5,6 +5,7 @@ using Jalderia.Base.Storage;
 using Jalderia.Common;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Directory.Policies
 {
@@ -59,7 +60,7 @@ namespace Jalderia.Sdk.Directory.Policies
                         {
                             // Only the first entry with a null catalog supplies the mode and hash
                             // flag; every other entry in the sequence is ignored in this branch.
-                            Jalderia.Base.Storage.IntegrityCheckMode mode = value.First(el => el.Catalog == null).Mode;
+                            IntegrityCheckMode mode = value.First(el => el.Catalog == null).Mode;
                             bool useHash = value.First(el => el.Catalog == null).UseHash;
                             if (MaintainedStorage == null)
                             {

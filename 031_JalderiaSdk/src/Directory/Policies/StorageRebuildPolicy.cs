@@ -4,6 +4,7 @@ using Jalderia.Base.Storage;
 using Jalderia.Common;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Directory.Policies
 {
