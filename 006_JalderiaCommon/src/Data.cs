@@ -697,11 +697,11 @@ namespace Jalderia.Common
 		DomainDescription = 10,
         RolesProperties = 11,
         DomainMachineDescription = 12,
-        HardwareInfo = 13,
-        PackageVersions = 14,
-        PartitionAlignmentInfo = 15,
-        ProductVersion = 16,
-        SoftwareInfo = 17,
+        HardwareInfo = Hardware,
+        PackageVersions = JalderiaPackagesVersions,
+        PartitionAlignmentInfo = PartitionAlignment,
+        ProductVersion = JalderiaVersion,
+        SoftwareInfo = Software,
     }
 
 	/// <summary>

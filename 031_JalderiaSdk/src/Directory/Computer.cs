@@ -709,6 +709,14 @@ namespace Jalderia.Sdk.Directory
 			}
 		}
 
+		/// <summary>
+		/// The role flags of the computer's info, from which its role collection is built.
+		/// </summary>
+		internal JalderiaComputerRole RoleFlags
+		{
+			get { return computerInfo.role; }
+		}
+
 		internal JalderiaComputerInfo ComputerInfo
 		{
 			get

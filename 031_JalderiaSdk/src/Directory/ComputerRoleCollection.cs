@@ -20,8 +20,7 @@ namespace Jalderia.Sdk.Directory
         private List<ComputerRole> roles;
 
         /// <summary>
-        /// The list field starts unset; every member that reads Roles or roles needs it assigned
-        /// first through the Roles setter.
+        /// The list is built on first use from the role flags of the computer's info.
         /// </summary>
         internal ComputerRoleCollection(Computer computer)
         {
@@ -65,7 +64,19 @@ namespace Jalderia.Sdk.Directory
         /// <value>The roles list.</value>
         private IList<ComputerRole> Roles
         {
-            get { return this.roles; }
+            get
+            {
+                if (this.roles == null)
+                {
+                    Jalderia.Common.JalderiaComputerRole flags = this.Computer.RoleFlags;
+                    this.Roles = new ComputerRole[]
+                        {
+                            new AdminServerRole(), new BackupServerRole(), new PhysicalAgentRole(), new EsxAgentRole(),
+                            new SibStorageRole(), new WebServiceRole(), new ApplianceRole()
+                        }.Where(role => flags.HasFlag((Jalderia.Common.JalderiaComputerRole)role.Id)).ToList();
+                }
+                return this.roles;
+            }
 
             set
             {
