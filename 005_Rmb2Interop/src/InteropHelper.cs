@@ -323,7 +323,7 @@ namespace Rmb2.Interop
         /// <param name="fIncludeBytes">Indicates whether to include byte count in a string</param>
         /// <param name="fSpeed">Indicates whether to format a string as speed (e.g. x MBs)</param>
         /// <returns>Formatted string</returns>
-        internal static String GetFormattedSize(Int64 uLongNum, Boolean fIncludeBytes = true, Boolean fSpeed = false)
+        internal static String GetFormattedSize(this Int64 uLongNum, Boolean fIncludeBytes = true, Boolean fSpeed = false)
         {
             Int64 u64BytesPerSecond = uLongNum;
             String[] bytesIdentifiers = { "GB", "MB", "KB", "Bytes" };
@@ -391,7 +391,7 @@ namespace Rmb2.Interop
         /// </summary>
         /// <param name="busType">Bus type value</param>
         /// <returns>Bus type value in a human readable string</returns>
-        internal static String BusTypeToString(STORAGE_BUS_TYPE busType)
+        internal static String BusTypeToString(this STORAGE_BUS_TYPE busType)
         {
             switch (busType)
             {
@@ -413,7 +413,7 @@ namespace Rmb2.Interop
         /// <param name="busType">Bus type</param>
         /// <param name="mediaType">Media type</param>
         /// <returns>Value indicating if a device is removable or not</returns>
-        internal static Boolean IsRemovableMedia(STORAGE_BUS_TYPE busType, MEDIA_TYPE mediaType)
+        internal static Boolean IsRemovableMedia(this STORAGE_BUS_TYPE busType, MEDIA_TYPE mediaType)
         {
             // The media type decides first, and the bus type is checked only when it is not
             // RemovableMedia.

@@ -15,6 +15,7 @@ using Rmb2.Interop.InternalTypes;
 using Rmb2.Interop.InternalTypes.NativeEnums;
 using Rmb2.Interop.PublicTypes;
 using Rmb2.Interop.PublicTypes.NativeEnums;
+using InteropEnums = Rmb2.Interop.PublicTypes.InteropEnums;
 
 namespace Rmb2.Interop
 {

@@ -29,7 +29,7 @@ namespace Rmb2.Interop.ErrorManager
         }
 
         public RmbException(Rmb2ResultCode errorCode, params object[] parameters)
-            : this(null, errorCode, parameters)
+            : this((string)null, errorCode, parameters)
         {
         }
 
