@@ -80,7 +80,8 @@ namespace Jalderia.Common
         None,
         Add,
         Update,
-        Delete
+        Delete,
+        Create = Add
     }
 
     [Serializable]
@@ -126,7 +127,9 @@ namespace Jalderia.Common
         VolumeFileSystem = 256,
         StreamCRC = 512,
         ParentStreamsCRC = 1024,
-        DeduplicatonBlockCRC = 2048
+        DeduplicatonBlockCRC = 2048,
+        ChainAndContent = 0x10,
+        JalderiaChecknrepair = 0x1000,
     } ;
 
     public interface IDbRowUpdate
@@ -154,7 +157,8 @@ namespace Jalderia.Common
         None,
         DoFinalReplication,
         PostponeDeinstallation,
-        CreateDeinstallationTask
+        CreateDeinstallationTask,
+        Forcibly = 4,
     }
 
     [Serializable]
