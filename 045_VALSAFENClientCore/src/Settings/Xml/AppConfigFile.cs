@@ -84,6 +84,13 @@ namespace VALSAFEN.Client.Core.Settings.Xml
             return result;
         }
 
+        /// <summary>
+        /// The parsed document, for callers that rewrite the file.
+        /// </summary>
+        public XmlDocument XmlDoc => xdoc;
+
+        public string ConfigPath => filePath;
+
         const String cs_SECTION_SETTINGS = "appSettings";
         const String cs_NODE_KEY = "add";
         const String cs_ATTR_KEY = "key";
