@@ -1,4 +1,5 @@
 using System;
+using System.Linq.Expressions;
 using Caliburn.Micro;
 
 namespace Operations
@@ -17,6 +18,14 @@ namespace Operations
         public static void PublishOnCurrentThread(this object message)
         {
             Context.I.LogManager.EventAggregator.PublishOnCurrentThread(message);
+        }
+
+        /// <summary>
+        /// The Caliburn.Micro 3 form of NotifyOfPropertyChange that models call.
+        /// </summary>
+        public static void OnPropertyChanged<TProperty>(this PropertyChangedBase model, Expression<Func<TProperty>> property)
+        {
+            model.NotifyOfPropertyChange(property);
         }
     }
 }

@@ -25,6 +25,14 @@ namespace System
         }
 
         /// <summary>
+        /// The value itself, or defaultValue when the value is null or empty.
+        /// </summary>
+        public static string IfNotNullOrEmpty(this string value, string defaultValue)
+        {
+            return OrIfEmpty(value, defaultValue);
+        }
+
+        /// <summary>
         /// A null on either side gives false instead of throwing. An empty toCheck gives true,
         /// because IndexOf finds it at 0.
         /// </summary>

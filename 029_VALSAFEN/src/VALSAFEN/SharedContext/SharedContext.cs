@@ -40,7 +40,7 @@ namespace VALSAFEN.SharedContext
           // that setup throws.
           Context.I = this;
           
-          _logManager = new LogManager();
+          _logManager = new Logging.LogManager();
           _logManager.Setup(new ConsoleLogFactory(LogLevel.Trace));
         }
 
