@@ -1,3 +1,4 @@
+extern alias client;
 #region Using Directives
 
 using System;
@@ -5,7 +6,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
-using VALSAFEN.SharedEverywhere;
+using client::VALSAFEN.SharedEverywhere;
 using WixSharp;
 
 #endregion
