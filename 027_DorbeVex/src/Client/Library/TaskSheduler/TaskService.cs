@@ -5,6 +5,7 @@ using System.Security.Principal;
 
 using DorbeVex.Common;
 using DorbeVex.Integration.Scheduler;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 
 namespace DorbeVex.Client.Library.TaskSheduler
 {

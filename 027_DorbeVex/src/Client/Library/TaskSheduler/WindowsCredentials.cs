@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.TaskSheduler
+namespace DorbeVex.Client.Library.Core.TaskScheduler
 {
     /// <summary>
     /// Holds an account name and password as given; neither is checked here.

@@ -3,8 +3,7 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using VALSAFEN.SharedContext.Logging;
-using VALSAFEN.SharedContext.Platform.Extensions;
+using Operations.Logger;
 
 namespace Microsoft.Practices.Prism.ViewModel
 {
@@ -13,7 +12,7 @@ namespace Microsoft.Practices.Prism.ViewModel
     /// along with the object.
     /// </summary>
     [Serializable]
-    public abstract class NotificationObjectTmp : Logged, INotifyPropertyChanged
+    public abstract class NotificationObject : Logged, INotifyPropertyChanged
     {
         [NonSerialized]
         private PropertyChangedEventHandler propertyChangedEvent;
@@ -49,7 +48,7 @@ namespace Microsoft.Practices.Prism.ViewModel
             }
         }
 
-        protected NotificationObjectTmp()
+        protected NotificationObject()
         {
         }
 
@@ -68,5 +67,7 @@ namespace Microsoft.Practices.Prism.ViewModel
 
             OnPropertyChanged(propertyName);
         }
+
+        protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression) => OnPropertyChanged(propertyExpression);
     }
 }
