@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using VALSAFEN.Client.Core.Domain.FileTree;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Properties;
+using VALSAFEN.Client.Core.Events;
+using VALSAFEN.Client.Core.Events.EventBus;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -72,6 +76,59 @@ namespace VALSAFEN.Tests
             Assert.Contains("Online", text);
             Assert.Contains(@"C:\Docs", text);
             Assert.Contains("7", string.Format(Resources.MSSqlBackupPerformer_PurgePendingFolder_Couldn_t_complete_cleanup_for__0_1_2_EventMsg, "db", "x", 7));
+        }
+            // The event bus: one shared event per type, handlers reached with their payload, and a
+        // subscriber's handlers gone once it unsubscribes.
+        [Fact]
+        public void EventBusDeliversToSubscribersUntilTheyUnsubscribe()
+        {
+            var bus = new EventBus();
+            var listener = new Listener();
+            Assert.Same(bus.Event<BytesUploaded>(), bus.Event(typeof(BytesUploaded)));
+
+            bus.Event<BytesUploaded>().Subscribe(listener.OnBytes);
+            bus.Event<InternetConnectionLost>().Subscribe(listener.OnLost);
+            bus.Event<BytesUploaded>().Raise(42);
+            bus.Event<InternetConnectionLost>().Raise();
+            Assert.Equal(new List<long> { 42 }, listener.Bytes);
+            Assert.Equal(1, listener.Lost);
+
+            bus.Unsubscribe(listener);
+            bus.Event<BytesUploaded>().Raise(7);
+            bus.Event<InternetConnectionLost>().Raise();
+            Assert.Equal(new List<long> { 42 }, listener.Bytes);
+            Assert.Equal(1, listener.Lost);
+        }
+
+        // With a synchronization context, handlers are posted to it instead of running at once.
+        [Fact]
+        public void EventBusPostsToItsContext()
+        {
+            var context = new QueueContext();
+            var bus = new EventBus(context);
+            var listener = new Listener();
+            bus.Event<BytesUploaded>().Subscribe(listener.OnBytes);
+
+            bus.Event<BytesUploaded>().Raise(5);
+            Assert.Empty(listener.Bytes);
+
+            context.RunAll();
+            Assert.Equal(new List<long> { 5 }, listener.Bytes);
+        }
+
+        private sealed class Listener
+        {
+            public readonly List<long> Bytes = new List<long>();
+            public int Lost;
+            public void OnBytes(long bytes) => Bytes.Add(bytes);
+            public void OnLost() => Lost++;
+        }
+
+        private sealed class QueueContext : SynchronizationContext
+        {
+            private readonly Queue<Action> _posted = new Queue<Action>();
+            public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue(() => d(state));
+            public void RunAll() { while (_posted.Count > 0) _posted.Dequeue()(); }
         }
     }
 }
