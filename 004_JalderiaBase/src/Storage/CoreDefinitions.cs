@@ -142,6 +142,8 @@ namespace Jalderia.Base.Storage
       DeleteSessionsPending = 4,
       RepairPending = 8,
       RebuildPending = 16,
+      WriteLocked = WriteLock,
+      Locked = ReadLock | WriteLock,
    }
 
    [Serializable]
@@ -154,7 +156,7 @@ namespace Jalderia.Base.Storage
       MacAddresses = 1,
       SymmetricKey = 2,
         LocalElement = 3,
-    }
+   }
 
    /// <summary>
    /// Provides data verification mode.

@@ -3,10 +3,9 @@ using System.Linq;
 
 using Jalderia.Common;
 using Jalderia.Base.Storage;
-using Jalderia.Sdk.Exceptions;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Storages;
-using Jalderia.Sdk.Arguments;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Directory.Policies
 {
