@@ -444,7 +444,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
             {
                 RemoveMonitorEvents(account, EventBackupType.BareMetal);
                 BackupScheduler.UnscheduleBaremetalBackup(account.Login, BackupScheduleTypes.FullLocalRemoteDatalag);
-                var server = new PelnotiaServer(account.Credentials);
+                var server = new InfiniscaleServer(account.Credentials);
                 // Null settings are sent to clear the bare-metal configuration on the server.
                 // Token and refresh are read from the global account, not from the account
                 // parameter.

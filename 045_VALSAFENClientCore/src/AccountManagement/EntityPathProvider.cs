@@ -4,7 +4,6 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia;
 using VALSAFEN.Contracts.Pelnotia.Entity;
-using VALSAFEN.SharedContext.Extensions;
 using VALSAFEN.SharedContext.Logging;
 using System.Collections.Generic;
 

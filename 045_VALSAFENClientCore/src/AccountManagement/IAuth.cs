@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Web.Impl;
-using VALSAFEN.Client.Core.Web.Impl.MfaExecutor;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
 using DorbeVex.ObraLio.Contracts;

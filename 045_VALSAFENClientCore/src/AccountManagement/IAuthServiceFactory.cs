@@ -1,12 +1,9 @@
 using VALSAFEN.Client.Core.Internet;
-using VALSAFEN.Client.Core.Proxy;
-using VALSAFEN.Client.Core.Services;
 using VALSAFEN.Client.Core.Web.Impl;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
-using VALSAFEN.Contracts.Shared.UserStorageApi;
 using static System.String;
 
 namespace VALSAFEN.Client.Core.AccountManagement

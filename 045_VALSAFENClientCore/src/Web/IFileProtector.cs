@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using VALSAFEN.Client.Core.DB.Repositories.Restore;
 using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.Client.Core.Proxy;
 using VALSAFEN.Client.Core.Threading;
 
 namespace VALSAFEN.Client.Core.Web

@@ -7,7 +7,6 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery.Exceptions;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.Client.Core.Proxy;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;

@@ -1,4 +1,3 @@
-using VALSAFEN.Client.Core.Proxy;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.SharedContext.Logging;

@@ -10,7 +10,6 @@ using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Properties;
-using VALSAFEN.Client.Core.Web.Sdk;
 using VALSAFEN.Client.Core.Web.SignUp;
 using VALSAFEN.Contracts.CentralManagement.DataContracts;
 using VALSAFEN.Contracts.CentralManagement.Faults;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VALSAFEN.Client.Core.SDK.Jobs.Handlers;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.ScanNtfs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
