@@ -26,6 +26,17 @@ namespace Jalderia.Common
         [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        GenericDisk,
         HyperV,
         GenericDisk2,
+        Sequential,
+        StrictSequential,
+        Tape,
+
+        // The same media under the names the SDK uses; each keeps its medium's role attribute,
+        // since a value's name is looked up to read it.
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        disk = Disk,
+        [ComputerRoleAttribue(JalderiaComputerRole.EsxStorageMedium)]    ESX = Esx,
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        networkDrive = Network,
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        NetworkFileShare = Network,
+        [ComputerRoleAttribue(JalderiaComputerRole.BackupServer)]        Generic = GenericDisk,
     }
 
 
@@ -63,6 +74,14 @@ namespace Jalderia.Common
         CheckIntegrityInterval,
         RunCheckSessionOnComplete,
         CheckWithParentStreamsCRC,
+        EncryptionKey = 28,
+        SIBuuid = 29,
+        VirtualDiskParams = 30,
+        VirtualDiskCreationParams = 31,
+        ESXConnectionParams = 32,
+        ESXEndpointId = 33,
+        networkConnectionParams = 34,
+        JalderiaNetworkConnectionParam = 35,
     }
 
 
@@ -75,7 +94,8 @@ namespace Jalderia.Common
     {
         Unspecified = 0,
         Backup = 0x01, // allow only session streams/StreamName.SESSION
-        Archive = 0x02 // catalog/corporate
+        Archive = 0x02, // catalog/corporate,
+        Primary = Backup,
     }
 
     /// <summary>

@@ -5,14 +5,9 @@ using System.Linq;
 using Jalderia.Base;
 using Jalderia.Base.Storage;
 using Jalderia.Common;
-using Jalderia.Common.Hardware;
-using Jalderia.Common.Helpers;
-using Jalderia.ObjectModel.SmartIncrement;
-using Jalderia.Sdk.FileGroups;
 using Jalderia.Sdk.Messaging;
-using Jalderia.Sdk.Nodes.Items;
-using Jalderia.Sdk.ProtectionPoliciesRuleSets;
 using Jalderia.Sdk.Storages;
+using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
 
 namespace Jalderia.Sdk.Directory.Policies
 {
