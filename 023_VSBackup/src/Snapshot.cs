@@ -133,7 +133,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in Snapshot::MakeNewSnapshot() function");
                 res = false;
             }
@@ -207,7 +207,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in Snapshot::MakeNewSnapshot() function");
                 result = false;
             }
@@ -229,7 +229,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in Snapshot::GetSnapshotDeviceName() function");
                 return string.Empty;
             }
@@ -264,7 +264,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in Snapshot::Abort() function");
                 return false;
             }
@@ -284,7 +284,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in Snapshot::Delete() function for snapshot with GUID = " + _moSnapshotSetID.ToString());
                 return false;
             }

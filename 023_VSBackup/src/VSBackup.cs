@@ -178,7 +178,7 @@ namespace VSBackup
             try
             {
                 volume = WorkOverVolumeName(volume);
-                DorbeVex.Common.SysLog.Info("CreateSnapshot. Volume = '" + volume + "'");
+                System.SysLog.Info("CreateSnapshot. Volume = '" + volume + "'");
                 object o;
                 lock (_externalSnapshots)
                 {
@@ -189,7 +189,7 @@ namespace VSBackup
                     // reports failure.
                     if (o == null)
                     {
-                        DorbeVex.Common.SysLog.Info("CreateSnapshot. Creating new Snapshot object.");
+                        System.SysLog.Info("CreateSnapshot. Creating new Snapshot object.");
                         s = new Snapshot();
                         result = s.MakeNewSnapshot(volume);
 
@@ -205,7 +205,7 @@ namespace VSBackup
                     }
                     else
                     {
-                        DorbeVex.Common.SysLog.Debug("CreateSnapshot. Snapshot object already exists.");
+                        System.SysLog.Debug("CreateSnapshot. Snapshot object already exists.");
                         s = (Snapshot)o;
                         result = true;
                     }
@@ -214,13 +214,13 @@ namespace VSBackup
                 // while result is still true.
                 snapshotDevice = s.DeviceName;
 
-                DorbeVex.Common.SysLog.Debug("CreateSnapshot. Snapshot device name = '" + snapshotDevice + "'");
+                System.SysLog.Debug("CreateSnapshot. Snapshot device name = '" + snapshotDevice + "'");
 
             }
             catch (Exception exception)
             {
                 string message = "CreateSnapshot error for " + volume;
-                DorbeVex.Common.SysLog.Error(exception, message);
+                System.SysLog.Error(exception, message);
                 snapshotDevice = string.Empty;
                 result = false;
             }
@@ -247,7 +247,7 @@ namespace VSBackup
             try
             {
                 volume = WorkOverVolumeName(volume);
-                DorbeVex.Common.SysLog.Debug("DeleteSnapshot. Volume=[{0}]", volume);
+                System.SysLog.Debug("DeleteSnapshot. Volume=[{0}]", volume);
                 object o = null;
                 lock (_externalSnapshots)
                 {
@@ -255,7 +255,7 @@ namespace VSBackup
                 }
                 if (o == null)
                 {
-                    DorbeVex.Common.SysLog.Debug("DeleteSnapshot. Snapshot doesn't exist for the givven volume.");
+                    System.SysLog.Debug("DeleteSnapshot. Snapshot doesn't exist for the givven volume.");
                     snapshotDevice = string.Empty;
                     result = false;                    
                 }
@@ -263,7 +263,7 @@ namespace VSBackup
                 {
                     s = (Snapshot)o;
                     snapshotDevice = s.DeviceName;
-                    DorbeVex.Common.SysLog.Debug("DeleteSnapshot. Snapshot device name=[{0}]", snapshotDevice);
+                    System.SysLog.Debug("DeleteSnapshot. Snapshot device name=[{0}]", snapshotDevice);
 
                     // The entry is removed from the table even when Delete reports failure, so a
                     // retry will not find it.
@@ -271,7 +271,7 @@ namespace VSBackup
 
                     lock (_externalSnapshots)
                     {
-                        DorbeVex.Common.SysLog.Debug("DeleteSnapshot. Removing snapshot from a list of snapshots.");
+                        System.SysLog.Debug("DeleteSnapshot. Removing snapshot from a list of snapshots.");
                         _externalSnapshots.Remove(volume);
                     }
                 }
@@ -279,7 +279,7 @@ namespace VSBackup
             catch (Exception exception)
             {
                 string message = "CreateSnapshot error for " + volume;
-                DorbeVex.Common.SysLog.Error(exception, message);
+                System.SysLog.Error(exception, message);
                 snapshotDevice = string.Empty;
                 result = false;
             }
@@ -347,7 +347,7 @@ namespace VSBackup
             catch (Exception exception)
             {
                 string message = "OnCopyStartInternal exception.";
-                DorbeVex.Common.SysLog.Error(exception, message);
+                System.SysLog.Error(exception, message);
             }
         }
 
@@ -361,7 +361,7 @@ namespace VSBackup
             catch (Exception exception)
             {
                 string message = "OnCopyProgress exception.";
-                DorbeVex.Common.SysLog.Error(exception, message);
+                System.SysLog.Error(exception, message);
             }
         }
 
@@ -375,7 +375,7 @@ namespace VSBackup
             catch (Exception exception)
             {
                 string message = "OnCopyComplete exception.";
-                DorbeVex.Common.SysLog.Error(exception, message);
+                System.SysLog.Error(exception, message);
             }
         }
 
@@ -389,7 +389,7 @@ namespace VSBackup
             catch (Exception exception)
             {
                 string msg = "OnCopyError exception.";
-                DorbeVex.Common.SysLog.Error(exception, msg);
+                System.SysLog.Error(exception, msg);
             }
         }
 

@@ -22,7 +22,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                         "Error in VSS2003Class::StartSnapshotSet() function");
                 return false;
             }
@@ -46,7 +46,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSS2003Class::AddToSnapshotSet() function");
                 return false;
             }
@@ -61,7 +61,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSS2003Class::AbortAllSnapshotsInProgress() function");
                 return false;
             }
@@ -90,7 +90,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSS2003Class::DeleteSnapshots() function");
                 return false;
             }
@@ -110,7 +110,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSS2003Class::GetSnapshotDeviceName() function");
                 return string.Empty;
             }
@@ -131,7 +131,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSS2003Class::DoSnapshotSet() function");
                 return false;
             }

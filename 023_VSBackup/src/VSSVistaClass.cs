@@ -41,7 +41,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSSVistaClass::AddToSnapshotSet() function");
                 return false;
             }
@@ -63,7 +63,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSSVistaClass::AddToSnapshotSet() function");
                 return false;
             }
@@ -79,7 +79,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSSVistaClass::GetSnapshotDeviceName() function");
             }
             return s;

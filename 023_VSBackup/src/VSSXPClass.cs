@@ -22,7 +22,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex, 
+                System.SysLog.Error(ex, 
                         "Error in VSSXPClass::StartSnapshotSet() function");
                 return false;
             }
@@ -46,7 +46,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex,
+                System.SysLog.Error(ex,
                     "Error in VSSXPClass::AddToSnapshotSet() function");
                 return false;
             }
@@ -61,7 +61,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex, 
+                System.SysLog.Error(ex, 
                     "Error in VSSXPClass::AbortAllSnapshotsInProgress() function");
                 return false;
             }
@@ -88,7 +88,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex, 
+                System.SysLog.Error(ex, 
                     "Error in VSSXPClass::DeleteSnapshots() function");
                 return false;
             }
@@ -108,7 +108,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex, 
+                System.SysLog.Error(ex, 
                     "Error in VSSXPClass::GetSnapshotDeviceName() function");
                 return string.Empty;
             }
@@ -127,7 +127,7 @@ namespace VSBackup
             }
             catch (Exception ex)
             {
-                DorbeVex.Common.SysLog.Error(ex, 
+                System.SysLog.Error(ex, 
                     "Error in VSSXPClass::DoSnapshotSet() function");
                 return false;
             }

@@ -12,7 +12,7 @@ namespace CalnoNo
 		/// </summary>
 		public Account()
 		{		
-			VALSAFENTools.SysLog.Trace("Creat an empty Account");
+			System.SysLog.Trace("Creat an empty Account");
 			for(int i=0;i<this.dataTable.Columns.Count;i++)
 			{
 				this.row[i]=null;
@@ -57,7 +57,7 @@ namespace CalnoNo
 		/// </summary>
 		public Account(string Login, string Password)
 		{
-            VALSAFENTools.SysLog.Trace(string.Format("Creating account with Login: '{0}' and some password.", Login));
+            System.SysLog.Trace(string.Format("Creating account with Login: '{0}' and some password.", Login));
 
             // The password is kept encrypted in the row; the Password getter decrypts it on read.
             Password = Global.EncryptPassword(Password);
@@ -72,14 +72,14 @@ namespace CalnoNo
 
 			if (this.dataTable.Rows.Count > 0)
 			{
-                VALSAFENTools.SysLog.Trace("Account exist at database - Fill row object");
+                System.SysLog.Trace("Account exist at database - Fill row object");
 				this.row = (VALSAFENDatabaseTables.tbl_configRow) this.dataTable.Rows[0];
 				// Used space is loaded only for an existing account; a new row starts at 0.
 				this.UpdateUsedSpace();
 			}
 			else
 			{
-                VALSAFENTools.SysLog.Trace("Account DO NOT exist at database - create a new row object");
+                System.SysLog.Trace("Account DO NOT exist at database - create a new row object");
 				this.usedSpace = 0;
 				this.row = this.dataTable.Newtbl_configRow();
 				this.row.BeginEdit();
@@ -98,7 +98,7 @@ namespace CalnoNo
 		/// <param name="login"></param>
 		public Account(string login)
 		{
-            VALSAFENTools.SysLog.Trace("Creating account with Login: " + login);
+            System.SysLog.Trace("Creating account with Login: " + login);
 			System.Data.OleDb.OleDbConnection con= CalnoNo.TordeTro.DBManager.GetNewConnection();
 			dAdapter = new System.Data.OleDb.OleDbDataAdapter("select * from tbl_config where tUsername = ?", con);
 			dAdapter.SelectCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@login", login ?? string.Empty));
@@ -107,13 +107,13 @@ namespace CalnoNo
 			dAdapter.Fill(this.dataTable);
 			if (this.dataTable.Rows.Count > 0)
 			{
-                VALSAFENTools.SysLog.Trace("Account exist at database - Fill row object");
+                System.SysLog.Trace("Account exist at database - Fill row object");
 				this.row = (VALSAFENDatabaseTables.tbl_configRow) this.dataTable.Rows[0];
 				this.UpdateUsedSpace();
 			}
 			else
 			{
-                VALSAFENTools.SysLog.Trace("Account DO NOT exist at database - create a new row object");
+                System.SysLog.Trace("Account DO NOT exist at database - create a new row object");
 				this.usedSpace = 0;
 				this.row = this.dataTable.Newtbl_configRow();
 				this.row.BeginEdit();
@@ -261,7 +261,7 @@ namespace CalnoNo
       {
         try
         {
-          VALSAFENTools.SysLog.Trace("Save account password");
+          System.SysLog.Trace("Save account password");
           // This setter writes the password to the database at once, apart from Save. Errors are
           // logged and shown in a message box, not thrown, so the in-memory row may then differ
           // from the stored one.
@@ -277,7 +277,7 @@ namespace CalnoNo
         }
         catch (Exception ex)
         {
-          VALSAFENTools.SysLog.LogError(ex, "Cannot save account password..");
+          System.SysLog.LogError(ex, "Cannot save account password..");
           VALSAFENControls.ElriVia.Show(null, SR.ACCOUNT_ERROR_SAVING_PASSWORD + ex.Message, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
         }
       }
@@ -473,7 +473,7 @@ namespace CalnoNo
 		{
             try
             {
-                VALSAFENTools.SysLog.Trace("Save account info to the database");
+                System.SysLog.Trace("Save account info to the database");
                 // The row is accepted before the adapter Update, so the adapter sees no changed
                 // rows; the explicit UPDATE below is what writes the values to tbl_config.
                 row.AcceptChanges();
@@ -524,11 +524,11 @@ namespace CalnoNo
                 cmd.ExecuteNonQuery();
                 con.Close();
 
-                VALSAFENTools.SysLog.Trace("Account was updated succesfully !!!");
+                System.SysLog.Trace("Account was updated succesfully !!!");
             }
             catch (Exception ex)
             {
-                VALSAFENTools.SysLog.LogError(ex, "Error updating Account at Account.Save()");
+                System.SysLog.LogError(ex, "Error updating Account at Account.Save()");
                 this.dataTable.AcceptChanges();
                 row.AcceptChanges();
             }
@@ -571,7 +571,7 @@ namespace CalnoNo
             }
             catch (Exception ex)
             {
-                VALSAFENTools.SysLog.LogError(ex, "Error changing account's password at ChangePassword()");
+                System.SysLog.LogError(ex, "Error changing account's password at ChangePassword()");
                 return ex.Message;
             }
 		}
@@ -585,7 +585,7 @@ namespace CalnoNo
 			// Reset first, so that a failed query or an account with no tbl_Recover rows leaves 0;
 			// SUM over no rows returns DBNull.
 			usedSpace = 0;
-			VALSAFENTools.SysLog.Trace("GetAccountUsedSpace for account id: " + this.id.ToString());
+			System.SysLog.Trace("GetAccountUsedSpace for account id: " + this.id.ToString());
 			try
 			{
 				System.Data.OleDb.OleDbConnection cnn = TordeTro.DBManager.GetNewConnection();
@@ -603,7 +603,7 @@ namespace CalnoNo
 			}
 			catch (Exception ex)
 			{
-				VALSAFENTools.SysLog.LogError(ex, "Error getting account UsedSpace.");
+				System.SysLog.LogError(ex, "Error getting account UsedSpace.");
 			}
 		}
 		#endregion

@@ -21,7 +21,7 @@ namespace CalnoNo
                 }
                 catch(Exception e)
                 {
-                    VALSAFENTools.SysLog.LogError(e, "Can't start AutoUpdaer");
+                    System.SysLog.LogError(e, "Can't start AutoUpdaer");
                 }
             }
         }              

@@ -79,7 +79,7 @@ namespace CalnoNo
                 }
                 catch(Exception e)
                 {
-                    VALSAFENTools.SysLog.LogError(e, "Error loading Config at Config Load().");
+                    System.SysLog.LogError(e, "Error loading Config at Config Load().");
                 }
 
                 // return default config file if nothing else worked out
@@ -106,11 +106,11 @@ namespace CalnoNo
                 }
                 catch(SerializationException se)
                 {
-                    VALSAFENTools.SysLog.LogError(se, "Failed to serialize.");
+                    System.SysLog.LogError(se, "Failed to serialize.");
                 }
                 catch(Exception e)
                 {
-                    VALSAFENTools.SysLog.LogError(e, "Error saving Config at Config Load().");
+                    System.SysLog.LogError(e, "Error saving Config at Config Load().");
                 }
                 finally
                 {

@@ -58,7 +58,7 @@ namespace CalnoNo
 				try {
 					files = System.IO.Directory.GetFiles(path);
 				} catch (Exception ex) {
-					DorbeVex.Common.SysLog.LogError(ex, "Unable to get files list from directory: {0}", path);
+					System.SysLog.LogError(ex, "Unable to get files list from directory: {0}", path);
 					// An unreadable folder is logged and skipped, and its subfolders are skipped
 					// as well.
 					continue;

@@ -195,7 +195,7 @@ namespace CalnoNo.TordeTro
         /// </summary>
         public void Stop()
         {
-            VALSAFENTools.SysLog.Trace("Stop download");
+            System.SysLog.Trace("Stop download");
             _stop = true;
             // Clears the pause so a paused download leaves its wait loop and sees the stop.
             _pause = false;
@@ -229,12 +229,12 @@ namespace CalnoNo.TordeTro
             _pause = false; _stop = false;
             Stream instream = null; Stream outstream = null;
 
-            VALSAFENTools.SysLog.Trace("Start download from \"{0}\" to \"{1}\".", _downloadURL, _downloadPath);
+            System.SysLog.Trace("Start download from \"{0}\" to \"{1}\".", _downloadURL, _downloadPath);
            
             //Suppression du fichier local s'il existe
             if (File.Exists(_downloadPath))
             {
-                VALSAFENTools.SysLog.Trace("File already exist, delete it - {0}", _downloadPath);
+                System.SysLog.Trace("File already exist, delete it - {0}", _downloadPath);
                 File.Delete(_downloadPath);
             }
 
@@ -277,7 +277,7 @@ namespace CalnoNo.TordeTro
                     OnByteProgress();
                 }
                 //Successfully finish
-                VALSAFENTools.SysLog.Trace("Download Successfully");
+                System.SysLog.Trace("Download Successfully");
                 OnFinish(string.Empty, DownloadResult.Successfully);
                 // Finish is raised while the streams are still open, so handlers cannot yet rely
                 // on the file being closed.
@@ -285,7 +285,7 @@ namespace CalnoNo.TordeTro
             }
             catch (Exception e)
             {
-                VALSAFENTools.SysLog.LogError(e, "cannot download file");
+                System.SysLog.LogError(e, "cannot download file");
                 // Any failure, including the request, a write or a handler throwing, ends as
                 // ServerError with the exception message.
                 OnFinish(e.Message, DownloadResult.ServerError);

@@ -114,7 +114,7 @@ namespace CalnoNo.TordeTro
             }
             catch(Exception e)
             {
-                VALSAFENTools.SysLog.LogError(e, "Error doing too many things at ExcludedFolder.Save()");
+                System.SysLog.LogError(e, "Error doing too many things at ExcludedFolder.Save()");
                 dataTable.AcceptChanges(); row.AcceptChanges();
             }
             

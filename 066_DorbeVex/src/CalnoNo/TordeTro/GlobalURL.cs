@@ -19,7 +19,7 @@ namespace CalnoNo.TordeTro
         public static string GetGlobalAddress(string Login, System.Windows.Forms.Label infoLabel, out string errorMessage)
         {
             errorMessage = string.Empty;
-            VALSAFENTools.SysLog.Trace("Getting Global Server address");
+            System.SysLog.Trace("Getting Global Server address");
             VALSAFENControls.WaitBox wait = null;
             if (infoLabel != null)
             {
@@ -38,7 +38,7 @@ namespace CalnoNo.TordeTro
 
                 //Поиск адреса глобалки
                 addr = string.Empty;
-                VALSAFENTools.SysLog.Trace("Send request for a global address at " + DateTime.Now.ToString());
+                System.SysLog.Trace("Send request for a global address at " + DateTime.Now.ToString());
                 wsUsers ws = WS.GetUsers();
                 // Sends the request asynchronously so the wait loop can keep processing UI
                 // messages.
@@ -57,11 +57,11 @@ namespace CalnoNo.TordeTro
                 try
                 {
                     addr = ws.EndGetUserIp(result);
-                    VALSAFENTools.SysLog.Trace("Get global address at " + DateTime.Now.ToString());
+                    System.SysLog.Trace("Get global address at " + DateTime.Now.ToString());
                 }
                 catch (Exception ex)
                 {
-                    VALSAFENTools.SysLog.LogError(ex, "Error executing WS.Users.EndGetUserIp");
+                    System.SysLog.LogError(ex, "Error executing WS.Users.EndGetUserIp");
                     errorMessage = ex.Message;
                 }
                 // A configured server override may replace the address returned by the service.
@@ -70,7 +70,7 @@ namespace CalnoNo.TordeTro
             }
             catch (Exception ex)
             {
-                VALSAFENTools.SysLog.LogError(ex, "Cannot get Global Server address");
+                System.SysLog.LogError(ex, "Cannot get Global Server address");
                 errorMessage = ex.Message;
                 // Returns empty on any other failure; errorMessage holds the reason.
                 return string.Empty;

@@ -93,17 +93,17 @@ namespace CalnoNo.TordeTro
                 bool isConnected = InternetGetConnectedState(out description, 0);
 
                 if (isConnected)
-                    VALSAFENTools.SysLog.Trace("Internet connection is available: " + description);
+                    System.SysLog.Trace("Internet connection is available: " + description);
                 else
-                    VALSAFENTools.SysLog.Trace("Internet connection is not available: " + description);
+                    System.SysLog.Trace("Internet connection is not available: " + description);
 
                 return isConnected;
             }
             catch (Exception ex)
             {
                 // Errors are traced and also logged, and never reach the caller.
-                VALSAFENTools.SysLog.Trace("Error checking internet connection: " + ex.Message);
-                VALSAFENTools.SysLog.LogError(ex, "Error checking internet connection at CheckInternetConnection()");
+                System.SysLog.Trace("Error checking internet connection: " + ex.Message);
+                System.SysLog.LogError(ex, "Error checking internet connection at CheckInternetConnection()");
                 return false;
             }
         }        

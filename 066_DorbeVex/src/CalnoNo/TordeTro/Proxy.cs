@@ -50,7 +50,7 @@ namespace CalnoNo.TordeTro
             Label lbInfo
             )
         {
-            VALSAFENTools.SysLog.Trace(
+            System.SysLog.Trace(
                 "ReCreateProxy for login: " + Login
                 );
             if (lbInfo != null)
@@ -151,7 +151,7 @@ namespace CalnoNo.TordeTro
             Label infoLabel
             )
         {
-            VALSAFENTools.SysLog.Trace(
+            System.SysLog.Trace(
                 "Start CreateAccount_ExistServer_NewClient"
                 );
             try
@@ -298,7 +298,7 @@ namespace CalnoNo.TordeTro
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error
                     );
-                VALSAFENTools.SysLog.LogError(ex, "Error creating new account at CreateAccount_ExistServer_NewClient()");
+                System.SysLog.LogError(ex, "Error creating new account at CreateAccount_ExistServer_NewClient()");
                 return null;
             }
         }
@@ -342,7 +342,7 @@ namespace CalnoNo.TordeTro
             Label infoLabel,
             string CustomerTypeCode)
         {
-            VALSAFENTools.SysLog.Trace("Create new account ...");
+            System.SysLog.Trace("Create new account ...");
             // infoLabel is dereferenced with no null check, so this method needs a label.
             infoLabel.Text =
                 SR.SOSCL_WAIT_RESPONSE_FROM_SERVER;
@@ -420,7 +420,7 @@ namespace CalnoNo.TordeTro
             }
             if (ActionResult.Length > 0)
             {
-                VALSAFENTools.SysLog.Trace("Error account creating: " + ActionResult);
+                System.SysLog.Trace("Error account creating: " + ActionResult);
             }
             // On any server-side failure res is still null, so null plus ActionResult tells the
             // caller why.

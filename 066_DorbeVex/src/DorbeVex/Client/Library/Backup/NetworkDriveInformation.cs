@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using Resources=DorbeVex.Common.Resources;
 using DorbeVex.Common;
-using SysLog = DorbeVex.Common.SysLog;
+using SysLog = System.SysLog;
 
 namespace DorbeVex.Client.Library.Backup
 {

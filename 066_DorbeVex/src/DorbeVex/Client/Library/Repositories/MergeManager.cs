@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Common;
-using SysLog = DorbeVex.Common.SysLog;
+using SysLog = System.SysLog;
 
 namespace DorbeVex.Client.Library.Repositories
 {

@@ -335,7 +335,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 			this.StartValue = StartEnum.FromWizard;
 
             string resultLog = "Call AxLocalBackup.ShowRestoreUI()";
-            DorbeVex.Common.SysLog.Info(resultLog);
+            System.SysLog.Info(resultLog);
 
 
 			this.AxLocalBackup.ShowRestoreUI();
@@ -353,7 +353,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 			this.StartValue = StartEnum.FromWizard;
 
             string resultLog = "Call AxLocalBackup.ShowRestoreFileUI({0})";
-            DorbeVex.Common.SysLog.Info(resultLog, backupFileName);
+            System.SysLog.Info(resultLog, backupFileName);
 
 			this.AxLocalBackup.ShowRestoreFileUI(backupFileName);
 		}
@@ -375,7 +375,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 			this.StartValue = StartEnum.FromWizard;
 
             string resultLog = "Call AxLocalBackup.ShowBackupUI()";
-            DorbeVex.Common.SysLog.Info(resultLog);
+            System.SysLog.Info(resultLog);
 
 			this.AxLocalBackup.ShowBackupUI();
 		}
@@ -720,7 +720,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_DoShowSchedule(object sender, AxLocalBackupLib._DAxLocalBackupEvents_DoShowScheduleEvent e)
 		{
             string resultLog = "LocalBackup_DoShowSchedule: pwcsFileName = {0}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.pwcsFileName);
+            System.SysLog.Info(resultLog, e.pwcsFileName);
 
 			//We have to parse argument (pwcsFileName) notified in the event
 			this.SetDefaultScheduledTaskName(e.pwcsFileName);
@@ -764,7 +764,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_BackupFinished(object sender, _DAxLocalBackupEvents_BackupFinishedEvent e)
 		{
             string resultLog = "LocalBackup_BackupFinished : bClose = {0}, hResult = {1}, pwcsDescription = {2}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.bClose, e.hResult, e.pwcsDescription);
+            System.SysLog.Info(resultLog, e.bClose, e.hResult, e.pwcsDescription);
 
 			if (this.StepControlValue == StepControlEnum.EditFileSet)
 			{
@@ -845,7 +845,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_BackupStarted(object sender, _DAxLocalBackupEvents_BackupStartedEvent e)
 		{
             string resultLog = "LocalBackup_BackupStarted : pwcsFileName = {0}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.pwcsFileName);
+            System.SysLog.Info(resultLog, e.pwcsFileName);
 		}
 
         /// <summary>
@@ -858,7 +858,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_RestoreStarted(object sender, _DAxLocalBackupEvents_RestoreStartedEvent e)
 		{
             string resultLog = "LocalBackup_RestoreStarted : pwcsFileName = {0}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.pwcsFileName);
+            System.SysLog.Info(resultLog, e.pwcsFileName);
 		}
 
         /// <summary>
@@ -871,7 +871,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_RestoreFinished(object sender, _DAxLocalBackupEvents_RestoreFinishedEvent e)
 		{
             string resultLog = "LocalBackup_RestoreFinished : bClose = {0}, hResult = {1}, pwcsDescription = {2}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.bClose, e.hResult, e.pwcsDescription);
+            System.SysLog.Info(resultLog, e.bClose, e.hResult, e.pwcsDescription);
 
             if (e.bClose)
 			    OnExit();
@@ -896,7 +896,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_ConfirmDialog(object sender, _DAxLocalBackupEvents_ConfirmDialogEvent e)
 		{
             string resultLog = "LocalBackup_ConfirmDialog: lpResult = {0}, lType = {1}, pwcsFileName = {2}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.lpResult, e.lType, e.pwcsFileName);
+            System.SysLog.Info(resultLog, e.lpResult, e.lType, e.pwcsFileName);
 
 			// The control's type value is cast directly to MessageBoxButtons and the dialog result
 			// is returned as an int, so both sides rely on the Win32 message box numbering.
@@ -912,7 +912,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
         private void LocalBackup_WizardPageControlChanged(object sender, _DAxLocalBackupEvents_WizardPageControlChangedEvent e)
         {
             string resultLog = "CLocalBackup_WizardPageControlChanged: ctrl = {0}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.ctrl);
+            System.SysLog.Info(resultLog, e.ctrl);
 
             OnWizardPageControlChanged(new WizardPageControlChangedEventArgs(e));
         }
@@ -1081,7 +1081,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 			{
                 // On a parse failure both outputs are empty rather than the exception escaping, so
                 // callers must cope with an empty file name.
-                DorbeVex.Common.SysLog.Error(ex, "Parsing pwcsFileName string:" + pwcsFileName);
+                System.SysLog.Error(ex, "Parsing pwcsFileName string:" + pwcsFileName);
 				filename = string.Empty;
 				mode = string.Empty;
 			}
@@ -1097,7 +1097,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_WizardButtonStateChanged(object sender, _DAxLocalBackupEvents_WizardButtonStateChangedEvent e)
 		{
             string resultLog = "LocalBackup_WizardButtonStateChanged : uPos = {0}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.uPos);
+            System.SysLog.Info(resultLog, e.uPos);
 
 			SetButtonProperties(e.uPos);
 		}
@@ -1114,7 +1114,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 		private void LocalBackup_WizardPageChanged(object sender, _DAxLocalBackupEvents_WizardPageChangedEvent e)
 		{
             string resultLog = "LocalBackup_WizardPageChanged : oldPage = {0}, newPage = {1}";
-            DorbeVex.Common.SysLog.Info(resultLog, e.oldPage, e.newPage);
+            System.SysLog.Info(resultLog, e.oldPage, e.newPage);
 
 			OnWizardPageChanged(new WizardPageChangedEventArgs(e));
 			// Positions 0, 1 and 2 are Cancel, Back and Next, and each is refreshed after a page
