@@ -15,26 +15,26 @@ namespace Operations
         /// get the finish report.
         /// </summary>
         [NotNull]
-        public static Operation Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static Operation Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose);
+            var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, logLevel, log, autoDispose);
             return op;
         }
         [NotNull]
-        public static Operation Operation ([NotNull] this object obj, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static Operation Operation ([NotNull] this object obj, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             // With no name given, CallerMemberName fills @do with the calling member, so the
             // operation is labelled by where it started.
-            var operation = Operation(obj, @do, howLong, t, level, log, autoDispose);
+            var operation = Operation(obj, @do, howLong, t, logLevel, log, autoDispose);
             return operation;
         }
 
-        public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] Action @try, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] Action @try, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
-            Operation(obj, @do, @try, howLong, t, level, log, autoDispose);
+            Operation(obj, @do, @try, howLong, t, logLevel, log, autoDispose);
         }
-        public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Action @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Action @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
             using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, LogLevel.Debug, log, autoDispose))
@@ -53,10 +53,10 @@ namespace Operations
                 }
             }
         }
-        public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Func<T> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Func<T> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose))
+            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, logLevel, log, autoDispose))
             {
                 try
                 {
@@ -72,21 +72,21 @@ namespace Operations
             }
         }
 
-        public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] Func<T> @try, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] Func<T> @try, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
-            var temp = Operation(obj, @do, @try, howLong, t, level, log, autoDispose);
+            var temp = Operation(obj, @do, @try, howLong, t, logLevel, log, autoDispose);
             return temp;
         }
 
-        public static void Operation([NotNull] this object obj, [NotNull][InstantHandle] Action<Operation> @do, long howLong = 0, [CallerMemberName][CanBeNull] string @do2 = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static void Operation([NotNull] this object obj, [NotNull][InstantHandle] Action<Operation> @do, long howLong = 0, [CallerMemberName][CanBeNull] string @do2 = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
-            Operation(obj, @do2, @do, howLong, t, level, log, autoDispose);
+            Operation(obj, @do2, @do, howLong, t, logLevel, log, autoDispose);
         }
-        public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Action<Operation> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static void Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, [NotNull] [InstantHandle] Action<Operation> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            // The Action overloads always pass LogLevel.Debug and ignore the level argument; the
-            // Func overloads pass level through.
+            // The Action overloads always pass LogLevel.Debug and ignore the logLevel argument; the
+            // Func overloads pass logLevel through.
             using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, LogLevel.Debug, log, autoDispose))
             {
                 try
@@ -100,10 +100,10 @@ namespace Operations
                 }
             }
         }
-        public static T Operation<T> ([NotNull] this object obj, [NotNull] string @do, [InstantHandle] [NotNull] Func<Operation, T> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static T Operation<T> ([NotNull] this object obj, [NotNull] string @do, [InstantHandle] [NotNull] Func<Operation, T> @try, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose))
+            using (var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, logLevel, log, autoDispose))
             {
                 try
                 {
@@ -119,9 +119,9 @@ namespace Operations
             }
         }
 
-        public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] Func<Operation, T> @do, long howLong = 0, [CallerMemberName] string @do2 = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static T Operation<T> ([NotNull] this object obj, [NotNull] [InstantHandle] Func<Operation, T> @do, long howLong = 0, [CallerMemberName] string @do2 = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
-            var temp = Operation(obj, @do2, @do, howLong, t, level, log, autoDispose);
+            var temp = Operation(obj, @do2, @do, howLong, t, logLevel, log, autoDispose);
             return temp;
         }
         private static ILog getLog ([NotNull] this object obj, [CanBeNull] ILog log)
