@@ -50,6 +50,11 @@ namespace Jalderia.Sdk
     protected object Locker { get { return SyncRoot; } }
     protected object SyncObj { get { return SyncRoot; } }
     protected object RPolicyLatch { get { return SyncRoot; } }
+    protected object syncRoot { get { return SyncRoot; } }
+    protected object latch { get { return SyncRoot; } }
+
+    // The SDK trace source, as Infrastructure.TraceSource.
+    protected static System.Diagnostics.TraceSource TraceSource { get { return Jalderia.Sdk.Infrastructure.TraceSource; } }
     #endregion
   }
 }
