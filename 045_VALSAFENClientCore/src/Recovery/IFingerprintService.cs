@@ -1,27 +1,9 @@
 using System.Security;
 using System.Threading;
+using VALSAFEN.Client.Core.Engines.Recovery;
 
 namespace VALSAFEN.Client.Core.Recovery
 {
-    /// <summary>
-    /// Asks what to do when a file being recovered already exists.
-    /// </summary>
-    public interface IOverrideFileResolver
-    {
-        OverrideAction ResolveFileAction(string fileName);
-    }
-
-    /// <summary>
-    /// Cancel stops the whole recovery. Skip leaves only this file untouched.
-    /// </summary>
-    public enum OverrideAction
-    {
-        Override,
-        Skip,
-        KeepBoth,
-        Cancel
-    }
-
     public interface IRecoveryProcessor
     {
         /// <summary>

@@ -1,4 +1,4 @@
-namespace VALSAFEN.Client.Core.Recovery
+namespace VALSAFEN.Client.Core.Engines.Recovery.UndefinedOriginalPathRecords
 {
     /// <summary>
     /// The protected constructor, together with internal constructors on the subclasses, means

@@ -7,6 +7,7 @@ namespace VALSAFEN.Client.Core.RecoveryModel {
     using VALSAFEN.Client.Core.Domain.FileTree;
     using VALSAFEN.Client.Core.Helpers;
     using VALSAFEN.Client.Core.Recovery.Queue;
+    using VALSAFEN.Client.Core.Recovery.Tree;
     using VALSAFEN.Client.Core.Recovery.RecoveryTree;
     using VALSAFEN.Client.Core.Threading;
     using VALSAFEN.Client.Core.Web;

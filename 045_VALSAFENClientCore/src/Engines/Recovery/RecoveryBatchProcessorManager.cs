@@ -6,17 +6,10 @@ using System.Threading;
 using Caliburn.Micro;
 using Operations;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.SDK.Tools.FileDuplicate;
-using VALSAFEN.SDK.Tools.FileDuplicate.Models;
 using VALSAFEN.SharedContext;
-using VALSAFEN.SharedContext.Contracts;
-using VALSAFEN.SharedContext.Updates;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.SharedEverywhere.Exceptions;
-using VALSAFEN.SharedEverywhere.Retrying;
 using VALSAFEN.Utils;
-using VALSAFEN.Utils.BinaryWriter;
-using VALSAFEN.Utils.Utils;
 using DorbeVex.ObraLio.Contracts;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery

@@ -8,7 +8,6 @@ using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Properties;
-using VALSAFEN.Client.Core.Domain.Enums;
 using VALSAFEN.Client.Core.Engines.Recovery.UndefinedOriginalPathRecords;
 using VALSAFEN.Client.Core.Engines.Tools;
 

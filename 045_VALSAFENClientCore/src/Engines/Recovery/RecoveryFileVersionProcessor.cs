@@ -9,7 +9,6 @@ using Operations.Logger;
 
 using VALSAFEN.BlockHashDelta;
 using VALSAFEN.BlockHashDelta.Exceptions;
-using VALSAFEN.Client.Core.Diagnostic;
 using VALSAFEN.Client.Core.DB.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Domain;

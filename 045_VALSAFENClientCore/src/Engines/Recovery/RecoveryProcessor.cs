@@ -16,7 +16,6 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Web;
-using VALSAFEN.Client.Core.Web.ServiceInterface;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
 using System.ServiceModel;

@@ -15,7 +15,6 @@ using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere.Exceptions;
-using VALSAFEN.SharedEverywhere.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;

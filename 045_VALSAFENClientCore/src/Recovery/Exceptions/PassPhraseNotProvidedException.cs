@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using VALSAFEN.Client.Core.Exceptions;
 
-namespace VALSAFEN.Client.Core.Recovery.Exceptions {
+namespace VALSAFEN.Client.Core.Engines.Recovery.Exceptions {
     [Serializable]
     public class PassPhraseNotProvidedException : VALSAFENException {
         public PassPhraseNotProvidedException() {

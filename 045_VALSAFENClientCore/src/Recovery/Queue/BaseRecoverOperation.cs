@@ -1,5 +1,6 @@
 using System;
 using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Client.Core.Engines.Recovery;
 using System.Collections.Generic;
 
 namespace VALSAFEN.Client.Core.Recovery.Queue

@@ -7,12 +7,10 @@ using System.Threading;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Web;
-using VALSAFEN.ClientServices;
 using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
 using System.IO;
 using System.Security.Cryptography;
 using VALSAFEN.Client.Core.Properties;
-using VALSAFEN.Client.Core.RecoveryRoddisk;
 
 namespace VALSAFEN.Client.Core.Recovery.Queue
 {

@@ -4,11 +4,9 @@ using VALSAFEN.Client.Core.Web;
 using System.Linq;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Properties;
-using VALSAFEN.ClientServices;
 using System.IO;
 using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
 using System.Globalization;
-using VALSAFEN.Client.Core.RecoveryRoddisk;
 using FileInfo = VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.FileInfo;
 
 namespace VALSAFEN.Client.Core.Recovery.Queue

@@ -1,7 +1,6 @@
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Domain.FileTree;
-using VALSAFEN.Client.Core.Proxy;
 
 namespace VALSAFEN.Client.Core.Recovery.Tree
 {
