@@ -11,6 +11,10 @@ using Jalderia.Sdk.Directory;
 using Jalderia.Sdk.Directory.Policies;
 using Jalderia.Sdk.Messaging;
 using Jalderia.Sdk.Tasks;
+using Computer = Jalderia.Sdk.Directory.Computer;
+using StorageMediumType = Jalderia.Common.JalderiaStorageMediumType;
+using Jalderia.Base.Tracing;
+using IntegrityCheckMode = Jalderia.Common.CheckIntegrityMode;
 
 namespace Jalderia.Sdk.Storages
 {
@@ -884,7 +888,7 @@ namespace Jalderia.Sdk.Storages
             return new[] { serverPath, storagePath };
         }
 
-        protected static IEnumerable<JalderiaStorageInfo> LocateStorage(Computer backupServer, string path, bool recursive, JalderiaStorageMediumType mediumType, Hashtable properties)
+        protected static IEnumerable<JalderiaStorageInfo> LocateStorage(Computer backupServer, string path, bool recursive, JalderiaStorageMediumType mediumType, Hashtable properties = null)
         {
             if (null == backupServer)
             {

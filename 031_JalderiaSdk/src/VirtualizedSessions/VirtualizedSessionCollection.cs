@@ -1,5 +1,5 @@
-using Jalderia.Base.Security;
 using Jalderia.Base.Tracing;
+using Jalderia.Common;
 using Jalderia.ObjectModel;
 using Jalderia.ObjectModel.Esx.Agent;
 using Jalderia.Sdk.Directory;

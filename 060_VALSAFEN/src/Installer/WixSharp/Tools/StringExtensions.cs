@@ -1,3 +1,4 @@
+extern alias client;
 #region Using Directives
 
 using System;
@@ -5,7 +6,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
-using VALSAFEN.SharedEverywhere;
+using client::VALSAFEN.SharedEverywhere;
 using WixSharp;
 
 #endregion
@@ -440,7 +441,7 @@ public static class StringExtensions
     /// <param name="passPhrase">Pass phrase required for AES decryption.</param>
     /// <returns>Decrypted value or an actual value if the decryption is not successful.</returns>
     public static string TryDecryptOrGetValue(
-        string value,
+        this string value,
         string passPhrase = default)
     {
         try

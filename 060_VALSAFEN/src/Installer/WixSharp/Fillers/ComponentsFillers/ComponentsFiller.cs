@@ -1,3 +1,4 @@
+extern alias client;
 using WixSharp;
 using WixSharp.CommonTasks;
 using System;
@@ -5,7 +6,7 @@ using System.Linq;
 using System.IO;
 using System.Collections.Generic;
 using VALSAFEN.Installer.WixSharp.Tools;
-using VALSAFEN.SharedEverywhere.Filtering;
+using client::VALSAFEN.SharedEverywhere.Filtering;
 using File = WixSharp.File;
 
 
