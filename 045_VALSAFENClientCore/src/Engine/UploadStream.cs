@@ -4,6 +4,7 @@ using Operations;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Upload;
+using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Engine
 {

@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Client.Core.Upload;
+using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Client.Core.Web;
 using Ionic.Zip;
 using Ionic.Zlib;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Integration.PInvoke;
+using FileSystemProvider = Integration.PInvoke.FileSystemProvider;
+using Integration.PInvoke.FileSystemProvider;
 using VALSAFEN.Client.Core.Engines.Tools;
 
 namespace VALSAFEN.Client.Core.Engines.Backup

@@ -29,6 +29,16 @@ namespace VALSAFEN.SharedEverywhere
 
         public string CurrentCrcAsString => CrcStr;
 
+        /// <summary>
+        /// CRC of a whole buffer as the hex string the upload positions carry.
+        /// </summary>
+        public static string Calc(byte[] buffer)
+        {
+            var crc = new CRC32();
+            crc.ContinueCrc(buffer, buffer.Length);
+            return crc.CrcStr;
+        }
+
         public void ContinueCrc(byte[] buffer, int count)
         {
             ContinueCrc(buffer, 0, count);

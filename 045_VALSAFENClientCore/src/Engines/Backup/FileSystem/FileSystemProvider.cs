@@ -46,9 +46,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
 			return FileSystemCache.Instance.GetDirs(path, useFilesetExclusions);
 		}
 
-		public IEnumerable<Tools.SmallFileInfo> GetFilesSwallowExceptions(string path, bool useFilesetExclusions = true)
+		public IEnumerable<SmallFileInfo> GetFilesSwallowExceptions(string path, bool useFilesetExclusions = true)
 		{
-			return new List<Tools.SmallFileInfo>(FileSystemCache.Instance.GetFiles(path, useFilesetExclusions));
+			return new List<SmallFileInfo>(FileSystemCache.Instance.GetFiles(path, useFilesetExclusions));
 		}
 
 		public bool HasFolders(string path)

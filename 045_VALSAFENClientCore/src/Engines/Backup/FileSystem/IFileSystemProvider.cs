@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using VALSAFEN.Client.Core.Engines.Tools;
 using DorbeVex.ObraLio.Contracts;
+using Integration.PInvoke.FileSystemProvider;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
 {
