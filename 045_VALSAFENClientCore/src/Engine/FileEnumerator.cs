@@ -8,7 +8,6 @@ using VALSAFEN.Client.Core.Engine.FS;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.DB;
-using VALSAFEN.Client.Core.Startup;
 
 namespace VALSAFEN.Client.Core.Engine
 {
@@ -135,7 +134,7 @@ namespace VALSAFEN.Client.Core.Engine
 	}
 
 	[System.Serializable]
-	public class DublicateNotProtectedException : CoreException
+	public class DublicateNotProtectedException : VALSAFENException
 	{
 		private readonly FileEntryHash dublicate;
 

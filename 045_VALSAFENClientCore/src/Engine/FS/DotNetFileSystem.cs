@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using VALSAFEN.Client.Core.Engine.Events;
-using VALSAFEN.Operations;
+using Operations;
 
 namespace VALSAFEN.Client.Core.Engine.FS
 {
