@@ -1,5 +1,6 @@
 using System;
 using VALSAFEN.SharedEverywhere.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
 {

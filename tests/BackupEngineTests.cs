@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Ionic.Zip;
+using VALSAFEN.Client.Core.Engine;
+using VALSAFEN.Client.Core.Engine.Chunks;
+using VALSAFEN.Client.Core.Engine.Filters;
+using VALSAFEN.Client.Core.Upload;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    // 045 chunk D: the file and folder backup engine (filters, packing small files for upload).
+    public class BackupEngineTests
+    {
+        private static FileEntry File(string path, long length = 10, DateTime? modifiedUtc = null)
+        {
+            return new FileEntry(path, length, modifiedUtc ?? DateTime.UtcNow, FileAttributes.Normal);
+        }
+
+        private static FileEntry Folder(string path)
+        {
+            return new FileEntry(path, 0, DateTime.UtcNow, FileAttributes.Directory);
+        }
+
+        // Small files go into chunks of the dispenser's size; a closed chunk is zipped as stored
+        // entries for one upload, and after Quit the last partial chunk comes out, then nothing.
+        [Fact]
+        public void SmallFilesArePackedIntoChunksAndZipped()
+        {
+            var builder = new ChunkBuilder<string>(new ConstantSizeChunkDispenser(10), CancellationToken.None);
+            builder.AddFile("a.txt", new byte[] { 1, 2, 3, 4 });
+            builder.AddFile("b.txt", new byte[] { 5, 6, 7, 8, 9, 10 });
+            builder.AddFile("c.txt", new byte[] { 11 });
+            builder.AddFile("big.bin", new byte[25]);
+            builder.Quit();
+
+            var first = builder.GetChunk();
+            Assert.Equal(new[] { "a.txt", "b.txt" }, first.Packets.Select(p => p.Info));
+            Assert.Equal(10, first.Lenght);
+            Assert.False(first.TryAddPacket("late.txt", new byte[1], int.MaxValue));
+
+            using (var zip = ZipFile.Read(new MemoryStream(first.MakePacketContent(name => name))))
+            {
+                Assert.Equal(new[] { "a.txt", "b.txt" }, zip.Entries.Select(e => e.FileName));
+                var content = new MemoryStream();
+                zip["b.txt"].Extract(content);
+                Assert.Equal(new byte[] { 5, 6, 7, 8, 9, 10 }, content.ToArray());
+            }
+
+            Assert.Equal(new[] { "c.txt" }, builder.GetChunk().Packets.Select(p => p.Info));
+            Assert.Equal(new[] { "big.bin" }, builder.GetChunk().Packets.Select(p => p.Info));
+            Assert.Null(builder.GetChunk());
+        }
+
+        // The wildcard rules of the set's exclusions: '*' runs across folders, '?' is one
+        // character, a pattern without a leading '*' is anchored, and case counts unless asked.
+        [Fact]
+        public void WildcardExclusionsMatchWholePaths()
+        {
+            var filter = new FilterByWildcard();
+            filter.AddWildcard(@"*\Thumbs.db");
+            filter.AddWildcard(@"?:\PerfLogs");
+            filter.AddWildcard(@"*\ntuser.*", true);
+
+            Assert.True(filter.SatisfiedWith(File(@"C:\Users\me\Pictures\Thumbs.db")));
+            Assert.False(filter.SatisfiedWith(File(@"C:\Users\me\Pictures\thumbs.db")));
+            Assert.True(filter.SatisfiedWith(Folder(@"D:\PerfLogs")));
+            Assert.False(filter.SatisfiedWith(Folder(@"D:\Data\PerfLogs")));
+            Assert.True(filter.SatisfiedWith(File(@"C:\Users\me\NTUSER.DAT")));
+            Assert.False(filter.SatisfiedWith(File(@"C:\Users\me\Documents\a.doc")));
+
+            Assert.True(new WildcardMatcher("*.log").IsMatch("a.b.log"));
+            Assert.True(new WildcardMatcher("abc*").IsMatch("abc"));
+            Assert.False(new WildcardMatcher("abc").IsMatch(null));
+            Assert.Equal(1, filter.RemoveWildcard(@"*\Thumbs.db"));
+            Assert.False(filter.SatisfiedWith(File(@"C:\Users\me\Pictures\Thumbs.db")));
+            Assert.Throws<ArgumentNullException>(() => filter.AddWildcard(""));
+        }
+
+        // Size and date limits hold both ends and let folders through, so the walk still enters
+        // them; an exclusion joined with And/Not drops what it matches.
+        [Fact]
+        public void SizeAndDateFiltersKeepFoldersAndCombineWithExclusions()
+        {
+            var size = FilterBySize.InRange(10, 100);
+            Assert.True(size.SatisfiedWith(File(@"C:\a", 10)));
+            Assert.True(size.SatisfiedWith(File(@"C:\a", 100)));
+            Assert.False(size.SatisfiedWith(File(@"C:\a", 101)));
+            Assert.True(size.SatisfiedWith(Folder(@"C:\big")));
+            Assert.True(FilterBySize.LessThanOrEqual(0).SatisfiedWith(File(@"C:\empty", 0)));
+            Assert.Throws<ArgumentOutOfRangeException>(() => FilterBySize.InRange(5, 4));
+
+            var lastWeek = FilterByModifyTime.NotOlderThen(7).Days();
+            Assert.True(lastWeek.SatisfiedWith(File(@"C:\new", modifiedUtc: DateTime.UtcNow.AddDays(-2))));
+            Assert.False(lastWeek.SatisfiedWith(File(@"C:\old", modifiedUtc: DateTime.UtcNow.AddDays(-8))));
+            Assert.True(lastWeek.SatisfiedWith(Folder(@"C:\old")));
+            Assert.Throws<ArgumentException>(() => FilterByModifyTime.NotOlderThen(-1));
+
+            var excluded = new FilterByWildcard();
+            excluded.AddWildcard("*.tmp");
+            var set = size.And(excluded.Not());
+            Assert.True(set.SatisfiedWith(File(@"C:\doc.txt", 50)));
+            Assert.False(set.SatisfiedWith(File(@"C:\doc.tmp", 50)));
+            Assert.False(set.SatisfiedWith(File(@"C:\doc.txt", 500)));
+            Assert.True(Filter.By(e => e.Path.EndsWith(".txt")).Or(excluded).SatisfiedWith(File(@"C:\x.tmp")));
+        }
+    }
+}
