@@ -63,6 +63,11 @@ namespace Integration.PInvoke.FileSystemProvider
         {
         }
 
+        public SmallFileInfo(Alphaleonis.Win32.Filesystem.FileInfo info)
+            : this(info.Name, info.FullName, info.Length, info.LastWriteTime)
+        {
+        }
+
         public SmallFileInfo(string name, string fullName, long length, DateTime lastWriteTime)
         {
             Name = name;
