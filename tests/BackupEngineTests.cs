@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Ionic.Zip;
+using VALSAFEN.BlockHashDelta;
+using VALSAFEN.BlockHashDelta.Exceptions;
 using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Engine.Chunks;
 using VALSAFEN.Client.Core.Engine.Filters;
@@ -52,6 +54,41 @@ namespace VALSAFEN.Tests
             Assert.Equal(new[] { "c.txt" }, builder.GetChunk().Packets.Select(p => p.Info));
             Assert.Equal(new[] { "big.bin" }, builder.GetChunk().Packets.Select(p => p.Info));
             Assert.Null(builder.GetChunk());
+        }
+
+        // The block-hash delta as backup makes it (hashes of the last version, 4096-byte blocks)
+        // and restore applies it to the last version's bytes: unchanged blocks are copied, changed
+        // and added ones travel in the delta.
+        [Fact]
+        public void BlockHashDeltaRebuildsTheNewVersion()
+        {
+            var random = new Random(7);
+            var oldVersion = new byte[3 * 4096 + 100];
+            random.NextBytes(oldVersion);
+            var newVersion = (byte[])oldVersion.Clone();
+            newVersion[4096 + 5] ^= 0xFF;
+            Array.Resize(ref newVersion, newVersion.Length + 5000);
+
+            var baseLine = new MemoryStream();
+            new BlockHashWriter(new Crc32CHashCalculator()).WriteBlockHash(new BlockReader(new MemoryStream(oldVersion), 4096), baseLine);
+            baseLine.Position = 0;
+            var hashes = new BlockHashReader(baseLine);
+            Assert.Equal(oldVersion.Length, hashes.SourceLength);
+            Assert.True(hashes.CheckForIntegrity());
+
+            var delta = new MemoryStream();
+            new BlockHashDeltaWriter().WriteDelta(hashes, new BlockReader(new MemoryStream(newVersion), 4096),
+                new BlockHashWriter(new Crc32CHashCalculator()), delta, new MemoryStream());
+            Assert.True(delta.Length < newVersion.Length - 4096);
+
+            var rebuilt = new MemoryStream();
+            new BlockHashDeltaReadStream(new MemoryStream(oldVersion), new MemoryStream(delta.ToArray())).CopyTo(rebuilt);
+            Assert.Equal(newVersion, rebuilt.ToArray());
+
+            Assert.Throws<InvalidFileFormatException>(() => new BlockHashDeltaReadStream(new MemoryStream(oldVersion), new MemoryStream(new byte[16])));
+            var damaged = baseLine.ToArray();
+            damaged[30] ^= 1;
+            Assert.False(new BlockHashReader(new MemoryStream(damaged)).CheckForIntegrity());
         }
 
         // The wildcard rules of the set's exclusions: '*' runs across folders, '?' is one
