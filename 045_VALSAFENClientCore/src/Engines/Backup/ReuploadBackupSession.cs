@@ -1,4 +1,3 @@
-using VALSAFEN.Client.Core.Engines.Backup.Engine;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Domain;

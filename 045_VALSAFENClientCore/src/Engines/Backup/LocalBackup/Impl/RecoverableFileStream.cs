@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.SDK.WorkModes;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 {
