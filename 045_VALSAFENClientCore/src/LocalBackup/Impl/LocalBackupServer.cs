@@ -111,7 +111,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
                                       };
 
         // A null result from the repository is treated the same as no earlier backup.
-        var lastBackup = this._localBackupFilesRepository.ReadLastBackup(newLocalBackupArchive.FilePath) ?? new List<LocalBackupArchive>();
+        var lastBackup = this._localBackupFilesRepository.GetByFilePath(newLocalBackupArchive.FilePath) ?? new List<LocalBackupArchive>();
 
         // With no earlier backup the archive is always marked baseline, whatever the caller
         // passed.
@@ -170,7 +170,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
         throw new ArgumentNullException("filePath");
       }
 
-      return (_localBackupFilesRepository.ReadLastBackup(filePath));
+      return (_localBackupFilesRepository.GetByFilePath(filePath));
     }
 
     /// <summary>
