@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.DB.Protect;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer;
 using VALSAFEN.Contracts.BackupServer.RDSS;
+using VALSAFEN.Contracts.Classes;
 using VALSAFEN.Operations;
 
 namespace VALSAFEN.Client.Core.Engine

@@ -1,5 +1,7 @@
 using System.IO;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Filters;
+using VALSAFEN.Client.Core.SnapshotCreation;
 using VALSAFEN.SharedEverywhere;
 using Context = VALSAFEN.Client.Core.Startup.Context;
 

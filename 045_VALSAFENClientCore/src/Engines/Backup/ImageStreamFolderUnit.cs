@@ -4,6 +4,7 @@ using System.Net;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Contracts.Pelnotia.ImageStream;
+using VALSAFEN.Integration.Scheduler2.Settings;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.SharedEverywhere;
 

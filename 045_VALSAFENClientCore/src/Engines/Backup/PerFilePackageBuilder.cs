@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Domain.Unit;
 using System;
 using System.Collections.Generic;
 

@@ -4,6 +4,8 @@ using VALSAFEN.Client.Core.Engines.Backup.Enumerators;
 using VALSAFEN.Client.Core.Engines.Backup.FileSet;
 using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Exceptions;
+using VALSAFEN.Client.Core.Logic;
 using System;
 using System.Collections;
 using System.Collections.Generic;

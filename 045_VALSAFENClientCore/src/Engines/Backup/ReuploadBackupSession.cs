@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Backup.Engine;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Domain;

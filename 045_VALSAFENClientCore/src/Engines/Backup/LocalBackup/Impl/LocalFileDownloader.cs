@@ -6,6 +6,7 @@ using Ionic.Zip;
 using Ionic.Zlib;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.SDK.Helpers;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 using Xceed.Zip.ReaderWriter;
