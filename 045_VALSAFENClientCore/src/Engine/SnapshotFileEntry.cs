@@ -3,7 +3,7 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Filters;
 using VALSAFEN.Client.Core.SnapshotCreation;
 using VALSAFEN.SharedEverywhere;
-using Context = VALSAFEN.Client.Core.Startup.Context;
+using Context = System.Context;
 
 namespace VALSAFEN.Client.Core.Engine
 {

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using DorbeVex.ObraLio.Contracts;
+using FileState = DorbeVex.ObraLio.Contracts.FileState;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,6 +11,7 @@ using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Tools;
 using DorbeVex.ObraLio.Contracts;
+using FileState = DorbeVex.ObraLio.Contracts.FileState;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.Statistics
 {
