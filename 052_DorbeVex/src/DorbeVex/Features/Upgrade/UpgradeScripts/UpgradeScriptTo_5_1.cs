@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using DorbeVex.Features.Upgrade;
 using VALSAFEN.Client.Core.DB;
+using DorbeVex.Common.DB;
 using System.Data;
 
 namespace DorbeVex.Features.Upgrade.UpgradeScripts

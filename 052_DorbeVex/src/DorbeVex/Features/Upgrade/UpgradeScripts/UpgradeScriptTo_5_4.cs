@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using VALSAFEN.Client.Core.DB;
+using DorbeVex.Common.DB;
 using VALSAFEN.Client.Core.Domain;
 
 using DorbeVex.Features.Upgrade.Settings;
