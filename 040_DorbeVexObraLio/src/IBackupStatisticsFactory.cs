@@ -1,4 +1,4 @@
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library.Core.Backup.Statistics;
 using DorbeVex.ObraLio.Contracts;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.IO;
 using VALSAFEN.Client.Core;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;

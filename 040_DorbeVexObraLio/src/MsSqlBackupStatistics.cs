@@ -1,6 +1,6 @@
 using System;
 using VALSAFEN.Client.Core;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;

@@ -5,7 +5,7 @@ using VALSAFEN.Client.Core.Helpers;
 using DorbeVex.Client.Library.Core.Backup;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;
 using DorbeVex.Client.Library.Core.Recovery;

@@ -6,7 +6,7 @@ using System.Text;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
 using DorbeVex.Client.Library;

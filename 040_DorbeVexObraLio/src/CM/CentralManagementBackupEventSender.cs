@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using VALSAFEN.Client.Core;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Contracts.CentralManagement;
 using VALSAFEN.Contracts.CentralManagement.DataContracts;
 using DorbeVex.Client.Library.Core.Backup.Statistics;

@@ -11,7 +11,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Extensions;
 using VALSAFEN.Client.Core.Ransomware;

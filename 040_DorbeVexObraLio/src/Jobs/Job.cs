@@ -6,7 +6,7 @@ namespace DorbeVex.ObraLio.Jobs
     using System.Linq;
     using System.Threading;
 
-    using VALSAFEN.Client.Core.EventBus;
+    using VALSAFEN.Client.Core.Events.EventBus;
     using VALSAFEN.Contracts.Pelnotia;
     using VALSAFEN.SDK.Contracts.DataContracts.Enums;
     using VALSAFEN.SDK.Contracts.DataContracts.Jobs;

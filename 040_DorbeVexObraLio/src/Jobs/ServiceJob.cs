@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using DorbeVex.Client.Library.Core.User;

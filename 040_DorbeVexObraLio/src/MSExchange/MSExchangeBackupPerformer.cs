@@ -8,7 +8,7 @@ using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Exceptions;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using Operations;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Messages

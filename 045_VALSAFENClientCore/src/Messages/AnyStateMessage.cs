@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Operations;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Threading;
 using JetBrains.Annotations;
 using Operations.Logger;
+using Operations;
 using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.SharedEverywhere;
 

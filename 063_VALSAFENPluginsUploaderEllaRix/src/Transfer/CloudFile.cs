@@ -7,7 +7,7 @@ using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.SharedContext.Logging;

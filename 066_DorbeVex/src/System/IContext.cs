@@ -1,4 +1,4 @@
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;

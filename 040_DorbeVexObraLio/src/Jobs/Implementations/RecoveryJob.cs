@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using Alphaleonis.Win32.Filesystem;
 using Caliburn.Micro;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SDK.Contracts.DataContracts;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;

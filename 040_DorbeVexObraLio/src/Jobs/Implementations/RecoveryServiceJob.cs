@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Caliburn.Micro;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;

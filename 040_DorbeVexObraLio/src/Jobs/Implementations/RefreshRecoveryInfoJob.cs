@@ -1,5 +1,5 @@
 using Caliburn.Micro;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using DorbeVex.Client.Library.Core.Recovery;

@@ -17,7 +17,7 @@ namespace DorbeVex.ObraLio.Jobs.Implementations
 	/// </summary>
 	public class ScanNtfsVolumeJob : Job<ScanNtfsVolumeJobSessionContract, ScanNtfsVolumeJobRequest, JobEventsContract>
 	{
-		public ScanNtfsVolumeJob(ScanNtfsVolumeJobRequest jobRequest, Account account, SDK.CallbackManager callbackManager, VALSAFEN.Client.Core.EventBus.IEventBus eventBus) :
+		public ScanNtfsVolumeJob(ScanNtfsVolumeJobRequest jobRequest, Account account, SDK.CallbackManager callbackManager, VALSAFEN.Client.Core.Events.EventBus.IEventBus eventBus) :
 			base(jobRequest, account, callbackManager, eventBus)
 		{
 		}

@@ -7,7 +7,7 @@ using DorbeVex.Client.Library.Core.Jallero.VersionManagers;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.ObraLio.SDK;
 
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 
 using Updater.Shared;
 

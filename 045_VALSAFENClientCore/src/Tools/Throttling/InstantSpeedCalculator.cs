@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using Operations;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Threading;

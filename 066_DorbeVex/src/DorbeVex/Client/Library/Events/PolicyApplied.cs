@@ -1,4 +1,4 @@
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 
 namespace DorbeVex.Client.Library.Events
 {

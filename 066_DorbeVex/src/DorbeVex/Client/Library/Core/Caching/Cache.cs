@@ -12,7 +12,7 @@ using VALSAFEN.Client.Core.DB.Interfaces;
 using VALSAFEN.Client.Core.DB.Queries.SQLite;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
@@ -74,7 +74,7 @@ namespace DorbeVex.Client.Library.Core.Caching {
       login = cacheParams.Account.Login;
       cacheFactory = cacheParams.CacheFactory ??
                      new CacheFactory(this, cacheParams.NetworkManager, cacheParams.FingerprintCalculator, cacheParams.Account);
-      eventBus = cacheParams.EventBus ?? new VALSAFEN.Client.Core.EventBus.EventBus(null);
+      eventBus = cacheParams.EventBus ?? new VALSAFEN.Client.Core.Events.EventBus.EventBus(null);
       userCancellation = cacheParams.UserCancellation;
       fingerprintCalculator = cacheParams.FingerprintCalculator;
     }

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.ReparsePoints;

@@ -1,5 +1,5 @@
 using System.Threading;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.LocalBackup;

@@ -1,5 +1,5 @@
 using System;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 
 namespace DorbeVex.Client.Library.Events.FileFolder
 {
