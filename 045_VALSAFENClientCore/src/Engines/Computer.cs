@@ -17,7 +17,7 @@ namespace VALSAFEN.Client.Core.Engines
         {
             try
             {
-                using (var domain = Domain.GetComputerDomain())
+                using (var domain = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain())
                 {
                     return domain != null;
                 }
@@ -40,7 +40,7 @@ namespace VALSAFEN.Client.Core.Engines
         {
             try
             {
-                var name = Domain.GetComputerDomain().Name;
+                var name = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain().Name;
                 if (!string.IsNullOrEmpty(name))
                 {
                     var parts = name.Split('.');

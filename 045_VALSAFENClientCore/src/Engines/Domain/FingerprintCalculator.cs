@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using VALSAFEN.Client.Core.Helpers;
 using Operations.Logger;
