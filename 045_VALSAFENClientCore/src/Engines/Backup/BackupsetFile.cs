@@ -1,4 +1,5 @@
 using Alphaleonis.Win32.Filesystem;
+using DorbeVex.Common;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
