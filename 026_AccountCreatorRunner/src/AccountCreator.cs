@@ -15,7 +15,7 @@ using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using VALSAFEN.Contracts.Shared;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.ObraLio.Contracts;
 
