@@ -8,6 +8,10 @@ using Ixvetor.SlimPlatform.Wrapper.Shared;
 using Ixvetor.SlimPlatform.Wrapper.Shared.Commands;
 using Ixvetor.SlimPlatform.Wrapper.Shared.Events;
 using Ixvetor.SlimPlatform.Wrapper.Shared.WCFInterface;
+using VALSAFEN.Contracts.RemoteControl;
+using VALSAFEN.Stubs.ServerStandIn;
+using VALSAFEN.Utils.Rc;
+using VALSAFEN.Utils.Rc.BackupHub;
 using Xunit;
 using ErrorEventArgs = Ixvetor.SlimPlatform.Wrapper.Shared.Events.ErrorEventArgs;
 
@@ -99,6 +103,43 @@ namespace VALSAFEN.Tests
             using (var enumerator = new DataCatalogEnumeratorEngine(new JalleroDataCatalogEnumeratorCommand { DataCatalogPath = catalog }))
                 enumerator.EnumBackupSet(info => { sets++; Assert.True(info.IsFullBackup); Assert.Equal("F", info.Volumes); });
             Assert.Equal(1, sets);
+        }
+
+        private class HubLog : VALSAFEN.Utils.Rc.IHubLog
+        {
+            public void WriteLine(int managedThreadId, string connectionId, string hubInternalName, VALSAFEN.Utils.Rc.HubLogLevel logLevel, string format, params object[] parameters) { }
+        }
+
+        private class AccountCookies : VALSAFEN.Utils.Rc.BaseHubCookiesProvider<AccountHubAuthInfo>
+        {
+            public override AccountHubAuthInfo GetNewLoginInfo()
+            {
+                return new AccountHubAuthInfo { BackupAccountAuthToken = "token", InstallationID = "installation-1" };
+            }
+        }
+
+        // 064: the remote-control client logs in to the hub, connects, receives a script and reports it executed.
+        [Fact]
+        public void RemoteControlClientAnswersHubCommand()
+        {
+            using (var hub = new HubStandIn())
+            {
+                hub.Start();
+                using (var proxy = new AccountHubProxy(hub.Url, new HubLog(), new AccountCookies()))
+                {
+                    proxy.ProxyParams = new ReliableHubProxyParams { WaitForOpenInMs = 30000, AttemptsCount = 10, WaitInMsBeforeNextAttempt = 500, ReExecuteAttemptsCount = 1 };
+                    proxy.OpenHubConnection();
+                    proxy.SubscribeOnExecuteScript(script => proxy.NotifyScriptExecutedSync(
+                        new ScriptExecutedNotification { CommandId = script.CommandId, InstallationId = script.InstallationId, ExitCode = 0, ScriptOutput = "done" }));
+
+                    hub.SendToClients("ExecuteScript", new ExecuteScriptData { CommandId = "cmd-1", InstallationId = "installation-1", ScriptBody = "echo" });
+
+                    var call = hub.NextCall(TimeSpan.FromSeconds(20));
+                    Assert.Equal("NotifyScriptExecuted", call.Method);
+                    Assert.Equal("cmd-1", (string)call.Args[0]["CommandId"]);
+                    Assert.Equal("done", (string)call.Args[0]["ScriptOutput"]);
+                }
+            }
         }
     }
 }

@@ -58,9 +58,8 @@ namespace VALSAFEN.Utils.Rc
                 throw new ApplicationException("Type CE must be an enum with the list of the hub events");
             }
 
-            // All fields start at zero, so AutoOpenConnection is false and ReExecuteAttemptsCount
-            // is 0; with 0 attempts no ExecMethodSync loop body ever runs and the method returns
-            // default without calling the hub.
+            // All fields start at zero until the owner sets ProxyParams: with 0 attempts no
+            // ExecMethodSync loop body runs, and a 0 ms open wait times out.
             _proxyParams = new ReliableHubProxyParams();
 
             // The handler receives this instance before the argument checks below run.
@@ -107,6 +106,10 @@ namespace VALSAFEN.Utils.Rc
             get
             {
                 return _proxyParams;
+            }
+            set
+            {
+                _proxyParams = value;
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the vendor's servers (see StandIn.cs): `mono bin/ServerStandIn.exe [dataFolder]
-// [httpPort] [httpsPort] [blobPort]` serves on 127.0.0.1 until stopped and prints the settings that point the
+// [httpPort] [httpsPort] [blobPort] [hubPort]` serves on 127.0.0.1 until stopped and prints the settings that point the
 // client at it.
 using System;
 using System.Threading;
@@ -14,12 +14,16 @@ namespace VALSAFEN.Stubs.ServerStandIn
             int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8780;
             int httpsPort = args.Length > 2 ? int.Parse(args[2]) : 8781;
             int blobPort = args.Length > 3 ? int.Parse(args[3]) : 8782;
+            int hubPort = args.Length > 4 ? int.Parse(args[4]) : 8783;
             using (var standIn = new StandIn(folder, httpPort, httpsPort, blobPort))
+            using (var hub = new HubStandIn(hubPort))
             {
                 standIn.Start();
+                hub.Start();
                 Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
                 Console.WriteLine("UrlInfiniscale, UrlCentralManagement, UrlEmailRelay = " + standIn.BaseUrl);
                 Console.WriteLine("Backup and upload server = " + standIn.BackupHost);
+                Console.WriteLine("Remote-control hub URL = " + hub.Url);
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
                 stop.WaitOne();

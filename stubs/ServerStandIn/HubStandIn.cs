@@ -1,0 +1,242 @@
+// Stand-in for the remote-control hub server (ASP.NET SignalR 2 with the hub "BackupClientsHub" and
+// the channel login /Login/AccountChannelLogin), which cannot be had: no SignalR server package restores
+// here. A small HttpListener on 127.0.0.1 speaks the SignalR 2 long-polling protocol that the 2.4.2
+// client falls back to (negotiate, connect, start, poll, send, abort), answers the hub methods of
+// 015's BackupClientsHubMethods that the client calls, records every call, and pushes events
+// (BackupClientsHubEvents) to the connected clients. The login accepts any non-empty account token
+// and sets the auth and session cookies; the hub refuses requests without the auth cookie.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace VALSAFEN.Stubs.ServerStandIn
+{
+    public class HubStandIn : IDisposable
+    {
+        public const string AuthCookie = ".ASPXAUTH";
+        private const string HubName = "BackupClientsHub";
+
+        private readonly ConcurrentDictionary<string, BlockingCollection<JObject>> _clients = new ConcurrentDictionary<string, BlockingCollection<JObject>>();
+        private readonly BlockingCollection<HubCall> _calls = new BlockingCollection<HubCall>();
+        private HttpListener _listener;
+        private int _messageId;
+
+        public HubStandIn(int port = 0)
+        {
+            Port = port > 0 ? port : FreePort();
+        }
+
+        public int Port { get; }
+        public string Url => "http://127.0.0.1:" + Port;
+
+        public class HubCall
+        {
+            public string Method;
+            public JArray Args;
+        }
+
+        public void Start()
+        {
+            _listener = new HttpListener();
+            _listener.Prefixes.Add(Url + "/");
+            _listener.Start();
+            new Thread(Serve) { IsBackground = true, Name = "Hub stand-in" }.Start();
+        }
+
+        public void Dispose()
+        {
+            if (_listener != null)
+                _listener.Close();
+            _listener = null;
+            foreach (var queue in _clients.Values)
+                queue.CompleteAdding();
+        }
+
+        /// <summary>Number of clients connected to the hub.</summary>
+        public int ClientCount => _clients.Count;
+
+        /// <summary>Raises a hub event on every connected client.</summary>
+        public void SendToClients(string eventName, params object[] args)
+        {
+            var message = new JObject { ["H"] = HubName, ["M"] = eventName, ["A"] = JArray.FromObject(args) };
+            foreach (var queue in _clients.Values)
+                queue.TryAdd(message);
+        }
+
+        /// <summary>The next hub method call a client made, or null when none comes in time.</summary>
+        public HubCall NextCall(TimeSpan timeout)
+        {
+            return _calls.TryTake(out var call, timeout) ? call : null;
+        }
+
+        private void Serve()
+        {
+            var listener = _listener;
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            var request = context.Request;
+            var response = context.Response;
+            try
+            {
+                string path = request.Url.AbsolutePath.TrimEnd('/');
+                string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+                if (path.StartsWith("/Login/", StringComparison.OrdinalIgnoreCase))
+                {
+                    Write(response, Login(body, response));
+                    return;
+                }
+                if (request.Cookies[AuthCookie] == null)
+                {
+                    response.StatusCode = 403;
+                    response.Close();
+                    return;
+                }
+                string token = request.QueryString["connectionToken"];
+                switch (path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant())
+                {
+                    case "negotiate":
+                        string id = Guid.NewGuid().ToString();
+                        Write(response, new JObject
+                        {
+                            ["Url"] = "/signalr", ["ConnectionToken"] = id, ["ConnectionId"] = id,
+                            ["KeepAliveTimeout"] = null, ["DisconnectTimeout"] = 30.0, ["ConnectionTimeout"] = 110.0,
+                            ["TryWebSockets"] = false, ["ProtocolVersion"] = request.QueryString["clientProtocol"],
+                            ["TransportConnectTimeout"] = 5.0, ["LongPollDelay"] = 0.0
+                        });
+                        break;
+                    case "connect":
+                    case "reconnect":
+                        if (request.QueryString["transport"] != "longPolling")
+                        {
+                            // Only long polling is spoken; the client's automatic transport then falls back to it.
+                            response.StatusCode = 400;
+                            response.Close();
+                            return;
+                        }
+                        _clients.GetOrAdd(token, _ => new BlockingCollection<JObject>());
+                        Write(response, new JObject { ["C"] = Cursor(), ["S"] = 1, ["M"] = new JArray() });
+                        break;
+                    case "start":
+                        Write(response, new JObject { ["Response"] = "started" });
+                        break;
+                    case "poll":
+                        Write(response, Poll(token));
+                        break;
+                    case "send":
+                        Write(response, Invoke(FormValue(body, "data")));
+                        break;
+                    case "abort":
+                        _clients.TryRemove(token, out var queue);
+                        response.Close();
+                        break;
+                    default:
+                        response.StatusCode = 404;
+                        response.Close();
+                        break;
+                }
+            }
+            catch (Exception)
+            {
+                try { response.StatusCode = 500; response.Close(); } catch (Exception) { }
+            }
+        }
+
+        private JObject Login(string body, HttpListenerResponse response)
+        {
+            var info = JObject.Parse(body);
+            if (string.IsNullOrEmpty((string)info["BackupAccountAuthToken"]))
+                return new JObject { ["Succeeded"] = false, ["Details"] = "No account token" };
+            response.Headers.Add("Set-Cookie", AuthCookie + "=" + Guid.NewGuid().ToString("N") + "; path=/");
+            response.Headers.Add("Set-Cookie", "ASP.NET_SessionId=" + Guid.NewGuid().ToString("N") + "; path=/");
+            return new JObject { ["Succeeded"] = true };
+        }
+
+        private JObject Poll(string token)
+        {
+            var messages = new JArray();
+            if (token != null && _clients.TryGetValue(token, out var queue))
+            {
+                try
+                {
+                    if (queue.TryTake(out var first, TimeSpan.FromSeconds(5)))
+                    {
+                        messages.Add(first);
+                        while (queue.TryTake(out var next))
+                            messages.Add(next);
+                    }
+                }
+                catch (ObjectDisposedException) { }
+                catch (InvalidOperationException) { }
+            }
+            return new JObject { ["C"] = Cursor(), ["M"] = messages };
+        }
+
+        private JObject Invoke(string data)
+        {
+            var invocation = JObject.Parse(data);
+            var call = new HubCall { Method = (string)invocation["M"], Args = (JArray)invocation["A"] ?? new JArray() };
+            _calls.Add(call);
+            JToken result;
+            switch (call.Method)
+            {
+                case "PingServer":
+                    result = JToken.FromObject(DateTime.Now - call.Args[0].ToObject<DateTime>());
+                    break;
+                case "NotifyScriptRecieved":
+                case "NotifyScriptExecuted":
+                    result = new JObject { ["ErrorCode"] = 0, ["Message"] = "OK" };
+                    break;
+                default:
+                    return new JObject { ["I"] = invocation["I"], ["E"] = "Unknown hub method " + call.Method };
+            }
+            return new JObject { ["I"] = invocation["I"], ["R"] = result };
+        }
+
+        private static string FormValue(string form, string name)
+        {
+            foreach (var pair in form.Split('&'))
+                if (pair.StartsWith(name + "="))
+                    return WebUtility.UrlDecode(pair.Substring(name.Length + 1));
+            return null;
+        }
+
+        private string Cursor()
+        {
+            return Interlocked.Increment(ref _messageId).ToString();
+        }
+
+        private static void Write(HttpListenerResponse response, JObject json)
+        {
+            var bytes = Encoding.UTF8.GetBytes(json.ToString(Formatting.None));
+            response.ContentType = "application/json; charset=UTF-8";
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.Close();
+        }
+
+        private static int FreePort()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            return port;
+        }
+    }
+}
