@@ -7,7 +7,6 @@ using VALSAFEN.Client.Core.DB.Null;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.DB.Schemas;
-using VALSAFEN.Client.Core.Loggin.DTO;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools;
 

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Exceptions;
 using Operations.Logger;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Secure
 {

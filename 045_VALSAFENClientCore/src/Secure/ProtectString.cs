@@ -1,4 +1,3 @@
-using VALSAFEN.SharedContext.Misc;
 
 namespace VALSAFEN.Client.Core.Secure
 {

@@ -1,8 +1,7 @@
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Settings.Rebranding;
-using VALSAFEN.SharedContext.ArgsHandler;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
 using System;
 using Operations;

@@ -3,7 +3,6 @@ using System.Reflection;
 using Alphaleonis.Win32.Filesystem;
 using Operations;
 using Operations.Logger;
-using VALSAFEN.Client.Core.AppLogs;
 using VALSAFEN.Client.Core.Exceptions;
 using File = Alphaleonis.Win32.Filesystem.File;
 

@@ -1,6 +1,4 @@
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.SharedEverywhere.ExceptionHandling;
-using VALSAFEN.SharedEverywhere.Json;
 
 namespace VALSAFEN.Client.Core.Settings
 {

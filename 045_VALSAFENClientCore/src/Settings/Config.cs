@@ -6,7 +6,6 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.SharedContext;
 using VALSAFEN.SharedEverywhere;
-using VALSAFEN.SharedEverywhere.ExceptionHandling;
 
 namespace VALSAFEN.Client.Core.Settings
 {

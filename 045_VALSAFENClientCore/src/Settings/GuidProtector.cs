@@ -1,8 +1,6 @@
 using System.Security.Cryptography;
 using System.Text;
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.SharedContext.Helpers;
-using VALSAFEN.SharedEverywhere.ExceptionHandling;
 using System;
 
 namespace VALSAFEN.Client.Core.Settings

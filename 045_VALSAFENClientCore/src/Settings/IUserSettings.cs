@@ -1,4 +1,3 @@
-using VALSAFEN.Integration.Scheduler2.Settings;
 using System.Collections.Generic;
 
 namespace VALSAFEN.Client.Core.Settings

@@ -6,7 +6,7 @@ using System.Text;
 using System.Xml.Serialization;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Settings
 {

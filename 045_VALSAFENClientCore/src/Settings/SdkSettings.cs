@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Settings
 {

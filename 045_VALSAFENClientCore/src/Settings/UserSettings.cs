@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Contracts;
-using VALSAFEN.Integration.Scheduler2.Settings;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Settings

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using JetBrains.Annotations;
-using VALSAFEN.Checks;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Operations;
 using VALSAFEN.SharedContext.Logging;

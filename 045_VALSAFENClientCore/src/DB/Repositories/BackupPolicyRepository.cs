@@ -6,12 +6,11 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.Client.Core.Settings.GuiConfersConfig;
 using VALSAFEN.Client.Core.Tools;
 using Microsoft.Win32;
 using VALSAFEN.Cloud.DAL.CopyDAL;
 using VALSAFEN.Contracts.Pelnotia.Policy;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using ToolsExt = System.ToolsExt;
 #pragma warning disable CS1591
 

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL;
-using VALSAFEN.Client.Core.Extensions;
 using VALSAFEN.SharedEverywhere.Exceptions;
 
 namespace VALSAFEN.Client.Core.DB.Repositories

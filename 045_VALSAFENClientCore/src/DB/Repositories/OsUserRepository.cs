@@ -1,6 +1,5 @@
 using System;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using VALSAFEN.Client.Core.Extensions;
 using System.Linq;
 
 namespace VALSAFEN.Client.Core.DB.Repositories

@@ -5,7 +5,7 @@ using System.Transactions;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using Operations;
 using Operations.Logger;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 #pragma warning disable CS1591
 
 namespace VALSAFEN.Client.Core.DB.Schemas

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Alphaleonis.Win32.Filesystem;
-using VALSAFEN.Client.Core.Settings.Local;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Impersonation;
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using VALSAFEN.Client.Core.Settings.Xml;
-using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Settings.Rebranding
 {

@@ -9,8 +9,7 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.DB.Schemas;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.SharedContext.Logging;
-using VALSAFEN.SharedEverywhere.DataUnit;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.DB.Repositories.Protect
 {
