@@ -3,8 +3,8 @@ using System;
 namespace VALSAFEN.Client.Core.DB.Repositories.Protect.Items
 {
     /// <summary>
-    /// Where the paged list of files deleted in the cloud was last read up to; kept in the protect
-    /// database's Config row.
+    /// The single row of the protect database's Config table: how far the list of files deleted
+    /// in the cloud has been read.
     /// </summary>
     public class CloudDeletedFileInfo
     {
