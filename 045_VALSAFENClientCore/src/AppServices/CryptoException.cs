@@ -1,4 +1,5 @@
 using VALSAFEN.SharedEverywhere.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace VALSAFEN.Client.Core.AppServices
 {
