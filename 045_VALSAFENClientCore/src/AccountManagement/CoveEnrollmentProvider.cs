@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia.Cove;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.AccountManagement

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia;
 using VALSAFEN.Contracts.Pelnotia.Entity;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using System.Collections.Generic;
 

@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Contracts.Pelnotia.Device;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.AccountManagement

@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.Threading;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Contracts.Shared;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.ObraLio.Contracts;
 

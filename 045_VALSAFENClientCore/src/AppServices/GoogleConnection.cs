@@ -1,4 +1,5 @@
 using System.Net;
+using System.Threading;
 
 namespace VALSAFEN.Client.Core.AppServices
 {
@@ -24,7 +25,7 @@ namespace VALSAFEN.Client.Core.AppServices
             }
         }
 
-        public void Establish()
+        public void Establish(CancellationToken cancellation)
         {
             //nothing
         }

@@ -27,6 +27,7 @@ using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using VALSAFEN.SDK.Contracts.DataContracts.Responses;
 using VALSAFEN.SDK.Contracts.Faults;
 using VALSAFEN.SDK.Contracts.Scheduling;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Client.Library.Core.TaskScheduler;

@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using VALSAFEN.SDK.Contracts.Faults;
+using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.SDK.Jobs
