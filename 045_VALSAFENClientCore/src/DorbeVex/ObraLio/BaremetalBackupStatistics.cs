@@ -1,7 +1,6 @@
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.BareMetal;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
-using VALSAFEN.Client.Core.Engines.Backup.Statistics.BackupReportFactory;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;
 using System;
