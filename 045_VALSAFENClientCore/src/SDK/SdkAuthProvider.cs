@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.ServiceModel;
+using Operations;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Exceptions;

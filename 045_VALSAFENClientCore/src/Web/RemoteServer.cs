@@ -2,6 +2,7 @@ using System;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Contracts.Shared;
+using Operations;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.ObraLio.Contracts;

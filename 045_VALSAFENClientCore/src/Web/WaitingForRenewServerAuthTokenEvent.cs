@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using Caliburn.Micro;
 using Operations;

@@ -16,6 +16,7 @@ using VALSAFEN.Contracts.Shared;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using Guard = System.Guard;
+using IEmailUtilities = VALSAFEN.Contracts.Pelnotia.EmailRelay.IEmailUtilities;
 
 namespace VALSAFEN.Client.Core.Web
 {

@@ -667,7 +667,7 @@ namespace VALSAFEN.Client.Core.Web.Impl
 				SystemName = info.ComputerName,
 				OperatingSystem = info.OperatingSystem,
 				OsVersion = info.OsVersion,
-				OsBits = (info.OsIs64Bits ? OsBits._64 : OsBits._32),
+				OsBits = (info.OsIs64Bits ? OsBits.x64 : OsBits.x32),
 				OsType = ToOsType(info.OsPlatform),
 				OsServicePack = info.OsServicePack,
 				OsCulture = info.OsCulture,

@@ -17,6 +17,10 @@ namespace VALSAFEN.Client.Core.Web.Impl
 
         public MfaAuthStateEnum AuthState { get; protected set; }
 
+        public MfaAuthException(string message) : base(message)
+        {
+        }
+
         public MfaAuthException(string message, MfaAuthStateEnum authState) : base(message)
         {
             AuthState = authState;

@@ -15,18 +15,18 @@ namespace Operations
         /// get the finish report.
         /// </summary>
         [NotNull]
-        public static Operation Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static Operation Operation ([NotNull] this object obj, [NotNull] [InstantHandle] string @do, long howLong = 0, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             log = getLog(obj, log);
-            var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, level, log, autoDispose);
+            var op = new Operation(Operations.Operation.Formatter.GetMessage(obj, @do), howLong, t, logLevel, log, autoDispose);
             return op;
         }
         [NotNull]
-        public static Operation Operation ([NotNull] this object obj, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel level = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static Operation Operation ([NotNull] this object obj, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
         {
             // With no name given, CallerMemberName fills @do with the calling member, so the
             // operation is labelled by where it started.
-            var operation = Operation(obj, @do, howLong, t, level, log, autoDispose);
+            var operation = Operation(obj, @do, howLong, t, logLevel, log, autoDispose);
             return operation;
         }
 
