@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using VALSAFEN.Client.Contracts.Core.Antivirus;
 using VALSAFEN.Client.Core.Exceptions;
 
 namespace VALSAFEN.Client.Core.Engines.Migration

@@ -1,3 +1,4 @@
+using System;
 using VALSAFEN.SharedContext.Logging;
 
 namespace VALSAFEN.Client.Core.Engines.Migration

@@ -133,7 +133,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
                                     WriteUnanswered(writer, known);
                                     break;
 
-                                case FileFactsAnswer.Answered:
+                                case FileFactsAnswer.Present:
 
                                     ++presentCount;
 

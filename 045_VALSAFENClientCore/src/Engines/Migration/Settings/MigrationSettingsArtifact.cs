@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using VALSAFEN.Client.Core.AccountManagement.Data;
 
 namespace VALSAFEN.Client.Core.Engines.Migration.Settings
 {
