@@ -1,7 +1,8 @@
 using System;
 using System.Threading;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Web;
 using DorbeVex.Client.Library.Core.Backup.Statistics;
 using DorbeVex.Client.Library.Core.Throttling;

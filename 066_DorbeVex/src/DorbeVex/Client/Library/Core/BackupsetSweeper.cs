@@ -7,6 +7,7 @@ using Alphaleonis.Win32.Filesystem;
 using Operations;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.CentralManagement.DataContracts;
 using VALSAFEN.Contracts.CentralManagement.ServiceContracts;

@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Domain;
 using System;
 
 namespace DorbeVex.Client.Library.Core

@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Domain;
 using DorbeVex.Client.Library.Core.FileTree;
 
 namespace DorbeVex.Client.Library.Core {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using System;
 
 namespace DorbeVex.Client.Library.Core

@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Domain;
 namespace DorbeVex.Client.Library.Core
 {
 	/// <summary>

@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using Operations;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Contracts.Pelnotia.Policy;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.User;

@@ -1,6 +1,7 @@
 namespace DorbeVex.Client.Library.Repositories
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using VALSAFEN.Contracts.Pelnotia.Policy;
     using DorbeVex.Client.Library.Core.User;
     using System.Collections.Generic;

@@ -1,6 +1,7 @@
 namespace DorbeVex.Client.Library.Repositories
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using DorbeVex.Client.Library.Core.FileSet;
     using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Domain;
 using System.Collections.Generic;
 using DorbeVex.Client.Library.Core;
 

@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 
 // ReSharper disable once CheckNamespace

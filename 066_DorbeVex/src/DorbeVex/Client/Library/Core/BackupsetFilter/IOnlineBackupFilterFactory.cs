@@ -1,6 +1,7 @@
 namespace DorbeVex.Client.Library.Core.BackupsetFilter
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
 
     /// <summary>
     /// Builds the filter that decides which backup-set units go online; implementations may cache

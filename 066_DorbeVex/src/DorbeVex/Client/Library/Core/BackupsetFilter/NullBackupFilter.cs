@@ -2,6 +2,7 @@
 namespace DorbeVex.Client.Library.Core.BackupsetFilter
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
 
     /// <summary>
     /// Lets every folder and unit through and gives no description, for when no filtering is

@@ -2,6 +2,7 @@
 namespace DorbeVex.Client.Library.Core.BackupsetFilter
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
 
     /// <summary>
     /// Pass-through filter for re-uploads: accepts every file, folder and unit, so items chosen

@@ -2,6 +2,7 @@ using System;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using DorbeVex.Client.Library.Core.User;
 using static System.Guid;
 using static Alphaleonis.Win32.Filesystem.Path;

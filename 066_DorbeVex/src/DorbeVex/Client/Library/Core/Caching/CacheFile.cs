@@ -5,6 +5,7 @@ using Alphaleonis.Win32.Filesystem;
 using Operations.Logger;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using Path = System.IO.Path;
 using File = Alphaleonis.Win32.Filesystem.File;
 using Directory = Alphaleonis.Win32.Filesystem.Directory;

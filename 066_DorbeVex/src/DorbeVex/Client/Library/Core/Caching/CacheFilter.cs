@@ -3,6 +3,7 @@ using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library.Core.User;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.Client.Library.Core.Caching
 {

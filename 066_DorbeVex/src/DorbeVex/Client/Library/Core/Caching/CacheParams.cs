@@ -1,7 +1,8 @@
 using DorbeVex.Client.Library.Core.User;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Events.EventBus;
 
 namespace DorbeVex.Client.Library.Core.Caching
 {

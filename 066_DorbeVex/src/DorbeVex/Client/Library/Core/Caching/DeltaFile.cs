@@ -7,6 +7,7 @@ using DorbeVex.Client.Library.Pinvoke;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.Client.Library.Core.Caching
 {

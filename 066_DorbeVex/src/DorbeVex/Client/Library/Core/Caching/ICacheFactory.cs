@@ -1,6 +1,7 @@
 namespace DorbeVex.Client.Library.Core.Caching
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
 
     public interface ICacheFactory
     {

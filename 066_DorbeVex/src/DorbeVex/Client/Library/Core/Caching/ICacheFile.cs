@@ -2,6 +2,7 @@ namespace DorbeVex.Client.Library.Core.Caching
 {
     using VALSAFEN.Client.Core;
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
 
     /// <summary>
     /// A local cached copy of a DataUnit, from which deltas against another cache file can be

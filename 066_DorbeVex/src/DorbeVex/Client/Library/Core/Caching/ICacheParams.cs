@@ -2,7 +2,7 @@ namespace DorbeVex.Client.Library.Core.Caching
 {
     using VALSAFEN.Client.Core;
     using VALSAFEN.Client.Core.Domain;
-    using VALSAFEN.Client.Core.EventBus;
+    using VALSAFEN.Client.Core.Events.EventBus;
     using DorbeVex.Client.Library;
     using DorbeVex.Client.Library.Core.User;
 

@@ -10,7 +10,8 @@ using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 
 namespace DorbeVex.Client.Library.Core.Caching

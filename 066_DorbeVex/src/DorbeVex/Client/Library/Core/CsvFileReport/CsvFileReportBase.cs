@@ -1,5 +1,5 @@
 using Alphaleonis.Win32.Filesystem;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 

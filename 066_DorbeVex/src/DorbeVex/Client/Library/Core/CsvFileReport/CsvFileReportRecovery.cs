@@ -1,4 +1,4 @@
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
 using System;

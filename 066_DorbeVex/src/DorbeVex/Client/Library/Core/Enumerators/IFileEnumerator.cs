@@ -1,6 +1,7 @@
 namespace DorbeVex.Client.Library.Core.Enumerators
 {
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using System.Collections.Generic;
 
     public interface IFileEnumerator

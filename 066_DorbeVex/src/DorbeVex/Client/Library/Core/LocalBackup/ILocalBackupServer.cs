@@ -3,6 +3,7 @@ namespace DorbeVex.Client.Library.Core.LocalBackup
     using VALSAFEN.Client.Core;
     using VALSAFEN.Client.Core.DB.LocalBackup;
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using System.Collections.Generic;
 
     /// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.SDK.Contracts.DataContracts;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
 using DorbeVex.Client.Library.Core.Recovery;

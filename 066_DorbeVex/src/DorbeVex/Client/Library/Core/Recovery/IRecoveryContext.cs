@@ -2,6 +2,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 {
     using Caliburn.Micro;
     using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using DorbeVex.Client.Library.Core.User;
     using System.Collections.Generic;
 

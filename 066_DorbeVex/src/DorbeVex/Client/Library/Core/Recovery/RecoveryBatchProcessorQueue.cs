@@ -1,5 +1,6 @@
 using System;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Common;
 

@@ -6,6 +6,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 
 	using VALSAFEN.Client.Core.DB;
 	using VALSAFEN.Client.Core.Domain;
+	using VALSAFEN.Client.Core.Engines.Domain;
 	using VALSAFEN.Client.Core.Exceptions;
 	using VALSAFEN.Client.Core.Helpers;
 	using VALSAFEN.SharedEverywhere;

@@ -5,6 +5,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 	using VALSAFEN.Client.Core;
 	using VALSAFEN.Client.Core.DB;
 	using VALSAFEN.Client.Core.Domain;
+	using VALSAFEN.Client.Core.Engines.Domain;
 	using VALSAFEN.SharedEverywhere;
 
 	/// <summary>

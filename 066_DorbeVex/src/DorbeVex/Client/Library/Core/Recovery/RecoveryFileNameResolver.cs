@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Contracts.BackupServer.RDSS;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using Operations;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;

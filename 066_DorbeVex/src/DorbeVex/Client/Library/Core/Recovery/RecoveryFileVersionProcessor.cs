@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Operations;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.DB.LocalBackup;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;

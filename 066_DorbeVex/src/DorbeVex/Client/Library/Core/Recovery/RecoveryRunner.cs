@@ -4,10 +4,12 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Operations;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.GlobalEventNotifier;
 using DorbeVex.Client.Library.Core.User;
+using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 using SysLog = System.SysLog;
 
 namespace DorbeVex.Client.Library.Core.Recovery

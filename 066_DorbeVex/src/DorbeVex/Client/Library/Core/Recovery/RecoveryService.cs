@@ -14,6 +14,7 @@ using Operations.Exceptions;
 using Operations.Logger;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Loggers;
 using VALSAFEN.Client.Core.Web;

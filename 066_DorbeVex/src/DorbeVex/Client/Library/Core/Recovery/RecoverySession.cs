@@ -1,9 +1,10 @@
 using System.Threading;
-using VALSAFEN.Client.Core.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.LocalBackup;
 using DorbeVex.Client.Library.Core.User;
+using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

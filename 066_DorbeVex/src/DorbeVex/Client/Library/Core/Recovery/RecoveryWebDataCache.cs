@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.ServiceModel;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Internet;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;

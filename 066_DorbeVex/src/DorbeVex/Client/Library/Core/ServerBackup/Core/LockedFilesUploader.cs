@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Domain;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
