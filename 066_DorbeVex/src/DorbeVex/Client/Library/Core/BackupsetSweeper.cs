@@ -19,6 +19,7 @@ using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Repositories;
 using DorbeVex.Common;
 using DorbeVex.Common.DB;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core
 {

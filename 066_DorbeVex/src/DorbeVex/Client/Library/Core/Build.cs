@@ -11,6 +11,7 @@ using DorbeVex.Client.Library.Wizards;
 using DorbeVex.Common;
 using DorbeVex.Common.Rebrand;
 using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core
 {

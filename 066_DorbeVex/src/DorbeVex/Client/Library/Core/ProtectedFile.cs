@@ -1,6 +1,7 @@
 using DorbeVex.Common;
 using DorbeVex.Common.DB;
 using System;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core
 {

@@ -1,4 +1,5 @@
 using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core
 {

@@ -6,6 +6,7 @@ using VALSAFEN.Contracts.Pelnotia.Errors;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Global;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using CacheLevel = VALSAFEN.Client.Core.CacheLevel;
 
 namespace DorbeVex.Client.Library.Core

@@ -12,6 +12,7 @@ using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Tools;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using Guard = System.Guard;
 namespace DorbeVex.Client.Library.Repositories
 {
@@ -21,7 +22,7 @@ namespace DorbeVex.Client.Library.Repositories
 
         private readonly Account _account;
 
-        public BackupPolicyRepository(PolicyInfo policy, DorbeVex.Client.Library.Core.User.Account account)
+        public BackupPolicyRepository(PolicyInfo policy, Account account)
         {
             _policy = Guard.AgainstNull(policy, "policy");
             _account = Guard.AgainstNull(account, "account");
@@ -29,7 +30,7 @@ namespace DorbeVex.Client.Library.Repositories
 
         public PolicyInfo Policy => _policy;
 
-        public DorbeVex.Client.Library.Core.User.Account Account => _account;
+        public Account Account => _account;
 
         public IReadOnlyCollection<DataUnit> LoadUnits()
         {

@@ -2,6 +2,7 @@ namespace DorbeVex.Client.Library.Repositories
 {
     using DorbeVex.Client.Library.Core.User;
     using System.Collections.Generic;
+    using VALSAFEN.Client.Core.AccountManagement.User;
 
     public interface IAccountRepository
     {

@@ -5,6 +5,7 @@ namespace DorbeVex.Client.Library.Repositories
     using VALSAFEN.Contracts.Pelnotia.Policy;
     using DorbeVex.Client.Library.Core.User;
     using System.Collections.Generic;
+    using VALSAFEN.Client.Core.AccountManagement.User;
 
     public interface IBackupPolicyRepository
     {

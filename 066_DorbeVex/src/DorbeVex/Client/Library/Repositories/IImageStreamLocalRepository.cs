@@ -2,6 +2,7 @@ namespace DorbeVex.Client.Library.Repositories
 {
     using DorbeVex.Client.Library.Core.Backup;
     using System.Collections.Generic;
+    using VALSAFEN.Client.Core.Engines.Backup;
 
     public interface IImageStreamLocalRepository
     {

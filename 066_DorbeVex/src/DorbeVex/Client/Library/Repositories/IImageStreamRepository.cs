@@ -4,6 +4,8 @@ namespace DorbeVex.Client.Library.Repositories
     using DorbeVex.Client.Library.Core.Backup;
     using DorbeVex.Client.Library.Core.User;
     using System.Collections.Generic;
+    using VALSAFEN.Client.Core.Engines.Backup;
+    using VALSAFEN.Client.Core.AccountManagement.User;
 
     public interface IImageStreamRepository
     {

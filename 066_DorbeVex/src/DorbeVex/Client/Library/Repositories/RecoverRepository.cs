@@ -4,6 +4,7 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Common;
 using DorbeVex.Common.DB;
 using DorbeVex.Client.Library.Core.Recovery;
+using VALSAFEN.Client.Core.AccountManagement.User;
 // ReSharper disable RedundantStringFormatCall
 
 namespace DorbeVex.Client.Library.Repositories {

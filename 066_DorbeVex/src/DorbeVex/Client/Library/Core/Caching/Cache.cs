@@ -21,6 +21,7 @@ using DorbeVex.Client.Library.Core.Caching.Queries;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.Common;
 using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.Engines.Backup;
 using ICache = DorbeVex.Client.Library.ICache;
 using File = Alphaleonis.Win32.Filesystem.File;
 using Path = Alphaleonis.Win32.Filesystem.Path;

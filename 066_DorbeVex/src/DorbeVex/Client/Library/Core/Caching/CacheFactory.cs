@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using static System.Guid;
 using static Alphaleonis.Win32.Filesystem.Path;
 

@@ -3,6 +3,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.Caching
 {

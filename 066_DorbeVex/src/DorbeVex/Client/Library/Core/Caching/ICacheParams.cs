@@ -5,6 +5,7 @@ namespace DorbeVex.Client.Library.Core.Caching
     using VALSAFEN.Client.Core.Events.EventBus;
     using DorbeVex.Client.Library;
     using DorbeVex.Client.Library.Core.User;
+    using VALSAFEN.Client.Core.AccountManagement.User;
 
     /// <summary>
     /// Bundles the services a caching run needs, so callers pass one object instead of eight

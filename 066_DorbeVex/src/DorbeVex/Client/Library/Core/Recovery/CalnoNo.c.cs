@@ -12,6 +12,7 @@ using DorbeVex.Client.Library.Core.Recovery;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Common;
 using DorbeVex.Common.DB;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

@@ -7,6 +7,7 @@ using DorbeVex.Common.DB;
 using DorbeVex.Client.Library.Core.Enumerators;
 using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Library.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.Recovery {
     /// <summary>

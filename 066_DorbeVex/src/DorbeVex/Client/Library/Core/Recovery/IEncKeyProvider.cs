@@ -2,6 +2,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 {
     using VALSAFEN.Client.Core.Secure;
     using DorbeVex.Client.Library.Core.User;
+    using VALSAFEN.Client.Core.AccountManagement.User;
     using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 
     /// <summary>

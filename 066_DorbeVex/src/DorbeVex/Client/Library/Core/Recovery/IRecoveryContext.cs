@@ -5,6 +5,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
     using VALSAFEN.Client.Core.Engines.Domain;
     using DorbeVex.Client.Library.Core.User;
     using System.Collections.Generic;
+    using VALSAFEN.Client.Core.AccountManagement.User;
 
     /// <summary>
     /// Settings and file set for one recovery run.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.UI;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

@@ -18,6 +18,7 @@ using DorbeVex.Client.Library.Core.LocalBackup;
 using DorbeVex.Client.Library.Core.Recovery.Exceptions;
 using DorbeVex.Client.Library.Pinvoke;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Engines.Recovery;
 using global::Operations.Logger;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using File = Alphaleonis.Win32.Filesystem.File;

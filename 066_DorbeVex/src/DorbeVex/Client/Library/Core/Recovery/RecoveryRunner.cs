@@ -9,6 +9,8 @@ using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.GlobalEventNotifier;
 using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 using SysLog = System.SysLog;
 
@@ -107,7 +109,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
         }
 
         /// <inheritdoc />
-        public IEncKey GetKey(User.Account account)
+        public IEncKey GetKey(Account account)
         {
             // For user-secured accounts the key is built from the passphrase. Every other security
             // type takes its key from the backup server.

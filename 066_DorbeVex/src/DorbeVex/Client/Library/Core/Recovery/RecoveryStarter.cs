@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.UI;
+using VALSAFEN.Client.Core.Engines.Recovery;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

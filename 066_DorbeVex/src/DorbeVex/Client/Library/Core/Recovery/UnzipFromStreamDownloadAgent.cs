@@ -1,5 +1,6 @@
 using System.IO;
 using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Client.Core.Engines.Recovery;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

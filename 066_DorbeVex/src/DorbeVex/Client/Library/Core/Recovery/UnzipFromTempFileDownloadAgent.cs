@@ -7,6 +7,7 @@ using Operations;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Web;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Engines.Recovery;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using File = Alphaleonis.Win32.Filesystem.File;
 

@@ -7,6 +7,7 @@ using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Common;
 using SysPath = System.IO.Path;
 using System.IO;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using Alphaleonis.Win32.Vss;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup

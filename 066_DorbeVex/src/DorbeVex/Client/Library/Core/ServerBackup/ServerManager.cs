@@ -8,6 +8,8 @@ using Alphaleonis.Win32.Vss;
 using DorbeVex.Common;
 using System.Collections.Generic;
 using DorbeVex.Client.Library.Core.ShadowCopy;
+using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup
 {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
 
 namespace DorbeVex.Client.Library.Core.ShadowCopy
 {

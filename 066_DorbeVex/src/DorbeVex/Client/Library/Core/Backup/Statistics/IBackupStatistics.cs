@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Client.Library.Core.Backup.Statistics;
+using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 
 namespace DorbeVex.Client.Library.Core.Backup.Statistics
 {

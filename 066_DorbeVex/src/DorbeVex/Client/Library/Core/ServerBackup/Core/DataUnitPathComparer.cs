@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DorbeVex.Client.Library.Core.Backup;
+using VALSAFEN.Client.Core.Engines.Backup;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup.Core
 {

@@ -16,6 +16,7 @@ using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.FileFolder;
 using System.IO;
+using VALSAFEN.Client.Core.Engines.Backup;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup.Core
 {

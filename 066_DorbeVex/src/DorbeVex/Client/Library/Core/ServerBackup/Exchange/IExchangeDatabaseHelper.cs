@@ -2,6 +2,7 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.Exchange
 {
     using DorbeVex.Client.Library.Core.ServerBackup.Core;
     using System.Collections.Generic;
+    using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 
     /// <summary>
     /// Reads Exchange database details through PowerShell.

@@ -3,6 +3,7 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.SQL
     using System;
 
     using DorbeVex.Client.Library.Core.ServerBackup.Core;
+    using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 
     public interface IMsSqlDatabaseHelper
     {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using DorbeVex.Common.Logging;
+using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
 
 namespace DorbeVex.Client.Library.Core.ShadowCopy.DorbeVex.Client.Library.Core.ShadowCopy
 {
