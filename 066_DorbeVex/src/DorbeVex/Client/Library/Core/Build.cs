@@ -12,6 +12,7 @@ using DorbeVex.Common;
 using DorbeVex.Common.Rebrand;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core
 {

@@ -7,6 +7,7 @@ using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Net;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core
 {

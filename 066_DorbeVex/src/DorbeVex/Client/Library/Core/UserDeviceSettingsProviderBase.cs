@@ -15,7 +15,7 @@ namespace DorbeVex.Client.Library.Core
     /// Loads per-device caching settings, validates them and stores them in the account; every
     /// failure surfaces as a UserDeviceSettingsLoadException carrying its cause.
     /// </summary>
-    public abstract class UserDeviceSettingsProviderBase : VALSAFEN.SharedContext.Logging.Logged
+    public abstract class UserDeviceSettingsProviderBase : Operations.Logger.Logged
     {
         private readonly Account _account;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DorbeVex.Client.Library.Core.FileSet;
+using DorbeVex.Client.Library.Core;
 using DorbeVex.Common.DB;
 using DorbeVex.Common.DB.Schemas;
 

@@ -13,6 +13,7 @@ using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.Caching
 {

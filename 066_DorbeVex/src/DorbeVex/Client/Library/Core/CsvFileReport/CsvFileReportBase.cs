@@ -10,6 +10,7 @@ using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.CsvFileReport
 {

@@ -1,7 +1,7 @@
 using System.Linq; 
 using System.Collections.Generic; 
 using System;
-using DorbeVex.Client.Library.Core.FileSet; 
+using DorbeVex.Client.Library.Core;
  
 namespace DorbeVex.Client.Library.Core.Delete 
 { 

@@ -9,6 +9,7 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.ReparsePoints;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.Enumerators
 {

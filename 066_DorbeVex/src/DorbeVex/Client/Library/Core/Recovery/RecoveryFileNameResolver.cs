@@ -12,6 +12,7 @@ using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
+using Operations.Logger;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using Resources = DorbeVex.Common.Resources;
 

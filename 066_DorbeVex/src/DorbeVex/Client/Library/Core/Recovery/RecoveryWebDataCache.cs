@@ -22,7 +22,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
     /// Holds server metadata per file version, keyed by FileIdAndDeltaId, so a restore does not ask
     /// the server once per file.
     /// </summary>
-    public class RecoveryWebDataCache : VALSAFEN.SharedContext.Logging.Logged
+    public class RecoveryWebDataCache : Operations.Logger.Logged
     {
         private readonly Dictionary<string, DataUnit> _datas;
         /// <summary>

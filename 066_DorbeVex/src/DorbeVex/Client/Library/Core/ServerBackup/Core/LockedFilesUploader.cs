@@ -17,6 +17,7 @@ using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.FileFolder;
 using System.IO;
 using VALSAFEN.Client.Core.Engines.Backup;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup.Core
 {

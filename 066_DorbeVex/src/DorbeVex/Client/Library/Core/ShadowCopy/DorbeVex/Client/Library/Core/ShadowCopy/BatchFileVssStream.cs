@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using DorbeVex.Common.Logging;
 using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.ShadowCopy.DorbeVex.Client.Library.Core.ShadowCopy
 {
