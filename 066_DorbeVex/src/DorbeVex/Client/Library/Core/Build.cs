@@ -11,6 +11,8 @@ using DorbeVex.Client.Library.Wizards;
 using DorbeVex.Common;
 using DorbeVex.Common.Rebrand;
 using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core
 {

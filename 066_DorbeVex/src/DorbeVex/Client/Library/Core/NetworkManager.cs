@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Impersonation;
 using VALSAFEN.SharedContext.Logging;
@@ -6,6 +7,7 @@ using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Net;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core
 {

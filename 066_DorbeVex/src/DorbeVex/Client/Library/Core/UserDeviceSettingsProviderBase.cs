@@ -6,6 +6,7 @@ using VALSAFEN.Contracts.Pelnotia.Errors;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Global;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using CacheLevel = VALSAFEN.Client.Core.CacheLevel;
 
 namespace DorbeVex.Client.Library.Core
@@ -14,7 +15,7 @@ namespace DorbeVex.Client.Library.Core
     /// Loads per-device caching settings, validates them and stores them in the account; every
     /// failure surfaces as a UserDeviceSettingsLoadException carrying its cause.
     /// </summary>
-    public abstract class UserDeviceSettingsProviderBase : VALSAFEN.SharedContext.Logging.Logged
+    public abstract class UserDeviceSettingsProviderBase : Operations.Logger.Logged
     {
         private readonly Account _account;
 

@@ -2,7 +2,9 @@ using System;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using static System.Guid;
 using static Alphaleonis.Win32.Filesystem.Path;
 

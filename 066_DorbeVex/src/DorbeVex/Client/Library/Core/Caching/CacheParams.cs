@@ -2,6 +2,9 @@ using DorbeVex.Client.Library.Core.User;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.Caching
 {

@@ -4,10 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.ReparsePoints;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.Enumerators
 {

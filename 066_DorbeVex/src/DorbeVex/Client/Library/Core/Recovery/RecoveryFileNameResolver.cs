@@ -6,11 +6,13 @@ using System.Text.RegularExpressions;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
+using Operations.Logger;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using Resources = DorbeVex.Common.Resources;
 

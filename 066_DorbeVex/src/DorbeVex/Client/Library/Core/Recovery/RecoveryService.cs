@@ -14,6 +14,7 @@ using Operations.Exceptions;
 using Operations.Logger;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Loggers;
 using VALSAFEN.Client.Core.Web;
@@ -29,6 +30,7 @@ using File = Alphaleonis.Win32.Filesystem.File;
 using Directory = Alphaleonis.Win32.Filesystem.Directory;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.LocalBackup;
 using DorbeVex.Client.Library.Core.User;
+using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {

@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Engines.Domain;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -15,6 +16,8 @@ using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.FileFolder;
 using System.IO;
+using VALSAFEN.Client.Core.Engines.Backup;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup.Core
 {
