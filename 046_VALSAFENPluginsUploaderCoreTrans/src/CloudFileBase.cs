@@ -22,6 +22,7 @@ using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.ObraLio.Contracts;
 using Path = Alphaleonis.Win32.Filesystem.Path;
+using BackupType = VALSAFEN.Contracts.BackupServer.RDSS.BackupType;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer
 {

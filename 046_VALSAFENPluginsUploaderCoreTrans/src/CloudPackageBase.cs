@@ -23,6 +23,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer
 {

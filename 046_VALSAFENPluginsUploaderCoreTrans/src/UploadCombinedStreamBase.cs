@@ -10,6 +10,7 @@ using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer

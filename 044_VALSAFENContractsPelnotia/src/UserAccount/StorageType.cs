@@ -18,6 +18,12 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     /// Google cloud
     /// </summary>
     [EnumMember]
-    GCP = 1
+    GCP = 1,
+
+    [EnumMember]
+    AWS = 2,
+
+    [EnumMember]
+    Wasabi = 3
   }
 }

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Tools.Throttling;
+using DorbeVex.Client.Library.Core.Throttling;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 using VALSAFEN.SharedEverywhere;
 
