@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Caliburn.Micro;
 using JetBrains.Annotations;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Operations
 {

@@ -1,6 +1,7 @@
 using System;
 using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library.Core.User;
 
 namespace DorbeVex.ObraLio {

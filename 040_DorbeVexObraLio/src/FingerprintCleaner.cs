@@ -11,6 +11,7 @@ using VALSAFEN.Client.Core.Web.WS;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Impersonation;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;

@@ -13,6 +13,7 @@ using DorbeVex.Client.Library.Core.Backup.Statistics;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace DorbeVex.ObraLio.ExternalLibrary
 {

@@ -6,6 +6,7 @@ using JetBrains.Annotations;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Operations;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 
 namespace VALSAFEN.Client.Core.DB.Protect

@@ -30,6 +30,7 @@ using VALSAFEN.Client.Core.Tools.Throttling;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia.Policy;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.SharedEverywhere.Encoding;
 using DorbeVex.Client.Library.Core.Impersonation;

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy;
 using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

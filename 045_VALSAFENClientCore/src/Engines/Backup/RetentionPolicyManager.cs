@@ -11,6 +11,7 @@ using VALSAFEN.Client.Core.Engines.Recovery.Delete;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -15,6 +15,7 @@ using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Interfaces;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;
 
 namespace VALSAFEN.Client.Core.Engines.CleanUp

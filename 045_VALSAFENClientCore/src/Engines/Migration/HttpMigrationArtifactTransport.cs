@@ -6,6 +6,7 @@ using System.Threading;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.Client.Contracts.Core.Antivirus;
 
 namespace VALSAFEN.Client.Core.Engines.Migration

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Pelnotia.Migration;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

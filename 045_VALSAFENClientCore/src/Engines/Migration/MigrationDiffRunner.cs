@@ -10,6 +10,7 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using IDatabase = VALSAFEN.Client.Core.DB.IDatabase;
 using Account = VALSAFEN.Client.Core.AccountManagement.User.Account;
 using Database = VALSAFEN.Client.Core.DB.Database;

@@ -4,6 +4,7 @@ using System.Linq;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Tools;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

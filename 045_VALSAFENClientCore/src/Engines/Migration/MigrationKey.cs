@@ -2,6 +2,7 @@ using System;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using System;
 using System.IO;
 using System.Net;

@@ -6,6 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Engines.Recovery.UndefinedOriginalPathRecords;

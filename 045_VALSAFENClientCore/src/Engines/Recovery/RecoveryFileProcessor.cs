@@ -6,6 +6,7 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery.Exceptions;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Client.Core.Helpers;
 using Operations;

@@ -18,6 +18,7 @@ using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;

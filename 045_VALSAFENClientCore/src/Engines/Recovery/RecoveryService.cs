@@ -14,6 +14,7 @@ using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere.Exceptions;
 using System;
 using System.Collections.Generic;

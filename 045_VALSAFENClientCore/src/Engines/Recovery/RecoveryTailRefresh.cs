@@ -1,6 +1,7 @@
 using System;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery
 {

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Tools.Server
 {

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using Operations;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere.Exstensions;
 using Operation = Operations.Operation;
 using DorbeVex.Client.Library.Core.Throttling;

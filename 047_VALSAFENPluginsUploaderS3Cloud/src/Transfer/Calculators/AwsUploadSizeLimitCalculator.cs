@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 using Operations;
 

@@ -16,6 +16,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SDK.Contracts;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
 {

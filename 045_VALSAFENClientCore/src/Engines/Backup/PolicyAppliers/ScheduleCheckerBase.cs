@@ -1,5 +1,6 @@
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Client.Library.Core.TaskScheduler;

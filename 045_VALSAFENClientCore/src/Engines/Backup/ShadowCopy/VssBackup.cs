@@ -3,6 +3,7 @@ using Operations;
 using VALSAFEN.Client.Core.Engines.Backup.ReparsePoints;
 using VALSAFEN.SharedContext;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using System;
 using System.Collections.Generic;
 using System.IO;

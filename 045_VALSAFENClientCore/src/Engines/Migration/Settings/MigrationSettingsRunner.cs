@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 
 namespace VALSAFEN.Client.Core.Engines.Migration.Settings

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.Mail
 {

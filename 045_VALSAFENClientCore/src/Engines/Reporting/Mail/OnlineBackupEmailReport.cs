@@ -14,6 +14,7 @@ using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Global;
 using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.Mail

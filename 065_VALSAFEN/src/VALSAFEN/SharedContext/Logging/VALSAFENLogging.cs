@@ -1,6 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.SharedContext.Logging
 {

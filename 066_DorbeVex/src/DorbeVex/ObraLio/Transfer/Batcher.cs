@@ -3,6 +3,7 @@ using System.Diagnostics;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.SharedContext;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Common;

@@ -15,6 +15,7 @@ using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 {

@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.SDK.Helpers;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
 using Xceed.Zip.ReaderWriter;
 

@@ -20,6 +20,7 @@ using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Tools;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Exchange
 {

@@ -16,6 +16,7 @@ using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Validation;
 using VALSAFEN.SDK.BusinessImplementation;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library.Pinvoke;
 using VALSAFEN.Client.Core.Engines.Domain;
 

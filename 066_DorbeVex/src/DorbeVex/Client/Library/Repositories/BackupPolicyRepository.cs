@@ -5,6 +5,7 @@ using System.Linq;
 using Microsoft.Win32;
 using Operations;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Contracts.Pelnotia.Policy;

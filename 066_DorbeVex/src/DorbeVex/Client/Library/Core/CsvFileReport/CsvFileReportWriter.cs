@@ -1,5 +1,6 @@
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 using System.Collections.Generic;
 

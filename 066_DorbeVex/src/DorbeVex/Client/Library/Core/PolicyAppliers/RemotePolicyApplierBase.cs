@@ -7,6 +7,7 @@ using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 using DorbeVex.Client.Library.Core.PolicyAppliers;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Events.Notifications;

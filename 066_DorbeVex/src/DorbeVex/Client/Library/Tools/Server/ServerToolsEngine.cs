@@ -1,4 +1,5 @@
 using VALSAFEN.SharedContext.Logging;
+using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Tools.Server
 {
