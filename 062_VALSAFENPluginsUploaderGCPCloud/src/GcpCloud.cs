@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Backup;
+using DorbeVex.ObraLio.Transfer;
 using VALSAFEN.Plugins.Uploader.Core;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.ChunkedStream;
 using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer;

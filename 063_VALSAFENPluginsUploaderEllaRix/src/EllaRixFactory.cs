@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Engines.Backup;
+using DorbeVex.ObraLio.Transfer;
 using VALSAFEN.Client.Core.Engines;
 
 namespace VALSAFEN.Plugins.Uploader.EllaRix

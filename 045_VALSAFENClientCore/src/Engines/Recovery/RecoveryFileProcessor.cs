@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using VALSAFEN.Contracts.BackupServer.RDSS;
+using DorbeVex.Client.Library.Core.Recovery;
 using VALSAFEN.Client.Core.Helpers;
 using Operations;
 
