@@ -40,4 +40,16 @@ public static class IntExtensions
         var result = instance.MB() * 1_024;
         return result;
     }
+
+    /// <summary>The same count of kibibytes as an int, for buffer sizes.</summary>
+    public static int KBInt(this int instance)
+    {
+        return checked((int)instance.KB());
+    }
+
+    /// <summary>The same count of mebibytes as an int, for buffer sizes.</summary>
+    public static int MBInt(this int instance)
+    {
+        return checked((int)instance.MB());
+    }
 }

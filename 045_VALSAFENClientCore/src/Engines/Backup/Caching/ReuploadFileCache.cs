@@ -6,6 +6,7 @@ using Alphaleonis.Win32.Filesystem;
 
 using Operations;
 using Operations.Logger;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;

@@ -22,7 +22,7 @@ using Path = Alphaleonis.Win32.Filesystem.Path;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
 {
-    public class FileSystemCache : VALSAFEN.SharedContext.Logging.Logged, IFileSystemCache
+    public class FileSystemCache : Operations.Logger.Logged, IFileSystemCache
     {
         #region private
 

@@ -5,7 +5,6 @@ using System.Threading;
 using Alphaleonis.Win32.Filesystem;
 using Operations;
 using Operations.Logger;
-using Operations.Tasks;
 using VALSAFEN.Client.Core.Engines.Tools;
 using VALSAFEN.SharedContext.Logging;
 

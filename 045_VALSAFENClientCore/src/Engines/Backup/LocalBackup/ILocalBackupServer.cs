@@ -12,7 +12,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup
         /// <param name="earlyLoadedFingerprint">fingerprint for fileUnit computed early</param>
         /// <param name="session">Current backup session.</param>
         /// <param name="force">skip lock check flow</param>
-        void BackupLocally(VALSAFEN.Client.Core.Engines.Domain.DataUnit fileUnit, VALSAFEN.Client.Core.Engines.Domain.Fingerprint earlyLoadedFingerprint, VALSAFEN.Client.Core.Engines.Backup.LocalBackup.IBackupSession session, bool force = false);
+        void BackupLocally(VALSAFEN.Client.Core.Engines.Domain.DataUnit fileUnit, VALSAFEN.Client.Core.Engines.Domain.Fingerprint earlyLoadedFingerprint, VALSAFEN.Client.Core.Engines.Backup.IBackupSession session, bool force = false);
 
         /// <summary>
         /// Calls back through localBackupChanged and localBackupBytesRead only when they are

@@ -6,7 +6,6 @@ using Ionic.Zip;
 using Ionic.Zlib;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.SDK.Helpers;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using VALSAFEN.SharedEverywhere;

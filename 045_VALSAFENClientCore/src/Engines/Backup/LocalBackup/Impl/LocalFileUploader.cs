@@ -9,7 +9,7 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.SDK.WorkModes;
+using DorbeVex.Client.Library.Exceptions;
 using VALSAFEN.SharedEverywhere;
 using File = Alphaleonis.Win32.Filesystem.File;
 using Path = Alphaleonis.Win32.Filesystem.Path;

@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.SDK.WorkModes;
+using DorbeVex.Common;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 {
