@@ -1,10 +1,10 @@
 namespace VALSAFEN.Client.Core
 {
 
-	public class SchedulingSettings
+	public class SchedulingSettings : ISchedulingSettings
 	{
 		public bool StartOnACPowerOnly { get; set; }
-		public bool StopIfACPowerLost { get; set; }
+		public bool PauseIfACPowerLost { get; set; }
 		/// <summary>
 		/// Both default to true; the power options default to false.
 		/// </summary>

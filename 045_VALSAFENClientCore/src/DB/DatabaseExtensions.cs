@@ -88,12 +88,12 @@ namespace VALSAFEN.Client.Core.DB
                 command.CommandText = "PRAGMA freelist_count;";
                 // The free page count is zero when there is nothing to reclaim, which avoids the
                 // page size query.
-                var freelistCount = command.ExecuteScalar().CastTo<long>();
+                var freelistCount = DorbeVex.Common.DB.DatabaseRow.CastTo<long>(command.ExecuteScalar());
                 if (freelistCount == 0)
                     return;
 
                 command.CommandText = "PRAGMA page_size;";
-                var pageSize = command.ExecuteScalar().CastTo<long>();
+                var pageSize = DorbeVex.Common.DB.DatabaseRow.CastTo<long>(command.ExecuteScalar());
                 // VACUUM rewrites the whole file, so it only runs when at least 100 MB is free.
                 // For example, 30000 free pages of 4096 bytes is about 117 MB, which triggers it.
                 if (freelistCount * pageSize < 100.MB())

@@ -168,7 +168,7 @@ namespace VALSAFEN.Client.Core.DB
 
 			// Access is granted to built-in Users after creation or upgrade, so the file is there
 			// to change.
-			path.SetFullAccessToFile(WellKnownSidType.BuiltinUsersSid);
+			AccessControl.SetFullAccessToFile(path, WellKnownSidType.BuiltinUsersSid);
 
 			return db;
 		}

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Exceptions;
+using Operations;
 using Operations.Logger;
 using Operations.Logger;
 

@@ -53,7 +53,7 @@ namespace VALSAFEN.Client.Core.Secure
       {
         byte[] passwordBytes = System.Text.Encoding.Unicode.GetBytes(secret.ToInsecureString());
 
-        byte[] invertedSaltBytes = System.Text.Encoding.ASCII.GetBytes(secret.Length.ToString(CultureInfo.InvariantCulture)).Reverse().ToArray();
+        byte[] invertedSaltBytes = Enumerable.Reverse(System.Text.Encoding.ASCII.GetBytes(secret.Length.ToString(CultureInfo.InvariantCulture))).ToArray();
 
         byte[] combineBytes = new byte[passwordBytes.Length + invertedSaltBytes.Length];
 

@@ -1,5 +1,6 @@
 using System.Security.Cryptography;
 using System.Text;
+using DorbeVex.Common.Exceptions;
 using VALSAFEN.Client.Core.Exceptions;
 using System;
 

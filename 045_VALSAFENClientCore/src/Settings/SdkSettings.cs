@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using VALSAFEN.Client.Core.Helpers;
+using Operations;
 using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Settings

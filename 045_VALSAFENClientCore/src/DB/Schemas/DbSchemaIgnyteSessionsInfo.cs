@@ -1,3 +1,4 @@
+using System;
 namespace VALSAFEN.Client.Core.DB.Schemas
 {
     /// <summary>

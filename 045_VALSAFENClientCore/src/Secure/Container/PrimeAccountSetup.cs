@@ -100,7 +100,7 @@ namespace VALSAFEN.Client.Core.Secure.Container
             });
             // This replaces any envelope already stored on the account rather than merging with
             // it.
-            account.PrivateKeyEncrypted = envelope.ToProtectedString();
+            account.PassPhraseEncrypted = envelope.ToProtectedString();
         }
 
         // Best-effort zero of the raw key bytes held by this instance.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using VALSAFEN.Client.Core.Settings.Xml;
+using DorbeVex.Common.Rebrand;
 using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Settings.Rebranding

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using DorbeVex.Common.Rebrand;
 using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Settings.Xml
