@@ -12,7 +12,7 @@ namespace VALSAFEN.Client.Core.Secure
     public class LocalEncKey : IEncKey
     {
         private readonly object sync = new object();
-        private readonly IPelnotiaServer pelnotia;
+        private readonly IInfiniscaleServer pelnotia;
         private readonly string username;
         private readonly string passPhraseEncrypted;
         /// <summary>
@@ -22,7 +22,7 @@ namespace VALSAFEN.Client.Core.Secure
         private readonly Cryptor cryptor = Cryptor.NewUltrasafeMax(true);
         private SecureString secret;
 
-        public LocalEncKey(IPelnotiaServer pelnotia, string username, string passPhraseEncrypted)
+        public LocalEncKey(IInfiniscaleServer pelnotia, string username, string passPhraseEncrypted)
         {
             if (pelnotia == null) throw new ArgumentNullException("pelnotia");
             if (string.IsNullOrEmpty(username)) throw new ArgumentNullException("username");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security;
 using System.Security.Cryptography;
-using VALSAFEN.Client.Contracts.Core.Interface;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure.Container;
 
