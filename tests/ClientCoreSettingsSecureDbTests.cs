@@ -4,7 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.DB.Repositories.Protect;
+using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
+using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
+using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Secure.Container;
+using VALSAFEN.Client.Core.Settings;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -12,32 +18,32 @@ namespace VALSAFEN.Tests
     // 045 chunk B: settings, secure storage and the local database.
     public class ClientCoreSettingsSecureDbTests
     {
-        // UltraSafe Prime: data sealed to an endpoint's public key opens with its private key only.
+        // UltraSafe Prime: data sealed through the account's envelope key opens with its private key only.
         [Fact]
-        public void EnvelopeStreamOpensWithRecipientKeyAndRefusesAnother()
+        public void EnvelopeKeyOpensWithRecipientKeyAndRefusesAnother()
         {
             var recipient = P256.GenerateKeyPair();
-            var other = P256.GenerateKeyPair();
             var encapsulator = new P256EciesEncapsulator();
-            var registry = new Dictionary<AlgId, IKeyEncapsulator> { { encapsulator.AlgId, encapsulator } };
+            var key = new PrimeEnvelopeEncKey(recipient.PublicKey, recipient.PrivateKey, encapsulator);
+            var otherKey = new PrimeEnvelopeEncKey(recipient.PublicKey, P256.GenerateKeyPair().PrivateKey, encapsulator);
             var data = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
 
             var sealedData = new MemoryStream();
-            using (var writer = new EnvelopeWriteStream(sealedData, recipient.PublicKey, encapsulator, leaveOpen: true))
+            using (var writer = key.OpenEncryptingStream(sealedData, null))
                 writer.Write(data, 0, data.Length);
 
             var opened = new MemoryStream();
             sealedData.Position = 0;
-            using (var reader = new EnvelopeReadStream(sealedData, recipient.PrivateKey, registry, leaveOpen: true))
+            using (var reader = key.OpenDecryptingStream(sealedData, null))
                 reader.CopyTo(opened);
             Assert.Equal(data, opened.ToArray());
 
             sealedData.Position = 0;
-            Assert.Throws<CryptographicException>(() => new EnvelopeReadStream(sealedData, other.PrivateKey, registry, leaveOpen: true));
+            Assert.Throws<CryptographicException>(() => otherKey.OpenDecryptingStream(sealedData, null));
 
             // A cut-off envelope is refused, not returned short.
             var cut = new MemoryStream(sealedData.ToArray().Take((int)sealedData.Length - 20).ToArray());
-            using (var reader = new EnvelopeReadStream(cut, recipient.PrivateKey, registry))
+            using (var reader = key.OpenDecryptingStream(cut, null))
                 Assert.Throws<CryptographicException>(() => reader.CopyTo(new MemoryStream()));
         }
 
@@ -67,6 +73,71 @@ namespace VALSAFEN.Tests
 
             Assert.Equal(pair.PublicKey, P256.DerivePublicKey(EnvelopeKeyMaterial.UnwrapForConvenient(wrapped, "correct horse")));
             Assert.Throws<CryptographicException>(() => EnvelopeKeyMaterial.UnwrapForConvenient(wrapped, "wrong"));
+        }
+
+        // The config file is written by Config and read back by the same XML form.
+        [Fact]
+        public void ConfigSavesToTheDataFolder()
+        {
+            Directory.CreateDirectory(ApplicationSettings.CommonApplicationDataFolder);
+            Config.Instance.ForceMicrosoftVssProvider = true;
+            Config.Instance.Save();
+
+            var data = ConfigData.Load(Path.Combine(ApplicationSettings.CommonApplicationDataFolder, "config.xml"));
+            Assert.True(data.ForceMicrosoftVssProvider);
+        }
+
+        // A user's settings and the shared scheduling settings survive a save and a load.
+        [Fact]
+        public void UserSettingsRoundTrip()
+        {
+            var login = "settings-" + Guid.NewGuid().ToString("N");
+            var settings = UserSettings.Load(login);
+            settings.ThrottleFromDay = DayOfWeek.Sunday;
+            settings.SpeedThrottlingKbPerSecond = 512;
+            settings.SchedulingSettings.PauseIfACPowerLost = true;
+            settings.Save();
+
+            var loaded = UserSettings.Load(login);
+            Assert.Equal(DayOfWeek.Sunday, loaded.ThrottleFromDay);
+            Assert.Equal(512, loaded.SpeedThrottlingKbPerSecond);
+            Assert.True(loaded.SchedulingSettings.PauseIfACPowerLost);
+            File.Delete(UserSettings.GetFilePath(login));
+        }
+
+        // A protect record written to the account's SQLite database is read back by its path; an unknown path gives null.
+        [Fact]
+        public void ProtectRepositoryRoundTripThroughSqlite()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "protect-db-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var db = new SqliteDatabaseFactory(folder, "tester").NewProtectDatabase(new object()).Result;
+            var repository = new ProtectRepository(db);
+            var modified = new DateTime(2024, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            var record = new ProtectRecord(@"C:\Docs\report.docx", modified, "ab12", 4096, modified.AddHours(1), null, null, null, null);
+
+            using (var writer = repository.OpenWriter())
+                writer.Write(new IProtectRecord[] { record });
+
+            using (var reader = repository.OpenReader())
+            {
+                var read = reader.Read(@"C:\Docs\report.docx");
+                Assert.NotNull(read);
+                Assert.Equal("ab12", read.Hash);
+                Assert.Equal(4096, read.FileSize);
+                Assert.Equal(modified.AddHours(1), read.BackupDateUtc);
+                Assert.Null(reader.Read(@"C:\Docs\other.docx"));
+            }
+        }
+
+        // The stored password hash accepts the password only.
+        [Fact]
+        public void PasswordHashVerifiesOnlyThePassword()
+        {
+            var hash = PasswordHash.CreateHash("S3cret!pass");
+            Assert.True(PasswordHash.Verify("S3cret!pass", hash));
+            Assert.False(PasswordHash.Verify("s3cret!pass", hash));
+            Assert.NotEqual(hash, PasswordHash.CreateHash("S3cret!pass"));
         }
     }
 }

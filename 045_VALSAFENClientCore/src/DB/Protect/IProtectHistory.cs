@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
+using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 
 namespace VALSAFEN.Client.Core.DB.Protect
 {

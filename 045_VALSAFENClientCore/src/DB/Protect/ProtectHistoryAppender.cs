@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using JetBrains.Annotations;
 using VALSAFEN.Client.Core.Engine.Events;
-using VALSAFEN.Operations;
+using Operations;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 

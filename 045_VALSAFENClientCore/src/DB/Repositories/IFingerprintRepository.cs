@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 // ReSharper disable once CheckNamespace
 namespace VALSAFEN.Client.Core.DB.Repositories

@@ -70,10 +70,10 @@ FROM ProtectedFolders fld
 JOIN ProtectedFiles fls
 ON fld.id = fls.folderId
 WHERE folderPath = ? AND fileName = ?";
-                _cmdRead.Prepare();
-                // The command is prepared before the connection is opened. Each Read reuses it
+                // The command is prepared once the connection is open. Each Read reuses it
                 // with the folder and file parameters.
                 _connection.Open();
+                _cmdRead.Prepare();
             }
 
             public IProtectRecord Read(string path)
