@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Domain.FileTree;
-using VALSAFEN.Client.Core.DB.Repositories.Protect.Mac;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engine.Batcher;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.Client.Core.Logger;
 
 namespace VALSAFEN.Client.Core.Engine
 {

@@ -1,6 +1,5 @@
 using System.IO;
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.Client.Core.Filters;
 using VALSAFEN.Client.Core.SnapshotCreation;
 using VALSAFEN.SharedEverywhere;
 using Context = System.Context;
