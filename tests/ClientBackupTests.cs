@@ -3,6 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Ionic.Zip;
+using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
+using VALSAFEN.Client.Core.Engine;
+using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using Xunit;
@@ -69,6 +72,57 @@ namespace VALSAFEN.Tests
             {
                 dir.Delete(true);
             }
+        }
+
+        private static ProtectRecord Record(string path, long size, long compressed = 0)
+        {
+            return new ProtectRecord(path, DateTime.UtcNow, "hash", size, DateTime.UtcNow, null, null, null, null) { CompressedFileSize = compressed };
+        }
+
+        // The file events of a session, as the statistics listen to them: protected, unchanged, skipped and failed
+        // files are counted and sized, and failures with the same message on different files form
+        // one group.
+        [Fact]
+        public void StatisticsCountTheFileEventsOfASession()
+        {
+            var statistics = new BackupStatistics(CancellationToken.None);
+            IFileEventListener events = statistics;
+
+            events.OnProtected(Record(@"C:\a.txt", 100, 40));
+            events.OnProtected(Record(@"C:\b.txt", 50));
+            events.OnUnchanged(Record(@"C:\c.txt", 7));
+            events.OnSkipped(@"C:\d.txt");
+            events.OnFailed(@"C:\e.txt", new IOException(@"Access to C:\e.txt is denied"));
+            events.OnFailed(@"C:\f.txt", new IOException(@"Access to C:\f.txt is denied"));
+
+            Assert.Equal(6, statistics.TotalCount);
+            Assert.Equal(5, statistics.TotalProcessedCount);
+            Assert.Equal(2u, statistics.TotalProtectedCount);
+            Assert.Equal(157, statistics.TotalSizeProcessed);
+            IBackupStatistics summary = statistics;
+            Assert.Equal(2, summary.FilesTransfered.TotalCount);
+            Assert.Equal(40, summary.FilesTransfered.TotalSize);
+            Assert.Equal(1, summary.FilesSkipped.TotalCount);
+            var group = Assert.Single(statistics.GetFails());
+            Assert.Equal(new[] { @"C:\e.txt", @"C:\f.txt" }, group.Value);
+        }
+
+        // A failed backup sums up its error with the inner causes; after a cancel, failures are
+        // not counted and the summary says the backup was cancelled.
+        [Fact]
+        public void StatisticsSummaryOfFailedAndCancelledBackups()
+        {
+            var failed = new BackupStatistics(CancellationToken.None);
+            failed.SetCompleted(new InvalidOperationException("Upload failed", new IOException("Disk full")));
+            Assert.True(failed.IsFailed);
+            Assert.Equal("Upload failed" + Environment.NewLine + "Disk full", ((IBackupStatistics)failed).Summary);
+
+            var cancelled = new BackupStatistics(new CancellationToken(true));
+            ((IFileErrorListener)cancelled).OnFailed(@"C:\a.txt", new IOException("x"));
+            cancelled.SetCompleted(new InvalidOperationException("Upload failed"));
+            Assert.Equal(0u, cancelled.TotalFailedCount);
+            Assert.False(cancelled.IsFailed);
+            Assert.Equal("Backup was cancelled.", ((IBackupStatistics)cancelled).Summary);
         }
     }
 }
