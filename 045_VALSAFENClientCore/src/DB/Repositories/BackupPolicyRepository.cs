@@ -8,7 +8,6 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Tools;
 using Microsoft.Win32;
-using VALSAFEN.Cloud.DAL.CopyDAL;
 using VALSAFEN.Contracts.Pelnotia.Policy;
 using Operations.Logger;
 using ToolsExt = System.ToolsExt;

@@ -5,10 +5,9 @@ namespace VALSAFEN.Client.Core.DB.Repositories
     using AccountManagement.User;
     using Contracts.Shared;
     using Engines.Backup;
-    using Engines.Backup.History;
     using Engines.Backup.ImagestreamPolicy;
-    using Contracts.Infiniscale.ImageStream;
-    using Contracts.Infiniscale.WebAPI.ClientService;
+    using Contracts.Pelnotia.ImageStream;
+    using Contracts.Pelnotia.WebAPI.ClientService;
     using SharedEverywhere;
     using Web;
 

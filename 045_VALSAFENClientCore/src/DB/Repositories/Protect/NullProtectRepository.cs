@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
-using VALSAFEN.Client.Core.Engines.Delta.EventArguments;
 using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace VALSAFEN.Client.Core.DB.Repositories.Protect

@@ -1,6 +1,5 @@
 using Operations;
 using Operations.Logger;
-using VALSAFEN.Client.Core.DB.DbExtend.RecordInfo;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Engine.Events;
