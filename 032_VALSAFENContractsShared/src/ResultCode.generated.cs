@@ -360,5 +360,14 @@ namespace VALSAFEN.Contracts.Shared
 
         [XmlIgnore]
         InvalidAuthenticationToken = InvalidAuthToken,
+
+        /// <summary>
+        /// The encryption-key verify service answers a wrong key hash with this code.
+        /// </summary>
+        [XmlIgnore]
+        UserExist = UserNameAlreadyTaken,
+
+        [XmlIgnore]
+        InvalidUsernameOrPassword = InvalidUserNameOrPassword,
     }
 }

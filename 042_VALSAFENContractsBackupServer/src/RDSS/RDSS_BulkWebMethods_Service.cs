@@ -51,7 +51,13 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         [EnumMember]
         PackageFileNotFound,
         [EnumMember]
-        UndefinedError
+        UndefinedError,
+
+        /// <summary>
+        /// The names the client reads for success and AuthFailed; not on the wire.
+        /// </summary>
+        NoError = success,
+        InvalidUser = AuthFailed
     }
 
     /// <summary>

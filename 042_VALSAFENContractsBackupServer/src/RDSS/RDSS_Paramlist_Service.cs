@@ -71,6 +71,12 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         /// free space.
         /// </summary>
         [EnumMember]
-        NotEnoughFreeSpaceOnStorage = 4
+        NotEnoughFreeSpaceOnStorage = 4,
+
+        /// <summary>
+        /// The storage is in maintenance; the client waits and asks again.
+        /// </summary>
+        [EnumMember]
+        ServerInMaintenanceMode = 5
     }
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Operations;
 using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Properties;
+using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Contracts.CentralManagement.DataContracts;
@@ -146,7 +147,7 @@ namespace VALSAFEN.Client.Core.Monitoring
             EventType eventType;
             // Ends when CompleteAdding drains the queue. If _cancel fires, TryTake throws
             // OperationCanceledException instead, so the final event is never sent.
-            while (_queue.TryTake(out eventType, _cancel))
+            while (_queue.TryTake(out eventType, Timeout.Infinite, _cancel))
             {
                 LogEvent(eventType);
                 pingTimer.Change(waitingPeriod, -1);

@@ -1,6 +1,7 @@
+using System;
 using System.Security;
 using System.Threading;
-using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Client.Core.Web.SignUp;

@@ -69,6 +69,11 @@ namespace System
             Log.Warn(exception, format, args);
         }
 
+        public static void Warn(Exception exception)
+        {
+            Log.Warn(exception, exception.Message);
+        }
+
         public static void Error(Exception exception)
         {
             Log.Error(exception, exception.Message);

@@ -366,7 +366,7 @@ namespace VALSAFEN.Client.Core.Web.Impl
 
 		public GetDirectUploadUrlResult GetDirectUploadUrls(int filesCount, UploadUrlType uploadUrlType, WebExecutor executor)
 		{
-			using (Operation op = this.Operation(0L, "GetDirectUploadUrls", ReportLogModes.Default, Operations.Logger.LogLevel.Info, null, false, new object[] { new { filesCount, uploadUrlType } }))
+			using (Operation op = this.Operation(0L, "GetDirectUploadUrls: filesCount={0}, uploadUrlType={1}".F(filesCount, uploadUrlType), ReportLogModes.Default, Operations.Logger.LogLevel.Info, null, false))
 			{
 				Guard.AgainstNull(executor, "executor");
 				GetDirectUploadUrlRequest request = new GetDirectUploadUrlRequest
