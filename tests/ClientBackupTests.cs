@@ -7,12 +7,14 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.BackupsetFilter;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk D: the local backup to a folder, one zip copy per file, and its restore.
+    // 045 chunk D: the backup set filter, the local backup to a folder (one zip copy per file) and
+    // its restore, and the backup statistics.
     public class ClientBackupTests
     {
         // Each file of a backup set folder is copied into the local backup folder as a zip of one
@@ -123,6 +125,69 @@ namespace VALSAFEN.Tests
             Assert.Equal(0u, cancelled.TotalFailedCount);
             Assert.False(cancelled.IsFailed);
             Assert.Equal("Backup was cancelled.", ((IBackupStatistics)cancelled).Summary);
+        }
+
+        private static string Write(string path, int size, DateTime? modifiedUtc = null)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[size]);
+            if (modifiedUtc.HasValue) { File.SetLastWriteTimeUtc(path, modifiedUtc.Value); }
+            return path;
+        }
+
+        // A backup set chosen from a folder on disk: its files pass the set filter unless their
+        // name or folder matches an exclusion wildcard or they are smaller or older than the
+        // limits; a folder the set leaves out is not backed up.
+        [Fact]
+        public void BackupSetFromAFolderKeepsWhatTheFilterAllows()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                Write(Path.Combine(dir, "report.doc"), 4096);
+                Write(Path.Combine(dir, "sub", "photo.jpg"), 2048);
+                Write(Path.Combine(dir, "scratch.tmp"), 4096);
+                Write(Path.Combine(dir, "tiny.txt"), 10);
+                Write(Path.Combine(dir, "old.doc"), 4096, new DateTime(2001, 1, 1, 0, 0, 0, DateTimeKind.Utc));
+                Write(Path.Combine(dir, "build", "out.bin"), 4096);
+                var filter = new OnlineBackupFilter(new FilterSettings
+                {
+                    ExcludeFilterEnabled = true,
+                    ExcludeFilesFilter = "*.tmp",
+                    ExcludeFoldersFilter = Path.Combine(dir, "bui*"),
+                    ExcludeFilesSmallerThanKbEnabled = true,
+                    ExcludeFilesSmallerThanKb = 1,
+                    ExcludeFilesOlderThanDateTicksEnabled = true,
+                    ExcludeFilesOlderThanDateTicks = new DateTime(2010, 1, 1).Ticks,
+                }, new[] { Path.Combine(dir, "left") });
+
+                var chosen = new BackupsetFolder(dir).Enumerate().Where(filter.CanBackupUnit).Select(u => u.Path().Substring(dir.Length + 1));
+
+                Assert.Equal(new[] { "report.doc", Path.Combine("sub", "photo.jpg") }, chosen.OrderBy(p => p));
+                Assert.False(filter.CanBackupFolder(Path.Combine(dir, "left")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // With both filters on, the include filter wins: only files whose names match it pass,
+        // and folders outside its folder list are still walked.
+        [Fact]
+        public void IncludeFilterWinsOverExcludeFilter()
+        {
+            var filter = new OnlineBackupFilter(new FilterSettings
+            {
+                IncludeFilterEnabled = true,
+                IncludeFilesFilter = "*.doc;*.xls",
+                ExcludeFilterEnabled = true,
+                ExcludeFilesFilter = "*.doc",
+            });
+
+            Assert.True(filter.CanBackupFile(Path.Combine("/data", "a.DOC")));
+            Assert.False(filter.CanBackupFile(Path.Combine("/data", "a.txt")));
+            Assert.True(filter.CanBackupFolder(Path.Combine("/data", "any")));
         }
     }
 }
