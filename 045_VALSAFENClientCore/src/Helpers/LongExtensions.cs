@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace VALSAFEN.SharedEverywhere
@@ -19,6 +20,55 @@ namespace VALSAFEN.SharedEverywhere
             return i != 0
                 ? string.Format(CultureInfo.InvariantCulture, "{0:0.00} {1}", result, _sizeUnits[i])
                 : string.Format(CultureInfo.InvariantCulture, "{0} {1}", bytes, _sizeUnits[i]);
+        }
+
+        public static long BytesToKB(this long bytes)
+        {
+            if (bytes < 0)
+                throw new ArgumentException("bytes can't be negative");
+
+            return (long) Math.Round(bytes / 1024D);
+        }
+
+        /// <summary>Rounds to whole KB first, then to MB (the installer's LongExtensions rule).</summary>
+        public static long BytesToMB(this long bytes)
+        {
+            if (bytes < 0)
+                throw new ArgumentException("bytes can't be negative");
+
+            return (long) Math.Round(BytesToKB(bytes) / 1024D);
+        }
+
+        public static long KB(this long kiloBytes)
+        {
+            if (kiloBytes < 0)
+                throw new ArgumentException("kiloBytes can't be negative");
+
+            return checked(kiloBytes * 1024);
+        }
+
+        public static long MB(this long megaBytes)
+        {
+            if (megaBytes < 0)
+                throw new ArgumentException("megaBytes can't be negative");
+
+            return checked(KB(megaBytes) * 1024);
+        }
+
+        public static long GB(this long gigaBytes)
+        {
+            if (gigaBytes < 0)
+                throw new ArgumentException("gigaBytes can't be negative");
+
+            return checked(MB(gigaBytes) * 1024);
+        }
+
+        public static long TB(this long teraBytes)
+        {
+            if (teraBytes < 0)
+                throw new ArgumentException("teraBytes can't be negative");
+
+            return checked(GB(teraBytes) * 1024);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace VALSAFEN.Client.Core.Settings
     {
         public void Initialize(string entityName)
         {
-            using (var operation = Operation(this))
+            using (var operation = this.Operation())
             {
                 if (IsRebrandable)
                 {
@@ -55,7 +55,7 @@ namespace VALSAFEN.Client.Core.Settings
         }
         private void Rebrand(string entityName)
         {
-            using (Operation(this))
+            using (this.Operation())
             {
                 // Branding is fetched from the rebranding URL for this entity, with the common
                 // application data folder passed alongside.

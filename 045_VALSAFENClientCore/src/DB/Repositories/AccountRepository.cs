@@ -14,6 +14,7 @@ using VALSAFEN.Client.Core.Settings;
 using Account = VALSAFEN.Client.Core.AccountManagement.User.Account;
 
 using VALSAFEN.SharedEverywhere;
+using Operations;
 
 #pragma warning disable CS1591
 namespace VALSAFEN.Client.Core.DB.Repositories
@@ -62,7 +63,7 @@ namespace VALSAFEN.Client.Core.DB.Repositories
             account.AccountSize = row.As<long>("tAccSpace");
             account.SendEmailReport = row.As<bool>("bEmailReportsToBeSent");
             account.Email = row.As<string>("tEmailAddressToSendReportsTo");
-            account.CacheLevel = row.As<CacheLevel>("numCachingLevel");
+            account.CacheLevel = row.As<AccountManagement.CacheLevel>("numCachingLevel");
             account.IsFirstAppLaunch = row.As<bool>("bFirstLaunchBackupWizard");
             account.LastBackupTime = row.As<DateTime>("lastBackupTime");
             account.ExchangeUser = row.As<string>("exchangeUser");
@@ -82,7 +83,7 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                 AccountSize = row.As<long>("tAccSpace"),
                 SendEmailReport = row.As<bool>("bEmailReportsToBeSent"),
                 Email = row.As<string>("tEmailAddressToSendReportsTo"),
-                CacheLevel = row.As<CacheLevel>("numCachingLevel"),
+                CacheLevel = row.As<AccountManagement.CacheLevel>("numCachingLevel"),
                 IsFirstAppLaunch = row.As<bool>("bFirstLaunchBackupWizard"),
                 LastBackupTime = row.As<DateTime>("lastBackupTime"),
                 ExchangeUser = row.As<string>("exchangeUser"),

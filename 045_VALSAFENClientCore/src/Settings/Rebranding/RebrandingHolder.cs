@@ -4,6 +4,7 @@ using System.Linq;
 using Alphaleonis.Win32.Filesystem;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Impersonation;
+using Operations;
 
 namespace VALSAFEN.Client.Core.Settings.Rebranding
 {
