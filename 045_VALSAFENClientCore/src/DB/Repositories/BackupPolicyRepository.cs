@@ -9,7 +9,9 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Tools;
 using Microsoft.Win32;
 using VALSAFEN.Contracts.Pelnotia.Policy;
+using Operations;
 using Operations.Logger;
+using XPath = VALSAFEN.Client.Core.Tools.XPath;
 using ToolsExt = System.ToolsExt;
 #pragma warning disable CS1591
 

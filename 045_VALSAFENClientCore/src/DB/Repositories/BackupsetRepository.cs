@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.SharedEverywhere;
+using DataUnitPath = DorbeVex.Client.Library.Core.DataUnitPath;
 
 namespace VALSAFEN.Client.Core.DB.Repositories
 {

@@ -1,5 +1,6 @@
 namespace VALSAFEN.Client.Core.DB.Repositories
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
     using AccountManagement.User;

@@ -6,6 +6,7 @@ using System.Linq;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL;
 using VALSAFEN.SharedEverywhere.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace VALSAFEN.Client.Core.DB.Repositories
 {

@@ -1,4 +1,5 @@
 using DorbeVex.Common.DB;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
