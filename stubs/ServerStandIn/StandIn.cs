@@ -154,14 +154,15 @@ namespace VALSAFEN.Stubs.ServerStandIn
             using (var enc = aes.CreateEncryptor())
             {
                 var bytes = Encoding.UTF8.GetBytes(text);
-                return Convert.ToBase64String(aes.IV.Concat(enc.TransformFinalBlock(bytes, 0, bytes.Length)).ToArray());
+                // The client reads an encrypted string as decimal byte values joined by ':'.
+                return string.Join(":", aes.IV.Concat(enc.TransformFinalBlock(bytes, 0, bytes.Length)));
             }
         }
 
         public string Decrypt(string text)
         {
             if (text == null) return null;
-            var bytes = Convert.FromBase64String(text);
+            var bytes = text.Split(':').Select(byte.Parse).ToArray();
             using (var aes = NewAes())
             {
                 aes.IV = bytes.Take(16).ToArray();
