@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using DorbeVex.Common.Exceptions;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
@@ -85,6 +86,20 @@ namespace VALSAFEN.Tests
 
             var data = ConfigData.Load(Path.Combine(ApplicationSettings.CommonApplicationDataFolder, "config.xml"));
             Assert.True(data.ForceMicrosoftVssProvider);
+        }
+
+        // The installation id is kept machine-protected (DPAPI); a value that does not decrypt is refused,
+        // which Config answers by reading it as a plain GUID.
+        [Fact]
+        public void InstallationIdProtectionRoundTripsAndRefusesPlainText()
+        {
+            var protector = new GuidProtector(new MachineProtector(DataProtectionScope.LocalMachine));
+            var id = Guid.NewGuid();
+            var protectedId = protector.ToProtectedString(id);
+
+            Assert.DoesNotContain(id.ToString(), protectedId);
+            Assert.Equal(id, protector.FromProtectedString(protectedId));
+            Assert.Throws<ConfigurationProtectionException>(() => protector.FromProtectedString(id.ToString()));
         }
 
         // A user's settings and the shared scheduling settings survive a save and a load.
