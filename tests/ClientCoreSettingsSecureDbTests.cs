@@ -81,11 +81,15 @@ namespace VALSAFEN.Tests
         public void ConfigSavesToTheDataFolder()
         {
             Directory.CreateDirectory(ApplicationSettings.CommonApplicationDataFolder);
-            Config.Instance.ForceMicrosoftVssProvider = true;
+            var before = Config.Instance.ForceMicrosoftVssProvider;
+            Config.Instance.ForceMicrosoftVssProvider = !before;
             Config.Instance.Save();
 
             var data = ConfigData.Load(Path.Combine(ApplicationSettings.CommonApplicationDataFolder, "config.xml"));
-            Assert.True(data.ForceMicrosoftVssProvider);
+            Assert.Equal(!before, data.ForceMicrosoftVssProvider);
+
+            Config.Instance.ForceMicrosoftVssProvider = before;
+            Config.Instance.Save();
         }
 
         // The installation id is kept machine-protected (DPAPI); a value that does not decrypt is refused,
