@@ -8,18 +8,6 @@ namespace VALSAFEN.SharedEverywhere
     {
         private static readonly string[] _sizeUnits = { "Bytes", "KB", "MB", "GB", "TB", "PB" };
 
-        /// <summary>The count of kibibytes in bytes.</summary>
-        public static long KB(this long kiloBytes)
-        {
-            return kiloBytes * 1024;
-        }
-
-        /// <summary>The count of mebibytes in bytes.</summary>
-        public static long MB(this long megaBytes)
-        {
-            return megaBytes.KB() * 1024;
-        }
-
         public static string ToSizeString(this long bytes)
         {
             double result = 0;
