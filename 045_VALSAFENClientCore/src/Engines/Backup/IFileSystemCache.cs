@@ -32,7 +32,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup
         /// <summary>
         /// With inKb the size is in kilobytes, otherwise in bytes.
         /// </summary>
-        long GetFileSize(string filePath, bool inKb);
+        long GetFileSize(string filePath, bool inKb = false);
         
         /// <summary>
         /// Counts only the files directly in the folder, while GetFolderSize takes the

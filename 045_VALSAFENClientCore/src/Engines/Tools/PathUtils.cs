@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace VALSAFEN.Client.Core.Helpers
+namespace VALSAFEN.Client.Core.Engines.Tools
 {
     /// <summary>
     /// Path checks by the kind of drive a path lies on.
