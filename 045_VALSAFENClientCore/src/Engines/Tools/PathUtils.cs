@@ -18,6 +18,22 @@ namespace VALSAFEN.Client.Core.Engines.Tools
             return GetDriveType(path) == DriveType.Removable;
         }
 
+        /// <summary>
+        /// A network path such as "\\server\share".
+        /// </summary>
+        public static bool IsUnc(string path)
+        {
+            return path.IsUnc();
+        }
+
+        /// <summary>
+        /// A bare drive such as "D:", without the separator that makes it the drive root.
+        /// </summary>
+        public static bool IsDriveWithColon(string path)
+        {
+            return path != null && path.Length == 2 && char.IsLetter(path[0]) && path[1] == ':';
+        }
+
         private static DriveType GetDriveType(string path)
         {
             try
