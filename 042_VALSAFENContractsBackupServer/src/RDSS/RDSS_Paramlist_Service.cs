@@ -41,7 +41,12 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         InvalidUserNameOrPassword = 2,
 
         [EnumMember]
-        UnexpectedError = 3
+        UnexpectedError = 3,
+
+        /// <summary>
+        /// The name the client reads when the token it sent is refused; not on the wire.
+        /// </summary>
+        InvalidToken = InvalidUserNameOrPassword
     }
 
     public enum UploadUrlType
@@ -77,6 +82,11 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         /// The storage is in maintenance; the client waits and asks again.
         /// </summary>
         [EnumMember]
-        ServerInMaintenanceMode = 5
+        ServerInMaintenanceMode = 5,
+
+        /// <summary>
+        /// The name the client reads when the token it sent is refused; not on the wire.
+        /// </summary>
+        InvalidToken = InvalidUserNameOrPassword
     }
 }

@@ -30,7 +30,12 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         InvalidUserNameOrPassword = 2,
 
         [EnumMember]
-        UnexpectedError = 3
+        UnexpectedError = 3,
+
+        /// <summary>
+        /// The name the client reads when the token it sent is refused; not on the wire.
+        /// </summary>
+        InvalidToken = InvalidUserNameOrPassword
     }
 
     [DataContract(Namespace = "http://www.archive-host.example/protect/", Name = "ProtectFileStatus")]
