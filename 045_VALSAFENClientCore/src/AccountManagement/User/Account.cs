@@ -4,7 +4,7 @@ using Operations.Logger;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Recovery.Exceptions;
+using VALSAFEN.Client.Core.Engines.Recovery.Exceptions;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
