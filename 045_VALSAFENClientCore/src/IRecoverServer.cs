@@ -28,7 +28,7 @@ namespace VALSAFEN.Client.Core
         /// <param name="strarrInp"></param>
         /// <param name="cToken"></param>
         /// <returns></returns>
-        Recovery[] GetMetadataAboutFilesToRecover(string[] strarrInp, CancellationToken cToken);
+        Contracts.BackupServer.RDSS.Recovery[] GetMetadataAboutFilesToRecover(string[] strarrInp, CancellationToken cToken);
 
         /// <summary>
         /// For v6.x and later agents. Delete files list that can contain non-deleted files. The server checks if files are deleted and deletes deleted files only.

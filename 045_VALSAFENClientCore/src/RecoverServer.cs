@@ -6,7 +6,6 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
 using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;
-using VALSAFEN.Contracts.BackupServer.RDSS.Packet;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Client.Core.Exceptions;
@@ -87,9 +86,9 @@ namespace VALSAFEN.Client.Core
         /// Returns restore metadata for the given paths. Cancelling aborts the channel, and a null
         /// result counts as a server error carrying the server's message.
         /// </summary>
-        public Recovery[] GetMetadataAboutFilesToRecover(string[] strarrInp, CancellationToken cToken)
+        public Contracts.BackupServer.RDSS.Recovery[] GetMetadataAboutFilesToRecover(string[] strarrInp, CancellationToken cToken)
         {
-            Recovery[] recoveryData = null;
+            Contracts.BackupServer.RDSS.Recovery[] recoveryData = null;
             if(Log.IsInfoEnabled)
                 Log.Info("GetMetadataAboutFilesToRecover(...) for [{0}]", CredentialsProvider.Login);
             using (var service = Web.Init<IUtilities>(10))
@@ -287,7 +286,7 @@ namespace VALSAFEN.Client.Core
                 Log.Info("Delete folders completed");
 
                 // Checked only after completion, since per-folder results are final only then.
-                if(checkDeleteFoldersResult.CheckDeleteFoldersItemResults.Any(v => v.DeleteFolderResult != ResultCode.OK))
+                if(checkDeleteFoldersResult.CheckDeleteFoldersItemResults.Any(v => v.DeleteFolderResult != CheckDeleteFolderResult.Success))
                 {
                     Log.Error("Not all folders deleted");
                     throw new VALSAFENException("Not all folders deleted");

@@ -665,7 +665,7 @@ namespace VALSAFEN.Client.Core.RecoveryModel {
                     if (node.IsContainer) {
                         recOp = new RecoverFolderOperation(cSrc.Token, systemName, reqPath, path, this.infiniscale, this.recoveryServer, this.account, selDic, maxFileDateTimeVersion);
                     } else {
-                        recOp = new RecoverFileOperation(cSrc.Token, ((RecoveryFileNode)node).FileID, systemName, reqPath, path, this.infiniscale, this.recoveryServer, this.account, selDic);
+                        recOp = new RecoverFileOperation(cSrc.Token, ((RecoveryFileNode)node).FileID, systemName, reqPath, path, this.infiniscale, this.recoveryServer, this.account, selDic, maxFileDateTimeVersion);
                     }
                     return Tuple.Create(recOp, cSrc);
                 });

@@ -31,6 +31,11 @@ namespace VALSAFEN.Client.Core.Domain.FileTree
             return y.Item1.CompareTo(x.Item1);
         }
 
+        public int Compare(bool xIsFolder, string xName, bool yIsFolder, string yName)
+        {
+            return Compare(Tuple.Create(xIsFolder, xName), Tuple.Create(yIsFolder, yName));
+        }
+
         public bool Equals(Tuple<bool, string> x, Tuple<bool, string> y)
         {
             return Compare(x, y) == 0;

@@ -22,7 +22,7 @@ namespace VALSAFEN.Client.Core.Domain.FileTree
             this.root = this.factory.NewFolderNode(TreeNodePath.delimiter, null);
         }
 
-        public string PathSeparator
+        public static string PathSeparator
         {
             get { return TreeNodePath.delimiter; }
         }

@@ -7,9 +7,9 @@ namespace VALSAFEN.Client.Core.Recovery.Queue
 {
   public abstract class BaseRecoverOperation : BaseOperation
   {
-    protected readonly IPelnotiaServer pelnotia;
+    protected readonly IInfiniscaleServer pelnotia;
     protected readonly IRecoverServer recoveryServer;
-    protected readonly IPelnotiaAccount account;
+    protected readonly IInfiniscaleAccount account;
     protected readonly Dictionary<long, long> fileIDFileVersionID;
 
     protected bool isExecuting;
@@ -23,7 +23,7 @@ namespace VALSAFEN.Client.Core.Recovery.Queue
 
     protected object lockObj = new object();
 
-    public BaseRecoverOperation(System.Threading.CancellationToken cToken, String systemName, String serverPath, String savePath, IPelnotiaServer pelnotia, IRecoverServer recovery, IPelnotiaAccount account, Dictionary<long, long> fileIDFileVersionID)
+    public BaseRecoverOperation(System.Threading.CancellationToken cToken, String systemName, String serverPath, String savePath, IInfiniscaleServer pelnotia, IRecoverServer recovery, IInfiniscaleAccount account, Dictionary<long, long> fileIDFileVersionID)
       : base(cToken)
     {
       if (systemName == null)

@@ -5,7 +5,7 @@ using System.Net;
 using System.Security;
 using System.Threading;
 using Operations.Logger;
-using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.FMS.BackupDataService;
 using System.IO;
@@ -24,7 +24,7 @@ namespace VALSAFEN.Client.Core.Recovery.Queue
     private static readonly int maxDownloadAttempts = 3;
 
     public RecoverFileOperation(CancellationToken cToken, long fileID, String systemName, String serverPath,
-        String savePath, IPelnotiaServer pelnotia, IRecoverServer recovery, IPelnotiaAccount account,
+        String savePath, IInfiniscaleServer pelnotia, IRecoverServer recovery, IInfiniscaleAccount account,
         Dictionary<long, long> fileIDFileVersionID, DateTime? maxVersionOfFile)
         : base(cToken, systemName, serverPath, savePath, pelnotia, recovery, account, fileIDFileVersionID)
     {

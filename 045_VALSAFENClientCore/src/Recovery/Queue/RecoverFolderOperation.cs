@@ -20,7 +20,7 @@ namespace VALSAFEN.Client.Core.Recovery.Queue
     private readonly DateTime? _maxVersionOfFile;
 
     public RecoverFolderOperation(System.Threading.CancellationToken cToken, String systemName, String serverPath,
-        String savePath, IPelnotiaServer pelnotia, IRecoverServer recovery, IPelnotiaAccount account, Dictionary<long, long> fileIDFileVersionID, DateTime? maxVersionOfFile)
+        String savePath, IInfiniscaleServer pelnotia, IRecoverServer recovery, IInfiniscaleAccount account, Dictionary<long, long> fileIDFileVersionID, DateTime? maxVersionOfFile)
         : base(cToken, systemName, serverPath, savePath, pelnotia, recovery, account, fileIDFileVersionID)
     {
       _maxVersionOfFile = maxVersionOfFile;
