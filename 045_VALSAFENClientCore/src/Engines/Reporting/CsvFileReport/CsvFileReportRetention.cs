@@ -2,7 +2,7 @@ using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Collections.Generic;
-using System.Context;
+using static System.Context;
 using System.Reflection;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport

@@ -1,5 +1,6 @@
 using Alphaleonis.Win32.Filesystem;
 using System.Collections.Generic;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport
 {
