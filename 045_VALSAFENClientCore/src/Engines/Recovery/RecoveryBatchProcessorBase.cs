@@ -11,7 +11,7 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.ObraLio.Contracts;
-using Logged = VALSAFEN.SharedContext.Logging.Logged;
+using Logged = Operations.Logger.Logged;
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
