@@ -32,9 +32,12 @@ namespace VALSAFEN.Tests
                 {
                     stream.OnRead += n => reported = n;
                     var buffer = new byte[400];
-                    var read = stream.Read(buffer, 0, buffer.Length);
-                    Assert.Equal(plain[0], buffer[0]);
-                    Assert.Equal(read, reported);
+                    var output = new MemoryStream();
+                    int read;
+                    while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                        output.Write(buffer, 0, read);
+                    Assert.Equal(plain, output.ToArray());
+                    Assert.Equal(plain.Length, reported);
 
                     cts.Cancel();
                     Assert.Throws<OperationCanceledException>(() => stream.Read(buffer, 0, buffer.Length));

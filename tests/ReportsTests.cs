@@ -32,8 +32,8 @@ namespace VALSAFEN.Tests
                 string path;
                 using (var report = new CsvFileReportRecovery(folder, new DateTime(2026, 12, 13, 10, 20, 30), new CsvFileReportWriter(), bus))
                 {
-                    bus.Event<FileRecovered>().Raise(new FileRecoveredArgs(@"C:\docs.txt", 2048, new DateTime(2026, 1, 2, 3, 4, 5), false));
-                    bus.Event<FileRecovered>().Raise(new FileRecoveredArgs(@"C:\docs.txt", 10, new DateTime(2026, 1, 2, 3, 4, 5), true));
+                    bus.Event<FileRecovered>().Raise(new FileRecoveredArgs(@"C:\docs\a.txt", 2048, new DateTime(2026, 1, 2, 3, 4, 5), false));
+                    bus.Event<FileRecovered>().Raise(new FileRecoveredArgs(@"C:\docs\b.txt", 10, new DateTime(2026, 1, 2, 3, 4, 5), true));
                     bus.Event<FileRecoveryFailed>().Raise(new FileRecoveryFailedArgs(@"C:\docs\c.txt", 5, "denied"));
                     path = report.ReportPath;
                 }
