@@ -14,7 +14,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
     /// One migration pass over a single account: clears leftovers, checks the plan, collects the
     /// snapshot diff and settings unless still fresh, uploads the snapshot and reports the outcome.
     /// </summary>
-    public class MigrationPass : VALSAFEN.SharedContext.Logging.Logged
+    public class MigrationPass : Operations.Logger.Logged
     {
         private readonly Action<Account> _refreshAccount;
         private readonly Action<Account> _bindToBackupServer;

@@ -10,7 +10,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
     /// <summary>
     /// Says whether the recovery data of an account is new enough to collect from it.
     /// </summary>
-    public class MigrationRecoveryFreshness : VALSAFEN.SharedContext.Logging.Logged
+    public class MigrationRecoveryFreshness : Operations.Logger.Logged
     {
         /// <summary>
         /// Defaults to ApplicationSettings.MigrationRecoveryFreshHours.
