@@ -19,7 +19,10 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
         /// All (3) has no EnumMember, so the data contract serializer rejects it on the wire;
         /// senders must pass Full | Incremental, which it also cannot name.
         /// </summary>
-        All = Full | Incremental
+        All = Full | Incremental,
+        // The names the client's schedulers use for All: Both (045), FullAndIncremental (the SDK engines).
+        Both = Full | Incremental,
+        FullAndIncremental = Full | Incremental
     }
 
     [DataContract]
