@@ -7,7 +7,6 @@ using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
-using VALSAFEN.Client.Contracts.Core.Antivirus;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

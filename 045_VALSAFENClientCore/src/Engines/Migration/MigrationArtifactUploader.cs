@@ -8,7 +8,6 @@ using Operations;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Core.Status;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
 

@@ -6,7 +6,6 @@ using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.RDSS;
-using VALSAFEN.Tools;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {
