@@ -1,5 +1,4 @@
 using System;
-using Common;
 
 namespace CalnoNo {
     // http://www.pinvoke.net/default.aspx/Enums/ECreationDisposition.html

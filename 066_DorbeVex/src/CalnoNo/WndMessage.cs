@@ -28,7 +28,7 @@ namespace CalnoNo
         {
             // The message goes only to windows whose title matches this caption exactly.
             SendMessagesToWindowByWindowName(
-                Settings.Application.ApplicationCaption + " " + Resources.LiveProtect_Name,
+                DorbeVex.Common.Settings.Application.ApplicationCaption + " " + Properties.Resources.LiveProtect_Name,
                 1077,
                 0, 0);
         }

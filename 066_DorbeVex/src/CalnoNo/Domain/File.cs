@@ -78,7 +78,7 @@ namespace CalnoNo.Domain
             catch (PathTooLongException)
             {
                 // An over-long path is logged and reported as size -1 instead of throwing.
-                SysLog.Trace(TypeLog.Error, String.Format("Unable to get file length, path to long: {0}", Path));
+                SysLog.Error("{0}", String.Format("Unable to get file length, path to long: {0}", Path));
             }
             if (info == null || !info.Exists)
                 return -1;

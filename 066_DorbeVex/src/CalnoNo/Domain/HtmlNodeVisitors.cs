@@ -1,5 +1,4 @@
 using CalnoNo.Domain;
-using Common;
 
 namespace CalnoNo.Domain
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using DorbeVex.Common;
 using DorbeVex.Library.TreeView.FSProviders;
+using DorbeVex.Client.Library.Pinvoke;
 
 namespace CalnoNo.TreeView.FSProviders
 {
@@ -102,7 +103,7 @@ namespace CalnoNo.TreeView.FSProviders
             }
 
             // A level of -1 never reaches zero when decremented, so the whole subtree is walked.
-            return this.FolderSizeImpl(this.FormatUncPath(folder), -1, out filesCount, out foldersCount);
+            return this.FolderSizeImpl(folder, -1, out filesCount, out foldersCount);
         }
 
         /// <summary>

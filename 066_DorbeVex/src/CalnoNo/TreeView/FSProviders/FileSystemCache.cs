@@ -7,6 +7,8 @@ using System.Text;
 using System.Management;
 using DorbeVex.Common;
 using DorbeVex.Library.TreeView.FSProviders;
+using DorbeVex.Client.Library.Pinvoke;
+using Integration.PInvoke.FileSystemProvider;
 
 namespace CalnoNo.TreeView.FSProviders
 {

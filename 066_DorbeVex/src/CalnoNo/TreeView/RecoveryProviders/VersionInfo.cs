@@ -1,6 +1,7 @@
 using System;
 using DorbeVex.Common;
 using DorbeVex.Common.Settings;
+using VALSAFEN.SharedEverywhere;
 
 namespace CalnoNo.TreeView.RecoveryProviders
 {

@@ -1,0 +1,21 @@
+using VALSAFEN.Client.Core.Settings;
+
+// DorbeVex.Common.Settings: the later split of 017's DorbeVex.Common.AppSettings into groups,
+// which the first commit does not hold. Only the members CalnoNo calls.
+namespace DorbeVex.Common.Settings
+{
+	public static class Application
+	{
+		public static string ApplicationCaption { get { return ApplicationSettings.ApplicationCaption; } }
+	}
+
+	/// <summary>
+	/// The fixed display formats of AppSettings ('/' becomes the culture's date separator).
+	/// </summary>
+	public static class Formatting
+	{
+		public static string ShortDateFormat { get { return "MM/dd/yyyy"; } }
+
+		public static string TimeFormat { get { return "hh:mm tt"; } }
+	}
+}
