@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using CalnoNo;
+using CalnoNo.Domain;
+using CalnoNo.TreeView.FSProviders;
+using CalnoNo.TreeView.RecoveryProviders;
+using Xunit;
+using Directory = CalnoNo.Domain.Directory;
+using File = CalnoNo.Domain.File;
+using Path = System.IO.Path;
+
+namespace VALSAFEN.Tests
+{
+    // 066 CalnoNo: the old client's media scan, its file counting and the tree's providers.
+    public class CalnoNoTests : IDisposable
+    {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "calnono-" + Guid.NewGuid().ToString("N"));
+
+        public CalnoNoTests()
+        {
+            System.IO.Directory.CreateDirectory(_root);
+        }
+
+        public void Dispose()
+        {
+            System.IO.Directory.Delete(_root, true);
+        }
+
+        // The media scan of a drive: the files a media's filter matches are kept and counted, and
+        // an explicitly protected file is taken out of the results again.
+        [Fact]
+        public void MediaScanKeepsTheMatchingFilesOfADrive()
+        {
+            System.IO.File.WriteAllText(Path.Combine(_root, "letter.DOC"), "abc");
+            System.IO.File.WriteAllText(Path.Combine(_root, "notes.txt"), "abcdef");
+            var documents = new Media("Documents", "doc", "pdf");
+            var drive = new Drive(_root);
+
+            documents.AddDrive(drive);
+            drive.Scan(new ScanSettings(), new[] { documents.Filter });
+
+            Assert.Equal(new[] { "letter.DOC" }, documents.Files.Select(f => f.Name));
+            Assert.Equal(1, documents.FilesCount);
+
+            documents.Remove(_root + @"\letter.DOC");
+            Assert.Equal(0, documents.FilesCount);
+        }
+
+        // A media filter matches a path by its last extension, in any case; extensions elsewhere
+        // in the name, or other extensions, do not match.
+        [Fact]
+        public void MediaFilterMatchesTheLastExtensionIgnoringCase()
+        {
+            var filter = new MediaFilter("jpg", "png");
+            var folder = new Directory("C:");
+
+            Assert.True(filter.IsMatch(folder.Add(new File("a.jpg", 1))));
+            Assert.True(filter.IsMatch(folder.Add(new File("b.PNG", 1))));
+            Assert.False(filter.IsMatch(folder.Add(new File("c.jpg.txt", 1))));
+            Assert.False(filter.IsMatch(folder.Add(new File("jpg", 1))));
+            Assert.Equal("jpg, png", filter.ToString());
+        }
+
+        // The file calculator counts files only, all of them without a filter and the matching
+        // ones with it; the scan's empty-folder visitor then drops folders left without files.
+        [Fact]
+        public void FilesCalculatorCountsFilesAndEmptyFoldersArePruned()
+        {
+            var root = new Directory("C:");
+            var docs = root.Add(new Directory("Docs"));
+            docs.Add(new File("a.doc", 1));
+            docs.Add(new File("b.txt", 1));
+            var empty = root.Add(new Directory("Empty"));
+            empty.Add(new Directory("Inner"));
+
+            var all = new FilesCalculator();
+            root.Visit(all);
+            var matching = new FilesCalculator(new MediaFilter("doc"));
+            root.Visit(matching);
+
+            Assert.Equal(2, all.Files.Length);
+            Assert.Equal(new[] { @"C:\Docs\a.doc" }, matching.Files.Select(f => f.Path));
+
+            root.Visit(new EmptyDirsRemoverVisitor());
+            Assert.Equal(new[] { "Docs" }, root.Children.Select(c => c.Name));
+        }
+
+        // The tree's drive provider: a folder's size counts every file below it and its folders,
+        // subfolders are seen, and a folder outside the drive counts nothing.
+        [Fact]
+        public void DriveInformationMeasuresFoldersOnItsDrive()
+        {
+            string sub = Path.Combine(_root, "sub");
+            System.IO.Directory.CreateDirectory(Path.Combine(sub, "deeper"));
+            System.IO.File.WriteAllText(Path.Combine(_root, "a.bin"), "12345");
+            System.IO.File.WriteAllText(Path.Combine(sub, "deeper", "b.bin"), "123");
+            var drive = new DriveInformation(_root, DriveType.Fixed);
+
+            int files, folders;
+            Assert.Equal(8, drive.FolderSize(_root, out files, out folders));
+            Assert.Equal(2, files);
+            Assert.Equal(2, folders);
+            Assert.True(drive.HasFolders());
+            Assert.True(drive.CanAccess(_root));
+
+            Assert.Equal(0, drive.FolderSize(Path.GetTempPath() + "elsewhere", out files, out folders));
+            Assert.Equal(0, files);
+        }
+
+        // The recovery tree's file: versions are kept newest first, whatever order they come in,
+        // and the newest is current until another of them is chosen.
+        [Fact]
+        public void RecoverFileInfoKeepsVersionsNewestFirst()
+        {
+            var file = new RecoverFileInfo { FullPath = @"C:\Docs\a.doc" };
+            var older = new VersionInfo { DateUpload = new DateTime(2020, 1, 1) };
+            var newer = new VersionInfo { DateUpload = new DateTime(2021, 1, 1) };
+
+            file.AddVersion(older);
+            file.AddVersion(newer);
+
+            Assert.Equal(new[] { newer, older }, file.Versions);
+            Assert.Same(newer, file.CurrentVersion);
+            file.CurrentVersion = older;
+            Assert.Same(older, file.CurrentVersion);
+            Assert.Equal("a.doc", file.FileName);
+        }
+    }
+}
