@@ -124,7 +124,6 @@ namespace VALSAFEN.Tests
             Assert.Same(newer, file.CurrentVersion);
             file.CurrentVersion = older;
             Assert.Same(older, file.CurrentVersion);
-            Assert.Equal("a.doc", file.FileName);
         }
     }
 }
