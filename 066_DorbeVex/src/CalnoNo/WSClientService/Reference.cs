@@ -7,6 +7,7 @@ namespace CalnoNo.WSClientService {
     using System.Web.Services.Protocols;
     using System.Xml.Serialization;
     using System.ComponentModel;
+    using UserAccountStatus = VALSAFEN.Contracts.Pelnotia.UserAccount.UserAccountStatus;
     
     
     /// <remarks/>
