@@ -68,7 +68,7 @@ namespace CalnoNo
             DateTime date = modDate != DateTime.MinValue ? modDate.Date : DateTime.MinValue;
             // OLE DB binds by position, so these arguments must follow the column order in
             // insertSql.
-            DorbeVex.Common.DBManager.ExecuteNonQuery(insertSql, account.Login, fileName, account.id, false, ldate, date);
+            TordeTro.DBManager.ExecuteNonQuery(insertSql, account.Login, fileName, account.id, false, ldate, date);
         }
 
         #endregion
