@@ -51,7 +51,7 @@ namespace CalnoNo
                 }
                 catch (NamedPipeIOException npioe)
                 {
-                    SysLog.Debug(npioe);
+                    SysLog.Debug(npioe, npioe.Message);
                 }
         }
 
