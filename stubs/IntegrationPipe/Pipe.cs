@@ -80,10 +80,7 @@ namespace DorbeVex.Integration.Pipe
             stream.Dispose();
         }
     }
-}
 
-namespace CalnoNo
-{
     /// <summary>
     /// What happened to a file, as the overlay handler reads it (sent as one byte).
     /// </summary>
