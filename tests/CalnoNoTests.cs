@@ -125,5 +125,15 @@ namespace VALSAFEN.Tests
             file.CurrentVersion = older;
             Assert.Same(older, file.CurrentVersion);
         }
+
+        // The Explorer overlay notice: with no overlay handler listening on the pipe, the message
+        // is dropped and logged instead of failing the caller.
+        [Fact]
+        public void OverlayNoticeWithoutListenerIsDropped()
+        {
+            var observer = new OverlayObserver("calnono-test-" + Guid.NewGuid().ToString("N"));
+
+            observer.Notify(_root + @"\a.doc", default(DorbeVex.Integration.Pipe.OverlayMessage));
+        }
     }
 }
