@@ -44,10 +44,10 @@ namespace DorbeVex.Client.Library.MVP.Core
             switch (e.PropertyName)
             {
                 case "IsChecked":
-                    if (PresenterCommand is CheckedCommand)
+                    if (PresenterCommand is CheckedPresenterCommand)
                     {
                         // IsChecked.Value throws if the nullable IsChecked has no value.
-                        ToolStripButton.Checked = ((CheckedCommand)PresenterCommand).IsChecked.Value;
+                        ToolStripButton.Checked = ((CheckedPresenterCommand)PresenterCommand).IsChecked.Value;
                     }
                     break;
             }

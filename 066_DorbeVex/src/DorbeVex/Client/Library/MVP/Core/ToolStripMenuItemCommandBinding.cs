@@ -42,11 +42,11 @@ namespace DorbeVex.Client.Library.MVP.Core
             switch (e.PropertyName)
             {
 				case "IsChecked":
-					if (PresenterCommand is CheckedCommand)
+					if (PresenterCommand is CheckedPresenterCommand)
 					{
 						// IsChecked.Value throws if the nullable IsChecked has no value.
 						ToolStripMenuItem.Checked =
-							((CheckedCommand)PresenterCommand).IsChecked.Value;
+							((CheckedPresenterCommand)PresenterCommand).IsChecked.Value;
 					}
 					break;
             }

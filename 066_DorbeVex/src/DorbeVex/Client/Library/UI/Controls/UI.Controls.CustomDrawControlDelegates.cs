@@ -1,3 +1,5 @@
+using CalnoNo.TreeView.EditingListView;
+
 namespace DorbeVex.Client.Library.UI.Controls
 {
     /// <summary>

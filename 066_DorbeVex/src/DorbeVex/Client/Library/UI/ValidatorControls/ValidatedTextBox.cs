@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using DorbeVex.Client.Library.Shared.Logic;
 
 namespace DorbeVex.Client.Library.UI.ValidatorControls
 {
