@@ -33,8 +33,8 @@ namespace DorbeVex.LocalBackup
             this.mnuMiscBackupSettings = new System.Windows.Forms.MenuItem();
             this.mnuAddModifyFileExclusionFilters = new System.Windows.Forms.MenuItem();
             this.btnAdvaced = new System.Windows.Forms.Button();
-            this.ucLocalBackupWizard = new DorbeVex.Client.Library.Wizards.Old.Local.LocalBackupWizard();
-            this.wizardControl = new DorbeVex.Client.Library.Wizards.Old.WizardControl();
+            this.ucLocalBackupWizard = new DorbeVex.Client.Library.UI.OldWizards.Local.LocalBackupWizard();
+            this.wizardControl = new DorbeVex.Client.Library.UI.OldWizards.WizardControl();
             this.SuspendLayout();
             // 
             // ctmAdvanced
@@ -69,13 +69,13 @@ namespace DorbeVex.LocalBackup
             this.ucLocalBackupWizard.BackColor = System.Drawing.Color.White;
             this.ucLocalBackupWizard.Name = "ucLocalBackupWizard";
             this.ucLocalBackupWizard.BackButtonFocus += new System.EventHandler(this.ucLocalBackupContainer_BackButtonFocus);
-            this.ucLocalBackupWizard.ChangeBackButton += new DorbeVex.Client.Library.Wizards.Old.ChangeButtonEventHandler(this.ucLocalBackupContainer_ChangeBackButton);
-            this.ucLocalBackupWizard.ChangeCancelButton += new DorbeVex.Client.Library.Wizards.Old.ChangeButtonEventHandler(this.ucLocalBackupContainer_ChangeCancelButton);
-            this.ucLocalBackupWizard.ChangeNextButton += new DorbeVex.Client.Library.Wizards.Old.ChangeButtonEventHandler(this.ucLocalBackupContainer_ChangeNextButton);
+            this.ucLocalBackupWizard.ChangeBackButton += new DorbeVex.Client.Library.UI.OldWizards.ChangeButtonEventHandler(this.ucLocalBackupContainer_ChangeBackButton);
+            this.ucLocalBackupWizard.ChangeCancelButton += new DorbeVex.Client.Library.UI.OldWizards.ChangeButtonEventHandler(this.ucLocalBackupContainer_ChangeCancelButton);
+            this.ucLocalBackupWizard.ChangeNextButton += new DorbeVex.Client.Library.UI.OldWizards.ChangeButtonEventHandler(this.ucLocalBackupContainer_ChangeNextButton);
             this.ucLocalBackupWizard.Exit += new System.EventHandler(this.ucLocalBackupContainer_Exit);
             this.ucLocalBackupWizard.NextButtonFocus += new System.EventHandler(this.ucLocalBackupContainer_NextButtonFocus);
-            this.ucLocalBackupWizard.WizardPageChanged += new DorbeVex.Client.Library.Wizards.Old.Local.WizardPageChangedHandler(this.ucLocalBackupContainer_WizardPageChanged);
-            this.ucLocalBackupWizard.WizardPageControlChanged += new DorbeVex.Client.Library.Wizards.Old.Local.WizardPageControlChangedHandler(this.ShowControlSpecificInformation);
+            this.ucLocalBackupWizard.WizardPageChanged += new DorbeVex.Client.Library.UI.OldWizards.Local.WizardPageChangedHandler(this.ucLocalBackupContainer_WizardPageChanged);
+            this.ucLocalBackupWizard.WizardPageControlChanged += new DorbeVex.Client.Library.UI.OldWizards.Local.WizardPageControlChangedHandler(this.ShowControlSpecificInformation);
             // 
             // wizardControl
             // 
@@ -104,7 +104,7 @@ namespace DorbeVex.LocalBackup
         private System.Windows.Forms.MenuItem mnuMiscBackupSettings;
         private System.Windows.Forms.MenuItem mnuAddModifyFileExclusionFilters;
         private System.Windows.Forms.Button btnAdvaced;
-        private DorbeVex.Client.Library.Wizards.Old.Local.LocalBackupWizard ucLocalBackupWizard;
-        private DorbeVex.Client.Library.Wizards.Old.WizardControl wizardControl;
+        private DorbeVex.Client.Library.UI.OldWizards.Local.LocalBackupWizard ucLocalBackupWizard;
+        private DorbeVex.Client.Library.UI.OldWizards.WizardControl wizardControl;
     }
 }

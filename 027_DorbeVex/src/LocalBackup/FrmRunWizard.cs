@@ -9,8 +9,8 @@ using System.Runtime.InteropServices;
 using AxLocalBackupLib;
 using LocalBackupLib;
 
-using DorbeVex.Client.Library.Wizards.Old.Local;
-using DorbeVex.Client.Library.Wizards.Old;
+using DorbeVex.Client.Library.UI.OldWizards.Local;
+using DorbeVex.Client.Library.UI.OldWizards;
 using DorbeVex.Common;
 
 namespace DorbeVex.LocalBackup

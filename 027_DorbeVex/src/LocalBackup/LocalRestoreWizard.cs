@@ -1,8 +1,8 @@
 namespace DorbeVex.LocalBackup
 {
     using DorbeVex.Client.Library;
-    using DorbeVex.Client.Library.Wizards.Old;
-    using DorbeVex.Client.Library.Wizards.Old.Local;
+    using DorbeVex.Client.Library.UI.OldWizards;
+    using DorbeVex.Client.Library.UI.OldWizards.Local;
     using DorbeVex.Client.Library.TaskSheduler;
     using DorbeVex.Common;
     using DorbeVex.Integration;
@@ -1040,7 +1040,7 @@ namespace DorbeVex.LocalBackup
             resources.ApplyResources(this.ucBackupTime, "ucBackupTime");
             this.ucBackupTime.Name = "ucBackupTime";
             this.ucBackupTime.ShedulerEditMode =
-                DorbeVex.Client.Library.Wizards.Old.Local.BackupTime.ShedulerMode.Create_AllowDisable;
+                DorbeVex.Client.Library.UI.OldWizards.Local.BackupTime.ShedulerMode.Create_AllowDisable;
             this.ucBackupTime.ChangeButton += new ChangeButtonEventHandler(this.ucBackupTime_ChangeButton);
             // 
             // ucScheduleSet
@@ -1049,7 +1049,7 @@ namespace DorbeVex.LocalBackup
             resources.ApplyResources(this.ucScheduleSet, "ucScheduleSet");
             this.ucScheduleSet.Name = "ucScheduleSet";
             this.ucScheduleSet.PressButton +=
-                new DorbeVex.Client.Library.Wizards.Old.Local.ScheduleSet.ButtonEventHandler(this.ucScheduleSet_PressButton);
+                new DorbeVex.Client.Library.UI.OldWizards.Local.ScheduleSet.ButtonEventHandler(this.ucScheduleSet_PressButton);
             // 
             // ucBackupSummary
             // 

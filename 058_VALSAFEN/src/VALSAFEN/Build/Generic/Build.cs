@@ -11,7 +11,7 @@ using DorbeVex.Client.Library.AppServices;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.Wizards;
-using DorbeVex.Client.Library.Wizards.Old.Online;
+using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common.Popups;
 using DorbeVex.Client.Library.Repositories;
 using DorbeVex.Client.Library.Wizards.Sinacor.Wizard;

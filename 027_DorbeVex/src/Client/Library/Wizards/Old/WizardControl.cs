@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.Wizards.Old
+namespace DorbeVex.Client.Library.UI.OldWizards
 {
     using System;
     using System.ComponentModel;

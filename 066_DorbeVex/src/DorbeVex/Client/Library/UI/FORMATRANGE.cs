@@ -1,3 +1,5 @@
+using DorbeVex.Client.Library.UI.Tools;
+
 namespace DorbeVex.Client.Library.UI
 {
     using System.Runtime.InteropServices;

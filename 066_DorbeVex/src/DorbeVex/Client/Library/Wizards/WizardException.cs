@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 using VALSAFEN.SharedEverywhere.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace DorbeVex.Client.Library.Wizards
 {

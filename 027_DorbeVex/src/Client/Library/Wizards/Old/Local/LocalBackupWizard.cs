@@ -13,7 +13,7 @@ using DorbeVex.Client.Library.TaskSheduler;
 
 using System.Diagnostics;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
 	/// <summary>
 	/// Container of the local backup and restore wizard.
@@ -1273,13 +1273,13 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
 			resources.ApplyResources(this.ucBackupTime, "ucBackupTime");
 			this.ucBackupTime.Name = "ucBackupTime";
 			this.ucBackupTime.ShedulerEditMode = BackupTime.ShedulerMode.Create_AllowDisable;
-			this.ucBackupTime.ChangeButton += new DorbeVex.Client.Library.Wizards.Old.Local.ChangeButtonEventHandler(this.ucBackupTime_ChangeButton);
+			this.ucBackupTime.ChangeButton += new DorbeVex.Client.Library.UI.OldWizards.Local.ChangeButtonEventHandler(this.ucBackupTime_ChangeButton);
 			// 
 			// ucScheduleSet
 			// 
 			resources.ApplyResources(this.ucScheduleSet, "ucScheduleSet");
 			this.ucScheduleSet.Name = "ucScheduleSet";
-			this.ucScheduleSet.PressButton += new DorbeVex.Client.Library.Wizards.Old.Local.ScheduleSet.ButtonEventHandler(this.ucScheduleSet_PressButton);
+			this.ucScheduleSet.PressButton += new DorbeVex.Client.Library.UI.OldWizards.Local.ScheduleSet.ButtonEventHandler(this.ucScheduleSet_PressButton);
 			// 
 			// ucBackupSummary
 			// 

@@ -2,7 +2,7 @@ using System;
 using AxLocalBackupLib;
 using LocalBackupLib;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
 	/// <summary>
 	/// Translates the ActiveX page enum into WizardPages. WIZPAGE_NONE becomes NothingPage and any

@@ -2,7 +2,7 @@ using System;
 using AxLocalBackupLib;
 using LocalBackupLib;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
 	/// <summary>
 	/// Carries the ActiveX control id unchanged, with no mapping to a managed enum.

@@ -1,5 +1,6 @@
 using System;
 using DorbeVex.Client.Library.MVP;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace DorbeVex.Client.Library.MVP.Core
 {

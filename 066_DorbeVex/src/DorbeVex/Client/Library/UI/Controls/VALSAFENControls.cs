@@ -76,8 +76,31 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	/// <summary>
+	/// A one-pixel etched line between parts of a form.
+	/// </summary>
 	public class SeparatorLine : Control
 	{
+		private Orientation _orientation = Orientation.Horizontal;
+
+		public Orientation Orientation
+		{
+			get { return _orientation; }
+			set
+			{
+				_orientation = value;
+				Invalidate();
+			}
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (_orientation == Orientation.Horizontal)
+				ControlPaint.DrawBorder3D(e.Graphics, 0, 0, Width, 2, Border3DStyle.Etched, Border3DSide.Top);
+			else
+				ControlPaint.DrawBorder3D(e.Graphics, 0, 0, 2, Height, Border3DStyle.Etched, Border3DSide.Left);
+		}
 	}
 
 	public class InfoBox : Label

@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Input;
 
 namespace DorbeVex.Client.Library.UI.Tools
 {
@@ -22,13 +21,13 @@ namespace DorbeVex.Client.Library.UI.Tools
 			this.execute = execute;
 			this.canExecute = canExecute;
 		}
-		public void Execute(object parameter)
+		public void Execute()
 		{
 			this.execute();
 		}
-		public bool CanExecute(object parameter)
+		public bool CanExecute
 		{
-			return this.canExecute();
+			get { return this.canExecute(); }
 		}
 		/// <summary>
 		/// Binding targets only re-query CanExecute when this is called; the handler is copied

@@ -12,7 +12,7 @@ using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Client.Library.Core.Recovery;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI.Tools;
-using DorbeVex.Client.Library.Wizards.Old.Online.Recovery;
+using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
 using DorbeVex.Common;
 using DorbeVex.Library.Core;
 

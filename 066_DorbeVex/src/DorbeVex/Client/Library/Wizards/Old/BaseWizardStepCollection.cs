@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorbeVex.Common;
 
-namespace DorbeVex.Client.Library.Wizards.Old
+namespace DorbeVex.Client.Library.UI.OldWizards
 {
     /// <summary>
     /// Typed list of wizard steps over CollectionBase; the hooks below reject any value that is not

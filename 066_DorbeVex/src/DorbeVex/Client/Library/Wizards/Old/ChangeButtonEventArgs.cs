@@ -1,6 +1,6 @@
 using System;
 
-namespace DorbeVex.Client.Library.Wizards.Old
+namespace DorbeVex.Client.Library.UI.OldWizards
 {
     /// <summary>
     /// Carries a request to change a wizard button, found by its name, to the given enabled and

@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.Wizards.Old
+namespace DorbeVex.Client.Library.UI.OldWizards
 {
     /// <summary>
     /// Carries how the wizard was finished. It does not derive from EventArgs, unlike the button

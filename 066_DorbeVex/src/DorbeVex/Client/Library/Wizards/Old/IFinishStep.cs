@@ -1,11 +1,11 @@
-namespace DorbeVex.Client.Library.Wizards.Old
+namespace DorbeVex.Client.Library.UI.OldWizards
 {
 	/// <summary>
 	/// last step of wizard interface.
 	/// </summary>
 	public interface IFinishStep
 	{
-		FinishResult FinishWizard();
+		System.Threading.Tasks.Task<FinishResult> FinishWizard();
 
 		/// <summary>
 		/// Callers should check this before calling FinishWizard.

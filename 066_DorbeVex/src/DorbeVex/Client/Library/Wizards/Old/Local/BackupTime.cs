@@ -13,7 +13,7 @@ using DorbeVex.Client.Library.UI.ValidatorControls.ConcreteConditions;
 using DorbeVex.Client.Library.TaskSheduler;
 using DorbeVex.Integration.Scheduler;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
 	internal class BackupTime : BaseWizardStep
 	{

@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using DorbeVex.Client.Library.Wizards.Old.Online;
+using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common;
 using DorbeVex.Integration.Scheduler;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
     public class LocalBackupStepForm : WizardForm
     {
@@ -470,7 +470,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Local
             this.mnuMiscBackupSettings = new System.Windows.Forms.MenuItem();
             this.mnuAddModifyFileExclusionFilters = new System.Windows.Forms.MenuItem();
             this.btnAdvaced = LocalWizardFactory.Instance.CreateAdvancedButton();
-            this.ucLocalBackupContainer = new DorbeVex.Client.Library.Wizards.Old.Local.LocalBackupContainer();
+            this.ucLocalBackupContainer = new DorbeVex.Client.Library.UI.OldWizards.Local.LocalBackupContainer();
             this.ucBaseWizardContainer = OnlineWizardFactory.Instance.CreateWizardContainer();
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.LocalBackupStepForm_FormClosing);
             this.SuspendLayout();

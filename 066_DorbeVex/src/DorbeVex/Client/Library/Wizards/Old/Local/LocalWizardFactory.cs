@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
     using System.Drawing;
     using System.Windows.Forms;

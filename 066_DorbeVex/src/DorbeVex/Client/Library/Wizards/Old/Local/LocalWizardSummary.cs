@@ -5,11 +5,11 @@ using System.Windows.Forms;
 using DorbeVex.Client.Library.Backup;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.TaskSheduler;
-using DorbeVex.Client.Library.Wizards.Old.Online;
+using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common;
 using DorbeVex.Integration.Scheduler;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local {
+namespace DorbeVex.Client.Library.UI.OldWizards.Local {
     /// <summary>
     /// Represents Summary step at Local Backup Wizard (possible results to continue with).
     /// </summary>

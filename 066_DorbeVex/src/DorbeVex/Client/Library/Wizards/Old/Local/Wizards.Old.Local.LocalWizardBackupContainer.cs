@@ -1,7 +1,7 @@
 using System;
 using System.Timers;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Local
+namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
 	public delegate void WizardPageChangedHandler(Object LocalBackupContainer, WizardPageChangedEventArgs PageChangedInfo);
 	public delegate void WizardPageControlChangedHandler(Object LocalBackupContainer, WizardPageControlChangedEventArgs ctrl);

@@ -13,7 +13,7 @@ using DorbeVex.Client.Library.UI.ValidatorControls;
 
 using DorbeVex.Common;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online
+namespace DorbeVex.Client.Library.UI.OldWizards.Online
 {
     /// <summary>
     /// Wizard step that shows, edits and saves one account's recurring backup task in the system

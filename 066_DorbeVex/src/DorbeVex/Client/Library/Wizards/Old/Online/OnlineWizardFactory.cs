@@ -2,15 +2,15 @@ using System.Drawing;
 
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
-using DorbeVex.Client.Library.Wizards.Old.Online.Backup;
-using DorbeVex.Client.Library.Wizards.Old.Online.Recovery;
+using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
 using DorbeVex.Common;
 
 
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online
+namespace DorbeVex.Client.Library.UI.OldWizards.Online
 {
     /// <summary>
     /// Builds the online restore wizard. The creation methods are virtual, so a subclass set
@@ -39,7 +39,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Online
         /// </summary>
         public virtual OnlineRecoveryStep2 CreateOnlineRecoveryStep2(Account account)
         {
-            return new OnlineRecoveryStep2();
+            return new OnlineRecoveryStep2(account);
         }
 
         public virtual OnlineRecoveryStep3 CreateOnlineRecoveryStep3(Account account)

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using DorbeVex.Common;
 using DorbeVex.Client.Library.UI.Controls;
-using DorbeVex.Client.Library.UI.Views;
-using DorbeVex.BackupProcesses.BackupGroupControl;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online
+namespace DorbeVex.Client.Library.UI.OldWizards.Online
 {
     /// <summary>
     /// Backup wizard step user control, encapsulates a wizard panel containing a wizard step presented to the user

@@ -5,7 +5,7 @@ using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Common;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online
+namespace DorbeVex.Client.Library.UI.OldWizards.Online
 {
 	public class WizardForm : VALSAFENForm
 	{
@@ -156,7 +156,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Online
 			SetCurrentIndex(GetCurrentIndex() - 1);
 		}
 
-		protected virtual void WizardContainer_ClickNext(object sender, EventArgs e)
+		protected virtual async void WizardContainer_ClickNext(object sender, EventArgs e)
 		{
 			var currentOnFinish = GetCurrentIndex() + 1 == Steps.Count;
 			var currentStep = Steps[GetCurrentIndex()];
@@ -166,7 +166,7 @@ namespace DorbeVex.Client.Library.Wizards.Old.Online
 				// The last page must implement IFinishStep, otherwise this cast throws.
 				var finishStep = (IFinishStep)currentStep;
 				// tell it to finish
-				var r = finishStep.FinishWizard();
+				var r = await finishStep.FinishWizard();
 				// If the page refuses after FinishWizard, the wizard stays on the last page.
 				if (finishStep.CanFinish)
 				{

@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.Wizards.Old.Online
+namespace DorbeVex.Client.Library.UI.OldWizards.Online
 {
     using System;
 

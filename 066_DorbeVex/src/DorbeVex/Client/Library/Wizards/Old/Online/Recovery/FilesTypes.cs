@@ -5,7 +5,7 @@ using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.Core;
 using Microsoft.Win32;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
 	/// <summary>
 	/// Lists file types registered in the system so restores can be filtered by extension.

@@ -13,7 +13,7 @@ using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Common;
 using DorbeVex.Member;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
     
     /// <summary>

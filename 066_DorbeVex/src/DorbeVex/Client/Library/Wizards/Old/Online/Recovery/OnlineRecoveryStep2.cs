@@ -11,7 +11,7 @@ using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI.UserControls;
 using DorbeVex.Common;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
     /// <summary>
     /// Second restore step. It shows the backed-up systems of the shared RecoveryStore as a tree

@@ -13,7 +13,7 @@ using DorbeVex.Common;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.Controls;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
 	partial class OnlineRecoveryStep3
 	{

@@ -15,7 +15,7 @@ using DorbeVex.Client.Library.Providers.OnlineBackup;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.Controls;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
 	public partial class OnlineRecoveryStep3 : BaseWizardStep , IFinishStep
 	{

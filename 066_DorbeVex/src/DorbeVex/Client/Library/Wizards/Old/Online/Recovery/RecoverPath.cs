@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
     using System;
     using System.ComponentModel;

@@ -7,7 +7,7 @@ using DorbeVex.Common;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.UI;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
 	public class RecoverPathControl : UserControl
 	{

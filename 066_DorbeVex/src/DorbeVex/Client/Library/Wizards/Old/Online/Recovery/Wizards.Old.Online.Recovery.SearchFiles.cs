@@ -8,7 +8,7 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.UI.ValidatorControls;
 using DorbeVex.Client.Library.UI.ValidatorControls.ConcreteConditions;
 
-namespace DorbeVex.Client.Library.Wizards.Old.Online.Recovery
+namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 {
 	/// <summary>
 	/// Search files start object parameters
