@@ -30,8 +30,8 @@ namespace DorbeVex.Client.Library.MVP
             // The view is created before the presenter, and the presenter is attached last, after
             // the icon and caption are set.
             WizardView wizardView = this.GetWizardView(createSuspendedView);
-			wizardView.Icon = DorbeVex.Common.ImageResource.ApplicationIcon;
-			wizardView.Text = DorbeVex.Common.ApplicationSettings.ApplicationCaptionBranded;
+			wizardView.Icon = ImageResource.ApplicationIcon;
+			wizardView.Text = VALSAFEN.Client.Core.Settings.ApplicationSettings.ApplicationCaptionBranded;
             WizardPresenter presenter = this.GetPresenterCore(wizard);
             wizardView.Presenter = presenter;
             return presenter;

@@ -42,7 +42,9 @@ namespace DorbeVex.Client.Library.Wizards
             isSubmitted = true;
         }
 
-        public abstract void Submit();
+        public virtual void Submit()
+        {
+        }
 
         public abstract IWizardStepPresenter GetPresenter();
 

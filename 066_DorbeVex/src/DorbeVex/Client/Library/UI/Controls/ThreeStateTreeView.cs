@@ -10,6 +10,11 @@ using static System.Runtime.InteropServices.Marshal;
 
 namespace DorbeVex.Client.Library.UI.Controls
 {
+  using Messages = DorbeVex.Client.Library.UI.Tools.Messages;
+  using TVITEM = DorbeVex.Client.Library.UI.Tools.TVITEM;
+  using MaskFlag = DorbeVex.Client.Library.UI.Tools.MaskFlag;
+  using StateFlag = DorbeVex.Client.Library.UI.Tools.StateFlag;
+
   /// <summary>
   /// Tree view whose check boxes come from a state image list with three images, one per
   /// CheckState. Derived trees react to state icon clicks through OnClickStateIcon.

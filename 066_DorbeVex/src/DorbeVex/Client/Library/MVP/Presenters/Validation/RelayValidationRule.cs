@@ -1,3 +1,4 @@
+using System;
 using DorbeVex.Client.Library.MVP.Core;
 
 
