@@ -30,7 +30,7 @@ namespace DorbeVex.Library.Core
 
         public override bool Exists()
         {
-            return System.IO.Directory.Exists(Path);
+            return global::System.IO.Directory.Exists(Path);
         }
 
         public override void EnumerateWith(INodeEnumerator enumerator)

@@ -132,7 +132,7 @@ namespace DorbeVex.Library.Core
 
         public override bool Exists()
         {
-            return System.IO.File.Exists(Path);
+            return global::System.IO.File.Exists(Path);
         }
 
         public override void EnumerateWith(INodeEnumerator enumerator)

@@ -1,3 +1,4 @@
+using System;
 using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Common;
 using DorbeVex.Library.FileSystem;

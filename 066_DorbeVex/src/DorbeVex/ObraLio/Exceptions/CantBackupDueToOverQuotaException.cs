@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using DorbeVex.Common;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 
 namespace DorbeVex.ObraLio.Exceptions
 {

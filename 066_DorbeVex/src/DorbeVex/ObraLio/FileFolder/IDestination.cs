@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DorbeVex.Client.Library.Core;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.FileFolder
 {

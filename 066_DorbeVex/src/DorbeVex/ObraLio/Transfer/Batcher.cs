@@ -7,6 +7,8 @@ using Operations.Logger;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Settings;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 
 namespace DorbeVex.ObraLio.Transfer
 {

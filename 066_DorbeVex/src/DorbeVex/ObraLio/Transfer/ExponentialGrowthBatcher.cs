@@ -1,3 +1,4 @@
+using System;
 using VALSAFEN.SharedContext;
 using DorbeVex.Client.Library;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.SharedContext;
 
 namespace DorbeVex.ObraLio.Transfer

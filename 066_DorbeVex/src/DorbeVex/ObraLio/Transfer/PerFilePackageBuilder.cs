@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.SharedContext;
 
 namespace DorbeVex.ObraLio.Transfer

@@ -1,5 +1,5 @@
 using DorbeVex.Library.Core;
-using DorbeVex.Library.Core.Visitors;
+using DorbeVex.Client.Library.Core.FileSystem;
 
 namespace DorbeVex.Library.FileSystem.Enumerators
 {
@@ -34,6 +34,8 @@ namespace DorbeVex.Library.FileSystem.Enumerators
         void INodeEnumerator.OnStorage(Node storage)
         {
         }
+
+        public bool Break { get { return false; } }
 
         public ulong Size { get { return size; } }
         public int FilesTotal { get { return filesTotal; } }

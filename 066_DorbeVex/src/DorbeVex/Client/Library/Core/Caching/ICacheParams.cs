@@ -1,7 +1,7 @@
 namespace DorbeVex.Client.Library.Core.Caching
 {
     using VALSAFEN.Client.Core;
-    using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using VALSAFEN.Client.Core.Events.EventBus;
     using DorbeVex.Client.Library;
     using DorbeVex.Client.Library.Core.User;

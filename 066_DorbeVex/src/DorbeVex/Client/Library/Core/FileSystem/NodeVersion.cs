@@ -1,6 +1,7 @@
 using System; 
 using DorbeVex.Common;
 using DorbeVex.Library.Core;
+using VALSAFEN.SharedEverywhere;
 
 namespace DorbeVex.Client.Library.Core.FileSystem
 {
@@ -33,7 +34,7 @@ namespace DorbeVex.Client.Library.Core.FileSystem
         public string SizeString()
         {
             // Zero bytes is shown as under one kilobyte rather than as zero.
-            return size == 0 ? "< 1.00 KB" : size.ToSizeString();
+            return size == 0 ? "< 1.00 KB" : ((long)size).ToSizeString();
         }
 
         public override string ToString()

@@ -1,3 +1,4 @@
+using System;
 using DorbeVex.Common;
 using DorbeVex.Library.Core;
 using DorbeVex.Library.FileSystem;

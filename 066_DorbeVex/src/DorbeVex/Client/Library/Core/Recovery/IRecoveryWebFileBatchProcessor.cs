@@ -1,6 +1,6 @@
 namespace DorbeVex.Client.Library.Core.Recovery
 {
-    using VALSAFEN.Client.Core.Domain;
+    using VALSAFEN.Client.Core.Engines.Domain;
     using DorbeVex.ObraLio.Contracts;
 
     /// <summary>

@@ -2,7 +2,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 {
 	using Alphaleonis.Win32.Filesystem;
 
-	using VALSAFEN.Client.Core.Domain;
+	using VALSAFEN.Client.Core.Engines.Domain;
 
 	using DorbeVex.Client.Library.Tools;
 

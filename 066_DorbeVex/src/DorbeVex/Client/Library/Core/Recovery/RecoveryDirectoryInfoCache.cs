@@ -4,7 +4,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 	using System.Collections.Generic;
 	using System.Linq;
 	using Alphaleonis.Win32.Filesystem;
-	using VALSAFEN.Client.Core.Domain;
+	using VALSAFEN.Client.Core.Engines.Domain;
 	using VALSAFEN.SharedEverywhere;
 	using DorbeVex.Client.Library.Tools;
 	using Path = Alphaleonis.Win32.Filesystem.Path;
