@@ -3,6 +3,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
     using System.Threading;
     using VALSAFEN.Client.Core.Events.EventBus;
     using VALSAFEN.Client.Core.Recovery;
+    using VALSAFEN.Client.Core.Engines.Recovery;
     using VALSAFEN.Client.Core.Secure;
     using DorbeVex.Client.Library.Core.LocalBackup;
 

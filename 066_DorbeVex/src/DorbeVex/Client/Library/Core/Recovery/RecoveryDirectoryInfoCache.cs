@@ -5,6 +5,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 	using System.Linq;
 	using Alphaleonis.Win32.Filesystem;
 	using VALSAFEN.Client.Core.Engines.Domain;
+	using VALSAFEN.Client.Core.Engines.Recovery;
 	using VALSAFEN.SharedEverywhere;
 	using DorbeVex.Client.Library.Tools;
 	using Path = Alphaleonis.Win32.Filesystem.Path;

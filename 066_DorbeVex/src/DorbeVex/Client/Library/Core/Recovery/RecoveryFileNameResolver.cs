@@ -9,6 +9,8 @@ using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery.UndefinedOriginalPathRecords;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;

@@ -10,6 +10,7 @@ using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.GlobalEventNotifier;
 using DorbeVex.Client.Library.Core.User;
 using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery.UndefinedOriginalPathRecords;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 using SysLog = System.SysLog;

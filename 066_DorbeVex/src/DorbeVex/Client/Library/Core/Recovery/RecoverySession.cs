@@ -1,6 +1,7 @@
 using System.Threading;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.LocalBackup;
 using DorbeVex.Client.Library.Core.User;
