@@ -311,5 +311,12 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string size_Mb {
             get { return ResourceManager.GetString("size_Mb", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Loading....
+        /// </summary>
+        internal static string NetShareBrowserDialog_AddLoadingTreeNode_Loading___ {
+            get { return ResourceManager.GetString("NetShareBrowserDialog_AddLoadingTreeNode_Loading___", resourceCulture); }
+        }
     }
 }

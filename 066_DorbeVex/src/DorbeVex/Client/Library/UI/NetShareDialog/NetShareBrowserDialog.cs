@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Alphaleonis.Win32.Filesystem;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI.Tools;
+using DorbeVex.Client.Library.UI.Netview;
 
 namespace DorbeVex.Client.Library.UI.NetShareDialog
 {

@@ -1,0 +1,28 @@
+using System.Drawing;
+
+namespace DorbeVex.Client.Library.UI.Tools
+{
+  /// <summary>
+  /// Shell icons of folders for the share browser. The shell image list (SHGetFileInfo) is a
+  /// Windows API; here every folder gets the system folder-like application icon.
+  /// </summary>
+  public static class Icons
+  {
+    public enum FolderType
+    {
+      Open,
+      Closed
+    }
+
+    public enum SystemIconSize
+    {
+      Large,
+      Small
+    }
+
+    public static Icon IconFromFolder(string path, FolderType folderType, SystemIconSize size)
+    {
+      return SystemIcons.Application;
+    }
+  }
+}
