@@ -7,6 +7,7 @@ using Operations;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Contracts.CentralManagement;
 using DorbeVex.Client.Library.Events.Notifications;

@@ -2,6 +2,7 @@ using Operations;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Helpers;

@@ -2,7 +2,6 @@ using DorbeVex.Client.Library.Backup;
 using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Client.Library.Core.Recovery;
 using DorbeVex.Library.Core;
-using DorbeVex.Library.Exceptions;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {
