@@ -8,9 +8,10 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Tools;
 using Microsoft.Win32;
-using VALSAFEN.Cloud.DAL.CopyDAL;
 using VALSAFEN.Contracts.Pelnotia.Policy;
+using Operations;
 using Operations.Logger;
+using XPath = VALSAFEN.Client.Core.Tools.XPath;
 using ToolsExt = System.ToolsExt;
 #pragma warning disable CS1591
 
