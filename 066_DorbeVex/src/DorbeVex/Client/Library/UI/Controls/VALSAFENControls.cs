@@ -1,0 +1,113 @@
+// The VALSAFEN controls library the forms derive from and place. It is not in the first commit:
+// plain WinForms controls with only the members the forms use.
+using System.Windows.Forms;
+
+namespace DorbeVex.Client.Library.UI.Controls
+{
+	public class VALSAFENForm : Form
+	{
+	}
+
+	public class VALSAFENUserControl : UserControl
+	{
+	}
+
+	public class SButton : Button
+	{
+	}
+
+	public class ColorButton : Button
+	{
+	}
+
+	public class WaitButton : Button
+	{
+	}
+
+	public class SilentTextBox : TextBox
+	{
+	}
+
+	public class SilentComboBox : ComboBox
+	{
+	}
+
+	public class PictureCheckBox : CheckBox
+	{
+	}
+
+	public class PictureRadioButton : RadioButton
+	{
+	}
+
+	public class PictureComboBox : ComboBox
+	{
+	}
+
+	public class SExpando : Panel
+	{
+	}
+
+	public class SPanel : Panel
+	{
+	}
+
+	public class SListView : ListView
+	{
+	}
+
+	public class SColumnHeader : ColumnHeader
+	{
+	}
+
+	public class STreeView : TreeView
+	{
+	}
+
+	public class EditingListView : ListView
+	{
+	}
+
+	public class ListViewWithSortMark : ListView
+	{
+	}
+
+	public class CustomDrawGroupBox : GroupBox
+	{
+	}
+
+	/// <summary>
+	/// A one-pixel etched line between parts of a form.
+	/// </summary>
+	public class SeparatorLine : Control
+	{
+		private Orientation _orientation = Orientation.Horizontal;
+
+		public Orientation Orientation
+		{
+			get { return _orientation; }
+			set
+			{
+				_orientation = value;
+				Invalidate();
+			}
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (_orientation == Orientation.Horizontal)
+				ControlPaint.DrawBorder3D(e.Graphics, 0, 0, Width, 2, Border3DStyle.Etched, Border3DSide.Top);
+			else
+				ControlPaint.DrawBorder3D(e.Graphics, 0, 0, 2, Height, Border3DStyle.Etched, Border3DSide.Left);
+		}
+	}
+
+	public class InfoBox : Label
+	{
+	}
+
+	public class WeekDaySelector : UserControl
+	{
+	}
+}
