@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DorbeVex.Client.Library.Core;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.EventBus;
 using DorbeVex.Common.Logging;
 using DorbeVex.ObraLio.Events;

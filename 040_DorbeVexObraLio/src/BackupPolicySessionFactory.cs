@@ -7,7 +7,7 @@ using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Contracts.Pelnotia.Policy;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library.Core.PolicyAppliers;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Repositories;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.Exceptions;

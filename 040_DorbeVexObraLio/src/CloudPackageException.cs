@@ -6,7 +6,7 @@ namespace DorbeVex.ObraLio
 	/// Error raised while assembling a cloud package, carrying a message and optionally an inner
 	/// cause.
 	/// </summary>
-	public class CloudPackageException : Client.Library.Exceptions.VALSAFENException
+	public class CloudPackageException : VALSAFEN.Client.Core.Exceptions.VALSAFENException
 	{
 		public CloudPackageException(string message) : base(message) {}
 

@@ -2,7 +2,7 @@ using System;
 using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.ObraLio {
     /// <summary>

@@ -15,7 +15,7 @@ using Operations.Logger;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Impersonation;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Common;
 
 namespace DorbeVex.ObraLio

@@ -8,7 +8,7 @@ using VALSAFEN.Contracts.CentralManagement;
 using VALSAFEN.Contracts.CentralManagement.DataContracts;
 using DorbeVex.Client.Library.Core.Backup.Statistics;
 using DorbeVex.Client.Library.CM;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Events;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.ObraLio.Contracts;

@@ -5,7 +5,7 @@ using System.Reflection;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.SmartScanner;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.EventBus;
 using DorbeVex.Client.Library.Repositories;
 using DorbeVex.Common;

@@ -1,4 +1,4 @@
-using DorbeVex.Client.Library.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.ObraLio.Contracts;
 
 namespace DorbeVex.ObraLio.Events
@@ -6,7 +6,7 @@ namespace DorbeVex.ObraLio.Events
     /// <summary>
     /// Event carrying the agent's run state.
     /// </summary>
-    public class AgentState : Event<RunState>
+    public class AgentState : Event<VALSAFEN.Client.Core.Events.AgentState>
     {
         public AgentState()
         {

@@ -1,4 +1,4 @@
-using DorbeVex.Client.Library.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.ObraLio.Contracts;
 
 namespace DorbeVex.ObraLio.Events

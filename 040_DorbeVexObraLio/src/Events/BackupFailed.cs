@@ -1,4 +1,4 @@
-using DorbeVex.Client.Library.EventBus;
+using VALSAFEN.Client.Core.Events.EventBus;
 
 namespace DorbeVex.ObraLio.Events
 {

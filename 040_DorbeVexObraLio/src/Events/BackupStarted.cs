@@ -5,7 +5,7 @@ namespace DorbeVex.ObraLio.Events
     /// <summary>
     /// Raised with the backup type when a backup run begins.
     /// </summary>
-    public class BackupStarted : Client.Library.EventBus.Event<BackupType>
+    public class BackupStarted : VALSAFEN.Client.Core.Events.EventBus.Event<BackupType>
     {
     }
 }

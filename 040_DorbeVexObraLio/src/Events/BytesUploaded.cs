@@ -3,5 +3,5 @@ namespace DorbeVex.ObraLio.Events
     /// <summary>
     /// Payload is a byte count that has been sent to storage.
     /// </summary>
-    public class BytesUploaded : Client.Library.EventBus.Event<long> {}
+    public class BytesUploaded : VALSAFEN.Client.Core.Events.EventBus.Event<long> {}
 }

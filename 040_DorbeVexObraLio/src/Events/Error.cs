@@ -3,5 +3,5 @@ namespace DorbeVex.ObraLio.Events
     /// <summary>
     /// Payload is a human-readable message describing a failed step.
     /// </summary>
-    public class Error : Client.Library.EventBus.Event<string> {}
+    public class Error : VALSAFEN.Client.Core.Events.EventBus.Event<string> {}
 }

@@ -1,5 +1,5 @@
 using System;
-using DorbeVex.Client.Library.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace DorbeVex.ObraLio.Exceptions
 {

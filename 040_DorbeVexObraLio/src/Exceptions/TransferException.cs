@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Text;
-using DorbeVex.Client.Library.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace DorbeVex.ObraLio.Exceptions
 {

@@ -1,6 +1,6 @@
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Exchange;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.EventBus;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.ObraLio.Cache;

@@ -40,7 +40,7 @@ using DorbeVex.Client.Library.Core.LocalBackup;
 using DorbeVex.Client.Library.Core.LocalBackup.Impl;
 using DorbeVex.Client.Library.Core.PolicyAppliers;
 using DorbeVex.Client.Library.Core.SmartScanner;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Events;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.Client.Library.Events.Notifications;

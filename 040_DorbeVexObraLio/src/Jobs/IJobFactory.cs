@@ -1,5 +1,5 @@
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.ObraLio.SDK;
 
 namespace DorbeVex.ObraLio.Jobs

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.ObraLio.Jobs
 {

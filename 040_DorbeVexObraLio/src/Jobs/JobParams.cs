@@ -1,5 +1,5 @@
 using System;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.ObraLio.Jobs
 {

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.ObraLio.Jobs
 {

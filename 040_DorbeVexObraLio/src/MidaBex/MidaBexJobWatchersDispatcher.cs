@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Operations.Logger;
 using DorbeVex;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Events;
 using DorbeVex.ObraLio.MidaBex.ImportClassWrappers;
 

@@ -2,7 +2,7 @@ using System;
 using VALSAFEN.Contracts.RemoteControl;
 using VALSAFEN.Utils.Rc;
 using DorbeVex.Client.Library.AppServices;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Common;
 
 

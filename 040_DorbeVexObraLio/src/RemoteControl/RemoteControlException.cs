@@ -1,4 +1,4 @@
-using DorbeVex.Client.Library.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 
 namespace DorbeVex.ObraLio.RemoteControl

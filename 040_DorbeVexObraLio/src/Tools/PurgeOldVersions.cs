@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using DorbeVex.Client.Library.Core.Delete;
 using DorbeVex.Client.Library.Core.Recovery;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Common.DB;
 using DorbeVex.Common.DB.DB;
 using DorbeVex.Common.Logging;

@@ -3,5 +3,5 @@ namespace DorbeVex.ObraLio.Events.Exch
     /// <summary>
     /// Payload is the size of a file uploaded before its database failed.
     /// </summary>
-    public class UploadedFileFailed : Client.Library.EventBus.Event<long> {}
+    public class UploadedFileFailed : VALSAFEN.Client.Core.Events.EventBus.Event<long> {}
 }

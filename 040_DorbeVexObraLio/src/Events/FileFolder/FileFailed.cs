@@ -3,5 +3,5 @@ namespace DorbeVex.ObraLio.Events.FileFolder
     /// <summary>
     /// Subscribers use this to record which file broke an upload.
     /// </summary>
-    public class FileFailed : Client.Library.EventBus.Event<Structs.FileFail> {}
+    public class FileFailed : VALSAFEN.Client.Core.Events.EventBus.Event<Structs.FileFail> {}
 }

@@ -3,5 +3,5 @@ namespace DorbeVex.ObraLio.Events.FileFolder
     /// <summary>
     /// Reports the status decided for one file by path.
     /// </summary>
-    public class FileStatus : Client.Library.EventBus.Event<Structs.FileStat> {}
+    public class FileStatus : VALSAFEN.Client.Core.Events.EventBus.Event<Structs.FileStat> {}
 }

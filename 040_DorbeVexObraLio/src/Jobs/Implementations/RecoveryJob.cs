@@ -11,7 +11,7 @@ using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Backup;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using DorbeVex.Client.Library.Core.Recovery;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Common;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.SDK;

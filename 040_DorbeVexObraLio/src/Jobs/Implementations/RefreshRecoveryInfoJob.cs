@@ -3,7 +3,7 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using DorbeVex.Client.Library.Core.Recovery;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.ObraLio.SDK;
 
 namespace DorbeVex.ObraLio.Jobs.Implementations

@@ -7,7 +7,7 @@ using VALSAFEN.SDK.Contracts.DataContracts.Jobs.ScanNtfs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Client.Library.Core.SmartScanner.ScanMethods;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.ObraLio.Jobs.Implementations
 {

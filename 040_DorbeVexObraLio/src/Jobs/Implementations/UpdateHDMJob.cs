@@ -4,7 +4,7 @@ using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 
 using DorbeVex.Client.Library.Core.Jallero.VersionManagers;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.ObraLio.SDK;
 
 using VALSAFEN.Client.Core.Events.EventBus;
