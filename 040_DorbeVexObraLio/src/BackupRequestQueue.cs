@@ -10,6 +10,7 @@ using System.Threading;
 using PathEx = Alphaleonis.Win32.Filesystem.Path;
 using FileEx = Alphaleonis.Win32.Filesystem.File;
 using DorbeVex.ObraLio.Contracts;
+using Operations;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
 
@@ -202,7 +203,7 @@ namespace DorbeVex.ObraLio
         /// </summary>
         public void Clear( string userName = null )
         {
-            using( var operation = this.Operation(() => $"Clear for {userName??"ANY"}") )
+            using( var operation = this.Operation($"Clear for {userName??"ANY"}") )
             {
                 if( string.IsNullOrEmpty( userName ) )
                 {
