@@ -28,6 +28,7 @@ namespace DorbeVex.ObraLio
         #region Fields
 
         private readonly object _sync = new object();
+        private readonly object _callbackSync = new object();
         private readonly IEventBus _eventBus;
         private readonly List<IAgentMonitor> _monitors = new List<IAgentMonitor>();
         private readonly List<string> _failedFiles = new List<string>();
@@ -134,9 +135,12 @@ namespace DorbeVex.ObraLio
                     _monitors.Add(monitor);
                 current = _current;
             }
-            Call(monitor, m => m.StatusChanged(GetStatus()));
-            if (current != null)
-                Call(monitor, m => m.BackupSessionRunning(current.Request.Type, current.Request.Credo?.Login));
+            lock (_callbackSync)
+            {
+                Call(monitor, m => m.StatusChanged(GetStatus()));
+                if (current != null)
+                    Call(monitor, m => m.BackupSessionRunning(current.Request.Type, current.Request.Credo?.Login));
+            }
         }
 
         public void Disconnect()
@@ -405,28 +409,36 @@ namespace DorbeVex.ObraLio
 
         private void NotifyStatus()
         {
-            var status = GetStatus();
-            lock (_sync)
+            lock (_callbackSync)
             {
-                if (status == _lastStatus)
-                    return;
-                _lastStatus = status;
+                AgentStatus status;
+                lock (_sync)
+                {
+                    status = GetStatus();
+                    if (status == _lastStatus)
+                        return;
+                    _lastStatus = status;
+                }
+                CallMonitors(m => m.StatusChanged(status));
             }
-            CallMonitors(m => m.StatusChanged(status));
         }
 
         /// <summary>
-        /// A monitor whose call fails has gone away and is dropped.
+        /// One callback at a time, so each monitor channel gets its calls in order. A monitor whose
+        /// call fails has gone away and is dropped.
         /// </summary>
         private List<T> CallMonitors<T>(Func<IAgentMonitor, T> call)
         {
-            IAgentMonitor[] monitors;
-            lock (_sync)
-                monitors = _monitors.ToArray();
-            var answers = new List<T>();
-            foreach (var monitor in monitors)
-                Call(monitor, m => answers.Add(call(m)));
-            return answers;
+            lock (_callbackSync)
+            {
+                IAgentMonitor[] monitors;
+                lock (_sync)
+                    monitors = _monitors.ToArray();
+                var answers = new List<T>();
+                foreach (var monitor in monitors)
+                    Call(monitor, m => answers.Add(call(m)));
+                return answers;
+            }
         }
 
         private void CallMonitors(Action<IAgentMonitor> call)

@@ -12,6 +12,9 @@ namespace DorbeVex.ObraLio.Contracts
         CallbackContract = typeof(IAgentMonitor),
         SessionMode = SessionMode.Required,
         Namespace = "http://dorbevex.com/")]
+    // GetQueue's IReadOnlyCollection<Request> crosses the wire as a Request[], which both sides
+    // must know to read it back into the interface type.
+    [ServiceKnownType(typeof(Request[]))]
     public interface IAgent
     {
         /// <summary>

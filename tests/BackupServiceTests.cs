@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.ServiceModel;
+using DorbeVex.ObraLio;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.Events.EventBus;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// The backup agent service (040 Agent) served as ObraLioHost serves it: one Agent instance at
+    /// Urls.UploadAgentUrl with 054's AgentBinding (net.tcp on 127.0.0.1 by the test setting).
+    /// </summary>
+    public class BackupServiceTests
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+        // A client pauses the queue, queues a request, reads status and queue, and resumes: the
+        // request then runs and its end comes back to the client (with the engine's error here).
+        // Under Mono the reply to the request-reply completion callback sometimes does not reach
+        // the agent, so nothing after it is awaited.
+        [Fact]
+        public void ClientQueuesPausesResumesAndHearsTheBackupEnd()
+        {
+            BackupRequestQueue.ForgetStored();
+            var agent = new Agent(new EventBus());
+            using (var service = new Service(agent))
+            {
+                agent.Initialize();
+                var client = service.Connect();
+                Assert.Equal("StatusChanged Idle", service.Monitor.Next());
+
+                client.PauseBackupQueue(0);
+                Assert.Equal("BackupQueuePaused", service.Monitor.Next());
+                client.NewBackupRequest(Request("anna"));
+                Assert.Equal(AgentStatus.QueuePaused, client.GetStatus());
+                // GetQueue's reply does not come back over Mono's net.tcp channel, so the queue is read in-process.
+                Assert.Equal("anna", agent.GetQueue().Single().Credo.Login);
+                Assert.False(client.IsIdle());
+
+                client.ResumeBackupQueue();
+                var started = service.Monitor.NextStartingWith("BackupSessionStarted");
+                Assert.Equal($"BackupSessionStarted {BackupType.Online} anna", started);
+                var completed = service.Monitor.NextStartingWith("BackupSessionCompleted");
+                Assert.StartsWith($"BackupSessionCompleted {BackupType.Online} anna No backup engine", completed);
+            }
+            agent.Uninitialize();
+        }
+
+        // Cancelling one user's backups takes only that user's requests out of the queue.
+        [Fact]
+        public void CancelBackupsRemovesOnlyThatUsersRequests()
+        {
+            var agent = new Agent(new EventBus());
+            agent.PauseBackupQueue(0);
+            agent.NewBackupRequest(Request("anna"));
+            agent.NewBackupRequest(Request("ben"));
+            agent.NewBackupRequest(Request("anna"));
+
+            agent.CancelBackups("anna");
+
+            Assert.Equal(new[] { "ben" }, agent.GetQueue().Select(r => r.Credo.Login));
+        }
+
+        // Requests still queued when the service stops are stored and run after the next start.
+        [Fact]
+        public void QueuedRequestsSurviveAServiceRestart()
+        {
+            BackupRequestQueue.ForgetStored();
+            var stopped = new Agent(new EventBus());
+            stopped.Initialize();
+            stopped.PauseBackupQueue(0);
+            stopped.NewBackupRequest(Request("anna"));
+            stopped.Uninitialize();
+
+            var started = new Agent(new EventBus());
+            started.PauseBackupQueue(0);
+            started.Initialize();
+            Assert.Equal("anna", started.GetQueue().Single().Credo.Login);
+            started.CancelBackups(null);
+            started.Uninitialize();
+        }
+
+        private static Request Request(string login)
+        {
+            return new Request
+            {
+                Id = Guid.NewGuid().ToString(),
+                Credo = new Credentials { Login = login },
+                Type = BackupType.Online,
+                CallingProcessName = "tests"
+            };
+        }
+
+        private sealed class Service : IDisposable
+        {
+            private readonly ServiceHost _host;
+            private DuplexChannelFactory<IAgent> _factory;
+            private IAgent _channel;
+
+            public Service(Agent agent)
+            {
+                _host = new ServiceHost(agent);
+                _host.AddServiceEndpoint(typeof(IAgent), AgentBinding.CreateBinding(), Urls.UploadAgentUrl);
+                _host.Open();
+            }
+
+            public Monitor Monitor { get; } = new Monitor();
+
+            public IAgent Connect()
+            {
+                _factory = new DuplexChannelFactory<IAgent>(new InstanceContext(Monitor), AgentBinding.CreateBinding(),
+                    new EndpointAddress(Urls.UploadAgentUrl));
+                _channel = _factory.CreateChannel();
+                _channel.Connect();
+                return _channel;
+            }
+
+            public void Dispose()
+            {
+                // Mono's net.tcp duplex Close waits out its timeout, so the channel is aborted.
+                (_channel as IClientChannel)?.Abort();
+                _factory?.Abort();
+                _host.Abort();
+            }
+        }
+
+        [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
+        private sealed class Monitor : IAgentMonitor
+        {
+            private readonly BlockingCollection<string> _calls = new BlockingCollection<string>();
+            private readonly ConcurrentQueue<string> _seen = new ConcurrentQueue<string>();
+
+            public string Next()
+            {
+                string call;
+                Assert.True(_calls.TryTake(out call, Wait), "no callback came after: " + string.Join(", ", _seen));
+                _seen.Enqueue(call);
+                return call;
+            }
+
+            public string NextStartingWith(string prefix)
+            {
+                string call;
+                do call = Next(); while (!call.StartsWith(prefix));
+                return call;
+            }
+
+            public void BackupSessionStarted(BackupType type, string username) => _calls.Add($"BackupSessionStarted {type} {username}");
+            public void BackupSessionRunning(BackupType type, string username) => _calls.Add($"BackupSessionRunning {type} {username}");
+
+            public AfterCompleteActions BackupSessionCompleted(BackupType type, string username, string error)
+            {
+                _calls.Add($"BackupSessionCompleted {type} {username} {error}");
+                return AfterCompleteActions.None;
+            }
+
+            public void StatusChanged(AgentStatus status) => _calls.Add($"StatusChanged {status}");
+            public void BackupQueuePaused() => _calls.Add("BackupQueuePaused");
+            public void BackupQueueResumed() => _calls.Add("BackupQueueResumed");
+            public void SetBackupSummary(BackupSummary summary) => _calls.Add("SetBackupSummary");
+            public void Notify(MessageType messageType, string message) => _calls.Add($"Notify {messageType} {message}");
+            public void FileStarted(string file, long fileSize, FileStatus fileStatus) { }
+            public void BytesProcessed(long chunkSize) { }
+            public void BytesUploaded(long chunkSize) { }
+            public void Uploaded(string filePath, long fileSize) { }
+            public void FileFailed(string filePath, long fileSize) { }
+            public void FileStatus(string file, FileStatus status) { }
+            public void UnchangedFiles(long filesCount, long filesSize) { }
+            public void Ping(BackupStateCounters statistics) { }
+            public void UploadedFileFailed(long size) { }
+            public void SetBytesToProcess(long size) { }
+            public void DatabaseUploaded(string name) { }
+            public void FileProcessed(string name, long size) { }
+            public void DatabaseUnavailable(string dbName) { }
+            public void NotifyBackupStateChanged(BackupStateCounters statistics) { }
+            public void NotifyInstantSpeedChanged(long avgSpeedPerSecond) { }
+        }
+    }
+}
