@@ -6,7 +6,7 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.Notifications;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Core;
+using ISchedulingSettings = VALSAFEN.Client.Core.ISchedulingSettings;
 using VALSAFEN.SharedEverywhere.Tools;
 using DorbeVex.ObraLio.Contracts;
 using Resources = VALSAFEN.Client.Core.Properties.Resources;
