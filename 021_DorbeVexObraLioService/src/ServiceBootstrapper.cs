@@ -8,6 +8,10 @@ namespace DorbeVex.ObraLio.Service
     using DorbeVex.Client.Library;
     using DorbeVex.Common;
     using System.Security.Principal;
+    using VALSAFEN.Client.Core.Init;
+    using VALSAFEN.Client.Core.Localization;
+    using VALSAFEN.Client.Core.Settings;
+    using VALSAFEN.Client.Core.Tools;
 
     internal class ServiceBootstrapper
     {
@@ -37,11 +41,11 @@ namespace DorbeVex.ObraLio.Service
                 }
 
                 { log.Debug("Setup database..."); }
-                Bootstraper.SetupDatabase(null);
+                Bootstrapper.SetupDatabase(null);
                 { log.Debug("OK."); }
 
                 { log.Debug("Setup Web..."); }
-                Bootstraper.SetupWeb(null, null, false);
+                Bootstrapper.SetupWeb(null, null, false);
                 { log.Debug("OK."); }
 
                 // Set thread culture settings

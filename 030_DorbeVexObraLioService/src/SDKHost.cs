@@ -9,8 +9,9 @@ using JetBrains.Annotations;
 using Operations.Logger;
 
 using DorbeVex.ObraLio.Contracts;
-using DorbeVex.ObraLio.Jobs;
-using DorbeVex.ObraLio.SDK;
+using VALSAFEN.Client.Core.Agent;
+using VALSAFEN.Client.Core.SDK;
+using VALSAFEN.Client.Core.SDK.Jobs;
 
 using VALSAFEN.SDK.Contracts;
 
@@ -20,30 +21,24 @@ namespace DorbeVex.ObraLio.Service
     /// Hosts the control endpoint over a pipe; OpenHost must run before CloseHost, and one instance
     /// holds at most one host at a time.
     /// </summary>
-    public class SDKHost : IServiceHost
+    public class SdkHost : IServiceHost
     {
         private readonly ILog _log;
         
         private ServiceHost _serviceHost;
-        private SDKServer _sdk;
+        private SdkServer _sdk;
 
         private readonly IJobRunner _jobRunner;
-        [NotNull]
-        
-        private readonly CallbackManager _callbackManager;
-        private readonly SdkAuthProvider _authProvider;
 
-        public SDKHost([NotNull] IJobRunner jobRunner, [NotNull] CallbackManager callbackManager, [NotNull] SdkAuthProvider authProvider, [NotNull] ILog log)
+        public SdkHost([NotNull] IJobRunner jobRunner, [NotNull] ILog log)
         {
             _jobRunner = Guard.AgainstNull(jobRunner, "jobRunner");
-            _callbackManager = Guard.AgainstNull(callbackManager, "callbackManager");
-            _authProvider = Guard.AgainstNull(authProvider, "authProvider");
             _log = Guard.AgainstNull(log, "log");
         }
 
         public void OpenHost(ICrossHostContext crossHostContext)
         {
-            var sdk = new SDKServer(_jobRunner, crossHostContext, _callbackManager, _authProvider);
+            var sdk = new SdkServer(_jobRunner, crossHostContext);
 
             // Passing an instance makes WCF use this single server object for every call, so the
             // service must be configured for single-instance mode.
