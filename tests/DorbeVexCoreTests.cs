@@ -3,6 +3,7 @@ using DorbeVex.Client.Library.Core.Enumerators;
 using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Library.Core;
 using DorbeVex.Library.FileSystem.Enumerators;
+using DorbeVex.ObraLio.Transfer;
 using Xunit;
 using CoreDirectory = DorbeVex.Library.Core.Directory;
 using CoreFile = DorbeVex.Library.Core.File;
@@ -126,6 +127,41 @@ namespace VALSAFEN.Tests
             Assert.Equal("< 1.00 KB", version.SizeString());
             Assert.Throws<ArgumentException>(() => b.CurrentVersion = version);
             Assert.ThrowsAny<ArgumentException>(() => new NodeVersion(a, "FILE-1", "DELT0", DateTime.UtcNow, 0));
+        }
+
+        // 066 ObraLio: the upload chunk size a backup session sends with. It doubles after five
+        // successes in a row, halves on a failure, never grows past its ceiling, and is not grown
+        // back into a size that failed thirty times without a success between.
+        [Fact]
+        public void UploadChunkSizeFollowsSuccessesAndFailures()
+        {
+            var batcher = new ExponentialGrowthBatcher(ceiling: 512, floor: 64, start: 128);
+            for (var i = 0; i < Batcher.SucceedLimit; i++)
+                batcher.Succeed();
+            Assert.Equal(256, batcher.PacketSize);
+
+            batcher.Failed();
+            Assert.Equal(128, batcher.PacketSize);
+
+            for (var i = 0; i < 2 * Batcher.SucceedLimit; i++)
+                batcher.Succeed();
+            Assert.Equal(512, batcher.PacketSize);
+            for (var i = 0; i < Batcher.SucceedLimit; i++)
+                batcher.Succeed();
+            Assert.Equal(512, batcher.PacketSize);
+
+            var stuck = new ExponentialGrowthBatcher(ceiling: 512, floor: 64, start: 128);
+            for (var round = 0; round < Batcher.FailsLimit; round++)
+            {
+                for (var i = 0; i < Batcher.SucceedLimit; i++)
+                    stuck.Succeed();
+                Assert.Equal(256, stuck.PacketSize);
+                stuck.Failed();
+            }
+            for (var i = 0; i < Batcher.SucceedLimit; i++)
+                stuck.Succeed();
+            Assert.Equal(128, stuck.PacketSize);
+            Assert.Throws<ArgumentException>(() => new ExponentialGrowthBatcher(ceiling: 512, floor: 64, start: 32));
         }
     }
 }
