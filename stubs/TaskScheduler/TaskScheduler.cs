@@ -56,6 +56,11 @@ namespace Microsoft.Win32.TaskScheduler
 
         public TaskFolder RootFolder { get; }
 
+        /// <summary>
+        /// The Task Scheduler 2.0 interface (Vista and later), whose tasks may run with highest privileges.
+        /// </summary>
+        public Version HighestSupportedVersion { get; } = new Version(1, 2);
+
         public TaskDefinition NewTask()
         {
             return new TaskDefinition();
@@ -166,6 +171,37 @@ namespace Microsoft.Win32.TaskScheduler
             }
         }
 
+        /// <summary>
+        /// The result code of the last run: 0, as nothing is run here.
+        /// </summary>
+        public int LastTaskResult => 0;
+
+        /// <summary>
+        /// When the enabled triggers fire next (from now, within their boundaries), or DateTime.MinValue when none will.
+        /// </summary>
+        public DateTime NextRunTime
+        {
+            get
+            {
+                if (!Enabled)
+                    return DateTime.MinValue;
+                var now = DateTime.Now;
+                var next = Definition.Triggers.Where(t => t.Enabled).Select(t => t.NextRun(now)).Where(t => t != DateTime.MinValue).ToList();
+                return next.Count == 0 ? DateTime.MinValue : next.Min();
+            }
+        }
+
+        /// <summary>
+        /// Asks the host to start the task now; running tasks is the host's business, so nothing starts here.
+        /// </summary>
+        public void Run(params string[] parameters)
+        {
+        }
+
+        public void Stop()
+        {
+        }
+
         public void RegisterChanges()
         {
             TaskService.RootFolder.RegisterTaskDefinition(Name, Definition, TaskCreation.Update, Definition.Principal.UserId, null, Definition.Principal.LogonType);
@@ -183,6 +219,7 @@ namespace Microsoft.Win32.TaskScheduler
         public TaskPrincipal Principal { get; set; } = new TaskPrincipal();
         public TaskSettings Settings { get; set; } = new TaskSettings();
         public TaskRegistrationInfo RegistrationInfo { get; set; } = new TaskRegistrationInfo();
+        public string Data { get; set; }
     }
 
     public sealed class TaskPrincipal
@@ -259,6 +296,40 @@ namespace Microsoft.Win32.TaskScheduler
         public DateTime StartBoundary { get; set; } = DateTime.Now;
         public DateTime EndBoundary { get; set; } = DateTime.MaxValue;
         public RepetitionPattern Repetition { get; set; } = new RepetitionPattern();
+
+        /// <summary>
+        /// Whether the trigger fires on that day (day-based triggers).
+        /// </summary>
+        internal virtual bool FiresOn(DateTime day) => false;
+
+        /// <summary>
+        /// The first time at or after 'from' at which the trigger fires, or DateTime.MinValue: each day
+        /// it fires on, at the start boundary's time of day and then every repetition interval.
+        /// </summary>
+        internal virtual DateTime NextRun(DateTime from)
+        {
+            var first = StartBoundary.Date > from.Date ? StartBoundary.Date : from.Date;
+            for (var day = first; day <= first.AddYears(2) && day <= EndBoundary; day = day.AddDays(1))
+            {
+                if (!FiresOn(day))
+                    continue;
+                var run = day + StartBoundary.TimeOfDay;
+                var until = Repetition.Interval > TimeSpan.Zero
+                    ? run + (Repetition.Duration > TimeSpan.Zero ? Repetition.Duration : TimeSpan.FromDays(1)) : run;
+                for (; run <= until; run += Repetition.Interval > TimeSpan.Zero ? Repetition.Interval : TimeSpan.FromDays(1))
+                {
+                    if (run > EndBoundary)
+                        return DateTime.MinValue;
+                    if (run >= from && run >= StartBoundary && (Repetition.Interval == TimeSpan.Zero || run < until))
+                        return run;
+                }
+            }
+            return DateTime.MinValue;
+        }
+
+        internal static bool HasDay(DaysOfTheWeek days, DateTime day) => ((int)days & (1 << (int)day.DayOfWeek)) != 0;
+
+        internal static bool HasMonth(MonthsOfTheYear months, DateTime day) => ((int)months & (1 << (day.Month - 1))) != 0;
     }
 
     public sealed class DailyTrigger : Trigger
@@ -270,6 +341,8 @@ namespace Microsoft.Win32.TaskScheduler
 
         public short DaysInterval { get; set; }
         public TimeSpan RandomDelay { get; set; }
+
+        internal override bool FiresOn(DateTime day) => (day - StartBoundary.Date).Days % Math.Max((short)1, DaysInterval) == 0;
     }
 
     public sealed class WeeklyTrigger : Trigger
@@ -283,6 +356,9 @@ namespace Microsoft.Win32.TaskScheduler
         public DaysOfTheWeek DaysOfWeek { get; set; }
         public short WeeksInterval { get; set; }
         public TimeSpan RandomDelay { get; set; }
+
+        internal override bool FiresOn(DateTime day) =>
+            HasDay(DaysOfWeek, day) && (day - StartBoundary.Date.AddDays(-(int)StartBoundary.DayOfWeek)).Days / 7 % Math.Max((short)1, WeeksInterval) == 0;
     }
 
     public sealed class MonthlyTrigger : Trigger
@@ -297,6 +373,9 @@ namespace Microsoft.Win32.TaskScheduler
         public MonthsOfTheYear MonthsOfYear { get; set; }
         public bool RunOnLastDayOfMonth { get; set; }
         public TimeSpan RandomDelay { get; set; }
+
+        internal override bool FiresOn(DateTime day) =>
+            HasMonth(MonthsOfYear, day) && ((DaysOfMonth ?? new int[0]).Contains(day.Day) || (RunOnLastDayOfMonth && day.AddDays(1).Month != day.Month));
     }
 
     public sealed class MonthlyDOWTrigger : Trigger
@@ -313,6 +392,10 @@ namespace Microsoft.Win32.TaskScheduler
         public MonthsOfTheYear MonthsOfYear { get; set; }
         public WhichWeek WeeksOfMonth { get; set; }
         public TimeSpan RandomDelay { get; set; }
+
+        internal override bool FiresOn(DateTime day) =>
+            HasMonth(MonthsOfYear, day) && HasDay(DaysOfWeek, day) &&
+            (((int)WeeksOfMonth & (1 << Math.Min((day.Day - 1) / 7, 3))) != 0 || ((WeeksOfMonth & WhichWeek.LastWeek) != 0 && day.AddDays(7).Month != day.Month));
     }
 
     public sealed class TimeTrigger : Trigger
@@ -327,6 +410,20 @@ namespace Microsoft.Win32.TaskScheduler
         }
 
         public TimeSpan RandomDelay { get; set; }
+
+        internal override bool FiresOn(DateTime day) => day == StartBoundary.Date;
+    }
+
+    /// <summary>
+    /// Fires when the event log records an event that the subscription (an XPath query) selects.
+    /// </summary>
+    public sealed class EventTrigger : Trigger
+    {
+        public EventTrigger() : base(TaskTriggerType.Event)
+        {
+        }
+
+        public string Subscription { get; set; }
     }
 
     public sealed class LogonTrigger : Trigger

@@ -19,12 +19,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Security.Principal;
 using VALSAFEN.Contracts.Shared;
-using VALSAFEN.Contracts.Shared.Default;
 using VALSAFEN.SDK;
-using VALSAFEN.SDK.Common;
-using VALSAFEN.SDK.Contracts.DataStore.FolderSource;
-using VALSAFEN.Utils.Rc.Cache;
-using VALSAFEN.Utils.Rc.Config.Policy;
 
 namespace VALSAFEN.Client.Core.Schedule
 {
@@ -113,7 +108,7 @@ namespace VALSAFEN.Client.Core.Schedule
 
         public override void UnscheduleBackupPolicy(string login, IReadOnlyCollection<string> exceptPoliciesIds = null)
         {
-            using (this.Operation($"{nameof(UnscheduleBackupPolicy)}", login, exceptPoliciesIds == null ? "ALL" : string.Join(",", exceptPoliciesIds)))
+            using (this.Operation($"{nameof(UnscheduleBackupPolicy)} {login} {(exceptPoliciesIds == null ? "ALL" : string.Join(",", exceptPoliciesIds))}"))
             {
                 Guard.AgainstNullOrEmpty(login, nameof(login));
 
@@ -616,7 +611,7 @@ namespace VALSAFEN.Client.Core.Schedule
             string arguments = firstAction?.Arguments;
             // The end time is parsed from the " endtime=" part that SaveTask appended to the
             // arguments.
-            result.EndTime = SchedulingSettings.GetEndTimeFromString(arguments);
+            result.EndTime = VALSAFEN.Integration.Scheduler2.Settings.SchedulingSettings.GetEndTimeFromString(arguments);
             return result;
         }
 
@@ -675,7 +670,7 @@ namespace VALSAFEN.Client.Core.Schedule
             var exePath = Path.Combine(Context.I.ApplicationFolder, liveProtectExe);
             var taskIdentity = ScheduledTaskIdentity.FromPrincipalName(windowsUserName);
             var logonTrigger = new TaskTriggerLogon();
-            var schedule = new TaskTimeHourly(DateTime.Now);
+            var schedule = new TaskTimeHourly(DateTime.Now, 1);
             var trigger = new TaskTriggerMulti(logonTrigger, schedule);
             var schedulingSettings = UserSettings.LoadSchedulingSettings().CloneData<SchedulingSettings>();
             schedulingSettings.WakePCToStartTasks = false;
@@ -842,14 +837,14 @@ namespace VALSAFEN.Client.Core.Schedule
                 // A specified user saves with a password. LocalSystem runs as a service account
                 // with no password. Anyone else runs with the interactive token of the principal
                 // name, again with no password.
-                if (identity.IdentityType == ScheledTaskIdentityType.SpecifiedUser)
+                if (identity.IdentityType == ScheledTaskIdentityType.Credentials)
                 {
                     task.Definition.Principal.LogonType = TaskLogonType.Password;
                     userName = identity.Credentials.DomainAndLogin;
                     password = identity.Credentials.Password;
                     // Data holds a protected hash of login and password, not the credentials
                     // themselves. The other identity types clear it.
-                    task.Definition.Data = (identity.Credentials.DomainAndLogin + "*" + identity.Credentials.Password).GetHashCode().ToString().Protect();
+                    task.Definition.Data = ProtectString.Protect((identity.Credentials.DomainAndLogin + "*" + identity.Credentials.Password).GetHashCode().ToString());
                 }
                 else if (identity.IsLocalSystem)
                 {

@@ -1,5 +1,3 @@
-using VALSAFEN.Client.Core.Products.Domain.Scheduling;
-using VALSAFEN.Client.Core.Schedule.TaskScheduler;
 
 namespace VALSAFEN.Client.Core.Schedule
 {

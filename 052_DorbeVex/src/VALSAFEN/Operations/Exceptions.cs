@@ -124,6 +124,16 @@ namespace Operations
             var temp = Operation(obj, @do2, @do, howLong, t, logLevel, log, autoDispose);
             return temp;
         }
+        /// <summary>
+        /// Records the exception as the operation's error and hands it back, so that the caller can
+        /// write <c>throw operation.ErrorEx(ex)</c>.
+        /// </summary>
+        public static TException ErrorEx<TException> ([NotNull] this Operation operation, [NotNull] TException exception) where TException : Exception
+        {
+            operation.Error(exception, exception.Message);
+            return exception;
+        }
+
         private static ILog getLog ([NotNull] this object obj, [CanBeNull] ILog log)
         {
             var op = obj as Operation;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ServiceModel;
 using Microsoft.Win32.TaskScheduler;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Shedule;
 using VALSAFEN.Contracts.Pelnotia.Policy;

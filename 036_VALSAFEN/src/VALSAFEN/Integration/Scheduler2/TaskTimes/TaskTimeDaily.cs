@@ -1,7 +1,7 @@
 using System;
 using VALSAFEN.SDK.Contracts.Scheduling;
 using VALSAFEN.Integration.Scheduler2.Settings;
-using VALSAFEN.Integration.Scheduler2.Wrappers;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 using Microsoft.Win32.TaskScheduler;
 
 namespace VALSAFEN.Integration.Scheduler2.TaskTimes {

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.SDK.Contracts.Scheduling;
 using VALSAFEN.Integration.Scheduler2.Settings;
-using VALSAFEN.Integration.Scheduler2.Wrappers;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 
 namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 	/// <summary>

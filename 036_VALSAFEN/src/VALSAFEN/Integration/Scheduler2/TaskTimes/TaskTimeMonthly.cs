@@ -2,7 +2,7 @@ using System;
 using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.SDK.Contracts.Scheduling;
 using VALSAFEN.Integration.Scheduler2.Settings;
-using VALSAFEN.Integration.Scheduler2.Wrappers;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 
 namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 	/// <summary>
@@ -157,7 +157,7 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 				StartTime = taskTimeMonthly.StartTime,
 				DayOfMonth = taskTimeMonthly.DayOfMonth,
 				EndTime = taskTimeMonthly.EndTime,
-				Months = taskTimeMonthly.Months
+				Months = (VALSAFEN.SDK.Contracts.DataContracts.Enums.Months)taskTimeMonthly.Months
 			};
 		}
 

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.SDK.Contracts.Scheduling;
 using VALSAFEN.Integration.Scheduler2.Settings;
-using VALSAFEN.Integration.Scheduler2.Wrappers;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 
 namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 	/// <summary>
@@ -129,8 +129,8 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 			// The contract names the weekday Weekday and carries no end time.
 			return new TaskTimeMonthlyDowContract {
 				StartTime = taskTimeMonthlyDow.StartTime,
-				Weekday = taskTimeMonthlyDow.DayOfWeek,
-				Months = taskTimeMonthlyDow.Months
+				Weekday = (Weekday)taskTimeMonthlyDow.DayOfWeek,
+				Months = (VALSAFEN.SDK.Contracts.DataContracts.Enums.Months)taskTimeMonthlyDow.Months
 			};
 		}
 
@@ -146,7 +146,7 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 
 			// The months value is converted through its integer value, so both month enums must
 			// assign the same bit to each month.
-			return new TaskTimeMonthlyDow(taskTimeMonthlyDowContract.StartTime, taskTimeMonthlyDowContract.Weekday, (MonthsOfTheYear)(Int32)taskTimeMonthlyDowContract.Months);
+			return new TaskTimeMonthlyDow(taskTimeMonthlyDowContract.StartTime, (DaysOfTheWeek)taskTimeMonthlyDowContract.Weekday, (MonthsOfTheYear)(Int32)taskTimeMonthlyDowContract.Months);
 		}
 		#endregion
 	}

@@ -1,5 +1,5 @@
 using System;
-using Integration.TaskService;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.Integration.Scheduler2.Properties;
 using VALSAFEN.SDK.Contracts.Scheduling;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 using System.Threading;
-using Integration.TaskService;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Integration.Scheduler2.Properties;
@@ -390,7 +390,7 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes
             return new TaskTimeWeeklyContract()
             {
                 StartTime = taskTimeWeekly.StartTime,
-                Weekdays = taskTimeWeekly.WeekDays,
+                Weekdays = (Weekday)taskTimeWeekly.WeekDays,
                 WeeksInterval = taskTimeWeekly.WeeksInterval,
                 EndTime = taskTimeWeekly.EndTime
             };
@@ -400,7 +400,7 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes
         {
             // Goes through the flags constructor, so combined days, the weeks interval and the end
             // time all survive the round trip unchanged.
-            return new TaskTimeWeekly(taskTimeWeeklyContract.StartTime, taskTimeWeeklyContract.Weekdays,
+            return new TaskTimeWeekly(taskTimeWeeklyContract.StartTime, (DaysOfTheWeek)taskTimeWeeklyContract.Weekdays,
                 taskTimeWeeklyContract.WeeksInterval, taskTimeWeeklyContract.EndTime);
         }
     }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ServiceModel;
 
 using Microsoft.Win32.TaskScheduler;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.SDK.Contracts.Faults;
 using VALSAFEN.SDK.Contracts.Scheduling;

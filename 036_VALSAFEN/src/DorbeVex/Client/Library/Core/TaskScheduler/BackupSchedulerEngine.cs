@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Security.Principal;
+using Operations.Logger;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 
@@ -11,7 +12,7 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
     /// protection, the update notifier and the service start. 045's BackupSchedulerEngineImpl keeps
     /// them in the Windows Task Scheduler; the WithSDK engines ask the service to do it.
     /// </summary>
-    public abstract class BackupSchedulerEngine
+    public abstract class BackupSchedulerEngine : Logged
     {
         public abstract void ScheduleUpdateNotifier(string principalName, bool skipIfExists);
 

@@ -113,7 +113,7 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
                 NextRunTime = scheduleTaskContract.NextRunTime,
                 EndTime = scheduleTaskContract.EndTime,
                 Data = scheduleTaskContract.Data,
-                LogonType = scheduleTaskContract.LogonType,
+                LogonType = (LogonTypes)scheduleTaskContract.LogonType,
                 UserId = scheduleTaskContract.UserId
             };
 
@@ -133,7 +133,7 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
                 NextRunTime = scheduleTask.NextRunTime,
                 EndTime = scheduleTask.EndTime,
                 Data = scheduleTask.Data,
-                LogonType = scheduleTask.LogonType,
+                LogonType = (VALSAFEN.SDK.Contracts.DataContracts.Enums.LogonTypesContract)scheduleTask.LogonType,
                 UserId = scheduleTask.UserId
             };
 
