@@ -4363,5 +4363,11 @@ namespace DorbeVex.Common {
                 return ResourceManager.GetString("WizardSummary.InProgress", resourceCulture);
             }
         }
+        
+        public static string ValsafenSheduleEdit_SetAndValidateTimes_End_Time_cannot_be_equal_to_Start_Time {
+            get {
+                return ResourceManager.GetString("ValsafenSheduleEdit_SetAndValidateTimes_End_Time_cannot_be_equal_to_Start_Time", resourceCulture);
+            }
+        }
     }
 }

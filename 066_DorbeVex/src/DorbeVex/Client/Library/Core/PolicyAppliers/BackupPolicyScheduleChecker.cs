@@ -1,5 +1,6 @@
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Common.Scheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 
 namespace DorbeVex.Client.Library.Core.PolicyAppliers
 {

@@ -9,6 +9,7 @@ using Operations;
 using Operations.Logger;
 
 using DorbeVex.Common.Scheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 
 namespace DorbeVex.Client.Library.Core.PolicyAppliers
 {

@@ -10,6 +10,7 @@ using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.UI.Tools;
 using DorbeVex.Common.Scheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 
 namespace DorbeVex.Client.Library.Core.PolicyAppliers
 {

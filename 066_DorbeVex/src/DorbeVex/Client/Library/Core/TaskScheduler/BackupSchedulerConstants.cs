@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using Microsoft.Win32.TaskScheduler;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Client.Library.Pinvoke;
-using DorbeVex.Client.Library.Resources.Helpers;
 using DorbeVex.ObraLio.Contracts;
 
 namespace DorbeVex.Client.Library.Core.TaskScheduler {

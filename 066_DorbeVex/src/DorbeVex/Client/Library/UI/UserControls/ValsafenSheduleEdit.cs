@@ -7,6 +7,8 @@ namespace DorbeVex.Client.Library.UI.UserControls
   using System.Windows.Forms;
 
   using VALSAFEN.Integration.Scheduler2;
+  using VALSAFEN.Integration.Scheduler2.TaskTimes;
+  using VALSAFEN.Client.Core.Settings;
 
   using DorbeVex.Client.Library.Core.TaskSheduler;
   using DorbeVex.Client.Library.UI.Controls;
@@ -344,7 +346,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
           this.taskTimeFilter = new TaskTimeMonthly(
             this.dtpStartTime.Value,
             this.dayNumberLastIndex + 1,
-            endTime);
+            endTime: endTime);
           break;
         default:
           throw new NotSupportedException();
