@@ -27,6 +27,7 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.LanguageResources;
 using DorbeVex.Client.Library.UI;
+using ICommand = System.Windows.Input.ICommand;
 
 // ReSharper disable once CheckNamespace
 namespace PresentationLibW.ViewModel

@@ -16,6 +16,7 @@ using DorbeVex.Client.Library.Core.Jallero;
 using DorbeVex.Client.Library.Core.Jallero.VersionManagers;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
+using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.Common;
 using Timer = System.Timers.Timer;
 

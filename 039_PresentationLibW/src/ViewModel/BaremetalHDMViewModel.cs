@@ -16,6 +16,7 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Jallero.VersionManagers;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
+using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.Common;
 using Updater.Shared;
 using VALSAFEN.SDK;

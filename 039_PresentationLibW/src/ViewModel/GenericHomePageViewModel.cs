@@ -27,6 +27,7 @@ using DorbeVex.Client.Library.Logger;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
+using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.Client.Library.UI.OldWizards;
 using DorbeVex.Client.Library.UI.Scheme.DataProtection;
 

@@ -110,10 +110,10 @@ namespace PresentationLibW.ViewModel
           // window close with success.
           switch (_context.AuthState)
           {
-            case AccountAuthState.MfaRequestPin:
+            case AccountAuthState.Mfa:
               this.ShowMfaRequestPin();
               break;
-            case AccountAuthState.MfaTotp:
+            case AccountAuthState.Totp:
               ShowTotp();
               break;
             default:

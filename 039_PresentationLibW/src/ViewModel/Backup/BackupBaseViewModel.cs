@@ -27,6 +27,7 @@ using VALSAFEN.UI.Shared;
 using VALSAFEN.UI.Shared.Infrastructure;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI;
+using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories;

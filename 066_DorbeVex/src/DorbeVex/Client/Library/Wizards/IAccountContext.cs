@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.AppServices;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
+
+namespace DorbeVex.Client.Library.Wizards;
+
+/// <summary>
+/// The account a login window or setup wizard signs in to: sign-in with credentials, then the PIN
+/// or authenticator step that AuthState asks for, and logout. The login view models (039) call it.
+/// </summary>
+public interface IAccountContext
+{
+	AccountAuthState AuthState { get; }
+
+	bool IsAdmin { get; }
+
+	IEnumerable<KeyValuePair<ApplicationType, string>> AvailableApplicationTypes { get; }
+
+	void SignIn(Credentials credentials);
+
+	RequestPinInfo RequestPin();
+
+	void SignInWithPin(MfaPin pin);
+
+	void Logout();
+}
