@@ -2,12 +2,8 @@ namespace PresentationLibW.UserControls {
   using System.Windows;
   using System.Windows.Controls;
   using System.Windows.Controls.Primitives;
-  using PresentationLibW.Controls;
   using PresentationLibW.ViewModel;
-  using PresentationLibW.ViewModel.Login;
-  using VALSAFEN.Client.Core.Ipc;
   using VALSAFEN.Client.Core.Localization;
-  using PortableComponents;
 
   /// <summary>
   /// Interaction logic for SsoAuth.xaml

@@ -4,7 +4,6 @@ using PresentationLibW.ViewModel.AccountTypeSelection;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;

@@ -1,6 +1,5 @@
 using Operations;
 using VALSAFEN.Client.Core.Localization;
-using VALSAFEN.Scheduler2;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.SharedEverywhere.Exstensions;
 using VALSAFEN.UI.Shared.Infrastructure;

@@ -1,6 +1,5 @@
 namespace PresentationLibW.ViewModel
 {
-    using PresentationLibW.Utils;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.ViewModel;
     using VALSAFEN.Client.Core;

@@ -1,9 +1,6 @@
 using Microsoft.Practices.Prism.Commands;
 using Operations.Logger;
-using PresentationLibW.Interfaces;
-using PresentationLibW.Utils;
 using PresentationLibW.ViewModel.FormattedTextBlockInlines;
-using PresentationLibW.ViewModel.Interfaces;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;

@@ -4,14 +4,12 @@ using System.Globalization;
 using System.Threading.Tasks;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
-using PresentationLibW.View.LoginModule;
 using PresentationLibW.ViewModel;
 using VALSAFEN.Client.Core.Internet;
 using VALSAFEN.Client.Core.Localization;
 using System.Text.RegularExpressions;
 using Extensions = VALSAFEN.Contracts.Pelnotia.Extensions;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Helpers;
 
 namespace PresentationLibW.ViewModel
 {

@@ -7,11 +7,9 @@ using PresentationLibW.Properties;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
-using VALSAFEN.Contracts.Pelnotia.Infrastructure;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;
-using DorbeVex.Client.Logic.Commands;
 
 namespace PresentationLibW.ViewModel
 {
