@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using DorbeVex.Common;
+using Resources = PresentationLibW.Properties.Resources;
 
 namespace PresentationLibW.Converters
 {

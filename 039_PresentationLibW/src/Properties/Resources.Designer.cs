@@ -1089,5 +1089,347 @@ namespace PresentationLibW.Properties {
                 return ResourceManager.GetString("YourRealName", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Changing the account type....
+        /// </summary>
+        public static string AccountTypeSelection_BusyMessage_ChangingType {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_BusyMessage_ChangingType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the account status....
+        /// </summary>
+        public static string AccountTypeSelection_BusyMessage_CheckingStatus {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_BusyMessage_CheckingStatus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your data is encrypted with a key kept by the service..
+        /// </summary>
+        public static string AccountTypeSelection_Card_Regular_Description {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_Regular_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Regular.
+        /// </summary>
+        public static string AccountTypeSelection_Card_Regular_Title {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_Regular_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Available.
+        /// </summary>
+        public static string AccountTypeSelection_Card_Status_Available {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_Status_Available", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Current.
+        /// </summary>
+        public static string AccountTypeSelection_Card_Status_Current {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_Status_Current", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unavailable.
+        /// </summary>
+        public static string AccountTypeSelection_Card_Status_Unavailable {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_Status_Unavailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your data is encrypted with a key only you hold..
+        /// </summary>
+        public static string AccountTypeSelection_Card_UltraSafeMax_Description {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_UltraSafeMax_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ultra-Safe Max.
+        /// </summary>
+        public static string AccountTypeSelection_Card_UltraSafeMax_Title {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_UltraSafeMax_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your data is encrypted with your own passphrase, kept by the service..
+        /// </summary>
+        public static string AccountTypeSelection_Card_UltraSafe_Description {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_UltraSafe_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ultra-Safe.
+        /// </summary>
+        public static string AccountTypeSelection_Card_UltraSafe_Title {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_Card_UltraSafe_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This account is protected with a Prime key..
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_Description {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Current account type.
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_Heading {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_Heading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your Prime key encrypts your data; only you hold it..
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_KeyDescription {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_KeyDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prime key.
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_KeySectionHeading {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_KeySectionHeading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your recovery phrase restores the Prime key..
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_RecoveryDescription {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_RecoveryDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery data.
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_RecoverySectionHeading {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_RecoverySectionHeading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Without the key or the recovery phrase your data cannot be restored..
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_RecoveryWarning {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_RecoveryWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mode.
+        /// </summary>
+        public static string AccountTypeSelection_CurrentPrime_StatusLabel {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_CurrentPrime_StatusLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account type cannot be changed while the account holds backed up data..
+        /// </summary>
+        public static string AccountTypeSelection_LockedMessage_HasData {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_LockedMessage_HasData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account is Ultra-Safe Max; its type cannot be changed..
+        /// </summary>
+        public static string AccountTypeSelection_LockedMessage_IsMax {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_LockedMessage_IsMax", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account is protected with a Prime key; its type cannot be changed..
+        /// </summary>
+        public static string AccountTypeSelection_LockedMessage_IsPrime {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_LockedMessage_IsPrime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account type cannot be changed for a single sign-on account..
+        /// </summary>
+        public static string AccountTypeSelection_LockedMessage_Sso {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_LockedMessage_Sso", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ultra-Safe Max.
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_Heading {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_Heading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A private key and a recovery phrase will be created. Only you will hold them..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_IntroBody {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_IntroBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to If you lose both the key and the recovery phrase, your data cannot be restored..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_IntroWarning {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_IntroWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Key copied to the clipboard..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_KeyDelivery_Clipboard_ToastCopied {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_KeyDelivery_Clipboard_ToastCopied", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Key saved to file..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_KeyDelivery_File_ToastSaved {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_KeyDelivery_File_ToastSaved", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery phrase sent to the printer..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_KeyDelivery_Print_ToastSent {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_KeyDelivery_Print_ToastSent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The passphrases do not match..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_Passphrase_Mismatch {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_Passphrase_Mismatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to At least {0} characters..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_Passphrase_RequirementHint {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_Passphrase_RequirementHint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The passphrase must have at least {0} characters..
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_Passphrase_TooShort {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_Passphrase_TooShort", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter your Ultra-Safe Max passphrase to restore access to your data..
+        /// </summary>
+        public static string KeyRecovery_UltraSafeMax_Instruction {
+            get {
+                return ResourceManager.GetString("KeyRecovery_UltraSafeMax_Instruction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Passphrase.
+        /// </summary>
+        public static string KeyRecovery_UltraSafeMax_PassphraseLabel {
+            get {
+                return ResourceManager.GetString("KeyRecovery_UltraSafeMax_PassphraseLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The passphrase cannot be reset; support cannot recover it for you..
+        /// </summary>
+        public static string KeyRecovery_UltraSafeMax_SupportHint {
+            get {
+                return ResourceManager.GetString("KeyRecovery_UltraSafeMax_SupportHint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The key in this file does not belong to this account..
+        /// </summary>
+        public static string PrimeKeySetup_KeyEntry_File_Error_DoesNotMatch {
+            get {
+                return ResourceManager.GetString("PrimeKeySetup_KeyEntry_File_Error_DoesNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file is not a valid key file..
+        /// </summary>
+        public static string PrimeKeySetup_KeyEntry_File_Error_InvalidFormat {
+            get {
+                return ResourceManager.GetString("PrimeKeySetup_KeyEntry_File_Error_InvalidFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Key file accepted..
+        /// </summary>
+        public static string PrimeKeySetup_KeyEntry_File_Info_FileAccepted {
+            get {
+                return ResourceManager.GetString("PrimeKeySetup_KeyEntry_File_Info_FileAccepted", resourceCulture);
+            }
+        }
     }
 }

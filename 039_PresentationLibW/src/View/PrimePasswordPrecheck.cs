@@ -1,4 +1,4 @@
-using VALSAFEN.SharedEverywhere.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace PresentationLibW.View;
 

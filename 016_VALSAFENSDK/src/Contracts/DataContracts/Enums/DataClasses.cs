@@ -64,8 +64,9 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
     public enum SecurityTypeContract : byte
     {
         [EnumMember] Regular,
-        [EnumMember] Ultrasafe,
-        [EnumMember] UltrasafeMax,
+        [EnumMember(Value = "Ultrasafe")] UltraSafe,
+        [EnumMember(Value = "UltrasafeMax")] UltraSafeMax,
+        [EnumMember] UltraSafePrime,
     }
 
     [DataContract]
