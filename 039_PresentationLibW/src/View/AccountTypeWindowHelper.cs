@@ -9,7 +9,7 @@ using PresentationLibW.ViewModel.AccountTypeSelection;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Secure.Container;

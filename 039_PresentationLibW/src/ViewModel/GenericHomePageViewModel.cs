@@ -12,7 +12,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Backup.Common;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Recovery.GlobalEventNotifier;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Global.Model;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Settings;

@@ -1,5 +1,3 @@
-using ValleLinW.Convert;
-using VALSAFEN.UserLegacy;
 using System.Windows;
 using System.Windows.Controls;
 using System.ServiceModel;

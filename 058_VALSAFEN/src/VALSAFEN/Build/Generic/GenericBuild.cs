@@ -1,5 +1,5 @@
 using VALSAFEN.Client.Core.AppServices;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using DorbeVex.ObraLio.Contracts;

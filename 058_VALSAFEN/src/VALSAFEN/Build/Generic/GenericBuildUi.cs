@@ -1,7 +1,7 @@
 using PresentationLibW.View;
 using PresentationLibW.ViewModel;
 using VALSAFEN.Client.Core.AppServices;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.ClientMessaging;
 using DorbeVex.Client.Library.UI;
