@@ -12,7 +12,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Backup.Common;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Recovery.GlobalEventNotifier;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Global.Model;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Settings;
@@ -27,6 +27,7 @@ using DorbeVex.Client.Library.Logger;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
+using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.Client.Library.UI.OldWizards;
 using DorbeVex.Client.Library.UI.Scheme.DataProtection;
 
