@@ -70,5 +70,26 @@ namespace VALSAFEN.SharedEverywhere
 
             return checked(GB(teraBytes) * 1024);
         }
+
+        private static readonly string[] _speedUnits = { "bps", "Kbps", "Mbps", "Gbps" };
+
+        /// <summary>Bytes per second as bits in decimal steps (the installer's LongExtensions rule): 1500 is "12 Kbps".</summary>
+        public static string ToSpeedString(this long bytes)
+        {
+            if (bytes < 0)
+                throw new ArgumentException("bytes can't be negative");
+
+            var bits = (ulong) bytes * 8UL;
+            var result = 0.0;
+            int i;
+            for (i = 0; i < _speedUnits.Length - 1 && bits / 1000UL > 0; i++)
+            {
+                result = bits / 1000.0;
+                bits /= 1000;
+            }
+            return i != 0
+                ? string.Format(CultureInfo.InvariantCulture, "{0:0} {1}", result, _speedUnits[i])
+                : string.Format(CultureInfo.InvariantCulture, "{0:0} {1}", (long) bits, _speedUnits[i]);
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DorbeVex.Client.Library.Core.Recovery;
 using DorbeVex.Client.Library.UI.UserControls;
 using DorbeVex.Common;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace DorbeVex.Client.Library.UI {
 	/// <summary>

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Controls;
 using Properties;
 using VALSAFEN.SharedEverywhere;
+using DorbeVex.Client.Library.UI.Controls;
 
 /// <summary>
 /// Dialog for choosing the restore location. Its properties read straight from the embedded path

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace DorbeVex.Client.Library.UI
 {

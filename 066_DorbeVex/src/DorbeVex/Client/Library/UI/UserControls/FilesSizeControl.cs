@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using VALSAFEN.SharedEverywhere;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace DorbeVex.Client.Library.UI.UserControls
 {

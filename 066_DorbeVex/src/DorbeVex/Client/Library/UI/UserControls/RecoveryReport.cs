@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace DorbeVex.Client.Library.UI.UserControls
 {

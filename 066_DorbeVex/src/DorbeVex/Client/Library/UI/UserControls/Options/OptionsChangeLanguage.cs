@@ -8,6 +8,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
   using System.Windows.Forms;
 
   using VALSAFEN.Client.Core.Localization;
+  using DorbeVex.Client.Library.UI.Controls;
 
   /// <summary>
   /// Options page listing the application cultures. BeginEdit and CancelEdit do nothing, so a

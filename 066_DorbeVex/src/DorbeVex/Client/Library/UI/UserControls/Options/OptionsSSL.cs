@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Settings;
+using DorbeVex.Client.Library.UI.Controls;
 using IContainer = System.ComponentModel.IContainer;
 
 namespace DorbeVex.Client.Library.UI.UserControls.Options

@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Settings;
+using DorbeVex.Client.Library.UI.Controls;
 using IContainer = System.ComponentModel.IContainer;
 
 namespace DorbeVex.Client.Library.UI.UserControls.Options

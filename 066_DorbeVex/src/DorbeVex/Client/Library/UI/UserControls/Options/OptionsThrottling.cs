@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Settings;
 using DorbeVex.Client.Library.Properties;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace DorbeVex.Client.Library.UI.UserControls.Options
 {
