@@ -318,5 +318,19 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string NetShareBrowserDialog_AddLoadingTreeNode_Loading___ {
             get { return ResourceManager.GetString("NetShareBrowserDialog_AddLoadingTreeNode_Loading___", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a passphrase..
+        /// </summary>
+        internal static string OptionsChangeAccountType_btnApplyChanges_Click_Please_enter_passphrase_Msg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Please_enter_passphrase_Msg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The passphrase and its confirmation do not match..
+        /// </summary>
+        internal static string OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg", resourceCulture); }
+        }
     }
 }
