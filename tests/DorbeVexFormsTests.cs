@@ -9,6 +9,7 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.UserControls.Options;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Recovery.Delete;
 using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Settings;
 using Xunit;
@@ -133,6 +134,40 @@ namespace VALSAFEN.Tests
                 Assert.Equal(3, graph.Points.Length);
                 Assert.Equal(50f, graph.Points[0].X);
                 Assert.Equal(20f, graph.MaxSpeedPoint.Y, 3);
+            }
+        }
+
+        private class ThreadedDeleteProcessor : IDeleteProcessor
+        {
+            public event FinishDeleteHandler Finish;
+            public event DeleteProgressHandler Progress;
+
+            public void Delete()
+            {
+                Thread.Sleep(200);
+                Progress?.Invoke(this, new DeleteProgressEventArgs { FilesProcessed = 1, FilesTotal = 2 });
+                Finish?.Invoke(this, new FinishDeleteEventArgs { FilesProcessed = 2, FilesTotal = 2 });
+            }
+        }
+
+        // The recovery control deletes on a worker thread behind FrmDelete: the modal dialog
+        // returns when the processor finishes, and a finish without an error lets the control
+        // drop the deleted items.
+        [Fact]
+        public void DeleteDialogClosesWhenTheProcessorFinishes()
+        {
+            var processor = new ThreadedDeleteProcessor();
+            using (var dialog = new FrmDelete(processor))
+            using (var safety = new System.Windows.Forms.Timer { Interval = 10000 })
+            {
+                var closedByTimer = false;
+                safety.Tick += (s, e) => { closedByTimer = true; dialog.Close(); };
+                safety.Start();
+                new Thread(processor.Delete) { IsBackground = true }.Start();
+                dialog.ShowDialog();
+
+                Assert.False(closedByTimer);
+                Assert.False(dialog.FinishedWithError);
             }
         }
     }

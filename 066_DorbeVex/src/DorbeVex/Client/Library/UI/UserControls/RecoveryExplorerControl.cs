@@ -531,7 +531,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
         private void RecoverSelected()
         {
-            using (FrmRecover frmRecover = new FrmRecover())
+            using (FrmRecoveryPath frmRecover = new FrmRecoveryPath())
             {
                 frmRecover.Icon = ImageResource.ApplicationIcon;
                 if (frmRecover.ShowDialog() != DialogResult.OK)

@@ -191,7 +191,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
 		private void RecoverSelected()
 		{
-			using (FrmRecover dlg = new FrmRecover() {Icon = ImageResource.ApplicationIcon})
+			using (FrmRecoveryPath dlg = new FrmRecoveryPath() {Icon = ImageResource.ApplicationIcon})
 			{
 				if (dlg.ShowDialog() != DialogResult.OK)
 					return;
