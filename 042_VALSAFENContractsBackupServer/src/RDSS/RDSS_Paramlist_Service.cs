@@ -41,7 +41,12 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         InvalidUserNameOrPassword = 2,
 
         [EnumMember]
-        UnexpectedError = 3
+        UnexpectedError = 3,
+
+        /// <summary>
+        /// The name the client reads when the token it sent is refused; not on the wire.
+        /// </summary>
+        InvalidToken = InvalidUserNameOrPassword
     }
 
     public enum UploadUrlType
@@ -71,6 +76,17 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         /// free space.
         /// </summary>
         [EnumMember]
-        NotEnoughFreeSpaceOnStorage = 4
+        NotEnoughFreeSpaceOnStorage = 4,
+
+        /// <summary>
+        /// The storage is in maintenance; the client waits and asks again.
+        /// </summary>
+        [EnumMember]
+        ServerInMaintenanceMode = 5,
+
+        /// <summary>
+        /// The name the client reads when the token it sent is refused; not on the wire.
+        /// </summary>
+        InvalidToken = InvalidUserNameOrPassword
     }
 }
