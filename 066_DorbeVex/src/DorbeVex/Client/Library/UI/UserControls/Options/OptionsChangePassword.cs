@@ -5,7 +5,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
   using System.Drawing;
   using System.Windows.Forms;
 
-  using VALSAFEN.Client.Core.Global;
+  using VALSAFEN.Client.Core;
   using DorbeVex.Client.Library.MVP;
   using DorbeVex.Client.Library.MVP.Views.Core;
   using DorbeVex.Client.Library.UI.Controls;
