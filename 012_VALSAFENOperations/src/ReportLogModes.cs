@@ -30,6 +30,7 @@ namespace Operations
         Default = StartAndFinish,
         StartAndEnd = StartAndFinish,
         End = Finish,
-        All = Publish
+        All = Publish,
+        AutomaticOpStatusUpdate = StartAndFinish
     }
 }

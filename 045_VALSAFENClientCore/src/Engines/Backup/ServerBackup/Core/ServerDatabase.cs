@@ -81,7 +81,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core
         {
             // Yields the stored path and wildcard pattern joined together, not the files they
             // match.
-            get { return _dbFiles.Select(file => Path.Combine(file.Path, file.Specification)); }
+            get { return _dbFiles.Select(file => Alphaleonis.Win32.Filesystem.Path.Combine(file.Path, file.Specification)); }
         }
 
         public short FullBackupEvery

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Microsoft.SqlServer.Management.Common;
-using VALSAFEN.Client.Core.DB.Entities;
 using Core = VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 using Secure = VALSAFEN.Client.Core.Secure;
 using SysLog = System.SysLog;
