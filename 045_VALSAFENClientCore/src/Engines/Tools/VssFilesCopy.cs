@@ -6,21 +6,13 @@ using Alphaleonis.Win32.Filesystem;
 using Alphaleonis.Win32.Vss;
 using Operations;
 using Operations.Logger;
-using Operations.Models;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.ReparsePoints;
 using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
-using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy.Removal;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.Client.Core.ExecutionContext;
-using VALSAFEN.Client.Core.MainLoop.Task;
 using VALSAFEN.Client.Core.Tools;
-using VALSAFEN.Client.Core.WindowsPrivilege;
-using VALSAFEN.Context;
-using VALSAFEN.SDK.Interfaces.WindowsPrivilege;
 using VALSAFEN.SharedContext.Logging;
-using VALSAFEN.SharedContext.Serialization;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library.Pinvoke;
 using System.Threading;
@@ -207,7 +199,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
                 var volumes = new Dictionary<string, List<DataUnit>>(StringComparer.OrdinalIgnoreCase);
                 foreach (DataUnit file in _inputFiles)
                 {
-                    PathRootInfo pathRoot = ReparsePointsUtils.GetPathRoot(file.Path());
+                    PathRootInfo pathRoot = ReparsePointsUtils.GetFilePathRoot(file.Path());
                     if (pathRoot.IsEmpty)
                         continue;
                     string key = pathRoot.NtfsRootOrRootPath;
@@ -415,7 +407,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
         private static string GetSnapshotPath(string localPath, string snapshotDevice)
         {
             var seporator = Path.DirectorySeparatorChar.ToString();
-            string driveLetter = ReparsePointsUtils.GetPathRoot(localPath).RootPath;
+            string driveLetter = ReparsePointsUtils.GetFilePathRoot(localPath).RootPath;
             if (driveLetter.IsNullOrEmpty())
                 return null;
 
@@ -573,7 +565,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
                     {
                         try
                         {
-                            string longPath = Path.GetLongPath(_tempFilePath);
+                            string longPath = Alphaleonis.Win32.Filesystem.Path.GetLongPath(_tempFilePath);
                             var fileInfo = new FileInfo(longPath);
                             _tempFileSize = fileInfo.Length;
                         }
