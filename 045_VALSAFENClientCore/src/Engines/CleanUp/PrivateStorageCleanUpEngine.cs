@@ -13,7 +13,6 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.Shared;
-using VALSAFEN.SharedContext.Interfaces;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;

@@ -10,6 +10,7 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Contracts.CentralManagement.DataContracts;
 using DorbeVex.ObraLio.Contracts;
+using Event = VALSAFEN.Contracts.CentralManagement.DataContracts.Event;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.CM
 {

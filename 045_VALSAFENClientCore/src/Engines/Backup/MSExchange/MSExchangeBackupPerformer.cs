@@ -15,7 +15,6 @@ using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.SharedEverywhere.Exceptions;
-using VALSAFEN.SharedEverywhere.ExceptionsHelpers;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.ObraLio.Contracts;
 using System;
@@ -24,14 +23,12 @@ using System.ComponentModel;
 using Alphaleonis.Win32.Filesystem;
 using System.ServiceModel;
 using System.Linq;
-using VALSAFEN.Client.Core.Engines.Backup.FileStreamed;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
-using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core.Events;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 {

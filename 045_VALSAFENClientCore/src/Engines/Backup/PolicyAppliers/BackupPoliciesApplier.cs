@@ -1,6 +1,5 @@
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using VALSAFEN.Client.Core.DataProviders;
 using VALSAFEN.Client.Core.Events.Notifications;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Schedule;

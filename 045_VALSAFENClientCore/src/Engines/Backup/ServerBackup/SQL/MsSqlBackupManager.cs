@@ -13,8 +13,6 @@ using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Tools;
-using VALSAFEN.Client.Core.Validation;
-using VALSAFEN.SDK.BusinessImplementation;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
@@ -292,7 +290,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL
                 // A non-pooled connection lets the Disconnect in the finally block actually close
                 // the session.
                 var server = new Server(connection) { ConnectionContext = { NonPooledConnection = true } };
-                Backup backup = ConfigureBackup(databaseName, destinationPath);
+                Microsoft.SqlServer.Management.Smo.Backup backup = ConfigureBackup(databaseName, destinationPath);
                 RaiseOnPrepareBackupStarted(new PrepareBackupEventArgs
                 {
                     FileName = string.Format(@"{0}\{1}", _database.ServerUnit.Name, _database.Name),
@@ -350,7 +348,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL
             _oldPersentProgress = e.Percent;
         }
 
-        private Backup ConfigureBackup(string sourcePath, string destinationPath)
+        private Microsoft.SqlServer.Management.Smo.Backup ConfigureBackup(string sourcePath, string destinationPath)
         {
             var backup = ServerConnectionFactory.GetSqlSmoBackup();
             backup.Action = BackupActionType.Database;
