@@ -16,7 +16,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup;
 /// </summary>
 public class ImageStreamFolderUnit : BackupsetFolder
 {
-    private readonly TaskTimeBase defaultTaskTime = new TaskTimeDaily(SystemClock.Now, SchedulingSettings.TimeFormat);
+    private readonly TaskTimeBase defaultTaskTime = new TaskTimeDaily(SystemClock.Now, VALSAFEN.Integration.Scheduler2.Settings.SchedulingSettings.TimeFormat);
     private int cloudRetentionDays;
     private int retentionDays;
 
@@ -27,8 +27,8 @@ public class ImageStreamFolderUnit : BackupsetFolder
         DateCreated = SystemClock.Now;
         // Trailing separators are removed first so that, for example, "C:\Data\Docs\" yields the
         // name "Docs" and not an empty string.
-        var trimmedPath = name.TrimEnd(Path.DirectorySeparatorChar);
-        FolderName = trimmedPath.Substring(trimmedPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+        var trimmedPath = name.TrimEnd(System.IO.Path.DirectorySeparatorChar);
+        FolderName = trimmedPath.Substring(trimmedPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
         IncludeSubfolders = true;
         DeleteFileVersions = false;
         UseBackupDate = false;
