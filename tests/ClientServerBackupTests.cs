@@ -1,13 +1,19 @@
 using System;
 using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.ImagestreamPolicy;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.Shedule;
+using VALSAFEN.Contracts.Pelnotia.ImageStream;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using Xunit;
 
 namespace VALSAFEN.Tests
 {
     // 045 chunk E: the SQL Server database's choice between a full and an incremental backup
-    // (from the dates it knows and the history the server reports) and its retention rule.
+    // (from the dates it knows and the history the server reports) and its retention rule; an
+    // image-stream folder read from the server's settings, with its retention and schedule.
     public class ClientServerBackupTests
     {
         // The server's backup history as SMO would read it from msdb.
@@ -104,6 +110,38 @@ namespace VALSAFEN.Tests
 
             db.RetentionPolicyEnabled = false;
             Assert.False(db.CanRetent());
+        }
+
+        // A folder of the server's image-stream settings becomes the folder unit the backup runs:
+        // its policy, its local and cloud retention (a negative local one reads 0, a missing cloud
+        // one at least a day) and its own schedule.
+        [Fact]
+        public void ImageStreamFolderFromTheServerSettings()
+        {
+            var start = DateTime.Today.AddHours(22);
+            var folder = new ImageStreamFolder
+            {
+                FolderPath = @"\\nas\share\Projects",
+                FolderFriendlyName = "Projects",
+                RetentionPolicyTypeId = 4,
+                TimeLimitedBackupDays = -5,
+                CloudDeleteOlderThanDays = null,
+                SkipFilesModifiedDays = 3,
+                CloudForWholeHierarchy = false,
+                BackupSchedule = new BackupSchedule { ScheduleTypeId = 2, StartTime = start }
+            };
+
+            var unit = ImageStreamFolderUnit.FromImageStreamFolder(folder);
+
+            Assert.Equal(ImageStreamPolicyType.TimeLimitedBackup, unit.PolicyType);
+            Assert.Equal(0, unit.RetentionDays);
+            Assert.Equal(1, unit.CloudRetentionDays);
+            Assert.True(unit.UseBackupWithinDays);
+            Assert.Equal(3, unit.BackupWithinDays);
+            Assert.False(unit.IncludeSubfolders);
+            Assert.Equal(folder.PathHashId, unit.FolderId);
+            var daily = Assert.IsType<TaskTimeDaily>(unit.Schedule);
+            Assert.Equal(start.TimeOfDay, daily.StartTime.TimeOfDay);
         }
     }
 }
