@@ -4,6 +4,8 @@ using System.Security.AccessControl;
 using System.Text.RegularExpressions;
 
 using DorbeVex.Common.Logging;
+using Operations.Logger;
+using VALSAFEN.SharedEverywhere;
 
 namespace DorbeVex.Common
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 
 namespace DorbeVex.Common
 {

@@ -34,15 +34,15 @@ namespace VALSAFEN.Integration.Log4net
             log4net.Config.XmlConfigurator.ConfigureAndWatch(new FileInfo("log4net.config"));
         }
 
-        protected override Client.Core.Logging.ILog CreateLogger(string name)
+        protected override global::Operations.Logger.ILog CreateLogger(string name)
         {
             return new Log4netLogger(name);
         }
 
-        protected override Client.Core.Logging.ILog CreateFileLogger(string name)
+        protected override global::Operations.Logger.ILog CreateFileLogger(string name)
         {
             // File loggers are deliberately discarded here, so every call on them does nothing.
-            return new Client.Core.Logging.NullLogger();
+            return new global::Operations.Logger.NullLogger();
         }
     }
 }

@@ -6,7 +6,7 @@ namespace VALSAFEN.Integration.Log4net
     /// <summary>
 	/// Summary description for Log4NetLogger.
 	/// </summary>
-    public class Log4netLogger : Client.Core.Logging.ILog
+    public class Log4netLogger : global::Operations.Logger.ILog
     {
         /// <summary>
         /// Uses the core logger rather than ILog so that Write can pass its own stack boundary type
@@ -285,7 +285,7 @@ namespace VALSAFEN.Integration.Log4net
                 lock (thisType)
                 {
                     // This fallback is kept if no frame outside this class's hierarchy is found.
-                    callerStackBoundaryType = typeof(Client.Core.Logging.ILog);
+                    callerStackBoundaryType = typeof(global::Operations.Logger.ILog);
 
                     var st = new StackTrace();
                     // Frame 0 is Write itself and is skipped. The scan stops at the first frame

@@ -1,4 +1,5 @@
 using System;
+using VALSAFEN.Client.Core.DB;
 
 namespace DorbeVex.Common.DB.Schemas
 {
