@@ -115,6 +115,13 @@ namespace Operations
             }
         }
 
+        public static global::Operations.Settings.OperationsSettings Settings
+        {
+            get { return _settings; }
+            // Assigning null goes back to the default settings.
+            set { _settings = value ?? new global::Operations.Settings.OperationsSettings(); }
+        }
+
         public static OperationMessageFormatter Formatter
         {
             get { return _formatter; }
@@ -638,6 +645,7 @@ namespace Operations
         private static ILog _sharedLog;
 
         private static OperationMessageFormatter _formatter = new TeamCityOperationMessageFormatter();
+        private static global::Operations.Settings.OperationsSettings _settings = new global::Operations.Settings.OperationsSettings();
     }
     public class OperationMessageFormatter
     {

@@ -135,8 +135,8 @@ namespace Operations
                 Operations.Operation.Current = op;
 
             // Log choice order: an explicit log wins, then the object's own ILogged.Log, then the
-            // formatter's log for the object's type.
-            return log ?? logged?.Log ?? Operations.Operation.Formatter.GetLog(obj);
+            // log that Operation.Settings gives for the object.
+            return log ?? logged?.Log ?? Operations.Operation.Settings.GetLog(obj);
         }
     }
 
