@@ -3,6 +3,7 @@ using System.Text;
 using System.Security.AccessControl;
 using System.Text.RegularExpressions;
 
+using DorbeVex.Common.Exceptions;
 using DorbeVex.Common.Logging;
 using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
