@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using DorbeVex.Common;
 using Integration.QrCode;
+using VALSAFEN.Integration.Log4net;
+using VALSAFEN.Integration.SQLite.Win;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -47,6 +50,100 @@ namespace VALSAFEN.Tests
                 Assert.Contains("OK", texts);
                 form.Close();
             }
+        }
+
+        // 024: the log4net factory configured from log4net.config in the current folder; a logger writes the log file.
+        [Fact]
+        public void Log4netFactoryWritesTheLogFileItsConfigNames()
+        {
+            string dir = NewFolder();
+            string logFile = Path.Combine(dir, "client.log");
+            File.WriteAllText(Path.Combine(dir, "log4net.config"),
+                "<log4net><appender name=\"file\" type=\"log4net.Appender.FileAppender\"><file value=\"" + logFile + "\" />" +
+                "<layout type=\"log4net.Layout.PatternLayout\"><conversionPattern value=\"%level %logger %message%newline\" /></layout></appender>" +
+                "<root><level value=\"ALL\" /><appender-ref ref=\"file\" /></root></log4net>");
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                var factory = new Log4netFactory();
+                factory.Init();
+                factory.GetLogger("Backup").Info("backup of {0} started", "Documents");
+                Assert.Same(factory.GetLogger("Backup"), factory.GetLogger("Backup"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+
+            using (var reader = new StreamReader(new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                Assert.Contains("INFO Backup backup of Documents started", reader.ReadToEnd());
+            }
+        }
+
+        // 025: the SQLite factory creates a database file with its schema and version.
+        [Fact]
+        public void SqliteFactoryCreatesTheStatisticsDatabaseWithItsSchema()
+        {
+            string dir = Path.Combine(NewFolder(), "db");
+            var db = new SqliteDbFactory(dir).NewStatisticsDatabase();
+
+            Assert.True(File.Exists(Path.Combine(dir, "statistics.db")));
+            Assert.True(db.TableExists("uploadStats"));
+            Assert.Equal("0.0", db.ExecuteScalar<string>("select version from dbversion"));
+        }
+
+        // 025: an existing database is opened as it is; a zero-length file counts as missing and gets the schema.
+        [Fact]
+        public void SqliteFactoryKeepsAnExistingDatabaseAndRegeneratesAnEmptyFile()
+        {
+            string dir = NewFolder();
+            File.WriteAllBytes(Path.Combine(dir, "statistics.db"), new byte[0]);
+            var factory = new SqliteDbFactory(dir);
+            factory.NewStatisticsDatabase().ExecuteNonQuery("insert into dbversion (version) values (?)", "9.9");
+
+            var reopened = factory.NewStatisticsDatabase();
+            Assert.True(reopened.TableExists("uploadStats"));
+            Assert.Equal(2L, reopened.ExecuteCount("dbversion"));
+        }
+
+        // 017: AppSettings reads ValleLin.exe.config beside the program; an empty packages path falls back to the program folder.
+        [Fact]
+        public void AppSettingsReadTheClientConfigFile()
+        {
+            // The program folder is the shared context's (a fixed install path while Design.Mode holds, as in tests).
+            string folder = Services.VALSAFENApplicationPath;
+            bool madeFolder = !Directory.Exists(folder);
+            Directory.CreateDirectory(folder);
+            string config = Path.Combine(folder, "ValleLin.exe.config");
+            string saved = File.Exists(config) ? File.ReadAllText(config) : null;
+            File.WriteAllText(config,
+                "<?xml version=\"1.0\"?><configuration><appSettings>" +
+                "<add key=\"ApplicationName\" value=\"Online Backup\" />" +
+                "<add key=\"MaxLogSizeInBytes\" value=\"1048576\" />" +
+                "<add key=\"EnableSound\" value=\"true\" />" +
+                "<add key=\"PackagesPath\" value=\"\" />" +
+                "</appSettings></configuration>");
+            try
+            {
+                Assert.Equal("Online Backup", AppSettings.ApplicationName);
+                Assert.Equal(1048576, AppSettings.MaxLogSizeInBytes);
+                Assert.True(AppSettings.EnableSound);
+                Assert.Equal(Path.Combine(folder, "packages"), AppSettings.PackagesPath);
+            }
+            finally
+            {
+                if (saved == null) { File.Delete(config); } else { File.WriteAllText(config, saved); }
+                if (madeFolder) { Directory.Delete(folder); }
+            }
+        }
+
+        private static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "shared-parts-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
         }
 
         private static Control[] AllControls(Control parent)

@@ -29,7 +29,11 @@ namespace DorbeVex.Common
                 }
 
                 var doc = new XmlDocument();
-                doc.Load(path);
+                using (var stream = File.OpenRead(path))
+                {
+                    doc.Load(stream);
+                }
+
                 XmlNodeList nodes = doc.SelectNodes("/configuration/appSettings/add");
                 lock (_values)
                 {
