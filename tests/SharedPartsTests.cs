@@ -5,6 +5,9 @@ using System.Text;
 using System.Windows.Forms;
 using DorbeVex.Common;
 using Integration.QrCode;
+using Operations;
+using Operations.Logger;
+using Operations.Settings;
 using VALSAFEN.Integration.Log4net;
 using VALSAFEN.Integration.SQLite.Win;
 using Xunit;
@@ -136,6 +139,45 @@ namespace VALSAFEN.Tests
             {
                 if (saved == null) { File.Delete(config); } else { File.WriteAllText(config, saved); }
                 if (madeFolder) { Directory.Delete(folder); }
+            }
+        }
+
+        // 012: this.Operation() takes its owner's log from Operation.Settings (the SDK puts its own there); null goes back to the default.
+        [Fact]
+        public void OperationsTakeTheirLogFromTheOperationSettings()
+        {
+            var sdkLog = new NullLogger();
+            Operation.Settings = new FixedLogSettings(sdkLog);
+            try
+            {
+                using (var op = new object().Operation("Upload"))
+                {
+                    Assert.Same(sdkLog, op.Log);
+                }
+            }
+            finally
+            {
+                Operation.Settings = null;
+            }
+
+            using (var op = new object().Operation("Upload"))
+            {
+                Assert.NotSame(sdkLog, op.Log);
+            }
+        }
+
+        private sealed class FixedLogSettings : OperationsSettings
+        {
+            private readonly ILog _log;
+
+            public FixedLogSettings(ILog log)
+            {
+                _log = log;
+            }
+
+            public override ILog GetLog(object owner)
+            {
+                return _log;
             }
         }
 
