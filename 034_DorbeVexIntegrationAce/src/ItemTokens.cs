@@ -1,0 +1,93 @@
+namespace DorbeVex.Integration.Ace
+{
+  /// <summary>
+  /// Names of the ACE wrapper's messages; each one's text is the string of the same name in VALSAFEN.resx.
+  /// </summary>
+  public enum ItemTokens
+  {
+    Add,
+    CallAceAdd,
+    CallAceExtract,
+    CallAceInitDll,
+    Current,
+    DefaultSfx,
+    Error,
+    ErrorAlreadyExists,
+    ErrorArchive,
+    ErrorArchiveBusyCannotOpen,
+    ErrorArchiveCorruptedMaybeUnaligned,
+    ErrorArchiveDamaged,
+    ErrorArchivePathDoesNotExist,
+    ErrorArchiveRemovable,
+    ErrorArchiveTooOld,
+    ErrorBusyCannotOpen,
+    ErrorCouldNotCreateFile,
+    ErrorCouldNotInitializeAce,
+    ErrorCouldNotRead,
+    ErrorDidNotCreateSubDirectory,
+    ErrorDoesNotExists,
+    ErrorDrive,
+    ErrorFile,
+    ErrorFileDoesNotExist,
+    ErrorFileIsNotPasswordProtected,
+    ErrorFileIsRemovable,
+    ErrorFileWritingError,
+    ErrorInsufficientMemory,
+    ErrorInsufficientSpaceOnDrive,
+    ErrorMainComment,
+    ErrorMainCommentTooLargeMaxBytes,
+    ErrorNTooBig,
+    ErrorNotAnAceArchive,
+    ErrorNotCreateArchive,
+    ErrorNotFindArchive,
+    ErrorReadingArchiveFile,
+    ErrorRecoveryRecordOfArchive,
+    ErrorSourceFile,
+    ErrorUnSupportedArchiveVersion,
+    ErrorUnable,
+    ErrorUnknown,
+    ErrorViewSacViewGlobalStrucInvalid,
+    InNonAvailableLocation,
+    InfoProcCrc,
+    InfoProcSetCommentBuf,
+    InfoProc_SetCommentBuf,
+    Operation,
+    OperationAddingCommentFile,
+    ReasonTooOld,
+    RequestArchive,
+    RequestArchiveFileDecryptRequest,
+    RequestArchiveKeyOracle,
+    RequestArchiveNextVolume,
+    RequestArchivedFieldOverWritePrompt,
+    RequestArchivedFileDirectoryPrompt,
+    RequestArchivedFileKeyOracle,
+    RequestFileReadOnlyRequest,
+    RequestUnknown,
+    StartOperation1,
+    StatusAddArchive,
+    StatusAdding,
+    StatusConvertArchive,
+    StatusCreateArchive,
+    StatusDecompressArchive,
+    StatusDeleteArchive,
+    StatusRecoverArchive,
+    StatusStartArchive,
+    StatusTestArchive,
+    StatusTestDecompressArchive,
+    StatusUnlockArchive,
+    StatusUpdatingSfxExtractor,
+    StatusViewArchive,
+    StatusWritingArchiveComment,
+    System,
+    Test,
+    WaiteRequestedGot,
+  }
+
+  public static class ItemTokensExtensions
+  {
+    public static string ToResourceString(this ItemTokens token)
+    {
+      return VALSAFEN.ResourceManager.GetString(token.ToString(), VALSAFEN.Culture);
+    }
+  }
+}
