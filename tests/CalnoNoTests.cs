@@ -126,6 +126,38 @@ namespace VALSAFEN.Tests
             Assert.Same(older, file.CurrentVersion);
         }
 
+        // The recovery's zip extraction: entries land in the destination, and an archive with an
+        // entry that points outside it is refused (state Terminated, with its reason) before that
+        // entry is written.
+        [Fact]
+        public void ZipExtractionWritesEntriesAndRefusesOnesOutsideTheDestination()
+        {
+            var good = Path.Combine(_root, "good.zip");
+            var evil = Path.Combine(_root, "evil.zip");
+            using (var zip = new Ionic.Zip.ZipFile())
+            {
+                zip.AddEntry("docs/a.txt", "abc");
+                zip.Save(good);
+            }
+            using (var zip = new Ionic.Zip.ZipFile())
+            {
+                zip.AddEntry("../escaped.txt", "x");
+                zip.Save(evil);
+            }
+            var target = Path.Combine(_root, "out");
+
+            var extract = new CalnoNo.TordeTro.UncompressZip64Process(good, target);
+            extract.Start();
+            Assert.Equal(DorbeVex.Common.UncompressState.Completed, extract.State);
+            Assert.Equal("abc", System.IO.File.ReadAllText(Path.Combine(target, "docs", "a.txt")));
+
+            var refused = new CalnoNo.TordeTro.UncompressZip64Process(evil, target);
+            refused.Start();
+            Assert.Equal(DorbeVex.Common.UncompressState.Terminated, refused.State);
+            Assert.Contains("outside the destination", refused.ErrorMessage);
+            Assert.False(System.IO.File.Exists(Path.Combine(_root, "escaped.txt")));
+        }
+
         // The Explorer overlay notice: with no overlay handler listening on the pipe, the message
         // is dropped and logged instead of failing the caller.
         [Fact]

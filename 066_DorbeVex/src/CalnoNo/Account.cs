@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using VALSAFENTools;
+using DorbeVex.Client.Library.UI;
 
 namespace CalnoNo
 {
@@ -278,7 +279,7 @@ namespace CalnoNo
         catch (Exception ex)
         {
           System.SysLog.LogError(ex, "Cannot save account password..");
-          VALSAFENControls.ElriVia.Show(null, SR.ACCOUNT_ERROR_SAVING_PASSWORD + ex.Message, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+          ElriVia.Show(null, SR.ACCOUNT_ERROR_SAVING_PASSWORD + ex.Message, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
         }
       }
     }

@@ -5,7 +5,8 @@ using System.Windows.Forms;
 using CalnoNo.WSUserServices;
 using CalnoNo.WSPelnoTia;
 using CalnoNo.WSClientService;
-using VALSAFENControls;
+using DorbeVex.Client.Library.UI.Controls;
+using DorbeVex.Client.Library.UI;
 using VALSAFENTools;
 
 namespace CalnoNo.AuthenticationUser
@@ -169,7 +170,7 @@ namespace CalnoNo.AuthenticationUser
 
             if (!InternetConnection.CheckInternetConnection())
             {
-                VALSAFENControls.ElriVia.Show((ContainerControl)callerForm, Properties.Resources.MB_No_Internet,MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                ElriVia.Show((ContainerControl)callerForm, Properties.Resources.MB_No_Internet,MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
@@ -286,7 +287,7 @@ namespace CalnoNo.AuthenticationUser
             }
             catch (Exception ex)
             {
-                VALSAFENControls.ElriVia.Show(callerControl, string.Format(Properties.Resources.MB_CannotCreateAccount, ipToUse, ex.Message), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                ElriVia.Show(callerControl, string.Format(Properties.Resources.MB_CannotCreateAccount, ipToUse, ex.Message), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 SysLog.LogError(ex, "Error creating new account at CreateAccount_ExistServer_NewClient()");
                 return null;
             }

@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using VALSAFENTreeViewControls;
+using CalnoNo.Domain;
+using DorbeVex.Client.Library.UI;
+using VALSAFENControls = DorbeVex.Client.Library.UI.Controls;
 
 namespace CalnoNo.Recovery
 {
@@ -558,7 +560,7 @@ namespace CalnoNo.Recovery
 			// so the dialog never leaves the run paused by itself.
 			this._recoveryProcessor.Pause();
 
-			if (VALSAFENControls.ElriVia.Show((ContainerControl)this, SR.RecoverProgress.Question_Abort, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+			if (ElriVia.Show((ContainerControl)this, SR.RecoverProgress.Question_Abort, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
 
 				this._recoveryProcessor.Stop();

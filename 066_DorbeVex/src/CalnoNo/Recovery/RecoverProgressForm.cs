@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using VALSAFENControls = DorbeVex.Client.Library.UI.Controls;
 
 namespace CalnoNo.Recovery
 {

@@ -15,7 +15,7 @@ using VALSAFENTools;
 using CalnoNo.WSUtilities;
 using CalnoNo.WSPrecess1;
 using CalnoNo.TordeTro;
-using AceWrapper;
+using DorbeVex.Integration.Ace;
 
 namespace CalnoNo.Recovery
 {
@@ -356,7 +356,7 @@ namespace CalnoNo.Recovery
 				}
 				else
 				{
-					uncompProccess = new UncompressZipProcess(decryptedFile, tempUncompDir);
+					uncompProccess = new UncompressZip64Process(decryptedFile, tempUncompDir);
 				}
 				uncompProccess.Start();
 				if (uncompProccess.State != UncompressState.Success)

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using VALSAFENControls;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace CalnoNo.Recovery
 {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using VALSAFENLanguage;
+using VALSAFENControls = DorbeVex.Client.Library.UI.Controls;
 
 namespace CalnoNo.Recovery
 {

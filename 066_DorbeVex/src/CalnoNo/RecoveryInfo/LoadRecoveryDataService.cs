@@ -6,7 +6,7 @@ using System.Data.OleDb;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using VALSAFENControls;
+using DorbeVex.Client.Library.UI.Controls;
 using CalnoNo.TordeTro;
 using CalnoNo.WSRecoverVB;
 using VALSAFENTools;

@@ -1,4 +1,4 @@
-using VALSAFENControls;
+using DorbeVex.Client.Library.UI.Controls;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,6 +1,7 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
-using VALSAFENControls;
+using DorbeVex.Client.Library.UI;
 using VALSAFENTools;
 
 namespace CalnoNo.TordeTro

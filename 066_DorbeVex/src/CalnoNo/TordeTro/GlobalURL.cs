@@ -1,6 +1,7 @@
 using System;
 using CalnoNo.WSPelnoTia;
 using System.Windows.Forms;
+using VALSAFENControls = DorbeVex.Client.Library.UI.Controls;
 
 namespace CalnoNo.TordeTro
 {

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.Text;
 using VALSAFENTools.Data;
-using VALSAFENTreeViewControls.FSProviders;
+using CalnoNo.TreeView.FSProviders;
 
 using VALSAFENTools;
 

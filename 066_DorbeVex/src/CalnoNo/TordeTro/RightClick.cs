@@ -2,8 +2,8 @@ using System;
 using System.Collections.Specialized;
 using System.Windows.Forms;
 using VALSAFENTools;
-using VALSAFENControls;
-using VALSAFENTreeViewControls.FSProviders;
+using DorbeVex.Client.Library.UI;
+using CalnoNo.TreeView.FSProviders;
 
 namespace CalnoNo.TordeTro
 {
@@ -29,7 +29,7 @@ namespace CalnoNo.TordeTro
             {
                 string strQuestion =
                     "No user accounts have been authenticated. Please login to the main VALSAFEN application before using this feature.";
-                VALSAFENControls.ElriVia.Show(null,
+                ElriVia.Show(null,
                     strQuestion.Replace("VALSAFEN", AppSettings.ApplicationCaption),
                     "User Authentication", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 SysLog.Trace("RightClick Protect: No user accounts have been authenticated.");

@@ -18,7 +18,7 @@ namespace CalnoNo.TordeTro
         private string archiveFileName;
         private string destinationDir;
         private UncompressState state;
-        private ProgressEventHandler progressHandler;
+        private Action<long, long> progressHandler;
         private EventHandler startingHandler;
         private EventHandler finishedHandler;
 
@@ -42,7 +42,7 @@ namespace CalnoNo.TordeTro
             }
         }
 
-        public event ProgressEventHandler Progress
+        public event Action<long, long> Progress
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add { progressHandler += value; }
@@ -70,6 +70,8 @@ namespace CalnoNo.TordeTro
             get { return state; }
         }
 
+        public string ErrorMessage { get; private set; }
+
         public void Start()
         {
             state = UncompressState.Processing;
@@ -95,6 +97,7 @@ namespace CalnoNo.TordeTro
             catch (Exception e)
             {
                 SysLog.Error(e);
+                ErrorMessage = e.Message;
                 state = UncompressState.Terminated;
             }
             finally
@@ -125,7 +128,7 @@ namespace CalnoNo.TordeTro
         {
             if (progressHandler != null)
             {
-                progressHandler(this, new ProgressEventArgs(progressSize, totalSize));
+                progressHandler((long)progressSize, (long)totalSize);
             }
         }
 

@@ -9,7 +9,7 @@ using CalnoNo.TreeView.EditingListView;
 using CalnoNo.TreeView.FSProviders;
 
 using DorbeVex.Common;
-using DorbeVex.UI;
+using DorbeVex.Client.Library.UI.Controls;
 
 
 namespace CalnoNo.TreeView
