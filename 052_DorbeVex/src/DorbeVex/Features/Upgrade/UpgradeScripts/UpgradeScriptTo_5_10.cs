@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Domain;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Features.Upgrade.Settings;
 using DorbeVex.Common.DB;
+using ImagestreamPolicy = VALSAFEN.Client.Core.Engines.Backup.ImagestreamPolicy;
 
 
 namespace DorbeVex.Features.Upgrade.UpgradeScripts

@@ -6,6 +6,7 @@ using System.Data;
 using VALSAFEN.Client.Core.DB;
 using DorbeVex.Common.DB;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 using DorbeVex.Features.Upgrade.Settings;
 

@@ -1,6 +1,5 @@
 using System;
 
-using DorbeVex.IPC.Messages;
 
 namespace DorbeVex.Features.Upgrade.UpgradeScripts
 {

@@ -8,6 +8,7 @@ using System.Net;
 using VALSAFEN.Client.Core.DB;
 
 using DorbeVex.Common.DB;
+using VALSAFEN.Client.Core.Engines.Backup;
 
 namespace DorbeVex.Features.Upgrade.UpgradeScripts
 {
