@@ -1,5 +1,6 @@
 using System;
 using DorbeVex.Integration.Scheduler;
+using DorbeVex.Common.Scheduler;
 
 namespace DorbeVex.Client.Library.TaskSheduler
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using DorbeVex.Integration.Scheduler;
+using DorbeVex.Common.Scheduler;
 
 
 namespace DorbeVex.Client.Library.TaskSheduler

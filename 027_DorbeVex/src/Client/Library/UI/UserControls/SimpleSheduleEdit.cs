@@ -1,6 +1,5 @@
 #region Using directives
 
-using VALSAFEN.Core.Logging;
 using System;
 using System.Drawing;
 using System.ComponentModel;
@@ -11,7 +10,7 @@ using System.Globalization;
 
 using DorbeVex.Client.Library.TaskSheduler;
 using DorbeVex.Integration.Scheduler;
-using VALSAFEN.Core.Runtime;
+using DorbeVex.Common.Scheduler;
 
 #endregion
 
@@ -107,7 +106,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 						switch (ttw.WeekDays)
 						{
 							case DaysOfTheWeek.Monday:
-							case DaysOfTheWeek.Wendsday:
+							case DaysOfTheWeek.Wednesday:
 							case DaysOfTheWeek.Tuesday:
 							case DaysOfTheWeek.Thursday:
 							case DaysOfTheWeek.Friday:
@@ -222,7 +221,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 		/// </summary>
 		private void InitializeComponent()
 		{
-            System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(SimpleSheduleEdit));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SimpleSheduleEdit));
             this.pnlMonthly = new System.Windows.Forms.Panel();
             this.cmbMonthly = new System.Windows.Forms.ComboBox();
             this.lblMonthly = new System.Windows.Forms.Label();
