@@ -1273,7 +1273,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 			resources.ApplyResources(this.ucBackupTime, "ucBackupTime");
 			this.ucBackupTime.Name = "ucBackupTime";
 			this.ucBackupTime.ShedulerEditMode = BackupTime.ShedulerMode.Create_AllowDisable;
-			this.ucBackupTime.ChangeButton += new DorbeVex.Client.Library.UI.OldWizards.Local.ChangeButtonEventHandler(this.ucBackupTime_ChangeButton);
+			this.ucBackupTime.ChangeButton += new DorbeVex.Client.Library.UI.OldWizards.ChangeButtonEventHandler(this.ucBackupTime_ChangeButton);
 			// 
 			// ucScheduleSet
 			// 
