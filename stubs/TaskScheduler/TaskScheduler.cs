@@ -56,6 +56,11 @@ namespace Microsoft.Win32.TaskScheduler
 
         public TaskFolder RootFolder { get; }
 
+        /// <summary>
+        /// The Task Scheduler 2.0 API version (1.2) that a Windows 7 service reports.
+        /// </summary>
+        public Version HighestSupportedVersion { get; } = new Version(1, 2);
+
         public TaskDefinition NewTask()
         {
             return new TaskDefinition();
@@ -337,5 +342,14 @@ namespace Microsoft.Win32.TaskScheduler
 
         public string UserId { get; set; }
         public TimeSpan Delay { get; set; }
+    }
+
+    public sealed class EventTrigger : Trigger
+    {
+        public EventTrigger() : base(TaskTriggerType.Event)
+        {
+        }
+
+        public string Subscription { get; set; }
     }
 }

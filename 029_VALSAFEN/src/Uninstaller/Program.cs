@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Settings.Xml;
-using VALSAFEN.Common.Tools;
 
 namespace Uninstaller
 {

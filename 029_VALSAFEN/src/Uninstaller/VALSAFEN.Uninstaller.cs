@@ -10,15 +10,8 @@ using System.Text;
 using System.Threading;
 using Microsoft.Win32;
 using VALSAFEN.Client.Core.Engines.Tools;
-using VALSAFEN.Client.Core.Manager;
 using VALSAFEN.Client.Core.Settings.Xml;
 using VALSAFEN.Client.Core.Tools;
-using VALSAFEN.Common.Diagnostics;
-using VALSAFEN.Common.IO;
-using VALSAFEN.Common.Tools;
-using VALSAFEN.Domain.Tools;
-using VALSAFEN.Encoders;
-using Vanara.PInvoke;
 using File = System.IO.File;
 
 namespace Uninstaller

@@ -9,7 +9,8 @@ using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Pinvoke;
 using DorbeVex.Common;
-using DorbeVex.Common.Xml;
+using VALSAFEN.Client.Core.Settings.Xml;
+using VALSAFEN.Client.Core.Engines.Tools;
 
 namespace VALSAFEN.ShortcutActions
 {
@@ -419,8 +420,8 @@ namespace VALSAFEN.ShortcutActions
         {
             // Asks the shell to re-read the folder so renamed or moved links show at once.
             Win32Api.SHChangeNotify(
-                Win32Api.SHCNE_UPDATEDIR,
-                Win32Api.SHCNF_PATHW,
+                (int)Win32Api.SHCNE.SHCNE_UPDATEDIR,
+                (int)Win32Api.SHCNF.SHCNF_PATHW,
                 folderPath,
                 IntPtr.Zero);
         }
