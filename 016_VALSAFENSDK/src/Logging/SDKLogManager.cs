@@ -12,7 +12,7 @@ namespace VALSAFEN.SDK.Logging
     /// </summary>
     public static class SDKLogManager
     {
-        private static ILog _log;
+        private static Operations.Logger.ILog _log;
         public const String DefaultLogFileName = "SDK.log";
 
         public static String DefaultLogFolderPath
@@ -24,7 +24,7 @@ namespace VALSAFEN.SDK.Logging
         /// Lazy default. The first read without Init logs to the default folder at every level
         /// except Debug. The null check is not locked, so concurrent first reads can each run Init.
         /// </summary>
-        public static ILog Log
+        public static Operations.Logger.ILog Log
         {
             get
             {
@@ -47,10 +47,10 @@ namespace VALSAFEN.SDK.Logging
         {
             // Statistics are reset on each Init, so counts gathered before re-initialising are
             // lost.
-            Operation.Statistics.Reset(true);
+            Operation.Statistics.Reset();
             SdkLoggerFactory.TestsLogFilePath = logFolder;
             Operation.Settings = new SdkOperationSettings();
-            _log = new FileLogger(logFolder, DefaultLogFileName, logLevel);
+            _log = new Operations.Logger.FileLogger(logFolder, DefaultLogFileName, logLevel);
             _log.Info("\r\n=============================================\r\n    Applying logging settings.\r\n    LogFolder: {0}\r\n    LogLevel : {1}\r\n    OS       : {2}\r\n=============================================", logFolder, logLevel, Environment.OSVersion);
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Operations.Logger;
+using VALSAFEN.Client.Core.Logging;
 
 namespace VALSAFEN.SDK.Logging
 {
@@ -40,7 +41,7 @@ namespace VALSAFEN.SDK.Logging
         {
         }
 
-        protected override ILog CreateLogger(String name)
+        protected override Operations.Logger.ILog CreateLogger(String name)
         {
             return this.CreateFileLogger(name);
         }
@@ -49,9 +50,9 @@ namespace VALSAFEN.SDK.Logging
         /// The name argument is ignored and every logger writes at LogLevel.All, whatever level
         /// SDKLogManager.Init was given.
         /// </summary>
-        protected override ILog CreateFileLogger(String name)
+        protected override Operations.Logger.ILog CreateFileLogger(String name)
         {
-            return new FileLogger(TestsLogFilePath, TestsLogFileName + ".log", LogLevel.All);
+            return new Operations.Logger.FileLogger(TestsLogFilePath, TestsLogFileName + ".log", LogLevel.All);
         }
     }
 }

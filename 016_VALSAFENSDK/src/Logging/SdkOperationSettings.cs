@@ -18,12 +18,12 @@ namespace VALSAFEN.SDK.Logging
         /// <summary>
         /// A null owner is logged under the name "None" instead of throwing.
         /// </summary>
-        public override ILog GetLog(object owner)
+        public override Operations.Logger.ILog GetLog(object owner)
         {
             return LoggerFactory.GetLogger(owner?.ToString() ?? "None");
         }
 
-        public override ILog GetLog<TOwner>()
+        public override Operations.Logger.ILog GetLog<TOwner>()
         {
             return LoggerFactory.GetLogger(typeof(TOwner).Name);
         }

@@ -58,6 +58,7 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
     {
         [EnumMember] Skip,
         [EnumMember] Override,
+        [EnumMember] KeepAll,
     }
 
     [DataContract]
