@@ -44,5 +44,68 @@ namespace VALSAFEN.Tests
             Assert.Contains(all, e => e.Name.LocalName == "CustomAction" && (string)e.Attribute("Id") == "InitAccount");
             Assert.DoesNotContain(all, e => e.Name.LocalName == "File" && ((string)e.Attribute("Source")).Contains("VALSAFEN.Build.Home"));
         }
+            private static string RunProgram(string exe, string arguments, string home)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + arguments)
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.EnvironmentVariables["TMPDIR"] = home;
+            start.EnvironmentVariables["XDG_DATA_HOME"] = home;
+            var run = Process.Start(start);
+            string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
+            Assert.True(run.WaitForExit(60000), output);
+            return output;
+        }
+
+        // 029: the uninstaller removes the tasks its own scheduler made (matched on the creator)
+        // and keeps an install folder that still holds files not marked for deletion.
+        [Fact]
+        public void UninstallerDeletesScheduledTasksAndKeepsUnmarkedFolder()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "uninstall-" + Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(home, "app dir");
+            Directory.CreateDirectory(app);
+            File.WriteAllText(Path.Combine(app, "ValleLin.exe.config"),
+                "<configuration><appSettings><add key=\"ApplicationCaption\" value=\"ValleLin\" /></appSettings></configuration>");
+            string tasks = Microsoft.Win32.TaskScheduler.TaskService.TasksFolder;
+            Microsoft.Win32.TaskScheduler.TaskService.TasksFolder = Path.Combine(home, "TaskSchedulerStandIn");
+            try
+            {
+#pragma warning disable 618
+                using (var scheduler = new VALSAFEN.Integration.Scheduler2.Scheduler())
+                    Assert.True(scheduler.CreateTaskForUpdateNotifier("SUpdateNotifier.exe"));
+#pragma warning restore 618
+                Assert.NotEmpty(Directory.GetFiles(Microsoft.Win32.TaskScheduler.TaskService.TasksFolder));
+
+                RunProgram("Uninstaller.exe", "\"" + app + "\" \"hideRebootPrompt\"", home);
+
+                string log = File.ReadAllText(Path.Combine(home, "Uninstall.log"));
+                Assert.Contains("Deleting schedule tasks for Online Backup Update Notifier", log);
+                Assert.Contains("is not marked for deletion", log);
+                Assert.Empty(Directory.GetFiles(Microsoft.Win32.TaskScheduler.TaskService.TasksFolder));
+                Assert.True(File.Exists(Path.Combine(app, "ValleLin.exe.config")));
+            }
+            finally
+            {
+                Microsoft.Win32.TaskScheduler.TaskService.TasksFolder = tasks;
+            }
+        }
+
+        // 065: the shortcut actions read the install folder's config and, with no installer
+        // shortcut (.lnk) in it, leave the desktop and registry alone.
+        [Fact]
+        public void ShortcutActionsWithoutInstallerShortcutChangeNothing()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "shortcuts-" + Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(home, "app dir");
+            Directory.CreateDirectory(app);
+            File.WriteAllText(Path.Combine(app, "ValleLin.exe.config"),
+                "<configuration><appSettings><add key=\"ApplicationCaption\" value=\"ValleLin\" /></appSettings></configuration>");
+
+            RunProgram("ShortcutActions.exe", "\"" + app + "\"", home);
+
+            string log = File.ReadAllText(Path.Combine(home, "ShortcutActions._log"));
+            Assert.Contains("AppPath = [" + app + "]", log);
+            Assert.Contains("No original icon founded. Exiting...", log);
+        }
     }
 }
