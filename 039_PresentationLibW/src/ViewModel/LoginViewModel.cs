@@ -1,6 +1,5 @@
 namespace PresentationLibW.ViewModel
 {
-    using PresentationLibW.Utils;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.ViewModel;
     using VALSAFEN.Client.Core;
@@ -110,10 +109,10 @@ namespace PresentationLibW.ViewModel
           // window close with success.
           switch (_context.AuthState)
           {
-            case AccountAuthState.MfaRequestPin:
+            case AccountAuthState.Mfa:
               this.ShowMfaRequestPin();
               break;
-            case AccountAuthState.MfaTotp:
+            case AccountAuthState.Totp:
               ShowTotp();
               break;
             default:
