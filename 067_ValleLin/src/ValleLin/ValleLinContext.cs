@@ -49,6 +49,7 @@ using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;
 using DorbeVex.ObraLio.Contracts;
 using Button = System.Windows.Controls.Button;
+using ApplicationShutdownException = DorbeVex.Common.Exceptions.ApplicationShutdownException;
 
 namespace ValleLin
 {

@@ -8,8 +8,9 @@ namespace DorbeVex.Client.Library
 	public enum StartupModes
 	{
 		None,
-		Easy,
-		Advanced
+		EasyBackup,
+		Advanced,
+		NewPassphraseSetting
 	}
 
 	public interface IContext
