@@ -43,7 +43,6 @@ using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Core;
 using DorbeVex.Client.Library.MVP.Views;
 using DorbeVex.Client.Library.Properties;
-using DorbeVex.Client.Library.Science;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;

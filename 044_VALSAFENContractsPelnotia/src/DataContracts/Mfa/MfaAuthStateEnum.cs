@@ -55,6 +55,8 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa
         // that MfaAuthStateEnum.IsSuccess lets through.
         [System.Xml.Serialization.XmlIgnore] Passed = Ok,
         [System.Xml.Serialization.XmlIgnore] NotUsed = Disabled,
-        [System.Xml.Serialization.XmlIgnore] Success = Ok
+        [System.Xml.Serialization.XmlIgnore] Success = Ok,
+        // 067's name for the state that asks for a PIN before sign-in.
+        [System.Xml.Serialization.XmlIgnore] PinRequired = NeedPin
     }
 }
