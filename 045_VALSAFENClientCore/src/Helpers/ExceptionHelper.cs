@@ -10,7 +10,7 @@ namespace VALSAFEN.Client.Core.Helpers
         /// The messages of the exception and of all exceptions inside it, outermost first, one a
         /// line.
         /// </summary>
-        public static string AllMessages(Exception exception)
+        public static string AllMessages(this Exception exception)
         {
             var messages = new List<string>();
             Collect(exception, messages);

@@ -49,6 +49,7 @@ using DorbeVex.Client.Library.Wizards;
 using DorbeVex.ObraLio.Contracts;
 using Button = System.Windows.Controls.Button;
 using ApplicationShutdownException = DorbeVex.Common.Exceptions.ApplicationShutdownException;
+using MfaAuthException = VALSAFEN.Client.Core.Web.Impl.MfaAuthException;
 
 namespace ValleLin
 {
@@ -187,7 +188,7 @@ namespace ValleLin
                     {
                         Login = login,
                         Password = password
-                    });
+                    }, null, null);
             }
             catch (Exception e)
             {
@@ -299,7 +300,7 @@ namespace ValleLin
             Global.FileSystemCacheCalcFactory = new FileSystemCacheCalcFactoryUi();
             Global.BuildLoader = new BuildLoaderUi();
 
-            InternetService.Init(new SystemInternetConnection());
+            InternetService.Init(new SystemInternetConnection(_eventBus));
             InternetSettings.Instance.ApplyProxy();
 
             // An unauthorized build stops before any login or window is shown; ExitThread plus the

@@ -318,5 +318,12 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string NetShareBrowserDialog_AddLoadingTreeNode_Loading___ {
             get { return ResourceManager.GetString("NetShareBrowserDialog_AddLoadingTreeNode_Loading___", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Account type changing caused an error..
+        /// </summary>
+        internal static string GenericHomePageView_PromptForAccountType_Account_type_changing_caused_an_error_ {
+            get { return ResourceManager.GetString("GenericHomePageView_PromptForAccountType_Account_type_changing_caused_an_error_", resourceCulture); }
+        }
     }
 }
