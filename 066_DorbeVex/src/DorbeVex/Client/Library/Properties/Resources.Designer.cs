@@ -320,6 +320,13 @@ namespace DorbeVex.Client.Library.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Account type changing caused an error..
+        /// </summary>
+        internal static string GenericHomePageView_PromptForAccountType_Account_type_changing_caused_an_error_ {
+            get { return ResourceManager.GetString("GenericHomePageView_PromptForAccountType_Account_type_changing_caused_an_error_", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Please enter a passphrase..
         /// </summary>
         internal static string OptionsChangeAccountType_btnApplyChanges_Click_Please_enter_passphrase_Msg {
