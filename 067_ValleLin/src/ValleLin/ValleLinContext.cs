@@ -43,12 +43,13 @@ using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Core;
 using DorbeVex.Client.Library.MVP.Views;
 using DorbeVex.Client.Library.Properties;
-using DorbeVex.Client.Library.Science;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;
 using DorbeVex.ObraLio.Contracts;
 using Button = System.Windows.Controls.Button;
+using ApplicationShutdownException = DorbeVex.Common.Exceptions.ApplicationShutdownException;
+using MfaAuthException = VALSAFEN.Client.Core.Web.Impl.MfaAuthException;
 
 namespace ValleLin
 {
@@ -187,7 +188,7 @@ namespace ValleLin
                     {
                         Login = login,
                         Password = password
-                    });
+                    }, null, null);
             }
             catch (Exception e)
             {
@@ -299,7 +300,7 @@ namespace ValleLin
             Global.FileSystemCacheCalcFactory = new FileSystemCacheCalcFactoryUi();
             Global.BuildLoader = new BuildLoaderUi();
 
-            InternetService.Init(new SystemInternetConnection());
+            InternetService.Init(new SystemInternetConnection(_eventBus));
             InternetSettings.Instance.ApplyProxy();
 
             // An unauthorized build stops before any login or window is shown; ExitThread plus the

@@ -5,9 +5,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.Client.Core.Global;
+using VALSAFEN.Client.Core;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Settings;
 using DorbeVex.Client.Library.Properties;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace DorbeVex.Client.Library.UI.UserControls.Options
 {
