@@ -7,6 +7,7 @@ using Ionic.Zip;
 using Ionic.Zlib;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.Engines.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;

@@ -9,6 +9,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.Engines.ICancellation;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.ImagestreamPolicy;
 using VALSAFEN.Client.Core.Engines.Domain;

@@ -14,9 +14,9 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 046, the upload core of the cloud plug-ins: the checksum and target-stream rules of its
-    // upload streams.
-    public class CloudUploadTests
+    // The cloud upload plug-ins (046 core, 047 S3, 062 GCP, 063 EllaRix): the checksum,
+    // target-stream and chunk-size rules of the 046 core.
+    public class CloudPluginTests
     {
         private sealed class CheckedStream : HashStream
         {
@@ -123,6 +123,33 @@ namespace VALSAFEN.Tests
             var stream = new CollectingStream(new DataBufferFactory(65536)) { Accept = false };
 
             Assert.Throws<ResumableUploadFailedException>(() => stream.Write(new byte[200000], 0, 200000));
+        }
+
+        private static long Recalculated(long startWith, params (int count, bool success, long size)[] events)
+        {
+            using (var calculator = new UploadSizeLimitCalculator(5000, 600000, 300000, (int)startWith))
+            {
+                foreach (var e in events)
+                    for (int i = 0; i < e.count; i++)
+                        if (e.success) calculator.Succeeded(e.size); else calculator.Failed(e.size);
+                calculator.Recalc();
+                return calculator.UploadSizeLimit;
+            }
+        }
+
+        // The chunk-size limit moves between the 256 KiB steps by the success rate of recent uploads:
+        // up one step after clean uploads at the top size, down one step when no size goes well, to
+        // the largest size that goes well otherwise, and not at all on a thin sample.
+        [Fact]
+        public void UploadSizeLimitFollowsTheSuccessRates()
+        {
+            const long kb256 = UploadSizeLimitCalculator.BufferSize;
+
+            Assert.Equal(2 * kb256, Recalculated(kb256, (10, true, 200 * 1024)));
+            Assert.Equal(2 * kb256, Recalculated(4 * kb256, (10, false, 4 * kb256)));
+            Assert.Equal(2 * kb256, Recalculated(8 * kb256, (9, true, 300 * 1024), (1, false, 300 * 1024), (5, false, 8 * kb256)));
+            Assert.Equal(8 * kb256, Recalculated(8 * kb256, (1, true, 300 * 1024), (9, false, 8 * kb256)));
+            Assert.Equal(4 * kb256, Recalculated(4 * kb256));
         }
     }
 }
