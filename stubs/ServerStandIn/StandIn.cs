@@ -254,7 +254,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
-        /// PUT or POST /blobs/{name} keeps the body; GET /blobs/{name} or /blobs/download?rand2={fileId}&amp;rand3={versionId} gives it back.
+        /// PUT or POST /blobs/{name} keeps the body (answering its hashes in x-goog-hash, which the GCP plug-in checks); GET /blobs/{name} or /blobs/download?rand2={fileId}&amp;rand3={versionId} gives it back.
         /// </summary>
         private void ServeBlob(HttpListenerContext context)
         {
@@ -266,6 +266,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 {
                     using (var file = File.Create(Store.BlobPath(name)))
                         context.Request.InputStream.CopyTo(file);
+                    response.Headers["x-goog-hash"] = GoogHash(File.ReadAllBytes(Store.BlobPath(name)));
                     response.StatusCode = 200;
                 }
                 else
@@ -296,6 +297,19 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 response.StatusCode = 500;
             }
             response.Close();
+        }
+
+        /// <summary>
+        /// The hashes a GCS signed-URL upload answers with (the GCP plug-in checks its CRC32C):
+        /// base64 MD5 and base64 big-endian CRC32C of the bytes taken.
+        /// </summary>
+        private static string GoogHash(byte[] bytes)
+        {
+            uint crc = Force.Crc32.Crc32CAlgorithm.Compute(bytes);
+            var crcBytes = BitConverter.GetBytes(crc);
+            if (BitConverter.IsLittleEndian) Array.Reverse(crcBytes);
+            using (var md5 = MD5.Create())
+                return "md5=" + Convert.ToBase64String(md5.ComputeHash(bytes)) + ",crc32c=" + Convert.ToBase64String(crcBytes);
         }
 
         private static int FreePort()
