@@ -31,6 +31,11 @@ namespace Operations
         StartAndEnd = StartAndFinish,
         End = Finish,
         All = Publish,
-        AutomaticOpStatusUpdate = StartAndFinish
+        AutomaticOpStatusUpdate = StartAndFinish,
+        /// <summary>
+        /// Log writes the start and finish lines; Report adds the publish lines.
+        /// </summary>
+        Log = StartAndFinish,
+        Report = Publish
     }
 }

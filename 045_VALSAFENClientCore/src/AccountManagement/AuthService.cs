@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Settings;

@@ -6,6 +6,7 @@ using Operations;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.SDK.Contracts.DataContracts;

@@ -9,6 +9,17 @@ namespace System
     /// </summary>
     public static class StringExtensions
     {
+        /// <summary>
+        /// The characters of the string in reverse order.
+        /// </summary>
+        public static string Reverse(this string @this)
+        {
+            if (@this == null) return null;
+            var chars = @this.ToCharArray();
+            Array.Reverse(chars);
+            return new string(chars);
+        }
+
         public static bool IsNullOrEmpty(this string value)
         {
             return string.IsNullOrEmpty(value);

@@ -9,7 +9,7 @@ namespace VALSAFEN.SharedEverywhere
         private static readonly string PassPhrase = "{PASS-PHRASE-PLACEHOLDER}";
 
         // REF: https://stackoverflow.com/questions/4901007/write-encrypt-decrypt-method-in-c-sharp
-        public static string Encrypt(string value, string? passPhrase = null)
+        public static string Encrypt(this string value, string? passPhrase = null)
         {
             // Ensure passpharse
             if (string.IsNullOrEmpty(passPhrase))
@@ -30,7 +30,7 @@ namespace VALSAFEN.SharedEverywhere
             return Convert.ToBase64String(transform.TransformFinalBlock(bytes, 0, bytes.Length));
         }
 
-        public static string Decrypt(string value, string? passPhrase = null)
+        public static string Decrypt(this string value, string? passPhrase = null)
         {
             // Ensure passpharse
             if (string.IsNullOrEmpty(passPhrase))

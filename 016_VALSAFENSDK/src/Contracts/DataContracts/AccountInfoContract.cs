@@ -47,6 +47,9 @@ namespace VALSAFEN.SDK.Contracts.DataContracts
         public SecurityTypeContract SecurityType { get; set; }
 
         [DataMember]
+        public CacheLevelContract CacheLevel { get; set; }
+
+        [DataMember]
         public long UsedSpace { get; set; }
     }
 }

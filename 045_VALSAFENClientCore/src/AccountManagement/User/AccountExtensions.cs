@@ -1,6 +1,7 @@
 using System;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using Operations.Logger;
 using System.Reflection;

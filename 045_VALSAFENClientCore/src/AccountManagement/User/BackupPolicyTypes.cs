@@ -21,6 +21,16 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
         /// <summary>
         /// The new.
         /// </summary>
-        New = 0x02
+        New = 0x02,
+
+        /// <summary>
+        /// A file and folder policy (the older kind) stands for the account.
+        /// </summary>
+        File = Old,
+
+        /// <summary>
+        /// New (cold storage) policies stand for the account.
+        /// </summary>
+        ColdStorage = New
     }
 }

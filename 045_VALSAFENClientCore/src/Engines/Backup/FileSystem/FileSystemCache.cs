@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
 using VALSAFEN.Client.Core.Tools;
 using DorbeVex.Client.Library.Pinvoke;
+using DorbeVex.Client.Library.Tools;
 using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Collections.Generic;
@@ -532,7 +533,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
         {
             try
             {
-                OnlineBackupFilter filter = OnlineBackupFilterFactory.Instance.CreateBackupsetFilter(useFilesetExclusions);
+                IBackupsetFilter filter = OnlineBackupFilterFactory.Instance.CreateBackupsetFilter(useFilesetExclusions);
                 return filter.CanBackupUnit(unit);
             }
             catch (Exception ex)
