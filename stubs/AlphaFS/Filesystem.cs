@@ -322,6 +322,8 @@ namespace Alphaleonis.Win32.Filesystem
 
         public DateTime LastWriteTimeUtc => Info.LastWriteTimeUtc;
 
+        public FileSystemEntryInfo EntryInfo => new FileSystemEntryInfo(Info);
+
         public abstract void Delete();
 
         public void Refresh() => Info.Refresh();

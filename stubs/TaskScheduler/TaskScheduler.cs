@@ -435,13 +435,4 @@ namespace Microsoft.Win32.TaskScheduler
         public string UserId { get; set; }
         public TimeSpan Delay { get; set; }
     }
-
-    public sealed class EventTrigger : Trigger
-    {
-        public EventTrigger() : base(TaskTriggerType.Event)
-        {
-        }
-
-        public string Subscription { get; set; }
-    }
 }

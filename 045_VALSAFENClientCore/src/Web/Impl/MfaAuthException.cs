@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Contracts.Pelnotia;
@@ -45,7 +46,7 @@ namespace VALSAFEN.Client.Core.Web.Impl
 
         /// <summary>
         /// Builds the exception without throwing it, so the caller decides where to throw. The
-        /// message depends on both the auth state and the PIN type.
+        /// message depends on both the auth state and the PIN type the user entered.
         /// </summary>
         public static Exception MfaAuthFailed(MfaAuthStateEnum mfaAuthState, MfaPinType? pinType)
         {
@@ -56,34 +57,20 @@ namespace VALSAFEN.Client.Core.Web.Impl
         {
             switch (authState)
             {
-                // Granted and NotTrusted give an empty message rather than falling through to the
-                // unknown-state text.
-                case MfaAuthStateEnum.Granted: return String.Empty;
-                case MfaAuthStateEnum.NotTrusted: return String.Empty;
-                case MfaAuthStateEnum.MFARestricted: return Resources.MfaAuthException_AdminAuthTokenIsInvalidPleaseContactProductSupport;
-                case MfaAuthStateEnum.Unavailable: return Resources.MfaAuthException_YourAccountRequiresPINAuthenticationUnfortunatelyWeCannotCompleteMFAChecksNowYourMFAServerIsDownOrNotConfiguredProperly;
-                // When the PIN type is null, or is neither EmailSms nor Totp, this case breaks out
-                // and the unknown-state message that names the state is used.
-                case MfaAuthStateEnum.InvalidPin: 
-                   if (pinType.HasValue && pinType.Value == MfaPinType.EmailSms)
-                        return Resources.MfaAuthException_YourAccountRequresPINAuthentication;
-                    else if (pinType.HasValue && pinType.Value == MfaPinType.Totp)
-                       return Resources.TotpAuthException_YourAccountRequresCodeAuthentication;
-                    break;
-                // Every PIN type other than Totp, including null, gets the general invalid-code
-                // text.
-                case MfaAuthStateEnum.AccessDenied: 
-                    if (pinType.HasValue && pinType.Value == MfaPinType.Totp)
-                        return Resources.TotpAuthException_YouEnteredInvalidCode;
-                    else
-                        return Resources.MfaAuthException_YouEnteredInvalidCode;
-                // Both states share the generic "contact support" text.
-                case MfaAuthStateEnum.ExceedPinInputAttempts: return Resources.MfaAuthException_UnknownMFAErrorPleaseContactProductSupport;
-                case MfaAuthStateEnum.MfaServerIsNotReady: return Resources.MfaAuthException_UnknownMFAErrorPleaseContactProductSupport;
+                case MfaAuthStateEnum.ExecutorTokenIsInvalid: return Resources.MfaAuthException_AdminAuthTokenIsInvalidPleaseContactProductSupport;
+                case MfaAuthStateEnum.MfaSrvIsDown: return Resources.MfaAuthException_YourAccountRequiresPINAuthenticationUnfortunatelyWeCannotCompleteMFAChecksNowYourMFAServerIsDownOrNotConfiguredProperly;
+                case MfaAuthStateEnum.NeedPin:
+                    return pinType == MfaPinType.Totp
+                        ? Resources.TotpAuthException_YourAccountRequresCodeAuthentication
+                        : Resources.MfaAuthException_YourAccountRequresPINAuthentication;
+                case MfaAuthStateEnum.NeedTotpPin: return Resources.TotpAuthException_YourAccountRequresCodeAuthentication;
+                case MfaAuthStateEnum.NeedValidPin:
+                    return pinType == MfaPinType.Totp
+                        ? Resources.TotpAuthException_YouEnteredInvalidCode
+                        : Resources.MfaAuthException_YouEnteredInvalidCode;
+                case MfaAuthStateEnum.UnexpectedError: return Resources.MfaAuthException_UnknownMFAErrorPleaseContactProductSupport;
             }
 
-            // Reached for states with no case and for InvalidPin with no matching PIN type. The
-            // enum value is formatted into the message.
             return String.Format(Resources.MfaAuthException_UnknownMFAAutuorizationState0, authState);
         }
     }
