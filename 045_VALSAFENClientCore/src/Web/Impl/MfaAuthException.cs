@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.Serialization;
+using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Contracts.Pelnotia;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 
@@ -40,6 +42,36 @@ namespace VALSAFEN.Client.Core.Web.Impl
         public static void ThrowIfNotSuccess(MfaAuthStateEnum authState)
         {
             if (!authState.IsSuccess()) throw new MfaAuthException(authState);
+        }
+
+        /// <summary>
+        /// Builds the exception without throwing it, so the caller decides where to throw. The
+        /// message depends on both the auth state and the PIN type the user entered.
+        /// </summary>
+        public static Exception MfaAuthFailed(MfaAuthStateEnum mfaAuthState, MfaPinType? pinType)
+        {
+            return new MfaAuthException(GetMessage(mfaAuthState, pinType), mfaAuthState);
+        }
+
+        private static string GetMessage(MfaAuthStateEnum authState, MfaPinType? pinType)
+        {
+            switch (authState)
+            {
+                case MfaAuthStateEnum.ExecutorTokenIsInvalid: return Resources.MfaAuthException_AdminAuthTokenIsInvalidPleaseContactProductSupport;
+                case MfaAuthStateEnum.MfaSrvIsDown: return Resources.MfaAuthException_YourAccountRequiresPINAuthenticationUnfortunatelyWeCannotCompleteMFAChecksNowYourMFAServerIsDownOrNotConfiguredProperly;
+                case MfaAuthStateEnum.NeedPin:
+                    return pinType == MfaPinType.Totp
+                        ? Resources.TotpAuthException_YourAccountRequresCodeAuthentication
+                        : Resources.MfaAuthException_YourAccountRequresPINAuthentication;
+                case MfaAuthStateEnum.NeedTotpPin: return Resources.TotpAuthException_YourAccountRequresCodeAuthentication;
+                case MfaAuthStateEnum.NeedValidPin:
+                    return pinType == MfaPinType.Totp
+                        ? Resources.TotpAuthException_YouEnteredInvalidCode
+                        : Resources.MfaAuthException_YouEnteredInvalidCode;
+                case MfaAuthStateEnum.UnexpectedError: return Resources.MfaAuthException_UnknownMFAErrorPleaseContactProductSupport;
+            }
+
+            return String.Format(Resources.MfaAuthException_UnknownMFAAutuorizationState0, authState);
         }
     }
 }
