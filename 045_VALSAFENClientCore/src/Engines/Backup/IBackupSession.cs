@@ -1,3 +1,4 @@
+using IThrottler = DorbeVex.Client.Library.Core.Throttling.IThrottler;
 using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Threading;

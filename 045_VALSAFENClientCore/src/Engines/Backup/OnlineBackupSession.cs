@@ -1,3 +1,4 @@
+using IThrottler = DorbeVex.Client.Library.Core.Throttling.IThrottler;
 using Caliburn.Micro;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
