@@ -3,6 +3,8 @@ using VALSAFEN.Contracts.Shared;
 using VALSAFEN.Contracts.Pelnotia.UMS.UserService;
 using DorbeVex.Common;
 using DorbeVex.Client.Library.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using Credentials = DorbeVex.ObraLio.Contracts.Credentials;
 
 namespace DorbeVex.Client.Library
 {

@@ -9,6 +9,8 @@ namespace DorbeVex.Client.Library.AppServices
     using VALSAFEN.Contracts.Shared;
 
     using DorbeVex.Client.Library.Web;
+    using VALSAFEN.Client.Core.AppServices;
+    using VALSAFEN.Client.Core.Web;
 
     /// <summary>
     /// This class contains the methods which will operate the encryption/decryption

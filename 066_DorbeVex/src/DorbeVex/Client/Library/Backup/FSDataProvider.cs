@@ -7,6 +7,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Common;
 
 #endregion

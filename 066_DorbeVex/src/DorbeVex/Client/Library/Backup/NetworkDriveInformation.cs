@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using Resources=DorbeVex.Common.Resources;
 using DorbeVex.Common;
+using CalnoNo.TreeView.FSProviders;
 using SysLog = System.SysLog;
 
 namespace DorbeVex.Client.Library.Backup
@@ -66,7 +67,7 @@ namespace DorbeVex.Client.Library.Backup
                 return true;
             // check if the drive is connected 
             if (!isConnected)
-                if (!Connect(CONNECT.CONNECT_UPDATE_PROFILE))
+                if (!Connect(Pinvoke.CONNECT.CONNECT_UPDATE_PROFILE))
                     return false;
             // otherwise drill down
             return HasFoldersImpl(FormatUncPath(dir));
@@ -76,7 +77,7 @@ namespace DorbeVex.Client.Library.Backup
         /// Once isConnected is set, later calls return true without calling WNetAddConnection2
         /// again.
         /// </summary>
-        public override bool Connect(CONNECT connect)
+        public override bool Connect(Pinvoke.CONNECT connect)
         {
             if (isConnected)
                 return true;
@@ -84,7 +85,7 @@ namespace DorbeVex.Client.Library.Backup
             // trimmed.
             string localName = name.TrimEnd(Path.DirectorySeparatorChar);
             var netRes = new NETRESOURCE {lpLocalName = localName, lpRemoteName = remoteName, dwType = RESOURCETYPE.RESOURCETYPE_DISK, lpProvider = null};
-            int errorCode = Winnetwk.WNetAddConnection2(ref netRes, null, null, connect);
+            int errorCode = Winnetwk.WNetAddConnection2(ref netRes, null, null, (CONNECT)connect);
             if (errorCode > 0)
             {
                 Win32Exception exception;

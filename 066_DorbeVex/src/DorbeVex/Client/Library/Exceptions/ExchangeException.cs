@@ -1,5 +1,5 @@
 using System;
-using DorbeVex.LanguageManager;
+using VALSAFEN.Client.Core.Exceptions;
 
 namespace DorbeVex.Client.Library.Exceptions
 {

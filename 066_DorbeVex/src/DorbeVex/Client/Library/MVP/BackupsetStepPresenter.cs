@@ -4,8 +4,6 @@ using System.ComponentModel;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 
-using VALSAFEN.SharedEverywhere.InformationMessages;
-using DorbeVex.Client.Library.Core.Cli;
 
 namespace DorbeVex.Client.Library.MVP
 {

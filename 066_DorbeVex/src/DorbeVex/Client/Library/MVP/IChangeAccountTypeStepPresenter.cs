@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using VALSAFEN.Client.Core.Engines.Shared;
-using VALSAFEN.SharedEverywhere.InformationMessages;
 
 namespace DorbeVex.Client.Library.MVP
 {

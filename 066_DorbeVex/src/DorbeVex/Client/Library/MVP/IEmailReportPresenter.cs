@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 
-using VALSAFEN.SharedEverywhere.Helpers;
 
 namespace DorbeVex.Client.Library.MVP
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.MVP.Core;
 
 namespace DorbeVex.Client.Library.MVP

@@ -1,6 +1,7 @@
 using VALSAFEN.Client.Core.Threading;
 
 using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 
 namespace DorbeVex.Client.Library.MVP
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using VALSAFEN.SharedEverywhere.InformationMessages;
 
 namespace DorbeVex.Client.Library.MVP
 {

@@ -1,4 +1,5 @@
 using System;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 using System.ComponentModel;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using DorbeVex.Client.Library.Core;

@@ -1,4 +1,5 @@
 using System;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.MVP.Core;

@@ -3,9 +3,8 @@ using System.ComponentModel;
 
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
-using VALSAFEN.SharedEverywhere.InformationMessages;
 using DorbeVex.Client.Library.Core;
-using DorbeVex.Client.Library.Core.Cli;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 
 namespace DorbeVex.Client.Library.MVP
 {

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using VALSAFEN.Client.Core.Engines.Backup;
-using VALSAFEN.Client.Core.Engines.Shared;
-using VALSAFEN.SharedEverywhere.InformationMessages;
-using VALSAFEN.SharedEverywhere.Helpers;
 
 using DorbeVex.Client.Library.Core;
-using VALSAFEN.SharedEverywhere.SysHelpers;
 
 namespace DorbeVex.Client.Library.MVP
 {

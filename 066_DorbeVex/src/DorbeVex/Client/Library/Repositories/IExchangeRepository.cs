@@ -1,5 +1,5 @@
 using System;
-using DorbeVex.Client.Library.Core.Exchange;
+using DorbeVex.Client.Library.Core.ServerBackup;
 
 namespace DorbeVex.Client.Library.Repositories
 {

@@ -5,6 +5,7 @@ using DorbeVex.Common;
 using DorbeVex.Common.DB;
 using DorbeVex.Client.Library.Core.Recovery;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB;
 // ReSharper disable RedundantStringFormatCall
 
 namespace DorbeVex.Client.Library.Repositories {

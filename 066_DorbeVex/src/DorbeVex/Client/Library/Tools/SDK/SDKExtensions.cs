@@ -1,8 +1,8 @@
 using VALSAFEN.SDK;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using VALSAFEN.SDK.Contracts.DataContracts.Responses;
-using DorbeVex.Client.Library.Core.User;
-using DorbeVex.Common.Tools;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Tools;
 
 namespace DorbeVex.Client.Library.Tools.SDK
 {
