@@ -86,6 +86,13 @@ namespace Operations
             get { return _currentOperation; }
             set { _currentOperation = value; }
         }
+
+        /// <summary>
+        /// The current operation, or, when none is set, a new one that only logs (no start and
+        /// finish records) and becomes the current one.
+        /// </summary>
+        [NotNull]
+        public static Operation CurrentOrNew => _currentOperation ?? new Operation(string.Empty, 0, ReportLogModes.None);
         
         public string Message { get; set; }
 

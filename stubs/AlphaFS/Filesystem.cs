@@ -310,6 +310,8 @@ namespace Alphaleonis.Win32.Filesystem
 
         public string Extension => Info.Extension;
 
+        public FileSystemEntryInfo EntryInfo => new FileSystemEntryInfo(Info);
+
         public FileAttributes Attributes
         {
             get => Info.Attributes;

@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Threading;
 using DorbeVex.Common;
 using Environment = System.Environment;
+using SysLog = System.SysLog;
 
 namespace DorbeVex.Client.Library
 {

@@ -16,7 +16,7 @@ namespace DorbeVex.Client.Library.AppServices
             if (string.IsNullOrEmpty(key)) throw new ArgumentNullException("key");
             
             var keyBytes = Encoding.Unicode.GetBytes(key);
-            var keyLengthPostfixBytes = Encoding.ASCII.GetBytes(key.Length.ToString(CultureInfo.InvariantCulture)).Reverse().ToArray();
+            var keyLengthPostfixBytes = Enumerable.Reverse(Encoding.ASCII.GetBytes(key.Length.ToString(CultureInfo.InvariantCulture))).ToArray();
 
             var bytes = new byte[keyBytes.Length + keyLengthPostfixBytes.Length];
             Array.Copy(keyBytes, 0, bytes, 0, keyBytes.Length);
