@@ -310,6 +310,8 @@ namespace Alphaleonis.Win32.Filesystem
 
         public string Extension => Info.Extension;
 
+        public FileSystemEntryInfo EntryInfo => new FileSystemEntryInfo(Info);
+
         public FileAttributes Attributes
         {
             get => Info.Attributes;
@@ -321,8 +323,6 @@ namespace Alphaleonis.Win32.Filesystem
         public DateTime LastWriteTime => Info.LastWriteTime;
 
         public DateTime LastWriteTimeUtc => Info.LastWriteTimeUtc;
-
-        public FileSystemEntryInfo EntryInfo => new FileSystemEntryInfo(Info);
 
         public abstract void Delete();
 
