@@ -4,9 +4,11 @@ using DorbeVex.Client.Library.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.EventBus;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 using DorbeVex.ObraLio.Events;
 using DorbeVex.ObraLio.Transfer;
 using Timer = System.Threading.Timer;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio
 {

@@ -1,6 +1,9 @@
+using System;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Backup;
 
 namespace DorbeVex.ObraLio
 {

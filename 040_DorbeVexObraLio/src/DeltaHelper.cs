@@ -4,9 +4,11 @@ using DorbeVex.Client.Library.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Common;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 using System.IO;
 using System.Reflection;
 using System.Diagnostics;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio
 {

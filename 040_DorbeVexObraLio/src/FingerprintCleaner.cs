@@ -7,7 +7,7 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Secure;
-using VALSAFEN.Client.Core.Web.WS;
+using Binding = VALSAFEN.Client.Core.Web.WS;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
@@ -16,6 +16,7 @@ using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Impersonation;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup;
 using DorbeVex.Common;
 
 namespace DorbeVex.ObraLio

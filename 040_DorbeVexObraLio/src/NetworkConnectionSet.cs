@@ -8,6 +8,9 @@ namespace DorbeVex.ObraLio
     using DorbeVex.Client.Library.Tools;
     using DorbeVex.Common.Logging;
     using DorbeVex.ObraLio.Transfer;
+    using Operations.Logger;
+    using VALSAFEN.Client.Core.Engines.Backup;
+    using VALSAFEN.Client.Core.Engines.Domain;
 
     /// <summary>
     /// Tracks network connections split by whether they are guest or not, keeps drive letter
@@ -54,7 +57,7 @@ namespace DorbeVex.ObraLio
         /// Holds every connection added or created here, including ones replaced in the per-user
         /// dictionaries, so Dispose reaches all of them.
         /// </summary>
-        private readonly HashSet<DorbeVex.Client.Library.Tools.NetworkConnection> allNetCons = new HashSet<DorbeVex.Client.Library.Tools.NetworkConnection>();
+        private readonly HashSet<NetworkConnection> allNetCons = new HashSet<NetworkConnection>();
 
         /// <summary>
         /// Add the network connection to the correct user share space.
@@ -222,7 +225,7 @@ namespace DorbeVex.ObraLio
         /// <returns>The connected <see cref="NetworkConnection"/> instance.</returns>
         private NetworkConnection DoNetworkConnection(string remoteName, string localName, System.Net.NetworkCredential credentials)
         {
-            var netCon = new DorbeVex.Client.Library.Tools.NetworkConnection(remoteName, credentials, localName);
+            var netCon = new NetworkConnection(remoteName, credentials, localName);
             // Registered so Dispose releases it alongside the connections passed to Add.
             this.allNetCons.Add(netCon);
 
@@ -249,6 +252,74 @@ namespace DorbeVex.ObraLio
         /// <summary>
         /// Disposes every tracked connection but leaves the collections filled.
         /// </summary>
+        /// <summary>
+        /// A path on a mapped drive ("Z:\a.txt") in its share form ("\\server\share\a.txt"); any
+        /// other path as it is.
+        /// </summary>
+        public string GetUncFromMappedPath(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return path;
+            }
+
+            var rootPath = Path.GetPathRoot(path);
+            string remotePath;
+            if (string.IsNullOrEmpty(rootPath) || !this.TryGetRemoteName(rootPath, out remotePath))
+            {
+                return path;
+            }
+
+            return Path.Combine(remotePath, path.Substring(rootPath.Length).Trim(Path.DirectorySeparatorChar));
+        }
+
+        /// <summary>
+        /// A share path in its mapped drive form; any other path as it is.
+        /// </summary>
+        public string GetMappedPathFromUnc(string uncFilePath)
+        {
+            if (string.IsNullOrEmpty(uncFilePath))
+            {
+                return uncFilePath;
+            }
+
+            foreach (var x in this.remoteNameToLocalName)
+            {
+                if (!string.IsNullOrEmpty(x.Value) && uncFilePath.StartsWith(x.Key, StringComparison.OrdinalIgnoreCase))
+                {
+                    return Path.Combine(x.Value.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, uncFilePath.Substring(x.Key.Length).Trim(Path.DirectorySeparatorChar));
+                }
+            }
+
+            return uncFilePath;
+        }
+
+        /// <summary>
+        /// The units that lie on a mapped drive, each marked with its drive and share.
+        /// </summary>
+        public IEnumerable<DataUnit> GetUncMappedUnits(IEnumerable<DataUnit> fromUnits)
+        {
+            var result = new List<DataUnit>();
+            foreach (var unit in fromUnits)
+            {
+                var rootPath = Path.GetPathRoot(unit.Path());
+                string remotePath;
+                if (!string.IsNullOrEmpty(rootPath) && this.TryGetRemoteName(rootPath, out remotePath))
+                {
+                    unit.MapTo(rootPath.TrimEnd(Path.DirectorySeparatorChar), remotePath);
+                    result.Add(unit);
+                }
+            }
+
+            return result;
+        }
+
+        private bool TryGetRemoteName(string rootPath, out string remotePath)
+        {
+            return this.localNameToRemoteName.TryGetValue(rootPath, out remotePath)
+                || this.localNameToRemoteName.TryGetValue(rootPath.TrimEnd(Path.DirectorySeparatorChar), out remotePath);
+        }
+
         public void Dispose()
         {
             foreach (var x in this.allNetCons)

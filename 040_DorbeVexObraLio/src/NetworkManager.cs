@@ -9,6 +9,8 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.Engines.Domain;
+using NetworkConnection = VALSAFEN.Client.Core.Engines.Backup.NetworkConnection;
 
 namespace DorbeVex.ObraLio
 {
@@ -46,7 +48,7 @@ namespace DorbeVex.ObraLio
 
         public void AddConnection(INetworkConnection connection)
         {
-            NetConnectionSet.Add(connection);
+            NetConnectionSet.Add((NetworkConnection)connection);
         }
 
         public INetworkConnection GetNetConnection(string path)
@@ -62,7 +64,7 @@ namespace DorbeVex.ObraLio
                 throw new ArgumentException("name isn't unc");
             }
             var connection = new NetworkConnection(folderPath, NetworkConnection.Guest(), null);
-            NetConnectionSet.Add(connection);
+            NetConnectionSet.Add((NetworkConnection)connection);
             return connection;
         }
 
@@ -168,7 +170,7 @@ namespace DorbeVex.ObraLio
                                                                         netShare.Credo.Login,
                                                                         netShare.Credo.Password),
                                                                     netShare.LocalName);
-                                _netConSet.Add(netCon);
+                                _netConSet.Add((NetworkConnection)netCon);
                             }
                             catch (Exception ex)
                             {

@@ -115,6 +115,8 @@ namespace DorbeVex.ObraLio.Contracts
         Backup = 1L << 45,
         [EnumMember]
         CustomizedFileOfflineBackup = 1L << 46,
+        [EnumMember]
+        CreateAndUploadMigrationSnapshot = 1L << 47,
 
         // The client core's spellings of the kinds above (not on the wire: each value travels
         // under its first name).

@@ -11,10 +11,12 @@ using DorbeVex.Client.Library.Repositories;
 using DorbeVex.Common;
 using DorbeVex.Common.DB;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 using DorbeVex.ObraLio.Events;
 using DorbeVex.ObraLio.Events.FileFolder;
 using DorbeVex.ObraLio.Events.Structs;
 using DorbeVex.ObraLio.Transfer;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.Cache
 {

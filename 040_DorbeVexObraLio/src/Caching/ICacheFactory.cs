@@ -1,5 +1,6 @@
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.Caching
 {

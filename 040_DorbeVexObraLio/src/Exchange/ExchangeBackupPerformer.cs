@@ -19,6 +19,7 @@ using DorbeVex.ObraLio.Events.Structs;
 using DorbeVex.ObraLio.Transfer;
 using ILog = DorbeVex.Common.Logging.ILog;
 using LogManager = DorbeVex.Common.Logging.LogManager;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 #pragma warning disable 1591
 

@@ -1,6 +1,7 @@
 using System.Reflection;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 using DorbeVex.ObraLio.Transfer;
 
 namespace DorbeVex.ObraLio.Exchange

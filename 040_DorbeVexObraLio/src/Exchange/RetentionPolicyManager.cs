@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.Exchange
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.FileFolder
  {

@@ -53,6 +53,7 @@ using DorbeVex.ObraLio.ExternalLibrary;
 using BackupPolicyRepository = DorbeVex.Client.Library.Repositories.BackupPolicyRepository;
 using BackupsetRepository = DorbeVex.Client.Library.Repositories.BackupsetRepository;
 using Path = Alphaleonis.Win32.Filesystem.Path;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.FileFolder
 {

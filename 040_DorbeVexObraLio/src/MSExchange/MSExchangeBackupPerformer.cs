@@ -35,6 +35,7 @@ using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.Exceptions;
 using DorbeVex.ObraLio.FileFolder;
 using DorbeVex.ObraLio.Tools;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.MSExchange
 {

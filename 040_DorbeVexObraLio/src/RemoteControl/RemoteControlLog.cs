@@ -1,5 +1,6 @@
 using VALSAFEN.Utils.Rc;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 
 
 namespace DorbeVex.ObraLio.RemoteControl

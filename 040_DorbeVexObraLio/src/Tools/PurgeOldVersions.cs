@@ -9,9 +9,11 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Common.DB;
 using DorbeVex.Common.DB.DB;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 using DataUnit = DorbeVex.Client.Library.Core.DataUnit;
 using CorePath = DorbeVex.Client.Library.Core.Path;
 using Path = System.IO.Path;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.Tools {
 	/// <summary>

@@ -11,6 +11,7 @@ using DorbeVex.Common;
 using DorbeVex.Common.EventBus;
 using DorbeVex.Common.Events.Notifications;
 using DorbeVex.Common.Logging;
+using Operations.Logger;
 using DorbeVex.Common.Settings;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.Exceptions;

@@ -16,6 +16,7 @@ using DorbeVex.Common;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.SDK;
 using VALSAFEN.Client.Core.Recovery;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.Jobs.Implementations
 {

@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using DorbeVex.Client.Library.Core.Recovery;
+using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace DorbeVex.ObraLio.Jobs.Implementations
 {
