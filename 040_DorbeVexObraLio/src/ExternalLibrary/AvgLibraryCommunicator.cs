@@ -14,6 +14,7 @@ using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
+using VALSAFEN.Client.Core.Tools;
 
 namespace DorbeVex.ObraLio.ExternalLibrary
 {
