@@ -65,7 +65,7 @@ namespace DorbeVex.ObraLio
 
 		private bool Equals(BackupRequest other)
 		{
-			return backupType.Equals(other.backupType) && credentials.Name.Equals(other.credentials.Name, StringComparison.OrdinalIgnoreCase);
+			return backupType.Equals(other.backupType) && credentials.Login.Equals(other.credentials.Login, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public override bool Equals(object obj)
@@ -82,7 +82,7 @@ namespace DorbeVex.ObraLio
 			{
 				// The default string hash is case-sensitive, so names that differ only in case can
 				// compare equal yet hash differently.
-				return (backupType.GetHashCode()*397) ^ credentials.Name.GetHashCode();
+				return (backupType.GetHashCode()*397) ^ credentials.Login.GetHashCode();
 			}
 		}
 	}

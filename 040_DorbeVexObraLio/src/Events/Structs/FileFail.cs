@@ -1,3 +1,4 @@
+using System;
 using DorbeVex.Common;
 
 namespace DorbeVex.ObraLio.Events.Structs
