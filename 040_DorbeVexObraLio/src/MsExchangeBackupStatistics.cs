@@ -8,12 +8,12 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
-using DorbeVex.Common.Localization;
 using DorbeVex.Client.Library.Events;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Common.Events;
-using DorbeVex.Common.Helpers;
+using VALSAFEN.Client.Core.Engines.Backup.Statistics;
+using VALSAFEN.Client.Core.Events.FileFolder;
 
 namespace DorbeVex.ObraLio
 {

@@ -4,11 +4,9 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
-using DorbeVex.Common.Localization;
 using DorbeVex.Client.Library.Events;
 using VALSAFEN.Client.Core.Logging;
 using DorbeVex.Common.Events;
-using DorbeVex.Common.Helpers;
 
 namespace DorbeVex.ObraLio
 {
