@@ -6,6 +6,7 @@ using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Common;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Logging;
+using VALSAFEN.Client.Core.Init;
 using DorbeVex.Client.Library.Tools.CrashReport;
 
 namespace DorbeVex.ObraLio.Service
@@ -21,7 +22,7 @@ namespace DorbeVex.ObraLio.Service
             {
                 var factory = new ConsoleLogFactory(LogLevel.Debug | LogLevel.Info | LogLevel.Warning | LogLevel.Error | LogLevel.Fatal);
 
-                Bootstraper.SetupLogger(factory, null);
+                Bootstrapper.SetupLogger(factory);
             }
 
             var service = new AgentService();
