@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.ServiceProcess;
 using System.Threading.Tasks;
-using Integration.Windows;
-using Integration.Windows.ArgumentExtension;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Events.EventBus;
