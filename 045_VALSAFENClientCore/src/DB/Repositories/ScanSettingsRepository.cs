@@ -224,9 +224,9 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                 // Extensions are not stored; they come from the application settings by name, so
                 // changes to those settings apply to saved filters.
                 var accumName = (string)filterRow["name"];
-                var minSizeValue = long.Parse(filterRow["minSizeValue"].ToString());
+                var minSizeValue = ulong.Parse(filterRow["minSizeValue"].ToString());
                 var minSizeUnit = (SizeUnit)Enum.Parse(typeof (SizeUnit), ((string)filterRow["minSizeUnit"]), true);
-                var maxSizeValue = long.Parse(filterRow["maxSizeValue"].ToString());
+                var maxSizeValue = ulong.Parse(filterRow["maxSizeValue"].ToString());
                 var maxSizeUnit = (SizeUnit)Enum.Parse(typeof (SizeUnit), ((string)filterRow["maxSizeUnit"]), true);
 
                 var minFileSize = new SharedEverywhere.FileSize(minSizeValue, minSizeUnit);

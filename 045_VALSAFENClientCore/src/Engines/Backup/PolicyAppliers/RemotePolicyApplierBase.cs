@@ -10,6 +10,7 @@ using System.Management;
 using System.Security.Principal;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext.Logging;
+using Operations;
 using Operations.Logger;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers
