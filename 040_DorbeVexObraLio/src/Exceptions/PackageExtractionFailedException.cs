@@ -20,5 +20,7 @@ namespace DorbeVex.ObraLio.Exceptions
         ) : base( message ) {}
 
         #endregion
+
+        public string ResultCodeDescription { get; set; }
     }
 }

@@ -14,6 +14,7 @@ using VALSAFEN.Contracts.Pelnotia.UserAccount;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedEverywhere;
+using PackageExtractionFailedException = DorbeVex.ObraLio.Exceptions.PackageExtractionFailedException;
 
 namespace VALSAFEN.Client.Core.Web.Impl
 {
