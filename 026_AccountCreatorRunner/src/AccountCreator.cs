@@ -384,7 +384,7 @@ namespace AccountCreatorRunner
 
         private string GetEncryptionKey(string name)
         {
-            return Helpers.Reverse(name).ToUpper();
+            return StringExtensions.Reverse(name).ToUpper();
         }
 
         protected virtual ResultCode AssignPolicyIfRequired(Account account, int policyId, int entityId)

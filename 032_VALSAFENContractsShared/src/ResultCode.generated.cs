@@ -369,5 +369,20 @@ namespace VALSAFEN.Contracts.Shared
 
         [XmlIgnore]
         InvalidUsernameOrPassword = InvalidUserNameOrPassword,
+
+        /// <summary>
+        /// Names the account creator (010/026) uses.
+        /// </summary>
+        [XmlIgnore]
+        AccountRegistrationSuccess = Success,
+
+        [XmlIgnore]
+        UserAccountAlreadyExists = UserNameAlreadyTaken,
+
+        [XmlIgnore]
+        FailedToAssignLicenseInSubscription = EntityIsCreatedButRequiredLicensesAreNotAssigned,
+
+        [XmlIgnore]
+        FailedToAssignDefaultLicenseToAccount = NoLicensesAreAvailable,
     }
 }

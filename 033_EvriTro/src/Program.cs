@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Operations;
 using Operations.Logger;
 using VALSAFEN.Client.Core.DB.Repositories;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Settings;

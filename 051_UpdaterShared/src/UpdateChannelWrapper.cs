@@ -1,6 +1,6 @@
 using Operations;
 
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Settings;
 
 using System;

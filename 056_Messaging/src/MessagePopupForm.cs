@@ -1,5 +1,5 @@
 using VALSAFEN.Client.Core;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Contracts.Pelnotia.ClientMessaging;
 using VALSAFEN.Messaging;
 using DorbeVex.Client.Library;

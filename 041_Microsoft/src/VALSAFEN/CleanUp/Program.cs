@@ -5,7 +5,7 @@ using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.CleanUp;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Logging.CrashReport;
 using VALSAFEN.Client.Core.Settings;

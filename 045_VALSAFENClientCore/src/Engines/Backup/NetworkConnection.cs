@@ -64,6 +64,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup
         public string LocalName { get; }
         public string RemoteName { get; }
         public string RemoteRoot => RemoteName;
+        public string Root => System.IO.Path.GetPathRoot(RemoteName);
+        public bool CanAccess() => System.IO.Directory.Exists(Root);
         public bool IsOpened { get; private set; }
         public string Login => credentials.UserName;
         public string PasswordEncrypted => ProtectString.Protect(credentials.Password);
