@@ -1,7 +1,7 @@
 // Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
 // sign-in against the stored password, account info pointing the backup and upload hosts at this
 // stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
-// activations recorded, encryption-key check. Operations the client does not call are not supported.
+// activations recorded, encryption-key check, accounts created by an entity's generation token. Operations the client does not call are not supported.
 using System;
 using System.Linq;
 using System.ServiceModel;
@@ -150,7 +150,16 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ResetPasswordResult ResetPassword(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ResetPasswordRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.Tokens.IsTokenValidResult IsActivationCodeValid(global::VALSAFEN.Contracts.Pelnotia.Tokens.IsTokenValidRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.GetAccountPasswordAsAdminResult GetAccountPasswordAsAdmin(global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.GetAccountPasswordAsAdminRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAccountByTokenResult CreateAccountByToken(global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAccountByTokenRequest createAccountByTokenRequest) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Creates the account when the token is the entity's generation token; any other token is refused.
+        /// </summary>
+        public CreateAccountByTokenResult CreateAccountByToken(CreateAccountByTokenRequest request)
+        {
+            var code = _host.IsGenerationToken(request.Token, request.EntityId)
+                ? _host.CreateAccount(request.Username, request.Password, request.FullName, request.Email, false, false)
+                : ResultCode.InvalidAuthToken;
+            return new CreateAccountByTokenResult { Result = new MethodResult { Result = (int)code } };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetPasswordByTokenResult GetPasswordByToken(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetPasswordByTokenRequest getPasswordByTokenRequest) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.AssignPolicyResult AssignPolicy(global::VALSAFEN.Contracts.Pelnotia.UserAccount.AssignPolicyRequest assignPolicyRequest) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeResult ChangeAccountSecurityType(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeRequest request) { throw new NotSupportedException(); }

@@ -32,6 +32,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
     {
         private readonly List<ServiceHost> _hosts = new List<ServiceHost>();
         private readonly HashSet<string> _paidUsers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, int> _generationTokens = new Dictionary<string, int>();
         private HttpListener _blobs;
 
         public StandIn(string dataFolder, int httpPort = 0, int httpsPort = 0, int blobPort = 0)
@@ -104,6 +105,20 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public bool IsPaymentAccepted(string userName)
         {
             lock (_paidUsers) return userName != null && _paidUsers.Contains(userName);
+        }
+
+        /// <summary>
+        /// An entity's account-generation token (the account creator's GenerationToken); accounts are
+        /// created by token only for a token given here, with the entity it was given for.
+        /// </summary>
+        public void AddGenerationToken(string token, int entityId)
+        {
+            lock (_generationTokens) _generationTokens[token] = entityId;
+        }
+
+        public bool IsGenerationToken(string token, int entityId)
+        {
+            lock (_generationTokens) return token != null && _generationTokens.TryGetValue(token, out int id) && id == entityId;
         }
 
         public ResultCode CreateAccount(string userName, string password, string firstName, string email, bool isUltraSafe, bool isTrial)

@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using VALSAFEN.Stubs.ServerStandIn;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    public class SmallProgramsTests
+    {
+        private static string RunProgram(string exe, string home)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\"")
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.EnvironmentVariables["HOME"] = home;
+            var run = Process.Start(start);
+            string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
+            Assert.True(run.WaitForExit(120000), output);
+            return output;
+        }
+
+        // 026: the account creator reads its settings file, creates the account of the Windows user
+        // from the templates with the entity's generation token, and signs it in; a token the
+        // server does not know creates nothing.
+        [Fact]
+        public void AccountCreatorCreatesAccountFromSettingsFile()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "acctcreator-" + Guid.NewGuid().ToString("N"));
+            string data = Path.Combine(home, ".local", "share", "VALSAFEN");
+            Directory.CreateDirectory(data);
+            string user = Environment.UserName.ToLowerInvariant() + ".backup";
+            using (var standIn = new StandIn(Path.Combine(home, "server"), 8780))
+            {
+                standIn.Start();
+                standIn.AddGenerationToken("gen-token-7", 7);
+
+                WriteSettings(data, "wrong-token");
+                RunProgram("AccountCreatorRunner.exe", home);
+                Assert.Null(standIn.Store.Find(user));
+
+                WriteSettings(data, "gen-token-7");
+                string output = RunProgram("AccountCreatorRunner.exe", home);
+                var account = standIn.Store.Find(user);
+                Assert.True(account != null, output);
+                Assert.Equal(Environment.UserName.ToLowerInvariant() + "@example.test", account.Email);
+            }
+        }
+
+        private static void WriteSettings(string folder, string token)
+        {
+            File.WriteAllText(Path.Combine(folder, "AccountCreatorRunnerSettings.xml"),
+                "<AccountCreatorRunnerSettings><CreationEntityId>7</CreationEntityId>" +
+                "<UsernameTemplate>{username}.backup</UsernameTemplate><EmailTemplate>{username}@example.test</EmailTemplate>" +
+                "<GenerationToken>" + token + "</GenerationToken><SilentMode>1</SilentMode></AccountCreatorRunnerSettings>");
+        }
+    }
+}
