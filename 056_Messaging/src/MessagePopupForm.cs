@@ -5,6 +5,7 @@ using VALSAFEN.Messaging;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.Tools;
+using DorbeVex.Client.Library.UI.Controls;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -30,11 +31,11 @@ public sealed class MessagePopupForm : VALSAFENForm
     {
       try
       {
-        Program.eg().Debug($"WebBrowserDocumentCompleted; URL='{e.Url}'");
+        Program.GetLogger().Debug($"WebBrowserDocumentCompleted; URL='{e.Url}'");
         WebBrowser browser = sender as WebBrowser;
         if (browser == null)
         {
-          Program.eg().Error("WebBrowserDocumentCompleted: Sender is not object WebBrowser");
+          Program.GetLogger().Error("WebBrowserDocumentCompleted: Sender is not object WebBrowser");
         }
         else
         {
@@ -42,24 +43,24 @@ public sealed class MessagePopupForm : VALSAFENForm
           // browser's own URL may show the popup.
           if (browser.Url != e.Url)
           {
-            Program.eg().Error($"WebBrowserDocumentCompleted; URL='{browser.Url}' and URL='{e.Url}' are different.");
+            Program.GetLogger().Error($"WebBrowserDocumentCompleted; URL='{browser.Url}' and URL='{e.Url}' are different.");
             return;
           }
           if (browser.Url.AbsoluteUri == "about:blank")
           {
-            Program.eg().Error($"WebBrowserDocumentCompleted; URL='{browser.Url}' and URL='{e.Url}' are different.");
+            Program.GetLogger().Error($"WebBrowserDocumentCompleted; URL='{browser.Url}' and URL='{e.Url}' are different.");
           }
           else if (browser.Document == (HtmlDocument) null)
           {
-            Program.eg().Error("WebBrowserDocumentCompleted: Document is null");
+            Program.GetLogger().Error("WebBrowserDocumentCompleted: Document is null");
           }
           else if (browser.Document.Body == (HtmlElement) null)
           {
-            Program.eg().Error("WebBrowserDocumentCompleted: Document body is null");
+            Program.GetLogger().Error("WebBrowserDocumentCompleted: Document body is null");
           }
           else if (string.IsNullOrEmpty(browser.Document.Body.InnerHtml))
           {
-            Program.eg().Error("WebBrowserDocumentCompleted: Document body inner html is null or empty");
+            Program.GetLogger().Error("WebBrowserDocumentCompleted: Document body inner html is null or empty");
           }
           else
           {
@@ -72,16 +73,16 @@ public sealed class MessagePopupForm : VALSAFENForm
               TimeSpan timeSpan = this.message.ShowTime.Value.TimeOfDay - DateTime.Now.TimeOfDay;
               if (DateTime.Now.TimeOfDay > this.message.ShowTime.Value.TimeOfDay)
                 timeSpan = timeSpan.Add(new TimeSpan(24, 0, 0));
-              Program.eg().Info("WebBrowserDocumentCompleted; Show time specified: {wait}", (object) timeSpan.ToReadableString());
-              // Blocks the UI thread for up to timeSpan. If Program.dn is signalled first (index
+              Program.GetLogger().Info("WebBrowserDocumentCompleted; Show time specified: {wait}", (object) timeSpan.ToReadableString());
+              // Blocks the UI thread for up to timeSpan. If Program.ExitSignal is signalled first (index
               // 0), the popup is never shown.
               if (System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[1]
               {
-                Program.dn
+                Program.ExitSignal
               }, timeSpan) == 0)
                 return;
             }
-            Program.eg().Debug("WebBrowserDocumentCompleted; Full screen window size");
+            Program.GetLogger().Debug("WebBrowserDocumentCompleted; Full screen window size");
             if ((int) this.message.WindowWidth > 0 && (int) this.message.WindowHeight > 0)
               this.SetClientSizeCore((int) this.message.WindowWidth, (int) this.message.WindowHeight);
             // Bottom-right corner of the primary screen's working area, so the taskbar is not
@@ -93,11 +94,11 @@ public sealed class MessagePopupForm : VALSAFENForm
             this.Show();
             try
             {
-              Program.ed(this.message);
+              Program.RecordMessage(this.message);
             }
             catch (Exception ex)
             {
-              Program.eg().Error<Exception>(ex);
+              Program.GetLogger().Error<Exception>(ex);
             }
           }
         }
@@ -105,7 +106,7 @@ public sealed class MessagePopupForm : VALSAFENForm
       catch (Exception ex)
       {
         this.SetShown(false);
-        Program.eg().Error<Exception>(ex);
+        Program.GetLogger().Error<Exception>(ex);
       }
     });
   }
@@ -120,12 +121,12 @@ public sealed class MessagePopupForm : VALSAFENForm
       this.message = result;
       // RequestParameters is sent as a form-encoded POST body.
       this.webBrowser.Navigate(result.MessageUrl, (string) null, result.RequestParameters, "Content-Type: application/x-www-form-urlencoded");
-      Program.eg().Debug($"Set webBrowser url: {result.MessageUrl}");
+      Program.GetLogger().Debug($"Set webBrowser url: {result.MessageUrl}");
     }
     catch (Exception ex)
     {
       this.SetShown(false);
-      Program.eg().Error<Exception>(ex);
+      Program.GetLogger().Error<Exception>(ex);
     }
   }
 
@@ -133,20 +134,20 @@ public sealed class MessagePopupForm : VALSAFENForm
   {
     try
     {
-      Program.eg().Debug($"Navigating to new url: {e.Url}. Opening in web browser...");
+      Program.GetLogger().Debug($"Navigating to new url: {e.Url}. Opening in web browser...");
       // Every navigation after the page has loaded is cancelled inside the popup. Only absolute
       // http or https links are handed to the default browser.
       e.Cancel = true;
       if (e.Url != (Uri) null && e.Url.IsAbsoluteUri && (e.Url.Scheme == Uri.UriSchemeHttp || e.Url.Scheme == Uri.UriSchemeHttps))
         Process.Start(e.Url.ToString());
       else
-        Program.eg().Error($"Navigating: url '{e.Url}' is not a web address and is not opened.");
+        Program.GetLogger().Error($"Navigating: url '{e.Url}' is not a web address and is not opened.");
       // Clicking a link also dismisses the popup.
       this.SetShown(false);
     }
     catch (Exception ex)
     {
-      Program.eg().Error<Exception>(ex);
+      Program.GetLogger().Error<Exception>(ex);
     }
   }
 
@@ -159,7 +160,7 @@ public sealed class MessagePopupForm : VALSAFENForm
   private void Form_Closed(object sender, FormClosedEventArgs e)
   {
     this.SetShown(false);
-    Program.eg().Debug("Close View webBrowser");
+    Program.GetLogger().Debug("Close View webBrowser");
   }
 
   public bool IsShown() => this.shown;
@@ -173,7 +174,7 @@ public sealed class MessagePopupForm : VALSAFENForm
     this.shown = value;
     if (!this.shown)
       ((Control) this).SafeInvoke((Action) (() => this.HideForm()));
-    Program.eg().Debug($"Current stopCalled = {value}");
+    Program.GetLogger().Debug($"Current stopCalled = {value}");
   }
 
   public override string Text
@@ -188,7 +189,7 @@ public sealed class MessagePopupForm : VALSAFENForm
     if (this.IsShown())
       return;
     ((Control) this).SafeInvoke((Action) (() => this.HideForm()));
-    Program.eg().Debug($"Shown handler: stopCalled={this.IsShown()}; {Environment.NewLine + new StackTrace()?.ToString()}");
+    Program.GetLogger().Debug($"Shown handler: stopCalled={this.IsShown()}; {Environment.NewLine + new StackTrace()?.ToString()}");
   }
 
   private void Form_VisibleChanged(object sender, EventArgs e)
@@ -196,7 +197,7 @@ public sealed class MessagePopupForm : VALSAFENForm
     if (!this.Visible || this.IsShown())
       return;
     ((Control) this).SafeInvoke((Action) (() => this.HideForm()));
-    Program.eg().Debug($"VisibleChanged handler: stopCalled={this.IsShown()}; {Environment.NewLine + new StackTrace()?.ToString()}");
+    Program.GetLogger().Debug($"VisibleChanged handler: stopCalled={this.IsShown()}; {Environment.NewLine + new StackTrace()?.ToString()}");
   }
 
   protected override void Dispose(bool disposing)

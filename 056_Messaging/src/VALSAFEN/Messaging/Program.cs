@@ -427,7 +427,7 @@ namespace VALSAFEN.Messaging
 
         #endregion
     }
-    public class ReceivedMessages : TimestampDictionary<int, DateTime>
+    public class ReceivedMessages : DorbeVex.Common.SerializableDictionary<int, DateTime>
     {
         private static ReceivedMessages _instance;
         private ReceivedMessages() { }
