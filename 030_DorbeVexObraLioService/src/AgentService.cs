@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Events.EventBus;
-using VALSAFEN.Client.Core.Global;
+using Global = VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Logging.CrashReport;
 using VALSAFEN.Client.Core.SDK;
