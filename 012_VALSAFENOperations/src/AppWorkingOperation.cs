@@ -21,7 +21,7 @@ namespace Operations
         private readonly object _syncObj = new object();
         private readonly Guid _appSessionGuid = Guid.NewGuid();
         private readonly TimeSpan _stillWorkingPeriod = TimeSpan.FromMinutes(15);
-        private readonly TimeSpan _logStatisticsPeriod = TimeSpan.FromMinutes(15);
+        private TimeSpan _logStatisticsPeriod = TimeSpan.FromMinutes(15);
 
         private Timer _stillWorkingTimer;
         private Timer _logStatisticsTimer;
@@ -115,6 +115,14 @@ namespace Operations
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Sets how often the statistics are logged; read when the statistics timer is next armed.
+        /// </summary>
+        public void SetLogStatisticsPeriod(TimeSpan period)
+        {
+            _logStatisticsPeriod = period;
         }
 
         public override string GetOperationName()

@@ -7,7 +7,7 @@ using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Events.EventBus;
 using Global = VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Init;
-using VALSAFEN.Client.Core.Logging.CrashReport;
+using VALSAFEN.Client.Core.Logging;
 using VALSAFEN.Client.Core.SDK;
 using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.Settings;
@@ -61,7 +61,7 @@ namespace DorbeVex.ObraLio.Service
             CanStop = true;
             // The same callback manager backs the cross-host context and the job runner built in
             // InitializeService.
-            _sdkCallbackManager = new CallbackManager(new SdkAuthProvider(AuthServiceFactory.Create()));
+            _sdkCallbackManager = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
             _crossHostContext = new CrossHostContext(_eventBus, _sdkCallbackManager);
         }
 
