@@ -1,4 +1,4 @@
-namespace DorbeVex.ObraLio
+namespace VALSAFEN.Client.Core.Engines.Backup
 {
     using System;
     using System.Collections.Generic;

@@ -12,7 +12,7 @@ using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.Engines.Domain;
 using NetworkConnection = VALSAFEN.Client.Core.Engines.Backup.NetworkConnection;
 
-namespace DorbeVex.ObraLio
+namespace VALSAFEN.Client.Core.Engines.Backup
 {
     /// <summary>
     /// Owns the connection set and the network service logon; disposing it drops both, so it should
