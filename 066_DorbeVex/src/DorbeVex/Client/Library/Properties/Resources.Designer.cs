@@ -339,5 +339,13 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg {
             get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg", resourceCulture); }
         }
+
+        internal static string AnotherApplicationInstanceRunning {
+            get { return ResourceManager.GetString("AnotherApplicationInstanceRunning", resourceCulture); }
+        }
+
+        internal static string ProtectFullVersionUntilTemplate {
+            get { return ResourceManager.GetString("ProtectFullVersionUntilTemplate", resourceCulture); }
+        }
     }
 }
