@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -43,6 +44,43 @@ namespace VALSAFEN.Tests
                 var account = standIn.Store.Find(user);
                 Assert.True(account != null, output);
                 Assert.Equal(Environment.UserName.ToLowerInvariant() + "@example.test", account.Email);
+            }
+        }
+
+        // 056: the messaging program starts under Xvfb, asks the messaging service whether the last
+        // signed-in user may receive messages and, allowed, stays up waiting for its two-hourly check.
+        [Fact]
+        public void MessagingProgramStartsAndChecksTheUserWithTheService()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "messaging-" + Guid.NewGuid().ToString("N"));
+            string data = Path.Combine(home, ".local", "share", "VALSAFEN");
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "config.xml"),
+                "<Config><Logins><string>msguser</string></Logins><LastLogin>msguser</LastLogin></Config>");
+            using (var standIn = new StandIn(Path.Combine(home, "server"), 8780))
+            {
+                standIn.Start();
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SMessaging.exe") + "\"")
+                { UseShellExecute = false };
+                start.EnvironmentVariables["HOME"] = home;
+                var run = Process.Start(start);
+                try
+                {
+                    bool asked = false;
+                    for (int i = 0; i < 120 && !asked && !run.HasExited; i++)
+                    {
+                        Thread.Sleep(500);
+                        asked = standIn.Store.Read(d => d.Records.Exists(r => r.Kind == "IsMessagingEnabled" && r.UserName == "msguser"));
+                    }
+                    Assert.True(asked);
+                    Thread.Sleep(1000);
+                    Assert.False(run.HasExited);
+                }
+                finally
+                {
+                    if (!run.HasExited)
+                        run.Kill();
+                }
             }
         }
 

@@ -64,6 +64,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             Host<IClientService>(new ClientServiceStandIn(this), BaseUrl + "/WebAPI/ClientService/ClientService.asmx", MessageVersion.Soap12);
             Host<IUserService>(new UserServiceStandIn(this), BaseUrl + "/UMS/UserService/UserService.asmx", MessageVersion.Soap11);
             Host<ICentralManagementService>(new CentralManagementStandIn(this), BaseUrl + "/CM/CentralManagementService/CentralManagementService.svc", MessageVersion.Soap11);
+            Host<VALSAFEN.Contracts.Pelnotia.ClientMessaging.IClientMessagingService>(new ClientMessagingStandIn(this), BaseUrl + "/WebApi/ClientMessagingService/ClientMessagingService.svc", MessageVersion.Soap11);
             Host<VALSAFEN.Contracts.Pelnotia.EmailRelay.IEmailUtilities>(new EmailRelayStandIn(this), BaseUrl + "/rdss/protect/utilities.asmx", MessageVersion.Soap12);
 
             string backup = "https://" + BackupHost;
@@ -105,6 +106,18 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public bool IsPaymentAccepted(string userName)
         {
             lock (_paidUsers) return userName != null && _paidUsers.Contains(userName);
+        }
+
+        /// <summary>
+        /// The message the messaging service hands out: an HTML page placed under the blob server.
+        /// </summary>
+        public VALSAFEN.Contracts.Pelnotia.ClientMessaging.GetMessageResult Message { get; private set; }
+
+        public void PutMessage(int messageId, string html)
+        {
+            string name = "message" + messageId + ".html";
+            File.WriteAllText(Store.BlobPath(name), html);
+            Message = new VALSAFEN.Contracts.Pelnotia.ClientMessaging.GetMessageResult { MessageId = messageId, MessageUrl = BlobUrl(name), WindowWidth = 400, WindowHeight = 300 };
         }
 
         /// <summary>
