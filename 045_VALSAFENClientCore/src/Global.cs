@@ -73,6 +73,10 @@ namespace VALSAFEN.Client.Core
 
         public const string LastRecoveryCsvRegistry = "LastRecoveryCsv";
 
+        // The placeholders of the account page URL that the editions fill (as 058's older Build does).
+        public const string PlaceHolderLogin = "{username}";
+        public const string PlaceHolderPassword = "{password}";
+
         /// <summary>
         /// Tries the native path first and then the Wow6432Node path. Returns null when neither
         /// exists, so a caller that writes without checking will throw, and that error is caught

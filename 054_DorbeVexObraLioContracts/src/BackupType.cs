@@ -130,5 +130,46 @@ namespace DorbeVex.ObraLio.Contracts
         OnlineBackup = Online,
         [System.Xml.Serialization.XmlIgnore]
         Policy = BackupPolicy,
+        // The spellings of the home page (039) and the editions (057/058/059) for the kinds above.
+        [System.Xml.Serialization.XmlIgnore]
+        FileFolder = Online,
+        [System.Xml.Serialization.XmlIgnore]
+        AdvancedFolder = ImageStream,
+        [System.Xml.Serialization.XmlIgnore]
+        MsSqlServerBackup = MsSql,
+        [System.Xml.Serialization.XmlIgnore]
+        MSExchange = Exchange,
+        [System.Xml.Serialization.XmlIgnore]
+        MsExchange = Exchange,
+
+        // The editions' offers with no kind above (057/058/059 AvailableBackupTypes).
+        [EnumMember]
+        Quick = 1L << 48,
+        [EnumMember]
+        Standard = 1L << 49,
+        [EnumMember]
+        Complete = 1L << 50,
+        [EnumMember]
+        Safety = 1L << 51,
+        [EnumMember]
+        Business = 1L << 52,
+        [EnumMember]
+        Critical = 1L << 53,
+        [EnumMember]
+        FileSystem = 1L << 54,
+        [EnumMember]
+        Office365 = 1L << 55,
+        [EnumMember]
+        MySql = 1L << 56,
+        [EnumMember]
+        Esxi = 1L << 57,
+        [EnumMember]
+        MsWss = 1L << 58,
+        [EnumMember]
+        Oracle = 1L << 59,
+        [EnumMember]
+        BusinessVaultBackup = 1L << 60,
+        [EnumMember]
+        AzureBlob = 1L << 61,
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
-// sign-in against the stored password, account info pointing the backup and upload hosts at this
+// sign-in against the stored password (a plan past its end reported expired), account info pointing the backup and upload hosts at this
 // stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
 // activations recorded, encryption-key check. Operations the client does not call are not supported.
 using System;
@@ -46,6 +46,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 return new GetAccountInfoResult { Result = GetAccountInfoResultEnum.InvalidUserNameOrPassword };
             long usedKb = _host.Store.Read(d => d.Files.Where(f => f.UserName == account.UserName && !f.Deleted)
                 .SelectMany(f => f.Versions).Sum(v => v.Size)) / 1024;
+            // A plan whose end has passed is reported expired, as the vendor's server does.
+            DateTime planEnd = account.SignupDate.AddDays(account.IsTrial ? TrialDays : 365);
             return new GetAccountInfoResult
             {
                 Result = GetAccountInfoResultEnum.Success,
@@ -56,14 +58,15 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     FirstName = account.FirstName,
                     Email = account.Email,
                     EntityID = account.EntityId,
-                    AccountStatus = UserAccountStatus.Active,
+                    EntityName = "StandIn Entity",
+                    AccountStatus = planEnd < DateTime.UtcNow ? UserAccountStatus.Expired : UserAccountStatus.Active,
                     AccountType = account.IsTrial ? UserAccountType.Trial : UserAccountType.Commercial,
                     PaymentFrequency = PaymentFrequency.Annual,
                     AccountSecurityType = account.IsUltraSafe ? AccountSecurityType.UltraSafe : AccountSecurityType.Regular,
                     SignupDate = account.SignupDate,
                     TrialDays = TrialDays,
                     PlanStartDate = account.SignupDate,
-                    PlanEndDate = account.SignupDate.AddDays(account.IsTrial ? TrialDays : 365),
+                    PlanEndDate = planEnd,
                     AccountSizeInMB = AccountSizeInMB,
                     UsedSpace = usedKb,
                     BackupServerName = _host.BackupHost,
