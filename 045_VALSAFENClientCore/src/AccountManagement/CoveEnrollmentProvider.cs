@@ -1,4 +1,5 @@
 using System;
+using Operations;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Settings;

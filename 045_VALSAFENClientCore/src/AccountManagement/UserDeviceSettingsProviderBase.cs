@@ -4,6 +4,7 @@ using Operations;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Exceptions;
+using DorbeVex.Client.Library.Exceptions;
 using VALSAFEN.Contracts.Pelnotia.Device;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;

@@ -222,6 +222,13 @@ namespace VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService
     [OperationContract(Action = "dorbevex.com/GetAuthenticationToken")]
     GetAuthenticationTokenResult GetAuthenticationToken(GetAuthenticationTokenRequest request);
 
+    // Called by 045's EntityPathProvider and CoveEnrollmentProvider.
+    [OperationContract(Action = "dorbevex.com/GetEntityPath")]
+    VALSAFEN.Contracts.Pelnotia.Entity.GetEntityPathResult GetEntityPath(VALSAFEN.Contracts.Pelnotia.Entity.GetEntityPathRequest request);
+
+    [OperationContract(Action = "dorbevex.com/GetCoveEnrollment")]
+    VALSAFEN.Contracts.Pelnotia.Cove.GetCoveEnrollmentResult GetCoveEnrollment(VALSAFEN.Contracts.Pelnotia.Cove.GetCoveEnrollmentRequest request);
+
     [OperationContract(Action = "dorbevex.com/ChangeEasybackupState")]
     ChangeEasybackupStateResponse ChangeEasybackupState(ChangeEasybackupStateRequest request);
 

@@ -111,7 +111,9 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
         [EnumMember] Running,
         [EnumMember] Completed,
         [EnumMember] Canceled,
-        [EnumMember] Failed
+        [EnumMember] Failed,
+        // The state of a job waiting behind the current one (045 SDK Jobs/Job).
+        [EnumMember] InQueue
     }
 
     [DataContract]
