@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using DorbeVex.Client.Library.Wizards;
+using PresentationLibW.ViewModel;
+using VALSAFEN.Client.Core.AppServices;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Init;
@@ -53,6 +59,51 @@ namespace VALSAFEN.Tests
                 Assert.Throws<AuthException>(() => auth.Auth(new Credentials { Login = "carol", Password = "wrong" }, null, null));
                 Assert.Throws<AuthException>(() => auth.Auth(new Credentials { Login = "dave", Password = "secret2" }, null, null));
             }
+        }
+
+        // 039 PIN step (the sign-in view models on LogInViewModelBase carry WPF menu items, which
+        // Mono cannot load): the code must be exactly six digits; the entered PIN goes to the
+        // account context as an email/SMS PIN, and a refusal reaches the window's completion
+        // handler.
+        [Fact]
+        public void PinStepValidatesAndReportsARefusedPin()
+        {
+            var context = new RefusingAccountContext();
+            var pin = new MfaAuthViewModel(context) { Pin = "12345" };
+            Assert.False(pin.IsValid);
+            Assert.NotNull(pin["Pin"]);
+
+            pin.Pin = "123456";
+            Assert.True(pin.IsValid);
+            Assert.Null(pin["Pin"]);
+
+            var completed = new ManualResetEventSlim();
+            Exception result = null;
+            pin.ActionCompleted += ex => { result = ex; completed.Set(); };
+            pin.EnterPin.Execute();
+
+            Assert.True(completed.Wait(TimeSpan.FromSeconds(10)));
+            Assert.IsType<AuthException>(result);
+            Assert.Equal("123456", (string)context.Pins.Single());
+            Assert.Equal(MfaPinType.EmailSms, context.Pins.Single().Type);
+        }
+
+        private sealed class RefusingAccountContext : IAccountContext
+        {
+            public readonly List<MfaPin> Pins = new List<MfaPin>();
+            public AccountAuthState AuthState => default(AccountAuthState);
+            public bool IsAdmin => false;
+            public IEnumerable<KeyValuePair<ApplicationType, string>> AvailableApplicationTypes => Enumerable.Empty<KeyValuePair<ApplicationType, string>>();
+
+            public void SignIn(Credentials credentials) { throw new NotSupportedException(); }
+            public RequestPinInfo RequestPin() { throw new NotSupportedException(); }
+
+            public void SignInWithPin(MfaPin pin)
+            {
+                Pins.Add(pin);
+                throw new AuthException("The security code is not valid.");
+            }
+            public void Logout() { }
         }
     }
 }

@@ -3,6 +3,7 @@ using Operations.Logger;
 using PresentationLibW.ViewModel.FormattedTextBlockInlines;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;

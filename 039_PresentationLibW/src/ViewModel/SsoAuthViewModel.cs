@@ -8,12 +8,10 @@ using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
 using static VALSAFEN.Client.Core.Global;
-using VALSAFEN.Client.Core.Logic.Commands;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Wizards;
-using DorbeVex.Client.Library.Utilities;
 using VALSAFEN.UI.Shared;
 
 namespace PresentationLibW.ViewModel

@@ -6,6 +6,7 @@ using Operations.Logger;
 using PresentationLibW.Properties;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.UI;
@@ -66,7 +67,7 @@ namespace PresentationLibW.ViewModel
                 // user can type a new code.
                 case MfaAuthException { AuthState: MfaAuthStateEnum.SmsCodeExpired }:
                     ElriVia.Show(null, Resources.TotpAuthViewModel_OldCodeHasBeenExpired,
-                        ElriViaButtons.Ok, MessageBoxIcon.Asterisk);
+                        ElriViaButtons.OK, MessageBoxIcon.Asterisk);
                     ResetPin();
                     break;
                 // Too many tries clears the pin, then is reported like any other result.

@@ -49,6 +49,10 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     /// the next free one)
     /// </summary>
     [EnumMember]
-    Pending = 6
+    Pending = 6,
+
+    // 039 LoginViewModel's name for Expired (not on the wire).
+    [System.Xml.Serialization.XmlIgnore]
+    AccountExpired = Expired
   }
 }

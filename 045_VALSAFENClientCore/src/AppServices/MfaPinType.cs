@@ -15,6 +15,9 @@ namespace VALSAFEN.Client.Core.AppServices
 
         [Description("Email/SMS")] EmailSms = 1,
 
-        [Description("TOTP")] Totp = 2
+        [Description("TOTP")] Totp = 2,
+
+        // 039 MfaAuthViewModel's name for the emailed/texted PIN.
+        Pin = EmailSms
     }
 }

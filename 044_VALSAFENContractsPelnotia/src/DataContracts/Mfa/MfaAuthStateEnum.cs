@@ -50,6 +50,13 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa
         SignInExecutor,
         [EnumMember]
         Trusted,
+        // The expired-PIN/code and too-many-tries states the 039 PIN and authenticator steps read.
+        [EnumMember]
+        MfaPinIsExpired,
+        [EnumMember]
+        SmsCodeExpired,
+        [EnumMember]
+        TotpTryCodeAmountExceed,
 
         // The client's names for states above (not on the wire); Passed and NotUsed are the two
         // that MfaAuthStateEnum.IsSuccess lets through.

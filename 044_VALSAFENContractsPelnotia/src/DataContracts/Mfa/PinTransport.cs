@@ -14,5 +14,8 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa
         Email,
         [EnumMember]
         TotpAuthApp,
+        // 039 MfaAuthViewModel's name for Email (not on the wire).
+        [System.Xml.Serialization.XmlIgnore]
+        Mail = Email,
     }
 }

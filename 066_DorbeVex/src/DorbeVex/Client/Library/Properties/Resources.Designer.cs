@@ -339,5 +339,19 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg {
             get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Login/email must have length from 5 to 50 and may contain alphabets, integers or _ . @ -.
+        /// </summary>
+        internal static string SignInStepPresenter_SignInLoginValidationHint_Login_email_must_have_length_from_5_to_50_and_may_contain_alphabets__integers_or_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_SignInLoginValidationHint_Login_email_must_have_length_from_5_to_50_and_may_contain_alphabets__integers_or_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter your password..
+        /// </summary>
+        internal static string SignInStepPresenter_SingInPasswordValidationHint_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_SingInPasswordValidationHint_", resourceCulture); }
+        }
     }
 }
