@@ -353,5 +353,33 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string SignInStepPresenter_SingInPasswordValidationHint_ {
             get { return ResourceManager.GetString("SignInStepPresenter_SingInPasswordValidationHint_", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Port cannot be negative.
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_Port_cannot_be_negative {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Port_cannot_be_negative", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum valid port number is 65535.
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_Maximum_valid_port_number_is_65535 {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Maximum_valid_port_number_is_65535", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to User name should be specified.
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_User_name_should_be_specified {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_User_name_should_be_specified", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Proxy Address should be a valid IP address..
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_Proxy_Address_should_be_a_valid_IP_address_ {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Proxy_Address_should_be_a_valid_IP_address_", resourceCulture); }
+        }
     }
 }
