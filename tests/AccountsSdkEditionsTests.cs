@@ -96,6 +96,7 @@ namespace VALSAFEN.Tests
             public IEnumerable<KeyValuePair<ApplicationType, string>> AvailableApplicationTypes => Enumerable.Empty<KeyValuePair<ApplicationType, string>>();
 
             public void SignIn(Credentials credentials) { throw new NotSupportedException(); }
+            public void LoginAsAdmin(Credentials adminCredentials, string login) { throw new NotSupportedException(); }
             public RequestPinInfo RequestPin() { throw new NotSupportedException(); }
 
             public void SignInWithPin(MfaPin pin)

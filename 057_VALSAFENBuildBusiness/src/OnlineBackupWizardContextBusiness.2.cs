@@ -7,7 +7,7 @@ namespace VALSAFEN.Build.Business
 	/// <summary>
 	/// Business-edition wizard context that overrides only the equivalent-application list.
 	/// </summary>
-	public class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
+	public partial class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
 	{
 		public OnlineBackupWizardContextBusiness() : base()
 		{

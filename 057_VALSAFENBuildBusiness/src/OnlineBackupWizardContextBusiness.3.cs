@@ -3,7 +3,7 @@ using DorbeVex.Client.Library.Wizards;
 
 namespace VALSAFEN.Build.Business
 {
-    public class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
+    public partial class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
     {
         /// <summary>
         /// Hides the base property with new, so only callers holding this derived type see these

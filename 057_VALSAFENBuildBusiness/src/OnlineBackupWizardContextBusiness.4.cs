@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace VALSAFEN.Build.Business
 {
-    public class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
+    public partial class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
     {
         /// <summary>
         /// Yields two entries lazily in fixed order, WindowsClient first; each enumeration restarts

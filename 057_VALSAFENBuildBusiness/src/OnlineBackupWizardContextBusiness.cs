@@ -3,7 +3,7 @@ namespace VALSAFEN.Build.Business
     using System.Collections.Generic;
     using DorbeVex.Client.Library.Wizards;
 
-    public class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
+    public partial class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
     {
 
 

@@ -90,7 +90,7 @@ namespace VALSAFEN.Build.Business
         public override VALSAFENWizardContainer WizardContainer => new VALSAFENWizardContainer();
     }
 
-    public class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
+    public partial class OnlineBackupWizardContextBusiness : OnlineBackupWizardContext
     {
         /// <summary>
         /// The order of the yielded pairs is the order the application types are offered.

@@ -19,6 +19,9 @@ public interface IAccountContext
 
 	void SignIn(Credentials credentials);
 
+	// The admin sign-in to a backup user's account (039 AdminLoginViewModel, 066 SignInStep).
+	void LoginAsAdmin(Credentials adminCredentials, string login);
+
 	RequestPinInfo RequestPin();
 
 	void SignInWithPin(MfaPin pin);
