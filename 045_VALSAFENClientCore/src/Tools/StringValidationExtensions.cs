@@ -1,26 +1,14 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 
 namespace VALSAFEN.SharedEverywhere
 {
     /// <summary>
     /// The input rules of the sign-in, sign-up and PIN screens (039 view models, 066 SignInStep,
-    /// 057, the account creator). Each rule is the one its validation hint states; null fails.
+    /// 057) beside IsUsername/IsEmail (052 ValidationExtensions). Each rule is the one its
+    /// validation hint states; null fails.
     /// </summary>
     public static class StringValidationExtensions
     {
-        private static readonly Regex Email = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$", RegexOptions.Compiled);
-
-        /// <summary>
-        /// Login/email: length from 5 to 50; letters, digits or _ . @ - (the characters of an
-        /// email address).
-        /// </summary>
-        public static bool IsUsername(this string value)
-        {
-            return value != null && value.Length >= 5 && value.Length <= 50
-                && value.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == '@' || c == '-');
-        }
-
         /// <summary>
         /// A sign-in password: any non-empty text (the server checks it).
         /// </summary>
@@ -36,14 +24,6 @@ namespace VALSAFEN.SharedEverywhere
         public static bool IsStrongPassword(this string value)
         {
             return value != null && value.Length >= 6 && value.Length <= 20 && !value.Any(char.IsWhiteSpace);
-        }
-
-        /// <summary>
-        /// Email: length from 5 to 50 and a valid address form.
-        /// </summary>
-        public static bool IsEmail(this string value)
-        {
-            return value != null && value.Length >= 5 && value.Length <= 50 && Email.IsMatch(value);
         }
 
         /// <summary>
