@@ -32,6 +32,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
     {
         private readonly List<ServiceHost> _hosts = new List<ServiceHost>();
         private readonly HashSet<string> _paidUsers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, int> _generationTokens = new Dictionary<string, int>();
         private HttpListener _blobs;
 
         public StandIn(string dataFolder, int httpPort = 0, int httpsPort = 0, int blobPort = 0)
@@ -63,6 +64,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             Host<IClientService>(new ClientServiceStandIn(this), BaseUrl + "/WebAPI/ClientService/ClientService.asmx", MessageVersion.Soap12);
             Host<IUserService>(new UserServiceStandIn(this), BaseUrl + "/UMS/UserService/UserService.asmx", MessageVersion.Soap11);
             Host<ICentralManagementService>(new CentralManagementStandIn(this), BaseUrl + "/CM/CentralManagementService/CentralManagementService.svc", MessageVersion.Soap11);
+            Host<VALSAFEN.Contracts.Pelnotia.ClientMessaging.IClientMessagingService>(new ClientMessagingStandIn(this), BaseUrl + "/WebApi/ClientMessagingService/ClientMessagingService.svc", MessageVersion.Soap11);
             Host<VALSAFEN.Contracts.Pelnotia.EmailRelay.IEmailUtilities>(new EmailRelayStandIn(this), BaseUrl + "/rdss/protect/utilities.asmx", MessageVersion.Soap12);
 
             string backup = "https://" + BackupHost;
@@ -104,6 +106,32 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public bool IsPaymentAccepted(string userName)
         {
             lock (_paidUsers) return userName != null && _paidUsers.Contains(userName);
+        }
+
+        /// <summary>
+        /// The message the messaging service hands out: an HTML page placed under the blob server.
+        /// </summary>
+        public VALSAFEN.Contracts.Pelnotia.ClientMessaging.GetMessageResult Message { get; private set; }
+
+        public void PutMessage(int messageId, string html)
+        {
+            string name = "message" + messageId + ".html";
+            File.WriteAllText(Store.BlobPath(name), html);
+            Message = new VALSAFEN.Contracts.Pelnotia.ClientMessaging.GetMessageResult { MessageId = messageId, MessageUrl = BlobUrl(name), WindowWidth = 400, WindowHeight = 300 };
+        }
+
+        /// <summary>
+        /// An entity's account-generation token (the account creator's GenerationToken); accounts are
+        /// created by token only for a token given here, with the entity it was given for.
+        /// </summary>
+        public void AddGenerationToken(string token, int entityId)
+        {
+            lock (_generationTokens) _generationTokens[token] = entityId;
+        }
+
+        public bool IsGenerationToken(string token, int entityId)
+        {
+            lock (_generationTokens) return token != null && _generationTokens.TryGetValue(token, out int id) && id == entityId;
         }
 
         public ResultCode CreateAccount(string userName, string password, string firstName, string email, bool isUltraSafe, bool isTrial)

@@ -381,5 +381,13 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string InternetSettingsPresenter_CreateValidationRules_Proxy_Address_should_be_a_valid_IP_address_ {
             get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Proxy_Address_should_be_a_valid_IP_address_", resourceCulture); }
         }
+
+        internal static string AnotherApplicationInstanceRunning {
+            get { return ResourceManager.GetString("AnotherApplicationInstanceRunning", resourceCulture); }
+        }
+
+        internal static string ProtectFullVersionUntilTemplate {
+            get { return ResourceManager.GetString("ProtectFullVersionUntilTemplate", resourceCulture); }
+        }
     }
 }
