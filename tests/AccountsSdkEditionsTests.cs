@@ -22,9 +22,6 @@ namespace VALSAFEN.Tests
     // joins it), the edition build it loads, and the SDK.
     public class AccountsSdkEditionsTests
     {
-        // The program's settings (app.config UrlInfiniscale) point at the stand-in on this port.
-        private const int StandInPort = 8780;
-
         // The service's start path: the web services and databases are set up, then the auth
         // service of Global signs in; the account becomes the current one and the edition build
         // (VALSAFEN.Build.Generic.dll, BuildType Generic) is loaded for the branding. A wrong
@@ -33,7 +30,7 @@ namespace VALSAFEN.Tests
         public void AuthServiceSignsInAndRefusesWrongPasswordAndExpiredTrial()
         {
             string folder = Path.Combine(Path.GetTempPath(), "auth-" + Guid.NewGuid().ToString("N"));
-            using (var standIn = new StandIn(folder, StandInPort))
+            using (var standIn = new StandIn(folder))
             {
                 standIn.Start();
                 standIn.CreateAccount("carol", "secret1", "Carol", "carol@example.test", false, true);
@@ -45,7 +42,10 @@ namespace VALSAFEN.Tests
                 var loader = new BuildLoader();
                 loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
                 Global.BuildLoader = loader;
-                Bootstrapper.SetupWeb();
+                // The web services are bound as Bootstrapper.SetupWeb binds them, to this stand-in's
+                // port (a sign-in rebinds them to the configured servers, so each one starts here).
+                Action setupWeb = () => WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                setupWeb();
                 Bootstrapper.SetupDatabase();
                 var auth = Global.AuthServiceFactory.Create();
 
@@ -56,7 +56,9 @@ namespace VALSAFEN.Tests
                 Assert.Equal(standIn.BackupHost, account.CurrentBackupServerName);
                 Assert.Equal("VALSAFEN.Build.Generic.GenericBuild", loader.Build.GetType().FullName);
 
+                setupWeb();
                 Assert.Throws<AuthException>(() => auth.Auth(new Credentials { Login = "carol", Password = "wrong" }, null, null));
+                setupWeb();
                 Assert.Throws<AuthException>(() => auth.Auth(new Credentials { Login = "dave", Password = "secret2" }, null, null));
             }
         }
