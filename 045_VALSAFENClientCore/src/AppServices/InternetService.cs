@@ -11,9 +11,20 @@ namespace VALSAFEN.Client.Core.AppServices
     {
         private static readonly TimeSpan CheckInterval = TimeSpan.FromSeconds(1);
 
+        private static IConnection _connection;
+
+        /// <summary>
+        /// The program's connection (ValleLin gives SystemInternetConnection); without one the
+        /// network interfaces are asked.
+        /// </summary>
+        public static void Init(IConnection connection)
+        {
+            _connection = connection;
+        }
+
         public static bool IsUp
         {
-            get { return NetworkInterface.GetIsNetworkAvailable(); }
+            get { return _connection != null ? _connection.IsEstablished() : NetworkInterface.GetIsNetworkAvailable(); }
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Views;
+using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.Wizards;
 
 namespace ValleLin

@@ -11,6 +11,12 @@ namespace VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount
 		Enabled,
 
 		[EnumMember]
-		Disabled
+		Disabled,
+
+		[EnumMember]
+		Absent,
+
+		[EnumMember]
+		EasyBackupDisabledByDefault
 	}
 }

@@ -21,6 +21,8 @@ namespace VALSAFEN.Client.Core.Settings.Rebranding
 
 		bool HasRebrandedUpgradeUrl();
 
+		MetaImage Logo();
+
 		string LogoUrl();
 
 		MetaImage HomePageBannerImage();

@@ -339,5 +339,26 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg {
             get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Finish.
+        /// </summary>
+        internal static string Wizard_FinishButton_Text {
+            get { return ResourceManager.GetString("Wizard_FinishButton_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Next &gt;.
+        /// </summary>
+        internal static string Wizard_NextButton_Text {
+            get { return ResourceManager.GetString("Wizard_NextButton_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Sizes of some network folders in the backup set could not be calculated..
+        /// </summary>
+        internal static string CouldNotCalculateBackupSetOnNetworkFolders {
+            get { return ResourceManager.GetString("CouldNotCalculateBackupSetOnNetworkFolders", resourceCulture); }
+        }
     }
 }

@@ -7,5 +7,6 @@ public enum RedrawSuspendMode
 {
 	NoSuspend,
 	SuspendOnChange,
-	SuspendOnAppear
+	SuspendAlways,
+	UseWindowsLowLevelRedrawSuspend
 }

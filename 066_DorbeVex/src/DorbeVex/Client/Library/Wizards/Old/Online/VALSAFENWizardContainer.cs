@@ -4,6 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using DorbeVex.Common;
 using DorbeVex.Client.Library.UI.Controls;
+using ApplicationSettings = VALSAFEN.Client.Core.Settings.ApplicationSettings;
+using DorbeVex.Client.Library.Tools;
+using Resources = DorbeVex.Client.Library.Properties.Resources;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Online
 {
@@ -51,7 +54,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online
             // Application's logo
             if (BuildSettings.ShowLogoInWizardHeader == true)
             {
-                picHeader.Image = ApplicationSettings.Logo();
+                picHeader.Image = VALSAFEN.Client.Core.Global.RebrandingHolder.Logo().ToImage();
             }
             // Both labels follow the same flag; hiding them leaves only the logo and the step
             // content in the header.

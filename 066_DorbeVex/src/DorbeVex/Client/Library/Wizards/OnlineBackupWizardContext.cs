@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.AppServices;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web.Impl;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
+
+namespace DorbeVex.Client.Library.Wizards
+{
+    /// <summary>
+    /// The account context of the sign-in window and the set-up wizards (BuildUi.Context; the
+    /// editions derive from it): signs in through Global.AuthServiceFactory, which sets
+    /// Global.Account, and keeps the account it signed in to. A sign-in that the server answers
+    /// with a PIN demand leaves the context in the Mfa or Totp state; the PIN then completes it.
+    /// </summary>
+    public class OnlineBackupWizardContext : IAccountContext, WizardContext
+    {
+        private Credentials _credentials;
+
+        public Wizard Wizard { get; set; }
+
+        public Account Account { get; private set; }
+
+        public AccountAuthState AuthState { get; private set; }
+
+        public bool IsAdmin { get; set; }
+
+        /// <summary>
+        /// The application types sign-up offers; an edition names its own.
+        /// </summary>
+        public virtual IEnumerable<KeyValuePair<ApplicationType, string>> AvailableApplicationTypes
+        {
+            get { yield break; }
+        }
+
+        public virtual IEnumerable<KeyValuePair<ApplicationType, string>> GetEquivalentApplications()
+        {
+            yield break;
+        }
+
+        protected virtual string GetCustomerTypeCode(ApplicationType applicationType)
+        {
+            return ApplicationSettings.CustomerTypeCode;
+        }
+
+        protected virtual string GetReferralCode(ApplicationType applicationType)
+        {
+            return ApplicationSettings.ReferralCode;
+        }
+
+        public void SignIn(Credentials credentials)
+        {
+            _credentials = credentials;
+            Authenticate(null);
+        }
+
+        public RequestPinInfo RequestPin()
+        {
+            var authService = Global.AuthServiceFactory.Create();
+            return authService.RequestPin(authService.GetAuthToken(_credentials));
+        }
+
+        public void SignInWithPin(MfaPin pin)
+        {
+            Authenticate(pin);
+        }
+
+        public void Logout()
+        {
+            Account = null;
+            Global.Account = null;
+            AuthState = AccountAuthState.NotAuthorized;
+        }
+
+        public void Dispose()
+        {
+        }
+
+        private void Authenticate(MfaPin pin)
+        {
+            try
+            {
+                Account = Global.AuthServiceFactory.Create().Auth(_credentials, pin, null);
+                AuthState = AccountAuthState.Authorized;
+            }
+            catch (MfaAuthException e) when (e.AuthState == MfaAuthStateEnum.PinRequired || e.AuthState == MfaAuthStateEnum.NeedTotpPin)
+            {
+                AuthState = e.AuthState == MfaAuthStateEnum.NeedTotpPin ? AccountAuthState.Totp : AccountAuthState.Mfa;
+                throw;
+            }
+        }
+    }
+}
