@@ -18,6 +18,11 @@ namespace VALSAFEN.Client.Core.Engines.Tools
             return GetDriveType(path) == DriveType.Removable;
         }
 
+        public static bool IsCd(string path)
+        {
+            return GetDriveType(path) == DriveType.CDRom;
+        }
+
         /// <summary>
         /// A network path such as "\\server\share".
         /// </summary>

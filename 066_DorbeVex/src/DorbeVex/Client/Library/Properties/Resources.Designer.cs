@@ -360,5 +360,103 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string CouldNotCalculateBackupSetOnNetworkFolders {
             get { return ResourceManager.GetString("CouldNotCalculateBackupSetOnNetworkFolders", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The cache will be cleaned at the next backup..
+        /// </summary>
+        internal static string CacheWillBeCleanedOnBackup {
+            get { return ResourceManager.GetString("CacheWillBeCleanedOnBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot connect to the backup service..
+        /// </summary>
+        internal static string CannotConnectToWinService {
+            get { return ResourceManager.GetString("CannotConnectToWinService", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Minimal threshold for IntelliCache should not exceed the maximum threshold..
+        /// </summary>
+        internal static string Options_IntlCache_Minimal_threshold_for_Intellicahce_should_not_exceed_maximum_threshold {
+            get { return ResourceManager.GetString("Options_IntlCache_Minimal_threshold_for_Intellicahce_should_not_exceed_maximum_threshold", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The account type of an account that signs in through single sign-on cannot be changed here..
+        /// </summary>
+        internal static string FrmChangeAccountType_DisabledBecauseSsoAccount {
+            get { return ResourceManager.GetString("FrmChangeAccountType_DisabledBecauseSsoAccount", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please wait....
+        /// </summary>
+        internal static string OptionsChangeAccountType_OptionsChangeAccountType_Load_Please_wait_Msg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_OptionsChangeAccountType_Load_Please_wait_Msg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please wait....
+        /// </summary>
+        internal static string OptionsChangeAccountType_btnApplyChanges_Click_Please_wait_Msg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Please_wait_Msg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Account type successfully changed to {0}..
+        /// </summary>
+        internal static string OptionsChangeAccountType_btnApplyChanges_Click_Account_type_successfully_changed_to_FormatMsg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Account_type_successfully_changed_to_FormatMsg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to CD drives are not allowed..
+        /// </summary>
+        internal static string CdDrivesNotAllowed {
+            get { return ResourceManager.GetString("CdDrivesNotAllowed", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MB.
+        /// </summary>
+        internal static string OptionsThrottling_InitializeSizeUnitList_MB {
+            get { return ResourceManager.GetString("OptionsThrottling_InitializeSizeUnitList_MB", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to GB.
+        /// </summary>
+        internal static string OptionsThrottling_InitializeSizeUnitList_GB {
+            get { return ResourceManager.GetString("OptionsThrottling_InitializeSizeUnitList_GB", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Kb/s.
+        /// </summary>
+        internal static string OptionsSpeedThrottling_InitializeSizeUnitList_KbS {
+            get { return ResourceManager.GetString("OptionsSpeedThrottling_InitializeSizeUnitList_KbS", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Mb/s.
+        /// </summary>
+        internal static string OptionsSpeedThrottling_InitializeSizeUnitList_MbS {
+            get { return ResourceManager.GetString("OptionsSpeedThrottling_InitializeSizeUnitList_MbS", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please set the daily traffic limit to at least {0} MB..
+        /// </summary>
+        internal static string OptionsThrottling_ValidateOption_Please_set_daily_traffic_limit_to_at_least_MB_FOrmatMsg {
+            get { return ResourceManager.GetString("OptionsThrottling_ValidateOption_Please_set_daily_traffic_limit_to_at_least_MB_FOrmatMsg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please set the speed bandwidth limit to at least {0} Kb/s..
+        /// </summary>
+        internal static string OptionsThrottling_ValidateOption_Please_set_speed_bandwitdth_limit_to_at_least_Kb_FOrmatMsg {
+            get { return ResourceManager.GetString("OptionsThrottling_ValidateOption_Please_set_speed_bandwitdth_limit_to_at_least_Kb_FOrmatMsg", resourceCulture); }
+        }
     }
 }

@@ -23,6 +23,14 @@ namespace DorbeVex.Client.Library.UI
             return Show(owner, text, caption, ToMessageBoxButtons(buttons), icon);
         }
 
+        /// <summary>
+        /// The pages pass null as details; given details are shown under the message.
+        /// </summary>
+        public static DialogResult Show(IWin32Window owner, string text, string caption, ElriViaButtons buttons, MessageBoxIcon icon, string details)
+        {
+            return Show(owner, details == null ? text : text + "\n\n" + details, caption, buttons, icon);
+        }
+
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
             return owner == null

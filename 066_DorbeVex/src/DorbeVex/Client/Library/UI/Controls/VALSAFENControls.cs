@@ -107,7 +107,21 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
-	public class WeekDaySelector : UserControl
+	/// <summary>
+	/// A drop-down of the seven week days (in the current culture's names); Value is the day chosen.
+	/// </summary>
+	public class WeekDaySelector : ComboBox
 	{
+		public WeekDaySelector()
+		{
+			foreach (System.DayOfWeek day in System.Enum.GetValues(typeof(System.DayOfWeek)))
+				Items.Add(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(day));
+		}
+
+		public System.DayOfWeek Value
+		{
+			get { return SelectedIndex < 0 ? System.DayOfWeek.Sunday : (System.DayOfWeek)SelectedIndex; }
+			set { SelectedIndex = (int)value; }
+		}
 	}
 }

@@ -13,6 +13,7 @@ using VALSAFEN.Client.Core.Settings;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.ObraLio.Contracts;
+using CacheLevel = VALSAFEN.Client.Core.AccountManagement.CacheLevel;
 
 namespace DorbeVex.Client.Library.UI.UserControls.Options
 {
@@ -50,7 +51,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
             InitializeComponent();
             errorProvider = new ErrorProvider(this) { BlinkStyle = ErrorBlinkStyle.NeverBlink };
 
-            // Subscribed before LoadCacheLevel so that a saved Disabled level also enables the
+            // Subscribed before LoadCacheLevel so that a saved Never level also enables the
             // threshold panel on load.
             rbDisabled.CheckedChanged += new EventHandler(RbDisabled_CheckedChanged);
             rbDisabled.Text = rbDisabled.Text.Replace(o.gm(730810749), ApplicationSettings.ApplicationName);
@@ -86,10 +87,10 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
         private void LoadCacheLevel(Account c)
         {
             CacheLevel cacheLevel = c.CacheLevel;
-            // Any level other than Normal or Minimal is shown as Disabled.
-            if (cacheLevel != CacheLevel.Normal)
+            // Any level other than Always or Intelligent is shown as Never (rbDisabled).
+            if (cacheLevel != CacheLevel.Always)
             {
-                if (cacheLevel != CacheLevel.Minimal)
+                if (cacheLevel != CacheLevel.Intelligent)
                 {
                     rbDisabled.Checked = true;
                     return;
@@ -114,21 +115,21 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
             // changed.
             CacheLevel cacheLevel = Global.Account.CacheLevel;
             if (rbMinimal.Checked)
-                Global.Account.CacheLevel = CacheLevel.Minimal;
+                Global.Account.CacheLevel = CacheLevel.Intelligent;
 
             if (rbNormal.Checked)
-                Global.Account.CacheLevel = CacheLevel.Normal;
+                Global.Account.CacheLevel = CacheLevel.Always;
 
             if (rbDisabled.Checked)
-                Global.Account.CacheLevel = CacheLevel.Disabled;
+                Global.Account.CacheLevel = CacheLevel.Never;
 
             Global.Account.IntlCacheFloorThresholdInMb = Convert.ToInt64(nudFloorThreshold.Value);
             Global.Account.IntlCacheCeilingThresholdInMb = Convert.ToInt64(nudCeilingThreshold.Value);
             accountRepository.Save(Global.Account);
 
-            // Cleanup runs only when the level changes to something other than Normal. The account
+            // Cleanup runs only when the level changes to something other than Always. The account
             // is saved first, so the new level persists even if the service cannot be reached.
-            if (cacheLevel != Global.Account.CacheLevel && Global.Account.CacheLevel != CacheLevel.Normal)
+            if (cacheLevel != Global.Account.CacheLevel && Global.Account.CacheLevel != CacheLevel.Always)
                 CleanupCache();
         }
 

@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Tools;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Controls;
@@ -59,29 +60,29 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
             lblCurrentType.Text = GetSecurityTypeText(currentSecurityType);
             switch (currentSecurityType)
             {
-                case SecurityType.Passphrase:
+                case SecurityType.Ultrasafe:
                     rbPassphrase.Checked = true;
                     break;
-                case SecurityType.Standard:
+                case SecurityType.Regular:
                     rbStandard.Checked = true;
                     break;
-                case SecurityType.Mixed:
+                case SecurityType.UltrasafeMax:
                     rbMixed.Checked = true;
                     break;
             }
         }
 
         /// <summary>
-        /// Returns Passphrase when neither Standard nor Mixed is checked, including when no button
+        /// Returns Ultrasafe when neither Regular nor UltrasafeMax is checked, including when no button
         /// is checked at all.
         /// </summary>
         private SecurityType GetSelectedSecurityType()
         {
             if (rbStandard.Checked)
-                return SecurityType.Standard;
+                return SecurityType.Regular;
             if (rbMixed.Checked)
-                return SecurityType.Mixed;
-            return SecurityType.Passphrase;
+                return SecurityType.UltrasafeMax;
+            return SecurityType.Ultrasafe;
         }
 
         /// <summary>
@@ -92,11 +93,11 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
         {
             switch (c)
             {
-                case SecurityType.Passphrase:
+                case SecurityType.Ultrasafe:
                     return rbPassphrase.Text;
-                case SecurityType.Standard:
+                case SecurityType.Regular:
                     return rbStandard.Text;
-                case SecurityType.Mixed:
+                case SecurityType.UltrasafeMax:
                     return rbMixed.Text;
                 default:
                     return string.Empty;
@@ -282,7 +283,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
                 var password = txtPassphrase.Text;
                 var confirmedPassword = txtConfirmPassphrase.Text;
 
-                if (securityType == SecurityType.Mixed)
+                if (securityType == SecurityType.UltrasafeMax)
                 {
                     if (string.IsNullOrWhiteSpace(password))
                     {

@@ -82,7 +82,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
       ElriVia.Show(
         this, 
         message,
-         RebrandingHolder.ApplicationCaptionBranded,
+         VALSAFEN.Client.Core.Global.RebrandingHolder.ApplicationCaptionBranded,
          ElriViaButtons.OK, 
          MessageBoxIcon.Warning, 
          null);
@@ -93,7 +93,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
       ElriVia.Show(
         this, 
         message, 
-        RebrandingHolder.ApplicationCaptionBranded, 
+        VALSAFEN.Client.Core.Global.RebrandingHolder.ApplicationCaptionBranded, 
         ElriViaButtons.OK,
         MessageBoxIcon.Information,
         null);

@@ -66,7 +66,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
         {
             // This reads the same SchedulingSettings that the lines below write to, so the
             // comparison must run before those writes.
-            VALSAFEN.Integration.Scheduler2.Settings.ISchedulingSettings before = this.userSettings.SchedulingSettings;
+            ISchedulingSettings before = this.userSettings.SchedulingSettings;
 
             bool reloadScheduleSettings = ((before.PauseIfACPowerLost != this.pauseIfACPowerLostCheckBox.Checked) ||
                                            (before.StartOnACPowerOnly != this.onACPowerOnlyCheckBox.Checked));
