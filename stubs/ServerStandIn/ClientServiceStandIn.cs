@@ -1,5 +1,5 @@
 // Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
-// sign-in against the stored password, account info pointing the backup and upload hosts at this
+// sign-in against the stored password (a plan past its end reported expired), account info pointing the backup and upload hosts at this
 // stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
 // activations recorded, encryption-key check. Operations the client does not call are not supported.
 using System;
@@ -46,6 +46,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 return new GetAccountInfoResult { Result = GetAccountInfoResultEnum.InvalidUserNameOrPassword };
             long usedKb = _host.Store.Read(d => d.Files.Where(f => f.UserName == account.UserName && !f.Deleted)
                 .SelectMany(f => f.Versions).Sum(v => v.Size)) / 1024;
+            // A plan whose end has passed is reported expired, as the vendor's server does.
+            DateTime planEnd = account.SignupDate.AddDays(account.IsTrial ? TrialDays : 365);
             return new GetAccountInfoResult
             {
                 Result = GetAccountInfoResultEnum.Success,
@@ -56,14 +58,15 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     FirstName = account.FirstName,
                     Email = account.Email,
                     EntityID = account.EntityId,
-                    AccountStatus = UserAccountStatus.Active,
+                    EntityName = "StandIn Entity",
+                    AccountStatus = planEnd < DateTime.UtcNow ? UserAccountStatus.Expired : UserAccountStatus.Active,
                     AccountType = account.IsTrial ? UserAccountType.Trial : UserAccountType.Commercial,
                     PaymentFrequency = PaymentFrequency.Annual,
                     AccountSecurityType = account.IsUltraSafe ? AccountSecurityType.UltraSafe : AccountSecurityType.Regular,
                     SignupDate = account.SignupDate,
                     TrialDays = TrialDays,
                     PlanStartDate = account.SignupDate,
-                    PlanEndDate = account.SignupDate.AddDays(account.IsTrial ? TrialDays : 365),
+                    PlanEndDate = planEnd,
                     AccountSizeInMB = AccountSizeInMB,
                     UsedSpace = usedKb,
                     BackupServerName = _host.BackupHost,
@@ -139,6 +142,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Shared.MethodResult GetFileVersions(string userName, string password, string serverName, long fileID, out global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.FileVersion[] fileVersions) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Shared.MethodResult SearchFilesEx(string userName, string password, string serverName, string systemName, string path, bool searchInSubfolders, string fileName, string fileType, string fileExtensions, long? fileSizeInKbFrom, long? fileSizeInKbTo, global::System.DateTime? backupDateFrom, global::System.DateTime? backupDateTo, global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SortField sortField, global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.FileInfo[] items) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountInfoFastResult GetAccountInfoFast(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountInfoFastRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.Entity.GetEntityPathResult GetEntityPath(global::VALSAFEN.Contracts.Pelnotia.Entity.GetEntityPathRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.Cove.GetCoveEnrollmentResult GetCoveEnrollment(global::VALSAFEN.Contracts.Pelnotia.Cove.GetCoveEnrollmentRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.ApplicationUser.GetApplicationUserResponse GetApplicationUserInfo(string username, string password, string authenticationToken, global::VALSAFEN.Contracts.Pelnotia.ApplicationUser.GetAppUserAdditionalParameters additionalParameters) { throw new NotSupportedException(); }
         public bool ValidateMonitoredUsernameByAuthToken(string authenticationToken, string username) { throw new NotSupportedException(); }
         public global::System.Collections.Generic.List<global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.KeyValuePair<string, bool>> ValidateMonitoredUsernamesByAuthToken(string authenticationToken, global::System.Collections.Generic.List<string> usernames) { throw new NotSupportedException(); }
