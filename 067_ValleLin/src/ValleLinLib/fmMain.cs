@@ -25,6 +25,7 @@ namespace ValleLinLib
 
 		public static void ApplicationStart(string[] args)
 		{
+			Design.Mode = false;
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			Application.ThreadException += Application_ThreadException;
