@@ -23,5 +23,13 @@ namespace VALSAFEN.SharedEverywhere
         public ulong Size { get; }
 
         public SizeUnit Unit { get; }
+
+        /// <summary>
+        /// The size in bytes; each unit is 1024 of the one before it (1 KB is 1024 bytes).
+        /// </summary>
+        public ulong ToBytes()
+        {
+            return Size << (10 * (int)Unit);
+        }
     }
 }

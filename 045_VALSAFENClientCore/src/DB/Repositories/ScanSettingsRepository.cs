@@ -2,6 +2,7 @@ using DorbeVex.Common.DB;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 using VALSAFEN.Client.Core.Settings;

@@ -1367,7 +1367,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
             // a customized offline backup.
             SmartScannerSettings settings = settingsRepository.Load(!_wasRemoteBackupPolicyReceived && !Session.BackupType.HasFlag(BackupType.CustomizedFileOfflineBackup));
 
-            var scanner = settings == null ? null : new SmartScanner.SmartScanner(settings);
+            var scanner = settings == null ? null : new DorbeVex.Library.FileSystem.SmartScanner.SmartScanner(settings, null);
             if (scanner == null || scanner.SmartScannerSettings.DoNotScan)
             {
                 return new List<DataUnit>();
@@ -1380,7 +1380,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
                 return new List<DataUnit>();
             }
 
-            scanner.ScanStart().Wait();
+            scanner.ScanStart(accumulator => { });
             do
             {
                 if (_cancellation.IsCanceled())

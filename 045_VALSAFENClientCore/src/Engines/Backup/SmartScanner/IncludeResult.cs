@@ -11,6 +11,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         SubfolderOfAlreadyExcluded,
         InExclusionList,
         AlreadyExcluded,
-        Error
+        Error,
+        SubfolderOfAlreadyIncluded,
+        AlreadyIncludedButIgnored
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner

@@ -1,27 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
 {
     /// <summary>
-    /// What the smart scanner looks for and where: the five accumulators (Documents, Images,
-    /// Music, Videos, Custom), the personal and added folders it scans (or all fixed volumes), the
-    /// folders and files left out, and, after a scan, the volumes it built and the files it found.
+    /// The scan settings (DorbeVex.Library.FileSystem.SmartScanner.ScanSettings: accumulators,
+    /// included and excluded folders, ScanAll) with what the engines and the wizard keep beside
+    /// them: the five accumulators (Documents, Images, Music, Videos, Custom), the personal folders
+    /// of the Windows user, the files and types left out, and, after a scan, the volumes it built
+    /// and the files it found.
     /// </summary>
-    public class SmartScannerSettings
+    public class SmartScannerSettings : ScanSettings
     {
         private static readonly char[] TypeSeparators = { ';', ',', ' ' };
 
-        private readonly SmartScannerAccumulator[] _accumulators;
         private readonly SmartScannerAccumulator _custom;
         private readonly List<string> _personalFolders;
-        private readonly List<string> _additionalFolders = new List<string>();
-        private readonly List<string> _excludeFolders = new List<string>();
         private readonly List<string> _excludeFiles = new List<string>();
 
-        private bool _scanAll;
         private bool _scanJustPersonal;
         private bool _doNotScan;
         private string _excludeFileTypesString = string.Empty;
@@ -30,22 +29,18 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         public SmartScannerSettings(SmartScannerAccumulator documents, SmartScannerAccumulator images, SmartScannerAccumulator music,
             SmartScannerAccumulator videos, SmartScannerAccumulator custom, IEnumerable<string> personalFolders)
         {
-            _accumulators = new[] { documents, images, music, videos, custom };
+            foreach (var accumulator in new[] { documents, images, music, videos, custom })
+            {
+                Add(accumulator);
+            }
             _custom = custom;
             _personalFolders = (personalFolders ?? Enumerable.Empty<string>()).Where(f => !string.IsNullOrEmpty(f)).ToList();
-            FolderNamesToExclude = new FilterName("Recycler", "Recycled", "$Recycle.bin");
         }
 
         /// <summary>
         /// Set by every change of what is scanned; the caller resets it once saved.
         /// </summary>
         public bool HasChanges { get; set; }
-
-        public bool ScanAll
-        {
-            get => _scanAll;
-            set { _scanAll = value; HasChanges = true; }
-        }
 
         public bool ScanJustPersonal
         {
@@ -84,13 +79,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         }
 
         /// <summary>
-        /// Folders whose names are skipped wherever they are found.
+        /// The personal folders of the Windows user and the folders included beside them.
         /// </summary>
-        public FilterName FolderNamesToExclude { get; }
-
-        public string[] PersonalAndAdditionalFolders => _personalFolders.Concat(_additionalFolders).ToArray();
-
-        public string[] ExcludeFolders => _excludeFolders.ToArray();
+        public string[] PersonalAndAdditionalFolders => _personalFolders.Concat(IncludeFolders).ToArray();
 
         public string[] ExcludeFiles => _excludeFiles.ToArray();
 
@@ -99,28 +90,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         /// </summary>
         public DataUnit[] Volumes { get; set; }
 
-        public SmartScannerAccumulator[] Accumulators()
-        {
-            return _accumulators.ToArray();
-        }
-
-        public void Exclude(IEnumerable<string> folders)
-        {
-            foreach (var folder in folders)
-            {
-                if (!string.IsNullOrEmpty(folder) && !Contains(_excludeFolders, folder)) { _excludeFolders.Add(folder); }
-            }
-            HasChanges = true;
-        }
-
         /// <summary>
-        /// Excludes the folder even when it was added to the scanned folders: it is taken out of
-        /// them.
+        /// Excludes the folder even when it was included: it is taken out of the included folders.
         /// </summary>
         public void ExcludeFolderByForce(string folder)
         {
-            _additionalFolders.RemoveAll(f => string.Equals(f, folder, StringComparison.OrdinalIgnoreCase));
-            Exclude(new[] { folder });
+            Exclude(folder);
+            if (!IsExcluded(folder)) { Exclude(new[] { folder }); }
+            HasChanges = true;
         }
 
         public void ExcludeFile(string file)
@@ -135,7 +112,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         /// </summary>
         public void IncludePersonalFolder(string folder)
         {
-            if (!Contains(_personalFolders, folder) && !Contains(_additionalFolders, folder)) { _additionalFolders.Add(folder); }
+            if (!Contains(PersonalAndAdditionalFolders, folder)) { Include(folder); }
             HasChanges = true;
         }
 
@@ -151,21 +128,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
 
         public string[] ExclusionsFor(Volume volume)
         {
-            return _excludeFolders.Where(f => IsOnVolume(f, volume)).ToArray();
-        }
-
-        /// <summary>
-        /// The extensions of the enabled accumulators, without the excluded types.
-        /// </summary>
-        public FilterExtension CombinedExtensionsFilter()
-        {
-            var excluded = new HashSet<string>(SplitTypes(ExcludeFileTypesString), StringComparer.OrdinalIgnoreCase);
-            var extensions = _accumulators.Where(a => a.Enabled)
-                                          .SelectMany(a => a.FilterFileExtension.Extensions)
-                                          .Where(e => !excluded.Contains(e))
-                                          .Distinct(StringComparer.OrdinalIgnoreCase)
-                                          .ToArray();
-            return new FilterExtension(extensions);
+            return ExcludeFolders.Where(f => IsOnVolume(f, volume)).ToArray();
         }
 
         /// <summary>
@@ -176,7 +139,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         {
             var path = folder.Path();
             var roots = ScanAll ? (Volumes ?? new DataUnit[0]).Select(v => v.Path()) : PersonalAndAdditionalFolders;
-            return roots.Any(r => IsAtOrBelow(path, r)) && !_excludeFolders.Any(e => IsAtOrBelow(path, e));
+            return roots.Any(r => IsAtOrBelow(path, r)) && !ExcludeFolders.Any(e => IsAtOrBelow(path, e));
         }
 
         /// <summary>
@@ -185,13 +148,13 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         public void ExcludeFromResults(string path)
         {
             if (string.IsNullOrEmpty(path)) { return; }
-            foreach (var accumulator in _accumulators) { accumulator.Remove(path); }
+            foreach (var accumulator in Accumulators()) { accumulator.Remove(path); }
         }
 
         /// <summary>
         /// The files found by the enabled accumulators.
         /// </summary>
-        public List<DataUnit> ScannedFiles => _accumulators.Where(a => a.Enabled).SelectMany(a => a.Files()).ToList();
+        public List<DataUnit> ScannedFiles => Accumulators().Where(a => a.Enabled).SelectMany(a => a.Files()).ToList();
 
         public int SmartScannerFilesCount => ScannedFiles.Count;
 
@@ -200,7 +163,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         /// </summary>
         public void Clear()
         {
-            foreach (var accumulator in _accumulators) { accumulator.Clear(); }
+            foreach (var accumulator in Accumulators()) { accumulator.Clear(); }
             Volumes = null;
         }
 

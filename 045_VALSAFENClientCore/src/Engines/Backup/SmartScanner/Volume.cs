@@ -1,3 +1,5 @@
+using DorbeVex.Library.FileSystem.SmartScanner;
+using VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods;
 using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
@@ -38,6 +40,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         public DataUnit Find(string path)
         {
             return FindRelativelyToMe(path);
+        }
+
+        /// <summary>
+        /// The way the smart scanner reads this volume: its NTFS file table.
+        /// </summary>
+        public ScanMethod GetOptimumScanMethod(ScanSettings settings)
+        {
+            return new NtfsScanMethod();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner

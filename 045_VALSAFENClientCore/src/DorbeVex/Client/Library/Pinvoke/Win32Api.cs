@@ -11,6 +11,11 @@ namespace DorbeVex.Client.Library.Pinvoke
     /// </summary>
     public static class Win32Api
     {
+        /// <summary>
+        /// The user's video folder (the shell's My Videos), empty where it has none.
+        /// </summary>
+        public static string MyVideos => Environment.GetFolderPath(Environment.SpecialFolder.MyVideos);
+
         public const uint GenericRead = 0x80000000;
         public const uint FileShareRead = 0x00000001;
         public const uint FileShareWrite = 0x00000002;

@@ -59,7 +59,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
                                     return;
                                 }
 
-                                if (acc.FilterFileSize.IsMatch(file.Size))
+                                if (acc.FilterFileSize.IsMatch((ulong)file.Size))
                                 {
                                     fileCount++;
                                     acc.Add(file);

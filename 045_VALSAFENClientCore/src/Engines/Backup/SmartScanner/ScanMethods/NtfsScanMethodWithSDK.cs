@@ -106,7 +106,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
                                                                                                                 VolumeName = session.Volume.Name,
                                                                                                                 Exclusions = session.Exclusions.ToArray(),
                                                                                                                 FilterExtension = session.FilterExtension.Extensions,
-                                                                                                                FolderNamesToExclude = session.FolderNamesToExclude.GetNames().ToArray(),
+                                                                                                                FolderNamesToExclude = session.FolderNamesToExclude.Names.ToArray(),
                                                                                                                 Inclusions = session.Inclusions.ToArray(),
                                                                                                             }, TimeSpan.FromMinutes(10), cts));
                     }
@@ -166,7 +166,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
 
                                 // A file whose size cannot be read is deleted in the same way as
                                 // one that fails the size filter.
-                                if (file.TryGetSize(out size) && acc.FilterFileSize.IsMatch(size))
+                                if (file.TryGetSize(out size) && acc.FilterFileSize.IsMatch((ulong)size))
                                 {
                                     acc.Add(file);
                                 }

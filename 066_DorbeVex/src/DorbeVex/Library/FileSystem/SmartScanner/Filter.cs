@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DorbeVex.Common;
+using VALSAFEN.SharedEverywhere;
 
 namespace DorbeVex.Library.FileSystem.SmartScanner
 {

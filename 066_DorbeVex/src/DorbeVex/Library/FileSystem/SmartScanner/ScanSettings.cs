@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 
 using DorbeVex.Library.Core;
-using DorbeVex.Library.Core.Utils;
-using DorbeVex.Library.Core.Visitors;
-
-using PInvoke;
+using DorbeVex.Client.Library.Pinvoke;
+using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
+using Path = System.IO.Path;
 
 namespace DorbeVex.Library.FileSystem.SmartScanner
 {
@@ -134,8 +133,8 @@ namespace DorbeVex.Library.FileSystem.SmartScanner
                     includeFoldersCache = includeFolders;
                     includeFolders = new List<string>();
 
-                    foreach (var vol in IO.FixedVolumes())
-                        includeFolders.Add(vol.Path);
+                    foreach (var vol in VolumeHelper.FixedVolumes())
+                        includeFolders.Add(vol.Path());
                 }
                 else
                 {

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Threading;
 using DorbeVex.Common;
 using DorbeVex.Common.Extensions;
-using DorbeVex.Common.Logging;
+using Operations.Logger;
 using DorbeVex.Library.Core;
-using DorbeVex.Library.FileSystem.SmartScanner.ScanMethods;
+using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 
 namespace DorbeVex.Library.FileSystem.SmartScanner
 {
@@ -48,6 +48,14 @@ namespace DorbeVex.Library.FileSystem.SmartScanner
 				if (value == null) throw new ArgumentNullException("value");
 				scanSettings = value;
 			}
+		}
+
+		/// <summary>
+		/// The settings as the backup engines and the wizard keep them (with the scan results).
+		/// </summary>
+		public SmartScannerSettings SmartScannerSettings
+		{
+			get { return scanSettings as SmartScannerSettings; }
 		}
 
 		public void ScanStart(DorbeVex.Common.Extensions.Action<SmartScannerAccumulator> callback)
@@ -126,7 +134,7 @@ namespace DorbeVex.Library.FileSystem.SmartScanner
 		{
 			// One asynchronous delegate per fixed volume scans the drives in parallel, and WaitAll
 			// blocks until every drive is finished.
-			Volume[] volumes = IO.FixedVolumes();
+			Volume[] volumes = VolumeHelper.FixedVolumes();
 			var waitHandles = new WaitHandle[volumes.Length];
 			for (int i = 0; i < volumes.Length; i++)
 			{
