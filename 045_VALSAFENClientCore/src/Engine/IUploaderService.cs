@@ -5,9 +5,7 @@ using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engine.Chunks;
 using VALSAFEN.Client.Core.Upload;
 using VALSAFEN.Client.Core.Engine.Events;
-using VALSAFEN.Client.Core.Products;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.Client.Core.Logger;
 
 namespace VALSAFEN.Client.Core.Engine
 {

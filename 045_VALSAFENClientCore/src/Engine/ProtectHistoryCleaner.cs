@@ -5,11 +5,10 @@ using System.Linq;
 using System.Threading;
 using JetBrains.Annotations;
 using VALSAFEN.Client.Core.DB.Protect;
+using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer;
 using VALSAFEN.Contracts.BackupServer.RDSS;
-using VALSAFEN.Contracts.Classes;
-using VALSAFEN.Operations;
 
 namespace VALSAFEN.Client.Core.Engine
 {

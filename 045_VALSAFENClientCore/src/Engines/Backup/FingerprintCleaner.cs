@@ -9,7 +9,6 @@ using VALSAFEN.Client.Core.Engines.Tools;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.Impersonation;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Core.Web.WS;
 using VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Shared;

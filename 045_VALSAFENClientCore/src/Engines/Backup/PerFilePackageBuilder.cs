@@ -1,5 +1,4 @@
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Engines.Domain.Unit;
 using System;
 using System.Collections.Generic;
 

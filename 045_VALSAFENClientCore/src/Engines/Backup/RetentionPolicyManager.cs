@@ -1,11 +1,8 @@
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
-using VALSAFEN.Client.Core.Engines.AppLogs;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Core;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Engines.Domain.Streems.Presentation;
-using VALSAFEN.Client.Core.Engines.FileStore;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
 using VALSAFEN.Client.Core.Properties;

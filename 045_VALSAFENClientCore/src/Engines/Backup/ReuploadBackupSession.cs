@@ -1,5 +1,4 @@
 using IThrottler = DorbeVex.Client.Library.Core.Throttling.IThrottler;
-using VALSAFEN.Client.Core.Engines.Backup.Engine;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Domain;

@@ -10,6 +10,8 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
   using Operations.Logger;
   using VALSAFEN.Client.Core.Logging;
   using VALSAFEN.Client.Core.Secure;
+  using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
+  using VALSAFEN.Client.Core.Engines.Domain;
 
   /// <summary>
   /// An implementation of a Local Backup server.

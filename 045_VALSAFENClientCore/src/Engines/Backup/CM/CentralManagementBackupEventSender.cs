@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
-using VALSAFEN.Client.Core.Engines.Recovery.CM;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Tools;

@@ -10,7 +10,6 @@ using Operations.Logger;
 
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Etc.EventArguments;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Properties;

@@ -13,11 +13,11 @@ using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Events.Notifications;
-using VALSAFEN.Client.Core.Extensions;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext.Logging;
 
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.Common.DB;
 
 using Guard = System.Guard;
 

@@ -24,7 +24,7 @@ using VALSAFEN.Client.Core.Engines.Backup.Ransomware;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
-using VALSAFEN.Client.Core.Engines.Tools.FileChanges;
+using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
