@@ -6,6 +6,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Operations.Logger;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Backup.BackupPerforming;
 using VALSAFEN.Client.Core.Events;

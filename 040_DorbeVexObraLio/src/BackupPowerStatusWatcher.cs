@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.Notifications;
