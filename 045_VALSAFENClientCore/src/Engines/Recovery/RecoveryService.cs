@@ -1,5 +1,6 @@
 using Alphaleonis.Win32.Filesystem;
 using Caliburn.Micro;
+using RecoveryMax = DorbeVex.Client.Library.Core.Recovery.RecoveryMax;
 using Operations;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;

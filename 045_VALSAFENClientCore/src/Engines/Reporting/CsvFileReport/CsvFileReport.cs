@@ -3,6 +3,7 @@ using VALSAFEN.Client.Core.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
 using System;
 using System.IO;
+using DorbeVex.Client.Library.Core.CsvFileReport;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport
 {

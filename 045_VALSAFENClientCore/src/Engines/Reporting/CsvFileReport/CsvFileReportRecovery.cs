@@ -2,6 +2,7 @@ using VALSAFEN.Client.Core.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.Events.EventBus;
 using System.IO;
+using DorbeVex.Client.Library.Core.CsvFileReport;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport
 {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using static System.Context;
 using System.Reflection;
+using DorbeVex.Client.Library.Core.CsvFileReport;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport
 {

@@ -2,6 +2,7 @@ using DorbeVex.ObraLio.Contracts;
 using System;
 using System.Globalization;
 using System.IO;
+using DorbeVex.Client.Library.Core.CsvFileReport;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport
 {

@@ -3,14 +3,16 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 
-using DorbeVex.Client.Library.Events.Notifications;
+using VALSAFEN.Client.Core.Events.Notifications;
 using DorbeVex.Common;
 using DorbeVex.ObraLio.Contracts;
 
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Operations;
 using Operations.Logger;
+using VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport;
 
 namespace DorbeVex.Client.Library.Core.CsvFileReport
 {
@@ -190,7 +192,7 @@ namespace DorbeVex.Client.Library.Core.CsvFileReport
                 catch (Exception e)
                 {
                     op.Error(e, "CsvFileReportBase.WriteLines_Writing_file_report___0_failed_Exception_Disabling");
-                    eventBus?.Event<Warn>().Raise(string.Format(DorbeVex.Common.Resources.CsvFileReportBase_WriteLines_Failed_to_write_CSV_file_report___0_EventMsg, e.Message));
+                    eventBus?.Event<Warn>().Raise(string.Format(VALSAFEN.Client.Core.Properties.Resources.CsvFileReportBase_WriteLines_Failed_to_write_CSV_file_report___0_EventMsg, e.Message));
                     disabled = true;
                 }
             }
