@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext;
 using VALSAFEN.SharedEverywhere;
+using VALSAFEN.Client.Core.Tools;
 
 namespace VALSAFEN.Client.Core.EmailReport
 {

@@ -7,6 +7,7 @@ using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
+using Operations;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

@@ -20,6 +20,7 @@ using SqliteDatabaseAdapter = VALSAFEN.Client.Core.DB.SqliteDatabaseAdapter;
 using SqliteDatabaseFactory = VALSAFEN.Client.Core.DB.SqliteDatabaseFactory;
 using WindowsUserContext = DorbeVex.Client.Library.Core.Impersonation.WindowsUserContext;
 using IWindowsUserContext = DorbeVex.Client.Library.Core.Impersonation.IWindowsUserContext;
+using Operations;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

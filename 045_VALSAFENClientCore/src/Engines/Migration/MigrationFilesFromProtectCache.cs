@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
+using DorbeVex.Common.DB;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

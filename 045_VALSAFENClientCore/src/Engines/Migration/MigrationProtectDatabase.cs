@@ -5,6 +5,7 @@ using SqliteDatabaseAdapter = VALSAFEN.Client.Core.DB.SqliteDatabaseAdapter;
 using SqliteDatabaseFactory = VALSAFEN.Client.Core.DB.SqliteDatabaseFactory;
 using Account = VALSAFEN.Client.Core.AccountManagement.User.Account;
 using ApplicationSettings = VALSAFEN.Client.Core.Settings.ApplicationSettings;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

@@ -1,6 +1,7 @@
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Settings;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

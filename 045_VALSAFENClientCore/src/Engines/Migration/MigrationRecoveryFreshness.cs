@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
+using Operations;
 
 namespace VALSAFEN.Client.Core.Engines.Migration
 {

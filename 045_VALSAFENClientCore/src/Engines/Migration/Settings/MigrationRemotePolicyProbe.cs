@@ -2,6 +2,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Migration.Settings
 {

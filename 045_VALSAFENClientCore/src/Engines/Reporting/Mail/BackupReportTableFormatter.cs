@@ -1,4 +1,5 @@
 using System.Text;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.Mail
 {
@@ -194,10 +195,10 @@ namespace VALSAFEN.Client.Core.Engines.Reporting.Mail
             return this;
         }
 
-        public BackupReportTableFormatter AddCellWithParagraph(object paragraphContent, string cellStyle = null, string cellAdditionalHtml = null, string paragraphStyle = null)
+        public BackupReportTableFormatter AddCellWithParagraph(object paragraphContent, string cellStyle = null, string cellAdditionalHtml = null, string deeperCellStyle = null)
         {
             AddCell(cellStyle, cellAdditionalHtml);
-            AddParagraph(paragraphContent, paragraphStyle);
+            AddParagraph(paragraphContent, deeperCellStyle);
             // AddParagraph leaves the state at Paragraph, which is at least Cell. CloseCell
             // therefore still writes </td>.
             CloseCell();

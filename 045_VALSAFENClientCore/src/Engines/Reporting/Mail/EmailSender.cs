@@ -5,6 +5,7 @@ using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
+using Operations;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.Mail
 {

@@ -11,11 +11,12 @@ using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools;
-using VALSAFEN.Client.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Contracts.Pelnotia.EmailRelay;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using VALSAFEN.SharedEverywhere;
+using FileFolderRetentionPolicyTypeHelper = DorbeVex.Client.Library.Core.FileFolderPolicy.FileFolderRetentionPolicyTypeHelper;
 
 namespace VALSAFEN.Client.Core.Engines.Reporting.Mail
 {

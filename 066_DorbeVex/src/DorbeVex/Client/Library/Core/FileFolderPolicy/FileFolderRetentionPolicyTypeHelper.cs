@@ -11,21 +11,21 @@ namespace DorbeVex.Client.Library.Core.FileFolderPolicy
         /// Convert to localizable string.
         /// </summary>
         /// <returns>policy name in string.</returns>
-        public static string ToLocalizableString(this VALSAFEN.Operations.Shared.RetentionPolicyType policyType)
+        public static string ToLocalizableString(this VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy.RetentionPolicyType policyType)
         {
             // Kinds without a mapping below fall to the default branch, so the caller always gets
             // a non-empty name rather than this empty value.
             string returnString = string.Empty;
             switch (policyType)
             {
-                case VALSAFEN.Operations.Shared.RetentionPolicyType.FileFolderRemoveDeletedFiles:
-                    returnString = Library.Properties.Resources.RemoveDeletedFiles;
+                case VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy.RetentionPolicyType.FileFolderRemoveDeletedFiles:
+                    returnString = VALSAFEN.Client.Core.Properties.Resources.RemoveDeletedFiles;
                     break;
-                case VALSAFEN.Operations.Shared.RetentionPolicyType.FileFolderRemoveUnchangedFiles:
-                    returnString = Library.Properties.Resources.RemoveUnchangedFiles;
+                case VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy.RetentionPolicyType.FileFolderRemoveUnchangedFiles:
+                    returnString = VALSAFEN.Client.Core.Properties.Resources.RemoveUnchangedFiles;
                     break;
-                case VALSAFEN.Operations.Shared.RetentionPolicyType.ImageStreamMoveToCloud:
-                    returnString = Library.Properties.Resources.MoveFilesToCloud;
+                case VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy.RetentionPolicyType.ImageStreamMoveToCloud:
+                    returnString = VALSAFEN.Client.Core.Properties.Resources.MoveFilesToCloud;
                     break;
                 default:
                     // Any other policy kind shows its enum member name, which is not localized;
