@@ -340,12 +340,173 @@ namespace DorbeVex.Client.Library.Properties {
             get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Confirm_passphrase_mismatch_Msg", resourceCulture); }
         }
 
+        /// <summary>
+        ///   Looks up a localized string similar to Login/email must have length from 5 to 50 and may contain alphabets, integers or _ . @ -.
+        /// </summary>
+        internal static string SignInStepPresenter_SignInLoginValidationHint_Login_email_must_have_length_from_5_to_50_and_may_contain_alphabets__integers_or_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_SignInLoginValidationHint_Login_email_must_have_length_from_5_to_50_and_may_contain_alphabets__integers_or_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter your password..
+        /// </summary>
+        internal static string SignInStepPresenter_SingInPasswordValidationHint_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_SingInPasswordValidationHint_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Port cannot be negative.
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_Port_cannot_be_negative {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Port_cannot_be_negative", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum valid port number is 65535.
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_Maximum_valid_port_number_is_65535 {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Maximum_valid_port_number_is_65535", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to User name should be specified.
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_User_name_should_be_specified {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_User_name_should_be_specified", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Proxy Address should be a valid IP address..
+        /// </summary>
+        internal static string InternetSettingsPresenter_CreateValidationRules_Proxy_Address_should_be_a_valid_IP_address_ {
+            get { return ResourceManager.GetString("InternetSettingsPresenter_CreateValidationRules_Proxy_Address_should_be_a_valid_IP_address_", resourceCulture); }
+        }
+
         internal static string AnotherApplicationInstanceRunning {
             get { return ResourceManager.GetString("AnotherApplicationInstanceRunning", resourceCulture); }
         }
 
         internal static string ProtectFullVersionUntilTemplate {
             get { return ResourceManager.GetString("ProtectFullVersionUntilTemplate", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Finish.
+        /// </summary>
+        internal static string Wizard_FinishButton_Text {
+            get { return ResourceManager.GetString("Wizard_FinishButton_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Next &gt;.
+        /// </summary>
+        internal static string Wizard_NextButton_Text {
+            get { return ResourceManager.GetString("Wizard_NextButton_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Sizes of some network folders in the backup set could not be calculated..
+        /// </summary>
+        internal static string CouldNotCalculateBackupSetOnNetworkFolders {
+            get { return ResourceManager.GetString("CouldNotCalculateBackupSetOnNetworkFolders", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The cache will be cleaned at the next backup..
+        /// </summary>
+        internal static string CacheWillBeCleanedOnBackup {
+            get { return ResourceManager.GetString("CacheWillBeCleanedOnBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot connect to the backup service..
+        /// </summary>
+        internal static string CannotConnectToWinService {
+            get { return ResourceManager.GetString("CannotConnectToWinService", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Minimal threshold for IntelliCache should not exceed the maximum threshold..
+        /// </summary>
+        internal static string Options_IntlCache_Minimal_threshold_for_Intellicahce_should_not_exceed_maximum_threshold {
+            get { return ResourceManager.GetString("Options_IntlCache_Minimal_threshold_for_Intellicahce_should_not_exceed_maximum_threshold", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The account type of an account that signs in through single sign-on cannot be changed here..
+        /// </summary>
+        internal static string FrmChangeAccountType_DisabledBecauseSsoAccount {
+            get { return ResourceManager.GetString("FrmChangeAccountType_DisabledBecauseSsoAccount", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please wait....
+        /// </summary>
+        internal static string OptionsChangeAccountType_OptionsChangeAccountType_Load_Please_wait_Msg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_OptionsChangeAccountType_Load_Please_wait_Msg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please wait....
+        /// </summary>
+        internal static string OptionsChangeAccountType_btnApplyChanges_Click_Please_wait_Msg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Please_wait_Msg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Account type successfully changed to {0}..
+        /// </summary>
+        internal static string OptionsChangeAccountType_btnApplyChanges_Click_Account_type_successfully_changed_to_FormatMsg {
+            get { return ResourceManager.GetString("OptionsChangeAccountType_btnApplyChanges_Click_Account_type_successfully_changed_to_FormatMsg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to CD drives are not allowed..
+        /// </summary>
+        internal static string CdDrivesNotAllowed {
+            get { return ResourceManager.GetString("CdDrivesNotAllowed", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MB.
+        /// </summary>
+        internal static string OptionsThrottling_InitializeSizeUnitList_MB {
+            get { return ResourceManager.GetString("OptionsThrottling_InitializeSizeUnitList_MB", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to GB.
+        /// </summary>
+        internal static string OptionsThrottling_InitializeSizeUnitList_GB {
+            get { return ResourceManager.GetString("OptionsThrottling_InitializeSizeUnitList_GB", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Kb/s.
+        /// </summary>
+        internal static string OptionsSpeedThrottling_InitializeSizeUnitList_KbS {
+            get { return ResourceManager.GetString("OptionsSpeedThrottling_InitializeSizeUnitList_KbS", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Mb/s.
+        /// </summary>
+        internal static string OptionsSpeedThrottling_InitializeSizeUnitList_MbS {
+            get { return ResourceManager.GetString("OptionsSpeedThrottling_InitializeSizeUnitList_MbS", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please set the daily traffic limit to at least {0} MB..
+        /// </summary>
+        internal static string OptionsThrottling_ValidateOption_Please_set_daily_traffic_limit_to_at_least_MB_FOrmatMsg {
+            get { return ResourceManager.GetString("OptionsThrottling_ValidateOption_Please_set_daily_traffic_limit_to_at_least_MB_FOrmatMsg", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please set the speed bandwidth limit to at least {0} Kb/s..
+        /// </summary>
+        internal static string OptionsThrottling_ValidateOption_Please_set_speed_bandwitdth_limit_to_at_least_Kb_FOrmatMsg {
+            get { return ResourceManager.GetString("OptionsThrottling_ValidateOption_Please_set_speed_bandwitdth_limit_to_at_least_Kb_FOrmatMsg", resourceCulture); }
         }
     }
 }
