@@ -2,12 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Migration;
 using VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Events.Notifications;
+using VALSAFEN.Client.Core.Engines.Reporting.Mail;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -84,6 +92,86 @@ namespace VALSAFEN.Tests
                 Calls++;
                 throw new IOException("disk full");
             }
+        }
+
+        // The e-mail report of a backup, as OnlineBackupSession builds and sends it at its end: the
+        // HTML report of the statistics goes through the client's e-mail relay contract
+        // (IEmailUtilities, bound by the start path from UrlEmailRelay) to the stand-in's relay, from
+        // the brand's sender to the signed-in account's address.
+        [Fact]
+        public void BackupEmailReportIsSentThroughTheRelayToTheAccountAddress()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "mail-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder, 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount("erin", "secret1", "Erin", "erin@example.test", false, true);
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                Bootstrapper.SetupWeb();
+                Bootstrapper.SetupDatabase();
+                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = "erin", Password = "secret1" }, null, null);
+                // The report address is the user's setting. The stand-in serves no entity branding
+                // (its WCF hosts hold the content URL's port), so the built-in brand gives the sender,
+                // as it does for a build or entity without branding.
+                account.Email = "erin@example.test";
+                Global.RebrandingHolder.SetRebranding(null);
+
+                var caption = Global.RebrandingHolder.ApplicationCaptionBranded;
+                var report = new OnlineBackupEmailReport(new Statistics(), account.Login, caption) { Subject = "Backup report", BackupName = "Documents" };
+                bool sent = new EmailSender().Send(report, account);
+
+                Assert.True(sent);
+                var mail = standIn.Store.Change(d => d.Records.Single(r => r.Kind == "Email"));
+                Assert.Equal("erin@example.test", mail.UserName);
+                var lines = mail.Text.Split(new[] { '\n' }, 3);
+                Assert.Equal(Global.RebrandingHolder.EmailReportsFromAddress, lines[0]);
+                Assert.Equal("Backup report", lines[1]);
+                // The failed file of the statistics is listed in the HTML body under its reason.
+                Assert.Contains("C:\\docs\\locked.doc", lines[2]);
+                Assert.Contains("in use", lines[2]);
+            }
+        }
+
+        private sealed class Statistics : IBackupStatistics
+        {
+            private readonly FileGroup[] _failed = { new FileGroup("in use", new[] { @"C:\docs\locked.doc" }) };
+            public DateTime DateCreated { get; } = new DateTime(2026, 12, 13, 10, 0, 0);
+            public bool IsBackupCanceled => false;
+            public bool IsBackupFailed => false;
+            public bool IsPolicyApplied => false;
+            public Exception Exception => null;
+            public long UploadedFilesCount => 2;
+            public long UploadedFilesSize => 4096;
+            public long UploadedFilesSizeTransferred => 4096;
+            public long UnchangedFilesCount => 0;
+            public long UnchangedFilesSize => 0;
+            public long FailedFilesCount => 1;
+            public long FailedFilesSize => 10;
+            public IReadOnlyCollection<FileGroup> GetFailedFileGroups(int top = int.MaxValue) => _failed;
+            public IReadOnlyCollection<FileGroup> GetWarningFileGroups(int top = int.MaxValue) => new FileGroup[0];
+            public IReadOnlyCollection<FailedItemsDetailsWithReason> GetFailedFilesDetails(int top) => new FailedItemsDetailsWithReason[0];
+            public IReadOnlyCollection<FailedItemsDetailsWithReason> GetWarningFilesDetails(int top) => new FailedItemsDetailsWithReason[0];
+            public bool HasErrors => true;
+            public bool HasWarnings => false;
+            public long TotalFilesCount => 3;
+            public long TotalFilesSize => 4106;
+            public long BackupsetFilesCount { get; set; }
+            public long BackupsetFilesSize { get; set; }
+            public int ProgressPercent => 100;
+            public long UploadAndUnchangedSize => 4096;
+            public void AddFail(string itemName, string reason) { }
+            public string BackupSummary => string.Empty;
+            public BackupStateCounters GetCurrentState() => null;
+            public long ModifiedFilesCount => 0;
+            public long ModifiedFilesSize => 0;
+            public long LocallyProtectedFilesCount => 0;
+            public long LocallyProtectedFilesSize => 0;
+            public bool IsProgressPercent => true;
+            public BackupType BackupType => BackupType.Online;
+            public string GetBackupTypeDescription() => "Files and folders";
+            public void Dispose() { }
         }
 
         [Fact]
