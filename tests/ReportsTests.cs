@@ -21,9 +21,10 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Reports and migration (045 chunk G): the restore CSV report written from the event bus, and
-    /// the rules the migration diff rows rest on. The backup CSV report waits on FileArgs (045
-    /// Events, with the MSSql/Exchange units); the e-mail report and the migration pass on Account.
+    /// Reports and migration (045 chunk G): the restore CSV report written from the event bus, the
+    /// backup e-mail report sent through the relay, and the rules the migration diff rows rest on.
+    /// The backup CSV report waits on FileArgs (045 Events); the migration pass on the CM sender and
+    /// the migration contract members.
     /// </summary>
     public class ReportsTests
     {
