@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.SharedContext;
+using System;
 
 namespace VALSAFEN.Client.Core.Policies
 {

@@ -11,6 +11,7 @@ using DorbeVex.ObraLio.Contracts;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using DorbeVex.ObraLio.Exceptions;
 
 namespace VALSAFEN.Client.Core.Engines.Backup
 {

@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Engines.Domain;
+using System;
 namespace VALSAFEN.Client.Core.Engines.Backup;
 
 /// <summary>

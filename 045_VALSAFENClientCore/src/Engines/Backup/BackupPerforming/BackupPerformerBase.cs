@@ -26,6 +26,7 @@ using System.Collections;
 using System.Threading;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Settings;
+using DorbeVex.Client.Library.Core.Backup;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.BackupPerforming
 {

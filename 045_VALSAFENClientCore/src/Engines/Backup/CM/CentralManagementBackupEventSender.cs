@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Recovery.CM;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;

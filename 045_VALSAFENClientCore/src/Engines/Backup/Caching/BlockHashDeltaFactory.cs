@@ -5,6 +5,7 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedEverywhere;
+using System;
 using AlFilePath = Alphaleonis.Win32.Filesystem.Path;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.Caching

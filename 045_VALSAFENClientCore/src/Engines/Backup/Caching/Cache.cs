@@ -16,6 +16,8 @@ using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext.Logging;
 
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.Common;
+using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 {

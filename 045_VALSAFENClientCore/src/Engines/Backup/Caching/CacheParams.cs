@@ -3,6 +3,7 @@ using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Backup.Caching;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 {

@@ -24,7 +24,6 @@ using VALSAFEN.Client.Core.Engines.Backup.Ransomware;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
-using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
@@ -43,6 +42,8 @@ using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.Client.Library.Core.Backup;
+using VALSAFEN.SharedEverywhere;
 using ReuploadFileInfo=VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.ReuploadFileInfo;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder

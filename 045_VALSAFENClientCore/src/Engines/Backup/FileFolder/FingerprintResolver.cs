@@ -18,6 +18,7 @@ using VALSAFEN.SDK.Contracts;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.Common;
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
 {
     /// <summary>

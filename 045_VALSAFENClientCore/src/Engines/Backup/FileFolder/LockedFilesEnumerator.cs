@@ -3,6 +3,7 @@ using System.Linq;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Settings;
 using DorbeVex.ObraLio.Contracts;
+using System;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
 {

@@ -28,6 +28,8 @@ using VALSAFEN.SharedEverywhere.Exceptions;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
 using Operations;
 using Operations.Logger;
+using DorbeVex.Client.Library.Exceptions;
+using DorbeVex.Common;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy
 {

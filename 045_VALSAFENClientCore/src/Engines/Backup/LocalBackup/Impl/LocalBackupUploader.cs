@@ -16,6 +16,8 @@ using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
+using DorbeVex.Client.Library.Exceptions;
+using DorbeVex.Common;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 {

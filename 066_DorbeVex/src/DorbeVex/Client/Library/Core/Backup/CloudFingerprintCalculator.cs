@@ -12,6 +12,7 @@ using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Contracts.CentralManagement;
 using DorbeVex.Client.Library.Events.Notifications;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Settings;
 
 namespace DorbeVex.Client.Library.Core.Backup
 {

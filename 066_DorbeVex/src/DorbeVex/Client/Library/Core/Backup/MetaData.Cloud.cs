@@ -18,8 +18,11 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using VALSAFEN.Client.Core.Settings;
 
 namespace DorbeVex.Client.Library.Core.Backup {
+    using ICache = VALSAFEN.Client.Core.Engines.Backup.Caching.ICache;
+
     public class MetaDataCloud : Logged, IMetaDataCloud {
         private readonly ICache cache;
         private readonly ICancellation cancellation;

@@ -1,0 +1,74 @@
+using System;
+using Operations.Logger;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Contracts.CentralManagement.ServiceContracts;
+
+namespace VALSAFEN.Client.Core.Engines.Recovery.CM
+{
+	using Event = VALSAFEN.Contracts.CentralManagement.DataContracts.Event;
+	using Settings = VALSAFEN.Contracts.CentralManagement.DataContracts.Settings;
+
+	/// <summary>
+	/// Sends the account's events of this computer to central management (the Central Management
+	/// Service): reads the account's monitoring settings and logs events under the account's token.
+	/// A failed call is logged and the job goes on.
+	/// </summary>
+	public class CentralManagementEventSender : Logged
+	{
+		private readonly Account _account;
+
+		public CentralManagementEventSender(Account account)
+		{
+			_account = Guard.AgainstNull(account, "account");
+		}
+
+		/// <summary>
+		/// The monitoring settings of the account on this computer; null when the server cannot
+		/// be asked.
+		/// </summary>
+		protected Settings GetSettings()
+		{
+			try
+			{
+				using (var ws = WS.Init<ICentralManagementService>())
+				{
+					return ws.Channel.GetSettings(Environment.MachineName, _account.Login, _account.AuthToken);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "Cannot get central management settings for [{0}]", _account.Login);
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// An event of this account and computer, dated now.
+		/// </summary>
+		protected Event BuildBaseEvent()
+		{
+			return new Event
+			{
+				AccountName = _account.Login,
+				SystemName = Environment.MachineName,
+				ClientDate = DateTime.Now
+			};
+		}
+
+		protected void SendEvent(Event ev)
+		{
+			try
+			{
+				using (var ws = WS.Init<ICentralManagementService>())
+				{
+					ws.Channel.LogEvent(ev, _account.AuthToken);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "Cannot send central management event [{0}]", ev.EventType);
+			}
+		}
+	}
+}
