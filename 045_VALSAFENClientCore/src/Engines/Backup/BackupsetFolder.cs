@@ -21,7 +21,12 @@ namespace VALSAFEN.Client.Core.Engines.Backup
 
         public override bool Exists()
         {
-            return Directory.Exists(Path());
+            return Exists(Path());
+        }
+
+        protected static bool Exists(string path)
+        {
+            return Directory.Exists(path);
         }
 
         /// <summary>

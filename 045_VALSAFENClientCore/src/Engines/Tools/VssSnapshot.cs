@@ -14,6 +14,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
 	using Operations.Logger;
 
 	using VALSAFEN.Client.Core.Engines.Backup;
+	using ReparsePoints = VALSAFEN.Client.Core.Engines.Backup.ReparsePoints;
 	using VALSAFEN.Client.Core.Engines.Domain;
 	using VALSAFEN.Client.Core.Events.Notifications;
 	using VALSAFEN.Client.Core.Exceptions;
