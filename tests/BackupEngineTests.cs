@@ -10,6 +10,10 @@ using VALSAFEN.Client.Core.Engine.Chunks;
 using VALSAFEN.Client.Core.Engine.Filters;
 using VALSAFEN.Client.Core.Upload;
 using Xunit;
+using SmartScan = DorbeVex.Library.FileSystem.SmartScanner;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
+using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Tests
 {
@@ -142,6 +146,50 @@ namespace VALSAFEN.Tests
             Assert.False(set.SatisfiedWith(File(@"C:\doc.tmp", 50)));
             Assert.False(set.SatisfiedWith(File(@"C:\doc.txt", 500)));
             Assert.True(Filter.By(e => e.Path.EndsWith(".txt")).Or(excluded).SatisfiedWith(File(@"C:\x.tmp")));
+        }
+    
+
+        // The smart scanner's accumulator filters: extensions match at the end of the name in any
+        // case, sizes match between both bounds inclusive (units of 1024), and a lower bound above
+        // the upper one is refused.
+        [Fact]
+        public void SmartScannerFiltersMatchExtensionsAndSizeBounds()
+        {
+            var extensions = new SmartScan.FilterExtension("doc", "txt");
+            Assert.True(extensions.IsMatch("Report.DOC"));
+            Assert.False(extensions.IsMatch("doc.pdf"));
+
+            var size = new SmartScan.FilterSize(new FileSize(1, SizeUnit.KB), new FileSize(2, SizeUnit.KB));
+            Assert.True(size.IsMatch(1024));
+            Assert.True(size.IsMatch(2048));
+            Assert.False(size.IsMatch(2049));
+            Assert.Throws<ArgumentException>(() => new SmartScan.FilterSize(new FileSize(2, SizeUnit.MB), new FileSize(1, SizeUnit.MB)));
+        }
+
+        // Including folders in the scan settings: a folder twice, one below an included folder
+        // and a network path are refused with their reasons; found files below a path taken out
+        // of the results leave the scanned files.
+        [Fact]
+        public void SmartScannerSettingsIncludeFoldersAndDropResultsBelowAPath()
+        {
+            var accumulators = new[] { "Documents", "Images", "Music", "Videos", "Custom" }
+                .Select(n => new SmartScannerAccumulator(n) { Enabled = true, FilterFileExtension = new SmartScan.FilterExtension("txt") })
+                .ToArray();
+            var settings = new SmartScannerSettings(accumulators[0], accumulators[1], accumulators[2], accumulators[3], accumulators[4], new string[0]);
+
+            IncludeResult result;
+            Assert.True(settings.TryIncludeDirectory(@"D:\Data", out result));
+            Assert.False(settings.TryIncludeDirectory(@"D:\Data", out result));
+            Assert.Equal(IncludeResult.AlreadyIncluded, result);
+            Assert.False(settings.TryIncludeDirectory(@"D:\Data\Sub", out result));
+            Assert.Equal(IncludeResult.SubfolderOfAlreadyIncluded, result);
+            Assert.False(settings.TryIncludeDirectory(@"\\server\share", out result));
+            Assert.Equal(IncludeResult.InExclusionList, result);
+
+            accumulators[0].Add(new BackupsetFile(@"D:\Data\Old\a.txt"));
+            accumulators[0].Add(new BackupsetFile(@"D:\Data\Older\b.txt"));
+            settings.ExcludeFromResults(@"D:\Data\Old");
+            Assert.Equal(new[] { @"D:\Data\Older\b.txt" }, settings.ScannedFiles.Select(f => f.Path()).ToArray());
         }
     }
 }
