@@ -6,6 +6,7 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Engines.Tools;
+using static VALSAFEN.Client.Core.Web.WS;
 using VALSAFEN.Client.Core.Secure;
 using DorbeVex.Client.Library.Core.Impersonation;
 using VALSAFEN.Client.Core.Settings;

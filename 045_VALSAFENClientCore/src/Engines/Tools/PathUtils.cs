@@ -8,7 +8,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
     /// </summary>
     public static class PathUtils
     {
-        public static bool IsLocal(string path)
+        public static bool IsLocal(this string path)
         {
             return GetDriveType(path) == DriveType.Fixed;
         }
@@ -32,6 +32,41 @@ namespace VALSAFEN.Client.Core.Engines.Tools
         public static bool IsDriveWithColon(string path)
         {
             return path != null && path.Length == 2 && char.IsLetter(path[0]) && path[1] == ':';
+        }
+
+        /// <summary>
+        /// A path on a drive letter that is mapped to a network share.
+        /// </summary>
+        public static bool IsMapped(string path)
+        {
+            return !string.IsNullOrEmpty(path) && !IsUnc(path) && GetDriveType(path) == DriveType.Network;
+        }
+
+        /// <summary>
+        /// Whether the folder can be listed now.
+        /// </summary>
+        public static bool CanAccessFolder(string path)
+        {
+            try
+            {
+                AccessFolder(path);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Lists the folder, so that a folder that cannot be reached throws its error.
+        /// </summary>
+        public static void AccessFolder(string path)
+        {
+            using (var entries = Directory.EnumerateFileSystemEntries(path).GetEnumerator())
+            {
+                entries.MoveNext();
+            }
         }
 
         private static DriveType GetDriveType(string path)

@@ -44,7 +44,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
             NetCon = networkManager.GetNetConnection(filePath);
             if (NetCon == null && PathUtils.IsUnc(filePath))
             {
-                NetCon = networkManager.NewGuestNetConnection(Path.GetDirectoryName(filePath));
+                NetCon = networkManager.NewGuestNetConnection(System.IO.Path.GetDirectoryName(filePath));
             }
 
             // With a connection the stored path is the share-relative form from GetRemotePathFrom,
@@ -58,7 +58,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 
         protected string MyPath { get; set; }
 
-        protected string MyFolder { get { return Path.GetDirectoryName(MyPath); } }
+        protected string MyFolder { get { return System.IO.Path.GetDirectoryName(MyPath); } }
 
         protected ICache Cache { get; private set; }
 

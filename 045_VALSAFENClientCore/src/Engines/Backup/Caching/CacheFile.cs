@@ -102,7 +102,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
             // Time and fingerprint are taken from the source so the cached copy reports the
             // source's state, not its own write time.
             _myModificationTimeUtc = Target.ModificationTimeUtc();
-            fingerprint = Target.Fingerprint;
+            Fingerprint = Target.Fingerprint;
 
             Log.Info("Ok");
 

@@ -81,7 +81,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
             Cache.DeltaFactoryResolver.ResolveByCachedFile(original.CachePath).CreateDelta(original.Path, actualFilePath, MyPath);
            
             _myModificationTimeUtc = Target.ModificationTimeUtc();
-            fingerprint = Target.Fingerprint;
+            Fingerprint = Target.Fingerprint;
 
             _log.Info("Ok");
 
