@@ -27,6 +27,9 @@ namespace Operations
         /// </summary>
         OnDebug = Start,
         OnFinish = Finish,
+        OnEntry = Start,
+        LogFinishOnly = Finish,
+        LogBoth = StartAndFinish,
         Default = StartAndFinish,
         StartAndEnd = StartAndFinish,
         End = Finish,

@@ -32,5 +32,11 @@ namespace DorbeVex.Common
 			return (num == 0x35);
 		}
 
+		public static bool UnexpectedNetworkErrorOccurred(this IOException exception)
+		{
+			long num = Marshal.GetHRForException(exception) & 0xffff;
+			return (num == 0x3B);
+		}
+
 	}
 }

@@ -5,6 +5,7 @@ using System.Threading;
 using Alphaleonis.Win32.Filesystem;
 using Ionic.Zip;
 using Ionic.Zlib;
+using Operations;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
 using ICancellation = VALSAFEN.Client.Core.Engines.ICancellation;
@@ -23,6 +24,8 @@ using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.ObraLio.Contracts;
 using Path = Alphaleonis.Win32.Filesystem.Path;
+using DataUnitPath = DorbeVex.Client.Library.Core.DataUnitPath;
+using static DorbeVex.Common.IOExceptionExtensions;
 using BackupType = VALSAFEN.Contracts.BackupServer.RDSS.BackupType;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer

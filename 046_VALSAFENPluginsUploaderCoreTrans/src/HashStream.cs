@@ -15,7 +15,7 @@ namespace VALSAFEN.Plugins.Uploader.Core.Transfer
         private readonly CRC32 _crc32 = new CRC32();
         private readonly Force.Crc32.Crc32CAlgorithm _crc32C = new Force.Crc32.Crc32CAlgorithm();
 
-        protected HashStream(UploadFileInfoExt uploadFileInfo, Stream targetStream) : base(uploadFileInfo, targetStream)
+        protected HashStream(UploadFileInfoExt uploadFileInfo, Stream targetStream = null) : base(uploadFileInfo, targetStream)
         {
         }
 

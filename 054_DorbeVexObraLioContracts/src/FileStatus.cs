@@ -44,5 +44,9 @@ namespace DorbeVex.ObraLio.Contracts
         Finishing,
         [EnumMember]
         Cancelled,
+        [EnumMember]
+        WaitingForNetwork,
+        [EnumMember]
+        InProgress,
     }
 }

@@ -34,7 +34,7 @@ namespace System
         /// </summary>
         /// <param name="method">method callback to execute if ready</param>
         /// <param name="force">Execute function right away</param>
-        public void Execute(Action method, bool force)
+        public void Execute(Action method, bool force = false)
         {
             // This quick check avoids taking the lock on calls that would be skipped anyway.
             if (!force && !TimeElapsed())

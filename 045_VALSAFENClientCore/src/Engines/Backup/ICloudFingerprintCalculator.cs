@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using VALSAFEN.Client.Core.Engines.Domain;
+using DorbeVex.Client.Library.Core.Backup;
 
 namespace VALSAFEN.Client.Core.Engines.Backup
 {

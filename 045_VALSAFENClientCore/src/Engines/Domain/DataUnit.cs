@@ -85,6 +85,11 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         /// </summary>
         public virtual long ID { get; set; }
 
+        /// <summary>
+        /// Hash of the baseline a delta is built on (set on delta files); sent on protect as the baseline file hash.
+        /// </summary>
+        public string HashId { get; set; }
+
         public string Name => name;
 
         public DataUnit Parent() => parent;

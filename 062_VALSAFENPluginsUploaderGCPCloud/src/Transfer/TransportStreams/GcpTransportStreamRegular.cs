@@ -9,10 +9,10 @@ using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
-using VALSAFEN.Client.Core.Secure.TransformKey;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools.Throttling;
 using DorbeVex.Client.Library.Core.Throttling;
+using Operations;
 using VALSAFEN.Plugins.Uploader.Core.Transfer;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 

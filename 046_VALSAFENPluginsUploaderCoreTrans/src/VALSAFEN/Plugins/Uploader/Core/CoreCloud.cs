@@ -9,6 +9,7 @@ using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events;
+using VALSAFEN.Client.Core.Events.Notifications;
 using VALSAFEN.Client.Core.Properties;
 using Operations.Logger;
 

@@ -8,10 +8,12 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Contracts.CentralManagement;
 using DorbeVex.Client.Library.Events.Notifications;
 using DorbeVex.Common;
+using LimitedConcurrencyLevelTaskScheduler = VALSAFEN.Client.Core.Threading.LimitedConcurrencyLevelTaskScheduler;
 
 namespace DorbeVex.Client.Library.Core.Backup
 {
@@ -57,7 +59,7 @@ namespace DorbeVex.Client.Library.Core.Backup
         private void SingleThreadedFilenameBoundHashCalc(IReadOnlyCollection<ModifiedUnit> toHashRecalc, ConcurrentBag<Fingerprint> rewriteModifyTimeOnly)
         {
             NotifyThrottler.Execute(
-                () => { _cloud?.Session.Bus.Event<Info>().Raise(DorbeVex.Common.Resources.FileBackupPerformer_CalcFingerprints_Calculating_checksums_EventMsg /* calculating checksums*/); }
+                () => { _cloud?.Session.Bus.Event<Info>().Raise(VALSAFEN.Client.Core.Properties.Resources.FileBackupPerformer_CalcFingerprints_Calculating_checksums_EventMsg /* calculating checksums*/); }
                 , false);
 
             using (this.Operation(toHashRecalc.Count))
@@ -72,7 +74,7 @@ namespace DorbeVex.Client.Library.Core.Backup
         private void Parallelised_threadLimitedFilenameBoundHashCalc(IReadOnlyCollection<ModifiedUnit> toHashRecalc, ConcurrentBag<Fingerprint> rewriteModifyTimeOnly)
         {
             NotifyThrottler.Execute(
-                () => { _cloud?.Session.Bus.Event<Info>().Raise(DorbeVex.Common.Resources.FileBackupPerformer_CalcFingerprints_Calculating_checksums_EventMsg /* calculating checksums*/); }
+                () => { _cloud?.Session.Bus.Event<Info>().Raise(VALSAFEN.Client.Core.Properties.Resources.FileBackupPerformer_CalcFingerprints_Calculating_checksums_EventMsg /* calculating checksums*/); }
                 , false);
 
             using (Operation op = this.Operation(toHashRecalc.Count))
@@ -99,7 +101,7 @@ namespace DorbeVex.Client.Library.Core.Backup
 
         private void HashDataUnit(ConcurrentBag<Fingerprint> rewriteModifyTimeOnly, ModifiedUnit modifiedUnit)
         {
-            using (this.Operation(0, reportLogModes: ReportLogModes.OnEntry))
+            using (this.Operation(0, t: ReportLogModes.OnEntry))
             {
                 DataUnit u = modifiedUnit.Unit;
                 Fingerprint existingFingerprint = modifiedUnit.Fingerprint;
