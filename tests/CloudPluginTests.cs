@@ -1,15 +1,27 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
 using DorbeVex.Client.Library.Core.Throttling;
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Plugins.Uploader.Core.Transfer;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.ChunkedStream;
+using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer;
+using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams;
 using VALSAFEN.SharedEverywhere;
+using VALSAFEN.Stubs.ServerStandIn;
+using ICancellation = VALSAFEN.Client.Core.Engines.ICancellation;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -150,6 +162,64 @@ namespace VALSAFEN.Tests
             Assert.Equal(2 * kb256, Recalculated(8 * kb256, (9, true, 300 * 1024), (1, false, 300 * 1024), (5, false, 8 * kb256)));
             Assert.Equal(8 * kb256, Recalculated(8 * kb256, (1, true, 300 * 1024), (9, false, 8 * kb256)));
             Assert.Equal(4 * kb256, Recalculated(4 * kb256));
+        }
+
+        // Answers the members a test names, for the session interfaces that are too wide to write
+        // out; any other member throws.
+        private sealed class Answers : RealProxy
+        {
+            private readonly Dictionary<string, object> _values;
+
+            private Answers(Type type, Dictionary<string, object> values) : base(type) { _values = values; }
+
+            public static T Of<T>(params (string Name, object Value)[] values)
+            {
+                return (T)new Answers(typeof(T), values.ToDictionary(v => v.Name, v => v.Value)).GetTransparentProxy();
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
+                if (!_values.TryGetValue(name, out var value))
+                    return new ReturnMessage(new NotSupportedException(name), call);
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private static ICancellation NotCanceled()
+        {
+            return Answers.Of<ICancellation>(("IsCanceled", false), ("ThrowIfCancellationRequested", null));
+        }
+
+        // The GCP plug-in takes a signed URL from the backup server, sends the bytes there and
+        // checks the CRC32C the storage answers: the storage holds exactly the bytes sent.
+        [Fact]
+        public void GcpPlugInUploadsToTheUrlTheBackupServerHandsOut()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "gcp-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder))
+            {
+                standIn.Start();
+                standIn.CreateAccount("carol", "secret1", "Carol", "carol@example.test", false, true);
+                var server = new BackupServer(new Account("carol", "secret1"), "test",
+                    new WebBinding(standIn.BaseUrl, standIn.BackupHost, standIn.BackupHost, null, null, false));
+                var session = Answers.Of<IBackupSession>(("BackupServer", server), ("BackupTerminationToken", CancellationToken.None),
+                    ("SessionCancellation", NotCanceled()), ("Throttler", new NoThrottle()), ("Bus", new EventBus()));
+                var data = Enumerable.Range(0, 300000).Select(i => (byte)(i * 13)).ToArray();
+
+                var info = new DirectUrlProvider(session).GetRegular();
+                using (var calculator = new UploadSizeLimitCalculator(5000, 600000, 300000, 4 * UploadSizeLimitCalculator.BufferSize))
+                {
+                    var stream = new GcpTransportStreamRegular(info, calculator, session, CancellationToken.None, new ManualResetEventSlim(true));
+                    stream.Write(data, 0, data.Length);
+                    stream.Close();
+                    stream.ValidateTransportHash();
+                }
+
+                Assert.Equal("carol", info.UploadPhysicalPath);
+                Assert.Equal(data, File.ReadAllBytes(standIn.Store.BlobPath(info.UploadFileInfo.ServerFileName)));
+            }
         }
     }
 }

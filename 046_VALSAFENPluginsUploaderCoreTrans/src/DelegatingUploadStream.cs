@@ -57,6 +57,15 @@ namespace VALSAFEN.Plugins.Uploader.Core.Transfer
             _stream?.Flush();
         }
 
+        /// <summary>
+        /// Closes the target too: a web request's body ends only when its stream is closed.
+        /// </summary>
+        public override void Close()
+        {
+            _stream?.Close();
+            base.Close();
+        }
+
         public override long Seek(long offset, SeekOrigin origin)
         {
             CheckStream();
