@@ -21,7 +21,7 @@ using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer;
 using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Stubs.ServerStandIn;
-using ICancellation = VALSAFEN.Client.Core.Engines.ICancellation;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using Xunit;
 
 namespace VALSAFEN.Tests

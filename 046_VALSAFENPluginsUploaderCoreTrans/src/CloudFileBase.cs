@@ -8,7 +8,7 @@ using Ionic.Zlib;
 using Operations;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
-using ICancellation = VALSAFEN.Client.Core.Engines.ICancellation;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;

@@ -12,10 +12,10 @@ namespace VALSAFEN.Client.Core.Helpers
         private const int CancellationCheckMs = 100;
 
         private readonly double _multiplier;
-        private readonly Engines.ICancellation _cancellation;
+        private readonly ICancellation _cancellation;
         private TimeSpan _next;
 
-        public MultipliedPause(int firstDelayMs, double multiplier, Engines.ICancellation cancellation)
+        public MultipliedPause(int firstDelayMs, double multiplier, ICancellation cancellation)
         {
             _next = TimeSpan.FromMilliseconds(firstDelayMs);
             _multiplier = multiplier;

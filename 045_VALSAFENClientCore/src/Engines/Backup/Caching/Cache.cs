@@ -10,13 +10,14 @@ using Operations.Logger;
 
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Etc.EventArguments;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Properties;
 using VALSAFEN.SharedContext.Logging;
 
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.Common;
+using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 {

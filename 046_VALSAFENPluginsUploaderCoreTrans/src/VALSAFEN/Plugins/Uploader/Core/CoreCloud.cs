@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Operations;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Domain;

@@ -8,12 +8,12 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Backup;
-using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Contracts.CentralManagement;
 using DorbeVex.Client.Library.Events.Notifications;
 using DorbeVex.Common;
 using LimitedConcurrencyLevelTaskScheduler = VALSAFEN.Client.Core.Threading.LimitedConcurrencyLevelTaskScheduler;
+using VALSAFEN.Client.Core.Settings;
 
 namespace DorbeVex.Client.Library.Core.Backup
 {
