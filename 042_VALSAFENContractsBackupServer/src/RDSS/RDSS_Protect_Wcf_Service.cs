@@ -51,7 +51,15 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         FileNotProperlyUploaded = 2,
 
         [EnumMember]
-        BaselineNotFound = 3
+        BaselineNotFound = 3,
+
+        /// <summary>
+        /// The names the upload plug-ins read (046 CloudPackageBase); not on the wire.
+        /// </summary>
+        Ok = Success,
+        ConfirmationFailed = Error,
+        FilesInCloudNotFailed = FileNotProperlyUploaded,
+        BaselineFailed = BaselineNotFound
     }
 
     /// <summary>
