@@ -5,10 +5,12 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Operations;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events;
+using VALSAFEN.Client.Core.Events.Notifications;
 using VALSAFEN.Client.Core.Properties;
 using Operations.Logger;
 
