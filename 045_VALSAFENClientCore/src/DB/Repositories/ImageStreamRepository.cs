@@ -296,7 +296,7 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                     FolderPathPassword = password,
                     DeleteFileVersions = folder.PolicyType == ImageStreamPolicyType.CloudTimeLimitedBackup && folder.DeleteFileVersions,
                     UseBackupDate = folder.PolicyType == ImageStreamPolicyType.CloudTimeLimitedBackup && folder.UseBackupDate,
-                    FolderPathUncMappedPart = folder.MappedPath,
+                    FolderPathUncMappedPart = folder.MappedRemoteRoot,
                     FolderPathUncMappedPartAlias = folder.MappedLocalRoot,
                 });
             }

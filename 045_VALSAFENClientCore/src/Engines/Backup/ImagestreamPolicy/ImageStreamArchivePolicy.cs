@@ -17,6 +17,7 @@ using VALSAFEN.Client.Core.Events.Notifications;
 using VALSAFEN.Client.Core.Properties;
 using Operations;
 using DorbeVex.Client.Library.Core.Impersonation;
+using ReparsePointEnumerator = DorbeVex.Client.Library.Core.Enumerators.ReparsePointEnumerator;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.ImagestreamPolicy
 {

@@ -8,7 +8,10 @@ using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Backup;
-using DorbeVex.Client.Library.Core.ReparsePoints;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.Enumerators;
+using VALSAFEN.Client.Core.Engines.Backup.ReparsePoints;
+using VALSAFEN.Client.Core.Engines.Tools;
 using Operations.Logger;
 
 namespace DorbeVex.Client.Library.Core.Enumerators
@@ -17,14 +20,14 @@ namespace DorbeVex.Client.Library.Core.Enumerators
 	/// Walks reparse points in rounds. Each round resolves targets, and reparse points found inside
 	/// containers move on to the next round.
 	/// </summary>
-	public class ReparsePointEnumerator : Logged, IFileEnumerator
+	public class ReparsePointEnumerator : Logged, VALSAFEN.Client.Core.Engines.Backup.Enumerators.IFileEnumerator
 	{
 		private readonly List<DataUnit> reparsePoints;
-		private readonly IBackupsetFilter filter;
-		private readonly INetworkManager networkManager;
+		private readonly VALSAFEN.Client.Core.Engines.Domain.IBackupsetFilter filter;
+		private readonly VALSAFEN.Client.Core.Engines.Backup.INetworkManager networkManager;
 		private readonly IEventBus eventBus;
 
-		public ReparsePointEnumerator(List<DataUnit> reparsePoints, IBackupsetFilter filter, INetworkManager networkManager, IEventBus eventBus)
+		public ReparsePointEnumerator(List<DataUnit> reparsePoints, VALSAFEN.Client.Core.Engines.Domain.IBackupsetFilter filter, VALSAFEN.Client.Core.Engines.Backup.INetworkManager networkManager, IEventBus eventBus)
 		{
 			Guard.AgainstNull(reparsePoints, "reparsePoints");
 
@@ -34,7 +37,7 @@ namespace DorbeVex.Client.Library.Core.Enumerators
 			this.eventBus = eventBus;
 		}
 
-		public IEnumerable<IReadOnlyCollection<DataUnit>> NextFiles(int batchCountThreshold, long largeFileThreshold, int largeFilesPerBatchThreshold, IFileErrorHandler errorHandler)
+		public IEnumerable<IReadOnlyCollection<DataUnit>> NextFiles(int batchCountThreshold, long largeFileThreshold, int largeFilesPerBatchThreshold, VssSnapshot vss, VALSAFEN.Client.Core.Engines.IFileErrorHandler errorHandler)
 		{
 			// Empty input yields no batches.
 			if (reparsePoints.Count == 0)
@@ -109,7 +112,7 @@ namespace DorbeVex.Client.Library.Core.Enumerators
 
 						IReadOnlyCollection<DataUnit> dataUnits = null;
 						var fileEnumerator = new FileEnumerator(new List<DataUnit> { reparsePointContainer }, filter, eventBus);
-						foreach (var reparsePointFiles in fileEnumerator.NextFiles(batchCountThreshold, largeFileThreshold, largeFilesPerBatchThreshold, errorHandler))
+						foreach (var reparsePointFiles in fileEnumerator.NextFiles(batchCountThreshold, largeFileThreshold, largeFilesPerBatchThreshold, vss, errorHandler))
 						{
 							dataUnits = reparsePointFiles
 								.Select(c =>
