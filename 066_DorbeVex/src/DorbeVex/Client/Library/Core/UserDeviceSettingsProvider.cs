@@ -8,7 +8,7 @@ using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Common;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using CacheLevel = VALSAFEN.Client.Core.CacheLevel;
+using CacheLevel = VALSAFEN.Client.Core.AccountManagement.CacheLevel;
 
 namespace DorbeVex.Client.Library.Core
 {

@@ -7,7 +7,7 @@ using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Global;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using CacheLevel = VALSAFEN.Client.Core.CacheLevel;
+using CacheLevel = VALSAFEN.Client.Core.AccountManagement.CacheLevel;
 
 namespace DorbeVex.Client.Library.Core
 {

@@ -1,6 +1,7 @@
 namespace DorbeVex.Client.Library.Core.User
 {
     using VALSAFEN.Client.Core;
+    using VALSAFEN.Client.Core.AccountManagement;
     using System;
 
     /// <summary>
