@@ -13,6 +13,8 @@ using Xunit;
 using SmartScan = DorbeVex.Library.FileSystem.SmartScanner;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
+using VALSAFEN.Client.Core.Engines.Backup.BackupsetFilter;
+using BatchFileEnumerator = VALSAFEN.Client.Core.Engines.Backup.Enumerators.FileEnumerator;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Tests
@@ -191,5 +193,51 @@ namespace VALSAFEN.Tests
             settings.ExcludeFromResults(@"D:\Data\Old");
             Assert.Equal(new[] { @"D:\Data\Older\b.txt" }, settings.ScannedFiles.Select(f => f.Path()).ToArray());
         }
+
+        private class FailedPaths : VALSAFEN.Client.Core.Engines.IFileErrorHandler
+        {
+            public readonly System.Collections.Generic.List<string> Paths = new System.Collections.Generic.List<string>();
+            public event EventHandler<VALSAFEN.Client.Core.Engines.FileErrorArgs> UnhandledFileError;
+            public void OnFailed(string path, Exception e) { Paths.Add(path); }
+        }
+
+        // The backup set is handed out in batches cut by file count or by the number of large
+        // files; the image-stream filter leaves out *.log; the totals count what the batches hold,
+        // and a folder that cannot be read counts as failed.
+        [Fact]
+        public void BackupSetFilesComeInBatchesAndTotalsCountThem()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "enum-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "sub"));
+            try
+            {
+                for (var i = 0; i < 5; i++) System.IO.File.WriteAllBytes(Path.Combine(root, "f" + i + ".txt"), new byte[10]);
+                for (var i = 0; i < 2; i++) System.IO.File.WriteAllBytes(Path.Combine(root, "sub", "g" + i + ".txt"), new byte[10]);
+                System.IO.File.WriteAllText(Path.Combine(root, "app.log"), "skipped");
+                var units = new VALSAFEN.Client.Core.Engines.Domain.DataUnit[] { new BackupsetFolder(root) };
+                var filter = new AdvancedFolderBackupFilter(false);
+
+                var byCount = new BatchFileEnumerator(units, filter, null).NextFiles(3, long.MaxValue, int.MaxValue, null, null);
+                Assert.Equal(new[] { 3, 3, 1 }, byCount.Select(b => b.Count));
+
+                var byLarge = new BatchFileEnumerator(units, filter, null).NextFiles(100, 10, 2, null, null).ToList();
+                Assert.Equal(new[] { 2, 2, 2, 1 }, byLarge.Select(b => b.Count));
+                Assert.DoesNotContain(byLarge.SelectMany(b => b), u => u.Path().EndsWith(".log"));
+
+                var missing = Path.Combine(root, "gone");
+                var failed = new FailedPaths();
+                var totals = new BatchFileEnumerator(units.Concat(new[] { new BackupsetFolder(missing) }), filter, null);
+                totals.CalculateTotal(failed);
+                Assert.Equal(7, totals.TotalCount);
+                Assert.Equal(70, totals.TotalSize);
+                Assert.Equal(1, totals.TotalFailedCount);
+                Assert.Equal(new[] { missing }, failed.Paths);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
     }
 }

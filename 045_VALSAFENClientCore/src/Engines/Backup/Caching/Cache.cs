@@ -17,6 +17,7 @@ using VALSAFEN.SharedContext.Logging;
 
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Common;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.Caching

@@ -19,6 +19,8 @@ using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Common;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
+using BuildSettings = VALSAFEN.Client.Core.Settings.BuildSettings;
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
 {
     /// <summary>

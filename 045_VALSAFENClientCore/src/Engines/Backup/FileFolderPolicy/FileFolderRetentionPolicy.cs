@@ -30,6 +30,7 @@ using Operations;
 using Operations.Logger;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Common;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy
 {

@@ -18,6 +18,7 @@ using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Common;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 {
