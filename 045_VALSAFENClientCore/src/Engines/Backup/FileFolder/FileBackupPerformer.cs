@@ -43,6 +43,7 @@ using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Client.Library.Core.Backup;
+using ReparsePointEnumerator = DorbeVex.Client.Library.Core.Enumerators.ReparsePointEnumerator;
 using VALSAFEN.SharedEverywhere;
 using ReuploadFileInfo=VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.ReuploadFileInfo;
 

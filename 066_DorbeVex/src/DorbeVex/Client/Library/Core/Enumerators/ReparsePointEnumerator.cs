@@ -37,6 +37,16 @@ namespace DorbeVex.Client.Library.Core.Enumerators
 			this.eventBus = eventBus;
 		}
 
+		/// <summary>
+		/// A path is on the network when the network manager knows a connection for it, or when it
+		/// is a UNC path; such paths are not read through a snapshot.
+		/// </summary>
+		public bool IsNetworkPath(string path, out VALSAFEN.Client.Core.Engines.Domain.INetworkConnection netConnection)
+		{
+			netConnection = networkManager?.GetNetConnection(path);
+			return netConnection != null || path.IsUnc();
+		}
+
 		public IEnumerable<IReadOnlyCollection<DataUnit>> NextFiles(int batchCountThreshold, long largeFileThreshold, int largeFilesPerBatchThreshold, VssSnapshot vss, VALSAFEN.Client.Core.Engines.IFileErrorHandler errorHandler)
 		{
 			// Empty input yields no batches.
