@@ -37,6 +37,17 @@ namespace DorbeVex.Common
             destination.Append(expanded.Length > size ? expanded.Substring(0, size) : expanded);
         }
 
+        private static readonly Random random = new Random();
+
+        /// <summary>
+        /// A random moment from start up to finish (the spread of scheduled runs over a window).
+        /// </summary>
+        public static DateTime GetRandomTime(DateTime start, DateTime finish)
+        {
+            lock (random)
+                return start.AddTicks((long)(random.NextDouble() * (finish - start).Ticks));
+        }
+
         /// <summary>
         /// Creates the folder when it is missing; false when it cannot be created.
         /// </summary>

@@ -1,3 +1,5 @@
+using System.Globalization;
+using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Settings;
 
 // DorbeVex.Common.Settings: the later split of 017's DorbeVex.Common.AppSettings into groups,
@@ -7,6 +9,14 @@ namespace DorbeVex.Common.Settings
 	public static class Application
 	{
 		public static string ApplicationCaption { get { return ApplicationSettings.ApplicationCaption; } }
+
+		/// <summary>
+		/// The specific culture (dates, day names) of the language the application runs in.
+		/// </summary>
+		public static CultureInfo GetSpecificCulture()
+		{
+			return CultureInfo.CreateSpecificCulture(LocalizationManager.GetApplicationCulture().Name);
+		}
 	}
 
 	/// <summary>

@@ -22,10 +22,12 @@ namespace Operations
             return op;
         }
         [NotNull]
-        public static Operation Operation ([NotNull] this object obj, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false)
+        public static Operation Operation ([NotNull] this object obj, long howLong = 0, [CallerMemberName] string @do = null, ReportLogModes t = ReportLogModes.OnDebug | ReportLogModes.OnFinish, LogLevel logLevel = LogLevel.Info, [CanBeNull] ILog log = null, bool autoDispose = false, params object[] args)
         {
             // With no name given, CallerMemberName fills @do with the calling member, so the
-            // operation is labelled by where it started.
+            // operation is labelled by where it started; the arguments, if any, follow the name.
+            if (args != null && args.Length > 0)
+                @do += " (" + string.Join(", ", args) + ")";
             var operation = Operation(obj, @do, howLong, t, logLevel, log, autoDispose);
             return operation;
         }

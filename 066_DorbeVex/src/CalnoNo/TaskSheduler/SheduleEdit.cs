@@ -2,9 +2,10 @@ using DorbeVex.Client.Library.UI.Controls;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using VALSAFEN.Integration.Scheduler2;
 
 namespace CalnoNo.TaskSheduler {
-    public class SheduleEdit : BaseSheduleEdit {
+    public class SheduleEdit : SimpleSheduleEdit {
         private TransparentGroupBox grpTiming;
         private System.ComponentModel.Container components = null;
         private TransparentGroupBox grpFrequency;

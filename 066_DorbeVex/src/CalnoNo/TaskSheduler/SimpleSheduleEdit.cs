@@ -9,8 +9,10 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Threading;
 
-using DorbeVex.Integration.Scheduler;
-using DorbeVex.UI;
+using Microsoft.Win32.TaskScheduler;
+using VALSAFEN.Integration.Scheduler2;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Common;
 
 namespace CalnoNo.TaskSheduler
@@ -44,7 +46,7 @@ namespace CalnoNo.TaskSheduler
 		protected Panel pnlHourly;
 		private Label lblHours;
 		private Label lblHourly;
-		protected DorbeVex.UI.SilentComboBox cmbEveryHrs;
+		protected SilentComboBox cmbEveryHrs;
 
 		#endregion Controls
 
@@ -264,18 +266,18 @@ namespace CalnoNo.TaskSheduler
 		{
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SimpleSheduleEdit));
             this.pnlMonthly = new System.Windows.Forms.Panel();
-            this.cmbMonthly = new DorbeVex.UI.SilentComboBox();
+            this.cmbMonthly = new SilentComboBox();
             this.lblMonthly = new System.Windows.Forms.Label();
             this.pnlDaily = new System.Windows.Forms.Panel();
             this.dtpTime = new System.Windows.Forms.DateTimePicker();
             this.lblDaily = new System.Windows.Forms.Label();
             this.pnlWeekly = new System.Windows.Forms.Panel();
-            this.cmbWeekly = new DorbeVex.UI.SilentComboBox();
+            this.cmbWeekly = new SilentComboBox();
             this.lblWeekly = new System.Windows.Forms.Label();
             this.pnlHourly = new System.Windows.Forms.Panel();
             this.lblHours = new System.Windows.Forms.Label();
             this.lblHourly = new System.Windows.Forms.Label();
-            this.cmbEveryHrs = new DorbeVex.UI.SilentComboBox();
+            this.cmbEveryHrs = new SilentComboBox();
             this.pnlMonthly.SuspendLayout();
             this.pnlDaily.SuspendLayout();
             this.pnlWeekly.SuspendLayout();

@@ -2,8 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using DorbeVex.Integration.Scheduler;
-using DorbeVex.UI;
+using VALSAFEN.Integration.Scheduler2;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using DorbeVex.Client.Library.UI.Controls;
 
 namespace CalnoNo.TaskSheduler
 {

@@ -20,6 +20,7 @@ using DorbeVex.Client.Library.Repositories;
 using DorbeVex.Common;
 using DorbeVex.Common.DB;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB.Repositories;
 
 namespace DorbeVex.Client.Library.Core
 {

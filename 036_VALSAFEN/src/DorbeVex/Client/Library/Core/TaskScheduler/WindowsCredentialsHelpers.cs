@@ -8,7 +8,7 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
         /// True when the credentials name the local system account (in any spelling that
         /// WindowsUserContext recognises); false for none.
         /// </summary>
-        public static bool IsLocalSystem(WindowsCredentials credentials)
+        public static bool IsLocalSystem(this WindowsCredentials credentials)
         {
             return credentials != null && WindowsUserContext.IsLocalSystem(credentials.DomainAndLogin);
         }

@@ -3,7 +3,12 @@ using System.Linq;
 using VALSAFEN.Contracts.Pelnotia.Policy;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.Core.User;
-using OperationExt = global::OperationExt;
+using OperationExt = global::Operations.OperationExt;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Schedule;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 using DorbeVex.Common.Scheduler;
 using DorbeVex.Common;
 using System.Collections.Generic;
@@ -29,7 +34,7 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
                 // unscheduled and false is returned.
                 if (!policies.AnySafe())
                 {
-                    Session?.Bus.Event<Events.Notifications.Info>().Raise(Common.Resources.RemoteBackupPolicyNotSet);
+                    Session?.Bus.Event<Events.Notifications.Info>().Raise(Resources.RemoteBackupPolicyNotSet);
                     operation.Info("No remote backup policies found for account: " + Account.Login); 
                     BackupScheduler.UnscheduleBackupPolicy(Account.Login);
                     return false;
@@ -47,7 +52,7 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
                     ApplyPolicy(policyInfo);
                 }
 
-                Session?.Bus.Event<Events.Notifications.Info>().Raise(Common.Resources.RemoteBackupPolicyApplied);
+                Session?.Bus.Event<Events.Notifications.Info>().Raise(Resources.RemoteBackupPolicyApplied);
 
                 return true;
             }
@@ -74,7 +79,7 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
                     var triggers = policyInfo.BackupScheduleSettings.Select(TaskTimeBase.CreateTaskTime).ToArray();
                     // The task is reinstalled only when the checker reports a reason; an unchanged
                     // schedule keeps its existing task.
-                    var reason = new BackupPolicyScheduleChecker(login, policyInfo.PolicyId, triggers).IsNeedToReschedule();
+                    var reason = new BackupPolicyScheduleChecker(login, policyInfo.PolicyId, triggers).IsNeedToReschedule(null);
                     if (reason == ScheduleCheckerBase.RescheduleReasons.NoReschedule) // no updates
                         return;
 
@@ -92,7 +97,7 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
 
         private void ReinstallScheduledTask(string policyId, string policyName, IReadOnlyCollection<TaskTimeBase> triggers)
         {
-            var taskIdentity = ScheduledTaskIdentity.FromCredentials();
+            var taskIdentity = ScheduledTaskIdentity.FromCredentials(null);
             BackupScheduler.ScheduleBackupPolicy(Account.Login, triggers, taskIdentity, policyId, policyName);
         }
 

@@ -1,3 +1,5 @@
+using System;
+using VALSAFEN.Client.Core.Schedule;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Common.Scheduler;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;

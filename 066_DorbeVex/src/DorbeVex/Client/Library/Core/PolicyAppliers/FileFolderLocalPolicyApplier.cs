@@ -1,4 +1,6 @@
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.Engines.Backup;
 using DorbeVex.Client.Library.Core.FileFolderPolicy;
 using DorbeVex.Client.Library.Repositories;
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using Alphaleonis.Win32.Filesystem;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Settings;
 using File = Alphaleonis.Win32.Filesystem.File;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 
@@ -231,11 +232,11 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
             // Include entries take priority: if both kinds are present, Mode is Include.
             if (ff.IncludeFiles.IsSet() || ff.IncludeFolders.IsSet())
             {
-                ff.Mode = ScannerFileFiltersMode.Include;
+                ff.Mode = ScannerFileFiltersMode.IncludeItemsOnly;
             }
             else if (ff.ExcludeFiles.IsSet() || ff.ExcludeFolders.IsSet())
             {
-                ff.Mode = ScannerFileFiltersMode.Exclude;
+                ff.Mode = ScannerFileFiltersMode.ExcludeItems;
             }
         }
     }

@@ -1,3 +1,4 @@
+using VALSAFEN.Client.Core.Schedule;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Common.Scheduler;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;

@@ -7,13 +7,16 @@ using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedContext.Logging;
+using Operations;
 using Operations.Logger;
 using DorbeVex.Client.Library.Core.PolicyAppliers;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Events.Notifications;
 using DorbeVex.Client.Library.UI.Tools;
 using DorbeVex.Common;
-using DorbeVex.Common.Utility;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 
 namespace DorbeVex.Client.Library.Core.PolicyAppliers
 {
@@ -49,7 +52,7 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
         /// <summary>
         /// Allow access to account
         /// </summary>
-        protected Core.User.Account Account
+        protected Account Account
         {
             // A session, when present, supplies the account; otherwise the account passed to the
             // constructor is used.

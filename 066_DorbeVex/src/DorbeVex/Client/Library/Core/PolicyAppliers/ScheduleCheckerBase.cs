@@ -5,6 +5,7 @@ using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.SharedContext.Logging;
+using Operations;
 using Operations.Logger;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.Client.Library.Core.TaskScheduler;

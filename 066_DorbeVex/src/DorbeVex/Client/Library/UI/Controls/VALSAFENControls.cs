@@ -76,6 +76,14 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	public class TransparentGroupBox : GroupBox
+	{
+		public void SetTransparent()
+		{
+			BackColor = System.Drawing.Color.Transparent;
+		}
+	}
+
 	/// <summary>
 	/// A one-pixel etched line between parts of a form.
 	/// </summary>
