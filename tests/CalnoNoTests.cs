@@ -4,7 +4,12 @@ using System.Linq;
 using CalnoNo;
 using CalnoNo.Domain;
 using CalnoNo.TreeView.FSProviders;
+using CalnoNo.TaskSheduler;
 using CalnoNo.TreeView.RecoveryProviders;
+using DorbeVex.Client.Library.Core.TaskScheduler;
+using Microsoft.Win32.TaskScheduler;
+using VALSAFEN.Client.Core.Schedule;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using Xunit;
 using Directory = CalnoNo.Domain.Directory;
 using File = CalnoNo.Domain.File;
@@ -166,6 +171,39 @@ namespace VALSAFEN.Tests
             var observer = new OverlayObserver("calnono-test-" + Guid.NewGuid().ToString("N"));
 
             observer.Notify(_root + @"\a.doc", default(DorbeVex.Integration.Pipe.OverlayMessage));
+        }
+
+        // Job: the schedule editor the factory creates is set to a daily run; the schedule read back
+        // from it is registered as the online backup task through the Task Scheduler, then removed.
+        [Fact]
+        public void ScheduleEditorValueIsSavedAsTheBackupTask()
+        {
+            var savedFolder = TaskService.TasksFolder;
+            TaskService.TasksFolder = Path.Combine(_root, "tasks");
+            try
+            {
+                TaskTimeBase chosen;
+                using (var editor = ScheduleFactory.Instance.CreateSheduleEdit())
+                {
+                    editor.Value = new TaskTimeDaily(DateTime.Today.AddHours(22).AddMinutes(15), "hh:mm tt");
+                    chosen = editor.Value;
+                }
+
+                var engine = BackupSchedulerEngineImpl.Create("/opt/app/sosuploadagent.exe");
+                string principal;
+                using (var identity = System.Security.Principal.WindowsIdentity.GetCurrent())
+                    principal = identity.Name;
+                Assert.True(engine.ScheduleOnlineBackup("bob@example.com", chosen, ScheduledTaskIdentity.FromPrincipalName(principal)));
+
+                var daily = Assert.IsType<TaskTimeDaily>(engine.LoadOnlineBackupTask("bob@example.com").Triggers.Single());
+                Assert.Equal(new TimeSpan(22, 15, 0), daily.StartTime.TimeOfDay);
+                engine.UnscheduleOnlineBackup("bob@example.com");
+                Assert.Null(engine.LoadOnlineBackupTask("bob@example.com"));
+            }
+            finally
+            {
+                TaskService.TasksFolder = savedFolder;
+            }
         }
     }
 }
