@@ -6,6 +6,7 @@ using CalnoNo.Domain;
 using CalnoNo.TreeView.FSProviders;
 using CalnoNo.TaskSheduler;
 using CalnoNo.TreeView.RecoveryProviders;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using Microsoft.Win32.TaskScheduler;
 using VALSAFEN.Client.Core.Schedule;

@@ -5,6 +5,7 @@ using System.IO;
 
 using CalnoNo.Domain;
 using DorbeVex.Common;
+using DorbeVex.Library.FileSystem.SmartScanner;
 
 namespace CalnoNo
 {
