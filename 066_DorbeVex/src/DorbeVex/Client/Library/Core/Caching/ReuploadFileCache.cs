@@ -4,6 +4,8 @@ using System.Data;
 using System.Linq;
 using Alphaleonis.Win32.Filesystem;
 using DorbeVex.Common;
+using DorbeVex.Common.DB;
+using VALSAFEN.Client.Core.Engines.Backup;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.Client.Library.Events.Notifications;
 using DorbeVex.ObraLio.Contracts;

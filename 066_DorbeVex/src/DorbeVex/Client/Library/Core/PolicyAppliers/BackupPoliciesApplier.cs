@@ -4,6 +4,7 @@ using VALSAFEN.Contracts.Pelnotia.Policy;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.Core.User;
 using OperationExt = global::Operations.OperationExt;
+using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Schedule;

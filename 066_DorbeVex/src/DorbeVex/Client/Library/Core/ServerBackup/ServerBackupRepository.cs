@@ -3,6 +3,7 @@ using System.Globalization;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Common.DB;
+using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.AccountManagement.User;
 
 namespace DorbeVex.Client.Library.Core.ServerBackup
