@@ -1,4 +1,5 @@
 using System;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Threading;
