@@ -33,13 +33,15 @@ namespace VALSAFEN.Tests
             using (var standIn = new StandIn(folder, StandInPort))
             {
                 standIn.Start();
-                standIn.CreateAccount("erin", "secret1", "Erin", "erin@example.test", false, true);
+                // A new login each run: the client's account database outlives the run.
+                string login = "erin" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Erin", "erin@example.test", false, true);
                 var loader = new BuildLoader();
                 loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
                 Global.BuildLoader = loader;
                 Bootstrapper.SetupWeb();
                 Bootstrapper.SetupDatabase();
-                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = "erin", Password = "secret1" }, null, null);
+                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
                 Assert.Equal(CacheLevel.Intelligent, account.CacheLevel);
 
                 // Outside the designer, as ValleLin's start sets it, the pages load the settings.
@@ -64,7 +66,7 @@ namespace VALSAFEN.Tests
                 }
 
                 Assert.Equal(CacheLevel.Always, Global.Account.CacheLevel);
-                Assert.Equal(CacheLevel.Always, new AccountRepository(DB.Config()).Load("erin").CacheLevel);
+                Assert.Equal(CacheLevel.Always, new AccountRepository(DB.Config()).Load(login).CacheLevel);
             }
         }
 
