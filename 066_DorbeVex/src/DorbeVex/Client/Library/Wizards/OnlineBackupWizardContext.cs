@@ -56,6 +56,17 @@ namespace DorbeVex.Client.Library.Wizards
             Authenticate(null);
         }
 
+        /// <summary>
+        /// An administrator signs in to a backup user's account: the server hands out that user's
+        /// password only for an admin it allows (IAuth.GetPasswordForLoginAsUserName).
+        /// </summary>
+        public void LoginAsAdmin(Credentials adminCredentials, string login)
+        {
+            var asAdmin = Global.AuthServiceFactory.Create().GetPasswordForLoginAsUserName(adminCredentials, login);
+            SignIn(new Credentials { Login = login, Password = asAdmin.UserPassword });
+            Global.LoggedInAsAdmin = true;
+        }
+
         public RequestPinInfo RequestPin()
         {
             var authService = Global.AuthServiceFactory.Create();
