@@ -22,15 +22,13 @@ namespace VALSAFEN.Tests
     // Issues 17 and 24: the client's windows as ValleLin opens them for the signed-in account.
     public class ClientUiTests
     {
-        private const int StandInPort = 8780;
-
         // The options window as ValleLinContext.ShowOptions opens it: the caching page shows the
         // account's level; choosing "always" and OK saves it to the account, which reads it back.
         [Fact]
         public void OptionsSaveTheCachingLevelOfTheAccount()
         {
             string folder = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
-            using (var standIn = new StandIn(folder, StandInPort))
+            using (var standIn = new StandIn(folder))
             {
                 standIn.Start();
                 // A new login each run: the client's account database outlives the run.
@@ -39,7 +37,9 @@ namespace VALSAFEN.Tests
                 var loader = new BuildLoader();
                 loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
                 Global.BuildLoader = loader;
-                Bootstrapper.SetupWeb();
+                // The web services are bound as Bootstrapper.SetupWeb binds them, to this stand-in's
+                // port (another stand-in may hold the configured one).
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
                 Bootstrapper.SetupDatabase();
                 var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
                 Assert.Equal(CacheLevel.Intelligent, account.CacheLevel);
