@@ -36,6 +36,10 @@ namespace Operations
         /// Log writes the start and finish lines; Report adds the publish lines.
         /// </summary>
         Log = StartAndFinish,
+        /// <summary>
+        /// The name 051 uses for the start and finish lines in the file log.
+        /// </summary>
+        File = StartAndFinish,
         Report = Publish
     }
 }

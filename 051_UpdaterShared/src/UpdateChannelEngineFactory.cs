@@ -1,6 +1,7 @@
 using System;
 
 using VALSAFEN.SharedContext.Logging;
+using Operations;
 using Operations.Logger;
 
 using System.Diagnostics;

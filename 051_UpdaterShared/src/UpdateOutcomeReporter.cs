@@ -6,8 +6,6 @@ using Operations.Logger;
 
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB.Repositories;
-using VALSAFEN.Client.Core.Extensions;
-using VALSAFEN.Client.Setup.Common;
 using VALSAFEN.SharedContext.Logging;
 
 namespace Updater.Shared

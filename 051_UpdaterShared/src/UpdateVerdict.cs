@@ -265,7 +265,9 @@ namespace Updater.Shared
 			UpToDate,
 			Eligible,
 			Blocked,
-			CheckFailed
+			CheckFailed,
+			/// <summary>No check ran for the account, so there is nothing to report.</summary>
+			NoRun
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Settings;
+using Operations;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using System;

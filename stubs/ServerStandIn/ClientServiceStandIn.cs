@@ -177,7 +177,13 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa.RequestPinResult RequestPin(global::VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa.RequestPinRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.GetApplicationUserInfoFastResult GetApplicationUserInfoFast(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.GetApplicationUserInfoFastRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUrlResult ResolveUrl(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUrlRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelUrlResult ResolveUpdateChannelUrl(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelRequest request) { throw new NotSupportedException(); }
+        /// <summary>
+        /// The update channel is the blob folder: its description and packages are placed there (Store.BlobPath).
+        /// </summary>
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelUrlResult ResolveUpdateChannelUrl(global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelRequest request)
+        {
+            return new global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelUrlResult { Result = new MethodResult { Result = (int)ResultCode.Success }, Url = _host.BlobUrl(string.Empty), TimeIntervalMins = 60 * 24 * 7 };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountStorageConfigurationResult GetAccountStorageConfiguration(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountStorageConfigurationRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.Device.GetDeviceSettingsResult GetDeviceSettings(global::VALSAFEN.Contracts.Pelnotia.Device.GetDeviceSettingsRequest request) { throw new NotSupportedException(); }
     }

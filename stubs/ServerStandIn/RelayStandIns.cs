@@ -89,6 +89,15 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _host.Store.Record("Event", null, @event == null ? null : @event.GetType().Name + " " + authenticationToken);
         }
 
+        /// <summary>
+        /// Kept as a record of the account: the event type, then the product, target version and summary.
+        /// </summary>
+        public void LogClientUpdateEvent(IncomingClientUpdateEvent clientUpdateEvent, string authenticationToken, AccountType? authenticationTokenType)
+        {
+            _host.Store.Record("ClientUpdateEvent", clientUpdateEvent.AccountName, string.Join(" ", clientUpdateEvent.ClientUpdateEventType,
+                clientUpdateEvent.ProductName, clientUpdateEvent.TargetVersion, clientUpdateEvent.Summary));
+        }
+
         public void RemoveMonitorEvents(RemoveMonitorEventFilter filter, string authenticationToken, AccountType? tokenAccountType)
         {
             _host.Store.Record("RemoveMonitorEvents", null, authenticationToken);

@@ -37,6 +37,11 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
 		/// The client could not complete the server check before it could decide whether to update.
 		/// </summary>
 		[EnumMember]
-		CheckFailed
+		CheckFailed,
+		/// <summary>
+		/// The client checked the server and found a newer version it may install.
+		/// </summary>
+		[EnumMember]
+		UpdateAvailable
 	}
 }

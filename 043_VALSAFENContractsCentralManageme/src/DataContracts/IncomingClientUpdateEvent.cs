@@ -16,6 +16,12 @@ namespace VALSAFEN.Contracts.CentralManagement.DataContracts
 		[DataMember]
 		public string SystemName { get; set; }
 
+		/// <summary>
+		/// The client installation the event comes from.
+		/// </summary>
+		[DataMember(IsRequired = false)]
+		public string SystemId { get; set; }
+
 		[DataMember]
 		public ClientUpdateEventType ClientUpdateEventType { get; set; }
 

@@ -61,6 +61,16 @@ namespace VALSAFEN.Contracts.CentralManagement.ServiceContracts {
         void LogRecoveryEventSync( IncomingRecoveryEvent rcoveryEvent, string authenticationToken, AccountType? authenticationTokenType = null );
 
         /// <summary>
+        /// Logs a client update event (a check's verdict or an update's outcome).
+        /// </summary>
+        /// <param name="clientUpdateEvent">The event.</param>
+        /// <param name="authenticationToken">Authentication token of the sender.</param>
+        /// <param name="authenticationTokenType">Type of the authentication token's entity.</param>
+        [OperationContract]
+        [FaultContract( typeof( InvalidAuthenticationTokenFault ) )]
+        void LogClientUpdateEvent( IncomingClientUpdateEvent clientUpdateEvent, string authenticationToken, AccountType? authenticationTokenType = null );
+
+        /// <summary>
         /// Logs a Recovery Event.
         /// </summary>
         /// <param name="rcoveryEvent">The event.</param>

@@ -116,8 +116,8 @@ namespace VALSAFEN.UpdateNotifier
 					if (!cancelTokenSource.IsCancellationRequested
 						&& MessageBox.Show(
 							null,
-							DorbeVex.Client.Library.Properties.Resources.UpdateNotifier_ErrorWindow_Message,
-							DorbeVex.Client.Library.Properties.Resources.UpdateNotifier_ErrorWindow_Caption,
+							Properties.Resources.UpdateNotifier_ErrorWindow_Message,
+							Properties.Resources.UpdateNotifier_ErrorWindow_Caption,
 							MessageBoxButtons.RetryCancel,
 							MessageBoxIcon.Warning)
 						!= DialogResult.Retry)

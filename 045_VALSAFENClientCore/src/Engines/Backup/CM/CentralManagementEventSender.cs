@@ -2,6 +2,7 @@ using System;
 using Operations.Logger;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Contracts.CentralManagement.DataContracts;
 using VALSAFEN.Contracts.CentralManagement.ServiceContracts;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery.CM
@@ -68,6 +69,37 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.CM
 			catch (Exception ex)
 			{
 				Log.Error(ex, "Cannot send central management event [{0}]", ev.EventType);
+			}
+		}
+
+		/// <summary>
+		/// The verdict of an update check of this installation, sent as a client update event.
+		/// </summary>
+		public void SendClientUpdateCheckEvent(string clientInstallationId, string targetVersion, ClientUpdateEventType eventType,
+			ClientUpdateGate? gate, DateTimeOffset? availableFrom, string summary, DateTimeOffset clientDate)
+		{
+			SendClientUpdateEvent(new IncomingClientUpdateEvent
+			{
+				SystemId = clientInstallationId,
+				TargetVersion = targetVersion,
+				ClientUpdateEventType = eventType,
+				Gate = gate,
+				AvailableFrom = availableFrom,
+				Summary = summary,
+				ClientDate = clientDate
+			});
+		}
+
+		/// <summary>
+		/// Sends a client update event of this account and computer; a failed call reaches the caller.
+		/// </summary>
+		public void SendClientUpdateEvent(IncomingClientUpdateEvent ev)
+		{
+			ev.AccountName = _account.Login;
+			ev.SystemName = Environment.MachineName;
+			using (var ws = WS.Init<ICentralManagementService>())
+			{
+				ws.Channel.LogClientUpdateEvent(ev, _account.AuthToken);
 			}
 		}
 	}

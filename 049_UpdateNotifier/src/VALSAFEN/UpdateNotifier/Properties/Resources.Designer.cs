@@ -74,5 +74,17 @@ namespace VALSAFEN.UpdateNotifier.Properties {
                 return ResourceManager.GetString("Program_Main_Remind_me_later", resourceCulture);
             }
         }
+        
+        internal static string UpdateNotifier_ErrorWindow_Caption {
+            get {
+                return ResourceManager.GetString("UpdateNotifier_ErrorWindow_Caption", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateNotifier_ErrorWindow_Message {
+            get {
+                return ResourceManager.GetString("UpdateNotifier_ErrorWindow_Message", resourceCulture);
+            }
+        }
     }
 }
