@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -75,6 +76,60 @@ namespace VALSAFEN.Tests
                     Assert.True(asked);
                     Thread.Sleep(1000);
                     Assert.False(run.HasExited);
+                }
+                finally
+                {
+                    if (!run.HasExited)
+                        run.Kill();
+                }
+            }
+        }
+
+        // 049: the update notifier signs in the device's account, asks the server for the account's update
+        // channel, has Updater.exe check it, and reports to central management that a newer version is
+        // there (then it offers the download, and is stopped here).
+        [Fact]
+        public void UpdateNotifierReportsANewerVersionToCentralManagement()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "notifier-" + Guid.NewGuid().ToString("N"));
+            string data = Path.Combine(home, ".local", "share", "VALSAFEN");
+            Directory.CreateDirectory(data);
+            using (var standIn = new StandIn(Path.Combine(home, "server"), 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount("upd", "secret1", "Upd", "upd@example.test", false, false);
+                // A first run finds no account and sets up the device's database; the account is then saved
+                // there as the client keeps it (password in the protection form of ProtectString).
+                RunProgram("SUpdateNotifier.exe", home);
+                using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(data, "ValleLin.db")))
+                using (var command = new SQLiteCommand("INSERT INTO tbl_config (tUserName, tPassword) VALUES (@user, @password)", connection))
+                {
+                    command.Parameters.AddWithValue("@user", "upd");
+                    command.Parameters.AddWithValue("@password", "secret1encrypted");
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
+                File.WriteAllText(standIn.Store.BlobPath("PCClientGeneric.xml"),
+                    "<?xml version=\"1.0\"?><UpdateChannelDescription xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Descriptions>"
+                    + "<VersionDescription ProductVersion=\"2.0.0.0\" BuildType=\"Generic\"><UpdateUrl>pkg.exe</UpdateUrl>"
+                    + "<UpdateLogic xsi:type=\"UpdateLogicRunEXE\"><CheckSignature>true</CheckSignature></UpdateLogic></VersionDescription>"
+                    + "</Descriptions></UpdateChannelDescription>");
+
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SUpdateNotifier.exe") + "\"")
+                { UseShellExecute = false };
+                start.EnvironmentVariables["HOME"] = home;
+                var run = Process.Start(start);
+                try
+                {
+                    string reported = null;
+                    for (int i = 0; i < 240 && reported == null && !run.HasExited; i++)
+                    {
+                        Thread.Sleep(500);
+                        reported = standIn.Store.Read(d => d.Records.Find(r => r.Kind == "ClientUpdateEvent" && r.UserName == "upd")?.Text);
+                    }
+                    Assert.NotNull(reported);
+                    Assert.StartsWith("UpdateAvailable", reported);
+                    Assert.Contains("2.0.0.0", reported);
                 }
                 finally
                 {

@@ -7,6 +7,7 @@ namespace VALSAFEN.Contracts.Pelnotia
     /// <summary>
     /// Base for service responses; only Result is a data member.
     /// </summary>
+    [DataContract(Namespace = "datavault.example")]
     public class ResponseBase
     {
         [DataMember]

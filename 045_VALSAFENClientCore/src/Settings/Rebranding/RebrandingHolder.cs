@@ -39,7 +39,7 @@ namespace VALSAFEN.Client.Core.Settings.Rebranding
 		/// Only null falls back here; an empty branded URL is returned as is, unlike ContactUrl.
 		/// </summary>
 		public string OnlineBackupManagerUrl =>
-			Rebranding.OnlineBackupManagerUrl() ?? GetSettings("http://my.managedoffsitebackup.net/downloads/");
+			Rebranding.OnlineBackupManagerUrl() ?? ApplicationSettings.GetSettings("http://my.managedoffsitebackup.net/downloads/", nameof(OnlineBackupManagerUrl));
 
 		public string ContactUrl
 		{

@@ -49,9 +49,7 @@ namespace VALSAFEN.UpdateNotifier
 					}
 
 					signedIn.Add(account);
-					var updateAccount = Check(account, report);
-					if (updateAccount != null)
-						accounts.Add(updateAccount);
+					accounts.Add(Check(account, report));
 				}
 
 				report.Send(accounts);
@@ -70,13 +68,14 @@ namespace VALSAFEN.UpdateNotifier
 
 		/// <summary>
 		/// Asks the server for the account's update channel and the channel for a newer version; the verdict is
-		/// recorded for the report.
+		/// recorded for the report, a failed check too.
 		/// </summary>
 		private static UpdateAccount Check(Account account, UpdateRunReport report)
 		{
+			Uri channelUrl = null;
 			try
 			{
-				var channelUrl = ResolveUpdateChannelUrl(account);
+				channelUrl = ResolveUpdateChannelUrl(account);
 				using (var channel = new PCClientUpdateChannelWrapper(channelUrl))
 				{
 					var version = channel.FindUpdate(account.Login, account.EntityId, null);
@@ -88,7 +87,7 @@ namespace VALSAFEN.UpdateNotifier
 			{
 				Log.Error(ex, account.Login + " - update check failed");
 				report.Record(account.Login, UpdateVerdict.CheckFailed(ex.Message));
-				return null;
+				return new UpdateAccount(account, channelUrl, null);
 			}
 		}
 
@@ -104,6 +103,8 @@ namespace VALSAFEN.UpdateNotifier
 						UserName = account.Login,
 						InstallationId = Config.Instance.InstallationId,
 						SystemName = Environment.MachineName,
+						OsBits = PlatformCheck.OperatingSystemBitness,
+						ProductBuildType = ApplicationSettings.BuildTypeString,
 						ApplicationVersion = typeof(Program).Assembly.GetName().Version
 					}
 				});
