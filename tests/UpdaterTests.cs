@@ -5,6 +5,10 @@ using System.IO;
 using System.Linq;
 using Updater;
 using Updater.Shared;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -126,6 +130,36 @@ namespace VALSAFEN.Tests
             Assert.False(UpdateChannel.InRange(new Version(1, 0), new Version(1, 0, 1), null));
             Assert.False(UpdateChannel.InRange(null, new Version(1, 0), null));
             Assert.Null(UpdateChannel.ParseVersion("not a version"));
+        }
+
+        // 051: the outcomes an update run left are reported through the accounts they name, as client update
+        // events to central management; a reported outcome's file is removed, one whose account is not signed
+        // in stays for a later run.
+        [Fact]
+        public void OutcomesAreReportedThroughTheirAccountAndOnlyReportedOnesRemoved()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "outcomes-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder, 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount("outcome", "secret1", "Out", "out@example.test", false, false);
+                Bootstrapper.SetupWeb();
+                var account = new Account(new Credentials { Login = "outcome", AuthToken = standIn.Store.Find("outcome").Token });
+                foreach (var file in Directory.Exists(UpdateOutcomeLocation.Shared) ? Directory.GetFiles(UpdateOutcomeLocation.Shared) : new string[0])
+                    File.Delete(file);
+                new UpdateOutcome { ProductName = "PCClientGeneric", AccountName = "outcome", TargetVersion = "2.0.0.0", Summary = "unsigned" }
+                    .Write(UpdateOutcomeLocation.Shared);
+                new UpdateOutcome { ProductName = "PCClientGeneric", AccountName = "other", TargetVersion = "2.0.0.0" }
+                    .Write(UpdateOutcomeLocation.Shared);
+
+                UpdateOutcomeReporter.ForClientRun(new[] { account }).Report();
+
+                string reported = standIn.Store.Read(d => d.Records.Find(r => r.Kind == "ClientUpdateEvent" && r.UserName == "outcome")?.Text);
+                Assert.Equal("UpdateFailed PCClientGeneric 2.0.0.0 unsigned", reported);
+                var left = Directory.GetFiles(UpdateOutcomeLocation.Shared);
+                Assert.Single(left);
+                Assert.Contains("<AccountName>other</AccountName>", File.ReadAllText(left[0]));
+            }
         }
     }
 }
