@@ -10,6 +10,7 @@ using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.Impersonation;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Tools;
 using NetworkConnection = VALSAFEN.Client.Core.Engines.Backup.NetworkConnection;
 
 namespace VALSAFEN.Client.Core.Engines.Backup
