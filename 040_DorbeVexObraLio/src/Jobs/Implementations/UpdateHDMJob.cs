@@ -5,7 +5,8 @@ using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 
 using DorbeVex.Client.Library.Core.Jallero.VersionManagers;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using DorbeVex.ObraLio.SDK;
+using VALSAFEN.Client.Core.SDK;
+using VALSAFEN.Client.Core.SDK.Jobs;
 
 using VALSAFEN.Client.Core.Events.EventBus;
 
