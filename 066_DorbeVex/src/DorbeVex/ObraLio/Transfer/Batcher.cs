@@ -9,6 +9,7 @@ using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Common;
 using VALSAFEN.Client.Core.Settings;
 using Resources = VALSAFEN.Client.Core.Properties.Resources;
+using IBatcher = VALSAFEN.Client.Core.Engines.Backup.IBatcher;
 
 namespace DorbeVex.ObraLio.Transfer
 {

@@ -1,6 +1,7 @@
 using System;
 using VALSAFEN.SharedContext;
 using DorbeVex.Client.Library;
+using IBatcher = VALSAFEN.Client.Core.Engines.Backup.IBatcher;
 
 namespace DorbeVex.ObraLio.Transfer
 {
