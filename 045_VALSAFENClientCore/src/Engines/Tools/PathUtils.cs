@@ -34,6 +34,23 @@ namespace VALSAFEN.Client.Core.Engines.Tools
             return path != null && path.Length == 2 && char.IsLetter(path[0]) && path[1] == ':';
         }
 
+        /// <summary>
+        /// Whether the folder can be listed with the current rights (a share that needs a logon
+        /// cannot).
+        /// </summary>
+        public static bool CanAccessFolder(string path)
+        {
+            try
+            {
+                using (var entries = Directory.EnumerateFileSystemEntries(path).GetEnumerator())
+                {
+                    entries.MoveNext();
+                }
+                return true;
+            }
+            catch (Exception) { return false; }
+        }
+
         private static DriveType GetDriveType(string path)
         {
             try
