@@ -4,7 +4,13 @@ using System.Linq;
 using System.ServiceModel;
 using DorbeVex.ObraLio;
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.ObraLio.Service;
+using Operations.Logger;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.SDK;
+using VALSAFEN.Client.Core.SDK.Jobs;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -47,6 +53,26 @@ namespace VALSAFEN.Tests
                 Assert.StartsWith($"BackupSessionCompleted {BackupType.Online} anna No backup engine", completed);
             }
             agent.Uninitialize();
+        }
+
+        // The agent as the service hosts it: 030's ObraLioHost opens it at the agent address with
+        // the context the service's hosts share and starts its queue; a client connects and
+        // pauses the queue, and the host closes as the service stops.
+        [Fact]
+        public void ObraLioHostOpensTheAgentForClients()
+        {
+            BackupRequestQueue.ForgetStored();
+            var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
+            var host = new ObraLioHost(new JobRunner(callbacks, null), new NullLogger());
+            using (var service = new Service(host, new CrossHostContext(new EventBus(), callbacks)))
+            {
+                var client = service.Connect();
+                Assert.Equal("StatusChanged Idle", service.Monitor.Next());
+
+                client.PauseBackupQueue(0);
+                Assert.Equal("BackupQueuePaused", service.Monitor.NextStartingWith("BackupQueue"));
+                Assert.Equal(AgentStatus.QueuePaused, client.GetStatus());
+            }
         }
 
         // Cancelling one user's backups takes only that user's requests out of the queue.
@@ -97,6 +123,7 @@ namespace VALSAFEN.Tests
         private sealed class Service : IDisposable
         {
             private readonly ServiceHost _host;
+            private readonly ObraLioHost _obraLioHost;
             private DuplexChannelFactory<IAgent> _factory;
             private IAgent _channel;
 
@@ -105,6 +132,12 @@ namespace VALSAFEN.Tests
                 _host = new ServiceHost(agent);
                 _host.AddServiceEndpoint(typeof(IAgent), AgentBinding.CreateBinding(), Urls.UploadAgentUrl);
                 _host.Open();
+            }
+
+            public Service(ObraLioHost host, ICrossHostContext context)
+            {
+                _obraLioHost = host;
+                _obraLioHost.OpenHost(context);
             }
 
             public Monitor Monitor { get; } = new Monitor();
@@ -123,7 +156,8 @@ namespace VALSAFEN.Tests
                 // Mono's net.tcp duplex Close waits out its timeout, so the channel is aborted.
                 (_channel as IClientChannel)?.Abort();
                 _factory?.Abort();
-                _host.Abort();
+                _host?.Abort();
+                _obraLioHost?.CloseHost();
             }
         }
 
