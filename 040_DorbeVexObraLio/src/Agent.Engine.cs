@@ -1,0 +1,45 @@
+using System;
+using DorbeVex.ObraLio.Contracts;
+using DorbeVex.ObraLio.Transfer;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.DB.Repositories.Protect;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.BackupPerforming;
+using VALSAFEN.Client.Core.Engines.Backup.FileFolder;
+using VALSAFEN.Client.Core.Engines.Backup.Statistics;
+using VALSAFEN.Client.Core.Tools.Throttling;
+
+namespace DorbeVex.ObraLio
+{
+    /// <summary>
+    /// The engine behind the agent's queue: a files-and-folders request (online or live protect) of a signed-in account is
+    /// run by 045's FileBackupPerformer over an OnlineBackupSession on the agent event bus, so
+    /// the engine's events reach the monitors. Other backup types have no engine here.
+    /// </summary>
+    public partial class Agent
+    {
+        partial void CreatePerformer(Request request, ICancellation cancellation, ref IBackupPerformer performer)
+        {
+            var type = request.Type.FinalBackupType();
+            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect))
+                return;
+
+            var account = new AccountRepository(DB.Config()).Load(request.Credo.Login);
+            var speed = new InstantSpeedCalculator(_eventBus);
+            var session = new OnlineBackupSession(
+                account,
+                request,
+                new ExponentialGrowthBatcher(),
+                cancellation,
+                _eventBus,
+                new ProtectRepository(DB.ProtectSync()),
+                new BackupStatisticsFactory().Create(request.Type, _eventBus, false),
+                speed,
+                new Throttler(speed, account.Settings),
+                request.BackupSessionId);
+            performer = new FileBackupPerformer(session, _crossHostContext, new BackupPolicyRepository(), null);
+        }
+    }
+}
