@@ -8,7 +8,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
     /// </summary>
     public static class PathUtils
     {
-        public static bool IsLocal(string path)
+        public static bool IsLocal(this string path)
         {
             return GetDriveType(path) == DriveType.Fixed;
         }
@@ -35,20 +35,38 @@ namespace VALSAFEN.Client.Core.Engines.Tools
         }
 
         /// <summary>
-        /// Whether the folder can be listed with the current rights (a share that needs a logon
-        /// cannot).
+        /// A path on a drive letter that is mapped to a network share.
+        /// </summary>
+        public static bool IsMapped(string path)
+        {
+            return !string.IsNullOrEmpty(path) && !IsUnc(path) && GetDriveType(path) == DriveType.Network;
+        }
+
+        /// <summary>
+        /// Whether the folder can be listed now.
         /// </summary>
         public static bool CanAccessFolder(string path)
         {
             try
             {
-                using (var entries = Directory.EnumerateFileSystemEntries(path).GetEnumerator())
-                {
-                    entries.MoveNext();
-                }
+                AccessFolder(path);
                 return true;
             }
-            catch (Exception) { return false; }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Lists the folder, so that a folder that cannot be reached throws its error.
+        /// </summary>
+        public static void AccessFolder(string path)
+        {
+            using (var entries = Directory.EnumerateFileSystemEntries(path).GetEnumerator())
+            {
+                entries.MoveNext();
+            }
         }
 
         private static DriveType GetDriveType(string path)
