@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using CalnoNo.Domain;
 using DorbeVex.Common;
+using DorbeVex.Library.FileSystem.SmartScanner;
 
 namespace CalnoNo
 {
