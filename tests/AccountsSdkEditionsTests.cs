@@ -98,6 +98,7 @@ namespace VALSAFEN.Tests
             public IEnumerable<KeyValuePair<ApplicationType, string>> AvailableApplicationTypes => Enumerable.Empty<KeyValuePair<ApplicationType, string>>();
 
             public void SignIn(Credentials credentials) { throw new NotSupportedException(); }
+            public void SignUp(Credentials credentials, SignUpDetails details) { throw new NotSupportedException(); }
             public void LoginAsAdmin(Credentials adminCredentials, string login) { throw new NotSupportedException(); }
             public RequestPinInfo RequestPin() { throw new NotSupportedException(); }
 

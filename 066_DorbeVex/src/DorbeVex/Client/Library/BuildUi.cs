@@ -32,6 +32,13 @@ namespace DorbeVex.Client.Library.Core
         public virtual OnlineBackupWizardContext Context => new OnlineBackupWizardContext();
 
         /// <summary>
+        /// The captions of the sign-in window's sign-up and SSO buttons (039 SignUpViewModel).
+        /// </summary>
+        public virtual string SignUpButtonText => "Sign up";
+
+        public virtual string OpenSsoButtonText => "Sign in with SSO";
+
+        /// <summary>
         /// Called after the account's Build is initialized at sign-in; editions add their own work.
         /// </summary>
         public virtual void Initialize()

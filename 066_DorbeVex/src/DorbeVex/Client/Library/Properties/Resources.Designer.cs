@@ -355,6 +355,48 @@ namespace DorbeVex.Client.Library.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Ultra safe read more text.
+        /// </summary>
+        internal static string UltraSafeReadMore_Text {
+            get { return ResourceManager.GetString("UltraSafeReadMore_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Full name must have length from 2 to 30, begin with a letter and may contain alphabets, spaces, periods and hyphens..
+        /// </summary>
+        internal static string SignInStepPresenter_CreateValidationRules_Full_name_must_have_length_from_2_to_30__begin_with_a_letter_and_may_contain_alphabets__spaces__periods_and_hyphens_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_CreateValidationRules_Full_name_must_have_length_from_2_to_30__begin_with_a_letter_and_may_contain_alphabets__spaces__periods_and_hyphens_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Email must have length from 5 to 50 characters and have valid email format..
+        /// </summary>
+        internal static string SignInStepPresenter_CreateValidationRules_Email_must_have_length_from_5_to_50_characters_and_have_valid_email_format_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_CreateValidationRules_Email_must_have_length_from_5_to_50_characters_and_have_valid_email_format_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Password is not strong enough..
+        /// </summary>
+        internal static string SignInStepPresenter_CreateValidationRules_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_CreateValidationRules_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Password and confirm password must match..
+        /// </summary>
+        internal static string SignInStepPresenter_CreateValidationRules_Password_and_confirm_password_must_match_ {
+            get { return ResourceManager.GetString("SignInStepPresenter_CreateValidationRules_Password_and_confirm_password_must_match_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Phone number must have length from 7 to 20 and may contain digits or ( ) + - ..
+        /// </summary>
+        internal static string SignInStepPresenterBusiness_CreateValidationRules_Phone_number_must_have_length_from_7_to_20_and_may_contain_digits_or________ {
+            get { return ResourceManager.GetString("SignInStepPresenterBusiness_CreateValidationRules_Phone_number_must_have_length_from_7_to_20_and_may_contain_digits_or________", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Port cannot be negative.
         /// </summary>
         internal static string InternetSettingsPresenter_CreateValidationRules_Port_cannot_be_negative {

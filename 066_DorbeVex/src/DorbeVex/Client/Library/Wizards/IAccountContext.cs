@@ -19,6 +19,9 @@ public interface IAccountContext
 
 	void SignIn(Credentials credentials);
 
+	// A new trial account, signed in to once it is made (039 SignUpViewModel).
+	void SignUp(Credentials credentials, SignUpDetails details);
+
 	// The admin sign-in to a backup user's account (039 AdminLoginViewModel, 066 SignInStep).
 	void LoginAsAdmin(Credentials adminCredentials, string login);
 

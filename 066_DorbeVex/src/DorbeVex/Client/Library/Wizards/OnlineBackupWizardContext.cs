@@ -1,10 +1,13 @@
 using System.Collections.Generic;
+using System.Threading;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.AppServices;
 using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
+using VALSAFEN.Client.Core.Web.SignUp;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 
 namespace DorbeVex.Client.Library.Wizards
@@ -54,6 +57,12 @@ namespace DorbeVex.Client.Library.Wizards
         {
             _credentials = credentials;
             Authenticate(null);
+        }
+
+        public void SignUp(Credentials credentials, SignUpDetails details)
+        {
+            new WebAccess(WS.Binding).SignUp(credentials, new Trial(details.FullName, details.Email, details.IsUltraSafe, phoneNumber: details.Phone), CancellationToken.None);
+            SignIn(credentials);
         }
 
         /// <summary>
