@@ -24,7 +24,7 @@ namespace VALSAFEN.Client.Core.DB
 
         int ExecuteNonQuery(string sql, params object[] parameters);
 
-        int ExecuteNonQuery(IDbCommand command, params object[] parameters);
+        int ExecuteNonQuery(IDbCommand commandObject, params object[] parameters);
 
         int ExecuteNonQuery(string[] sqlStrings);
 

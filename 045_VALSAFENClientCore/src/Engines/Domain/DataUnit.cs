@@ -27,6 +27,9 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         /// </summary>
         protected bool? isChecked = false;
 
+        // Set while check states are refreshed through the tree, so that recovery folders do not load their files meanwhile.
+        protected static bool refreshingCheckState;
+
         protected readonly object sync = new object();
 
         private string path;

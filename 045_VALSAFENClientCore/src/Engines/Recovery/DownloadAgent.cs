@@ -13,6 +13,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using Xceed.Zip.ReaderWriter;
 using VALSAFEN.SharedEverywhere;
+using PausableCryptoStream = VALSAFEN.Client.Core.Recovery.PausableCryptoStream;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery
 {

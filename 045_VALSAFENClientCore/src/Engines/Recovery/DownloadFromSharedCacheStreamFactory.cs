@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery

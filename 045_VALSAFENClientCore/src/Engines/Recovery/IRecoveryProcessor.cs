@@ -21,8 +21,8 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         
         IRecoverySession RecoverySession { get; }
 
-        void OnOperation(string operation, string system, string fileName);
-        void OnError(string errorMessage, string system, string fileName);
+        void OnOperation(string operation, string system = null, string fileName = null);
+        void OnError(string errorMessage, string system = null, string fileName = null);
         void OnFileStarted(string system, string file, long size);
         /// <summary>
         /// skipped is true when the file was not written, for example after a Skip choice.
@@ -31,7 +31,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         /// <summary>
         /// progress and total are bytes of the current file.
         /// </summary>
-        void OnFileProgress(long progress, long total, string system, string fileName);
+        void OnFileProgress(long progress, long total, string system, string fileName = null);
         void OnFileError(System.Exception exception, string system, string fileName, long size);
         void OnWarning(string warningMessage, string system, string fileName);
     }

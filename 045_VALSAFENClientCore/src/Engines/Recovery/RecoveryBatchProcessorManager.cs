@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Caliburn.Micro;
 using Operations;
+using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.SharedContext;
 using VALSAFEN.SharedEverywhere;

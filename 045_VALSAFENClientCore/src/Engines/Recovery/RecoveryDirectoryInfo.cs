@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core.Engines.Domain;
+using DataUnitPath = DorbeVex.Client.Library.Core.DataUnitPath;
 using VALSAFEN.Client.Core.Tools;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using VALSAFEN.Client.Core.Tools;
 
 namespace VALSAFEN.Client.Core.Engines.Recovery
 {

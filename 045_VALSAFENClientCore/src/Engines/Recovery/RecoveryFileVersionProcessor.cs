@@ -9,6 +9,7 @@ using Operations.Logger;
 
 using VALSAFEN.BlockHashDelta;
 using VALSAFEN.BlockHashDelta.Exceptions;
+using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.DB.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Domain;
@@ -326,7 +327,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         /// </summary>
         private bool TryApplyBlockHashDelta(string baseLineFile, string deltaFile, string recoveredFilePath)
         {
-            using var operation = this.Operation(eventType: OperationTrace.EventTypes.Informational, name: "TryApplyBlockHashDelta");
+            using var operation = this.Operation(message: "TryApplyBlockHashDelta", logLevel: LogLevel.Info);
             try
             {
                 using (var baseLineStream = File.OpenRead(baseLineFile))

@@ -3,6 +3,7 @@ using System.Linq;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Domain;
+using DataUnitPath = DorbeVex.Client.Library.Core.DataUnitPath;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SDK.Contracts.DataContracts;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;

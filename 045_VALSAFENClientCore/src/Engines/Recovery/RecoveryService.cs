@@ -2,6 +2,7 @@ using Alphaleonis.Win32.Filesystem;
 using Caliburn.Micro;
 using RecoveryMax = DorbeVex.Client.Library.Core.Recovery.RecoveryMax;
 using Operations;
+using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
@@ -849,13 +850,13 @@ DELETE FROM Folders WHERE folderId IN (
                                     result = AuthHelper.CallWithTokenRenew(cp =>
                                     {
                                         var r = _backupDataService.Channel.GetRecoveryData(
-                                            startFileId: max.FileId,
-                                            startDeltaId: max.DeltaId,
-                                            login: cp.Login,
-                                            maxStreamResult: batchSize,
+                                            fileListID: max.FileId,
+                                            deltaID: max.DeltaId,
+                                            userName: cp.Login,
+                                            maxRowCount: batchSize,
                                             recoveryData: out recoveryData,
                                             errorMessage: out errorMessage,
-                                            agentId: null, authToken: cp.AuthToken);
+                                            password: null, token: cp.AuthToken);
                                         r.ThrowIfInvalidToken();
                                         return r;
                                     }, _credentialsProvider, _token, "HandleRecoveryData");
@@ -897,11 +898,11 @@ DELETE FROM Folders WHERE folderId IN (
                                 // marker never gets ahead of saved records.
                                 lock (_lockSave)
                                 {
-                                    SaveRecoveryDataToDb(recoveryData: recoveryData, cache: cache);
+                                    SaveRecoveryDataToDb(recoveryRecords: recoveryData, cache: cache);
                                     ThrowIfCancelled();
                                     // The next page starts from the position parsed out of the
                                     // first record of this batch.
-                                    max.ParseDeltaWithFileIds(source: recoveryData[0]);
+                                    max.ParseDeltaWithFileIds(recoveryRecord: recoveryData[0]);
                                     max.Save();
                                     ThrowIfCancelled();
                                 }
@@ -985,7 +986,7 @@ DELETE FROM Folders WHERE folderId IN (
 
                             try
                             {
-                                cache.TryGetValue(key: folder.Item1, folderPath, out RecoveryDirectoryInfo info);
+                                cache.TryGetValue(sysName: folder.Item1, folderPath, out RecoveryDirectoryInfo info);
 
                                 // Walks up one level at a time, e.g. "a\b\c" then "a\b" then "a",
                                 // until a stored or cached folder is found or the path runs out.
@@ -1005,7 +1006,7 @@ DELETE FROM Folders WHERE folderId IN (
                                         }
 
                                         folderPath = XPath.GetDirectoryName(folderPath).TrimEnd('\\');
-                                        cache.TryGetValue(key: folder.Item1, folderPath, out info);
+                                        cache.TryGetValue(sysName: folder.Item1, folderPath, out info);
                                     }
 
                                     if (folderPath.IsNullOrEmpty())
@@ -1332,13 +1333,13 @@ DELETE FROM Folders WHERE folderId IN (
                     RecoveryDirectoryInfoCache cache;
                     if (isConversionCompleted)
                     {
-                        cache = new RecoveryDirectoryInfoCache(capacity: cacheCapacity, cacheSize: 50000,
-                            minCacheLimit: 10000);
+                        cache = new RecoveryDirectoryInfoCache(maxFolderRowId: cacheCapacity, cleanThreshold: 50000,
+                            cleanTo: 10000);
                     }
                     else
                     {
-                        cache = new RecoveryDirectoryInfoCache(capacity: cacheCapacity, cacheSize: 50000,
-                            minCacheLimit: 10000);
+                        cache = new RecoveryDirectoryInfoCache(maxFolderRowId: cacheCapacity, cleanThreshold: 50000,
+                            cleanTo: 10000);
 
                         op.Info("Converting Folders table to a new structure");
 
@@ -1378,10 +1379,10 @@ DELETE FROM Folders_PID;";
                                         // Parent id -1 is a placeholder; AddRecursive links each
                                         // folder to its parent by path, creating missing parents.
                                         var folderInfo = new RecoveryDirectoryInfo(sysName: sysName,
-                                            folderPath: folderPath, folderId: folderId,
-                                            folderParentId: -1);
+                                            folderPath: folderPath, id: folderId,
+                                            parentId: -1);
 
-                                        cache.AddRecursive(recoveyInfo: folderInfo);
+                                        cache.AddRecursive(folderInfo: folderInfo);
                                         count++;
                                         notifier.Execute(() => op.Info("Loaded: {0} rows", count));
                                     }

@@ -1,5 +1,6 @@
 using System;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using Operations;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 

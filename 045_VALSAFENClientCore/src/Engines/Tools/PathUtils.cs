@@ -74,6 +74,53 @@ namespace VALSAFEN.Client.Core.Engines.Tools
             }
         }
 
+        // Characters Windows refuses in a path, besides control characters; ':' only after a drive letter.
+        private static readonly char[] InvalidPathChars = { '<', '>', '"', '|', '?', '*' };
+
+        private static bool IsInvalidPathChar(string path, int index)
+        {
+            var c = path[index];
+            return c < 32 || Array.IndexOf(InvalidPathChars, c) >= 0 || (c == ':' && index != 1);
+        }
+
+        /// <summary>
+        /// True when the path holds no character that a Windows path may not hold.
+        /// </summary>
+        public static bool IsValidPath(string path)
+        {
+            for (var i = 0; i < path.Length; i++)
+            {
+                if (IsInvalidPathChar(path, i)) { return false; }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The path with each character a Windows path may not hold replaced by replacement.
+        /// </summary>
+        public static string GetLegalPath(string path, char replacement)
+        {
+            var chars = path.ToCharArray();
+            for (var i = 0; i < chars.Length; i++)
+            {
+                if (IsInvalidPathChar(path, i)) { chars[i] = replacement; }
+            }
+            return new string(chars);
+        }
+
+        /// <summary>
+        /// The path with each character a Windows path may not hold written as its character code, e.g. "a?b" gives "a63b".
+        /// </summary>
+        public static string GetLegalPathWithConvertingOfInvalidCharsToDigits(string path)
+        {
+            var sb = new System.Text.StringBuilder(path.Length);
+            for (var i = 0; i < path.Length; i++)
+            {
+                if (IsInvalidPathChar(path, i)) { sb.Append((int)path[i]); } else { sb.Append(path[i]); }
+            }
+            return sb.ToString();
+        }
+
         private static DriveType GetDriveType(string path)
         {
             try

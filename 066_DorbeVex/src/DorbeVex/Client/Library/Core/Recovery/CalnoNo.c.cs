@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SDK.Contracts.DataContracts;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
 using DorbeVex.Client.Library.Core.Recovery;
@@ -106,7 +108,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 			}
 			// Missing bounds widen to the full range: size 0 to long.MaxValue KB, dates
 			// DateTime.MinValue to MaxValue, so a null filter matches every entry.
-			global::DorbeVex.Client.Library.Core.Recovery.RecoveryStore recoveryStore = new global::DorbeVex.Client.Library.Core.Recovery.RecoveryStore(database, new global::DorbeVex.Client.Library.Core.Recovery.RecoveryStoreFilter(filter.FileName, (filter.FileSizeInKbFrom != null) ? filter.FileSizeInKbFrom.Value : 0L, (filter.FileSizeInKbTo != null) ? filter.FileSizeInKbTo.Value : long.MaxValue, (filter.DateFrom != null) ? filter.DateFrom.Value : global::System.DateTime.MinValue, (filter.DateTo != null) ? filter.DateTo.Value : global::System.DateTime.MaxValue)
+			global::VALSAFEN.Client.Core.Engines.Recovery.RecoveryStore recoveryStore = new global::VALSAFEN.Client.Core.Engines.Recovery.RecoveryStore(database, new global::VALSAFEN.Client.Core.Engines.Recovery.RecoveryStoreFilter(filter.FileName, (filter.FileSizeInKbFrom != null) ? filter.FileSizeInKbFrom.Value : 0L, (filter.FileSizeInKbTo != null) ? filter.FileSizeInKbTo.Value : long.MaxValue, (filter.DateFrom != null) ? filter.DateFrom.Value : global::System.DateTime.MinValue, (filter.DateTo != null) ? filter.DateTo.Value : global::System.DateTime.MaxValue)
 			{
 				PathFilter = filter.PathFilter
 			});
@@ -139,7 +141,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 			IDatabase database = sqliteDatabaseFactory.NewRecoverDatabase();
 			// No filter here, so every selected item can be resolved whatever filter produced the
 			// list.
-			global::DorbeVex.Client.Library.Core.Recovery.RecoveryStore recoveryStore = new global::DorbeVex.Client.Library.Core.Recovery.RecoveryStore(database, null);
+			global::VALSAFEN.Client.Core.Engines.Recovery.RecoveryStore recoveryStore = new global::VALSAFEN.Client.Core.Engines.Recovery.RecoveryStore(database, null);
 			DataUnit[] systems = recoveryStore.GetSystems(false, null);
 			// Items whose path no longer resolves are dropped, so the result can be shorter than
 			// recoveryItems and indexes do not line up.
@@ -150,7 +152,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 		{
 			string path = item.Path;
 			DataUnit dataUnit = global::DorbeVex.Client.Library.Core.Recovery.RecoveryItemsReader.FindDataUnit(systems, path);
-			RecoveryFile recoveryFile = dataUnit as global::DorbeVex.Client.Library.Core.Recovery.RecoveryFile;
+			RecoveryFile recoveryFile = dataUnit as global::VALSAFEN.Client.Core.Engines.Recovery.RecoveryFile;
 			// An item whose path resolves to a RecoveryFile must be a RecoveryFileContract, or the
 			// cast below throws.
 			if (recoveryFile != null)

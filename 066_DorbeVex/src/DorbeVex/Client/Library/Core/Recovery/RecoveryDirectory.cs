@@ -1,4 +1,4 @@
-namespace DorbeVex.Client.Library.Core.Recovery
+namespace VALSAFEN.Client.Core.Engines.Recovery
 {
 	using System;
 	using System.Collections.Generic;

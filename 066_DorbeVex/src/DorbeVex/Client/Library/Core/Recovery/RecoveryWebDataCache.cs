@@ -10,13 +10,18 @@ using VALSAFEN.Client.Core.Internet;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Contracts.BackupServer.RDSS;
-using DorbeVex.Client.Library.Core.Recovery.Exceptions;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery.Exceptions;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Settings;
 using DorbeVex.Client.Library.Core.User;
 using DorbeVex.Common;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {
     using Recovery = VALSAFEN.Contracts.BackupServer.RDSS.Recovery;
+    using Resources = VALSAFEN.Client.Core.Properties.Resources;
+    using RecoveryException = VALSAFEN.Client.Core.Recovery.RecoveryException;
 
     /// <summary>
     /// Holds server metadata per file version, keyed by FileIdAndDeltaId, so a restore does not ask
