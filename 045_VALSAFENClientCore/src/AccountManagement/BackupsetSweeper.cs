@@ -24,6 +24,9 @@ using VALSAFEN.Contracts.CentralManagement.ServiceContracts;
 using VALSAFEN.Contracts.Pelnotia.ImageStream;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.Core.TaskScheduler;
+using BackupOption = VALSAFEN.Client.Core.Engines.Domain.BackupOption;
+using NetworkConnectionType = VALSAFEN.Client.Core.Engines.Backup.NetworkConnectionType;
 
 namespace VALSAFEN.Client.Core.AccountManagement
 {
@@ -387,7 +390,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
 
                     // The repository is built only to delete its known databases. These
                     // credentials are placeholders and are not used to sign in.
-                    var exchangeRepository = new ExchangeRepository(account.Login, new WindowsCredentials("fakeLogin", "fakepwd", "fakedomain"));
+                    var exchangeRepository = new ExchangeRepository(account.Login, new WindowsCredentials("fakeLogin", "fakepwd"));
                     exchangeRepository.DeleteKnownDatabases();
                 }
                 catch (Exception exc)
@@ -432,7 +435,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
                 // Events are removed only for this machine name and account entity, with the
                 // filter scoped to the entity.
                 using (var c = WS.Init<ICentralManagementService>())
-                    c.Channel.RemoveMonitorEvents(request, account.AuthToken, accountType: AccountType.Administrator);
+                    c.Channel.RemoveMonitorEvents(request, account.AuthToken, tokenAccountType: AccountType.Administrator);
             }            
         }
 
@@ -448,7 +451,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
                 // Null settings are sent to clear the bare-metal configuration on the server.
                 // Token and refresh are read from the global account, not from the account
                 // parameter.
-                server.SetBareMetalSettings(null, () => Global.Account.AuthToken, () => Global.Account.RefreshInformation(), default(CancellationToken), null);
+                server.SetBareMetalSettings(null, () => Global.Account.AuthToken, () => Global.Account.RefreshInformation(), default(CancellationToken));
                 return true;
             }
             catch (Exception exc)

@@ -20,9 +20,11 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
         /// senders must pass Full | Incremental, which it also cannot name.
         /// </summary>
         All = Full | Incremental,
-        // The names the client's schedulers use for All: Both (045), FullAndIncremental (the SDK engines).
+        // The names the client's schedulers use for All: Both (045), FullAndIncremental (the SDK engines),
+        // FullLocalRemoteDatalag (045's BackupsetSweeper, removing every task of a backup set).
         Both = Full | Incremental,
-        FullAndIncremental = Full | Incremental
+        FullAndIncremental = Full | Incremental,
+        FullLocalRemoteDatalag = Full | Incremental
     }
 
     [DataContract]

@@ -1,4 +1,4 @@
-using DorbeVex.Client.Library.POC;
+using VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy;
 using System.Collections.Generic;
 
 namespace DorbeVex.Client.Library.Core.FileFolderPolicy

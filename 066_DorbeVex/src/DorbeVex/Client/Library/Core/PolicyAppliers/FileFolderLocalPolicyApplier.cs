@@ -2,6 +2,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Backup;
 using DorbeVex.Client.Library.Core.FileFolderPolicy;
+using VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy;
 using DorbeVex.Client.Library.Repositories;
 
 namespace DorbeVex.Client.Library.Core.PolicyAppliers
