@@ -3,8 +3,8 @@ namespace DorbeVex.Client.Library.UI
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using DorbeVex.Integration.Scheduler;
-    using DorbeVex.Client.Library.TaskSheduler;
+    using VALSAFEN.Integration.Scheduler2;
+    using VALSAFEN.Integration.Scheduler2.TaskTimes;
     using DorbeVex.Client.Library.UI.Controls;
     using DorbeVex.Common;
     using System.Windows.Forms;

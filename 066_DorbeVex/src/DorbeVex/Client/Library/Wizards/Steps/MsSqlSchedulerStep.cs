@@ -32,7 +32,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
     {
         #region Fields
 
-        private Backup _backup;
+        private Microsoft.SqlServer.Management.Smo.Backup _backup;
         /// <summary>
         /// Set by OnBackupPercentComplete once the trial backup reports progress. The catch block
         /// in PreBackupEnvironmentDataCheck uses it to tell a deliberate abort from a real failure.
@@ -250,7 +250,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
         /// Builds a full, non-incremental database backup to a single file, with checksums. The
         /// result is also stored in _backup, which the progress handler aborts.
         /// </summary>
-        private Backup GetFakeBackup(string dbName, string path)
+        private Microsoft.SqlServer.Management.Smo.Backup GetFakeBackup(string dbName, string path)
         {
             _backup = ServerConnectionFactory.GetSqlSmoBackup();
             _backup.Action = BackupActionType.Database;

@@ -1,5 +1,6 @@
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Presenters;
 using DorbeVex.Client.Library.MVP.Views;
@@ -45,7 +46,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
         {
             if (IsScanning)
             {
-                SmartScanner.ScanStop().Wait();
+                SmartScanner.ScanStop();
 
                 SmartScannerSettings.Clear();
                 SmartScannerSettings.HasChanges = false;
@@ -116,7 +117,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             {
                 SmartScannerSettings.DoNotScan = value;
                 if (value)
-                    SmartScanner.ScanStop().ContinueWith(_ => { });
+                    SmartScanner.ScanStop();
             }
         }
 

@@ -10,8 +10,8 @@ using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.UserControls;
 using DorbeVex.Client.Library.UI.ValidatorControls;
 using DorbeVex.Client.Library.UI.ValidatorControls.ConcreteConditions;
-using DorbeVex.Client.Library.TaskSheduler;
-using DorbeVex.Integration.Scheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using VALSAFEN.Integration.Scheduler2;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {

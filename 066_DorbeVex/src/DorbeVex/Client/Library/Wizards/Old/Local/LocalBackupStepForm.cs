@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common;
-using DorbeVex.Integration.Scheduler;
+using VALSAFEN.Integration.Scheduler2;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {

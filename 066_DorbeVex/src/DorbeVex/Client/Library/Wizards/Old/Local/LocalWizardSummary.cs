@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.Backup;
 using DorbeVex.Client.Library.Core;
-using DorbeVex.Client.Library.TaskSheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common;
-using DorbeVex.Integration.Scheduler;
+using VALSAFEN.Integration.Scheduler2;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Local {
     /// <summary>

@@ -7,10 +7,10 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
     using System.Drawing;
     using System.Windows.Forms;
 
-    using DorbeVex.Client.Library.TaskSheduler;
+    using VALSAFEN.Integration.Scheduler2.TaskTimes;
     using DorbeVex.Client.Library.UI;
     using DorbeVex.Common;
-    using DorbeVex.Integration.Scheduler;
+    using VALSAFEN.Integration.Scheduler2;
 
     #endregion
 

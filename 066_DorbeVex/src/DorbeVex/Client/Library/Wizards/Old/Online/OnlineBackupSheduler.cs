@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Enumerations;
-using DorbeVex.Client.Library.TaskSheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI.UserControls;
