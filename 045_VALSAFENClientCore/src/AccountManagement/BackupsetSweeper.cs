@@ -343,7 +343,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
                     // there with the same settings id, which clears them remotely. Otherwise only
                     // the local repository is deleted.
                     return imageStreamUnits != null && imageStreamUnits.ImageStreamFolders?.Count > 0
-                        ? imageStreamRepo.SaveSettingsToWeb(account, new ImageStreamFolderUnit[] { }, account.SendEmailReport, account.Email, false, imageStreamSettingsId: imageStreamUnits.ImageStreamSettingsId) != null
+                        ? imageStreamRepo.SaveSettingsToWeb(account, new ImageStreamFolderUnit[] { }, account.SendEmailReport, account.Email, false, null, null, settingsId: imageStreamUnits.ImageStreamSettingsId) != null
                         : new ImageStreamRepository().DeleteLocalRepository(account);
                 }
                 catch (Exception exc)
