@@ -1,5 +1,6 @@
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Secure;
 

@@ -1,12 +1,14 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
+using System.Threading;
 using Alphaleonis.Win32.Filesystem;
 using Ionic.Zip;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
@@ -67,14 +69,14 @@ namespace VALSAFEN.Plugins.Uploader.Core.Transfer
             if (_encKey is IStreamingEncKey)
             {
                 _isStreamingChain = true;
-                _envelopeStream = _encKey.OpenEncryptingStream(GetWriteStream());
+                _envelopeStream = ((IStreamingEncKey)_encKey).OpenEncryptingStream(GetWriteStream(), CancellationToken.None);
                 _zipStream = GetZipStream(_envelopeStream, _sourceFileSize);
                 return _zipStream;
             }
 
             // Layers from the caller inward: zip, zip checker, CryptoStream, then the write stream
             // from the subclass.
-            _encryptor = _encKey.GetEncryptor();
+            _encryptor = _encKey.GetEncryptor(CancellationToken.None);
             _cryptoStream = new CryptoStream(GetWriteStream(), _encryptor, CryptoStreamMode.Write);
             _zipCheckerStream = new ZipCheckerStream(_cryptoStream);
             _zipStream = GetZipStream(_zipCheckerStream, _sourceFileSize);

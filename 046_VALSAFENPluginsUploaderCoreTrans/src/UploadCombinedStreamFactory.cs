@@ -2,10 +2,12 @@ using System;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedContext.Logging;
+using Operations;
 using Operations.Logger;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer

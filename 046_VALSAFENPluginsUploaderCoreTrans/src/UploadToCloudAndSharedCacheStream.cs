@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.SharedCache;
 using VALSAFEN.Client.Core.Settings;

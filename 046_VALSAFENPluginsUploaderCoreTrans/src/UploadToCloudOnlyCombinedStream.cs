@@ -1,6 +1,7 @@
 using System.IO;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 
 namespace VALSAFEN.Plugins.Uploader.Core.Transfer

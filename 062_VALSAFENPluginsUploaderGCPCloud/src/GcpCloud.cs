@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Backup;
 using DorbeVex.ObraLio.Transfer;
 using VALSAFEN.Plugins.Uploader.Core;

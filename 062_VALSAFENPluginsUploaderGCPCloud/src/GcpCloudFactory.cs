@@ -1,4 +1,5 @@
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.Packaging;
 

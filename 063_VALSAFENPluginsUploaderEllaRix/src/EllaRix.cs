@@ -9,6 +9,7 @@ using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Tools;
 

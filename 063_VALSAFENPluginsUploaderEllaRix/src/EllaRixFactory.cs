@@ -1,6 +1,7 @@
 using VALSAFEN.Client.Core.Engines.Backup;
 using DorbeVex.ObraLio.Transfer;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 
 namespace VALSAFEN.Plugins.Uploader.EllaRix
 {

@@ -12,7 +12,7 @@ using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere;
-using DorbeVex.Batcher;
+using VALSAFEN.Client.Core.Engines.Domain;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Events.FileFolder;
 using DorbeVex.ObraLio.Contracts;
@@ -21,6 +21,7 @@ using Operations.Logger;
 using VALSAFEN.Core;
 using DorbeVex.Common;
 using DorbeVex.Client.Library.Events;
+using BackupType = VALSAFEN.Contracts.BackupServer.RDSS.BackupType;
 
 namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
 {

@@ -10,6 +10,7 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Internet;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedEverywhere;
+using BytesQueue = DorbeVex.Client.Library.Core.Backup.BytesQueue;
 
 namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
 {

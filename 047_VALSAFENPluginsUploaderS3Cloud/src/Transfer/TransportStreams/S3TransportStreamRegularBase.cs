@@ -12,6 +12,7 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools.Throttling;
+using DorbeVex.Client.Library.Core.Throttling;
 using VALSAFEN.Plugins.Uploader.Core.Transfer;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 
