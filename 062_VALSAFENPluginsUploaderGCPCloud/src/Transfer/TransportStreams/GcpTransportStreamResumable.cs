@@ -197,7 +197,7 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
                     if (chunkActualStream == null)
                     {
                         var ex = new GcpWebException("Chunk sending failed. Transport stream is null.");
-                        throw Operations.Operation.Current.ErrorEx(ex, ex.Message);
+                        throw Operations.Operation.Current.ErrorEx(ex);
                     }
 
                     try
@@ -391,7 +391,7 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
                     return;
                 }
                 var we = new GcpWebException("Cannot get response from GCP. Resumable request is null.");
-                throw Operations.Operation.Current.ErrorEx(we, we.Message);
+                throw Operations.Operation.Current.ErrorEx(we);
             }
         }
         #endregion
