@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using VALSAFEN.Plugins.Uploader.Core;
 using Operations;
 using VALSAFEN.SharedEverywhere;
+using VALSAFEN.SharedEverywhere.Exstensions;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines;
@@ -87,7 +88,7 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix
                         op.Error(e);
                         // Cancellation through the backup termination token is swallowed and skips
                         // repacking; any other failure is rethrown.
-                        if (!e.HasInnerException<TaskCanceledException>())
+                        if (!e.TryGetInnerException<TaskCanceledException>(out _))
                         {
                             throw;
                         }
