@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Runtime.Remoting.Messaging;
 using System.Threading;
+using Operations;
 using Alphaleonis.Win32.Filesystem;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Events;
@@ -15,6 +16,7 @@ using VALSAFEN.Client.Core.Tools.Throttling;
 using DorbeVex.Client.Library.Core.Throttling;
 using VALSAFEN.Plugins.Uploader.Core.Transfer;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
+using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams;
 
 namespace VALSAFEN.Plugins.Uploader.S3Cloud.Transfer.TransportStreams
 {
