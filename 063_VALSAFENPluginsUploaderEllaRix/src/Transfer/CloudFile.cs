@@ -21,6 +21,9 @@ using Operations.Logger;
 using VALSAFEN.Core;
 using DorbeVex.Common;
 using DorbeVex.Client.Library.Events;
+using Operations;
+using VALSAFEN.Client.Core.Settings;
+using DataUnitPath = DorbeVex.Client.Library.Core.DataUnitPath;
 using BackupType = VALSAFEN.Contracts.BackupServer.RDSS.BackupType;
 
 namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
