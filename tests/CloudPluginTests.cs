@@ -4,14 +4,21 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Security;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using DorbeVex.Client.Library.Core.Throttling;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
 using VALSAFEN.Plugins.Uploader.Core.Transfer;
@@ -190,6 +197,54 @@ namespace VALSAFEN.Tests
         private static ICancellation NotCanceled()
         {
             return Answers.Of<ICancellation>(("IsCanceled", false), ("ThrowIfCancellationRequested", null));
+        }
+
+        private sealed class AesKey : IEncKey
+        {
+            private readonly Aes _aes = Aes.Create();
+            public string GetSecretHash() => string.Empty;
+            public SecureString GetSecret(WebExecutor executor) => throw new NotSupportedException();
+            public ICryptoTransform GetEncryptor(WebExecutor executor) => _aes.CreateEncryptor();
+            public ICryptoTransform GetDecryptor(WebExecutor executor) => _aes.CreateDecryptor();
+        }
+
+        // With the shared cache on, the zipped and encrypted upload is written to the cloud and to a
+        // temp file at once; the copy moves under the account and content hash when the server
+        // confirms the file, and is dropped when it does not.
+        [Fact]
+        public void SharedCacheKeepsTheUploadOnlyWhenProtected()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cache-" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                File.WriteAllText(Path.Combine(dir.FullName, "a.txt"), "contents of a");
+                var unit = new BackupsetFolder(dir.FullName).Enumerate().Single();
+                unit.Fingerprint = new Fingerprint(unit, 13, "hash1", DateTime.UtcNow);
+                var settings = new SharedCacheSettings { Enabled = true, CreatePath = true,
+                    CachePath = Path.Combine(dir.FullName, "cache"), TempPath = Path.Combine(dir.FullName, "tmp") };
+                var factory = new UploadCombinedStreamFactory(null, settings);
+                var cached = Path.Combine(settings.CachePath, "erin", "hash1");
+
+                foreach (var isProtected in new[] { false, true })
+                {
+                    var cloud = new MemoryStream();
+                    var target = new DelegatingUploadStream(new UploadFileInfoExt(null, "path"));
+                    target.SetTargetStream(cloud);
+                    var upload = factory.CreateUploadStream(new Account("erin"), unit, "abc.dat", new ZipLevelResolver(), new AesKey(), target, 13, NotCanceled());
+                    var data = File.ReadAllBytes(Path.Combine(dir.FullName, "a.txt"));
+                    upload.GetUploadStream().Write(data, 0, data.Length);
+                    upload.Dispose();
+                    upload.ProtectCompleted(isProtected);
+
+                    Assert.Empty(Directory.GetFiles(settings.TempPath));
+                    Assert.Equal(isProtected, File.Exists(cached));
+                    if (isProtected) Assert.Equal(cloud.ToArray(), File.ReadAllBytes(cached));
+                }
+            }
+            finally
+            {
+                dir.Delete(true);
+            }
         }
 
         // The GCP plug-in takes a signed URL from the backup server, sends the bytes there and
