@@ -48,5 +48,7 @@ namespace DorbeVex.ObraLio.Contracts
         WaitingForNetwork,
         [EnumMember]
         InProgress,
+        [EnumMember]
+        Compressing,
     }
 }

@@ -92,6 +92,8 @@ namespace Operations.Logger
       set { mLogDetectRansomware = value; }
     }
 
+    public bool LogDirectUploadType { get; set; }
+
     public bool LogCloudPackageTransfering
     {
       get { return mLogCloudPackageTransfering; }
