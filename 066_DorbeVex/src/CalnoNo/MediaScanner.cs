@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DorbeVex.Common;
+using DorbeVex.Library.FileSystem.SmartScanner;
 
 namespace CalnoNo
 {
