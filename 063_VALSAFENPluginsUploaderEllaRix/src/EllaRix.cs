@@ -6,9 +6,11 @@ using System.Threading.Tasks;
 using VALSAFEN.Plugins.Uploader.Core;
 using Operations;
 using VALSAFEN.SharedEverywhere;
+using VALSAFEN.SharedEverywhere.Exstensions;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines;
+using ICancellation = VALSAFEN.Client.Core.ICancellation;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Tools;
 
@@ -86,7 +88,7 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix
                         op.Error(e);
                         // Cancellation through the backup termination token is swallowed and skips
                         // repacking; any other failure is rethrown.
-                        if (!e.HasInnerException<TaskCanceledException>())
+                        if (!e.TryGetInnerException<TaskCanceledException>(out _))
                         {
                             throw;
                         }
