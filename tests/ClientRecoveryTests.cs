@@ -1,18 +1,79 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Recovery;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
+using VALSAFEN.Stubs.ServerStandIn;
+using DorbeVex.ObraLio.Contracts;
 using Xunit;
 
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Restore (045 chunk F). The restore engine (Engines/Recovery) waits on Account, the DB layer
-    /// and the local backup manager; here the download stream the restore queue reads through.
+    /// Restore (045 chunk F): the recovery database refreshed from the backup server and browsed
+    /// (the restore queue itself still waits on its batch processors); the download stream the
+    /// restore queue reads through.
     /// </summary>
     public class ClientRecoveryTests
     {
+        // The refresh job as the SDK's RefreshRecoveryInfoJob runs it: the account signs in through
+        // the auth service, RecoveryService.Get(account) pages the backed-up files from the server
+        // into the account's recovery database, and the browse (RecoveryItemsReader, as the SDK's
+        // GetRecoveryItems) lists the system's folders, files and versions from it.
+        [Fact]
+        public void RefreshFillsTheRecoveryDatabaseAndBrowseListsFilesAndVersions()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "grd-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder))
+            {
+                standIn.Start();
+                // A new login per run: the recovery database is kept per login in the data folder.
+                string login = "erin" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Erin", "erin@example.test", false, true);
+                var older = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+                standIn.AddVersion(login, "PC1", "docs" + Path.DirectorySeparatorChar + "work", "a.txt", 4096, older, "h1", "s1");
+                standIn.AddVersion(login, "PC1", "docs" + Path.DirectorySeparatorChar + "work", "a.txt", 8192, older.AddDays(1), "h2", "s2");
+                standIn.AddVersion(login, "PC1", "docs", "b.txt", 2048, older, "h3", "s3");
+
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                // The sign-in binds the web services to the account's backup server.
+                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+
+                var recoverDb = new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase();
+                var service = RecoveryService.Get(account, recoverDb);
+                service.StartRefresh(WS.Binding).Wait();
+
+                Assert.False(service.IsRefreshingFailed);
+                Assert.True(service.IsRefreshed);
+
+                var reader = new RecoveryItemsReader();
+                var systems = reader.GetRecoveryItems(account, null, null, false);
+                Assert.Equal(new[] { "PC1" }, systems.Select(s => s.Path).ToArray());
+
+                var docs = (RecoveryDirectoryContract)reader.GetRecoveryItems(account, "PC1" + Path.DirectorySeparatorChar + "docs", null, true).Single();
+                // Browse paths are in the client's Windows form.
+                var names = docs.Children.Select(c => c.Path.Split('\\').Last()).OrderBy(n => n).ToArray();
+                Assert.Equal(new[] { "b.txt", "work" }, names);
+
+                var versions = reader.GetRecoveryItems(account, string.Join(Path.DirectorySeparatorChar.ToString(), "PC1", "docs", "work"), null, true)
+                    .OfType<RecoveryDirectoryContract>().Single().Children.OfType<RecoveryFileContract>().ToArray();
+                Assert.Single(versions);
+                Assert.Equal(8, versions[0].FileVersion.SizeBytes / 1024);
+            }
+        }
+
         [Fact]
         public void RestoreDownloadDecryptsCountsAndStopsOrCancels()
         {

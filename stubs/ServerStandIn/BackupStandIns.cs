@@ -407,8 +407,35 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _host = host;
         }
 
-        public global::VALSAFEN.Contracts.BackupServer.RDSS.GetMaxDeletedFileIdResult GetMaxDeletedFileId(global::VALSAFEN.Contracts.BackupServer.RDSS.GetMaxDeletedFileIdRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.BackupServer.RDSS.GetDeletedListPagedResult GetDeletedListPaged(global::VALSAFEN.Contracts.BackupServer.RDSS.GetDeletedListPagedRequest request) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Deletions are numbered by the deleted file's id: the highest id among the account's
+        /// deleted files, 0 when none is deleted.
+        /// </summary>
+        public GetMaxDeletedFileIdResult GetMaxDeletedFileId(GetMaxDeletedFileIdRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new GetMaxDeletedFileIdResult { Result = new MethodResult { Result = (int)ResultCode.InvalidToken } };
+            var max = _host.Store.Read(d => d.Files.Where(f => f.UserName == request.UserName && f.Deleted).Select(f => f.FileId).DefaultIfEmpty(0).Max());
+            return new GetMaxDeletedFileIdResult { Result = new MethodResult { Result = (int)ResultCode.Success }, MaxDeletedFileId = max };
+        }
+
+        /// <summary>
+        /// The ids of the account's deleted files after the start id, in order, one page; the
+        /// highest id of the page is the next start.
+        /// </summary>
+        public GetDeletedListPagedResult GetDeletedListPaged(GetDeletedListPagedRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new GetDeletedListPagedResult { Result = new MethodResult { Result = (int)ResultCode.InvalidToken }, DeletedFilesIds = new List<string>() };
+            var ids = _host.Store.Read(d => d.Files.Where(f => f.UserName == request.UserName && f.Deleted && f.FileId > request.DeletedFileDetailsStartId)
+                .Select(f => f.FileId).OrderBy(id => id).Take((int)Math.Max(1, request.PageSize)).ToList());
+            return new GetDeletedListPagedResult
+            {
+                Result = new MethodResult { Result = (int)ResultCode.Success },
+                DeletedFilesIds = ids.Select(id => id.ToString(CultureInfo.InvariantCulture)).ToList(),
+                MaxDeletedFileDetailsId = ids.Count > 0 ? ids.Last() : request.DeletedFileDetailsStartId
+            };
+        }
         public global::VALSAFEN.Contracts.BackupServer.RDSS.GetDeletedFilesListPagedResult GetDeletedFilesListPaged(global::VALSAFEN.Contracts.BackupServer.RDSS.GetDeletedFilesListPagedRequest request) { throw new NotSupportedException(); }
         public bool GetDeletedList2(long argLngId, string argStrUsernme, out string[] arrStrDeletedListData, out string argOutStrErrorDesc, out string argOutStrTrace, string password, string token) { throw new NotSupportedException(); }
     }

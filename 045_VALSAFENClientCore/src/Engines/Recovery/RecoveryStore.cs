@@ -39,8 +39,8 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 		public RecoveryStoreFilter Filter { get; }
 
 		/// <summary>
-		/// Builds the systems from the database. With a root the systems are added to it, after any
-		/// it already holds; with loadFiles the folders' files are loaded too, so that the
+		/// Builds the systems from the database, below the given root (after any it already holds)
+		/// or a new one; with loadFiles the folders' files are loaded too, so that the
 		/// whole tree is in memory.
 		/// </summary>
 		public DataUnit[] GetSystems(bool loadFiles = false, Root root = null)
@@ -66,12 +66,11 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 					current.ID = Convert.ToInt64(row["folderId"]);
 			}
 
+			// The systems hang below a root, as RootRoot and PathRelative expect of every tree.
 			var result = systems.Values.Cast<DataUnit>().ToArray();
-			if (root != null)
-			{
-				foreach (var system in result)
-					root.Add(system);
-			}
+			root = root ?? new Root();
+			foreach (var system in result)
+				root.Add(system);
 
 			if (loadFiles)
 			{

@@ -325,7 +325,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 		{
 			if (this.isNew)
 			{
-				this.db.ExecuteNonQuery("INSERT INTO Recovery(DeleteID, FileID, DeltaID) VALUES(?, ?, ?) ", new object[]
+				this.db.ExecuteNonQuery("INSERT INTO RecoverMax(deleteMax, vlistpkMax, deltapkMax) VALUES(?, ?, ?) ", new object[]
 				{
 					this.DeleteId,
 					this.FileId,
@@ -334,9 +334,8 @@ namespace DorbeVex.Client.Library.Core.Recovery
 				this.isNew = false;
 				return;
 			}
-			// The row is matched on DeleteID, so after SetDeleteId or ParseDeleteId changes it,
-			// this updates the row holding the new value, not the one loaded.
-			this.db.ExecuteNonQuery("UPDATE Recovery set FileID = ?, DeltaID = ? , LastChange = datetime('now') WHERE DeleteID = ?", new object[]
+			// The table holds the one row of this account's recovery database.
+			this.db.ExecuteNonQuery("UPDATE RecoverMax set vlistpkMax = ?, deltapkMax = ?, deleteMax = ?", new object[]
 			{
 				this.FileId,
 				this.DeltaId,
@@ -347,8 +346,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 		public static global::DorbeVex.Client.Library.Core.Recovery.RecoveryMax Load(IDatabase db)
 		{
 			Guard.AgainstNull<IDatabase>(db, "db");
-			// Ascending LastChange, so the row changed longest ago is taken.
-			DatabaseRow databaseRow = db.ExecuteQueryOne("SELECT DeleteID, FileID, DeltaID FROM Recovery ORDER BY LastChange LIMIT 1", global::System.Array.Empty<object>());
+			DatabaseRow databaseRow = db.ExecuteQueryOne("SELECT deleteMax AS DeleteID, vlistpkMax AS FileID, deltapkMax AS DeltaID FROM RecoverMax LIMIT 1", global::System.Array.Empty<object>());
 			if (databaseRow == null)
 			{
 				// No stored row: the instance is marked new and the first Save inserts instead of

@@ -495,7 +495,7 @@ GROUP BY f1.folderId, f1.fileName)";
 				parameters.Add($"{path}{Delimiter.GridPath}%");
 				parameters.Add(path);
 
-				rcondition = @" AND ((fld.protected = '' AND fld.path NOT LIKE ?) OR fld.path LIKE ?)";
+				rcondition = @" AND (fld.folderPath LIKE ? OR fld.folderPath LIKE ?)";
 			}
 
 			var wcondition = this.GetFileQuery(string.Empty);
