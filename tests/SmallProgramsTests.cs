@@ -139,6 +139,49 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // 041: CleanUp signs in each stored account and, for a private-storage account, deletes the
+        // files the server lists through their URLs and confirms them, so none is listed again.
+        [Fact]
+        public void CleanUpDeletesPrivateStorageFilesOfStoredAccounts()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "cleanup-" + Guid.NewGuid().ToString("N"));
+            string data = Path.Combine(home, ".local", "share", "VALSAFEN");
+            Directory.CreateDirectory(data);
+            using (var standIn = new StandIn(Path.Combine(home, "server"), 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount("cln", "secret1", "Cln", "cln@example.test", false, false);
+                standIn.Store.Change(d =>
+                {
+                    d.Accounts.Find(a => a.UserName == "cln").StorageType = 2;
+                    d.Files.Add(new StoredFile { FileId = d.NextId++, UserName = "cln", SystemName = "PC", FolderPath = @"C:\docs", FileName = "old.txt", Deleted = true,
+                        Versions = { new StoredVersion { VersionId = d.NextId++, ServerFileName = "cln-old" } } });
+                    return 0;
+                });
+                File.WriteAllText(standIn.Store.BlobPath("cln-old"), "old");
+                // The program runs under its own HOME: it trusts the stand-in's test certificate as this user does.
+                string trust = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust");
+                string ownTrust = Path.Combine(home, ".config", ".mono", "new-certs", "Trust");
+                Directory.CreateDirectory(ownTrust);
+                foreach (string cert in Directory.GetFiles(trust))
+                    File.Copy(cert, Path.Combine(ownTrust, Path.GetFileName(cert)));
+                // A first run finds no account and sets up the device's database.
+                RunProgram("VALSAFEN.CleanUp.exe", home);
+                using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(data, "ValleLin.db")))
+                using (var command = new SQLiteCommand("INSERT INTO tbl_config (tUserName, tPassword) VALUES (@user, @password)", connection))
+                {
+                    command.Parameters.AddWithValue("@user", "cln");
+                    command.Parameters.AddWithValue("@password", "secret1encrypted");
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
+
+                string output = RunProgram("VALSAFEN.CleanUp.exe", home);
+                Assert.False(File.Exists(standIn.Store.BlobPath("cln-old")), output);
+                Assert.Empty(standIn.Store.Read(d => d.Files.Find(f => f.FileName == "old.txt").Versions));
+            }
+        }
+
         private static void WriteSettings(string folder, string token)
         {
             File.WriteAllText(Path.Combine(folder, "AccountCreatorRunnerSettings.xml"),

@@ -306,6 +306,39 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return new DeleteFilesResult { Result = new MethodResult { Result = (int)ResultCode.Success }, ExistingItems = existing };
         }
 
+        /// <summary>
+        /// Private-storage cleanup: the deleted files whose stored blobs are still there, each with a
+        /// URL that deletes its blob (all in one batch; no pointers).
+        /// </summary>
+        public GetFilesToDeleteOnPrivateStorageResult GetFilesToDeleteOnPrivateStorage(GetFilesToDeleteOnPrivateStorageRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new GetFilesToDeleteOnPrivateStorageResult { Result = new MethodResult { Result = (int)ResultCode.InvalidToken } };
+            var files = _host.Store.Read(d => d.Files.Where(f => f.UserName == request.UserName && f.Deleted)
+                .SelectMany(f => f.Versions.Select(v => new PrivateStorageFileToDelete
+                {
+                    FileId = BitConverter.GetBytes(f.FileId),
+                    FileDeleteSignedUrl = _host.BlobUrl(v.ServerFileName)
+                })).ToArray());
+            return new GetFilesToDeleteOnPrivateStorageResult { Result = new MethodResult { Result = (int)ResultCode.Success }, FilesToDelete = files };
+        }
+
+        /// <summary>
+        /// The confirmed files lose their versions, so they are not listed again.
+        /// </summary>
+        public ConfirmPrivateStorageFileDeletionResult ConfirmPrivateStorageFilesDeletion(ConfirmPrivateStorageFileDeletionRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new ConfirmPrivateStorageFileDeletionResult { Result = new MethodResult { Result = (int)ResultCode.InvalidToken } };
+            var ids = (request.DeletionResults ?? new PrivateStorageFileDeletionConfirmed[0]).Select(r => BitConverter.ToInt64(r.FileId, 0)).ToList();
+            _host.Store.Change(d =>
+            {
+                d.Files.Where(f => f.UserName == request.UserName && ids.Contains(f.FileId)).ToList().ForEach(f => f.Versions.Clear());
+                return ids.Count;
+            });
+            return new ConfirmPrivateStorageFileDeletionResult { Result = new MethodResult { Result = (int)ResultCode.Success } };
+        }
+
         public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginDeleteFoldersResult BeginDeleteFolders(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginDeleteFoldersRequest beginDeleteFoldersRequest) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.CheckDeleteFoldersResult CheckDeleteFolders(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.CheckDeleteFoldersRequest checkDeleteFoldersRequest) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginCancelDeleteFoldersResult BeginCancelDeleteFolders(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginCancelDeleteFoldersRequest beginCancelDeleteFoldersRequest) { throw new NotSupportedException(); }

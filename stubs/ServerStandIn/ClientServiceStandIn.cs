@@ -69,6 +69,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     PlanEndDate = planEnd,
                     AccountSizeInMB = AccountSizeInMB,
                     UsedSpace = usedKb,
+                    StorageType = (StorageType)account.StorageType,
                     BackupServerName = _host.BackupHost,
                     UploadServerName = _host.BackupHost,
                     AuthenticationToken = account.Token,

@@ -282,7 +282,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
-        /// PUT or POST /blobs/{name} keeps the body (answering its hashes in x-goog-hash, which the GCP plug-in checks); GET /blobs/{name} or /blobs/download?rand2={fileId}&amp;rand3={versionId} gives it back.
+        /// PUT or POST /blobs/{name} keeps the body (answering its hashes in x-goog-hash, which the GCP plug-in checks); GET /blobs/{name} or /blobs/download?rand2={fileId}&amp;rand3={versionId} gives it back; DELETE /blobs/{name} removes it.
         /// </summary>
         private void ServeBlob(HttpListenerContext context)
         {
@@ -290,7 +290,13 @@ namespace VALSAFEN.Stubs.ServerStandIn
             try
             {
                 string name = context.Request.Url.AbsolutePath.Substring("/blobs/".Length);
-                if (context.Request.HttpMethod == "PUT" || context.Request.HttpMethod == "POST")
+                if (context.Request.HttpMethod == "DELETE")
+                {
+                    string path = Store.BlobPath(name);
+                    response.StatusCode = File.Exists(path) ? 204 : 404;
+                    File.Delete(path);
+                }
+                else if (context.Request.HttpMethod == "PUT" || context.Request.HttpMethod == "POST")
                 {
                     using (var file = File.Create(Store.BlobPath(name)))
                         context.Request.InputStream.CopyTo(file);

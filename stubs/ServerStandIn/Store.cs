@@ -21,6 +21,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public string Token;
         public string EncryptionKey;
         public DateTime SignupDate;
+        // 044 StorageType: 0 is the vendor's cloud, others a private storage bucket.
+        public int StorageType;
     }
 
     public class StoredVersion

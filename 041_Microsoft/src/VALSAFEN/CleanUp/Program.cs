@@ -1,3 +1,4 @@
+using Operations;
 using Operations.Logger;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
@@ -32,7 +33,7 @@ namespace VALSAFEN.CleanUp
         {
             using var appOperation = new Operations.AppWorkingOperation(() => Log);
 
-            Operations.Design.Mode = false;
+            Design.Mode = false;
 
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
@@ -86,7 +87,7 @@ namespace VALSAFEN.CleanUp
                 // covers cleanup errors.
                 try
                 {
-                    var user = authService.Auth(account.Credentials, null);
+                    var user = authService.Auth(account.Credentials, null, null);
 
                     await cleanupEngine.CleanUpAccount(user);
                 }

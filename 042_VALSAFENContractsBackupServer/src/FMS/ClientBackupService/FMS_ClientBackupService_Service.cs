@@ -27,6 +27,12 @@ namespace VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService
         [OperationContract]
         BeginCancelDeleteFoldersResult BeginCancelDeleteFolders(BeginCancelDeleteFoldersRequest beginCancelDeleteFoldersRequest);
 
+        [OperationContract(Action = "vault-service.example/IClientBackupService/GetFilesToDeleteOnPrivateStorage")]
+        GetFilesToDeleteOnPrivateStorageResult GetFilesToDeleteOnPrivateStorage(GetFilesToDeleteOnPrivateStorageRequest request);
+
+        [OperationContract(Action = "vault-service.example/IClientBackupService/ConfirmPrivateStorageFilesDeletion")]
+        ConfirmPrivateStorageFileDeletionResult ConfirmPrivateStorageFilesDeletion(ConfirmPrivateStorageFileDeletionRequest request);
+
         [OperationContract(Action = "vault-service.example/IClientBackupService/DeleteFile")]
         DeleteFileResult DeleteFile(DeleteFileRequest request);
 

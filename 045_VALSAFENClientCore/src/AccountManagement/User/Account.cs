@@ -334,6 +334,11 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
         public BackupPolicyTypes BackupPolicyTypes { get; set; }
         public string SID { get; set; }
 
+        public DateTime LastCleanUp { get; set; }
+        public byte[] CleanupFilesPointer { get; set; }
+        public byte[] CleanupDeltasPointer { get; set; }
+        public byte[] CleanupSharedFilesPointer { get; set; }
+
         public IBackupServer BackupServer
         {
             get => _backupServer;

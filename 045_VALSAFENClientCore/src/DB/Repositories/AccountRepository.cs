@@ -93,7 +93,11 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                 IntlCacheCeilingThresholdInMb = row.As<int>("intlCacheCeilingThresholdInMB"),
                 IsLocalBackupOn = row.As<bool>("isLocalBackupOn"),
                 LocalBackupDestinationFolder = row.As<string>("localBackupDestinationFolder"),
-                SID = row.As<string>("SID")
+                SID = row.As<string>("SID"),
+                LastCleanUp = row.As<DateTime>("lastCleanUp"),
+                CleanupFilesPointer = row.As<byte[]>("cleanupFilesPointer"),
+                CleanupDeltasPointer = row.As<byte[]>("cleanupDeltasPointer"),
+                CleanupSharedFilesPointer = row.As<byte[]>("cleanupSharedFilesPointer")
             };
             ResolveIntelliCacheSettings(account);
             return account;
@@ -135,6 +139,27 @@ namespace VALSAFEN.Client.Core.DB.Repositories
             // An update that matches no row means the account is new, so it is inserted.
             if (!Update(account))
                 Insert(account);
+        }
+
+        /// <summary>
+        /// Stores where the private-storage cleanup stopped and when it last finished.
+        /// </summary>
+        public void UpdateCleanUpParameters(Account account)
+        {
+            _db.ExecuteNonQuery(@"
+UPDATE tbl_config
+SET
+    lastCleanUp = ?,
+    cleanupFilesPointer = ?,
+    cleanupDeltasPointer = ?,
+    cleanupSharedFilesPointer = ?
+WHERE
+    tUserName = ?",
+                account.LastCleanUp,
+                account.CleanupFilesPointer,
+                account.CleanupDeltasPointer,
+                account.CleanupSharedFilesPointer,
+                account.Login);
         }
 
         public void Delete(string userName)

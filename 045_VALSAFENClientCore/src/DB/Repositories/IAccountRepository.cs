@@ -13,5 +13,7 @@ namespace VALSAFEN.Client.Core.DB.Repositories
         Account Load(string username);
 
         void Save(Account account);
+
+        void UpdateCleanUpParameters(Account account);
     }
 }

@@ -55,7 +55,11 @@ CREATE TABLE tbl_config (
     intlCacheCeilingThresholdInMB INTEGER NULL DEFAULT 0,
     isLocalBackupOn               BOOLEAN NULL DEFAULT 0,
     localBackupDestinationFolder  TEXT NULL,
-    SID                           TEXT NULL
+    SID                           TEXT NULL,
+    lastCleanUp                   TIMESTAMP NULL,
+    cleanupFilesPointer           BLOB NULL,
+    cleanupDeltasPointer          BLOB NULL,
+    cleanupSharedFilesPointer     BLOB NULL
 );
 
 CREATE TABLE backupset (
