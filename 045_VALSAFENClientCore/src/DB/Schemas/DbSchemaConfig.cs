@@ -152,5 +152,18 @@ COMMIT TRANSACTION;";
 
         public DbSchemaConfig() { }
 
+        /// <summary>
+        /// A config database made before the private-storage cleanup columns gets them.
+        /// </summary>
+        public override void Upgrade(IDatabase db)
+        {
+            base.Upgrade(db);
+            if (!db.ColumnExists("tbl_config", "lastCleanUp"))
+                db.ExecuteNonQuery(@"ALTER TABLE tbl_config ADD COLUMN lastCleanUp TIMESTAMP NULL;
+ALTER TABLE tbl_config ADD COLUMN cleanupFilesPointer BLOB NULL;
+ALTER TABLE tbl_config ADD COLUMN cleanupDeltasPointer BLOB NULL;
+ALTER TABLE tbl_config ADD COLUMN cleanupSharedFilesPointer BLOB NULL;");
+        }
+
     }
 }
