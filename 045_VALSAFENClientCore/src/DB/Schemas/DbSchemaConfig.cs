@@ -55,7 +55,11 @@ CREATE TABLE tbl_config (
     intlCacheCeilingThresholdInMB INTEGER NULL DEFAULT 0,
     isLocalBackupOn               BOOLEAN NULL DEFAULT 0,
     localBackupDestinationFolder  TEXT NULL,
-    SID                           TEXT NULL
+    SID                           TEXT NULL,
+    lastCleanUp                   TIMESTAMP NULL,
+    cleanupFilesPointer           BLOB NULL,
+    cleanupDeltasPointer          BLOB NULL,
+    cleanupSharedFilesPointer     BLOB NULL
 );
 
 CREATE TABLE backupset (
@@ -147,6 +151,19 @@ CREATE TABLE scan_excludedItems (
 COMMIT TRANSACTION;";
 
         public DbSchemaConfig() { }
+
+        /// <summary>
+        /// A config database made before the private-storage cleanup columns gets them.
+        /// </summary>
+        public override void Upgrade(IDatabase db)
+        {
+            base.Upgrade(db);
+            if (!db.ColumnExists("tbl_config", "lastCleanUp"))
+                db.ExecuteNonQuery(@"ALTER TABLE tbl_config ADD COLUMN lastCleanUp TIMESTAMP NULL;
+ALTER TABLE tbl_config ADD COLUMN cleanupFilesPointer BLOB NULL;
+ALTER TABLE tbl_config ADD COLUMN cleanupDeltasPointer BLOB NULL;
+ALTER TABLE tbl_config ADD COLUMN cleanupSharedFilesPointer BLOB NULL;");
+        }
 
     }
 }
