@@ -77,6 +77,7 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Enums
         [EnumMember] Warning,
         [EnumMember] Notify,
         [EnumMember] Error,
+        [EnumMember] File,
     }
 
     [DataContract]

@@ -24,8 +24,8 @@ namespace VALSAFEN.Client.Core.SDK.Jobs.Implementations
 
         protected override void ExecuteInternal()
         {
-            // Refreshes recovery data for the account with up to 10 parallel processors.
-            var recoveryService = RecoveryService.Get(Account, null, maxParallelProcessors: 10);
+            // Refreshes recovery data for the account with up to 10 retry attempts.
+            var recoveryService = RecoveryService.Get(Account, null, retryAttempts: 10);
 
             try
             {

@@ -6,6 +6,7 @@ using VALSAFEN.SDK.Contracts.DataContracts.Jobs.ScanNtfs;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
 using DorbeVex.Client.Library.Core.Impersonation;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods;
 using VALSAFEN.Client.Core.Engines.Domain;
 using Alphaleonis.Win32.Filesystem;
