@@ -365,7 +365,7 @@ namespace VALSAFEN.Client.Core.SDK
         public GetNextRunTimeResponse GetNextRunTime(GetNextRunTimeRequest request)
         {
             GetAccount(request);
-            var nextRunTime = BackupScheduler.GetNextRunTime(BackupType.ManualOnline, clientId: "");
+            var nextRunTime = BackupScheduler.GetNextRunTime(BackupType.ManualOnline, backupId: "");
             return new GetNextRunTimeResponse { OnlineBackupNextRunTime = nextRunTime };
         }
 
