@@ -24,7 +24,7 @@ namespace VALSAFEN.Client.Core.SDK.Jobs.Implementations
 
         protected override void ExecuteInternal()
         {
-            // Refreshes recovery data for the account with up to 10 retry attempts.
+            // Refreshes recovery data for the account, each server call tried up to 10 times.
             var recoveryService = RecoveryService.Get(Account, null, retryAttempts: 10);
 
             try
