@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Operations;
 using Operations.Logger;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
@@ -287,7 +288,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.Delete
 
         private IReadOnlyCollection<string> DeleteFoldersFromCloud(DataUnit system, List<DataUnit> listToDelete)
         {
-            using (var op = this.Operation(nameof(DeleteFoldersFromCloud), system.Path()))
+            using (var op = this.Operation(0, nameof(DeleteFoldersFromCloud), args: new object[] { system.Path() }))
             using (var ws = WS.Init<Contracts.BackupServer.FMS.ClientBackupService.IClientBackupService>(10))
             {
                 List<string> result = new List<string>();
