@@ -250,33 +250,59 @@ namespace VALSAFEN.Tests
             }
         }
 
-        // The GCP plug-in takes a signed URL from the backup server, sends the bytes there and
-        // checks the CRC32C the storage answers: the storage holds exactly the bytes sent.
+        // The client creates the cloud of the account's storage type from the plug-in dll that
+        // names it in the output folder; a storage type no plug-in serves is refused.
         [Fact]
-        public void GcpPlugInUploadsToTheUrlTheBackupServerHandsOut()
+        public void CloudFactoriesCreateTheCloudOfTheAccountsStorageType()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "gcp-" + Guid.NewGuid().ToString("N"));
-            using (var standIn = new StandIn(folder))
+            var account = new Account("dave") { StorageType = StorageType.GCP };
+            var session = Answers.Of<IBackupSession>(("Account", account), ("SessionCancellation", NotCanceled()),
+                ("Batcher", Answers.Of<IBatcher>(("Ceiling", 1L << 20))));
+            var metaData = Answers.Of<IMetaDataCloud>();
+
+            var cloud = CloudFactories.Create(session, metaData);
+
+            Assert.Equal("VALSAFEN.Plugins.Uploader.GCPCloud.GcpCloud", cloud.GetType().FullName);
+            Assert.Equal("VALSAFEN.Cloud.GCP.dll", Path.GetFileName(cloud.GetType().Assembly.Location));
+            Assert.Same(session, cloud.Session);
+            account.StorageType = StorageType.AWS;
+            Assert.Throws<VALSAFENException>(() => CloudFactories.Create(session, metaData));
+        }
+
+        // A backup's files go through the GCP plug-in that the client loads for the account: each
+        // file is zipped and encrypted to a signed URL of the storage and confirmed to the backup
+        // server, which then holds a version whose stored file is that upload.
+        [Fact]
+        public void GcpPlugInLoadedByTheClientBacksUpAFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "gcpjob-" + Guid.NewGuid().ToString("N"));
+            var dir = Directory.CreateDirectory(Path.Combine(folder, "data"));
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
                 standIn.Start();
-                standIn.CreateAccount("carol", "secret1", "Carol", "carol@example.test", false, true);
-                var server = new BackupServer(new Account("carol", "secret1"), "test",
+                standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, false);
+                var account = new Account("frank", "secret1") { StorageType = StorageType.GCP };
+                account.Credentials.AuthToken = standIn.Store.Find("frank").Token;
+                account.BackupServer = new BackupServer(account, "test",
                     new WebBinding(standIn.BaseUrl, standIn.BackupHost, standIn.BackupHost, null, null, false));
-                var session = Answers.Of<IBackupSession>(("BackupServer", server), ("BackupTerminationToken", CancellationToken.None),
-                    ("SessionCancellation", NotCanceled()), ("Throttler", new NoThrottle()), ("Bus", new EventBus()));
-                var data = Enumerable.Range(0, 300000).Select(i => (byte)(i * 13)).ToArray();
+                var bus = new EventBus();
+                var uploaded = new List<FileUploadedArgs>();
+                bus.Event<FileUploaded>().Subscribe(a => uploaded.Add(a));
+                var session = Answers.Of<IBackupSession>(("Account", account), ("BackupServer", account.BackupServer),
+                    ("BackupTerminationToken", CancellationToken.None), ("SessionCancellation", NotCanceled()),
+                    ("Throttler", new NoThrottle()), ("Bus", bus), ("Batcher", Answers.Of<IBatcher>(("Ceiling", 1L << 20))),
+                    ("BackupType", DorbeVex.ObraLio.Contracts.BackupType.Backup), ("ProtectRepository", Answers.Of<IProtectRepository>(("Write", null))),
+                    ("FileReader", Answers.Of<IFileReader>()));
+                File.WriteAllText(Path.Combine(dir.FullName, "a.txt"), "contents of a");
+                var unit = new BackupsetFolder(dir.FullName).Enumerate().Single();
+                unit.Fingerprint = new Fingerprint(unit, unit.Size, "hash-a", DateTime.UtcNow);
 
-                var info = new DirectUrlProvider(session).GetRegular();
-                using (var calculator = new UploadSizeLimitCalculator(5000, 600000, 300000, 4 * UploadSizeLimitCalculator.BufferSize))
-                {
-                    var stream = new GcpTransportStreamRegular(info, calculator, session, CancellationToken.None, new ManualResetEventSlim(true));
-                    stream.Write(data, 0, data.Length);
-                    stream.Close();
-                    stream.ValidateTransportHash();
-                }
+                var cloud = CloudFactories.Create(session, Answers.Of<IMetaDataCloud>());
 
-                Assert.Equal("carol", info.UploadPhysicalPath);
-                Assert.Equal(data, File.ReadAllBytes(standIn.Store.BlobPath(info.UploadFileInfo.ServerFileName)));
+                Assert.True(cloud.Protect(new[] { unit.Fingerprint }, false));
+                Assert.Equal(unit.Path(), uploaded.Single().Path);
+                var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
+                Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0);
             }
         }
     }
