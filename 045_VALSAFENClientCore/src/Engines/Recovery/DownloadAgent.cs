@@ -207,7 +207,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
             // Disposed in reverse order: crypto stream, buffer, then response stream.
             using (Stream responseStream = GetResponseStream(_cancellation))
             using (var bufferedStream = new BufferedStream(responseStream, DownloadBufferSize))
-            using (var cryptoStream = new PausableCryptoStream(bufferedStream, decryptor, CryptoStreamMode.Read, RecoveryProcessor))
+            using (var cryptoStream = new PausableCryptoStream(bufferedStream, decryptor, CryptoStreamMode.Read, _cancellation))
             {
                 // The response stream length is the total for progress, so progress counts
                 // encrypted bytes read, not decrypted output.
