@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 
+using Operations;
 using Operations.Logger;
 
 using VALSAFEN.BlockHashDelta;
@@ -24,6 +25,7 @@ using VALSAFEN.SharedContext.Logging;
 using VALSAFEN.SharedEverywhere.Exceptions;
 
 using DorbeVex.Client.Library.Pinvoke;
+using static DorbeVex.Common.IOExceptionExtensions;
 
 using File = Alphaleonis.Win32.Filesystem.File;
 using Path = Alphaleonis.Win32.Filesystem.Path;
@@ -327,7 +329,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         /// </summary>
         private bool TryApplyBlockHashDelta(string baseLineFile, string deltaFile, string recoveredFilePath)
         {
-            using var operation = this.Operation(message: "TryApplyBlockHashDelta", logLevel: LogLevel.Info);
+            using var operation = this.Operation(@do: "TryApplyBlockHashDelta", logLevel: LogLevel.Info);
             try
             {
                 using (var baseLineStream = File.OpenRead(baseLineFile))
@@ -459,7 +461,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 
                 Log.Debug("Baseline {0} recovered to {1}", dataArchive.FilePath, localRecoverFilePath);
                 Log.Debug("File {0} recovered from local storage.", dataArchive.FilePath);
-            }, @throw: true);
+            }, throwException: true);
 
             return localRecoverFilePath;
         }
@@ -503,7 +505,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
                 {
                     // A new decryptor on each attempt, so no transform state carries over from a
                     // failed one.
-                    using (var decryptor = cryptorZip.GetDecryptor(RecoveryProcessor.RecoverySession.EncKey.GetSecret()))
+                    using (var decryptor = cryptorZip.GetDecryptor(RecoveryProcessor.RecoverySession.EncKey.GetSecret(Cancellation)))
                     {
                         DownloadAgent downloadAgent;
 

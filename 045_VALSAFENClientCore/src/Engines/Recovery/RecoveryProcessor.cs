@@ -335,7 +335,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 
 				Global.SetRecoveryRegistry(reportPath);
 				CsvFileReportRetention retention = new CsvFileReportRetention(Directory.GetFiles(_reportsFolder));
-				retention.Keep(DorbeVex.ObraLio.Contracts.BackupType.Recovery, ApplicationSettings.CsvReportsKeepLast);
+				retention.Keep(DorbeVex.ObraLio.Contracts.BackupType.None, ApplicationSettings.CsvReportsKeepLast);
 			}
 
 			RecoveryProcessorMessage.OnRecoveryCompleted(this, result);
