@@ -48,7 +48,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers
                 // ones are refreshed. Tasks whose ids are still listed are kept and only
                 // rescheduled if their times changed.
                 BackupsetSweeper.RemoveFileFolderBackupset(Account, out _, out _);
-                BackupScheduler.UnscheduleBackupPolicy(Account.Login, exceptPolicyIds: policies.Select(item => item.PolicyId).ToArray()); //clean
+                BackupScheduler.UnscheduleBackupPolicy(Account.Login, exceptPoliciesIds: policies.Select(item => item.PolicyId).ToArray()); //clean
                 foreach (PolicyInfo policyInfo in policies)
                 {
                     ApplyBackupPolicy(policyInfo);
@@ -84,7 +84,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers
                     var condition = new BackupPolicyScheduleChecker(login, policyInfo.PolicyId, taskTimes);
                     // An unchanged schedule is left alone so the existing task is not recreated on
                     // every refresh.
-                    if (condition.IsNeedToReschedule() == ScheduleCheckerBase.RescheduleReasons.NoReschedule)
+                    if (condition.IsNeedToReschedule(null) == ScheduleCheckerBase.RescheduleReasons.NoReschedule)
                     {
                         return;
                     }
@@ -103,7 +103,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers
         {
             // A null credential is passed on every schedule call.
             var identity = ScheduledTaskIdentity.FromCredentials(null);
-            BackupScheduler.ScheduleBackupPolicy(Account.Login, taskTimes, identity: identity, policyId: policyId, policyName: policyName);
+            BackupScheduler.ScheduleBackupPolicy(Account.Login, taskTimes, scheduledTaskIdentity: identity, backupPolicyId: policyId, backupPolicyName: policyName);
         }
 
         public static void UnscheduleAbsentAccounts(HashSet<string> existingAccounts)

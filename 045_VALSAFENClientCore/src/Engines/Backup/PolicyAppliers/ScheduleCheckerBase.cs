@@ -1,5 +1,6 @@
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.SharedContext.Logging;
+using Operations;
 using Operations.Logger;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Impersonation;
@@ -208,7 +209,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers
                 string data;
                 try
                 {
-                    data = task.Data.Unprotect();
+                    data = ProtectString.Unprotect(task.Data);
                 }
                 catch (Exception)
                 {
