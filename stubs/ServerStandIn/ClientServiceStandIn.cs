@@ -1,10 +1,11 @@
 // Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
 // sign-in against the stored password (a plan past its end reported expired), account info pointing the backup and upload hosts at this
 // stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
-// activations recorded, encryption-key check, accounts created by an entity's generation token. Operations the client does not call are not supported.
+// activations recorded, backup policies assigned by a test, encryption-key check, accounts created by an entity's generation token. Operations the client does not call are not supported.
 using System;
 using System.Linq;
 using System.ServiceModel;
+using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Contracts.Pelnotia.ProductActivation;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
@@ -150,7 +151,16 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::System.Collections.Generic.List<global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.KeyValuePair<string, bool>> ValidateMonitoredUsernamesByAuthToken(string authenticationToken, global::System.Collections.Generic.List<string> usernames) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.MonitoredEntitiesValidationResponse ValidateMonitoredEntitiesByAuthToken(global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.MonitoredEntitiesValidationRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetTrialPlanByCTCResult GetTrialPlanByCTC(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetTrialPlanByCTCRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.BackupPolicy.GetBackupPolicyResponse GetBackupPolicyForAccount(string accountName, string password, string systemName) { throw new NotSupportedException(); }
+        /// <summary>
+        /// The backup policies assigned to the account (none unless a test assigns some); a wrong password is refused.
+        /// </summary>
+        public GetBackupPolicyResponse GetBackupPolicyForAccount(string accountName, string password, string systemName)
+        {
+            var account = _host.Store.SignIn(accountName, password, null);
+            if (account == null)
+                return new GetBackupPolicyResponse { ResultCode = GetBackupPolicyResult.InvalidUserNameOrPassword };
+            return new GetBackupPolicyResponse { ResultCode = GetBackupPolicyResult.Success, NewPolicies = account.Policies };
+        }
         public global::VALSAFEN.Contracts.Shared.ResultCode UpgradeAccountToAdmin(string username, string password) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAndSendResetPasswordLinkResult CreateAndSendResetPasswordLink(global::VALSAFEN.Contracts.Pelnotia.UserAccount.CreateAndSendResetPasswordLinkRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ResetPasswordResult ResetPassword(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ResetPasswordRequest request) { throw new NotSupportedException(); }

@@ -23,6 +23,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public DateTime SignupDate;
         // 044 StorageType: 0 is the vendor's cloud, others a private storage bucket.
         public int StorageType;
+        // Backup policies assigned to the account.
+        public global::VALSAFEN.Contracts.Pelnotia.Policy.PolicyInfo[] Policies;
     }
 
     public class StoredVersion
