@@ -43,6 +43,14 @@ namespace Operations
         /// The name 051 uses for the start and finish lines in the file log.
         /// </summary>
         File = StartAndFinish,
-        Report = Publish
+        Report = Publish,
+        /// <summary>
+        /// The names 045's backup performers use: BeginToSummary/Normal write the start and finish
+        /// lines, Summary only the finish line, NoToData none.
+        /// </summary>
+        BeginToSummary = StartAndFinish,
+        Normal = StartAndFinish,
+        Summary = Finish,
+        NoToData = None
     }
 }

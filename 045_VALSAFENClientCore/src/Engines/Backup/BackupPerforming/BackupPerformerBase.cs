@@ -265,8 +265,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup.BackupPerforming
 
 		private void RequestRansomwareSettings()
 		{
-			InfiniscaleWebServer ransomwareWebServer =
-				new InfiniscaleWebServer(Session.Account.Credentials);
+			InfiniscaleServer ransomwareWebServer =
+				new InfiniscaleServer(Session.Account.Credentials);
 
 			// The token is read and refreshed from the global account, not from the session
 			// account whose credentials build the server object.

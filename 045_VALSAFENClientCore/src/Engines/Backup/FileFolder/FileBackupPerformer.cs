@@ -723,7 +723,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
                                 })
                                 .ToArray();
 
-                var enumerator = new ReparsePointEnumerator(reparsePoints, filter, ses.NetworkManager, ses.Bus);
+                var enumerator = new ReparsePointEnumerator(reparsePoints.ToList(), filter, ses.NetworkManager, ses.Bus);
 
                 // Create VSS snapshots for each rooted root path
                 var roots = new Dictionary<string, DataUnit>();
@@ -783,7 +783,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
                     // snapshot; otherwise the first one stays valid.
                     if (reparsePoints.OfType<IVssSnapshotDataUnit>().Any())
                     {
-                        enumerator = new ReparsePointEnumerator(reparsePoints, filter, ses.NetworkManager, ses.Bus);
+                        enumerator = new ReparsePointEnumerator(reparsePoints.ToList(), filter, ses.NetworkManager, ses.Bus);
                     }
                 }
 
@@ -907,7 +907,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
                     Session.Bus.Event<Info>().Raise(Resources.FileBackupPerformer_ProcessBatch_Protecting_files_locally___);
 
                     var localBackupUploader = _localBackupManager.CreateLocalBackupUploader(Session);
-                    localBackupUploader.Protect(backupsToProtectLocally, isReuploadedOnly: false);
+                    localBackupUploader.Protect(backupsToProtectLocally, checkLock: false);
 
                     localBackupUploader.Complete();
                 }
@@ -1599,11 +1599,11 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolder
                     .Where(it => batch.BatchCurrent.ToUpload.All(t => t.Fingerprint.Path != it.Path()))
                     .ToList();
 
-                localBackupUploader.Protect(reuploadToLocalBackup, isReuploadedOnly: true);
+                localBackupUploader.Protect(reuploadToLocalBackup, checkLock: true);
 
                 localBackupUploader.Protect(
                     batch.BatchCurrent.ToUpload
-                        .Where(it => reuploadToLocalBackup.All(r => r.Path() != it.Path())), isReuploadedOnly: false);
+                        .Where(it => reuploadToLocalBackup.All(r => r.Path() != it.Path())), checkLock: false);
             }
             finally
             {

@@ -575,7 +575,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy
                 // remove all deleted files from protected db
                 using (var protectCleaner = ProtectRepositoryInstance.OpenCleaner())
                 {
-                    protectCleaner.DeleteFiles(filesPath);
+                    protectCleaner.DeleteFiles(filesPath, false);
                 }
 
                 using (this.Operation($"Delete units from LocalBackup: {recoveryUnits.Count}", recoveryUnits.Count))
