@@ -51,7 +51,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup
 
         private void DoCleanDeletedFiles()
         {
-            using (var op = this.Operation("DoCleanDeletedFiles", needPercentageProgress: true))
+            using (var op = this.Operation("DoCleanDeletedFiles"))
             {
                 using (var recoveryChannel = Binding.Init<IRecover>(20))
                 {
@@ -110,14 +110,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup
 
                                 if (folders.Any())
                                 {
-                                    op.Operation("Removing folder(s)", () => cleaner.DeleteFilesInsideFolders(folders));
+                                    op.Operation("Removing folder(s)", () => cleaner.DeleteFilesInsideFolders(folders, false));
                                 }
 
                                 if (files.Any())
                                 {
                                     // Only file deletions add to the counter; rows removed through
                                     // folder deletions are not included in the total.
-                                    counter += op.Operation("Removing file(s)", () => cleaner.DeleteFiles(files));
+                                    counter += op.Operation("Removing file(s)", () => cleaner.DeleteFiles(files, false));
                                 }
 
                                 // The cursor advances only after this page's deletions succeed, so
