@@ -38,5 +38,11 @@ namespace DorbeVex.Common
 			return (num == 0x3B);
 		}
 
+		public static bool PathNotFound(this IOException exception)
+		{
+			long num = Marshal.GetHRForException(exception) & 0xffff;
+			return (num == 0x3);
+		}
+
 	}
 }

@@ -170,7 +170,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
                                 // Full-disk and network or path errors end the whole upload
                                 // instead of being skipped per file.
                                 if (ex.NotEnoughDiskSpace() || ex.NetworkDriveNotAvailable() ||
-                                    ex.NetworkPathNotFound() || ex.UnexpectedNetworkErrorOccurred() || ex.PathNotFounf()) { throw; }
+                                    ex.NetworkPathNotFound() || ex.UnexpectedNetworkErrorOccurred() || ex.PathNotFound()) { throw; }
                                 
                                 // Only callers asking for lock checks get locked files back
                                 // through GetLockedDataUnits; otherwise they are only logged.
