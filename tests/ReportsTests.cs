@@ -120,7 +120,9 @@ namespace VALSAFEN.Tests
                 Global.RebrandingHolder.SetRebranding(null);
 
                 var caption = Global.RebrandingHolder.ApplicationCaptionBranded;
-                var report = new OnlineBackupEmailReport(new Statistics(), account.Login, caption) { Subject = "Backup report", BackupName = "Documents" };
+                var statistics = new OnlineBackupStatistics(new EventBus());
+                statistics.AddFail(@"C:\docs\locked.doc", "in use");
+                var report = new OnlineBackupEmailReport(statistics, account.Login, caption) { Subject = "Backup report", BackupName = "Documents" };
                 bool sent = new EmailSender().Send(report, account);
 
                 Assert.True(sent);
@@ -133,46 +135,6 @@ namespace VALSAFEN.Tests
                 Assert.Contains("C:\\docs\\locked.doc", lines[2]);
                 Assert.Contains("in use", lines[2]);
             }
-        }
-
-        private sealed class Statistics : IBackupStatistics
-        {
-            private readonly FileGroup[] _failed = { new FileGroup("in use", new[] { @"C:\docs\locked.doc" }) };
-            public DateTime DateCreated { get; } = new DateTime(2026, 12, 13, 10, 0, 0);
-            public bool IsBackupCanceled => false;
-            public bool IsBackupFailed => false;
-            public bool IsPolicyApplied => false;
-            public Exception Exception => null;
-            public long UploadedFilesCount => 2;
-            public long UploadedFilesSize => 4096;
-            public long UploadedFilesSizeTransferred => 4096;
-            public long UnchangedFilesCount => 0;
-            public long UnchangedFilesSize => 0;
-            public long FailedFilesCount => 1;
-            public long FailedFilesSize => 10;
-            public IReadOnlyCollection<FileGroup> GetFailedFileGroups(int top = int.MaxValue) => _failed;
-            public IReadOnlyCollection<FileGroup> GetWarningFileGroups(int top = int.MaxValue) => new FileGroup[0];
-            public IReadOnlyCollection<FailedItemsDetailsWithReason> GetFailedFilesDetails(int top) => new FailedItemsDetailsWithReason[0];
-            public IReadOnlyCollection<FailedItemsDetailsWithReason> GetWarningFilesDetails(int top) => new FailedItemsDetailsWithReason[0];
-            public bool HasErrors => true;
-            public bool HasWarnings => false;
-            public long TotalFilesCount => 3;
-            public long TotalFilesSize => 4106;
-            public long BackupsetFilesCount { get; set; }
-            public long BackupsetFilesSize { get; set; }
-            public int ProgressPercent => 100;
-            public long UploadAndUnchangedSize => 4096;
-            public void AddFail(string itemName, string reason) { }
-            public string BackupSummary => string.Empty;
-            public BackupStateCounters GetCurrentState() => null;
-            public long ModifiedFilesCount => 0;
-            public long ModifiedFilesSize => 0;
-            public long LocallyProtectedFilesCount => 0;
-            public long LocallyProtectedFilesSize => 0;
-            public bool IsProgressPercent => true;
-            public BackupType BackupType => BackupType.Online;
-            public string GetBackupTypeDescription() => "Files and folders";
-            public void Dispose() { }
         }
 
         [Fact]
