@@ -1,7 +1,7 @@
 // Stand-in for the vendor's backup server (FMS and RDSS services under /FMS/ and /RDSS/protect/ on the
 // account's backup host): direct-upload URLs and package paths, file versions recorded by Protect and
 // ProtectByHash, the encryption key, recovery data, file lists and versions, download metadata, and
-// deletes, kept in the stand-in's store. Operations the client does not call are not supported.
+// deletes, migration artifact upload links, kept in the stand-in's store. Operations the client does not call are not supported.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,6 +70,32 @@ namespace VALSAFEN.Stubs.ServerStandIn
             var files = Enumerable.Range(0, request.FilesCount).Select(i => Guid.NewGuid().ToString("N"))
                 .Select(name => new UploadFileInfo { ServerFileName = name, UploadUrl = _host.BlobUrl(name) }).ToList();
             return new GetDirectUploadUrlResult { Result = GetDirectUploadUrlResultEnum.Success, PhysicalPath = request.UserName, Files = files };
+        }
+
+        /// <summary>
+        /// A form POST to a blob of this stand-in, named after the device and kind; recorded as a
+        /// "MigrationArtifact" of the account. Over MaxMigrationArtifactLength it answers ArtifactTooLarge.
+        /// </summary>
+        public GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(GetMigrationArtifactUploadUrlRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new GetMigrationArtifactUploadUrlResult { Result = GetMigrationArtifactUploadUrlResultEnum.InvalidUserNameOrPassword };
+            if (string.IsNullOrEmpty(request.MigrationKeyId) || request.ContentLength < 0)
+                return new GetMigrationArtifactUploadUrlResult { Result = GetMigrationArtifactUploadUrlResultEnum.InvalidInputParameters };
+            if (request.ContentLength > _host.MaxMigrationArtifactLength)
+                return new GetMigrationArtifactUploadUrlResult { Result = GetMigrationArtifactUploadUrlResultEnum.ArtifactTooLarge, MaxContentLength = _host.MaxMigrationArtifactLength };
+            var name = "migration-" + request.InstallationId.ToString("N") + "-" + request.Kind;
+            _host.Store.Record("MigrationArtifact", request.UserName, string.Join(" ", request.Kind, request.SystemName, request.MigrationKeyId, name));
+            return new GetMigrationArtifactUploadUrlResult
+            {
+                Result = GetMigrationArtifactUploadUrlResultEnum.Success,
+                ObjectName = name,
+                Method = "POST",
+                Url = _host.BlobUrl(name),
+                FormFields = new List<UploadFormField> { new UploadFormField { Name = "key", Value = name } },
+                MaxContentLength = _host.MaxMigrationArtifactLength,
+                ExpiresUtc = DateTime.UtcNow.AddHours(1)
+            };
         }
 
         public string GetPhyPath(string username, string strRegistryId) { throw new NotSupportedException(); }

@@ -200,6 +200,20 @@ namespace VALSAFEN.Stubs.ServerStandIn
         {
             return new global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ResolveUpdateChannelUrlResult { Result = new MethodResult { Result = (int)ResultCode.Success }, Url = _host.BlobUrl(string.Empty), TimeIntervalMins = 60 * 24 * 7 };
         }
+        /// <summary>
+        /// The stand-in's migration key for a signed-in account.
+        /// </summary>
+        public global::VALSAFEN.Contracts.Pelnotia.Migration.GetMigrationKeyResult GetMigrationKey(global::VALSAFEN.Contracts.Pelnotia.Migration.GetMigrationKeyRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, null, request.AuthenticationToken) == null)
+                return new global::VALSAFEN.Contracts.Pelnotia.Migration.GetMigrationKeyResult { Result = new MethodResult { Result = (int)ResultCode.InvalidUserNameOrPassword } };
+            return new global::VALSAFEN.Contracts.Pelnotia.Migration.GetMigrationKeyResult
+            {
+                Result = new MethodResult { Result = (int)ResultCode.Success },
+                KeyId = StandIn.MigrationKeyId,
+                PublicKey = Convert.ToBase64String(_host.MigrationKey.PublicKey)
+            };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountStorageConfigurationResult GetAccountStorageConfiguration(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetAccountStorageConfigurationRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.Device.GetDeviceSettingsResult GetDeviceSettings(global::VALSAFEN.Contracts.Pelnotia.Device.GetDeviceSettingsRequest request) { throw new NotSupportedException(); }
     }

@@ -98,6 +98,15 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 clientUpdateEvent.ProductName, clientUpdateEvent.TargetVersion, clientUpdateEvent.Summary));
         }
 
+        /// <summary>
+        /// Kept as a record of the account: the event type, the system and the summary.
+        /// </summary>
+        public void LogMigrationSnapshotEvent(IncomingMigrationSnapshotEvent migrationSnapshotEvent, string authenticationToken, AccountType? authenticationTokenType)
+        {
+            _host.Store.Record("MigrationSnapshotEvent", migrationSnapshotEvent.AccountName, string.Join(" ", migrationSnapshotEvent.MigrationSnapshotEventType,
+                migrationSnapshotEvent.SystemName, migrationSnapshotEvent.Summary));
+        }
+
         public void RemoveMonitorEvents(RemoveMonitorEventFilter filter, string authenticationToken, AccountType? tokenAccountType)
         {
             _host.Store.Record("RemoveMonitorEvents", null, authenticationToken);

@@ -44,6 +44,19 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         public Store Store { get; }
+
+        /// <summary>
+        /// The migration key the account service hands out (a P-256 pair; its id is "standin-1"),
+        /// made when the stand-in starts; artifacts sealed to it can be opened with its private half.
+        /// </summary>
+        public global::VALSAFEN.Client.Core.Secure.Container.P256KeyPair MigrationKey { get; } = global::VALSAFEN.Client.Core.Secure.Container.P256.GenerateKeyPair();
+        public const string MigrationKeyId = "standin-1";
+
+        /// <summary>
+        /// Migration artifacts over this many bytes are refused as too large.
+        /// </summary>
+        public long MaxMigrationArtifactLength { get; set; } = 64L * 1024 * 1024;
+
         public int HttpPort { get; }
         public int HttpsPort { get; }
         // Mono's WCF hosts hold their whole port, so the file contents have a port of their own.

@@ -23,6 +23,9 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
 
         [OperationContract(Action = "http://tempuri.org/GetDirectUploadUrl", ReplyAction = "*")]
         GetDirectUploadUrlResult GetDirectUploadUrl(GetDirectUploadUrlRequest request);
+
+        [OperationContract(Action = "http://tempuri.org/GetMigrationArtifactUploadUrl", ReplyAction = "*")]
+        GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(GetMigrationArtifactUploadUrlRequest request);
     }
 
     /// <summary>

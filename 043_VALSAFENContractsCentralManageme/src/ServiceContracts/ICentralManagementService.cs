@@ -71,6 +71,13 @@ namespace VALSAFEN.Contracts.CentralManagement.ServiceContracts {
         void LogClientUpdateEvent( IncomingClientUpdateEvent clientUpdateEvent, string authenticationToken, AccountType? authenticationTokenType = null );
 
         /// <summary>
+        /// Logs a migration snapshot event (the outcome of a migration pass).
+        /// </summary>
+        [OperationContract]
+        [FaultContract( typeof( InvalidAuthenticationTokenFault ) )]
+        void LogMigrationSnapshotEvent( IncomingMigrationSnapshotEvent migrationSnapshotEvent, string authenticationToken, AccountType? authenticationTokenType = null );
+
+        /// <summary>
         /// Logs a Recovery Event.
         /// </summary>
         /// <param name="rcoveryEvent">The event.</param>

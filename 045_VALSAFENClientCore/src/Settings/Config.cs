@@ -102,6 +102,8 @@ namespace VALSAFEN.Client.Core.Settings
         public int DirectUploadInitialRequestTimeoutMs { get; set; } = 5 * 60 * 1000;
 
         public bool VssEverywhereEnabled { get; set; } = true;
+        public string MigrationInstanceId { get; set; }
+        public SharedCacheSettings SharedCacheSettings { get; set; }
 
         /// <summary>
         /// Internal, so a new instance gets these defaults; when a value is read from the file, it
@@ -607,6 +609,31 @@ namespace VALSAFEN.Client.Core.Settings
         public int DirectUploadInitialRequestTimeoutMs => _appConfigData.DirectUploadInitialRequestTimeoutMs;
         public bool VssEverywhereEnabled { get => _appConfigData.VssEverywhereEnabled;
             set => _appConfigData.VssEverywhereEnabled = value; }
+
+        public SharedCacheSettings SharedCacheSettings
+        {
+            get => _appConfigData.SharedCacheSettings;
+            set => _appConfigData.SharedCacheSettings = value;
+        }
+
+        /// <summary>
+        /// The id this installation's migration artifacts are filed under; made and saved on the
+        /// first read.
+        /// </summary>
+        public Guid MigrationInstanceId
+        {
+            get
+            {
+                Guid result;
+                if (!Guid.TryParse(_appConfigData.MigrationInstanceId, out result) || result == Guid.Empty)
+                {
+                    result = Guid.NewGuid();
+                    _appConfigData.MigrationInstanceId = result.ToString();
+                    Save();
+                }
+                return result;
+            }
+        }
 
         static string GetConfigFileName()
         {

@@ -20,5 +20,6 @@ namespace VALSAFEN.Client.Core.Web
         SecureString GetEncKey(WebExecutor executor);
         bool HasBackedUpFiles(WebExecutor executor);
         GetDirectUploadUrlResult GetDirectUploadUrls(int filesCount, UploadUrlType uploadUrlType, WebExecutor executor);
+        GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(MigrationArtifactKind kind, VALSAFEN.Client.Core.Engines.Migration.MigrationDevice device, string keyId, long contentLength, WebExecutor executor);
     }
 }

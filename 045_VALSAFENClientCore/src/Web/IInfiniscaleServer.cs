@@ -34,5 +34,6 @@ namespace VALSAFEN.Client.Core.Web
         void SetBareMetalSettings(BareMetalSettings settings, Func<string> getToken, Action refreshToken, CancellationToken cToken = default(CancellationToken));
         void RemoveMonitorEvents(RemoveMonitorEventFilter filter, Func<string> getToken, Action refreshToken, CancellationToken cToken = default(CancellationToken));
         string ResolveUrl(PageUrlType pageUrlType, Func<string> getToken, Action refreshToken, CancellationToken cToken = default(CancellationToken));
+        VALSAFEN.Client.Core.Engines.Migration.MigrationKey GetMigrationKey(Func<string> getToken, Action refreshToken, CancellationToken cToken = default(CancellationToken));
     }
 }

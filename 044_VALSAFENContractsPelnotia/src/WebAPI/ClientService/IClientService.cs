@@ -247,6 +247,9 @@ namespace VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService
     [OperationContract(Action = "dorbevex.com/GetRansomwareSettings")]
     GetRansomwareSettingsResult GetRansomwareSettings(GetRansomwareSettingsRequest request);
 
+    [OperationContract(Action = "dorbevex.com/GetMigrationKey")]
+    Migration.GetMigrationKeyResult GetMigrationKey(Migration.GetMigrationKeyRequest request);
+
     [OperationContract(Action = "dorbevex.com/SetBareMetalSettings")]
     SetBareMetalSettingsResult SetBareMetalSettings(SetBareMetalSettingsRequest request);
 

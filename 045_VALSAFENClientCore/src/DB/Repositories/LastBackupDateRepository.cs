@@ -43,5 +43,16 @@ namespace VALSAFEN.Client.Core.DB.Repositories
         {
             return db.ExecuteScalar<System.DateTime>("SELECT lastBackup FROM tbl_lastBackupDates WHERE username = ? AND backupType = ?", username, (int)backupType.FinalBackupType());
         }
+
+        /// <summary>
+        /// The user's latest backup of any type, in UTC; null when none is recorded.
+        /// </summary>
+        public System.DateTime? GetLastBackupDateUtc(string username)
+        {
+            object last = db.ExecuteScalar<object>("SELECT MAX(lastBackup) FROM tbl_lastBackupDates WHERE username = ?", username);
+            if (last == null || last is System.DBNull)
+                return null;
+            return System.Convert.ToDateTime(last).ToUniversalTime();
+        }
     }
 }

@@ -134,7 +134,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
                 case GetMigrationArtifactUploadUrlResultEnum.Success:
                     break;
 
-                case GetMigrationArtifactUploadUrlResultEnum.TooLarge:
+                case GetMigrationArtifactUploadUrlResultEnum.ArtifactTooLarge:
                     op.Warn("The artifact is [{0}] byte(s), over the [{1}] byte ceiling; it will not be sent", bodyLength, upload.MaxContentLength);
 
                     //  Marked, not kept for another try.

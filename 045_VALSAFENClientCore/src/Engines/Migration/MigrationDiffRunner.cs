@@ -171,7 +171,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
             DateTime artifact;
             // When the artifact cannot be read, the marker alone decides, and it may be null too,
             // which makes the pass due.
-            if (_fileFacts.Read(MigrationDiffLocation.ArtifactPathFor(login), out long _, out artifact) != FileReadResult.Ok)
+            if (_fileFacts.Read(MigrationDiffLocation.ArtifactPathFor(login), out long _, out artifact) != FileFactsAnswer.Present)
                 return marker;
 
             // The artifact's modify date only moves when a pass wrote something. The marker is
@@ -239,8 +239,8 @@ namespace VALSAFEN.Client.Core.Engines.Migration
                 files,
                 new FileSystemFacts(),
                 _mayKeepWorking,
-                lastSuccessfulBackupUtc: LastSuccessfulBackupUtc,
-                canRead: shares.IsRootReadable);
+                lastBackupUtc: LastSuccessfulBackupUtc,
+                isRootReadable: shares.IsRootReadable);
         }
     }
 
@@ -365,7 +365,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
                 // The sign-in is taken at most once per pass, and only when a share is to be
                 // opened.
                 LogonAsNetworkServiceIfNeeded();
-                connection.Open(false);
+                connection.Open();
                 OperationOrLog.Info("Opened the share [{0}] for the migration snapshot of the account [{1}]", root, _login);
                 return true;
             }

@@ -65,7 +65,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
         /// <summary>
         /// Builds the envelope key for this key, using P-256 ECIES.
         /// </summary>
-        public IEncKey ToEncKey()
+        public PrimeEnvelopeEncKey ToEncKey()
         {
             return new PrimeEnvelopeEncKey(_publicKey, null, new P256EciesEncapsulator());
         }

@@ -1,4 +1,5 @@
 using System;
+using Operations;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Migration.Settings;
 using VALSAFEN.Client.Core.Engines.Recovery.CM;
@@ -61,7 +62,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
             // catch returns.
             var answer = MigrationPlanAnswer.CouldNotAsk;
 
-            using (var op = Operation())
+            using (var op = this.Operation())
             {
                 try
                 {
@@ -75,7 +76,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
                     // decide whether it takes part.
                     _refreshAccount(account);
 
-                    answer = TakesPart(account) ? MigrationPlanAnswer.OnPlan : MigrationPlanAnswer.NotInPlan;
+                    answer = TakesPart(account) ? MigrationPlanAnswer.InPlan : MigrationPlanAnswer.NotInPlan;
 
                     if (answer == MigrationPlanAnswer.NotInPlan)
                     {
@@ -258,10 +259,10 @@ namespace VALSAFEN.Client.Core.Engines.Migration
             return MigrationGiveWay.Offer(mayKeepWorking, cancel =>
                 new MigrationArtifactUploader().SendIfDue(
                     account,
-                    MigrationArtifactKind.DiffArtifact,
+                    MigrationArtifactKind.Snapshot,
                     MigrationDiffLocation.ArtifactPathFor(account.Login),
                     MigrationDevice.Current(installationId, systemName),
-                    cancellationToken: cancel));
+                    cancel: cancel));
         }
 
         private static void SendReport(Account account, string systemName, MigrationSnapshotReport report)

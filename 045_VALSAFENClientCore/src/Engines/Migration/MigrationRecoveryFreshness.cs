@@ -39,7 +39,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
         {
             Guard.AgainstNull(account, nameof(account));
 
-            using (var op = Operation())
+            using (var op = this.Operation())
             {
                 var refreshedUtc = _lastRefreshUtc(account);
                 if (refreshedUtc == null)

@@ -12,6 +12,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration
         TooLarge,
         Refused,
         Failed,
-        GaveWay
+        GaveWay,
+        Unconfirmed
     }
 }

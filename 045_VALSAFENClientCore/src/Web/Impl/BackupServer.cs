@@ -402,6 +402,43 @@ namespace VALSAFEN.Client.Core.Web.Impl
 		}
 
 		/// <summary>
+		/// Asks where the migration artifact of this device may go; the result is handed back as
+		/// the server gave it.
+		/// </summary>
+		public GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(MigrationArtifactKind kind, VALSAFEN.Client.Core.Engines.Migration.MigrationDevice device, string keyId, long contentLength, WebExecutor executor)
+		{
+			using (Operation op = this.Operation(0L, "GetMigrationArtifactUploadUrl: kind={0}, length={1}".F(kind, contentLength), ReportLogModes.Default, Operations.Logger.LogLevel.Info, null, false))
+			{
+				Guard.AgainstNull(device, "device");
+				Guard.AgainstNull(executor, "executor");
+				GetMigrationArtifactUploadUrlRequest request = new GetMigrationArtifactUploadUrlRequest
+				{
+					Kind = kind,
+					InstallationId = device.InstallationId,
+					SystemName = device.SystemName,
+					MigrationInstanceId = device.MigrationInstanceId,
+					MigrationKeyId = keyId,
+					ContentLength = contentLength,
+					Password = _credentialsProvider.Password
+				};
+				return CallWebWithRetry(executor, delegate (VALSAFEN.Contracts.BackupServer.RDSS.IParamlist service)
+				{
+					return VALSAFEN.Client.Core.Secure.AuthHelper.CallWithTokenRenew(delegate(VALSAFEN.Client.Core.Secure.ICredentialsProvider cp)
+					{
+						request.UserName = cp.Login;
+						request.Token = cp.AuthToken;
+						GetMigrationArtifactUploadUrlResult value = service.GetMigrationArtifactUploadUrl(request);
+						if (value.Result == GetMigrationArtifactUploadUrlResultEnum.InvalidUserNameOrPassword)
+						{
+							throw new VALSAFEN.Client.Core.Exceptions.InvalidAuthTokenException();
+						}
+						return value;
+					}, CredentialsProvider, "GetMigrationArtifactUploadUrl");
+				});
+			}
+		}
+
+		/// <summary>
 		/// Hex digest of the key's UTF-8 bytes, using the algorithm from Sha256HashCalculator. A
 		/// null key throws in GetBytes.
 		/// </summary>

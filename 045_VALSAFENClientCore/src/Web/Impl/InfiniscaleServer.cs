@@ -496,6 +496,18 @@ namespace VALSAFEN.Client.Core.Web.Impl
 			}), (GetRansomwareSettingsResult response) => response.Settings, refreshToken, 3, cToken);
 		}
 
+		/// <summary>
+		/// The account's migration key; null when the server holds no well-formed one.
+		/// </summary>
+		public VALSAFEN.Client.Core.Engines.Migration.MigrationKey GetMigrationKey(Func<string> getToken, Action refreshToken, CancellationToken cToken = default(CancellationToken))
+		{
+			return ExecuteRequest("GetMigrationKey", (IWebService ws) => ws.Channel.GetMigrationKey(new VALSAFEN.Contracts.Pelnotia.Migration.GetMigrationKeyRequest
+			{
+				UserName = Credentials.Login,
+				AuthenticationToken = getToken()
+			}), (VALSAFEN.Contracts.Pelnotia.Migration.GetMigrationKeyResult response) => VALSAFEN.Client.Core.Engines.Migration.MigrationKey.TryRead(response.KeyId, response.PublicKey), refreshToken, 3, cToken);
+		}
+
 		public void SetBareMetalSettings(BareMetalSettings settings, Func<string> getToken, Action refreshToken, CancellationToken cToken = default(CancellationToken))
 		{
 			ExecuteRequest("SetBareMetalSettings", (IWebService ws) => ws.Channel.SetBareMetalSettings(new SetBareMetalSettingsRequest

@@ -102,5 +102,44 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.CM
 				ws.Channel.LogClientUpdateEvent(ev, _account.AuthToken);
 			}
 		}
+
+		/// <summary>
+		/// The outcome of a migration pass of this account, as a migration snapshot event; a
+		/// failed call is logged.
+		/// </summary>
+		public void SendMigrationSnapshotEvent(string systemName, VALSAFEN.Client.Core.Engines.Migration.MigrationSnapshotReport report)
+		{
+			var ev = new IncomingMigrationSnapshotEvent
+			{
+				AccountName = _account.Login,
+				SystemName = systemName,
+				MigrationSnapshotEventType = report.Outcome,
+				ClientDate = DateTimeOffset.Now,
+				SnapshotSkippedForToday = report.SnapshotSkippedForToday,
+				KnownFileCount = report.KnownFileCount,
+				PresentFileCount = report.PresentFileCount,
+				SkippedFileCount = report.SkippedFileCount,
+				SnapshotFormat = report.SnapshotFormat,
+				SourceLatestBackup = report.SourceLatestBackup,
+				SourceRefreshedUtc = report.SourceRefreshedUtc,
+				SourceState = report.SourceState,
+				WalkMilliseconds = (long?)report.WalkDuration?.TotalMilliseconds,
+				PackMilliseconds = (long?)report.PackDuration?.TotalMilliseconds,
+				UploadMilliseconds = (long?)report.SendDuration?.TotalMilliseconds,
+				ArtifactSize = report.ArtifactSize,
+				Summary = report.Summary
+			};
+			try
+			{
+				using (var ws = WS.Init<ICentralManagementService>())
+				{
+					ws.Channel.LogMigrationSnapshotEvent(ev, _account.AuthToken);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "Cannot send migration snapshot event [{0}]", ev.MigrationSnapshotEventType);
+			}
+		}
 	}
 }

@@ -171,7 +171,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration.Settings
         /// </summary>
         private static MigrationSchedulerSettings FromSchedulingSettings(IUserSettings user)
         {
-            VALSAFEN.Integration.Scheduler2.Settings.ISchedulingSettings _settings = user.SchedulingSettings;
+            ISchedulingSettings _settings = user.SchedulingSettings;
 
             // No scheduling settings gives a null section rather than one with every flag false.
             if (_settings == null)

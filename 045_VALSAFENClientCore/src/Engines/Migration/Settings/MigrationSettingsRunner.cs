@@ -109,7 +109,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration.Settings
                     var outcome = SealAndSend(
                         account,
                         MigrationDevice.Current(installationId, systemName),
-                        MigrationArtifactKind.ClientSettings,
+                        MigrationArtifactKind.SettingsGeneral,
                         MigrationSettingsLocation.GeneralArtifactPathFor(account.Login),
                         MigrationSettingsLocation.GeneralDocumentName,
                         settings,
@@ -165,7 +165,7 @@ namespace VALSAFEN.Client.Core.Engines.Migration.Settings
                     var outcome = SealAndSend(
                         account,
                         MigrationDevice.Current(installationId, systemName),
-                        MigrationArtifactKind.FilesAndFolders,
+                        MigrationArtifactKind.SettingsFilesAndFolders,
                         MigrationSettingsLocation.FilesAndFoldersArtifactPathFor(account.Login),
                         MigrationSettingsLocation.FilesAndFoldersDocumentName,
                         settings,
