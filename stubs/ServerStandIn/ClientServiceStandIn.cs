@@ -53,6 +53,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             {
                 Result = GetAccountInfoResultEnum.Success,
                 MfaResult = MfaAuthStateEnum.NotUsed,
+                EnabledFeatures = account.Features,
                 AccountInfo = new AccountInfo
                 {
                     UserName = account.UserName,

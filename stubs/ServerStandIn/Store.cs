@@ -25,6 +25,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public int StorageType;
         // Backup policies assigned to the account.
         public global::VALSAFEN.Contracts.Pelnotia.Policy.PolicyInfo[] Policies;
+        // The features a test switches on for the account (none when null).
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.EnabledFeatures Features;
     }
 
     public class StoredVersion

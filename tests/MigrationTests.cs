@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Engines.Migration;
+using VALSAFEN.Client.Core.Engines.Migration.Settings;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Secure.Container;
+using VALSAFEN.Client.Core.Settings;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Contracts.Pelnotia.UserAccount;
+using VALSAFEN.Stubs.ServerStandIn;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// The migration pass (045 Engines/Migration): the settings of a signed-in account collected,
+    /// sealed to the server's migration key and uploaded to the stand-in. Nothing in 040 starts the
+    /// pass yet (its CreateAndUploadMigrationSnapshot request has no handler), so the test runs it.
+    /// </summary>
+    public class MigrationTests
+    {
+        [Fact]
+        public void MigrationPassSealsTheSettingsAndUploadsThemToTheServer()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "migration-" + Guid.NewGuid().ToString("N"));
+            // A login of its own: the artifacts and their markers are kept per login between runs.
+            string login = "mona" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var standIn = new StandIn(folder, 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount(login, "secret1", "Mona", "mona@example.test", false, true);
+                standIn.Store.Change(d => d.Accounts.Single(a => a.UserName == login).Features = new EnabledFeatures { MigrationSettings = true });
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                Bootstrapper.SetupWeb();
+                Bootstrapper.SetupDatabase();
+                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+
+                var answer = new MigrationPass().Run(account, Environment.MachineName, Guid.NewGuid());
+
+                Assert.Equal(MigrationPlanAnswer.InPlan, answer);
+                var uploads = standIn.Store.Change(d => d.Records.Where(r => r.Kind == "MigrationArtifact").Select(r => r.Text.Split(' ')).ToList());
+                // The file and folder selection goes only where the policy poll says no remote policy
+                // administers it; the stand-in's plain Success answer leaves that unknown.
+                Assert.Equal(new[] { "SettingsGeneral" }, uploads.Select(u => u[0]));
+                // The general settings reached the blob store sealed: the server's private key opens
+                // the zip that holds the settings document.
+                var sealedBytes = FilePart(File.ReadAllBytes(standIn.Store.BlobPath(uploads[0].Last())));
+                var key = new PrimeEnvelopeEncKey(standIn.MigrationKey.PublicKey, standIn.MigrationKey.PrivateKey, new P256EciesEncapsulator());
+                using (var plain = key.OpenDecryptingStream(new MemoryStream(sealedBytes), default(System.Threading.CancellationToken)))
+                using (var zip = new ZipArchive(plain, ZipArchiveMode.Read))
+                    Assert.Contains(zip.Entries, e => e.FullName == MigrationSettingsLocation.GeneralDocumentName);
+                // The artifact was taken down once sent.
+                Assert.False(File.Exists(MigrationSettingsLocation.GeneralArtifactPathFor(login)));
+            }
+        }
+
+        /// <summary>The file part of the multipart form the transport posted.</summary>
+        private static byte[] FilePart(byte[] body)
+        {
+            string text = Encoding.GetEncoding(28591).GetString(body);
+            string boundary = text.Substring(0, text.IndexOf("\r\n", StringComparison.Ordinal));
+            int start = text.IndexOf("\r\n\r\n", text.IndexOf("name=\"file\"", StringComparison.Ordinal), StringComparison.Ordinal) + 4;
+            int end = text.LastIndexOf("\r\n" + boundary + "--", StringComparison.Ordinal);
+            return body.Skip(start).Take(end - start).ToArray();
+        }
+    }
+}
