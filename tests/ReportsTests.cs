@@ -6,7 +6,13 @@ using System.Linq;
 using System.Threading;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.DB.Repositories.Protect;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
+using VALSAFEN.Client.Core.Events;
+using VALSAFEN.Client.Core.Tools.Throttling;
+using DorbeVex.ObraLio.Transfer;
 using VALSAFEN.Client.Core.Engines.Migration;
 using VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport;
 using VALSAFEN.Client.Core.Events.EventBus;
@@ -21,10 +27,9 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Reports and migration (045 chunk G): the restore CSV report written from the event bus, the
-    /// backup e-mail report sent through the relay, and the rules the migration diff rows rest on.
-    /// The backup CSV report waits on FileArgs (045 Events); the migration pass on the CM sender and
-    /// the migration contract members.
+    /// Reports and migration (045 chunk G): the restore and backup CSV reports written from the event
+    /// bus, the backup e-mail report sent through the relay, and the rules the migration diff rows
+    /// rest on (the migration pass itself: MigrationTests).
     /// </summary>
     public class ReportsTests
     {
@@ -134,6 +139,57 @@ namespace VALSAFEN.Tests
                 // The failed file of the statistics is listed in the HTML body under its reason.
                 Assert.Contains("C:\\docs\\locked.doc", lines[2]);
                 Assert.Contains("in use", lines[2]);
+            }
+        }
+
+        // The backup's CSV report as the agent's engine gets it: the OnlineBackupSession that
+        // Agent.Engine builds for a request writes one line per file event of the run into the
+        // account's reports folder when the session ends.
+        [Fact]
+        public void BackupCsvReportIsWrittenFromTheFileEventsOfTheRun()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "csvbackup-" + Guid.NewGuid().ToString("N"));
+            string login = "kai" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                using (var standIn = new StandIn(folder, 8780))
+                {
+                    standIn.Start();
+                    standIn.CreateAccount(login, "secret1", "Kai", "kai@example.test", false, true);
+                    var loader = new BuildLoader();
+                    loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                    Global.BuildLoader = loader;
+                    Bootstrapper.SetupWeb();
+                    Bootstrapper.SetupDatabase();
+                    var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                    var bus = new EventBus();
+                    var request = new Request { Type = BackupType.Online, Credo = new Credentials { Login = login } };
+                    var speed = new InstantSpeedCalculator(bus);
+
+                    using (new OnlineBackupSession(account, request, new ExponentialGrowthBatcher(), new EmptyCancellation(), bus,
+                        new ProtectRepository(DB.ProtectSync()), new BackupStatisticsFactory().Create(request.Type, bus, false), speed,
+                        new Throttler(speed, account.Settings), Guid.NewGuid()))
+                    {
+                        bus.Event<FileUploaded>().Raise(new FileUploadedArgs(@"C:\docs\a.txt", 2048, new DateTime(2026, 1, 2, 3, 4, 5), 2048));
+                        bus.Event<FileFailed>().Raise(Args.FileFailed(new BackupsetFile(@"C:\docs\b.txt", 10, new DateTime(2026, 1, 2, 3, 4, 5)), "in use"));
+                    }
+
+                    var report = Directory.GetFiles(ApplicationSettings.CsvReportsFolderFor(login), "*.csv").Single();
+                    Assert.StartsWith("FileFolder ", Path.GetFileName(report));
+                    var lines = File.ReadAllLines(report);
+                    Assert.Equal(3, lines.Length);
+                    Assert.Equal("\"Path\",\"Modify Date\",\"Size\",\"Backup Start Date\",\"Status\",\"Details\"", lines[0]);
+                    Assert.StartsWith("\"C:\\docs\\a.txt\",2026-01-02 03-04-05,", lines[1]);
+                    Assert.EndsWith(",OK,", lines[1]);
+                    Assert.StartsWith("\"C:\\docs\\b.txt\",", lines[2]);
+                    Assert.EndsWith(",ERROR,in use", lines[2]);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 

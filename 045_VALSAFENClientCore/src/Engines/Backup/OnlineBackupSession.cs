@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Engines.Backup.CM;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Reporting.CsvFileReport;
 using VALSAFEN.Client.Core.Engines.Reporting.Mail;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Events.EventBus;
@@ -52,6 +53,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup
         private INetworkManager _networkManager;
         private IWindowsUserContext _impersonation;
         private readonly IImageStreamRepository _imageStreamRepository = new ImageStreamRepository();
+        private readonly string _reportsFolder;
+        private CsvFileReport _csvReport;
 
         /// <summary>
         /// Every dependency except statistics is null-checked here, yet Dispose and GetSummary read
@@ -75,6 +78,13 @@ namespace VALSAFEN.Client.Core.Engines.Backup
             BackupServer = account.BackupServer;
             InfiniscaleServer = account.InfiniscaleServer;
             _cm = new CentralManagementBackupEventSender(account, statistics, eventBus);
+
+            // The CSV file report of the run, written from the file events on the bus, as the
+            // restore writes its own (RecoveryProcessor).
+            _reportsFolder = ApplicationSettings.CsvReportsFolderFor(account.Login);
+            if (!Directory.Exists(_reportsFolder))
+                Directory.CreateDirectory(_reportsFolder);
+            _csvReport = new CsvFileReport(_reportsFolder, VALSAFEN.Client.Core.Tools.SystemClock.Now, request.Type.FinalBackupType(), new CsvFileReportWriter(), eventBus);
 
             StartTime = request.StartTime;
             // EndTime keeps only the time of day from the request and places it after StartTime,
@@ -398,6 +408,15 @@ namespace VALSAFEN.Client.Core.Engines.Backup
             }
 
             _cm?.Dispose();
+
+            // The report is finished once; retention then keeps the configured number of this
+            // type's reports.
+            if (_csvReport != null)
+            {
+                _csvReport.Dispose();
+                _csvReport = null;
+                new CsvFileReportRetention(Directory.GetFiles(_reportsFolder)).Keep(_request.Type.FinalBackupType(), ApplicationSettings.CsvReportsKeepLast);
+            }
 
             _networkManager?.Dispose();
 
