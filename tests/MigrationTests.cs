@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -6,12 +7,15 @@ using System.Text;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines.Migration;
 using VALSAFEN.Client.Core.Engines.Migration.Settings;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.Client.Core.Settings;
 using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -59,6 +63,29 @@ namespace VALSAFEN.Tests
                 // The artifact was taken down once sent.
                 Assert.False(File.Exists(MigrationSettingsLocation.GeneralArtifactPathFor(login)));
             }
+        }
+
+        // The file and folder selection goes out only where no remote policy owns it: a policy that
+        // is present leaves nothing to collect and one that cannot be told fails; with none, the
+        // selection is sealed and sent.
+        [Fact]
+        public void FilesAndFoldersAreSentOnlyWhenNoRemotePolicyOwnsThem()
+        {
+            Bootstrapper.SetupDatabase();
+            var account = new Account("lea" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            var key = MigrationKey.TryRead("k1", Convert.ToBase64String(P256.GenerateKeyPair().PublicKey));
+            var sent = new List<MigrationArtifactKind>();
+            var policy = MigrationPolicyPresence.Present;
+            var runner = new MigrationSettingsRunner(policy: a => policy, key: a => key, schedules: a => new ScheduleTask[0],
+                send: (a, kind, path, device, fingerprint, k) => { sent.Add(kind); return MigrationSendResult.Sent(1, TimeSpan.Zero, TimeSpan.Zero); });
+            var installation = Guid.NewGuid();
+
+            Assert.Equal(MigrationSettingsOutcome.NothingToCollect, runner.CollectFilesAndFolders(account, "PC1", installation));
+            policy = MigrationPolicyPresence.Unknown;
+            Assert.Equal(MigrationSettingsOutcome.Failed, runner.CollectFilesAndFolders(account, "PC1", installation));
+            policy = MigrationPolicyPresence.None;
+            Assert.Equal(MigrationSettingsOutcome.Written, runner.CollectFilesAndFolders(account, "PC1", installation));
+            Assert.Equal(MigrationArtifactKind.SettingsFilesAndFolders, Assert.Single(sent));
         }
 
         /// <summary>The file part of the multipart form the transport posted.</summary>
