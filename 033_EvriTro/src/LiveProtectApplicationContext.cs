@@ -5,6 +5,7 @@ namespace EvriTro {
    using System.IO ;
    using System.Windows.Forms ;
 
+   using Operations ;
    using Operations.Logger ;
    using VALSAFEN.Client.Core ;
    using VALSAFEN.Client.Core.Settings ;

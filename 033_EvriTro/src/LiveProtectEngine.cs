@@ -167,22 +167,24 @@ namespace EvriTro
                     {
                         // Folder keys get a trailing separator so that they never collide with a
                         // file key of the same name in the shared _watchers dictionary.
+                        // The live-protect selection is stored under 045's option names:
+                        // IsLiveProtect marks it and IsFolder its folders.
                         string[] folders = _backupsetRepository
-                                           .GetPaths(_userName, BackupOption.Selected | BackupOption.ExistingOrFutureFile, BackupOption.Folder)
+                                           .GetPaths(_userName, BackupOption.IsLiveProtect | BackupOption.IsFolder)
                                            .Select(item => item.AppendDirectorySeparator())
                                            .ToArray();
                         WatchFolders(folders);
 
                         string[] files = _backupsetRepository
-                                         .GetPaths(_userName, BackupOption.Selected,
-                                                   BackupOption.ExistingOrFutureFile)
+                                         .GetPaths(_userName, BackupOption.IsLiveProtect,
+                                                   BackupOption.IsFolder)
                                          .ToArray();
 
                         WatchFiles(files);
 
                         // Loading the fileset last means exclusion checks in OnChanged/OnRenamed
                         // use the old fileset, or none, until the watchers are set up.
-                        _backupsetRepository.LoadUnits(_userName, BackupOption.Selected, out _fileset);
+                        _backupsetRepository.LoadUnits(_userName, BackupOption.IsLiveProtect, out _fileset);
                     }
                 }, null);
             }

@@ -428,6 +428,10 @@ namespace DorbeVex.Client.Library.Properties {
             get { return ResourceManager.GetString("AnotherApplicationInstanceRunning", resourceCulture); }
         }
 
+        internal static string LiveProtect_Name {
+            get { return ResourceManager.GetString("LiveProtect_Name", resourceCulture); }
+        }
+
         internal static string ProtectFullVersionUntilTemplate {
             get { return ResourceManager.GetString("ProtectFullVersionUntilTemplate", resourceCulture); }
         }

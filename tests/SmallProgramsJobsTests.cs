@@ -1,0 +1,93 @@
+using System;
+using System.Data.SQLite;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using VALSAFEN.Client.Core.Engines.Domain;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    public class SmallProgramsJobsTests
+    {
+        private static Process StartProgram(string home, string exe, string arguments)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + arguments)
+            { UseShellExecute = false };
+            start.EnvironmentVariables["HOME"] = home;
+            return Process.Start(start);
+        }
+
+        private static void Stop(Process run)
+        {
+            if (!run.HasExited)
+                run.Kill();
+            run.WaitForExit();
+        }
+
+        private static bool WaitFor(Func<bool> condition, int seconds)
+        {
+            for (int i = 0; i < seconds * 2; i++)
+            {
+                if (condition())
+                    return true;
+                Thread.Sleep(500);
+            }
+            return condition();
+        }
+
+        // 033: live protect, started as its scheduled task starts it (user name and one more
+        // argument), watches the user's live-protected folder; a file changed there is handed to
+        // the upload agent as a live-protect backup once the changes have settled.
+        [Fact]
+        public void LiveProtectStartsABackupWhenAFileInAWatchedFolderChanges()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "liveprotect-" + Guid.NewGuid().ToString("N"));
+            string data = Path.Combine(home, ".local", "share", "VALSAFEN");
+            string watched = Path.Combine(home, "docs");
+            Directory.CreateDirectory(watched);
+            File.WriteAllText(Path.Combine(watched, "a.txt"), "one");
+            string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe");
+            string started = Path.Combine(home, "agent-args.txt");
+            // The upload agent is its own program, not built here: a script in its place records
+            // the arguments it is started with.
+            File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + started + "'\n");
+            Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
+            try
+            {
+                // A first start sets up the device's database.
+                var first = StartProgram(home, "EvriTro.exe", "lpuser task");
+                Assert.True(WaitFor(() => File.Exists(Path.Combine(data, "ValleLin.db")), 60));
+                Thread.Sleep(2000);
+                Stop(first);
+                using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(data, "ValleLin.db")))
+                using (var command = new SQLiteCommand("INSERT INTO backupset (username, entryPath, entrySize, backupOptions, isExcluded) VALUES (@user, @path, 0, @options, 0)", connection))
+                {
+                    command.Parameters.AddWithValue("@user", "lpuser");
+                    command.Parameters.AddWithValue("@path", watched);
+                    command.Parameters.AddWithValue("@options", (int)(BackupOption.IsOnlineBackup | BackupOption.IsLiveProtect | BackupOption.IsFolder));
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
+
+                var run = StartProgram(home, "EvriTro.exe", "lpuser task");
+                try
+                {
+                    Thread.Sleep(8000);
+                    Assert.False(File.Exists(started));
+                    File.WriteAllText(Path.Combine(watched, "a.txt"), "two");
+                    Assert.True(WaitFor(() => File.Exists(started), 40));
+                    Assert.Equal("backupnow lpuser liveprotect", File.ReadAllText(started).Trim());
+                }
+                finally
+                {
+                    Stop(run);
+                }
+            }
+            finally
+            {
+                File.Delete(agent);
+            }
+        }
+    }
+}
