@@ -10,7 +10,6 @@ namespace DorbeVex.Api.Online.Backup
   using VALSAFEN.Client.Core.AccountManagement.User;
   using VALSAFEN.Client.Core.Init;
   using VALSAFEN.Client.Core.Settings;
-  using VALSAFEN.Contracts.Pelnotia.Shared;
 
   [ComVisible(true), Guid("571705ee-0509-11e0-b88e-001d60af2322"), ClassInterface(ClassInterfaceType.None)]
   public class OnlineBackupDetails : IOnlineBackupDetails
@@ -219,9 +218,9 @@ namespace DorbeVex.Api.Online.Backup
     /// <returns>Result</returns>
     public ResultCode SetProxySettings(bool enableProxy, string address, int port, string username, string password)
     {
-      var info = this.clientApi.SetProxySettings(enableProxy, address, port, username, password) ? ResultCode.Success : ResultCode.GeneralError;
+      var info = this.clientApi.SetProxySettings(enableProxy, address, port, username, password) ? ResultCode.Success : ResultCode.UnexpectedError;
       // The log label reads Logout even though this logs the proxy result; a false from the client
-      // maps to GeneralError.
+      // maps to UnexpectedError (the general error code; ResultCode has no GeneralError).
       log.Info("Logout - [{0}]", info);
 
       return info;

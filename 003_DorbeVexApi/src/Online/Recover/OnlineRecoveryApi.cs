@@ -11,7 +11,7 @@ namespace DorbeVex.Api.Online.Recover
   /// The VALSAFEN online recovery API enables you to access your online backup via a number of recovery functions.
   /// </summary>
   [ComVisible(true), Guid("571705f3-0509-11e0-b88e-001d60af2322"), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces(typeof(IOnlineRecoveryEvents))]
-  public class OnlineRecoveryApi : IOnlineRecoveryApi
+  public partial class OnlineRecoveryApi : IOnlineRecoveryApi
   {
     private ClientAPI clientApi;
     private readonly Operations.Logger.ILog log;
