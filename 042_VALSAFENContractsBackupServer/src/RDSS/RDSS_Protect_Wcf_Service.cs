@@ -78,7 +78,16 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
         Unchanged = 2,
 
         [EnumMember]
-        HashNotFound = 3
+        HashNotFound = 3,
+
+        /// <summary>
+        /// The names 066's MetaDataCloud reads; not on the wire. The server already holds the
+        /// content (Protected), the file did not change (Unchanged), the file must be uploaded
+        /// (HashNotFound).
+        /// </summary>
+        ToBeBackedUp = Protected,
+        NotChanged = Unchanged,
+        InProgress = HashNotFound
     }
 
     /// <summary>

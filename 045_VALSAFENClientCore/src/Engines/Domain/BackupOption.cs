@@ -26,5 +26,10 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         IsBareMetal = 256,
         [Description("Backup Policy")]
         IsBackupPolicy = 512,
+        // The options the online metadata cloud tests (066 MetaData.Cloud.cs): retention runs for
+        // Auto without TimeBased, and Delete units are passed on without a fingerprint check.
+        Auto = 1024,
+        TimeBased = 2048,
+        Delete = 4096,
     }
 }

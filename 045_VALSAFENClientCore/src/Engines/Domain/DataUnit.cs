@@ -152,6 +152,8 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         /// </summary>
         public bool? IsNew { get; set; }
 
+        public bool IsUnderRetentionPolicy { get; set; }
+
         public bool IsReparsePoint { get; protected set; }
 
         public virtual bool CanZip => true;

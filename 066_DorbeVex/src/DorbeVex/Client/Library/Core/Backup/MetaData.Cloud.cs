@@ -10,7 +10,9 @@ using VALSAFEN.Contracts.BackupServer.RDSS;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Client.Library.Core.FileFolderPolicy;
-using DorbeVex.Client.Library.Events.FileFolder;
+using VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy;
+using VALSAFEN.Client.Core.Events.FileFolder;
+using VALSAFEN.Client.Core.Tools;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Common;
 using DorbeVex.ObraLio.Contracts;
@@ -22,6 +24,7 @@ using VALSAFEN.Client.Core.Settings;
 
 namespace DorbeVex.Client.Library.Core.Backup {
     using ICache = VALSAFEN.Client.Core.Engines.Backup.Caching.ICache;
+    using BackupOption = VALSAFEN.Client.Core.Engines.Domain.BackupOption;
 
     public class MetaDataCloud : Logged, IMetaDataCloud {
         private readonly ICache cache;
@@ -177,7 +180,7 @@ namespace DorbeVex.Client.Library.Core.Backup {
 
                 if (resetUnchangedPolicyPathList.Any()) {
                     operation.Operation("Update retention policy collection for changed items",
-                        delegate {
+                        () => {
                             FileFolderRetentionPolicy.ResetRemoveUnchangedPolicy(resetUnchangedPolicyPathList);
                         }, resetUnchangedPolicyPathList.Count);
                 }
