@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Operations.Logger;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Web;
@@ -100,6 +101,37 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.CM
 			using (var ws = WS.Init<ICentralManagementService>())
 			{
 				ws.Channel.LogClientUpdateEvent(ev, _account.AuthToken);
+			}
+		}
+
+		/// <summary>
+		/// The end of a recovery run, sent as a recovery event when the account's settings ask for
+		/// recovery events; a failed call is logged.
+		/// </summary>
+		public async Task SendRecoveryFinishedEvent(IRecoveryProgress progress)
+		{
+			var settings = GetSettings();
+			if (settings == null || !settings.DoSendRecoveryEvents)
+				return;
+			try
+			{
+				using (var ws = WS.Init<ICentralManagementService>())
+				{
+					await ws.Channel.LogRecoveryEventAsync(new IncomingRecoveryEvent
+					{
+						AccountName = _account.Login,
+						SystemName = Environment.MachineName,
+						IncomingRecoveryEventType = progress.IsFailed ? IncomingRecoveryEventType.RecoveryFailed : IncomingRecoveryEventType.RecoveryCompleted,
+						ClientDate = DateTimeOffset.Now,
+						RecoveryId = progress.RecoveryId,
+						RecoveryDuration = (long)progress.RecoveryTime.TotalSeconds,
+						Progress = progress.TotalSize == 0 ? 100 : (int)(progress.CompletedSize * 100 / progress.TotalSize)
+					}, _account.AuthToken);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "Cannot send central management recovery event [{0}]", progress.RecoveryId);
 			}
 		}
 	}

@@ -1,10 +1,11 @@
 using System;
 using VALSAFEN.Client.Core.Domain;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Common;
 
-namespace DorbeVex.Client.Library.Core.Recovery
+namespace VALSAFEN.Client.Core.Engines.Recovery
 {
     /// <summary>
     /// Queues data units and releases them to be processed in batches.

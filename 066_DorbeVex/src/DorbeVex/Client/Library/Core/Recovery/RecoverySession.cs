@@ -1,13 +1,13 @@
+using System;
 using System.Threading;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Recovery;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Secure;
-using DorbeVex.Client.Library.Core.LocalBackup;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using IEncKey = VALSAFEN.Client.Core.Secure.IEncKey;
 
-namespace DorbeVex.Client.Library.Core.Recovery
+namespace VALSAFEN.Client.Core.Engines.Recovery
 {
     /// <summary>
     /// Bundles the services one restore run needs so they travel together; it holds references only

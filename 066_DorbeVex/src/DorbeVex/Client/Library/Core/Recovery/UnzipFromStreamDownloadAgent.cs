@@ -1,8 +1,9 @@
+using System;
 using System.IO;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Engines.Recovery;
 
-namespace DorbeVex.Client.Library.Core.Recovery
+namespace VALSAFEN.Client.Core.Engines.Recovery
 {
     public class UnzipFromStreamDownloadAgent : DownloadAgent
     {

@@ -5,13 +5,14 @@ using System.Security.Cryptography;
 using Ionic.Zip;
 using Operations;
 using Operations.Logger;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 using VALSAFEN.Client.Core.Web;
 using DorbeVex.Common;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using File = Alphaleonis.Win32.Filesystem.File;
 
-namespace DorbeVex.Client.Library.Core.Recovery
+namespace VALSAFEN.Client.Core.Engines.Recovery
 {
     public class UnzipFromTempFileDownloadAgent : DownloadAgent
     {
