@@ -95,6 +95,8 @@ namespace DorbeVex.ObraLio.Service
         {
             try
             {
+                // Console mode (-d) starts here without OnStart, which builds the working operation.
+                _appWorkingOperation = _appWorkingOperation ?? new AppWorkingOperation(() => _log);
                 AlphaFSResolver.Resolve();
 
                 // Schedule new start in case of any problem

@@ -15,8 +15,9 @@ namespace DorbeVex.ObraLio.Contracts
         public static readonly string UploadAgentUrl = ConfigurationManager.AppSettings["UploadAgentUrl"] ?? "net.pipe://localhost/ObraLioOnlineBackupService";
 
         /// <summary>
-        /// This url is pointing to backup agent object itself
+        /// This url is pointing to backup agent object itself; the SDKUrl app setting replaces it
+        /// (where net.tcp ports cannot be shared, the SDK host needs a port of its own)
         /// </summary>
-        public static readonly string SDKUrl = Urls.UploadAgentUrl + "/sdk";
+        public static readonly string SDKUrl = ConfigurationManager.AppSettings["SDKUrl"] ?? Urls.UploadAgentUrl + "/sdk";
     }
 }

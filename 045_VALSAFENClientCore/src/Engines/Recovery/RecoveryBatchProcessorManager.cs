@@ -96,7 +96,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 				new RecoveryBatchProcessorQueueCloud(recoverySession, OnBatchCompleted),
 			};
 
-			_cloudBatchProcessorsQueue = _queues[0];
+			_cloudBatchProcessorsQueue = _queues[1];
 
 			// RecoveryTime counts from construction, not from RunAllWaiting.
 			_workingSw.Start();
