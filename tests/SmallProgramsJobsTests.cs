@@ -2,8 +2,12 @@ using System;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -36,6 +40,45 @@ namespace VALSAFEN.Tests
             return condition();
         }
 
+        // The upload agent is its own program, not built here: a script in its place records the
+        // arguments it is started with.
+        private static string PlaceUploadAgent(string argumentsFile)
+        {
+            string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe");
+            File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + argumentsFile + "'\n");
+            Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
+            return agent;
+        }
+
+        // 003: ClientApi.dll, loaded by file and created by type name as the installer's InitAccount
+        // action loads it, signs in to the account (a wrong password is refused with its result
+        // code) and starts its online backup through the upload agent, a program of the install
+        // folder that is not built here: the start reports the agent missing.
+        [Fact]
+        public void ClientApiLoadedAsTheInstallerLoadsItSignsInAndStartsAnOnlineBackup()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "clientapi-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder, 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount("apiuser", "secret1", "Api", "api@example.test", false, false);
+                // The program folder is a fixed install path while Design.Mode holds (as in tests):
+                // the edition is loaded from the output folder.
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                var api = Activator.CreateInstance(Assembly.LoadFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClientApi.dll"))
+                                                           .GetType("DorbeVex.Api.Online.Backup.OnlineBackupApi"));
+                Func<string, object[], string> call = (name, args) => api.GetType().GetMethod(name).Invoke(api, args).ToString();
+
+                Assert.Equal("UserNotAuthenticated", call("RunOnlineBackup", new object[0]));
+                Assert.Equal("WrongLoginOrPassword", call("Login", new object[] { "apiuser", "wrong" }));
+                Assert.Equal("Success", call("Login", new object[] { "apiuser", "secret1" }));
+                Assert.Equal("apiuser", Global.Account.Login);
+                Assert.Equal("VALSAFENUploadagentNotFound", call("RunOnlineBackup", new object[0]));
+            }
+        }
+
         // 033: live protect, started as its scheduled task starts it (user name and one more
         // argument), watches the user's live-protected folder; a file changed there is handed to
         // the upload agent as a live-protect backup once the changes have settled.
@@ -47,12 +90,8 @@ namespace VALSAFEN.Tests
             string watched = Path.Combine(home, "docs");
             Directory.CreateDirectory(watched);
             File.WriteAllText(Path.Combine(watched, "a.txt"), "one");
-            string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe");
             string started = Path.Combine(home, "agent-args.txt");
-            // The upload agent is its own program, not built here: a script in its place records
-            // the arguments it is started with.
-            File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + started + "'\n");
-            Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
+            string agent = PlaceUploadAgent(started);
             try
             {
                 // A first start sets up the device's database.

@@ -145,7 +145,7 @@ namespace DorbeVex.Api.Online.Recover
         }
 
         var context = new RecoveryContext(units, Account, recoveryPath, units.Sum(unit => unit.Size), includeOriginalPath);
-        var runner = new RecoveryRunner(context, () => null, path => OverrideAction.Overwrite);
+        var runner = new RecoveryRunner(context, () => null, path => OverrideAction.Override);
         using (var done = new ManualResetEvent(false))
         {
           runner.Completed += (sender, progress) => done.Set();
