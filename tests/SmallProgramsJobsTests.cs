@@ -128,5 +128,17 @@ namespace VALSAFEN.Tests
                 File.Delete(agent);
             }
         }
+
+        // 033: the tray text keeps the live-protect name whole and cuts only the application name,
+        // with an ellipsis, to the tray's 64 characters.
+        [Fact]
+        public void LiveProtectTrayTextCutsOnlyTheApplicationName()
+        {
+            Assert.Equal("Backup Live Protect", EvriTro.LiveProtectApplicationContext.GetTrayIconText("Backup", "Live Protect"));
+
+            string text = EvriTro.LiveProtectApplicationContext.GetTrayIconText(new string('a', 70), "Live Protect");
+            Assert.Equal(63, text.Length);
+            Assert.EndsWith("\u2026 Live Protect", text);
+        }
     }
 }
