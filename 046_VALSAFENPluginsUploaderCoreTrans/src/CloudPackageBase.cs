@@ -71,6 +71,12 @@ namespace VALSAFEN.Plugins.Uploader.Core.Transfer
             }
         }
 
+        protected CloudPackageBase(IReadOnlyCollection<DataUnit> backupsetFiles, IBackupSession session, IUploadCombinedStreamFactory uploadCombinedStreamFactory)
+            : this(backupsetFiles, session)
+        {
+            UploadCombinedStreamFactory = Guard.AgainstNull(uploadCombinedStreamFactory, nameof(uploadCombinedStreamFactory));
+        }
+
         public abstract void Upload(IEncKey encKey, CancellationToken forceCancel, ManualResetEventSlim uploadPauseEvent);
 
         /// <summary>
@@ -242,6 +248,8 @@ namespace VALSAFEN.Plugins.Uploader.Core.Transfer
         protected IBackupServer BackupServer => Session.BackupServer;
 
         protected IBackupSession Session { get; }
+
+        protected IUploadCombinedStreamFactory UploadCombinedStreamFactory { get; }
 
         protected IEventBus EventBus => Session.Bus;
 

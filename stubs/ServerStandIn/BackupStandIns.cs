@@ -72,6 +72,27 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return new GetDirectUploadUrlResult { Result = GetDirectUploadUrlResultEnum.Success, PhysicalPath = request.UserName, Files = files };
         }
 
+        /// <summary>
+        /// Temporary keys for uploads straight to AWS storage: the keys of a local S3 server (s3rver's
+        /// own, S3RVER), its bucket "valsafen" and the user's name as key prefix, for an hour; the
+        /// session goes on under the id given.
+        /// </summary>
+        public GetAwsTemporaryCredentialsResult GetAwsTemporaryCredentials(GetAwsTemporaryCredentialsRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new GetAwsTemporaryCredentialsResult { Result = GetAwsTemporaryCredentialsResultEnum.InvalidUserNameOrPassword };
+            return new GetAwsTemporaryCredentialsResult
+            {
+                Result = GetAwsTemporaryCredentialsResultEnum.Success,
+                Credentials = new AwsTemporaryCredentialsInfo
+                {
+                    BucketName = "valsafen", UploadPhysicalPath = request.UserName, Region = "us-east-1", ObjectKeyPrefix = request.UserName + "/",
+                    SessionId = request.SessionId ?? Guid.NewGuid().ToString("N").Substring(0, 24),
+                    AccessKeyId = "S3RVER", SecretAccessKey = "S3RVER", SessionToken = "stand-in", ExpirationUtc = DateTime.UtcNow.AddHours(1)
+                }
+            };
+        }
+
         public string GetPhyPath(string username, string strRegistryId) { throw new NotSupportedException(); }
     }
 

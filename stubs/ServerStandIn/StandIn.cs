@@ -301,6 +301,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     using (var file = File.Create(Store.BlobPath(name)))
                         context.Request.InputStream.CopyTo(file);
                     response.Headers["x-goog-hash"] = GoogHash(File.ReadAllBytes(Store.BlobPath(name)));
+                    response.Headers["ETag"] = S3ETag(File.ReadAllBytes(Store.BlobPath(name)));
                     response.StatusCode = 200;
                 }
                 else
@@ -344,6 +345,16 @@ namespace VALSAFEN.Stubs.ServerStandIn
             if (BitConverter.IsLittleEndian) Array.Reverse(crcBytes);
             using (var md5 = MD5.Create())
                 return "md5=" + Convert.ToBase64String(md5.ComputeHash(bytes)) + ",crc32c=" + Convert.ToBase64String(crcBytes);
+        }
+
+        /// <summary>
+        /// The ETag an S3 single-part PUT answers with (the S3 plug-in's Wasabi transport checks it):
+        /// the quoted lower-case hex MD5 of the bytes taken.
+        /// </summary>
+        private static string S3ETag(byte[] bytes)
+        {
+            using (var md5 = MD5.Create())
+                return "\"" + BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").ToLowerInvariant() + "\"";
         }
 
         private static int FreePort()

@@ -23,6 +23,9 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
 
         [OperationContract(Action = "http://tempuri.org/GetDirectUploadUrl", ReplyAction = "*")]
         GetDirectUploadUrlResult GetDirectUploadUrl(GetDirectUploadUrlRequest request);
+
+        [OperationContract(Action = "http://tempuri.org/GetAwsTemporaryCredentials", ReplyAction = "*")]
+        GetAwsTemporaryCredentialsResult GetAwsTemporaryCredentials(GetAwsTemporaryCredentialsRequest request);
     }
 
     /// <summary>

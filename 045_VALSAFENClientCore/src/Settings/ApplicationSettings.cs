@@ -230,6 +230,7 @@ namespace VALSAFEN.Client.Core.Settings
         #region Server addresses and links
 
         public static string UrlInfiniscale => GetSettings(null, "UrlInfiniscale");
+        public static string AwsS3ServiceUrl => GetSettings(null, "AwsS3ServiceUrl");
 
         public static string UrlCentralManagement => GetSettings(null, "UrlCentralManagement");
 

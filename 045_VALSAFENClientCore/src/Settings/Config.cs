@@ -77,6 +77,7 @@ namespace VALSAFEN.Client.Core.Settings
         public int ClassicViewSplitterPosition { get; set; }
         public bool ProposeSsoFirst { get; set; }
         public bool DoubleCheckDirectUploads { get; set; } = true;
+        public SharedCacheSettings SharedCacheSettings { get; set; } = new SharedCacheSettings();
         public long MaxVssSnapshotSizeBytes { get; set; } = IntExtensions.GB(50); // 50 GB
         public int WriteStatisticsEveryMinutes { get; set; } = 60; // once an hour.
 
@@ -563,6 +564,8 @@ namespace VALSAFEN.Client.Core.Settings
             get => _appConfigData.ExcludeMasks;
             set => _appConfigData.ExcludeMasks = value;
         }
+
+        public SharedCacheSettings SharedCacheSettings => _appConfigData.SharedCacheSettings;
 
         public bool DoubleCheckDirectUploads
         {

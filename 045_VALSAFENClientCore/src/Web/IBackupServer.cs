@@ -20,5 +20,6 @@ namespace VALSAFEN.Client.Core.Web
         SecureString GetEncKey(WebExecutor executor);
         bool HasBackedUpFiles(WebExecutor executor);
         GetDirectUploadUrlResult GetDirectUploadUrls(int filesCount, UploadUrlType uploadUrlType, WebExecutor executor);
+        AwsTemporaryCredentialsInfo GetAwsTemporaryCredentials(WebExecutor executor, string sessionId);
     }
 }

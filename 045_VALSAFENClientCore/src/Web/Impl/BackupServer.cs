@@ -402,6 +402,34 @@ namespace VALSAFEN.Client.Core.Web.Impl
 		}
 
 		/// <summary>
+		/// The temporary AWS keys, bucket and key prefix of the session sessionId (a new session
+		/// when null), for uploads straight to AWS storage.
+		/// </summary>
+		public AwsTemporaryCredentialsInfo GetAwsTemporaryCredentials(WebExecutor executor, string sessionId)
+		{
+			using (Operation op = this.Operation(0L, "GetAwsTemporaryCredentials", ReportLogModes.Default, Operations.Logger.LogLevel.Info, null, false))
+			{
+				Guard.AgainstNull(executor, "executor");
+				GetAwsTemporaryCredentialsRequest request = new GetAwsTemporaryCredentialsRequest { SessionId = sessionId };
+				GetAwsTemporaryCredentialsResult response = CallWebWithRetry(executor, delegate (VALSAFEN.Contracts.BackupServer.RDSS.IParamlist service)
+				{
+					return VALSAFEN.Client.Core.Secure.AuthHelper.CallWithTokenRenew(delegate(VALSAFEN.Client.Core.Secure.ICredentialsProvider cp)
+					{
+						request.UserName = cp.Login;
+						request.Token = cp.AuthToken;
+						return service.GetAwsTemporaryCredentials(request);
+					}, CredentialsProvider, "GetAwsTemporaryCredentials");
+				});
+				if (response.Result == GetAwsTemporaryCredentialsResultEnum.Success)
+				{
+					return response.Credentials;
+				}
+				op.Error("Server ResultCode=[{0}]", response.Result);
+				throw new BadBackupServerResponseException("Server failed to response");
+			}
+		}
+
+		/// <summary>
 		/// Hex digest of the key's UTF-8 bytes, using the algorithm from Sha256HashCalculator. A
 		/// null key throws in GetBytes.
 		/// </summary>

@@ -1,7 +1,8 @@
 using VALSAFEN.Client.Core.Engines.Backup;
-using VALSAFEN.Client.Core.Engines.Backup.Packaging;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer;
 using VALSAFEN.Plugins.Uploader.Core.Transfer;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 using VALSAFEN.Plugins.Uploader.S3Cloud.Transfer.Calculators;
@@ -24,7 +25,7 @@ namespace VALSAFEN.Plugins.Uploader.S3Cloud.Transfer.Packaging
             UploadSizeLimitCalculator = uploadSizeLimitCalculator ?? CreateUploadSizeLimitCalculator(session);
             DirectUrlProvider = directUrlProvider ?? new DirectUrlProvider(session);
             UploadCombinedStreamFactory = uploadCombinedStreamFactory
-                ?? new UploadCombinedStreamFactory(new NoMercyFailResolver(), session.SharedCacheSettings);
+                ?? new UploadCombinedStreamFactory(new NoMercyFailResolver(), Config.Instance.SharedCacheSettings);
         }
 
         public IUploadCombinedStreamFactory UploadCombinedStreamFactory { get; }
