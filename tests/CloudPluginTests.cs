@@ -265,7 +265,7 @@ namespace VALSAFEN.Tests
             Assert.Equal("VALSAFEN.Plugins.Uploader.GCPCloud.GcpCloud", cloud.GetType().FullName);
             Assert.Equal("VALSAFEN.Cloud.GCP.dll", Path.GetFileName(cloud.GetType().Assembly.Location));
             Assert.Same(session, cloud.Session);
-            account.StorageType = StorageType.AWS;
+            account.StorageType = (StorageType)99;
             Assert.Throws<VALSAFENException>(() => CloudFactories.Create(session, metaData));
         }
 
@@ -275,13 +275,26 @@ namespace VALSAFEN.Tests
         [Fact]
         public void GcpPlugInLoadedByTheClientBacksUpAFile()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "gcpjob-" + Guid.NewGuid().ToString("N"));
+            BacksUpAFileThroughThePlugIn(StorageType.GCP, "VALSAFEN.Cloud.GCP.dll");
+        }
+
+        // The same through the S3 plug-in for a Wasabi account: the file is PUT to the signed URL
+        // and its MD5 checked against the storage's ETag.
+        [Fact]
+        public void S3PlugInLoadedByTheClientBacksUpAFileToWasabi()
+        {
+            BacksUpAFileThroughThePlugIn(StorageType.Wasabi, "VALSAFEN.Cloud.S3.dll");
+        }
+
+        private static void BacksUpAFileThroughThePlugIn(StorageType storageType, string plugIn)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "cloudjob-" + Guid.NewGuid().ToString("N"));
             var dir = Directory.CreateDirectory(Path.Combine(folder, "data"));
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
                 standIn.Start();
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, false);
-                var account = new Account("frank", "secret1") { StorageType = StorageType.GCP };
+                var account = new Account("frank", "secret1") { StorageType = storageType };
                 account.Credentials.AuthToken = standIn.Store.Find("frank").Token;
                 account.BackupServer = new BackupServer(account, "test",
                     new WebBinding(standIn.BaseUrl, standIn.BackupHost, standIn.BackupHost, null, null, false));
@@ -292,13 +305,14 @@ namespace VALSAFEN.Tests
                     ("BackupTerminationToken", CancellationToken.None), ("SessionCancellation", NotCanceled()),
                     ("Throttler", new NoThrottle()), ("Bus", bus), ("Batcher", Answers.Of<IBatcher>(("Ceiling", 1L << 20))),
                     ("BackupType", DorbeVex.ObraLio.Contracts.BackupType.Backup), ("ProtectRepository", Answers.Of<IProtectRepository>(("Write", null))),
-                    ("FileReader", Answers.Of<IFileReader>()));
+                    ("FileReader", Answers.Of<IFileReader>()), ("FingerprintCalculator", null));
                 File.WriteAllText(Path.Combine(dir.FullName, "a.txt"), "contents of a");
                 var unit = new BackupsetFolder(dir.FullName).Enumerate().Single();
                 unit.Fingerprint = new Fingerprint(unit, unit.Size, "hash-a", DateTime.UtcNow);
 
                 var cloud = CloudFactories.Create(session, Answers.Of<IMetaDataCloud>());
 
+                Assert.Equal(plugIn, Path.GetFileName(cloud.GetType().Assembly.Location));
                 Assert.True(cloud.Protect(new[] { unit.Fingerprint }, false));
                 Assert.Equal(unit.Path(), uploaded.Single().Path);
                 var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());

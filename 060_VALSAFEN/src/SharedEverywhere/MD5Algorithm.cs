@@ -142,6 +142,10 @@ namespace VALSAFEN.SharedEverywhere
         /// </summary>
         private byte[] GetHash()
         {
+            // Mono's TransformFinalBlock re-initializes right after HashFinal and keeps the digest in
+            // HashValue, which stays the hash until new data comes.
+            if (!_hashCoreCalled && HashValue != null) return HashValue;
+
             if (!_hashCoreCalled)
             {
                 throw new CryptographicUnexpectedOperationException("Hash must be finalized before the hash value is retrieved.");
