@@ -12,5 +12,10 @@ namespace VALSAFEN.Client.Core.Exceptions
         public CheckSumMismatchException(string message) : base(message)
         {
         }
+
+        public static CheckSumMismatchException New(VALSAFEN.Client.Core.Engines.Position local, VALSAFEN.Client.Core.Engines.Position remote, string serverFile, int packetLength)
+        {
+            return new CheckSumMismatchException($"CRC32 mismatch for [{serverFile}] after a packet of {packetLength} byte(s): local {local}, remote {remote}.");
+        }
     }
 }

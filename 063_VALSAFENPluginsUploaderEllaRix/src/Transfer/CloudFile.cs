@@ -25,6 +25,7 @@ using Operations;
 using VALSAFEN.Client.Core.Settings;
 using DataUnitPath = DorbeVex.Client.Library.Core.DataUnitPath;
 using BackupType = VALSAFEN.Contracts.BackupServer.RDSS.BackupType;
+using VALSAFEN.Plugins.Uploader.Core.Transfer;
 
 namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
 {
@@ -63,11 +64,9 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
         public virtual bool Upload(Stream uploadStream, IEventBus eventBus, ICancellation cancellation, IFileReader fileReader)
         {
             var l = Context.I.LogManager.LogSettings.LogUploadingToTargetCloudFile ?
-                ApplicationSettings.LogLevelE : LogLevel.Disabled;
+                ApplicationSettings.LogLevelE : LogLevel.None;
 
-            using (var op = this.Operation($"Uploading to target cloud file: [{Name.EscapeCharsForFormatting()}]")
-                .OutputModes()
-                .LogLevel(l))
+            using (var op = this.Operation($"Uploading to target cloud file: [{Name.EscapeCharsForFormatting()}]", 0, ReportLogModes.Default, l))
             {
                 uploadStream.AgainstNull(nameof(uploadStream));
                 eventBus.AgainstNull(nameof(eventBus));
@@ -80,13 +79,13 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
                     dataStream = LocalFile.OpenRead();
                     long fileSize = dataStream.Length;
                     string filePath = LocalFile.Path();
-                    eventBus.Event<FileStarted>().Raise(LocalFile.Path(), fileSize, FileStatus.Backup);
-                    eventBus.Event<FileStatusChanged>().Raise(LocalFile.Path(), FileStatus.Backup);
+                    eventBus.Event<FileStarted>().Raise(LocalFile.Path(), fileSize, FileStatus.InProgress);
+                    eventBus.Event<FileStatusChanged>().Raise(LocalFile.Path(), FileStatus.InProgress);
                     eventBus.Event<BytesProgress>().Raise(filePath, 0);
 
                     // Counts the encrypted bytes written so Size reflects the uploaded size, not
                     // the source size.
-                    using (var trackableStream = new DelegatingStream(uploadStream))
+                    using (var trackableStream = new DelegatingUploadStream(null, uploadStream))
                     {
                         using (ICryptoTransform encryptor = _encKey.GetEncryptor(CancellationToken.None))
                         {
@@ -132,10 +131,10 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
                                             // no bytes are duplicated.
                                             var currentPosition = dataStream.Position;
                                             dataStream.Close();
-                                            eventBus.Event<FileStatusChanged>().Raise(LocalFile.Path(), FileStatus.OpenBackup);
+                                            eventBus.Event<FileStatusChanged>().Raise(LocalFile.Path(), FileStatus.WaitingForNetwork);
                                             dataStream = fileReader.Open(LocalFile);
                                             dataStream.Seek(currentPosition, SeekOrigin.Begin);
-                                            eventBus.Event<FileStatusChanged>().Raise(LocalFile.Path(), FileStatus.Backup);
+                                            eventBus.Event<FileStatusChanged>().Raise(LocalFile.Path(), FileStatus.InProgress);
                                             reopen = true;
                                             continue;
                                         }

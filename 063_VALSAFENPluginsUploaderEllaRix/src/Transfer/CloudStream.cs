@@ -266,7 +266,7 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
 
         private void ThrowExceptionIfWebFails(Exception e)
         {
-            if (WebCommunicationException.GetWebFailCause(e, _log) == WebFailCause.None)
+            if (WebCommunicationException.GetWebFailCause(e, _log) == WebFailCause.Unknown)
             {//mean that server was available, but return error
                 _webFailSw.Reset();
                 _batcher.Failed();
