@@ -286,11 +286,19 @@ namespace VALSAFEN.Tests
             BacksUpAFileThroughThePlugIn(StorageType.Wasabi, "VALSAFEN.Cloud.S3.dll");
         }
 
-        private static void BacksUpAFileThroughThePlugIn(StorageType storageType, string plugIn)
+        // And for an AWS account: the S3 plug-in puts the object with the AWS SDK, on the temporary
+        // keys and bucket the backup server gives, to the endpoint the settings name (the stand-in).
+        [Fact]
+        public void S3PlugInLoadedByTheClientBacksUpAFileToAws()
+        {
+            BacksUpAFileThroughThePlugIn(StorageType.AWS, "VALSAFEN.Cloud.S3.dll", new Uri(ApplicationSettings.AwsS3ServiceUrl).Port);
+        }
+
+        private static void BacksUpAFileThroughThePlugIn(StorageType storageType, string plugIn, int blobPort = 0)
         {
             string folder = Path.Combine(Path.GetTempPath(), "cloudjob-" + Guid.NewGuid().ToString("N"));
             var dir = Directory.CreateDirectory(Path.Combine(folder, "data"));
-            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), blobPort: blobPort))
             {
                 standIn.Start();
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, false);

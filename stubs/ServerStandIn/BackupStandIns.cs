@@ -73,9 +73,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
-        /// Temporary keys for uploads straight to AWS storage: the keys of a local S3 server (s3rver's
-        /// own, S3RVER), its bucket "valsafen" and the user's name as key prefix, for an hour; the
-        /// session goes on under the id given.
+        /// Temporary keys for uploads straight to AWS storage, for an hour: the bucket is "blobs" with
+        /// no key prefix, so a client pointed at this stand-in's blob port (path-style) puts each
+        /// object where the blobs lie; the session goes on under the id given.
         /// </summary>
         public GetAwsTemporaryCredentialsResult GetAwsTemporaryCredentials(GetAwsTemporaryCredentialsRequest request)
         {
@@ -86,9 +86,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 Result = GetAwsTemporaryCredentialsResultEnum.Success,
                 Credentials = new AwsTemporaryCredentialsInfo
                 {
-                    BucketName = "valsafen", UploadPhysicalPath = request.UserName, Region = "us-east-1", ObjectKeyPrefix = request.UserName + "/",
+                    BucketName = "blobs", UploadPhysicalPath = request.UserName, Region = "us-east-1", ObjectKeyPrefix = string.Empty,
                     SessionId = request.SessionId ?? Guid.NewGuid().ToString("N").Substring(0, 24),
-                    AccessKeyId = "S3RVER", SecretAccessKey = "S3RVER", SessionToken = "stand-in", ExpirationUtc = DateTime.UtcNow.AddHours(1)
+                    AccessKeyId = "STANDIN", SecretAccessKey = "STANDIN", SessionToken = "stand-in", ExpirationUtc = DateTime.UtcNow.AddHours(1)
                 }
             };
         }

@@ -298,6 +298,10 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 }
                 else if (context.Request.HttpMethod == "PUT" || context.Request.HttpMethod == "POST")
                 {
+                    // An S3 client signing its body in chunks (aws-chunked) sends the bytes between chunk headers.
+                    if ((context.Request.Headers["x-amz-content-sha256"] ?? string.Empty).StartsWith("STREAMING-"))
+                        File.WriteAllBytes(Store.BlobPath(name), AwsChunkedBody(context.Request.InputStream));
+                    else
                     using (var file = File.Create(Store.BlobPath(name)))
                         context.Request.InputStream.CopyTo(file);
                     response.Headers["x-goog-hash"] = GoogHash(File.ReadAllBytes(Store.BlobPath(name)));
@@ -355,6 +359,34 @@ namespace VALSAFEN.Stubs.ServerStandIn
         {
             using (var md5 = MD5.Create())
                 return "\"" + BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").ToLowerInvariant() + "\"";
+        }
+
+        /// <summary>
+        /// The payload of an aws-chunked body: chunks of "hex-size;chunk-signature=...\r\n", the
+        /// bytes and "\r\n", up to the chunk of size 0.
+        /// </summary>
+        private static byte[] AwsChunkedBody(Stream input)
+        {
+            var result = new MemoryStream();
+            while (true)
+            {
+                var header = new StringBuilder();
+                int b;
+                while ((b = input.ReadByte()) >= 0 && b != '\n')
+                    if (b != '\r') header.Append((char)b);
+                int size = Convert.ToInt32(header.ToString().Split(';')[0], 16);
+                if (size == 0) return result.ToArray();
+                var buffer = new byte[size];
+                for (int read = 0; read < size; )
+                {
+                    int n = input.Read(buffer, read, size - read);
+                    if (n <= 0) return result.ToArray();
+                    read += n;
+                }
+                result.Write(buffer, 0, size);
+                input.ReadByte();
+                input.ReadByte();
+            }
         }
 
         private static int FreePort()
