@@ -294,6 +294,15 @@ namespace VALSAFEN.Tests
             BacksUpAFileThroughThePlugIn(StorageType.AWS, "VALSAFEN.Cloud.S3.dll", new Uri(ApplicationSettings.AwsS3ServiceUrl).Port);
         }
 
+        // And through the EllaRix plug-in for an account on the vendor's own cloud (EVSATO): the file
+        // goes in packets to a file in the backup server's upload folder on the upload server,
+        // each packet checked against the length and CRC32 the server then holds.
+        [Fact]
+        public void EllaRixPlugInLoadedByTheClientBacksUpAFile()
+        {
+            BacksUpAFileThroughThePlugIn(StorageType.EVSATO, "VALSAFEN.Cloud.EllaRix.dll");
+        }
+
         private static void BacksUpAFileThroughThePlugIn(StorageType storageType, string plugIn, int blobPort = 0)
         {
             string folder = Path.Combine(Path.GetTempPath(), "cloudjob-" + Guid.NewGuid().ToString("N"));
@@ -304,14 +313,16 @@ namespace VALSAFEN.Tests
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, false);
                 var account = new Account("frank", "secret1") { StorageType = storageType };
                 account.Credentials.AuthToken = standIn.Store.Find("frank").Token;
-                account.BackupServer = new BackupServer(account, "test",
-                    new WebBinding(standIn.BaseUrl, standIn.BackupHost, standIn.BackupHost, null, null, false));
+                var uploadHost = storageType == StorageType.EVSATO ? new Uri(standIn.RestransferUrl).Authority : standIn.BackupHost;
+                var binding = new WebBinding(standIn.BaseUrl, standIn.BackupHost, uploadHost, null, null, false);
+                WS.Binding = binding;
+                account.BackupServer = new BackupServer(account, "test", binding);
                 var bus = new EventBus();
                 var uploaded = new List<FileUploadedArgs>();
                 bus.Event<FileUploaded>().Subscribe(a => uploaded.Add(a));
                 var session = Answers.Of<IBackupSession>(("Account", account), ("BackupServer", account.BackupServer),
                     ("BackupTerminationToken", CancellationToken.None), ("SessionCancellation", NotCanceled()),
-                    ("Throttler", new NoThrottle()), ("Bus", bus), ("Batcher", Answers.Of<IBatcher>(("Ceiling", 1L << 20))),
+                    ("Throttler", new NoThrottle()), ("Bus", bus), ("Batcher", new DorbeVex.ObraLio.Transfer.ExponentialGrowthBatcher(1L << 20)),
                     ("BackupType", DorbeVex.ObraLio.Contracts.BackupType.Backup), ("ProtectRepository", Answers.Of<IProtectRepository>(("Write", null))),
                     ("FileReader", Answers.Of<IFileReader>()), ("FingerprintCalculator", null));
                 File.WriteAllText(Path.Combine(dir.FullName, "a.txt"), "contents of a");

@@ -52,6 +52,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public string BackupHost => "127.0.0.1:" + HttpsPort;
         public string DownloadUrl => BlobUrl("download");
 
+        // The upload server's Restransfer page (WebBinding's UploadUrl when the upload host is "127.0.0.1:" + BlobPort).
+        public string RestransferUrl => "http://127.0.0.1:" + BlobPort + "/ResTransferServer/Upload.aspx";
+
         public string BlobUrl(string serverFileName)
         {
             return "http://127.0.0.1:" + BlobPort + "/blobs/" + serverFileName;
@@ -80,6 +83,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
 
             _blobs = new HttpListener();
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
+            _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -287,6 +291,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
         private void ServeBlob(HttpListenerContext context)
         {
             var response = context.Response;
+            if (context.Request.Url.AbsolutePath.StartsWith("/ResTransferServer/"))
+            {
+                ServeRestransfer(context);
+                return;
+            }
             try
             {
                 string name = context.Request.Url.AbsolutePath.Substring("/blobs/".Length);
@@ -330,6 +339,43 @@ namespace VALSAFEN.Stubs.ServerStandIn
                         response.OutputStream.Write(bytes, 0, bytes.Length);
                     }
                 }
+            }
+            catch (Exception)
+            {
+                response.StatusCode = 500;
+            }
+            response.Close();
+        }
+
+        /// <summary>
+        /// The Restransfer page (the EllaRix plug-in's transfer channel): ?file={server path} names a
+        /// blob by the path's last part; POST with offset={n}&amp;last={0|1} writes the body there (409 when
+        /// n is not the blob's length); GET and POST answer "length;CRC32" (hex) of what the blob holds.
+        /// </summary>
+        private void ServeRestransfer(HttpListenerContext context)
+        {
+            var response = context.Response;
+            try
+            {
+                string file = context.Request.QueryString["file"] ?? string.Empty;
+                string path = Store.BlobPath(file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1));
+                var held = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+                if (context.Request.HttpMethod == "POST")
+                {
+                    var body = new MemoryStream();
+                    context.Request.InputStream.CopyTo(body);
+                    if (long.Parse(context.Request.QueryString["offset"] ?? "0") != held.Length)
+                    {
+                        response.StatusCode = 409;
+                        response.Close();
+                        return;
+                    }
+                    held = held.Concat(body.ToArray()).ToArray();
+                    File.WriteAllBytes(path, held);
+                }
+                var answer = Encoding.ASCII.GetBytes(held.Length + ";" + Force.Crc32.Crc32Algorithm.Compute(held).ToString("X8"));
+                response.StatusCode = 200;
+                response.OutputStream.Write(answer, 0, answer.Length);
             }
             catch (Exception)
             {

@@ -85,7 +85,7 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
 
                     // Counts the encrypted bytes written so Size reflects the uploaded size, not
                     // the source size.
-                    using (var trackableStream = new DelegatingUploadStream(null, uploadStream))
+                    using (var trackableStream = new DelegatingUploadStream(new UploadFileInfoExt(new UploadFileInfo { ServerFileName = Name }, _cloudFolder), uploadStream))
                     {
                         using (ICryptoTransform encryptor = _encKey.GetEncryptor(CancellationToken.None))
                         {
