@@ -98,6 +98,27 @@ namespace VALSAFEN.Stubs.ServerStandIn
             };
         }
 
+        /// <summary>
+        /// Temporary keys for uploads straight to AWS storage, for an hour: the bucket is "blobs" with
+        /// no key prefix, so a client pointed at this stand-in's blob port (path-style) puts each
+        /// object where the blobs lie; the session goes on under the id given.
+        /// </summary>
+        public GetAwsTemporaryCredentialsResult GetAwsTemporaryCredentials(GetAwsTemporaryCredentialsRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new GetAwsTemporaryCredentialsResult { Result = GetAwsTemporaryCredentialsResultEnum.InvalidUserNameOrPassword };
+            return new GetAwsTemporaryCredentialsResult
+            {
+                Result = GetAwsTemporaryCredentialsResultEnum.Success,
+                Credentials = new AwsTemporaryCredentialsInfo
+                {
+                    BucketName = "blobs", UploadPhysicalPath = request.UserName, Region = "us-east-1", ObjectKeyPrefix = string.Empty,
+                    SessionId = request.SessionId ?? Guid.NewGuid().ToString("N").Substring(0, 24),
+                    AccessKeyId = "STANDIN", SecretAccessKey = "STANDIN", SessionToken = "stand-in", ExpirationUtc = DateTime.UtcNow.AddHours(1)
+                }
+            };
+        }
+
         public string GetPhyPath(string username, string strRegistryId) { throw new NotSupportedException(); }
     }
 
