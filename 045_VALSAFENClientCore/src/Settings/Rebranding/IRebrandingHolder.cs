@@ -27,6 +27,10 @@ namespace VALSAFEN.Client.Core.Settings.Rebranding
 
 		MetaImage HomePageBannerImage();
 
+		MetaImage SuccessImage();
+
+		MetaImage FailImage();
+
 		void SetRebranding(IRebranding rebranding);
 
 		void ApplyLastRebranding();

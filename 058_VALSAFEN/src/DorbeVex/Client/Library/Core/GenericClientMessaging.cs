@@ -5,11 +5,13 @@ using VALSAFEN.Contracts.Pelnotia.ClientMessaging;
 using VALSAFEN.Contracts.Pelnotia.Entity;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedEverywhere;
-using VALSAFEN.SharedEverywhere.Localization;
 using CalnoNo;
+using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Client.Library.Web;
+using DorbeVex.Client.Library.Tools;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Web;
 using DorbeVex.Common;
-using DorbeVex.Extensions;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Drawing;
@@ -20,6 +22,7 @@ namespace DorbeVex.Client.Library.Core
     {
         #region Field(s)...
 
+        public readonly Credentials Credentials;
         public string UserName;
         private string _password;
         private string _footerLink;
@@ -29,10 +32,11 @@ namespace DorbeVex.Client.Library.Core
 
         #region Constructor(s)...
 
-        public GenericClientMessaging(string userName, string password)
+        public GenericClientMessaging(Credentials credentials)
         {
-            UserName = userName;
-            _password = password;
+            Credentials = credentials;
+            UserName = credentials.Login;
+            _password = credentials.Password;
         }
 
         #endregion
@@ -97,7 +101,7 @@ namespace DorbeVex.Client.Library.Core
                     return false;
                 }
                 // A missing reply is handled like a failed one, so the footer stays off.
-                if (result == null || result.Result != GetClientFooterDetailsResultEnum.Ok)
+                if (result == null || result.Result != GetClientFooterDetailsResultEnum.Success)
                 {
                     SysLog.Info("GetClientFooterDetailsResult is not Ok for IBuId {0} ", UserName);
                     Enabled = false;
@@ -115,12 +119,12 @@ namespace DorbeVex.Client.Library.Core
                 if (CheckRegistryKey(footerInfo.RegistryKey))
                 {
                     FooterLink = footerInfo.PositiveLink;
-                    FooterImage = ApplicationSettings.SuccessImage();
+                    FooterImage = Global.RebrandingHolder.SuccessImage().ToImage();
                 }
                 else
                 {
                     FooterLink = footerInfo.NegativeLink;
-                    FooterImage = ApplicationSettings.FailImage();
+                    FooterImage = Global.RebrandingHolder.FailImage().ToImage();
                 }
 
                 // The return value is still true here, even when the message is disabled.
