@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Input;
 using Alphaleonis.Win32.Filesystem;
 using Microsoft.Practices.Prism.Commands;
+using Operations;
 using PresentationLibW.ViewModel;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement;
@@ -25,7 +26,6 @@ using VALSAFEN.UI.Shared.ViewModel;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.TaskScheduler;
-using DorbeVex.Client.Library.LanguageResources;
 using DorbeVex.Client.Library.UI;
 using ICommand = System.Windows.Input.ICommand;
 
@@ -537,7 +537,7 @@ namespace PresentationLibW.ViewModel
 
             var result = await Task.Factory.StartNew(() =>
             {
-                return new PelnotiaServer(account.Credentials, null)
+                return new InfiniscaleServer(account.Credentials, null)
                           .GetBareMetalSettings(() => account.AuthToken, () => account.RefreshInformation(false));
             });
 
@@ -607,7 +607,7 @@ namespace PresentationLibW.ViewModel
                     // registered only after the service has accepted the settings.
                     await Task.Factory.StartNew(() =>
                     {
-                        new PelnotiaServer(account.Credentials, null)
+                        new InfiniscaleServer(account.Credentials, null)
                             .SetBareMetalSettings(bareMetalSettings, () => account.AuthToken, () => account.RefreshInformation(false));
                     });
                     CreateScheduledTasks(bareMetalSettings);

@@ -4,17 +4,14 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
-using PresentationLibW.Base;
 using PresentationLibW.ViewModel.Backup;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using VALSAFEN.Client.Core.Backup.Common;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Recovery.GlobalEventNotifier;
 using static VALSAFEN.Client.Core.Global;
-using VALSAFEN.Client.Core.Global.Model;
-using VALSAFEN.Client.Core.Properties;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Client.Core.Web;
@@ -23,13 +20,11 @@ using VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library;
-using DorbeVex.Client.Library.Logger;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
 using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.Client.Library.UI.OldWizards;
-using DorbeVex.Client.Library.UI.Scheme.DataProtection;
 
 namespace PresentationLibW.ViewModel
 {
@@ -51,7 +46,7 @@ namespace PresentationLibW.ViewModel
         {
             // In design mode nothing is built, so every service, command and child view model
             // stays null.
-            if (System.Design.Mode)
+            if (Design.Mode)
             {
                 return;
             }
@@ -255,7 +250,7 @@ namespace PresentationLibW.ViewModel
         {
             get
             {
-                return Account.UsedSpace.ToSizeStringCustomizing();
+                return Account.UsedSpace.ToSizeString();
             }
         }
 
@@ -397,7 +392,7 @@ namespace PresentationLibW.ViewModel
         {
             // The upgrade URL is built first; any {username} or {encryptpasswd} tags are then
             // filled from the global account.
-            var url = UpgradeHelper.BuildUpgradeUrl(Global.Account.Credentials, UpgradePageSource.WizardHome);
+            var url = UpgradeHelper.BuildUpgradeUrl(Global.Account.Credentials, UpgradePageSource.HomePage);
 
             url = ReplaceUsernameAndPassword(url);
             ProcessHelper.RunProcess(url);
@@ -412,12 +407,12 @@ namespace PresentationLibW.ViewModel
 
         public ICommand GotoWebPortalCommand => new DelegateCommand(() =>
         {
-            var infinServer = new PelnotiaServer(Account.Credentials, null);
+            var infinServer = new InfiniscaleServer(Account.Credentials, null);
             // The token and the refresh action are passed as delegates, so Account.AuthToken is
             // read when ResolveUrl calls for it and not when this command is built.
             var redirectUrl = infinServer.ResolveUrl
             (
-                PageUrlType.Page_MAIN,
+                PageUrlType.DashboardDefault,
                 () => Account.AuthToken,
                 () => { Account.RefreshInformation(false); }
             );

@@ -38,7 +38,7 @@ namespace PresentationLibW.ViewModel
             StartupMode = StartupModes.EasyBackup;
             UIContextHolder.Context.ShowStartupWizard(StartupMode, _ =>
             {
-                Account.PelnotiaServer.ChangeEasybackupState(true);
+                Account.InfiniscaleServer.ChangeEasybackupState(true, System.Threading.CancellationToken.None);
 
                 Account.IsFirstAppLaunch = false;
                 new VALSAFEN.Client.Core.DB.Repositories.AccountRepository(VALSAFEN.Client.Core.DB.DB.Config()).Save(Account);

@@ -86,7 +86,7 @@ namespace PresentationLibW.ViewModel.Backup
                     });
                     // Both credential failures are raised as InvalidAuthTokenException, the signal
                     // passed to CallWithTokenRenew.
-                    if (response.Result.ResultCode.In(ResultCode.InvalidCredentials, ResultCode.InvalidToken))
+                    if (response.Result.ResultCode.In(ResultCode.InvalidUserNameOrPassword, ResultCode.InvalidToken))
                         throw new InvalidAuthTokenException();
                     return response;
                 }, Global.Account);

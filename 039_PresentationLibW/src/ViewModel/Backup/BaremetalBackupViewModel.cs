@@ -1,26 +1,21 @@
 #if WinBM
 
-using System.Design;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Global;
-using VALSAFEN.Client.Core.HA;
-using VALSAFEN.Client.Core.HyperV.Model;
+using System;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Core.VMware.Model;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
-using VALSAFEN.Contracts.Pelnotia.Converters;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount;
 using DorbeVex.Client.Library;
-using DorbeVex.Client.Library.Converters;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.ObraLio.Contracts;
-using DorbeVex.ObraLio.Contracts.Baremetal;
 
 namespace PresentationLibW.ViewModel.Backup
 {
@@ -30,7 +25,7 @@ namespace PresentationLibW.ViewModel.Backup
         private bool _isBackupsetAlreadyExists;
         
         public BaremetalBackupViewModel(GenericHomePageViewModel parentViewModel) :
-            base(parentViewModel, BackupOption.BareMetal)
+            base(parentViewModel, BackupOption.IsBareMetal)
         {
             UpdateIsVisible();
             
@@ -42,7 +37,7 @@ namespace PresentationLibW.ViewModel.Backup
             _refreshVisibilityTimer.Start();
         }
 
-        protected override PageUrlType HistoryPageType => PageUrlType.BareMetalHistory;
+        protected override PageUrlType HistoryPageType => PageUrlType.BaremetalBackupHistoryEvents;
 
         public override bool ShowLastBackup => false;
 
@@ -72,7 +67,7 @@ namespace PresentationLibW.ViewModel.Backup
         
         private void UpdateIsVisible()
         {
-            if (Mode.Design)
+            if (Design.Mode)
             {
                 IsVisible = true;
                 return;
@@ -85,18 +80,18 @@ namespace PresentationLibW.ViewModel.Backup
                 return;
             }
 
-            if (BuildLoader.Build.AvailableBackupTypes.HasFlag(DorbeVex.ObraLio.Contracts.BackupType.BareMetal)
+            if (Global.BuildLoader.Build.AvailableBackupTypes.HasFlag(DorbeVex.ObraLio.Contracts.BackupType.BareMetal)
                 && IsSdkInstalled())
             {
                 // bare metal shouldn't be visible if not enabled in account
-                IsVisible = Account.EnabledFeatures.BareMetal;
-                IsAvailable = Account.EnabledFeatures.BareMetal;
+                IsVisible = Global.Account.EnabledFeatures.BareMetal;
+                IsAvailable = Global.Account.EnabledFeatures.BareMetal;
             }
         }
 
         public override void RefreshBackupsetExists()
         {
-            Account currentAccount = Account;
+            Account currentAccount = Global.Account;
             Task.Factory.StartNew(() =>
             {
                 bool backupsetAlreadyExists =
@@ -118,7 +113,7 @@ namespace PresentationLibW.ViewModel.Backup
 
         protected override void StartBackupInternal()
         {
-            BackupScheduler.StartBareMetalBackup(Account.Credentials, false);
+            BackupScheduler.StartBareMetalBackup(Global.Account.Credentials, false);
         }
 
         protected override void RunSetupWizard()

@@ -33,7 +33,7 @@ namespace PresentationLibW.ViewModel.Backup
     internal sealed class ExchangeBackupViewModel : BackupBaseViewModel
     {
         public ExchangeBackupViewModel(GenericHomePageViewModel parentViewModel)
-            : base(parentViewModel, BackupOption.Exchange)
+            : base(parentViewModel, BackupOption.IsMSExchange)
         {
             UpdateIsVisible();
         }
@@ -88,7 +88,7 @@ namespace PresentationLibW.ViewModel.Backup
 
         public override bool IsBackupsetAlreadyExist => Global.Account.HasConfiguredExchangeBackupset;
 
-        protected override PageUrlType HistoryPageType => PageUrlType.Exchange;
+        protected override PageUrlType HistoryPageType => PageUrlType.ExchangeBackupHistoryEvents;
 
         protected override string GetLastBackupDate()
         {

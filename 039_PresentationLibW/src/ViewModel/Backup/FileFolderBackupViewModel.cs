@@ -30,7 +30,7 @@ namespace PresentationLibW.ViewModel.Backup
         private readonly LastBackupDateRepository _lbRepository = new LastBackupDateRepository();
 
         public FileFolderBackupViewModel(GenericHomePageViewModel parentViewModel)
-            : base(parentViewModel, BackupOption.FileFolder)
+            : base(parentViewModel, BackupOption.IsOnlineBackup)
         {
             UpdateIsVisible();
         }
@@ -44,7 +44,7 @@ namespace PresentationLibW.ViewModel.Backup
         }
 
         protected override PageUrlType HistoryPageType =>
-            PageUrlType.FileFolder;
+            PageUrlType.FileFolderBackupHistoryEvents;
 
         public override bool IsBackupsetAlreadyExist
         {
@@ -54,7 +54,7 @@ namespace PresentationLibW.ViewModel.Backup
                 // backup set exists.
                 var settings = new ScanSettingsRepository(Global.Account, DB.Config()).Load(false);
                 // Saved scan settings with scanning enabled also count as an existing backup set.
-                return new BackupsetRepository().HasBackupset(Global.Account.Login, BackupOption.FileFolder) ||
+                return new BackupsetRepository().HasBackupset(Global.Account.Login, BackupOption.IsOnlineBackup) ||
                        (settings != null && !settings.DoNotScan);
             }
         }

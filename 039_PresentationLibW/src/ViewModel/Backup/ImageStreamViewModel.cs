@@ -8,24 +8,21 @@ using VALSAFEN.Client.Core.Engines.Backup.PolicyAppliers;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.DB.Repositories;
-using VALSAFEN.Client.Core.Engines.CloudVss;
+using VALSAFEN.Client.Core;
 using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
-using VALSAFEN.SharedEverywhere.Core.Advanced.Folder;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.Contracts.Pelnotia.ImageStream;
 using DorbeVex.Client.Library.UI;
-using DorbeVex.Client.Library.UIContext.CloudVss;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Client.Library.Tools;
-using DorbeVex.Client.Library.UI.Contract.CloudVss;
 using DorbeVex.Client.Library.Wizards;
 using DorbeVex.Client.Library.Properties;
-using VALSAFEN.Client.Core.Services;
-using DorbeVex.Client.Library.Proxy.ServiceContracts;
+using BackupOption = VALSAFEN.Client.Core.Engines.Domain.BackupOption;
 
 /// <summary>
 /// Home-page tile for the image stream backup; it reports whether a backup set exists and when the
@@ -36,14 +33,14 @@ internal class ImageStreamViewModel : BackupBaseViewModel {
   private readonly LastBackupDateRepository _lbRepository = new LastBackupDateRepository();
   private readonly IImageStreamRepository _imageStreamRepository = new ImageStreamRepository(null, null);
 
-  public ImageStreamViewModel(GenericHomePageViewModel parentViewModel) : base(parentViewModel, BackupOption.ImageStreamBackup) {
+  public ImageStreamViewModel(GenericHomePageViewModel parentViewModel) : base(parentViewModel, BackupOption.IsImagestream) {
     this.UpdateIsVisible();
   }
 
   private void UpdateIsVisible() {
     // The tile shows only when the build offers AdvancedFolder, the account has that feature and
     // the full UI is shown. It is always available once visible.
-    this.IsVisible = BuildLoader.Build.AvailableBackupTypes.HasFlag(BackupType.AdvancedFolder) && Account.EnabledFeatures.AdvancedFolder && this.IsFullUiVisible;
+    this.IsVisible = Global.BuildLoader.Build.AvailableBackupTypes.HasFlag(BackupType.AdvancedFolder) && Account.EnabledFeatures.AdvancedFolder && this.IsFullUiVisible;
     this.IsAvailable = true;
   }
 
@@ -72,7 +69,7 @@ internal class ImageStreamViewModel : BackupBaseViewModel {
       }
 
     }
-    var wizard = BuildLoader.BuildUi().WizardBuilder.BuildImageStreamWizard(new ImageStreamWizardContext(Account, imageStreamSettings));
+    var wizard = Global.BuildLoader.BuildUi().WizardBuilder.BuildImageStreamWizard(new ImageStreamWizardContext(Account, imageStreamSettings));
     UIContextHolder.Context.OpenSetupWizard(wizard, ApplicationSettings.IntegrateAdvancedWizardToHomePage);
   }
 
@@ -80,7 +77,7 @@ internal class ImageStreamViewModel : BackupBaseViewModel {
     this.RemoveBackupset(BackupsetSweeper.RemoveAdvFolderBackupset, Resources.ImageStreamViewModel_StartRemoveBackupExecute_Advanced_folder);
   }
 
-  protected override PageUrlType HistoryPageType => PageUrlType.FileManagerImageStream;
+  protected override PageUrlType HistoryPageType => PageUrlType.AdvancedBackupHistoryEvents;
   public override bool IsBackupsetAlreadyExist {
     get {
       // Returns the cached value at once and refreshes it in the background. The first read gives

@@ -6,6 +6,7 @@ using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core;
 using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Settings;
@@ -14,14 +15,13 @@ using VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Impersonation;
-using DorbeVex.Client.Library.Proxy.ServiceContracts;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.Tools;
-using VALSAFEN.Client.Core.Services;
 using Operations;
+using BackupOption = VALSAFEN.Client.Core.Engines.Domain.BackupOption;
 
 /// <summary>
 /// Home-page tile for SQL Server backup. Availability depends on SQL Server being present, and only
@@ -29,18 +29,18 @@ using Operations;
 /// </summary>
 internal sealed class MsSqlBackupViewModel : BackupBaseViewModel {
   public MsSqlBackupViewModel(GenericHomePageViewModel parentViewModel)
-    :base(parentViewModel, BackupOption.MsSqlBackup) {
+    :base(parentViewModel, BackupOption.IsMSSql) {
     this.UpdateIsVisible();
   }
 
   private void UpdateIsVisible() {
-    if (System.Design.Mode) {
+    if (Design.Mode) {
       // dont call any method that use SharedContext in design mode
       this.IsVisible = true;
       return;
     }
 
-    if (BuildLoader.Build.AvailableBackupTypes.HasFlag(BackupType.MsSqlServerBackup) && Account.EnabledFeatures.Sql && this.IsFullUiVisible) {
+    if (Global.BuildLoader.Build.AvailableBackupTypes.HasFlag(BackupType.MsSqlServerBackup) && Account.EnabledFeatures.Sql && this.IsFullUiVisible) {
       this.IsVisible = true;
 
       // The tile stays unavailable until the check succeeds. Non-administrators never run the
@@ -100,7 +100,7 @@ internal sealed class MsSqlBackupViewModel : BackupBaseViewModel {
   public override BackupTypes BackupTypeKey => BackupTypes.MsSqlBackup;
   public override string BackupButtonToolTip => Resources.WizardsHome_RunSqlBackup;
   public override string ConfigureButtonToolTip => Resources.WizardsHome_MsSqlDescription;
-  protected override PageUrlType HistoryPageType => PageUrlType.MSSQLBackup;
+  protected override PageUrlType HistoryPageType => PageUrlType.MSSqlBackupHistoryEvents;
 
   protected override void StartBackupInternal() {
     if (this.RefreshAuthAndHardCheckMfa()) {
@@ -119,7 +119,7 @@ internal sealed class MsSqlBackupViewModel : BackupBaseViewModel {
     // SQL Server.
     if (WindowsUserContext.AmIAdministrator()) {
       var context = new MsSqlBackupWizardContext(Account, ServiceClient);
-      var wizard = BuildLoader.BuildUi().WizardBuilder.BuildMsSqlBackupWizard(context);
+      var wizard = Global.BuildLoader.BuildUi().WizardBuilder.BuildMsSqlBackupWizard(context);
       UIContextHolder.Context.OpenSetupWizard(wizard, ApplicationSettings.IntegrateMsSqlWizardToHomePage);
     } else {
       ElriVia.Show(null, Resources.ServerWizard_Requires_Administrator_Privilegies_Message.F(ApplicationSettings.ApplicationName, "Microsoft SQL Server"), ElriViaButtons.OK, MessageBoxIcon.Exclamation);

@@ -31,6 +31,17 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
         /// <summary>
         /// New (cold storage) policies stand for the account.
         /// </summary>
-        ColdStorage = New
+        ColdStorage = New,
+
+        /// <summary>
+        /// A policy chosen for the account (the older file and folder kind): the home page hides its
+        /// remove-backupset menu.
+        /// </summary>
+        SelectedByUser = Old,
+
+        /// <summary>
+        /// The new policies carry the schedule and retention: the home page shows its reduced UI.
+        /// </summary>
+        UseBackupScheduleAndRetention = New
     }
 }

@@ -19,6 +19,16 @@ namespace VALSAFEN.Client.Core.DB.Repositories
             _credentials = credentials;
         }
 
+        /// <summary>
+        /// The last Exchange backup of the login as recorded in tbl_lastBackupDates, or null when none
+        /// was recorded.
+        /// </summary>
+        public static DateTime? GetLastBackupDate(string login)
+        {
+            var date = new LastBackupDateRepository().GetLastBackupDate(login, DorbeVex.ObraLio.Contracts.BackupType.Exchange);
+            return date == default(DateTime) ? (DateTime?)null : date;
+        }
+
         public void DeleteKnownDatabases()
         {
             Db.ExecuteNonQuery("DELETE FROM tbl_protectExchangeDb WHERE tUsername = ?", _username);

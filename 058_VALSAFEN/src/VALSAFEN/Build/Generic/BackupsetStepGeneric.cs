@@ -27,7 +27,7 @@ namespace VALSAFEN.Build.Generic
             var currentSize = BackupsetSize;
             // Size already used by this login's other sets, excluding OnlineBackup, so the sum
             // counts the current set once.
-            var existingSize = new BackupsetRepository().BackupsetSizeExcept(context.Account.Login, BackupOption.OnlineBackup);
+            var existingSize = new BackupsetRepository().BackupsetSizeExcept(context.Account.Login, BackupOption.IsOnlineBackup);
             // Example: 40 GB existing plus 15 GB current tests 55 GB against the account's
             // allowance.
             if (!context.Account.CanBackupSize(currentSize + existingSize))

@@ -18,7 +18,7 @@ using System.Drawing;
 
 namespace DorbeVex.Client.Library.Core
 {
-    public class GenericClientMessaging
+    public class GenericClientMessaging : ClientMessaging.IHomePageFooterProvider
     {
         #region Field(s)...
 

@@ -550,5 +550,299 @@ namespace DorbeVex.Client.Library.Properties {
         internal static string OptionsThrottling_ValidateOption_Please_set_speed_bandwitdth_limit_to_at_least_Kb_FOrmatMsg {
             get { return ResourceManager.GetString("OptionsThrottling_ValidateOption_Please_set_speed_bandwitdth_limit_to_at_least_Kb_FOrmatMsg", resourceCulture); }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to delete backupset.
+        /// </summary>
+        internal static string BackupBaseViewModel_RemoveBackupset_Unable_to_delete_backupset {
+            get { return ResourceManager.GetString("BackupBaseViewModel_RemoveBackupset_Unable_to_delete_backupset", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} backupset successfully deleted..
+        /// </summary>
+        internal static string BackupBaseViewModel_RemoveBackupset__0__backupset_successfully_deleted_ {
+            get { return ResourceManager.GetString("BackupBaseViewModel_RemoveBackupset__0__backupset_successfully_deleted_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} backupset will be completely deleted.{1}Do you want to continue?.
+        /// </summary>
+        internal static string BackupBaseViewModel_RemoveBackupset__0__backupset_will_be_completely_deleted__1__Do_you_want_to_continue_ {
+            get { return ResourceManager.GetString("BackupBaseViewModel_RemoveBackupset__0__backupset_will_be_completely_deleted__1__Do_you_want_to_continue_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Never.
+        /// </summary>
+        internal static string ExchangeBackupViewModel_GetLastBackupDate_Never {
+            get { return ResourceManager.GetString("ExchangeBackupViewModel_GetLastBackupDate_Never", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MS Exchange.
+        /// </summary>
+        internal static string ExchangeBackupViewModel_StartRemoveBackupExecute_MS_Exchange {
+            get { return ResourceManager.GetString("ExchangeBackupViewModel_StartRemoveBackupExecute_MS_Exchange", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Never.
+        /// </summary>
+        internal static string FileBackupViewModel_GetLastBackupDate_Never {
+            get { return ResourceManager.GetString("FileBackupViewModel_GetLastBackupDate_Never", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to File and Folder.
+        /// </summary>
+        internal static string FileBackupViewModel_StartRemoveBackupExecute_File_and_Folder {
+            get { return ResourceManager.GetString("FileBackupViewModel_StartRemoveBackupExecute_File_and_Folder", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unlimited.
+        /// </summary>
+        internal static string GenericHomePageViewModel_AccountSizeText_Unlimited {
+            get { return ResourceManager.GetString("GenericHomePageViewModel_AccountSizeText_Unlimited", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to  Account.
+        /// </summary>
+        internal static string GenericHomePageViewModel_AccountTypeText__Account {
+            get { return ResourceManager.GetString("GenericHomePageViewModel_AccountTypeText__Account", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to  Trial.
+        /// </summary>
+        internal static string GenericHomePageViewModel_AccountTypeText__Trial {
+            get { return ResourceManager.GetString("GenericHomePageViewModel_AccountTypeText__Trial", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Advanced Folder Backup.
+        /// </summary>
+        internal static string GenericHomePageView_AdvancedFolderBackup_Label_Content {
+            get { return ResourceManager.GetString("GenericHomePageView_AdvancedFolderBackup_Label_Content", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Bare Metal Backup.
+        /// </summary>
+        internal static string GenericHomePageView_BareMetal_Label_Content {
+            get { return ResourceManager.GetString("GenericHomePageView_BareMetal_Label_Content", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to File and Folder Backup.
+        /// </summary>
+        internal static string GenericHomePageView_FileFolderBackup_Label_Content {
+            get { return ResourceManager.GetString("GenericHomePageView_FileFolderBackup_Label_Content", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MS Exchange Backup.
+        /// </summary>
+        internal static string GenericHomePageView_MSExchangeBackup_Label_Content {
+            get { return ResourceManager.GetString("GenericHomePageView_MSExchangeBackup_Label_Content", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MS SQL Server Backup.
+        /// </summary>
+        internal static string GenericHomePageView_SqlServerBackup_Label_Content {
+            get { return ResourceManager.GetString("GenericHomePageView_SqlServerBackup_Label_Content", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Never.
+        /// </summary>
+        internal static string ImageStreamViewModel_GetLastBackupDate_Never {
+            get { return ResourceManager.GetString("ImageStreamViewModel_GetLastBackupDate_Never", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Advanced folder.
+        /// </summary>
+        internal static string ImageStreamViewModel_StartRemoveBackupExecute_Advanced_folder {
+            get { return ResourceManager.GetString("ImageStreamViewModel_StartRemoveBackupExecute_Advanced_folder", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Last backup:.
+        /// </summary>
+        internal static string LastBackup {
+            get { return ResourceManager.GetString("LastBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MS Exchange backup is not available on this computer..
+        /// </summary>
+        internal static string MSExchangeBackupViewModel_WhyUnavailableExplanation {
+            get { return ResourceManager.GetString("MSExchangeBackupViewModel_WhyUnavailableExplanation", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MS SQL Server backup is not available on this computer..
+        /// </summary>
+        internal static string MSSQLBackupViewModel_WhyUnavailableExplanation {
+            get { return ResourceManager.GetString("MSSQLBackupViewModel_WhyUnavailableExplanation", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No Internet connection..
+        /// </summary>
+        internal static string NoInternet {
+            get { return ResourceManager.GetString("NoInternet", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This wizard requires administrator privileges..
+        /// </summary>
+        internal static string ServerWizard_Requires_Administrator_Privilegies_Message {
+            get { return ResourceManager.GetString("ServerWizard_Requires_Administrator_Privilegies_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Never.
+        /// </summary>
+        internal static string SqlBackupViewModel_GetLastBackupDate_Never {
+            get { return ResourceManager.GetString("SqlBackupViewModel_GetLastBackupDate_Never", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to MS SQL Server.
+        /// </summary>
+        internal static string SqlBackupViewModel_StartRemoveBackupExecute_MS_SQL_Server {
+            get { return ResourceManager.GetString("SqlBackupViewModel_StartRemoveBackupExecute_MS_SQL_Server", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Welcome to {0}.
+        /// </summary>
+        internal static string WelcomePage_Title {
+            get { return ResourceManager.GetString("WelcomePage_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Return to Home Page.
+        /// </summary>
+        internal static string WizardView_ReturnToHomePageButton_Text {
+            get { return ResourceManager.GetString("WizardView_ReturnToHomePageButton_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create a bare metal recovery ISO.
+        /// </summary>
+        internal static string WizardsHome_BaremetalCreateISODescription {
+            get { return ResourceManager.GetString("WizardsHome_BaremetalCreateISODescription", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Configure File and Folder Backup.
+        /// </summary>
+        internal static string WizardsHome_ConfigFileFolderBackup {
+            get { return ResourceManager.GetString("WizardsHome_ConfigFileFolderBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Configure Advanced Folder Backup.
+        /// </summary>
+        internal static string WizardsHome_ConfigImageStreamBackup {
+            get { return ResourceManager.GetString("WizardsHome_ConfigImageStreamBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Configure MS Exchange Backup.
+        /// </summary>
+        internal static string WizardsHome_ExchangeDescription {
+            get { return ResourceManager.GetString("WizardsHome_ExchangeDescription", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Exit.
+        /// </summary>
+        internal static string WizardsHome_Exit {
+            get { return ResourceManager.GetString("WizardsHome_Exit", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Configure Bare Metal Backup.
+        /// </summary>
+        internal static string WizardsHome_JalleroDescription {
+            get { return ResourceManager.GetString("WizardsHome_JalleroDescription", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Configure MS SQL Server Backup.
+        /// </summary>
+        internal static string WizardsHome_MsSqlDescription {
+            get { return ResourceManager.GetString("WizardsHome_MsSqlDescription", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Run MS Exchange Backup.
+        /// </summary>
+        internal static string WizardsHome_RunExchangeBackup {
+            get { return ResourceManager.GetString("WizardsHome_RunExchangeBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Run File and Folder Backup.
+        /// </summary>
+        internal static string WizardsHome_RunFileFolderBackup {
+            get { return ResourceManager.GetString("WizardsHome_RunFileFolderBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Run Advanced Folder Backup.
+        /// </summary>
+        internal static string WizardsHome_RunImageStreamBackup {
+            get { return ResourceManager.GetString("WizardsHome_RunImageStreamBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Run Bare Metal Backup.
+        /// </summary>
+        internal static string WizardsHome_RunJalleroBackup {
+            get { return ResourceManager.GetString("WizardsHome_RunJalleroBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Run MS SQL Server Backup.
+        /// </summary>
+        internal static string WizardsHome_RunSqlBackup {
+            get { return ResourceManager.GetString("WizardsHome_RunSqlBackup", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Minimize.
+        /// </summary>
+        internal static string WizardsHome_Minimize {
+            get { return ResourceManager.GetString("WizardsHome_Minimize", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Display logs.
+        /// </summary>
+        internal static string WizardsHome_DisplayLogs {
+            get { return ResourceManager.GetString("WizardsHome_DisplayLogs", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Menu.
+        /// </summary>
+        internal static string WizardsHome_Menu {
+            get { return ResourceManager.GetString("WizardsHome_Menu", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Restore your backed up files.
+        /// </summary>
+        internal static string WizardsHome_RecoverDescription {
+            get { return ResourceManager.GetString("WizardsHome_RecoverDescription", resourceCulture); }
+        }
     }
 }

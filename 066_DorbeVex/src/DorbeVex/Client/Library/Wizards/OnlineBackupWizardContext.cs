@@ -24,7 +24,7 @@ namespace DorbeVex.Client.Library.Wizards
 
         public Wizard Wizard { get; set; }
 
-        public Account Account { get; private set; }
+        public Account Account { get; set; }
 
         public AccountAuthState AuthState { get; private set; }
 

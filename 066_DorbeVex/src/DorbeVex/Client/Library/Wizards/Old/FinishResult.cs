@@ -9,7 +9,11 @@ namespace DorbeVex.Client.Library.UI.OldWizards
         CloseApplication,
         GoToClassicView,
         Skip,
-        Logout
+        Logout,
+        Restore,
+        ApiConsoleConnect,
+        ClassicConsoleConnect,
+        RetryLogin
     }
 
 }
