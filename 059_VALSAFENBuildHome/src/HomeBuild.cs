@@ -1,6 +1,5 @@
-using PresentationLibW.View;
-using PresentationLibW.ViewModel;
-using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Shared;
 using CalnoNo;
 using DorbeVex.Client.Library;
@@ -18,24 +17,19 @@ namespace VALSAFEN.Build.Home;
 /// <summary>
 /// Home edition settings; every member is fixed, and none reads its own state.
 /// </summary>
-public class HomeBuild : DorbeVex.Client.Library.Core.Build
+public class HomeBuild : VALSAFEN.Client.Core.Settings.Build
 {
-	/// <summary>
-	/// Each read creates a new builder, so callers never share one instance.
-	/// </summary>
-	public override IWizardBuilder WizardBuilder => new WizardBuilderHome();
-
 	public override bool IsRebrandable => false;
 
 	/// <summary>
 	/// Appends a space and three characters, given as code points, to the application name on every
 	/// read.
 	/// </summary>
-	public override string WizardHomeAppCaption => ApplicationSettings.ApplicationName + " " + (char)30115 + (char)20307 + (char)29256;
+	public override string WizardHomeAppCaption(Account account = null) => ApplicationSettings.ApplicationName + " " + (char)30115 + (char)20307 + (char)29256;
 
-	public override string GetAccountExpiredLink(UserCredentials credentials)
+	public override string GetAccountExpiredLink(Credentials credentials)
 	{
-		return UpgradeHelper.BuildUpgradeUrl(credentials, UpgradePageSource.StorageAccountExpired);
+		return UpgradeHelper.BuildUpgradeUrl(credentials, UpgradePageSource.ExpiredPage);
 	}
 
 	/// <summary>
@@ -45,25 +39,9 @@ public class HomeBuild : DorbeVex.Client.Library.Core.Build
 
 	public override bool CanDelay => false;
 
-	public override IFrmWizardHomePage GetHomePage(IAgentServiceClient client)
-	{
-		// Each call builds a separate view model and view bound to the given client.
-		GenericHomePageViewModel dataContext = new GenericHomePageViewModel(client);
-		GenericHomePageView genericHomePageView = new GenericHomePageView(new DefaultFooterProvider());
-		genericHomePageView.DataContext = dataContext;
-		return genericHomePageView;
-	}
-
-	public override FrmAbout FrmAbout => new FrmAbout();
-
-	/// <summary>
-	/// Like the about box, each read returns a new container.
-	/// </summary>
-	public override VALSAFENWizardContainer WizardContainer => new VALSAFENWizardContainer();
-
 	public override bool AuthorizedToRun => true;
 
 	public override bool CanUpgrade => true;
 
-	public override bool UseExternalLibraryCommunicator => false;
+	public bool UseExternalLibraryCommunicator => false;
 }
