@@ -102,5 +102,23 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.CM
 				ws.Channel.LogClientUpdateEvent(ev, _account.AuthToken);
 			}
 		}
+
+		/// <summary>
+		/// Tells central management that a backup set of this kind was configured (the backup
+		/// wizards' last step), under the session id of the backup the wizard starts.
+		/// </summary>
+		public void SendBackupsetIsConfiguredEvent(DorbeVex.ObraLio.Contracts.BackupType backupType, string jobName, Guid backupSessionId)
+		{
+			var settings = GetSettings();
+			if (settings == null || !settings.DoSendEvents)
+				return;
+
+			var ev = BuildBaseEvent();
+			ev.EventType = EventType.BackupConfigured;
+			ev.EventBackupType = VALSAFEN.Client.Core.Tools.BackupTypeExtensions.ToEventBackupType(backupType);
+			ev.JobName = jobName;
+			ev.BackupId = backupSessionId.ToString();
+			SendEvent(ev);
+		}
 	}
 }

@@ -10,5 +10,9 @@ namespace DorbeVex.Client.Library.Core
 		public SchedulerException(string message) :base(message)
 		{
 		}
+
+		public SchedulerException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
 	}
 }

@@ -4,6 +4,10 @@ using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.AppServices;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.Engines.Backup;
+using DorbeVex.Library.FileSystem.SmartScanner;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
@@ -18,13 +22,35 @@ namespace DorbeVex.Client.Library.Wizards
     /// Global.Account, and keeps the account it signed in to. A sign-in that the server answers
     /// with a PIN demand leaves the context in the Mfa or Totp state; the PIN then completes it.
     /// </summary>
-    public class OnlineBackupWizardContext : IAccountContext, WizardContext
+    public class OnlineBackupWizardContext : IAccountContext, WizardContext, IBackupsetContext
     {
         private Credentials _credentials;
+        private ScanSettingsRepository _scannerRepository;
+        private SmartScanner _scanner;
 
         public Wizard Wizard { get; set; }
 
-        public Account Account { get; private set; }
+        public Account Account { get; set; }
+
+        /// <summary>
+        /// The account's scan settings in the configuration database (made on first use).
+        /// </summary>
+        public ScanSettingsRepository ScannerRepository
+        {
+            get { return _scannerRepository ?? (_scannerRepository = new ScanSettingsRepository(Account, DB.Config())); }
+        }
+
+        /// <summary>
+        /// The smart scanner over the account's saved scan settings (made on first use).
+        /// </summary>
+        public SmartScanner Scanner
+        {
+            get { return _scanner ?? (_scanner = new SmartScanner(ScannerRepository.Load(true) ?? ScannerRepository.New(), null)); }
+        }
+
+        public IProtectManager ProtectManager { get; set; }
+
+        public long BackupsetSize { get; set; }
 
         public AccountAuthState AuthState { get; private set; }
 

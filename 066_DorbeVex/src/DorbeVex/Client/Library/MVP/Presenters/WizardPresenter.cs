@@ -112,10 +112,13 @@ namespace DorbeVex.Client.Library.MVP.Presenters
             try
             {
                 action();
+                view.StopWait();
                 return true;
             }
             catch (Exception exception)
             {
+                // The wait line is cleared first, so the error stays shown.
+                view.StopWait();
                 if (currentStep == null || !currentStep.HandleException(exception))
                 {
                     view.ShowError(exception.Message);
@@ -124,7 +127,6 @@ namespace DorbeVex.Client.Library.MVP.Presenters
             }
             finally
             {
-                view.StopWait();
                 OnPropertyChanged(string.Empty);
             }
         }

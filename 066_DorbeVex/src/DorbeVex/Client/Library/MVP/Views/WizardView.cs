@@ -112,6 +112,15 @@ namespace DorbeVex.Client.Library.MVP.Views
             presenter.PropertyChanged -= PresenterPropertyChanged;
         }
 
+        /// <summary>
+        /// The wizard starts (its first step shown) when the window opens; nothing else starts it.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (Presenter != null) Presenter.StartWizard();
+        }
+
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);

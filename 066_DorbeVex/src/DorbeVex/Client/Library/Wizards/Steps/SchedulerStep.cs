@@ -21,6 +21,8 @@ using DorbeVex.Client.Library.MVP.Views;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI;
 using ApplicationSettings = VALSAFEN.Client.Core.Settings.ApplicationSettings;
+using Settings = VALSAFEN.Integration.Scheduler2.Settings;
+using Operations;
 
 namespace DorbeVex.Client.Library.Wizards.Steps
 {
@@ -315,10 +317,10 @@ namespace DorbeVex.Client.Library.Wizards.Steps
                 Task.Factory.StartNew(()=>
                 {
                     var cmSender = new CentralManagementEventSender( StepContext.Account );
-                    cmSender.SendBackupsetIsConfiguredEvent( ObraLio.Contracts.BackupType.File, null, sessionId );
+                    cmSender.SendBackupsetIsConfiguredEvent( ObraLio.Contracts.BackupType.Online, null, sessionId );
                 });
 
-                IUserSettings retentionPolicySettings = StepContext.Account.Settings;
+                VALSAFEN.Client.Core.IUserSettings retentionPolicySettings = StepContext.Account.Settings;
                 // Retention settings are saved before the backup is started.
                 FileFolderRetentionPolicyConfiguration.SaveConfiguration(_retentionPolicyConfig, retentionPolicySettings);
 
@@ -394,7 +396,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
                     {
                         try
                         {
-                            StepContext.Account.InfiniscaleServer.ChangeEasybackupState( false );
+                            StepContext.Account.InfiniscaleServer.ChangeEasybackupState( false, System.Threading.CancellationToken.None );
                             result = true; 
                         }
                         catch ( Exception ex )

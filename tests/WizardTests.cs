@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Schedule;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Stubs.ServerStandIn;
+using DorbeVex.Client.Library.MVP;
+using DorbeVex.Client.Library.MVP.Views;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.Wizards;
+using DorbeVex.Client.Library.Wizards.Steps;
+using DorbeVex.ObraLio.Contracts;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// 066's file backup-set wizard (scanner, backup set, scheduler), opened as the program opens it
+    /// (the build's account context signed in, the presenter loader's wizard window) and run under
+    /// Xvfb through its buttons.
+    /// </summary>
+    public class WizardTests
+    {
+        [Fact]
+        public void BackupsetWizardSavesTheCheckedFolderAndSchedulesTheBackup()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "wiz-" + Guid.NewGuid().ToString("N"));
+            string chosen = Path.Combine(folder, "docs");
+            Directory.CreateDirectory(chosen);
+            File.WriteAllText(Path.Combine(chosen, "a.txt"), "hello");
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                standIn.Start();
+                string login = "wendy" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Wendy", "wendy@example.test", false, true);
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+
+                var context = new OnlineBackupWizardContext();
+                context.SignIn(new Credentials { Login = login, Password = "secret1" });
+                // Past its first launch: on the first, the scheduler step stores the Windows user's
+                // SID, which Mono's WindowsIdentity does not give.
+                context.Account.IsFirstAppLaunch = false;
+                var wizard = new Wizard(context, new IWizardStep[] { new ScannerStep(), new BackupsetStep(), new SchedulerStep() });
+                var presenter = new PresenterLoader().GetPresenter(wizard);
+                using (var view = (WizardView)presenter.GetView())
+                {
+                    view.Show();
+
+                    ((IScannerStepPresenter)presenter.GetCurrentStep()).DoNotScan = true;
+                    view.NextButton.PerformClick();
+
+                    // Nothing chosen yet: the set step holds the wizard back.
+                    Assert.False(view.NextButton.Enabled);
+                    var tree = ((BackupsetStepView)presenter.GetCurrentStep().GetView()).Tree;
+                    FindNode(tree, chosen).Checked = true;
+                    Assert.True(view.NextButton.Enabled);
+                    view.NextButton.PerformClick();
+
+                    var scheduler = (ISchedulerStepPresenter)presenter.GetCurrentStep();
+                    scheduler.RunBackupNow = false;
+                    scheduler.RunScheduledBackup = true;
+                    view.FinishButton.PerformClick();
+
+                    Assert.True(view.Result);
+                }
+
+                var stored = Global.ProtectManagerFactory.Create();
+                OnlineBackupRepository.Load(login, stored);
+                Assert.True(stored.IsProtected(chosen));
+                Assert.NotNull(BackupScheduler.LoadOnlineBackupTask(login));
+            }
+        }
+
+        // The tree shows the drives first and reads a folder's children when it is expanded, as a
+        // user opens it down to the folder.
+        private static TreeNode FindNode(TreeView tree, string path)
+        {
+            var root = tree.Nodes.Cast<TreeNode>().Where(n => path.StartsWith((string)n.Tag)).OrderByDescending(n => ((string)n.Tag).Length).First();
+            var node = root;
+            while ((string)node.Tag != path)
+            {
+                node.Expand();
+                node = node.Nodes.Cast<TreeNode>().First(n => path == (string)n.Tag || path.StartsWith((string)n.Tag + Path.DirectorySeparatorChar));
+            }
+            return node;
+        }
+    }
+}
