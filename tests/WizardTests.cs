@@ -21,9 +21,9 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// 066's file backup-set wizard (scanner, backup set, scheduler), opened as the program opens it
-    /// (the build's account context signed in, the presenter loader's wizard window) and run under
-    /// Xvfb through its buttons.
+    /// 066's file backup-set wizard (scanner, backup set, upgrade, scheduler) as the wizard builder
+    /// makes it and the program opens it (the account context signed in, the presenter loader's
+    /// wizard window), run under Xvfb through its buttons.
     /// </summary>
     public class WizardTests
     {
@@ -50,7 +50,7 @@ namespace VALSAFEN.Tests
                 // Past its first launch: on the first, the scheduler step stores the Windows user's
                 // SID, which Mono's WindowsIdentity does not give.
                 context.Account.IsFirstAppLaunch = false;
-                var wizard = new Wizard(context, new IWizardStep[] { new ScannerStep(), new BackupsetStep(), new SchedulerStep() });
+                var wizard = new WizardBuilderBase().BuildOnlineBackupWizard(context);
                 var presenter = new PresenterLoader().GetPresenter(wizard);
                 using (var view = (WizardView)presenter.GetView())
                 {
@@ -64,6 +64,9 @@ namespace VALSAFEN.Tests
                     var tree = ((BackupsetStepView)presenter.GetCurrentStep().GetView()).Tree;
                     FindNode(tree, chosen).Checked = true;
                     Assert.True(view.NextButton.Enabled);
+                    view.NextButton.PerformClick();
+
+                    Assert.IsType<UpgradeStepPresenter>(presenter.GetCurrentStep());
                     view.NextButton.PerformClick();
 
                     var scheduler = (ISchedulerStepPresenter)presenter.GetCurrentStep();

@@ -21,6 +21,8 @@ namespace VALSAFEN.Client.Core.Settings.Rebranding
 
 		bool HasRebrandedUpgradeUrl();
 
+		string UrlUpgrade(string login, string encryptedPwd, long backupSetSize, string source);
+
 		MetaImage Logo();
 
 		string LogoUrl();

@@ -1,47 +1,72 @@
-using DorbeVex.Client.Library.Backup;
+using System;
+using System.Collections.Generic;
+using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using DorbeVex.Client.Library.Wizards.Steps;
 
 namespace DorbeVex.Client.Library.Wizards
 {
-    public class WizardBuilder
+    /// <summary>
+    /// The editions' wizard builder (057/058/059 derive from it and change the step lists).
+    /// </summary>
+    public class WizardBuilderBase : IWizardBuilder
     {
         /// <summary>
-        /// Steps run in array order; UpgradeStep sits between backup set selection and scheduling.
+        /// Steps run in list order; UpgradeStep sits between backup set selection and scheduling.
         /// </summary>
-        public Wizard BuildSetupWizard(WizardContext context)
+        public Wizard BuildSetupWizard(IAccountContext context)
         {
-            return new Wizard(context, new IWizardStep[]
-                {
-                    new SignInStep(),
-                    new ScannerStep(),
-                    new BackupsetStep(),
-                    new UpgradeStep(),
-                    new SchedulerStep(),
-                    new FinishStep()
-                });
+            return new Wizard((WizardContext)context, BuildSetupWizardSteps(context).ToArray());
+        }
+
+        public Wizard BuildEasySetupWizard(IAccountContext context)
+        {
+            return BuildSetupWizard(context);
         }
 
         /// <summary>
-        /// Contains only the sign-in step.
+        /// 066 lists sign-in, scanner, backup set, upgrade, scheduler and finish; the sign-in and
+        /// finish steps (SignInStepView/Presenter, FinishStep) do not compile yet.
         /// </summary>
-        public Wizard BuildSingInWizard(WizardContext context)
+        protected virtual List<IWizardStep> BuildSetupWizardSteps(IAccountContext context)
         {
-            return new Wizard(context, new IWizardStep[] { new SignInStep() });
+            throw new NotSupportedException("The setup wizard's sign-in and finish steps are not built.");
         }
 
         public Wizard BuildOnlineBackupWizard(WizardContext context)
         {
             // Refreshes the file system cache before ScannerStep runs, so the scan sees current
             // data.
-            FileSystemCache.Refresh();
+            FileSystemCache.Instance.Refresh();
 
-            return new Wizard(context, new IWizardStep[]
+            return new Wizard(context, BuildOnlineBackupWizardSteps(context).ToArray());
+        }
+
+        protected virtual List<IWizardStep> BuildOnlineBackupWizardSteps(WizardContext context)
+        {
+            return new List<IWizardStep>
                 {
                     new ScannerStep(),
                     new BackupsetStep(),
                     new UpgradeStep(),
                     new SchedulerStep()
-                });
+                };
+        }
+
+        // The server backup and image-stream wizards: their steps and contexts (ExchangeBackupStep,
+        // ServerBackupStep, MsSqlSchedulerStep, the image-stream steps) do not compile yet.
+        public virtual Wizard BuildExchangeBackupWizard(WizardContext context)
+        {
+            throw new NotSupportedException("The Exchange backup wizard's steps are not built.");
+        }
+
+        public virtual Wizard BuildMsSqlBackupWizard(WizardContext context)
+        {
+            throw new NotSupportedException("The SQL Server backup wizard's steps are not built.");
+        }
+
+        public virtual Wizard BuildImageStreamWizard(WizardContext context)
+        {
+            throw new NotSupportedException("The image-stream wizard's steps are not built.");
         }
     }
 }
