@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Init;
@@ -10,7 +11,10 @@ using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Stubs.ServerStandIn;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.MVP;
+using DorbeVex.Client.Library.MVP.Presenters;
 using DorbeVex.Client.Library.MVP.Views;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;
@@ -82,6 +86,31 @@ namespace VALSAFEN.Tests
                 Assert.True(stored.IsProtected(chosen));
                 Assert.NotNull(BackupScheduler.LoadOnlineBackupTask(login));
             }
+        }
+
+        // The scheduler step lets the wizard finish only with a way to run the backup: now, on a
+        // schedule, or when nobody is logged on, which also needs the Windows account to run as.
+        [Fact]
+        public void SchedulerStepNeedsARunChoiceAndCredentialsToRunLoggedOff()
+        {
+            var context = new OnlineBackupWizardContext { Account = new Account("sam", "secret1") { Email = "sam@example.test" } };
+            var step = new SchedulerStep { Context = context };
+            step.EmailReport = new EmailReportPresenter(context.Account);
+            step.LocalBackupConfig = new LocalBackupConfigurationPresenter(context.Account);
+            step.TaskTime = new TaskTimeDaily(DateTime.Now, VALSAFEN.Integration.Scheduler2.Settings.SchedulingSettings.TimeFormat);
+
+            Assert.True(step.IsValid);
+            step.RunBackupNow = false;
+            Assert.False(step.IsValid);
+
+            step.RunWhenNotLoggedOn = true;
+            Assert.False(step.IsValid);
+            step.WindowsCredentials = new WindowsCredentials(@"PC\sam", "pw");
+            Assert.True(step.IsValid);
+
+            step.RunWhenNotLoggedOn = false;
+            step.RunScheduledBackup = true;
+            Assert.True(step.IsValid);
         }
 
         // The tree shows the drives first and reads a folder's children when it is expanded, as a
