@@ -81,7 +81,7 @@ public static class UltraSafeMaxRecoveryWindowHelper
     /// <summary>
     /// Shows the passphrase dialog and, on a successful verification,
     /// assigns the encrypted passphrase to
-    /// <see cref="VALSAFEN.Client.Core.AccountManagement.User.Account.PrivateKeyEncrypted"/>
+    /// <see cref="VALSAFEN.Client.Core.AccountManagement.User.Account.PassPhraseEncrypted"/>
     /// when it was blank and persists the account.
     /// </summary>
     /// <param name="account">The current account.</param>
@@ -123,7 +123,7 @@ public static class UltraSafeMaxRecoveryWindowHelper
 
         // Read before the dialog runs, so the decision below reflects the account as it was on
         // entry.
-        bool hadExistingPassword = !string.IsNullOrEmpty(account.PrivateKeyEncrypted);
+        bool hadExistingPassword = !string.IsNullOrEmpty(account.PassPhraseEncrypted);
         bool? result = window.ShowDialog();
         // Cancel, closing the window, or a missing secret all count as not confirmed, and the
         // account is left untouched.
@@ -136,7 +136,7 @@ public static class UltraSafeMaxRecoveryWindowHelper
         // persisted.
         if (!hadExistingPassword)
         {
-            account.PrivateKeyEncrypted = window.ConfirmedSecret;
+            account.PassPhraseEncrypted = window.ConfirmedSecret;
             saveAccount(account);
         }
 

@@ -1,3 +1,4 @@
+using System;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Secure.Container;
 
@@ -14,7 +15,7 @@ namespace PresentationLibW.ViewModel.AccountTypeSelection
         /// Wraps <paramref name="kekPriv"/> under <paramref name="newPassphrase"/> as the
         /// primary USP entry's <c>WrappedPrivateKey</c>, promotes the envelope to
         /// <see cref="PrimeEndpointMode.Convenient"/>, and writes the envelope back to
-        /// <see cref="VALSAFEN.Client.Core.AccountManagement.User.Account.PrivateKeyEncrypted"/>.
+        /// <see cref="VALSAFEN.Client.Core.AccountManagement.User.Account.PassPhraseEncrypted"/>.
         /// The caller is responsible for persisting the account afterward.
         /// </summary>
         /// <param name="account">Account whose <c>PrivateKeyEncrypted</c> holds the envelope.</param>
@@ -28,10 +29,10 @@ namespace PresentationLibW.ViewModel.AccountTypeSelection
                 return false;
             }
 
-            if (!PrimeKeyEnvelope.TryParse(account.PrivateKeyEncrypted, out var envelope))
+            if (!PrimeKeyEnvelope.TryParse(account.PassPhraseEncrypted, out var envelope))
             {
                 SysLog.Warn(
-                    "ApplyConvenientUpgrade: account.PrivateKeyEncrypted is not a Prime envelope; skipping.");
+                    "ApplyConvenientUpgrade: account.PassPhraseEncrypted is not a Prime envelope; skipping.");
                 return false;
             }
 
@@ -45,7 +46,7 @@ namespace PresentationLibW.ViewModel.AccountTypeSelection
             var wrappedPrivateKey = EnvelopeKeyMaterial.WrapForConvenient(kekPriv, newPassphrase);
             primaryEntry.WrappedPrivateKey = wrappedPrivateKey;
             envelope.Mode = PrimeEndpointMode.Convenient;
-            account.PrivateKeyEncrypted = envelope.ToProtectedString();
+            account.PassPhraseEncrypted = envelope.ToProtectedString();
             return true;
         }
     }
