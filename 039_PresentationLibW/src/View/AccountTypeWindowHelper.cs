@@ -34,7 +34,7 @@ namespace PresentationLibW.View
       {
          return new AccountTypeSelectionViewModel(
             currentType: account.SecurityType,
-            isSso: account.Credentials.IsBySso,
+            isSsoAccount: account.Credentials.IsBySso,
             checkHasBackedUpFiles: ct => Task.Run(() => account.BackupServer.HasBackedUpFiles(ct), ct),
             recoveryPhraseGenerator: new Bip39RecoveryPhraseGenerator(),
             transformAccountForPrime: async (setup, progress, ct) =>
@@ -119,7 +119,7 @@ namespace PresentationLibW.View
 
          // transformAccountForPrime must already have applied and saved the new local key,
          // otherwise the migration stops before contacting the server.
-         if (string.IsNullOrEmpty(account.PrivateKeyEncrypted))
+         if (string.IsNullOrEmpty(account.PassPhraseEncrypted))
          {
             throw new InvalidOperationException(PrimeLocalKeyMissingMessage);
          }
@@ -174,15 +174,15 @@ namespace PresentationLibW.View
       {
          // Callers already reject an empty key, so this guard only matters for other callers.
          if (string.IsNullOrEmpty(legacyKeyPlaintext)) return;
-         if (!PrimeKeyEnvelope.TryParse(account.PrivateKeyEncrypted, out var env))
+         if (!PrimeKeyEnvelope.TryParse(account.PassPhraseEncrypted, out var env))
          {
-            SysLog.Warn("PersistLegacyKeyIntoLocalEnvelope: account.PrivateKeyEncrypted is not a Prime envelope; skipping.");
+            SysLog.Warn("PersistLegacyKeyIntoLocalEnvelope: account.PassPhraseEncrypted is not a Prime envelope; skipping.");
             return;
          }
          // When the stored key is not a Prime envelope this is skipped with a warning, and the
          // server switch still proceeds without the local legacy copy.
          env.LegacyKeyEncrypted = ProtectString.Protect(legacyKeyPlaintext);
-         account.PrivateKeyEncrypted = env.ToProtectedString();
+         account.PassPhraseEncrypted = env.ToProtectedString();
       }
 
       /// <summary>
@@ -251,7 +251,7 @@ namespace PresentationLibW.View
             {
                LegacyKey = base64LegacyKey
             };
-            envelope.Manifest.AddEntry(AlgId.X25519, deviceNativeBytes, DateTime.UtcNow);
+            envelope.Manifest.AddEntry(AlgId.X25519HpkeChaChaPoly, deviceNativeBytes, DateTime.UtcNow);
             return envelope.Seal(deviceNativeBytes);
          }
          catch (Exception ex)

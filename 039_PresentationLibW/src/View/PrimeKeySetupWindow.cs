@@ -47,7 +47,7 @@ namespace PresentationLibW.View
             // Only Prime accounts with no stored encrypted private key need the wizard; a
             // non-empty key skips it.
             return account.SecurityType == SecurityType.Prime &&
-                   string.IsNullOrEmpty(account.PrivateKeyEncrypted);
+                   string.IsNullOrEmpty(account.PassPhraseEncrypted);
         }
 
         /// <summary>
