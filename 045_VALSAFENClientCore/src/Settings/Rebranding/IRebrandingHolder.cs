@@ -21,11 +21,17 @@ namespace VALSAFEN.Client.Core.Settings.Rebranding
 
 		bool HasRebrandedUpgradeUrl();
 
+		string UrlUpgrade(string login, string encryptedPwd, long backupSetSize, string source);
+
 		MetaImage Logo();
 
 		string LogoUrl();
 
 		MetaImage HomePageBannerImage();
+
+		MetaImage SuccessImage();
+
+		MetaImage FailImage();
 
 		void SetRebranding(IRebranding rebranding);
 
