@@ -123,7 +123,7 @@ namespace DorbeVex.Library.Core
        
         private static string FormatNum(long num)
         {
-            var _format = new System.Globalization.NumberFormatInfo();
+            var _format = new global::System.Globalization.NumberFormatInfo();
             _format.NumberGroupSeparator = " ";
             _format.NumberDecimalDigits = 0;
 
@@ -136,7 +136,7 @@ namespace DorbeVex.Library.Core
         /// </summary>
         private static string FormatNum(double num)
         {
-            var _format = new System.Globalization.NumberFormatInfo();
+            var _format = new global::System.Globalization.NumberFormatInfo();
             _format.NumberGroupSeparator = " ";
             _format.NumberDecimalDigits = 2;
             string re = num.ToString("N", _format);

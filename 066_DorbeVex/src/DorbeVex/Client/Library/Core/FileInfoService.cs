@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DorbeVex.Client.Library.UI;
-using DorbeVex.Client.Library.UI.UtilityWins.Scheduler;
+using DorbeVex.Common;
 using System;
 using System.Linq.Expressions;
 using System.IO;
