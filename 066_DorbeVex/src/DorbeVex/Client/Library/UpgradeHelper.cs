@@ -4,6 +4,8 @@ using VALSAFEN.Contracts.Pelnotia.UMS.UserService;
 using DorbeVex.Common;
 using DorbeVex.Client.Library.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
 using Credentials = DorbeVex.ObraLio.Contracts.Credentials;
 
 namespace DorbeVex.Client.Library
@@ -23,7 +25,7 @@ namespace DorbeVex.Client.Library
             // Uses the account's already-encrypted web password, so no service call is made.
             Guard.AgainstNull(account, "account");
 
-            return CreateUrl(account.Login, account.PasswordEncryptedForWeb, backupSetSize, source);
+            return CreateUrl(account.Login, account.PasswordEncForWeb, backupSetSize, source);
         }
 
         public static string BuildUpgradeUrl(Credentials credentials, UpgradePageSource source)
@@ -39,9 +41,9 @@ namespace DorbeVex.Client.Library
 
             // Password encryption goes through the user web service, so this overload needs a
             // reachable service and disposes the client afterwards.
-            using (WebService<IUserService> wsUser = WS.Init<IUserService>())
+            using (IWebService<IUserService> wsUser = WS.Init<IUserService>())
             {
-                encryptedPwd = wsUser.Service.EncryptString(credentials.Password);
+                encryptedPwd = wsUser.Channel.EncryptString(credentials.Password);
             }
 
             return CreateUrl(credentials.Login, encryptedPwd, backupSetSize, source);

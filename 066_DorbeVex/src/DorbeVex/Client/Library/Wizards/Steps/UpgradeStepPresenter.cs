@@ -1,3 +1,4 @@
+using VALSAFEN.Contracts.Shared;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Core;
 using DorbeVex.Client.Library.MVP.Presenters.Core;
@@ -22,7 +23,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             get
             {
                 var account = Step.StepContext.Account;
-                return Global.RebrandingHolder.UrlUpgrade(account.Login, account.PasswordEncForWeb, Step.StepContext.BackupsetSize, "wizard");
+                return Global.RebrandingHolder.UrlUpgrade(account.Login, account.PasswordEncForWeb, Step.StepContext.BackupsetSize, UpgradePageSource.Wizard.ToString());
             }
         }
 
