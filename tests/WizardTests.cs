@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Schedule;
@@ -111,6 +112,28 @@ namespace VALSAFEN.Tests
             step.RunWhenNotLoggedOn = false;
             step.RunScheduledBackup = true;
             Assert.True(step.IsValid);
+        }
+
+        // The scanner step's results window lists the files of each enabled kind the scan found,
+        // chosen by the kind's display name.
+        [Fact]
+        public void ScanResultsWindowListsTheFilesOfTheChosenKind()
+        {
+            var docs = new SmartScannerAccumulator("Documents") { Enabled = true };
+            var folder = new BackupsetFolder("Work");
+            docs.Add(folder.Add(new BackupsetFile("a.doc")));
+            docs.Add(folder.Add(new BackupsetFile("b.doc")));
+            var music = new SmartScannerAccumulator("Music") { Enabled = false };
+            using (var form = new FrmSmartScannerResults(new[] { docs, music }))
+            {
+                form.Show();
+                var kinds = (ComboBox)form.Controls.Find("lst_scnaccumulators", true)[0];
+                var files = (ListView)form.Controls.Find("lst_scnobjects", true)[0];
+
+                Assert.Equal(1, kinds.Items.Count);
+                Assert.Equal(docs.DisplayName, kinds.Items[0].ToString());
+                Assert.Equal(2, files.VirtualListSize);
+            }
         }
 
         // The tree shows the drives first and reads a folder's children when it is expanded, as a

@@ -23,6 +23,26 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
 
         public string Name { get; }
 
+        /// <summary>
+        /// The name as the user reads it: the five accumulators of the scan settings have their
+        /// texts in the resources; any other shows its name.
+        /// </summary>
+        public string DisplayName
+        {
+            get
+            {
+                switch (Name)
+                {
+                    case "Documents": return Properties.Resources.SmartScannerAccumulator_DocumentsName_Documents;
+                    case "Images": return Properties.Resources.SmartScannerAccumulator_ImagesName_Images;
+                    case "Music": return Properties.Resources.SmartScannerAccumulator_MusicName_Music;
+                    case "Videos": return Properties.Resources.SmartScannerAccumulator_VideosName_Videos;
+                    case "Custom": return Properties.Resources.SmartScannerAccumulator_CustomName_Custom;
+                    default: return Name;
+                }
+            }
+        }
+
         public bool Enabled { get; set; }
 
         public FilterExtension FilterFileExtension { get; set; }

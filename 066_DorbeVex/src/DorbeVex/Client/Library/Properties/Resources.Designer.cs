@@ -454,6 +454,13 @@ namespace DorbeVex.Client.Library.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to {0} was deleted or moved..
+        /// </summary>
+        internal static string FrmSmartScannerResults_OpenNode_0_was_deleted_or_moved_FormatMsg {
+            get { return ResourceManager.GetString("FrmSmartScannerResults_OpenNode_0_was_deleted_or_moved_FormatMsg", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to The cache will be cleaned at the next backup..
         /// </summary>
         internal static string CacheWillBeCleanedOnBackup {

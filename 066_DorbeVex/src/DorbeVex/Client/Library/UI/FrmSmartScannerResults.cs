@@ -339,7 +339,7 @@ namespace DorbeVex.Client.Library.UI
                 currentAccumulator = c;
                 using (new LayoutUpdater(lst_scnobjects))
                 {
-                    lst_scnobjects.Items.Clear();
+                    // A virtual list holds no items to clear: its size alone sets the rows.
                     lst_scnobjects.SetVirtualListSize(currentAccumulator.FilesCount);
                     lst_scnobjects.Refresh();
                 }

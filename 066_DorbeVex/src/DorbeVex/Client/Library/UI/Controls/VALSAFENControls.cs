@@ -40,8 +40,33 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	/// <summary>
+	/// A drop-down whose items (PictureComboBoxItem) each name an image of ImageList.
+	/// </summary>
 	public class PictureComboBox : ComboBox
 	{
+		public ImageList ImageList { get; set; }
+	}
+
+	/// <summary>
+	/// An entry of a PictureComboBox: what it shows and the index of its image (-1 for none).
+	/// </summary>
+	public class PictureComboBoxItem
+	{
+		public PictureComboBoxItem(object item, int imageIndex)
+		{
+			Item = item;
+			ImageIndex = imageIndex;
+		}
+
+		public object Item { get; private set; }
+
+		public int ImageIndex { get; private set; }
+
+		public override string ToString()
+		{
+			return Item == null ? string.Empty : Item.ToString();
+		}
 	}
 
 	public class SExpando : Panel
@@ -52,7 +77,7 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
-	public class SListView : ListView
+	public class SListView : ListViewWithSortMark
 	{
 	}
 
@@ -68,8 +93,44 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	/// <summary>
+	/// A list whose column headers sort it: a click on a header asks for that column in ascending
+	/// order, a second click on the same one turns the order round. The owner sorts its rows in
+	/// SortDirectionChange.
+	/// </summary>
 	public class ListViewWithSortMark : ListView
 	{
+		private int sortColumn = -1;
+		private SortOrder sortOrder = SortOrder.None;
+
+		public event System.EventHandler<SortDirectionChangeEventArgs> SortDirectionChange;
+
+		public void SetVirtualListSize(int size)
+		{
+			VirtualListSize = size;
+		}
+
+		protected override void OnColumnClick(ColumnClickEventArgs e)
+		{
+			base.OnColumnClick(e);
+			sortOrder = e.Column == sortColumn && sortOrder == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
+			sortColumn = e.Column;
+			var handler = SortDirectionChange;
+			if (handler != null) handler(this, new SortDirectionChangeEventArgs(sortColumn, sortOrder));
+		}
+	}
+
+	public class SortDirectionChangeEventArgs : System.EventArgs
+	{
+		public SortDirectionChangeEventArgs(int column, SortOrder sortOrder)
+		{
+			Column = column;
+			SortOrder = sortOrder;
+		}
+
+		public int Column { get; private set; }
+
+		public SortOrder SortOrder { get; private set; }
 	}
 
 	public class CustomDrawGroupBox : GroupBox

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using VALSAFEN.Client.Core.Engines.Backup.SmartScanner;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Views.Core;
+using DorbeVex.Client.Library.UI;
 
 namespace DorbeVex.Client.Library.Wizards.Steps
 {
@@ -43,7 +44,10 @@ namespace DorbeVex.Client.Library.Wizards.Steps
 
         public bool ShowScanResults(SmartScannerAccumulator[] accumulators)
         {
-            return false;
+            using (var form = new FrmSmartScannerResults(accumulators))
+            {
+                return form.ShowDialog(this) == DialogResult.OK;
+            }
         }
 
         public bool ShowAdvancedOptions(SmartScannerSettings settings)
