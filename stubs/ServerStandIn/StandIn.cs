@@ -44,6 +44,19 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         public Store Store { get; }
+
+        /// <summary>
+        /// The migration key the account service hands out (a P-256 pair; its id is "standin-1"),
+        /// made when the stand-in starts; artifacts sealed to it can be opened with its private half.
+        /// </summary>
+        public global::VALSAFEN.Client.Core.Secure.Container.P256KeyPair MigrationKey { get; } = global::VALSAFEN.Client.Core.Secure.Container.P256.GenerateKeyPair();
+        public const string MigrationKeyId = "standin-1";
+
+        /// <summary>
+        /// Migration artifacts over this many bytes are refused as too large.
+        /// </summary>
+        public long MaxMigrationArtifactLength { get; set; } = 64L * 1024 * 1024;
+
         public int HttpPort { get; }
         public int HttpsPort { get; }
         // Mono's WCF hosts hold their whole port, so the file contents have a port of their own.
@@ -51,6 +64,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public string BaseUrl => "http://127.0.0.1:" + HttpPort;
         public string BackupHost => "127.0.0.1:" + HttpsPort;
         public string DownloadUrl => BlobUrl("download");
+
+        // The upload server's Restransfer page (WebBinding's UploadUrl when the upload host is "127.0.0.1:" + BlobPort).
+        public string RestransferUrl => "http://127.0.0.1:" + BlobPort + "/ResTransferServer/Upload.aspx";
 
         public string BlobUrl(string serverFileName)
         {
@@ -80,6 +96,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
 
             _blobs = new HttpListener();
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
+            _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -287,6 +304,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
         private void ServeBlob(HttpListenerContext context)
         {
             var response = context.Response;
+            if (context.Request.Url.AbsolutePath.StartsWith("/ResTransferServer/"))
+            {
+                ServeRestransfer(context);
+                return;
+            }
             try
             {
                 string name = context.Request.Url.AbsolutePath.Substring("/blobs/".Length);
@@ -298,9 +320,14 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 }
                 else if (context.Request.HttpMethod == "PUT" || context.Request.HttpMethod == "POST")
                 {
+                    // An S3 client signing its body in chunks (aws-chunked) sends the bytes between chunk headers.
+                    if ((context.Request.Headers["x-amz-content-sha256"] ?? string.Empty).StartsWith("STREAMING-"))
+                        File.WriteAllBytes(Store.BlobPath(name), AwsChunkedBody(context.Request.InputStream));
+                    else
                     using (var file = File.Create(Store.BlobPath(name)))
                         context.Request.InputStream.CopyTo(file);
                     response.Headers["x-goog-hash"] = GoogHash(File.ReadAllBytes(Store.BlobPath(name)));
+                    response.Headers["ETag"] = S3ETag(File.ReadAllBytes(Store.BlobPath(name)));
                     response.StatusCode = 200;
                 }
                 else
@@ -334,6 +361,43 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
+        /// The Restransfer page (the EllaRix plug-in's transfer channel): ?file={server path} names a
+        /// blob by the path's last part; POST with offset={n}&amp;last={0|1} writes the body there (409 when
+        /// n is not the blob's length); GET and POST answer "length;CRC32" (hex) of what the blob holds.
+        /// </summary>
+        private void ServeRestransfer(HttpListenerContext context)
+        {
+            var response = context.Response;
+            try
+            {
+                string file = context.Request.QueryString["file"] ?? string.Empty;
+                string path = Store.BlobPath(file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1));
+                var held = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+                if (context.Request.HttpMethod == "POST")
+                {
+                    var body = new MemoryStream();
+                    context.Request.InputStream.CopyTo(body);
+                    if (long.Parse(context.Request.QueryString["offset"] ?? "0") != held.Length)
+                    {
+                        response.StatusCode = 409;
+                        response.Close();
+                        return;
+                    }
+                    held = held.Concat(body.ToArray()).ToArray();
+                    File.WriteAllBytes(path, held);
+                }
+                var answer = Encoding.ASCII.GetBytes(held.Length + ";" + Force.Crc32.Crc32Algorithm.Compute(held).ToString("X8"));
+                response.StatusCode = 200;
+                response.OutputStream.Write(answer, 0, answer.Length);
+            }
+            catch (Exception)
+            {
+                response.StatusCode = 500;
+            }
+            response.Close();
+        }
+
+        /// <summary>
         /// The hashes a GCS signed-URL upload answers with (the GCP plug-in checks its CRC32C):
         /// base64 MD5 and base64 big-endian CRC32C of the bytes taken.
         /// </summary>
@@ -344,6 +408,44 @@ namespace VALSAFEN.Stubs.ServerStandIn
             if (BitConverter.IsLittleEndian) Array.Reverse(crcBytes);
             using (var md5 = MD5.Create())
                 return "md5=" + Convert.ToBase64String(md5.ComputeHash(bytes)) + ",crc32c=" + Convert.ToBase64String(crcBytes);
+        }
+
+        /// <summary>
+        /// The ETag an S3 single-part PUT answers with (the S3 plug-in's Wasabi transport checks it):
+        /// the quoted lower-case hex MD5 of the bytes taken.
+        /// </summary>
+        private static string S3ETag(byte[] bytes)
+        {
+            using (var md5 = MD5.Create())
+                return "\"" + BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").ToLowerInvariant() + "\"";
+        }
+
+        /// <summary>
+        /// The payload of an aws-chunked body: chunks of "hex-size;chunk-signature=...\r\n", the
+        /// bytes and "\r\n", up to the chunk of size 0.
+        /// </summary>
+        private static byte[] AwsChunkedBody(Stream input)
+        {
+            var result = new MemoryStream();
+            while (true)
+            {
+                var header = new StringBuilder();
+                int b;
+                while ((b = input.ReadByte()) >= 0 && b != '\n')
+                    if (b != '\r') header.Append((char)b);
+                int size = Convert.ToInt32(header.ToString().Split(';')[0], 16);
+                if (size == 0) return result.ToArray();
+                var buffer = new byte[size];
+                for (int read = 0; read < size; )
+                {
+                    int n = input.Read(buffer, read, size - read);
+                    if (n <= 0) return result.ToArray();
+                    read += n;
+                }
+                result.Write(buffer, 0, size);
+                input.ReadByte();
+                input.ReadByte();
+            }
         }
 
         private static int FreePort()

@@ -77,6 +77,7 @@ namespace VALSAFEN.Client.Core.Settings
         public int ClassicViewSplitterPosition { get; set; }
         public bool ProposeSsoFirst { get; set; }
         public bool DoubleCheckDirectUploads { get; set; } = true;
+        public SharedCacheSettings SharedCacheSettings { get; set; } = new SharedCacheSettings();
         public long MaxVssSnapshotSizeBytes { get; set; } = IntExtensions.GB(50); // 50 GB
         public int WriteStatisticsEveryMinutes { get; set; } = 60; // once an hour.
 
@@ -102,6 +103,7 @@ namespace VALSAFEN.Client.Core.Settings
         public int DirectUploadInitialRequestTimeoutMs { get; set; } = 5 * 60 * 1000;
 
         public bool VssEverywhereEnabled { get; set; } = true;
+        public string MigrationInstanceId { get; set; }
 
         /// <summary>
         /// Internal, so a new instance gets these defaults; when a value is read from the file, it
@@ -564,6 +566,8 @@ namespace VALSAFEN.Client.Core.Settings
             set => _appConfigData.ExcludeMasks = value;
         }
 
+        public SharedCacheSettings SharedCacheSettings => _appConfigData.SharedCacheSettings;
+
         public bool DoubleCheckDirectUploads
         {
             get => _appConfigData.DoubleCheckDirectUploads;
@@ -607,6 +611,25 @@ namespace VALSAFEN.Client.Core.Settings
         public int DirectUploadInitialRequestTimeoutMs => _appConfigData.DirectUploadInitialRequestTimeoutMs;
         public bool VssEverywhereEnabled { get => _appConfigData.VssEverywhereEnabled;
             set => _appConfigData.VssEverywhereEnabled = value; }
+
+        /// <summary>
+        /// The id this installation's migration artifacts are filed under; made and saved on the
+        /// first read.
+        /// </summary>
+        public Guid MigrationInstanceId
+        {
+            get
+            {
+                Guid result;
+                if (!Guid.TryParse(_appConfigData.MigrationInstanceId, out result) || result == Guid.Empty)
+                {
+                    result = Guid.NewGuid();
+                    _appConfigData.MigrationInstanceId = result.ToString();
+                    Save();
+                }
+                return result;
+            }
+        }
 
         static string GetConfigFileName()
         {
