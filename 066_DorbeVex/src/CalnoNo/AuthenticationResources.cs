@@ -25,7 +25,7 @@ namespace CalnoNo
                 if (object.ReferenceEquals(resourceMan, null)) {
                     // The resources are named after the Authentication form and read from its
                     // assembly, so the keys are that form's control captions.
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CalnoNo.Authentication", typeof(Authentication).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CalnoNo.Authentication", typeof(AuthenticationResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

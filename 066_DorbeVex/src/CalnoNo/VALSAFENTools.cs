@@ -24,6 +24,16 @@ namespace VALSAFENTools
 
 		public static bool EncryptPassword { get { return GetBool("EncryptPassword", true); } }
 
+		public static string DefaultRecoveryFolder { get { return DorbeVex.Common.AppSettings.DefaultRecoveryFolder; } }
+
+		/// <summary>
+		/// appSettings "CreateAccountWithCustomerType": new accounts are created with the
+		/// CustomerTypeCode.
+		/// </summary>
+		public static bool CreateAccountWithCustomerType { get { return GetBool("CreateAccountWithCustomerType", false); } }
+
+		public static string CustomerTypeCode { get { return ApplicationSettings.CustomerTypeCode; } }
+
 		/// <summary>
 		/// appSettings "ServerOverride" replaces the server address the web service named; without
 		/// it the address stays.
@@ -49,5 +59,10 @@ namespace VALSAFENTools
 		public static string VALSAFENApplicationPath { get { return ApplicationSettings.ApplicationFolder; } }
 
 		public static string CurrentVersion { get { return ApplicationSettings.VersionString; } }
+
+		public static DateTime GetRandomTime(DateTime start, DateTime finish)
+		{
+			return DorbeVex.Common.Services.GetRandomTime(start, finish);
+		}
 	}
 }

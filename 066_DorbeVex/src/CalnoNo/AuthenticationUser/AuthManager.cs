@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using CalnoNo.WSUserServices;
 using CalnoNo.WSPelnoTia;
 using CalnoNo.WSClientService;
+using VALSAFEN.Contracts.Pelnotia.UserAccount;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI;
 using VALSAFENTools;
@@ -94,7 +95,7 @@ namespace CalnoNo.AuthenticationUser
 
                 string Token;
                 UserAccountStatus status;
-                ClientService cs = WS.GetAutentication();
+                ClientService cs = WS.GetClientService();
                 IAsyncResult ar = cs.BeginAuthenticate(Login, Password, null, null);
                 while (!ar.IsCompleted)
                 {
@@ -103,7 +104,7 @@ namespace CalnoNo.AuthenticationUser
                 // EndAuthenticate runs only after the wait loop sees IsCompleted, so it returns at
                 // once instead of blocking the UI thread; the loop pumps messages meanwhile so the
                 // form keeps repainting.
-                ResultCode code = cs.EndAuthenticate(ar, out status, out Token);
+                WSClientService.ResultCode code = cs.EndAuthenticate(ar, out status, out Token);
 
                 // The token is handed to WS before the result is mapped, so it is stored even when
                 // the code is not Success.
@@ -134,13 +135,13 @@ namespace CalnoNo.AuthenticationUser
 
                     string Token;
                     UserAccountStatus status;
-                    ClientService cs = WS.GetAutentication();
+                    ClientService cs = WS.GetClientService();
                     IAsyncResult ar = cs.BeginAuthenticate(Login, Password, null, null);
                     while (!ar.IsCompleted)
                     {
                         Application.DoEvents();
                     }
-                    ResultCode code = cs.EndAuthenticate(ar, out status, out Token);
+                    WSClientService.ResultCode code = cs.EndAuthenticate(ar, out status, out Token);
 
                     accountStatus = status;
                     result = ConvertToLoginResult(code);
@@ -437,7 +438,7 @@ namespace CalnoNo.AuthenticationUser
             }
         }
 
-        private static LoginResult ConvertToLoginResult(ResultCode result)
+        private static LoginResult ConvertToLoginResult(WSClientService.ResultCode result)
         {
             // Every credential and parameter rejection maps to WrongLoginOrPassword.
             // InvalidSoapCredentials and any unlisted code map to UnknownError, so new service

@@ -54,6 +54,32 @@ namespace DorbeVex.Client.Library.UI.Controls
                 return new WaitBox(message,parentControl,controlsToDisable);
             }
         }
+        /// <summary>
+        /// The box for a pending web call: without a parent it stands in a small window of its own;
+        /// Cancel aborts the call. Disposing the box closes that window.
+        /// </summary>
+        public static WaitBox ShowBoxWithCancel(string message, Control parentControl, bool canCancel, IAsyncResult asyncCall)
+        {
+            Form window = null;
+            if (parentControl == null)
+            {
+                window = new Form { FormBorderStyle = FormBorderStyle.FixedToolWindow, ControlBox = false, ShowInTaskbar = false, StartPosition = FormStartPosition.CenterScreen, Size = new Size(320, 140) };
+                parentControl = window;
+            }
+            WaitBox box = ShowBox(message, parentControl);
+            if (canCancel)
+            {
+                Button cancel = new Button { Text = "Cancel", Dock = DockStyle.Bottom };
+                cancel.Click += (s, e) => (asyncCall as System.Web.Services.Protocols.WebClientAsyncResult)?.Abort();
+                parentControl.Controls.Add(cancel);
+            }
+            if (window != null)
+            {
+                box.Disposed += (s, e) => window.Dispose();
+                window.Show();
+            }
+            return box;
+        }
         private void EnableControls(bool enabled)
         {
             containerControl.SafeInvoke(()=>
