@@ -6,9 +6,12 @@ using CalnoNo.Domain;
 using CalnoNo.TreeView.FSProviders;
 using CalnoNo.TaskSheduler;
 using CalnoNo.TreeView.RecoveryProviders;
+using CalnoNo.TordeTro;
+using VALSAFEN.Stubs.ServerStandIn;
 using DorbeVex.Library.FileSystem.SmartScanner;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using Microsoft.Win32.TaskScheduler;
+using TaskService = Microsoft.Win32.TaskScheduler.TaskService;
 using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using Xunit;
@@ -206,5 +209,32 @@ namespace VALSAFEN.Tests
                 TaskService.TasksFolder = savedFolder;
             }
         }
-    }
+
+        // Job: the sign-in's server lookup (GlobalURL.GetGlobalAddress, as Proxy's sign-in calls it)
+        // asks the global server's users service for the login's data server and points the web
+        // services at it; a login the server does not know gets no address.
+        [Fact]
+        public void SignInLooksUpTheDataServerOfTheLogin()
+        {
+            using (var standIn = new StandIn(Path.Combine(_root, "server")))
+            {
+                standIn.Start();
+                standIn.CreateAccount("carl", "secret1", "Carl", "carl@example.test", false, true);
+                var settings = (System.Configuration.ApplicationSettingsBase)typeof(Account).Assembly
+                    .GetType("CalnoNo.Properties.Settings").GetProperty("Default").GetValue(null);
+                settings["CalnoNo_WSClientService_ClientService"] = standIn.BaseUrl + "/WebAPI/ClientService/ClientService.asmx";
+
+                using (var form = new System.Windows.Forms.Form())
+                {
+                    var label = new System.Windows.Forms.Label();
+                    form.Controls.Add(label);
+                    string error;
+                    Assert.Equal(standIn.BackupHost, GlobalURL.GetGlobalAddress("carl", label, out error));
+                    Assert.Equal(string.Empty, error);
+                    Assert.Equal(standIn.BackupHost, WS.ServerUrl);
+                    Assert.Equal(string.Empty, GlobalURL.GetGlobalAddress("nobody", label, out error));
+                }
+            }
+        }
+}
 }

@@ -79,6 +79,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             Host<ICentralManagementService>(new CentralManagementStandIn(this), BaseUrl + "/CM/CentralManagementService/CentralManagementService.svc", MessageVersion.Soap11);
             Host<VALSAFEN.Contracts.Pelnotia.ClientMessaging.IClientMessagingService>(new ClientMessagingStandIn(this), BaseUrl + "/WebApi/ClientMessagingService/ClientMessagingService.svc", MessageVersion.Soap11);
             Host<VALSAFEN.Contracts.Pelnotia.EmailRelay.IEmailUtilities>(new EmailRelayStandIn(this), BaseUrl + "/rdss/protect/utilities.asmx", MessageVersion.Soap12);
+            Host<IWsUsers>(new WsUsersStandIn(this), BaseUrl + "/WebAPI/wsUsers.asmx", MessageVersion.Soap11);
 
             string backup = "https://" + BackupHost;
             Host<IBackupDataService>(new BackupDataStandIn(this), backup + "/FMS/BackupDataService/BackupDataService.asmx", MessageVersion.Soap11);
