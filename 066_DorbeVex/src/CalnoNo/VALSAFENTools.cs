@@ -24,6 +24,10 @@ namespace VALSAFENTools
 
 		public static bool EncryptPassword { get { return GetBool("EncryptPassword", true); } }
 
+		public static string ApplicationName { get { return DorbeVex.Common.AppSettings.ApplicationName; } }
+
+		public static string UrlUpgrade { get { return DorbeVex.Common.AppSettings.UrlUpgrade; } }
+
 		public static string DefaultRecoveryFolder { get { return DorbeVex.Common.AppSettings.DefaultRecoveryFolder; } }
 
 		/// <summary>

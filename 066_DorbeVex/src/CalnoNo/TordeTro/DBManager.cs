@@ -23,6 +23,15 @@ namespace CalnoNo.TordeTro
         }
 
         /// <summary>
+        /// The text with the LIKE wildcards of Access ([, % and _) bracketed, so that they match
+        /// themselves inside a LIKE pattern.
+        /// </summary>
+        public static string WrapedLike(string value)
+        {
+            return value.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]");
+        }
+
+        /// <summary>
         /// The rows the query returns, or null when it fails (the failure is logged).
         /// </summary>
         public static DataTable GetDataTableWithParameters(string sql, params object[] values)

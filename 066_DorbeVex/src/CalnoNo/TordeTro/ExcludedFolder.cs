@@ -1,6 +1,6 @@
 using System;
 using System.Data.OleDb;
-using VALSAFENDatabaseTables;
+using static CalnoNo.VALSAFENDatabaseTables;
 using CalnoNo.TordeTro;
 namespace CalnoNo.TordeTro
 {

@@ -2,7 +2,8 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using System.IO;
-using VALSAFENDatabaseTables;
+using static CalnoNo.VALSAFENDatabaseTables;
+using VALSAFENTreeViewControls = CalnoNo.Domain;
 
 
 namespace CalnoNo.TordeTro

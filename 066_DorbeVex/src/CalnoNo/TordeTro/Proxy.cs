@@ -10,7 +10,7 @@ using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI;
 using CalnoNo.WSUserServices;
 using VALSAFENTools;
-using VALSAFENDatabaseTables;
+using static CalnoNo.VALSAFENDatabaseTables;
 
 namespace CalnoNo.TordeTro
 {

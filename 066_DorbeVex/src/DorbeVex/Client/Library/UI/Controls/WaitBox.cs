@@ -55,10 +55,10 @@ namespace DorbeVex.Client.Library.UI.Controls
             }
         }
         /// <summary>
-        /// The box for a pending web call: without a parent it stands in a small window of its own;
-        /// Cancel aborts the call. Disposing the box closes that window.
+        /// The box for pending calls: without a parent it stands in a small window of its own;
+        /// Cancel aborts web service calls. Disposing the box closes that window.
         /// </summary>
-        public static WaitBox ShowBoxWithCancel(string message, Control parentControl, bool canCancel, IAsyncResult asyncCall)
+        public static WaitBox ShowBoxWithCancel(string message, Control parentControl, bool isWebServices, params IAsyncResult[] asyncCalls)
         {
             Form window = null;
             if (parentControl == null)
@@ -67,12 +67,15 @@ namespace DorbeVex.Client.Library.UI.Controls
                 parentControl = window;
             }
             WaitBox box = ShowBox(message, parentControl);
-            if (canCancel)
+            Button cancel = new Button { Text = "Cancel", Dock = DockStyle.Bottom };
+            cancel.Click += (s, e) =>
             {
-                Button cancel = new Button { Text = "Cancel", Dock = DockStyle.Bottom };
-                cancel.Click += (s, e) => (asyncCall as System.Web.Services.Protocols.WebClientAsyncResult)?.Abort();
-                parentControl.Controls.Add(cancel);
-            }
+                if (isWebServices)
+                    foreach (IAsyncResult call in asyncCalls)
+                        (call as System.Web.Services.Protocols.WebClientAsyncResult)?.Abort();
+            };
+            parentControl.Controls.Add(cancel);
+            box.Disposed += (s, e) => cancel.Dispose();
             if (window != null)
             {
                 box.Disposed += (s, e) => window.Dispose();
