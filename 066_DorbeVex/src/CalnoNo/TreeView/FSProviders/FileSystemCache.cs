@@ -9,6 +9,7 @@ using DorbeVex.Common;
 using DorbeVex.Library.TreeView.FSProviders;
 using DorbeVex.Client.Library.Pinvoke;
 using Integration.PInvoke.FileSystemProvider;
+using NodeType = DorbeVex.Client.Library.Core.Backup.NodeType;
 
 namespace CalnoNo.TreeView.FSProviders
 {
@@ -315,10 +316,10 @@ namespace CalnoNo.TreeView.FSProviders
            // treated as a folder.
            if(!FileSystemCache.driveNames.ContainsKey(path))
            {
-               return NodeType.Folder;
+               return NodeType.FolderLocal;
            }
 
-            return NodeType.Drive;
+            return NodeType.DriveLocal;
         }
 
         /// <summary>
