@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Data.OleDb;
 using System.IO;
-using CalnoNo.TordeTro.Protect;
 using VALSAFENTools;
 
 namespace CalnoNo.TordeTro
