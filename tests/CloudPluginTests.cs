@@ -265,7 +265,7 @@ namespace VALSAFEN.Tests
             Assert.Equal("VALSAFEN.Plugins.Uploader.GCPCloud.GcpCloud", cloud.GetType().FullName);
             Assert.Equal("VALSAFEN.Cloud.GCP.dll", Path.GetFileName(cloud.GetType().Assembly.Location));
             Assert.Same(session, cloud.Session);
-            account.StorageType = StorageType.AWS;
+            account.StorageType = (StorageType)99;
             Assert.Throws<VALSAFENException>(() => CloudFactories.Create(session, metaData));
         }
 
@@ -275,30 +275,63 @@ namespace VALSAFEN.Tests
         [Fact]
         public void GcpPlugInLoadedByTheClientBacksUpAFile()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "gcpjob-" + Guid.NewGuid().ToString("N"));
+            BacksUpAFileThroughThePlugIn(StorageType.GCP, "VALSAFEN.Cloud.GCP.dll");
+        }
+
+        // The same through the S3 plug-in for a Wasabi account: the file is PUT to the signed URL
+        // and its MD5 checked against the storage's ETag.
+        [Fact]
+        public void S3PlugInLoadedByTheClientBacksUpAFileToWasabi()
+        {
+            BacksUpAFileThroughThePlugIn(StorageType.Wasabi, "VALSAFEN.Cloud.S3.dll");
+        }
+
+        // And for an AWS account: the S3 plug-in puts the object with the AWS SDK, on the temporary
+        // keys and bucket the backup server gives, to the endpoint the settings name (the stand-in).
+        [Fact]
+        public void S3PlugInLoadedByTheClientBacksUpAFileToAws()
+        {
+            BacksUpAFileThroughThePlugIn(StorageType.AWS, "VALSAFEN.Cloud.S3.dll", new Uri(ApplicationSettings.AwsS3ServiceUrl).Port);
+        }
+
+        // And through the EllaRix plug-in for an account on the vendor's own cloud (EVSATO): the file
+        // goes in packets to a file in the backup server's upload folder on the upload server,
+        // each packet checked against the length and CRC32 the server then holds.
+        [Fact]
+        public void EllaRixPlugInLoadedByTheClientBacksUpAFile()
+        {
+            BacksUpAFileThroughThePlugIn(StorageType.EVSATO, "VALSAFEN.Cloud.EllaRix.dll");
+        }
+
+        private static void BacksUpAFileThroughThePlugIn(StorageType storageType, string plugIn, int blobPort = 0)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "cloudjob-" + Guid.NewGuid().ToString("N"));
             var dir = Directory.CreateDirectory(Path.Combine(folder, "data"));
-            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), blobPort: blobPort))
             {
                 standIn.Start();
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, false);
-                var account = new Account("frank", "secret1") { StorageType = StorageType.GCP };
+                var account = new Account("frank", "secret1") { StorageType = storageType };
                 account.Credentials.AuthToken = standIn.Store.Find("frank").Token;
-                account.BackupServer = new BackupServer(account, "test",
-                    new WebBinding(standIn.BaseUrl, standIn.BackupHost, standIn.BackupHost, null, null, false));
+                var uploadHost = storageType == StorageType.EVSATO ? new Uri(standIn.RestransferUrl).Authority : standIn.BackupHost;
+                var binding = new WebBinding(standIn.BaseUrl, standIn.BackupHost, uploadHost, null, null, false);
+                WS.Binding = binding;
+                account.BackupServer = new BackupServer(account, "test", binding);
                 var bus = new EventBus();
                 var uploaded = new List<FileUploadedArgs>();
                 bus.Event<FileUploaded>().Subscribe(a => uploaded.Add(a));
                 var session = Answers.Of<IBackupSession>(("Account", account), ("BackupServer", account.BackupServer),
                     ("BackupTerminationToken", CancellationToken.None), ("SessionCancellation", NotCanceled()),
-                    ("Throttler", new NoThrottle()), ("Bus", bus), ("Batcher", Answers.Of<IBatcher>(("Ceiling", 1L << 20))),
+                    ("Throttler", new NoThrottle()), ("Bus", bus), ("Batcher", new DorbeVex.ObraLio.Transfer.ExponentialGrowthBatcher(1L << 20)),
                     ("BackupType", DorbeVex.ObraLio.Contracts.BackupType.Backup), ("ProtectRepository", Answers.Of<IProtectRepository>(("Write", null))),
-                    ("FileReader", Answers.Of<IFileReader>()));
+                    ("FileReader", Answers.Of<IFileReader>()), ("FingerprintCalculator", null));
                 File.WriteAllText(Path.Combine(dir.FullName, "a.txt"), "contents of a");
                 var unit = new BackupsetFolder(dir.FullName).Enumerate().Single();
                 unit.Fingerprint = new Fingerprint(unit, unit.Size, "hash-a", DateTime.UtcNow);
 
                 var cloud = CloudFactories.Create(session, Answers.Of<IMetaDataCloud>());
 
+                Assert.Equal(plugIn, Path.GetFileName(cloud.GetType().Assembly.Location));
                 Assert.True(cloud.Protect(new[] { unit.Fingerprint }, false));
                 Assert.Equal(unit.Path(), uploaded.Single().Path);
                 var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());

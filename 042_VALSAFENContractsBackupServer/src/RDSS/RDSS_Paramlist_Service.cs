@@ -26,6 +26,9 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS
 
         [OperationContract(Action = "http://tempuri.org/GetMigrationArtifactUploadUrl", ReplyAction = "*")]
         GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(GetMigrationArtifactUploadUrlRequest request);
+
+        [OperationContract(Action = "http://tempuri.org/GetAwsTemporaryCredentials", ReplyAction = "*")]
+        GetAwsTemporaryCredentialsResult GetAwsTemporaryCredentials(GetAwsTemporaryCredentialsRequest request);
     }
 
     /// <summary>

@@ -21,5 +21,6 @@ namespace VALSAFEN.Client.Core.Web
         bool HasBackedUpFiles(WebExecutor executor);
         GetDirectUploadUrlResult GetDirectUploadUrls(int filesCount, UploadUrlType uploadUrlType, WebExecutor executor);
         GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(MigrationArtifactKind kind, VALSAFEN.Client.Core.Engines.Migration.MigrationDevice device, string keyId, long contentLength, WebExecutor executor);
+        AwsTemporaryCredentialsInfo GetAwsTemporaryCredentials(WebExecutor executor, string sessionId);
     }
 }
