@@ -2,6 +2,7 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Contracts.Shared;
 using CalnoNo;
+using Account = VALSAFEN.Client.Core.AccountManagement.User.Account;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.ClientMessaging;

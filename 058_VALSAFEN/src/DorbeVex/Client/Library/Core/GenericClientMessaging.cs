@@ -6,6 +6,7 @@ using VALSAFEN.Contracts.Pelnotia.Entity;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedEverywhere;
 using CalnoNo;
+using Global = VALSAFEN.Client.Core.Global;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.Client.Library.Web;
 using DorbeVex.Client.Library.Tools;
