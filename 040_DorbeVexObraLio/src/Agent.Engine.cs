@@ -39,7 +39,7 @@ namespace DorbeVex.ObraLio
                 speed,
                 new Throttler(speed, account.Settings),
                 request.BackupSessionId);
-            performer = new FileBackupPerformer(session, _crossHostContext, new BackupPolicyRepository(), null);
+            performer = new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
         }
     }
 }
