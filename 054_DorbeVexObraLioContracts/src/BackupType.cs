@@ -67,8 +67,9 @@ namespace DorbeVex.ObraLio.Contracts
         MSSql2017 = 1L << 21,
         [EnumMember]
         MSSql2019 = 1L << 22,
-        [EnumMember]
-        Default = 1L << 23,
+        // The client core's name of the online file backup (045 BackupOptionHelper), not on the wire.
+        [System.Xml.Serialization.XmlIgnore]
+        Default = Online,
         [EnumMember]
         Normal = 1L << 24,
         [EnumMember]

@@ -193,8 +193,8 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                     "INSERT INTO backupset (username, entryPath, entrySize, backupOptions, isExcluded) VALUES (?, ?, ?, ?, ?)";
                 // The statement is prepared once and reused for each item inside one transaction,
                 // so all rows commit together; if an insert throws, Commit is never reached.
-                command.Prepare();
                 connection.Open();
+                command.Prepare();
 
                 using (var transaction = connection.BeginTransaction())
                 {
