@@ -185,7 +185,19 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsResult GetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsResult SetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult GetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.GetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Results.GetRansomwareSettingsResult GetRansomwareSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Requests.GetRansomwareSettingsRequest request) { throw new NotSupportedException(); }
+        /// <summary>
+        /// The server lists no ransomware patterns for a signed-in account.
+        /// </summary>
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Results.GetRansomwareSettingsResult GetRansomwareSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Requests.GetRansomwareSettingsRequest request)
+        {
+            bool signedIn = !string.IsNullOrEmpty(request.AuthenticationToken)
+                && _host.Store.Read(d => d.Accounts.Any(a => a.Token == request.AuthenticationToken));
+            return new global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Results.GetRansomwareSettingsResult
+            {
+                Result = new MethodResult { Result = (int)(signedIn ? ResultCode.Success : ResultCode.InvalidToken) },
+                Settings = signedIn ? new global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Business.RansomwareSettings { Criterias = new global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Business.RansomwareCriteria[0] } : null
+            };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.SetBareMetalSettingsResult SetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.SetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.SetBackupSetResult SetBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.SetBackupSetRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.GetBackupSetResult GetBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.GetBackupSetRequest request) { throw new NotSupportedException(); }

@@ -122,6 +122,10 @@ namespace DorbeVex.Client.Library.Core.Impersonation
 
         private static bool IsCurrentSid(string sid)
         {
+            // Mono gives no SIDs (WindowsIdentity.User is not implemented there): root, which runs
+            // the service here, stands for Local System.
+            if (Type.GetType("Mono.Runtime") != null)
+                return sid == LocalSystemSid && Environment.UserName == "root";
             using (var identity = WindowsIdentity.GetCurrent())
             {
                 return identity.User != null && identity.User.Value == sid;
