@@ -73,7 +73,10 @@ Create Index backupset_1 on backupset (username);
 
 CREATE TABLE tbl_cache (
     tUSername                     NVARCHAR(100) COLLATE NOCASE NOT NULL,
-    tCachefpath                   TEXT NOT NULL
+    tOrgfpath                     TEXT NULL,
+    tCachefpath                   TEXT NOT NULL,
+    numBaselinePkOnServer         INTEGER NULL,
+    sha256hash                    TEXT NULL
 );
 
 CREATE TABLE tbl_lastBackupDates (
@@ -163,6 +166,11 @@ COMMIT TRANSACTION;";
 ALTER TABLE tbl_config ADD COLUMN cleanupFilesPointer BLOB NULL;
 ALTER TABLE tbl_config ADD COLUMN cleanupDeltasPointer BLOB NULL;
 ALTER TABLE tbl_config ADD COLUMN cleanupSharedFilesPointer BLOB NULL;");
+            // The backup cache (045 Caching.Cache) keeps each file's original path, baseline id and hash.
+            if (!db.ColumnExists("tbl_cache", "tOrgfpath"))
+                db.ExecuteNonQuery(@"ALTER TABLE tbl_cache ADD COLUMN tOrgfpath TEXT NULL;
+ALTER TABLE tbl_cache ADD COLUMN numBaselinePkOnServer INTEGER NULL;
+ALTER TABLE tbl_cache ADD COLUMN sha256hash TEXT NULL;");
         }
 
     }

@@ -656,13 +656,21 @@ Decision: {isEverywhereEnabled}");
 			{
 				try
 				{
-					return serviceController.StartType != System.ServiceProcess.ServiceStartMode.Disabled;
+					return StartTypeOf(serviceController) != System.ServiceProcess.ServiceStartMode.Disabled;
 				}
 				catch
 				{
 					return false;
 				}
 			}
+		}
+
+		// Apart, so that a runtime without ServiceController.StartType (Mono) fails inside the
+		// try above and the service counts as not enabled.
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static System.ServiceProcess.ServiceStartMode StartTypeOf(System.ServiceProcess.ServiceController serviceController)
+		{
+			return serviceController.StartType;
 		}
 	}
 }

@@ -26,6 +26,12 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSet
             {
                 _subPathes[0] = $"{DoubleSeparator}{_subPathes[0]}";
             }
+            // A path from the root of a Unix file system (Mono here) keeps its leading separator
+            // the same way, so the rebuilt path is the stored one.
+            else if (_subPathes.Length != 0 && Path.DirectorySeparatorChar == '/' && path[0] == '/')
+            {
+                _subPathes[0] = "/" + _subPathes[0];
+            }
             // Index of the last segment; it is -1 when the path is only separators, in which case
             // every lookup stops at the root.
             _tail = _subPathes.Length - 1;
