@@ -112,8 +112,10 @@ namespace DorbeVex.ObraLio.Contracts
         VmWareWin = 1L << 43,
         [EnumMember]
         SystemState = 1L << 44,
-        [EnumMember]
-        Backup = 1L << 45,
+        // The client core's name of the online file backup when it asks the server (045
+        // ToRDSSBackupType); not on the wire.
+        [System.Xml.Serialization.XmlIgnore]
+        Backup = Online,
         [EnumMember]
         CustomizedFileOfflineBackup = 1L << 46,
         [EnumMember]

@@ -788,6 +788,7 @@ INSERT INTO Config (cloudDeletedLastDate, cloudDeletedLastId) VALUES (@cloudDele
             {
                 _database = database;
                 _connection = database.NewConnection();
+                _connection.Open();
                 _cmdByPath = _connection.CreateCommand();
                 _cmdByPath.CommandText = @"
 SELECT modifyDate, fileSize, sha256hash, backupDate 
@@ -818,8 +819,6 @@ ON fld.id = fls.folderId";
                 _cmdReadDataByPath.CommandText = _cmdRead.CommandText + @"
 WHERE folderPath = ? AND fileName = ?;";
                 _cmdReadDataByPath.Prepare();
-
-                _connection.Open();
             }
 
 
