@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Exchange;
 using VALSAFEN.Client.Core.Engines.Backup.ShadowCopy;
 using VALSAFEN.Contracts.Shared;
+using Operations;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using System;
