@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using JetBrains.Annotations;
+using Operations;
 using VALSAFEN.Client.Core.DB.Protect;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Items;
 using VALSAFEN.Client.Core.Web;
@@ -43,7 +44,7 @@ namespace VALSAFEN.Client.Core.Engine
 
         public void Cleanup()
         {
-            using (var operation = this.OperationMethod())
+            using (var operation = this.Operation())
             {
                 this.LoadConfig();
                 GetDeletedFilesListPagedResult page;
@@ -82,14 +83,14 @@ namespace VALSAFEN.Client.Core.Engine
 
                     if (folders.Any())
                     {
-                        operation.SubOperation($"Delete Folders (x{folders.Count})",
+                        operation.Operation($"Delete Folders (x{folders.Count})",
                             () => this._protectHistory.DeleteFilesInsideFolder(folders, false, true, true));
                         folders.Clear();
                     }
 
                     if (files.Any())
                     {
-                        operation.SubOperation($"Delete Files (x{files.Count})",
+                        operation.Operation($"Delete Files (x{files.Count})",
                             () => this._protectHistory.Delete(files, null, true));
                         files.Clear();
                     }
