@@ -402,6 +402,71 @@ namespace VALSAFEN.Client.Core.Web.Impl
 		}
 
 		/// <summary>
+		/// Asks where the migration artifact of this device may go; the result is handed back as
+		/// the server gave it.
+		/// </summary>
+		public GetMigrationArtifactUploadUrlResult GetMigrationArtifactUploadUrl(MigrationArtifactKind kind, VALSAFEN.Client.Core.Engines.Migration.MigrationDevice device, string keyId, long contentLength, WebExecutor executor)
+		{
+			using (Operation op = this.Operation(0L, "GetMigrationArtifactUploadUrl: kind={0}, length={1}".F(kind, contentLength), ReportLogModes.Default, Operations.Logger.LogLevel.Info, null, false))
+			{
+				Guard.AgainstNull(device, "device");
+				Guard.AgainstNull(executor, "executor");
+				GetMigrationArtifactUploadUrlRequest request = new GetMigrationArtifactUploadUrlRequest
+				{
+					Kind = kind,
+					InstallationId = device.InstallationId,
+					SystemName = device.SystemName,
+					MigrationInstanceId = device.MigrationInstanceId,
+					MigrationKeyId = keyId,
+					ContentLength = contentLength,
+					Password = _credentialsProvider.Password
+				};
+				return CallWebWithRetry(executor, delegate (VALSAFEN.Contracts.BackupServer.RDSS.IParamlist service)
+				{
+					return VALSAFEN.Client.Core.Secure.AuthHelper.CallWithTokenRenew(delegate(VALSAFEN.Client.Core.Secure.ICredentialsProvider cp)
+					{
+						request.UserName = cp.Login;
+						request.Token = cp.AuthToken;
+						GetMigrationArtifactUploadUrlResult value = service.GetMigrationArtifactUploadUrl(request);
+						if (value.Result == GetMigrationArtifactUploadUrlResultEnum.InvalidUserNameOrPassword)
+						{
+							throw new VALSAFEN.Client.Core.Exceptions.InvalidAuthTokenException();
+						}
+						return value;
+					}, CredentialsProvider, "GetMigrationArtifactUploadUrl");
+				});
+			}
+		}
+
+		/// <summary>
+		/// The temporary AWS keys, bucket and key prefix of the session sessionId (a new session
+		/// when null), for uploads straight to AWS storage.
+		/// </summary>
+		public AwsTemporaryCredentialsInfo GetAwsTemporaryCredentials(WebExecutor executor, string sessionId)
+		{
+			using (Operation op = this.Operation(0L, "GetAwsTemporaryCredentials", ReportLogModes.Default, Operations.Logger.LogLevel.Info, null, false))
+			{
+				Guard.AgainstNull(executor, "executor");
+				GetAwsTemporaryCredentialsRequest request = new GetAwsTemporaryCredentialsRequest { SessionId = sessionId };
+				GetAwsTemporaryCredentialsResult response = CallWebWithRetry(executor, delegate (VALSAFEN.Contracts.BackupServer.RDSS.IParamlist service)
+				{
+					return VALSAFEN.Client.Core.Secure.AuthHelper.CallWithTokenRenew(delegate(VALSAFEN.Client.Core.Secure.ICredentialsProvider cp)
+					{
+						request.UserName = cp.Login;
+						request.Token = cp.AuthToken;
+						return service.GetAwsTemporaryCredentials(request);
+					}, CredentialsProvider, "GetAwsTemporaryCredentials");
+				});
+				if (response.Result == GetAwsTemporaryCredentialsResultEnum.Success)
+				{
+					return response.Credentials;
+				}
+				op.Error("Server ResultCode=[{0}]", response.Result);
+				throw new BadBackupServerResponseException("Server failed to response");
+			}
+		}
+
+		/// <summary>
 		/// Hex digest of the key's UTF-8 bytes, using the algorithm from Sha256HashCalculator. A
 		/// null key throws in GetBytes.
 		/// </summary>

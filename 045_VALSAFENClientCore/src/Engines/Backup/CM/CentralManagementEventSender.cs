@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Operations.Logger;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Web;
@@ -100,6 +101,76 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.CM
 			using (var ws = WS.Init<ICentralManagementService>())
 			{
 				ws.Channel.LogClientUpdateEvent(ev, _account.AuthToken);
+			}
+		}
+
+		/// <summary>
+		/// The end of a recovery run, sent as a recovery event when the account's settings ask for
+		/// recovery events; a failed call is logged.
+		/// </summary>
+		public async Task SendRecoveryFinishedEvent(IRecoveryProgress progress)
+		{
+			var settings = GetSettings();
+			if (settings == null || !settings.DoSendRecoveryEvents)
+				return;
+			try
+			{
+				using (var ws = WS.Init<ICentralManagementService>())
+				{
+					await ws.Channel.LogRecoveryEventAsync(new IncomingRecoveryEvent
+					{
+						AccountName = _account.Login,
+						SystemName = Environment.MachineName,
+						IncomingRecoveryEventType = progress.IsFailed ? IncomingRecoveryEventType.RecoveryFailed : IncomingRecoveryEventType.RecoveryCompleted,
+						ClientDate = DateTimeOffset.Now,
+						RecoveryId = progress.RecoveryId,
+						RecoveryDuration = (long)progress.RecoveryTime.TotalSeconds,
+						Progress = progress.TotalSize == 0 ? 100 : (int)(progress.CompletedSize * 100 / progress.TotalSize)
+					}, _account.AuthToken);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "Cannot send central management recovery event [{0}]", progress.RecoveryId);
+			}
+		}
+
+		/// <summary>
+		/// The outcome of a migration pass of this account, as a migration snapshot event; a
+		/// failed call is logged.
+		/// </summary>
+		public void SendMigrationSnapshotEvent(string systemName, VALSAFEN.Client.Core.Engines.Migration.MigrationSnapshotReport report)
+		{
+			var ev = new IncomingMigrationSnapshotEvent
+			{
+				AccountName = _account.Login,
+				SystemName = systemName,
+				MigrationSnapshotEventType = report.Outcome,
+				ClientDate = DateTimeOffset.Now,
+				SnapshotSkippedForToday = report.SnapshotSkippedForToday,
+				KnownFileCount = report.KnownFileCount,
+				PresentFileCount = report.PresentFileCount,
+				SkippedFileCount = report.SkippedFileCount,
+				SnapshotFormat = report.SnapshotFormat,
+				SourceLatestBackup = report.SourceLatestBackup,
+				SourceRefreshedUtc = report.SourceRefreshedUtc,
+				SourceState = report.SourceState,
+				WalkMilliseconds = (long?)report.WalkDuration?.TotalMilliseconds,
+				PackMilliseconds = (long?)report.PackDuration?.TotalMilliseconds,
+				UploadMilliseconds = (long?)report.SendDuration?.TotalMilliseconds,
+				ArtifactSize = report.ArtifactSize,
+				Summary = report.Summary
+			};
+			try
+			{
+				using (var ws = WS.Init<ICentralManagementService>())
+				{
+					ws.Channel.LogMigrationSnapshotEvent(ev, _account.AuthToken);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "Cannot send migration snapshot event [{0}]", ev.MigrationSnapshotEventType);
 			}
 		}
 	}
