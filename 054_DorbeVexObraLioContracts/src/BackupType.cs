@@ -67,9 +67,8 @@ namespace DorbeVex.ObraLio.Contracts
         MSSql2017 = 1L << 21,
         [EnumMember]
         MSSql2019 = 1L << 22,
-        // The client core's name of the online file backup (045 BackupOptionHelper), not on the wire.
-        [System.Xml.Serialization.XmlIgnore]
-        Default = Online,
+        [EnumMember]
+        Default = 1L << 23,
         [EnumMember]
         Normal = 1L << 24,
         [EnumMember]
@@ -112,10 +111,8 @@ namespace DorbeVex.ObraLio.Contracts
         VmWareWin = 1L << 43,
         [EnumMember]
         SystemState = 1L << 44,
-        // The client core's name of the online file backup when it asks the server (045
-        // ToRDSSBackupType); not on the wire.
-        [System.Xml.Serialization.XmlIgnore]
-        Backup = Online,
+        [EnumMember]
+        Backup = 1L << 45,
         [EnumMember]
         CustomizedFileOfflineBackup = 1L << 46,
         [EnumMember]

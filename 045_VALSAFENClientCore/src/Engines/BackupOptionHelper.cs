@@ -29,7 +29,8 @@ namespace VALSAFEN.Client.Core.Engines
                 return BackupOption.IsLiveProtect;
             }
 
-            if (backupType.HasFlag(BackupType.Default))
+            // The agent's requests name the online file backup Online.
+            if (backupType.HasAny(BackupType.Online | BackupType.Default))
             {
                 return BackupOption.IsOnlineBackup;
             }

@@ -63,7 +63,8 @@ namespace VALSAFEN.Client.Core.Tools
             if (backupType.HasFlag(BackupType.SystemState))
                 return RdssBackupType.SystemState;
 
-            if (backupType.HasFlag(BackupType.Backup))
+            // An online file backup (Online) is a Backup to the server.
+            if (backupType.HasAny(BackupType.Backup | BackupType.Online))
                 return RdssBackupType.Backup;
 
             throw new ArgumentException("can't detect RDSSBackupType");
