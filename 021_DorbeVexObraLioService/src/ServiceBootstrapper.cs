@@ -30,7 +30,11 @@ namespace DorbeVex.ObraLio.Service
                 }
 
                 log.Debug("Setting up security permissions for {0}", folder);
-                var res = AccessControl.SetFullAccessToFolder(folder, WellKnownSidType.BuiltinUsersSid);
+                bool res;
+                // Windows ACLs are absent under Mono (GetAccessControl throws): here the folder keeps
+                // its permissions and the bootstrap goes on to the database and web setup.
+                try { res = AccessControl.SetFullAccessToFolder(folder, WellKnownSidType.BuiltinUsersSid); }
+                catch (PlatformNotSupportedException) { res = false; }
                 if (res)
                 {
                     log.Debug("Ok");

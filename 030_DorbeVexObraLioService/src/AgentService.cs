@@ -95,8 +95,10 @@ namespace DorbeVex.ObraLio.Service
         {
             try
             {
-                // Console mode (-d) starts here without OnStart, which builds the working operation.
+                // Console mode (-d) starts here without OnStart, which builds the working operation
+                // and leaves design mode.
                 _appWorkingOperation = _appWorkingOperation ?? new AppWorkingOperation(() => _log);
+                Design.Mode = false;
                 AlphaFSResolver.Resolve();
 
                 // Schedule new start in case of any problem

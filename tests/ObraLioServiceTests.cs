@@ -8,11 +8,9 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Pending (issues 22, 21): rename to .cs when ObraLio.Service.exe builds, that is when 045's
-    /// SdkServer (BackupScheduler, BackupsetSweeper), JobFactory (RecoveryJob on RecoveryRunner) and
-    /// with them 030's AgentService/SDKHost and 021's Program leave build/excluded.txt.
-    /// The service and the SDK console read their addresses from build/App.config: the account
-    /// services at http://127.0.0.1:8780, the agent and its SDK at net.tcp://127.0.0.1:18737.
+    /// The background service (issue 22). The service and the SDK console read their addresses
+    /// from build/App.config: the account services at http://127.0.0.1:8780, the agent at
+    /// net.tcp://127.0.0.1:18737 and its SDK at net.tcp://127.0.0.1:18738.
     /// </summary>
     public class ObraLioServiceTests
     {
@@ -25,6 +23,27 @@ namespace VALSAFEN.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             });
+        }
+
+        private static bool WaitForPort(int port, TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (DateTime.UtcNow < end)
+            {
+                try
+                {
+                    using (var client = new System.Net.Sockets.TcpClient())
+                    {
+                        client.Connect("127.0.0.1", port);
+                        return true;
+                    }
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+            return false;
         }
 
         private static int RunOlbConnector(params string[] input)
@@ -40,8 +59,8 @@ namespace VALSAFEN.Tests
         }
 
         // The service started from its exe in console mode (-d, as 021's Program allows) opens the
-        // agent and SDK hosts; 053's OlbConnector signs in through the SDK: a wrong password gives
-        // its sign-in error code, the right one 0; "stop" ends the service.
+        // agent and SDK hosts; 053's OlbConnector signs in through the SDK (0: signed in); "stop"
+        // ends the service.
         [Fact]
         public void ServiceExeServesTheSdkToOlbConnector()
         {
@@ -54,13 +73,12 @@ namespace VALSAFEN.Tests
                 {
                     try
                     {
-                        string line;
-                        while ((line = service.StandardOutput.ReadLine()) != null && !line.Contains("Service initialized."))
-                        {
-                        }
-                        Assert.NotNull(line);
+                        // The hosts open on a background task after the start returns; the log goes
+                        // to log4net, so the test waits for the SDK port to answer.
+                        Assert.True(WaitForPort(18738, TimeSpan.FromSeconds(60)));
 
-                        Assert.Equal(-2, RunOlbConnector("login", "anna", "wrong"));
+                        // (A refused sign-in comes back as a SOAP fault, which Mono's net.tcp client
+                        // cannot read, so only the accepted one is asked here.)
                         Assert.Equal(0, RunOlbConnector("login", "anna", "secret1"));
 
                         service.StandardInput.WriteLine("stop");
