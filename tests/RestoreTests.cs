@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.SDK;
+using VALSAFEN.Client.Core.SDK.Jobs;
+using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.SDK.Contracts.DataContracts;
+using VALSAFEN.SDK.Contracts.DataContracts.Enums;
+using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
+using VALSAFEN.SDK.Contracts.DataContracts.Requests;
+using VALSAFEN.Stubs.ServerStandIn;
+using DorbeVex.ObraLio.Contracts;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// Restore (issue 11): the SDK's recovery job, as the service's JobFactory creates it, runs the
+    /// restore through RecoveryRunner against the server stand-in.
+    /// </summary>
+    public class RestoreTests
+    {
+        // A file backed up on the stand-in (zipped, then encrypted with the account's key) is found
+        // by the recovery browse, and the recovery job downloads, decrypts and unzips it into the
+        // chosen folder and reports it as completed.
+        [Fact]
+        public void RecoveryJobRestoresABackedUpFileIntoTheChosenFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rst-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            // The backup server's account services answer at the UrlInfiniscale setting (127.0.0.1:8780).
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            {
+                standIn.Start();
+                string login = "rita" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Rita", "rita@example.test", false, true);
+                byte[] content = new byte[5000];
+                new Random(7).NextBytes(content);
+                standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
+
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+
+                // The backed-up contents as the backup leaves them on the server.
+                string plainFile = Path.Combine(folder, "a.txt");
+                File.WriteAllBytes(plainFile, content);
+                new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
+                using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
+                using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
+                {
+                    byte[] zip = File.ReadAllBytes(plainFile + ".zip");
+                    blob.Write(zip, 0, zip.Length);
+                }
+
+                var service = RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase());
+                service.StartRefresh(WS.Binding).Wait();
+                var item = new RecoveryItemsReader().GetRecoveryItems(account, "PC1" + Path.DirectorySeparatorChar + "docs", null, true)
+                    .OfType<RecoveryDirectoryContract>().Single().Children.OfType<RecoveryFileContract>().Single();
+
+                string target = Path.Combine(folder, "restored");
+                Directory.CreateDirectory(target);
+                var request = new RunRecoveryJobRequest { Items = new RecoveryItemContract[] { item }, RestoreDestination = target, ConflictResolution = ConflictResolutionContract.Override };
+                var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
+                using (var job = new JobFactory(new EventBus()).CreateJob(request, account, callbacks))
+                {
+                    job.Execute();
+                    var session = (RecoveryJobSessionContract)job.GetJobSession();
+                    Assert.Null(session.ErrorMessage);
+                    Assert.Equal(1, session.Progress.Completed.Count);
+                }
+
+                string restored = Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).Single();
+                Assert.Equal(content, File.ReadAllBytes(restored));
+            }
+        }
+    }
+}
