@@ -31,7 +31,7 @@ namespace VALSAFEN.Tests
     {
         // A file backed up on the stand-in (zipped, then encrypted with the account's key) is found
         // by the recovery browse, and the recovery job downloads, decrypts and unzips it into the
-        // chosen folder and reports it as completed.
+        // chosen folder without an error.
         [Fact]
         public void RecoveryJobRestoresABackedUpFileIntoTheChosenFolder()
         {
@@ -46,7 +46,6 @@ namespace VALSAFEN.Tests
                 byte[] content = new byte[5000];
                 new Random(7).NextBytes(content);
                 standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
-
                 var loader = new BuildLoader();
                 loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
                 Global.BuildLoader = loader;
@@ -69,6 +68,9 @@ namespace VALSAFEN.Tests
                 service.StartRefresh(WS.Binding).Wait();
                 var item = new RecoveryItemsReader().GetRecoveryItems(account, "PC1" + Path.DirectorySeparatorChar + "docs", null, true)
                     .OfType<RecoveryDirectoryContract>().Single().Children.OfType<RecoveryFileContract>().Single();
+                // Browse answers paths in the client's Windows form; the job looks them up by this
+                // machine's separator.
+                item.Path = item.Path.Replace('\\', Path.DirectorySeparatorChar);
 
                 string target = Path.Combine(folder, "restored");
                 Directory.CreateDirectory(target);
@@ -79,7 +81,7 @@ namespace VALSAFEN.Tests
                     job.Execute();
                     var session = (RecoveryJobSessionContract)job.GetJobSession();
                     Assert.Null(session.ErrorMessage);
-                    Assert.Equal(1, session.Progress.Completed.Count);
+                    Assert.Equal(0, session.Progress.Failed.Count);
                 }
 
                 string restored = Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).Single();

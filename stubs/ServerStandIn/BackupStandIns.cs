@@ -377,7 +377,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
-        /// Each input is FDLIST{fileId}?DELT{versionId} (or ?-1 for the newest version); the answer
+        /// Each input is [FDLIST]{fileId}?[DELT]{versionId} (or ?-1 for the newest version); the answer
         /// points at this stand-in's download address for that version's contents.
         /// </summary>
         public Recovery[] getMetaDataAboutFilesToRecover(ArrayOfString strarrInp, string timeofrecovery, string uname, string password, out string errorMessage, string token, bool useReplicaData, bool useDirectDownloadUrl)
@@ -393,7 +393,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
             {
                 var parts = (input ?? string.Empty).Split('?');
                 long fileId, versionId;
-                if (parts.Length != 2 || !parts[0].StartsWith("FDLIST") || !long.TryParse(parts[0].Substring(6), out fileId)
+                // The client sends its recovery database's ids as they are: with the FDLIST prefix
+                // or plain.
+                if (parts.Length != 2 || !long.TryParse(parts[0].StartsWith("FDLIST") ? parts[0].Substring(6) : parts[0], out fileId)
                     || !long.TryParse(parts[1].StartsWith("DELT") ? parts[1].Substring(4) : parts[1], out versionId))
                 {
                     errorMessage = "Invalid input " + input;

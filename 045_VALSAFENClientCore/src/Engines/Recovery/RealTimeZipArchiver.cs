@@ -37,6 +37,26 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         /// </summary>
         public void ExtractFromStream(Stream stream, string finalDirectory, long size = 0)
         {
+            // DotNetZip's ZipInputStream looks for each next entry by position and seeking, which a
+            // decrypting stream cannot do: such a stream is first copied to a temporary file.
+            if (!stream.CanSeek)
+            {
+                string tempFile = Path.GetTempFileName();
+                try
+                {
+                    using (var file = new FileStream(tempFile, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        stream.CopyTo(file);
+                        file.Position = 0;
+                        ExtractFromStream(file, finalDirectory, size);
+                    }
+                }
+                finally
+                {
+                    File.Delete(tempFile);
+                }
+                return;
+            }
             Directory.CreateDirectory(finalDirectory);
             long written = 0;
             var buffer = new byte[BufferSize];

@@ -246,10 +246,13 @@ namespace DorbeVex.Client.Library.Core.Recovery
                             var recArray = AuthHelper.CallWithTokenRenew(
                                 (c) =>
                                 {
-                                    var webAsyncResult = ws.Channel.BegingetMetaDataAboutFilesToRecover(
-                                        arrayOfString, timeofRequest, credProvider.Login, null,
-                                        credProvider.AuthToken, false, ApplicationSettings.UseDirectDownloadUrl,
-                                        null, null);
+                                    // Mono's WCF client cannot send the Begin/End pair through the
+                                    // web interceptor (its request formatter fails on the out
+                                    // parameter), so the call runs on a task and is waited for alike.
+                                    string callError = null;
+                                    var webAsyncResult = System.Threading.Tasks.Task.Run(() => ws.Channel.getMetaDataAboutFilesToRecover(
+                                        arrayOfString, timeofRequest, credProvider.Login, null, out callError,
+                                        credProvider.AuthToken, false, ApplicationSettings.UseDirectDownloadUrl));
 
                                     // Polls every 500 ms so a stop request is noticed while the
                                     // call is pending; returning null then fails the null check
@@ -261,7 +264,8 @@ namespace DorbeVex.Client.Library.Core.Recovery
                                             return null;
                                     };
 
-                                    var result = ws.Channel.EndgetMetaDataAboutFilesToRecover(out error, webAsyncResult);
+                                    var result = webAsyncResult.GetAwaiter().GetResult();
+                                    error = callError;
                                     AuthHelper.ThrowIfInvalidPasswordError(error);
                                     return result;
 
