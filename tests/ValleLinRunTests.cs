@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.Tools;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.Wizards.Steps;
+using VALSAFEN.Build.Generic;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Stubs.ServerStandIn;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    // Issues 24 and 25: ValleLin as its exe starts it (Programm.Main hands on to
+    // fmMain.ApplicationStart). Sign-in loads the edition's BuildUi (BuildLoaderUi, by the build type,
+    // from the application folder: xunit's shadow copy is off, see xunit.runner.json) and
+    // initializes it; the window shown then follows Config.ShowWizard: the home page that the
+    // edition builds is WPF (039 GenericHomePageView), which Mono cannot load, so the run takes the
+    // classic view, the code's own switch.
+    public class ValleLinRunTests
+    {
+        private const int StandInPort = 8780;
+
+        // Started with a login and password of an account on the stand-in, the start signs in,
+        // takes the Generic edition's GenericBuildUi (its set-up wizard on WizardBuilderGeneric) and
+        // opens the classic view (Config.ShowWizard false) for the account. (Logging out opens the
+        // WPF sign-in window, which Mono cannot load.)
+        [Fact]
+        public void StartSignsInWithTheGenericEditionAndOpensTheClassicView()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "vallelin-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder, StandInPort))
+            {
+                standIn.Start();
+                standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, true);
+
+                FrmClassicView view = null;
+                Exception failure = null;
+                string login = null;
+                BuildUi buildUi = null;
+                Type[] setupSteps = null;
+                Config.Instance.ShowWizard = false;
+                var ui = new Thread(() =>
+                {
+                    try
+                    {
+                        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                        timer.Tick += (s, e) =>
+                        {
+                            view = Application.OpenForms.OfType<FrmClassicView>().FirstOrDefault();
+                            if (view == null)
+                                return;
+                            timer.Stop();
+                            try
+                            {
+                                login = Global.Account.Login;
+                                buildUi = Global.BuildLoader.BuildUi();
+                                setupSteps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(step => step.GetType()).ToArray();
+                            }
+                            catch (Exception ex)
+                            {
+                                failure = ex;
+                            }
+                            Application.ExitThread();
+                        };
+                        timer.Start();
+                        ValleLinLib.fmMain.ApplicationStart(new[] { "-login", "frank", "-password", "secret1" });
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                    finally
+                    {
+                        Design.Mode = true;
+                    }
+                });
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                Assert.True(ui.Join(TimeSpan.FromSeconds(90)));
+
+                Assert.Null(failure);
+                Assert.NotNull(view);
+                Assert.Equal("frank", login);
+                Assert.IsType<GenericBuildUi>(buildUi);
+                Assert.Equal(new[] { typeof(ChangeAccountTypeStep), typeof(ConfirmPassPhraseStep), typeof(ScannerStep), typeof(BackupsetStepGeneric), typeof(SchedulerStep) }, setupSteps);
+            }
+        }
+    }
+}
