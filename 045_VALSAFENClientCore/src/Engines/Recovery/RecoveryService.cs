@@ -133,7 +133,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         /// </summary>
         private static Mutex SetRefreshingMutex()
         {
-            var m = new Mutex(true, MutexName);
+            var m = new Mutex(false, MutexName);
             bool lockWasTaken;
             try
             {
