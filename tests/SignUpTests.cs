@@ -9,6 +9,8 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Client.Core.Web.Impl;
+using VALSAFEN.Client.Core.Web.SignUp;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -46,6 +48,28 @@ namespace VALSAFEN.Tests
                 Assert.True(standIn.Store.Read(d => d.Accounts.Any(a => a.UserName == login)));
                 Assert.Equal(AccountAuthState.Authorized, context.AuthState);
                 Assert.Equal(login, Global.Account.Login);
+            }
+        }
+
+        // A sign-up for a paid plan whose payment the server does not accept is refused with the
+        // client's own PaymentFailedException, and no account is made.
+        [Fact]
+        public void CommercialSignUpIsRefusedAsUnpaid()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "signup-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder))
+            {
+                standIn.Start();
+                string login = "paid" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.test";
+                var server = new InfiniscaleServer(new DorbeVex.ObraLio.Contracts.Credentials { Login = login, Password = "Pa1d-Pass!word" },
+                    new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false));
+                var commercial = new Commercial { FirstName = "Paul", Email = login, PaymentPlanId = 2 };
+                commercial.CreditCard.NameOnCard = "Paul".ToSecureString();
+                commercial.CreditCard.CreditCardNumber = "4111111111111111".ToSecureString();
+                commercial.CreditCard.CVV = "123".ToSecureString();
+
+                Assert.Throws<PaymentFailedException>(() => server.SignUp(new DorbeVex.ObraLio.Contracts.Credentials { Login = login, Password = "Pa1d-Pass!word" }, commercial, CancellationToken.None));
+                Assert.False(standIn.Store.Read(d => d.Accounts.Any(a => a.UserName == login)));
             }
         }
 
