@@ -1,0 +1,106 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using VALSAFEN.Stubs.ServerStandIn;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// 014's SDK console (issue 21) against the background service started from its exe; the
+    /// console takes the SDK address from its config (SDKUrl, net.tcp://127.0.0.1:18738).
+    /// </summary>
+    public class SdkConsoleTests
+    {
+        private static Process StartProgram(string exe, string args)
+        {
+            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            });
+        }
+
+        private static bool WaitForPort(int port, TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (DateTime.UtcNow < end)
+            {
+                try
+                {
+                    using (var client = new System.Net.Sockets.TcpClient())
+                    {
+                        client.Connect("127.0.0.1", port);
+                        return true;
+                    }
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+            return false;
+        }
+
+        // The console's verbs typed on its prompt: sign in, put a folder in the backup set, save it
+        // and run the online backup now; the console prints what the service answered to each (the
+        // backup job comes back queued under the signed-in account; its completion event does not
+        // reach the console here, so the test stops at the service's answer).
+        [Fact]
+        public void ConsoleSignsInAndRunsAnOnlineBackupThroughTheService()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "sdkconsole-" + Guid.NewGuid().ToString("N"));
+            var data = Directory.CreateDirectory(Path.Combine(folder, "data"));
+            File.WriteAllText(Path.Combine(data.FullName, "a.txt"), "contents of a");
+            string login = "sven" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            {
+                standIn.Start();
+                standIn.CreateAccount(login, "secret1", "Sven", "sven@example.test", false, false);
+                using (var service = StartProgram("ObraLio.Service.exe", "-d"))
+                {
+                    Process console = null;
+                    try
+                    {
+                        Assert.True(WaitForPort(18738, TimeSpan.FromSeconds(60)));
+                        console = StartProgram("VALSAFEN.SDK.ConsoleApp.exe", "");
+                        var output = new StringBuilder();
+                        console.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                        console.BeginOutputReadLine();
+                        Func<string, bool> waitFor = text =>
+                        {
+                            for (int i = 0; i < 120; i++, Thread.Sleep(500))
+                                lock (output)
+                                    if (output.ToString().Contains(text))
+                                        return true;
+                            return false;
+                        };
+
+                        console.StandardInput.WriteLine("signin " + login + " secret1");
+                        Assert.True(waitFor("Signed in as " + login + " with token"), output.ToString());
+                        console.StandardInput.WriteLine("obsiad " + data.FullName);
+                        console.StandardInput.WriteLine("obsis");
+                        console.StandardInput.WriteLine("obrun");
+                        Assert.True(waitFor("JobId="), output.ToString());
+                        Assert.Contains("IsWarning=False", output.ToString());
+                        Assert.Contains("BackupState=Queued", output.ToString());
+                        Assert.Contains("AccountLogin='" + login + "'", output.ToString());
+                        Assert.DoesNotContain("Exception", output.ToString());
+                    }
+                    finally
+                    {
+                        if (console != null && !console.HasExited)
+                            console.Kill();
+                        service.StandardInput.WriteLine("stop");
+                        if (!service.WaitForExit(30000))
+                            service.Kill();
+                    }
+                }
+            }
+        }
+    }
+}
