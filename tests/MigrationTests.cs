@@ -4,6 +4,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using DorbeVex.ObraLio;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines.Migration;
 using VALSAFEN.Client.Core.Engines.Migration.Settings;
@@ -12,6 +14,7 @@ using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Events.EventBus;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
@@ -23,13 +26,13 @@ namespace VALSAFEN.Tests
 {
     /// <summary>
     /// The migration pass (045 Engines/Migration): the settings of a signed-in account collected,
-    /// sealed to the server's migration key and uploaded to the stand-in. Nothing in 040 starts the
-    /// pass yet (its CreateAndUploadMigrationSnapshot request has no handler), so the test runs it.
+    /// sealed to the server's migration key and uploaded to the stand-in. The pass is started as the
+    /// service starts it: a CreateAndUploadMigrationSnapshot request queued at the agent.
     /// </summary>
     public class MigrationTests
     {
         [Fact]
-        public void MigrationPassSealsTheSettingsAndUploadsThemToTheServer()
+        public void QueuedMigrationSnapshotSealsTheSettingsAndUploadsThemToTheServer()
         {
             string folder = Path.Combine(Path.GetTempPath(), "migration-" + Guid.NewGuid().ToString("N"));
             // A login of its own: the artifacts and their markers are kept per login between runs.
@@ -44,11 +47,23 @@ namespace VALSAFEN.Tests
                 Global.BuildLoader = loader;
                 Bootstrapper.SetupWeb();
                 Bootstrapper.SetupDatabase();
-                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                BackupRequestQueue.ForgetStored();
+                var agent = new Agent(new EventBus());
+                agent.Initialize();
+                try
+                {
+                    agent.NewBackupRequest(MigrationSnapshotRequest.For(login));
+                    Thread.Sleep(1000);
+                    for (int i = 0; i < 60 && !agent.IsIdle(); i++)
+                        Thread.Sleep(500);
+                    Assert.True(agent.IsIdle());
+                }
+                finally
+                {
+                    agent.Uninitialize();
+                }
 
-                var answer = new MigrationPass().Run(account, Environment.MachineName, Guid.NewGuid());
-
-                Assert.Equal(MigrationPlanAnswer.InPlan, answer);
                 var uploads = standIn.Store.Change(d => d.Records.Where(r => r.Kind == "MigrationArtifact").Select(r => r.Text.Split(' ')).ToList());
                 // The file and folder selection goes only where the policy poll says no remote policy
                 // administers it; the stand-in's plain Success answer leaves that unknown.

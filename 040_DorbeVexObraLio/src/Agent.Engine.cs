@@ -9,6 +9,8 @@ using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.BackupPerforming;
 using VALSAFEN.Client.Core.Engines.Backup.FileFolder;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
+using VALSAFEN.Client.Core.Engines.Migration;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools.Throttling;
 
 namespace DorbeVex.ObraLio
@@ -16,12 +18,24 @@ namespace DorbeVex.ObraLio
     /// <summary>
     /// The engine behind the agent's queue: a files-and-folders request (online or live protect) of a signed-in account is
     /// run by 045's FileBackupPerformer over an OnlineBackupSession on the agent event bus, so
-    /// the engine's events reach the monitors. Other backup types have no engine here.
+    /// the engine's events reach the monitors. A migration snapshot request is run by 045's
+    /// MigrationPass, which gives way once other work waits in the queue. Other backup types have no engine here.
     /// </summary>
     public partial class Agent
     {
+        // The gate keeps what was handed over for the agent's lifetime.
+        private readonly MigrationCollectionGate _migrationGate = new MigrationCollectionGate();
+
         partial void CreatePerformer(Request request, ICancellation cancellation, ref IBackupPerformer performer)
         {
+            if (MigrationSnapshotRequest.IsSnapshot(request))
+            {
+                var pass = new MigrationPass(() => !cancellation.IsCanceled() && !HasWorkToGiveWayTo(), gate: _migrationGate);
+                var snapshotAccount = new AccountRepository(DB.Config()).Load(request.Credo.Login);
+                performer = new MigrationSnapshotPerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
+                return;
+            }
+
             var type = request.Type.FinalBackupType();
             if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect))
                 return;
@@ -40,6 +54,24 @@ namespace DorbeVex.ObraLio
                 new Throttler(speed, account.Settings),
                 request.BackupSessionId);
             performer = new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
+        }
+
+        private bool HasWorkToGiveWayTo()
+        {
+            lock (_sync)
+                return MigrationSnapshotRequest.HasWorkToGiveWayTo(_queue.ToArray());
+        }
+
+        private sealed class MigrationSnapshotPerformer : IBackupPerformer
+        {
+            private readonly Action _run;
+
+            public MigrationSnapshotPerformer(Action run)
+            {
+                _run = run;
+            }
+
+            public void RunBackup() => _run();
         }
     }
 }
