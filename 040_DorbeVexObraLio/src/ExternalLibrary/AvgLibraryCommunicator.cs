@@ -15,6 +15,8 @@ using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Tools;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Schedule;
 
 namespace DorbeVex.ObraLio.ExternalLibrary
 {
@@ -233,7 +235,7 @@ namespace DorbeVex.ObraLio.ExternalLibrary
             var eventBackupType = backupType.ToEventBackupType();
             var nextBakupStartTime = GetNextRunTime(backupType);
             var serverPolicyUsed
-                = statistics.IsPolicyApplied && eventBackupType == VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.Files;
+                = statistics.IsPolicyApplied && eventBackupType == VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.Backup;
 
             var includesProfile = backupType.HasAll(BackupType.Profile);
             var isCanceled = statistics.IsBackupCanceled;
@@ -404,23 +406,23 @@ namespace DorbeVex.ObraLio.ExternalLibrary
             {
                 case BackupType.OnlineBackupPartial:
                     enabledTask = 
-                        BackupScheduler.LoadOnlineBackupTask(Client.Library.Global.Account.Login);
+                        BackupScheduler.LoadOnlineBackupTask(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
                 case BackupType.ImageStreamPartial:
                     enabledTask
-                        = BackupScheduler.LoadImageStreamTask(Client.Library.Global.Account.Login, backupId);
+                        = BackupScheduler.LoadImageStreamTask(VALSAFEN.Client.Core.Global.Account.Login, backupId);
                     break;
 
                 case BackupType.ExchangePartial:
-                    enabledTasks = BackupScheduler.LoadExchangeTasks(Client.Library.Global.Account.Login);
+                    enabledTasks = BackupScheduler.LoadExchangeTasks(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
                 case BackupType.MSSqlPartial:
-                    enabledTasks = BackupScheduler.LoadMSSqlTasks(Client.Library.Global.Account.Login);
+                    enabledTasks = BackupScheduler.LoadMSSqlTasks(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
-                case BackupType.Unknown:
+                case BackupType.None:
                     break;
             }
 
