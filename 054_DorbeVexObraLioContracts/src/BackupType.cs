@@ -141,18 +141,6 @@ namespace DorbeVex.ObraLio.Contracts
         MSExchange = Exchange,
         [System.Xml.Serialization.XmlIgnore]
         MsExchange = Exchange,
-        // 040's AvgLibraryCommunicator spellings: the partial (per-kind) types FinalBackupType
-        // yields, and the flag it reports to the partner library as "scheduled".
-        [System.Xml.Serialization.XmlIgnore]
-        OnlineBackupPartial = Online,
-        [System.Xml.Serialization.XmlIgnore]
-        ImageStreamPartial = ImageStream,
-        [System.Xml.Serialization.XmlIgnore]
-        ExchangePartial = Exchange,
-        [System.Xml.Serialization.XmlIgnore]
-        MSSqlPartial = MsSql,
-        [System.Xml.Serialization.XmlIgnore]
-        Profile = Scheduled,
 
         // The editions' offers with no kind above (057/058/059 AvailableBackupTypes).
         [EnumMember]

@@ -237,7 +237,7 @@ namespace DorbeVex.ObraLio.ExternalLibrary
             var serverPolicyUsed
                 = statistics.IsPolicyApplied && eventBackupType == VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.Backup;
 
-            var includesProfile = backupType.HasAll(BackupType.Profile);
+            var includesProfile = backupType.HasAll(BackupType.Scheduled);
             var isCanceled = statistics.IsBackupCanceled;
             // The value holds whole elapsed seconds and is truncated, so 90.8 seconds is reported
             // as 90. It depends on BackupSessionBegin having set the start time on this instance.
@@ -404,21 +404,21 @@ namespace DorbeVex.ObraLio.ExternalLibrary
             // Types that match no case leave both tasks null, so the default time is returned.
             switch (finalBackupType)
             {
-                case BackupType.OnlineBackupPartial:
+                case BackupType.Online:
                     enabledTask = 
                         BackupScheduler.LoadOnlineBackupTask(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
-                case BackupType.ImageStreamPartial:
+                case BackupType.ImageStream:
                     enabledTask
                         = BackupScheduler.LoadImageStreamTask(VALSAFEN.Client.Core.Global.Account.Login, backupId);
                     break;
 
-                case BackupType.ExchangePartial:
+                case BackupType.Exchange:
                     enabledTasks = BackupScheduler.LoadExchangeTasks(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
-                case BackupType.MSSqlPartial:
+                case BackupType.MsSql:
                     enabledTasks = BackupScheduler.LoadMSSqlTasks(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
