@@ -15,6 +15,8 @@ using DorbeVex.Client.Library.Core.TaskScheduler;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using VALSAFEN.Client.Core.Tools;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Schedule;
 
 namespace DorbeVex.ObraLio.ExternalLibrary
 {
@@ -233,9 +235,9 @@ namespace DorbeVex.ObraLio.ExternalLibrary
             var eventBackupType = backupType.ToEventBackupType();
             var nextBakupStartTime = GetNextRunTime(backupType);
             var serverPolicyUsed
-                = statistics.IsPolicyApplied && eventBackupType == VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.Files;
+                = statistics.IsPolicyApplied && eventBackupType == VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.Backup;
 
-            var includesProfile = backupType.HasAll(BackupType.Profile);
+            var includesProfile = backupType.HasAll(BackupType.Scheduled);
             var isCanceled = statistics.IsBackupCanceled;
             // The value holds whole elapsed seconds and is truncated, so 90.8 seconds is reported
             // as 90. It depends on BackupSessionBegin having set the start time on this instance.
@@ -402,25 +404,25 @@ namespace DorbeVex.ObraLio.ExternalLibrary
             // Types that match no case leave both tasks null, so the default time is returned.
             switch (finalBackupType)
             {
-                case BackupType.OnlineBackupPartial:
+                case BackupType.Online:
                     enabledTask = 
-                        BackupScheduler.LoadOnlineBackupTask(Client.Library.Global.Account.Login);
+                        BackupScheduler.LoadOnlineBackupTask(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
-                case BackupType.ImageStreamPartial:
+                case BackupType.ImageStream:
                     enabledTask
-                        = BackupScheduler.LoadImageStreamTask(Client.Library.Global.Account.Login, backupId);
+                        = BackupScheduler.LoadImageStreamTask(VALSAFEN.Client.Core.Global.Account.Login, backupId);
                     break;
 
-                case BackupType.ExchangePartial:
-                    enabledTasks = BackupScheduler.LoadExchangeTasks(Client.Library.Global.Account.Login);
+                case BackupType.Exchange:
+                    enabledTasks = BackupScheduler.LoadExchangeTasks(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
-                case BackupType.MSSqlPartial:
-                    enabledTasks = BackupScheduler.LoadMSSqlTasks(Client.Library.Global.Account.Login);
+                case BackupType.MsSql:
+                    enabledTasks = BackupScheduler.LoadMSSqlTasks(VALSAFEN.Client.Core.Global.Account.Login);
                     break;
 
-                case BackupType.Unknown:
+                case BackupType.None:
                     break;
             }
 
