@@ -14,7 +14,7 @@ namespace VALSAFEN.Tests
     /// </summary>
     public class ObraLioServiceTests
     {
-        private static Process StartProgram(string exe, string args)
+        internal static Process StartProgram(string exe, string args)
         {
             return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args)
             {
@@ -25,7 +25,7 @@ namespace VALSAFEN.Tests
             });
         }
 
-        private static bool WaitForPort(int port, TimeSpan timeout)
+        internal static bool WaitForPort(int port, TimeSpan timeout)
         {
             var end = DateTime.UtcNow + timeout;
             while (DateTime.UtcNow < end)

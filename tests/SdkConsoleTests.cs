@@ -14,38 +14,6 @@ namespace VALSAFEN.Tests
     /// </summary>
     public class SdkConsoleTests
     {
-        private static Process StartProgram(string exe, string args)
-        {
-            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args)
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            });
-        }
-
-        private static bool WaitForPort(int port, TimeSpan timeout)
-        {
-            var end = DateTime.UtcNow + timeout;
-            while (DateTime.UtcNow < end)
-            {
-                try
-                {
-                    using (var client = new System.Net.Sockets.TcpClient())
-                    {
-                        client.Connect("127.0.0.1", port);
-                        return true;
-                    }
-                }
-                catch (System.Net.Sockets.SocketException)
-                {
-                    Thread.Sleep(500);
-                }
-            }
-            return false;
-        }
-
         // The console's verbs typed on its prompt: sign in, put a folder in the backup set, save it
         // and run the online backup now; the console prints what the service answered to each (the
         // backup job comes back queued under the signed-in account; its completion event does not
@@ -61,13 +29,13 @@ namespace VALSAFEN.Tests
             {
                 standIn.Start();
                 standIn.CreateAccount(login, "secret1", "Sven", "sven@example.test", false, false);
-                using (var service = StartProgram("ObraLio.Service.exe", "-d"))
+                using (var service = ObraLioServiceTests.StartProgram("ObraLio.Service.exe", "-d"))
                 {
                     Process console = null;
                     try
                     {
-                        Assert.True(WaitForPort(18738, TimeSpan.FromSeconds(60)));
-                        console = StartProgram("VALSAFEN.SDK.ConsoleApp.exe", "");
+                        Assert.True(ObraLioServiceTests.WaitForPort(18738, TimeSpan.FromSeconds(60)));
+                        console = ObraLioServiceTests.StartProgram("VALSAFEN.SDK.ConsoleApp.exe", "");
                         var output = new StringBuilder();
                         console.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                         console.BeginOutputReadLine();
