@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.FileSet;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
+using DorbeVex.Client.Library.Core.Delete;
 
 namespace VALSAFEN.Client.Core.DB.Repositories
 {
@@ -89,7 +90,7 @@ namespace VALSAFEN.Client.Core.DB.Repositories
             // it decides what the cleaner removes from protect data.
             var newFileset = protectManager.GetFileset();
             var old = BackupsetRepo.LoadFileset(username, BackupOption.IsOnlineBackup);
-            var diff = new ProtectRepositoryUpdate(old, newFileset);
+            var diff = new ProtectHistoryUpdate(old, newFileset);
             using (IProtectRepositoryCleaner p = new ProtectRepository(Client.Core.DB.DB.ProtectSync()).OpenCleaner())
             {
                 p.Delete(diff.ToRemove, diff.ToSkip);

@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Tools;
+using NetworkConnection = VALSAFEN.Client.Core.Engines.Backup.NetworkConnection;
 
 namespace DorbeVex.Client.Library.Core
 {
@@ -10,16 +12,17 @@ namespace DorbeVex.Client.Library.Core
     /// </summary>
     public interface ITreeDataProvider
     {
-        List<string> GetSpecialNodes();
-        List<string> GetRootNodes();
+        StringCollection GetSpecialNodes();
+        string GetSpecialRootNodeName();
+        StringCollection GetRootNodes();
         List<NetworkConnection> GetNetworkLocations(string username);
-        List<string> GetContainerNodesFor(object tag);
+        StringCollection GetContainerNodesFor(object tag);
         /// <summary>
         /// Unlike container nodes, terminal nodes come back untyped.
         /// </summary>
         ArrayList GetTerminalNodesFor(object tag);
         ListViewItemData GetSubItemsForItem(object item);
-        List<string> GetColumnNames();
+        StringCollection GetColumnNames();
         int GetColumnWidth(string columnName);
         NodeType GetNodeType(string path);
         bool HasContainerNodesFor(string path);

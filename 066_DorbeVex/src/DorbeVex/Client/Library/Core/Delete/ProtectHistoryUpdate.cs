@@ -10,7 +10,7 @@ namespace DorbeVex.Client.Library.Core.Delete
  /// </summary> 
  public class ProtectHistoryUpdate 
  { 
- public ProtectHistoryUpdate(Fileset oldSet, Fileset newSet) 
+ public ProtectHistoryUpdate(VALSAFEN.Client.Core.Engines.Backup.FileSet.Fileset oldSet, VALSAFEN.Client.Core.Engines.Backup.FileSet.Fileset newSet) 
  { 
  if (oldSet == null) 
  { 

@@ -40,7 +40,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 		public RecoveryErrorEventArgs(string key, string fileName, 
 			int version, long size, string designationFolder, int itemProcessed, 
 			int itemTotal, RecoveryErrorType errorType, string message) : 
-			base(key, fileName, version, size, designationFolder, 
+			base(key, fileName, size, designationFolder, 
 						itemProcessed, itemTotal)
 		{
 			// Both values are fixed at construction; the message is meant to be shown to the user

@@ -1,6 +1,4 @@
 using System.Collections.Specialized;
-using DorbeVex.DataAccessLayer;
-using DorbeVex.Exceptions;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {
