@@ -3,6 +3,8 @@
 // not hold. Only the forms that are called.
 namespace DorbeVex.Common.Extensions
 {
+	public delegate void Action();
+
 	public delegate void Action<T>(T argument);
 
 	public delegate void Action<T1, T2>(T1 argument1, T2 argument2);

@@ -69,4 +69,16 @@ namespace VALSAFENTools
 			return DorbeVex.Common.Services.GetRandomTime(start, finish);
 		}
 	}
+
+	/// <summary>
+	/// The library's images: the application icon of the tray and windows (a system icon stands in,
+	/// the library's own image is not in the first commit).
+	/// </summary>
+	public static class ImageResource
+	{
+		public static System.Drawing.Icon AppIcon
+		{
+			get { return System.Drawing.SystemIcons.Application; }
+		}
+	}
 }

@@ -625,17 +625,17 @@ namespace CalnoNo.Recovery
 						// This branch is taken when neither the event nor the item start gave a
 						// size, so only the processed amount is shown.
 						if (total == -1)
-							this.lblProgressText.Text = string.Format(SR.RecoverProgress.DownloadProgressWithoutTotal, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.hko));
+							this.lblProgressText.Text = string.Format(SR.RecoverProgress.DownloadProgressWithoutTotal, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.None));
 						else
-							this.lblProgressText.Text = string.Format(SR.RecoverProgress.DownloadProgress, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.hko), total / 1024);
+							this.lblProgressText.Text = string.Format(SR.RecoverProgress.DownloadProgress, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.None), total / 1024);
 						break;
 					case RecoveryProgressStep.UncompressItem :
 						this.lblOperationText.Text = SR.RecoverProgress.UncompressOperation;
 
 						if (total == -1)
-							this.lblProgressText.Text = string.Format(SR.RecoverProgress.UncompressProgressWithoutTotal, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.hko));
+							this.lblProgressText.Text = string.Format(SR.RecoverProgress.UncompressProgressWithoutTotal, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.None));
 						else
-							this.lblProgressText.Text = string.Format(SR.RecoverProgress.UncompressProgress, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.hko), total / 1024);
+							this.lblProgressText.Text = string.Format(SR.RecoverProgress.UncompressProgress, FileInfoService.SizeOfFile(args.ByteProcessed, FileInfoService.DescSize.None), total / 1024);
 						break;
 					case RecoveryProgressStep.DecryptItem :
 						this.lblOperationText.Text = SR.RecoverProgress.DecryptOperation;

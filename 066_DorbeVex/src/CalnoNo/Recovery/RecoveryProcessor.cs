@@ -16,6 +16,8 @@ using CalnoNo.WSUtilities;
 using CalnoNo.WSPrecess1;
 using CalnoNo.TordeTro;
 using DorbeVex.Integration.Ace;
+using IUncompressable = DorbeVex.Common.IUncompressable;
+using UncompressState = DorbeVex.Common.UncompressState;
 
 namespace CalnoNo.Recovery
 {

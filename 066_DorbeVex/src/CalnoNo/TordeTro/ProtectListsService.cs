@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Data.OleDb;
 using System.Text;
-using VALSAFENTools.Data;
 using CalnoNo.TreeView.FSProviders;
 
 using VALSAFENTools;
@@ -33,13 +32,13 @@ namespace CalnoNo.TordeTro
             // is loaded or rewritten.
             if (fileNames.Count == 0 && dirNames.Count == 0) return;
 
-            VALSAFENTreeViewControls.ProtectManager pManager = new VALSAFENTreeViewControls.ProtectManager();
-            VALSAFENTreeViewControls.ProtectManager liveProtectManager = new VALSAFENTreeViewControls.ProtectManager();
+            CalnoNo.TreeView.ProtectManager pManager = new CalnoNo.TreeView.ProtectManager();
+            CalnoNo.TreeView.ProtectManager liveProtectManager = new CalnoNo.TreeView.ProtectManager();
             // The current state is loaded first so the change is applied on top of what is stored.
             // Saving then rewrites the lists from the merged result.
             LoadToManager(username, pManager, liveProtectManager);
             // The provider is set after loading, so LoadToManager fills the manager without it.
-            pManager.DataProvider = new VALSAFENTreeViewControls.FSProviders.FSDataProvider();
+            pManager.DataProvider = new DorbeVex.Client.Library.Backup.FSDataProvider();
 
             foreach (string fileName in fileNames)
             {
@@ -66,10 +65,10 @@ namespace CalnoNo.TordeTro
             // When both lists are empty the call returns at once and the database is not changed.
             if (fileNames.Count == 0 && dirNames.Count == 0) return;
 
-            VALSAFENTreeViewControls.ProtectManager pManager = new VALSAFENTreeViewControls.ProtectManager();
-            VALSAFENTreeViewControls.ProtectManager liveProtectManager = new VALSAFENTreeViewControls.ProtectManager();
+            CalnoNo.TreeView.ProtectManager pManager = new CalnoNo.TreeView.ProtectManager();
+            CalnoNo.TreeView.ProtectManager liveProtectManager = new CalnoNo.TreeView.ProtectManager();
             LoadToManager(username, pManager, liveProtectManager);
-            pManager.DataProvider = new VALSAFENTreeViewControls.FSProviders.FSDataProvider();
+            pManager.DataProvider = new DorbeVex.Client.Library.Backup.FSDataProvider();
 
             foreach (string fileName in fileNames)
             {
@@ -91,7 +90,7 @@ namespace CalnoNo.TordeTro
         /// <param name="username"></param>
         /// <param name="protectManager"></param>
         /// <param name="liveProtectManager"></param>
-        public static void SaveProtectLists(string username, VALSAFENTreeViewControls.ProtectManager protectManager, VALSAFENTreeViewControls.ProtectManager liveProtectManager)
+        public static void SaveProtectLists(string username, CalnoNo.TreeView.ProtectManager protectManager, CalnoNo.TreeView.ProtectManager liveProtectManager)
         {
             // Files are saved before folders, and the live flags last, because the live save first
             // clears bLiveProtected for every row of the user and then sets it again.
@@ -102,7 +101,7 @@ namespace CalnoNo.TordeTro
 
 
 
-        private static void Save_tbl_protect_LiveProtect(string username, VALSAFENTreeViewControls.ProtectManager liveProtectManager)
+        private static void Save_tbl_protect_LiveProtect(string username, CalnoNo.TreeView.ProtectManager liveProtectManager)
         {
             // A null live manager leaves every bLiveProtected flag unchanged.
             if (liveProtectManager == null) return;
@@ -185,7 +184,7 @@ namespace CalnoNo.TordeTro
 
 
 
-        private static void Save_tbl_protect(string username, VALSAFENTreeViewControls.ProtectManager protectManager)
+        private static void Save_tbl_protect(string username, CalnoNo.TreeView.ProtectManager protectManager)
         {
             const string DBSelectSQL =
                 @"SELECT
@@ -559,7 +558,7 @@ namespace CalnoNo.TordeTro
         /// <param name="username"></param>
         /// <param name="protectManager"></param>
         /// <param name="liveProtectManager"></param>
-        public static void LoadToManager(string username, VALSAFENTreeViewControls.ProtectManager protectManager, VALSAFENTreeViewControls.ProtectManager liveProtectManager)
+        public static void LoadToManager(string username, CalnoNo.TreeView.ProtectManager protectManager, CalnoNo.TreeView.ProtectManager liveProtectManager)
         {
             // Only the main manager is cleared. Live files are added to whatever the live manager
             // already holds.
@@ -606,7 +605,7 @@ namespace CalnoNo.TordeTro
 
 
 
-        private static void Save_tbl_dirlist(string username, VALSAFENTreeViewControls.ProtectManager protectManager)
+        private static void Save_tbl_dirlist(string username, CalnoNo.TreeView.ProtectManager protectManager)
         {
             const string SelectSQL =
                 @"SELECT

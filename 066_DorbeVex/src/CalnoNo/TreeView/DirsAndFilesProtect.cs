@@ -4,7 +4,8 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ProtectManager;
+using VALSAFEN.Client.Core.Engines;
+using ChangeStateEventHandler = VALSAFEN.Client.Core.Engines.Backup.ProtectManagerBase.ChangeStateEventHandler;
 using CalnoNo.TreeView.EditingListView;
 using CalnoNo.TreeView.FSProviders;
 
@@ -22,7 +23,7 @@ namespace CalnoNo.TreeView
 		public event EventHandler ListViewSelectedIndexChanged;
 		public event TreeViewEventHandler TreeAfterSelect;
 
-		private readonly DorbeVex.Common.Extensions.Action<object, ProtectEventArgs> protectManagerChangeStateAction;
+		private readonly DorbeVex.Common.Extensions.Action<object, ChangeStateEventArgs> protectManagerChangeStateAction;
 
 		private IVersionProvider versionProvider = null;
 
@@ -274,7 +275,7 @@ namespace CalnoNo.TreeView
         /// than the control's own, the call is re-sent through Invoke, because the list may only be
         /// touched on its own thread.
         /// </summary>
-        private void protectManager_CheckChange(object sender, ProtectEventArgs e)
+        private void protectManager_CheckChange(object sender, ChangeStateEventArgs e)
         {
             if (InvokeRequired)
             {
@@ -305,7 +306,7 @@ namespace CalnoNo.TreeView
 		/// Recolors every row when the live set changes. Does nothing while live protect is
 		/// disabled.
 		/// </summary>
-		private void _liveProtectManager_ChangeState(object sender, ProtectEventArgs e)
+		private void _liveProtectManager_ChangeState(object sender, ChangeStateEventArgs e)
 		{
             if (enableLiveProtect)
             {
@@ -529,7 +530,7 @@ namespace CalnoNo.TreeView
 			}
 		}
 
-		public ProtectManager.ProtectManager ProtectManager
+		public ProtectManager ProtectManager
 		{
 			get
 			{
@@ -541,7 +542,7 @@ namespace CalnoNo.TreeView
 			}
 		}
 
-		public ProtectManager.ProtectManager LiveProtectManager
+		public ProtectManager LiveProtectManager
 		{
 			get
 			{
@@ -593,7 +594,7 @@ namespace CalnoNo.TreeView
         /// protected by the given manager, and stops as soon as both are found. With no items, both
         /// stay false.
         /// </summary>
-        private void ProtectCount(out bool existProtect, out bool existNotProtect, ProtectManager.ProtectManager protectManager, bool selectedOnly)
+        private void ProtectCount(out bool existProtect, out bool existNotProtect, ProtectManager protectManager, bool selectedOnly)
         {
             existProtect = false;
             existNotProtect = false;

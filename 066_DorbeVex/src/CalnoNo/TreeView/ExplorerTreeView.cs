@@ -5,8 +5,12 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Windows.Forms;
 using CalnoNo.TreeView.FSProviders;
+using VALSAFEN.Client.Core.Engines;
 using DorbeVex.Common;
-using DorbeVex.UI;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.UI.Tools;
+using NetworkDriveException = DorbeVex.Client.Library.Backup.NetworkDriveException;
 
 namespace CalnoNo.TreeView
 {
@@ -136,7 +140,7 @@ namespace CalnoNo.TreeView
         /// case-insensitive comparison, since they are not found through tagNodes by their prefixed
         /// tags.
         /// </summary>
-        protected override void protectManager_ChangeState(object sender, ProtectManager.ProtectEventArgs e)
+        protected override void protectManager_ChangeState(object sender, ChangeStateEventArgs e)
         {
             string path = e.Path;
 
@@ -159,7 +163,7 @@ namespace CalnoNo.TreeView
             }
         }
 
-        private void protectManager_ChangeValue(object sender, ProtectManager.ProtectEventArgs e)
+        private void protectManager_ChangeValue(object sender, ChangeStateEventArgs e)
         {
             // Does nothing while a batch of files is being added to protectManager.
             if (protectManager.IsAddingFiles)
@@ -180,7 +184,7 @@ namespace CalnoNo.TreeView
             }
         }
         
-        private void _liveProtectManager_ChangeValue(object sender, ProtectManager.ProtectEventArgs e)
+        private void _liveProtectManager_ChangeValue(object sender, ChangeStateEventArgs e)
         {
             bool isProtected = _liveProtectManager.IsFileProtected(e.Path);
             //если файл для архивирования: добавляем его в список установленных (защищенных) файлов

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using CalnoNo.TreeView.FSProviders;
+using VALSAFEN.Client.Core.Engines;
 using DorbeVex.Common;
 
 namespace CalnoNo.TreeView
@@ -363,7 +364,7 @@ namespace CalnoNo.TreeView
             }
         }
 
-        protected virtual void protectManager_ChangeState(object sender, ProtectManager.ProtectEventArgs e)
+        protected virtual void protectManager_ChangeState(object sender, ChangeStateEventArgs e)
         {
             string path = e.Path;
 

@@ -9,6 +9,8 @@ using DorbeVex.Common;
 using DorbeVex.Library.TreeView.FSProviders;
 using DorbeVex.Client.Library.Pinvoke;
 using Integration.PInvoke.FileSystemProvider;
+using NetworkDriveException = DorbeVex.Client.Library.Backup.NetworkDriveException;
+using NetworkDriveInformation = DorbeVex.Client.Library.Backup.NetworkDriveInformation;
 using NodeType = DorbeVex.Client.Library.Core.Backup.NodeType;
 
 namespace CalnoNo.TreeView.FSProviders

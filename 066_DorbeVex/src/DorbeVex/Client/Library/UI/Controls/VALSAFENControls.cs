@@ -6,6 +6,14 @@ namespace DorbeVex.Client.Library.UI.Controls
 {
 	public class VALSAFENForm : Form
 	{
+		/// <summary>
+		/// The window's title (CalnoNo's RecoverProgressForm shows its progress there).
+		/// </summary>
+		public string TitleText
+		{
+			get { return Text; }
+			set { Text = value; }
+		}
 	}
 
 	public class VALSAFENUserControl : UserControl
@@ -148,7 +156,7 @@ namespace DorbeVex.Client.Library.UI.Controls
 	/// <summary>
 	/// A one-pixel etched line between parts of a form.
 	/// </summary>
-	public class SeparatorLine : Control
+	public class SeparatorLine : ScrollableControl
 	{
 		private Orientation _orientation = Orientation.Horizontal;
 
