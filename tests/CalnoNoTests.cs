@@ -236,5 +236,32 @@ namespace VALSAFEN.Tests
                 }
             }
         }
+
+        // Job: a restore started as the recovery screens start it (RecoverStarter.RecoverFiles) opens
+        // the progress window on its own thread; a run with nothing to restore finishes at once and
+        // the window swaps its progress view for the report, until the user closes it.
+        [Fact]
+        public void RecoverStarterShowsTheReportWhenTheRunFinishes()
+        {
+            CalnoNo.Recovery.RecoverStarter.RecoverFiles(new Account(), new System.Collections.Specialized.StringCollection(), _root, false);
+
+            var form = WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<CalnoNo.Recovery.RecoverProgressForm>().FirstOrDefault());
+            WaitFor(() => (bool)form.Invoke(new Func<bool>(() => form.Controls.OfType<CalnoNo.Recovery.frmReport>().Any())) ? form : null);
+            Assert.Equal("Thank you for using Online Backup", (string)form.Invoke(new Func<string>(() => form.TitleText)));
+            form.Invoke(new System.Action(form.Close));
+            WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<CalnoNo.Recovery.RecoverProgressForm>().Any() ? null : form);
+        }
+
+        private static T WaitFor<T>(Func<T> found) where T : class
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                var result = found();
+                if (result != null)
+                    return result;
+                System.Threading.Thread.Sleep(100);
+            }
+            throw new TimeoutException();
+        }
 }
 }
