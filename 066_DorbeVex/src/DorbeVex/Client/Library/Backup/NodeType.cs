@@ -1,5 +1,5 @@
 using System.Security.Cryptography;
-using DorbeVex.Library.Exceptions;
+using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Library.Core;
 

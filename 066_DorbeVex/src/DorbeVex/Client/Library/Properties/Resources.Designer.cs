@@ -26,6 +26,146 @@ namespace DorbeVex.Client.Library.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Calculating....
+        /// </summary>
+        internal static string Calculating {
+            get { return ResourceManager.GetString("Calculating", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Total progress.
+        /// </summary>
+        internal static string FrmRecovery_Default_TotalProgress_Text {
+            get { return ResourceManager.GetString("FrmRecovery_Default_TotalProgress_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Files: {0} of {1}.
+        /// </summary>
+        internal static string FrmRecovery_FileCounter_Text {
+            get { return ResourceManager.GetString("FrmRecovery_FileCounter_Text", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Errors: .
+        /// </summary>
+        internal static string FrmRecovery_PushToNotifications_Errors_ {
+            get { return ResourceManager.GetString("FrmRecovery_PushToNotifications_Errors_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery completed successfully..
+        /// </summary>
+        internal static string FrmRecovery_RecoveryCompleted_Recovery_completed_successfully_ {
+            get { return ResourceManager.GetString("FrmRecovery_RecoveryCompleted_Recovery_completed_successfully_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery completed with errors..
+        /// </summary>
+        internal static string FrmRecovery_RecoveryCompleted_Recovery_completed_with_errors_ {
+            get { return ResourceManager.GetString("FrmRecovery_RecoveryCompleted_Recovery_completed_with_errors_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery canceled..
+        /// </summary>
+        internal static string FrmRecovery_btnCancel_Click_Recovery_canceled {
+            get { return ResourceManager.GetString("FrmRecovery_btnCancel_Click_Recovery_canceled", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Directory "{0}" doesn't exist..
+        /// </summary>
+        internal static string FrmRecovery_btnOpenFolder_Click_Directory___0___doesn_t_exist {
+            get { return ResourceManager.GetString("FrmRecovery_btnOpenFolder_Click_Directory___0___doesn_t_exist", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Pause.
+        /// </summary>
+        internal static string FrmRecovery_btnPause_Click_Pause {
+            get { return ResourceManager.GetString("FrmRecovery_btnPause_Click_Pause", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery paused..
+        /// </summary>
+        internal static string FrmRecovery_btnPause_Click_Recovery_paused {
+            get { return ResourceManager.GetString("FrmRecovery_btnPause_Click_Recovery_paused", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Recovery resumed..
+        /// </summary>
+        internal static string FrmRecovery_btnPause_Click_Recovery_resumed {
+            get { return ResourceManager.GetString("FrmRecovery_btnPause_Click_Recovery_resumed", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Resume.
+        /// </summary>
+        internal static string FrmRecovery_btnPause_Click_Resume {
+            get { return ResourceManager.GetString("FrmRecovery_btnPause_Click_Resume", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to delete the selected items from the backup?.
+        /// </summary>
+        internal static string MB_DeleteProgress_Question_Delete {
+            get { return ResourceManager.GetString("MB_DeleteProgress_Question_Delete", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to delete the whole folder from the backup?.
+        /// </summary>
+        internal static string MB_DeleteProgress_Question_DeleteSearchedFolder {
+            get { return ResourceManager.GetString("MB_DeleteProgress_Question_DeleteSearchedFolder", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to abort the recovery?.
+        /// </summary>
+        internal static string MB_RecoverProgress_Question_Abort {
+            get { return ResourceManager.GetString("MB_RecoverProgress_Question_Abort", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        internal static string RecoveryControl_CreateListViewItem_Error {
+            get { return ResourceManager.GetString("RecoveryControl_CreateListViewItem_Error", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Date.
+        /// </summary>
+        internal static string RecoveryControl_RecoveryControl_Date {
+            get { return ResourceManager.GetString("RecoveryControl_RecoveryControl_Date", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        internal static string RecoveryControl_RecoveryControl_Name {
+            get { return ResourceManager.GetString("RecoveryControl_RecoveryControl_Name", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Size.
+        /// </summary>
+        internal static string RecoveryControl_RecoveryControl_Size {
+            get { return ResourceManager.GetString("RecoveryControl_RecoveryControl_Size", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Type.
+        /// </summary>
+        internal static string RecoveryControl_RecoveryControl_Type {
+            get { return ResourceManager.GetString("RecoveryControl_RecoveryControl_Type", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to :\.
         /// </summary>
         internal static string ColonDoubleSeparator {

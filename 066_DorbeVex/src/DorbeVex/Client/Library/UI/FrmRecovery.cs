@@ -11,7 +11,6 @@ using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Tools;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Controls;
-using DorbeVex.Client.Library.UI.Controls.NotificationsControl;
 using DorbeVex.Client.Library.UI.Tools;
 using VALSAFEN.SharedEverywhere;
 using System.Text;
@@ -297,14 +296,14 @@ public class FrmRecovery : VALSAFENForm, Caliburn.Micro.IHandle, Caliburn.Micro.
 
     public void Handle(RecoveryProcessorMessage message)
     {
-        // Unknown message types throw. CustomInfo and CurrentSiloTotalSize are ignored on purpose.
+        // Unknown message types throw. Operation and Paused are ignored on purpose.
         switch (message.MessageType)
         {
             case RecoveryProcessorMessage.MessageTypes.Started:
                 this.RecoveryStarted(message.Total, message.Target);
                 break;
 
-            case RecoveryProcessorMessage.MessageTypes.Finished:
+            case RecoveryProcessorMessage.MessageTypes.Completed:
                 this.RecoveryCompleted(message.Message);
                 break;
 
@@ -316,8 +315,8 @@ public class FrmRecovery : VALSAFENForm, Caliburn.Micro.IHandle, Caliburn.Micro.
                 this.OnError(message.Message);
                 break;
 
-            case RecoveryProcessorMessage.MessageTypes.CustomInfo:
-            case RecoveryProcessorMessage.MessageTypes.CurrentSiloTotalSize:
+            case RecoveryProcessorMessage.MessageTypes.Operation:
+            case RecoveryProcessorMessage.MessageTypes.Paused:
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
@@ -338,7 +337,7 @@ public class FrmRecovery : VALSAFENForm, Caliburn.Micro.IHandle, Caliburn.Micro.
 
         switch (message.MessageType)
         {
-            case RecoveryBatchProcessorMessage.MessageTypes.MissedWarning:
+            case RecoveryBatchProcessorMessage.MessageTypes.Error:
                 this.OnError(message.Message);
                 break;
 
@@ -346,16 +345,16 @@ public class FrmRecovery : VALSAFENForm, Caliburn.Micro.IHandle, Caliburn.Micro.
                 this.OnWarning(message.Message);
                 break;
 
-            case RecoveryBatchProcessorMessage.MessageTypes.RecoveryFailed:
+            case RecoveryBatchProcessorMessage.MessageTypes.FileError:
                 this.FileError(message.Message, message.FilePath);
                 break;
 
-            case RecoveryBatchProcessorMessage.MessageTypes.Information:
-            case RecoveryBatchProcessorMessage.MessageTypes.Finished:
-            case RecoveryBatchProcessorMessage.MessageTypes.Started:
-            case RecoveryBatchProcessorMessage.MessageTypes.RecoverySucceeded:
-            case RecoveryBatchProcessorMessage.MessageTypes.BatchCompleted:
-            case RecoveryBatchProcessorMessage.MessageTypes.BatchBeingProcessed:
+            case RecoveryBatchProcessorMessage.MessageTypes.Operation:
+            case RecoveryBatchProcessorMessage.MessageTypes.ExtractProgress:
+            case RecoveryBatchProcessorMessage.MessageTypes.FileStarted:
+            case RecoveryBatchProcessorMessage.MessageTypes.FileSuccess:
+            case RecoveryBatchProcessorMessage.MessageTypes.FileProgress:
+            case RecoveryBatchProcessorMessage.MessageTypes.RestartCurrentFile:
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

@@ -1,5 +1,6 @@
 // The VALSAFEN controls library the forms derive from and place. It is not in the first commit:
 // plain WinForms controls with only the members the forms use.
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace DorbeVex.Client.Library.UI.Controls
@@ -10,6 +11,13 @@ namespace DorbeVex.Client.Library.UI.Controls
 
 	public class VALSAFENUserControl : UserControl
 	{
+		/// <summary>
+		/// The log of the derived control's type.
+		/// </summary>
+		protected Operations.Logger.ILog Log
+		{
+			get { return Operations.Logger.LogManager.GetLog(GetType()); }
+		}
 	}
 
 	public class SButton : Button
@@ -89,8 +97,51 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	/// <summary>
+	/// A list whose sub-items are edited in place: StartEditing lays the editing control over the
+	/// cell, and leaving it ends the edit with SubItemEndEditing.
+	/// </summary>
 	public class EditingListView : ListView
 	{
+		private Control editingControl;
+		private ListViewItem editItem;
+		private int editSubItem;
+
+		public event SubItemEndEditingEventHandler SubItemEndEditing;
+
+		public void StartEditing(Control c, ListViewItem item, int subItem)
+		{
+			EndEditing(true);
+			Rectangle bounds = item.SubItems[subItem].Bounds;
+			c.Parent = this;
+			c.Bounds = new Rectangle(bounds.Left, bounds.Top, bounds.Width, c.Height);
+			c.Visible = true;
+			c.BringToFront();
+			c.Focus();
+			editingControl = c;
+			editItem = item;
+			editSubItem = subItem;
+			c.Leave += EditingControlLeave;
+		}
+
+		private void EditingControlLeave(object sender, System.EventArgs e)
+		{
+			EndEditing(true);
+		}
+
+		public void EndEditing(bool acceptChanges)
+		{
+			if (editingControl == null)
+			{
+				return;
+			}
+			Control c = editingControl;
+			editingControl = null;
+			c.Leave -= EditingControlLeave;
+			c.Visible = false;
+			var handler = SubItemEndEditing;
+			if (handler != null) handler(this, new SubItemEndEditingEventArgs(editItem, editSubItem, c, !acceptChanges));
+		}
 	}
 
 	/// <summary>
@@ -117,6 +168,17 @@ namespace DorbeVex.Client.Library.UI.Controls
 			sortColumn = e.Column;
 			var handler = SortDirectionChange;
 			if (handler != null) handler(this, new SortDirectionChangeEventArgs(sortColumn, sortOrder));
+		}
+	}
+
+	public static class ListViewExtensions
+	{
+		/// <summary>
+		/// Sets the row count of a list in virtual mode.
+		/// </summary>
+		public static void SetVirtualListSize(this ListView listView, int size)
+		{
+			listView.VirtualListSize = size;
 		}
 	}
 

@@ -13,7 +13,7 @@ using VALSAFEN.Client.Core.Engines.Backup.FileSet;
 using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Tools;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Tools;
 using Engines = VALSAFEN.Client.Core.Engines;

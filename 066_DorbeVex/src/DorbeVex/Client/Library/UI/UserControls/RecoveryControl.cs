@@ -20,14 +20,14 @@ using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Engines.HelperExtentions;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
+using VALSAFEN.Client.Core.Engines.Recovery.LocalBackup;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.SharedEverywhere;
+using DorbeVex.Client.Library.Core.Recovery;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Controls;
-using DorbeVex.Client.Library.UI.Recovery;
 using DorbeVex.Client.Library.UI.Tools;
 using DorbeVex.ObraLio.Contracts;
 
@@ -189,7 +189,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			ShowCheckBoxes = true;
 			SearchMode = false;
 
-			localBackupManager = new LocalBackupManager(Global.Account, null);
+			localBackupManager = new LocalBackupManager(Global.Account);
 		}
 
 		/// <summary>
@@ -215,7 +215,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			{
 				try
 				{
-					INetworkConnection nc;
+					NetworkConnection nc;
 					if (nsh.Credo == null)
 					{
 						nc = NetworkConnection.NewGuest(nsh.RemoteName, nsh.LocalName);

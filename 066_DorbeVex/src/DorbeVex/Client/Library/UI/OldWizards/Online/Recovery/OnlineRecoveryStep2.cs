@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using VALSAFEN.Client.Contracts;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using VALSAFEN.Client.Core.Engines.Domain;

@@ -6,14 +6,13 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using VALSAFEN.Client.Core.Global;
+using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Engines.Backup.Enumerators;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Settings;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Controls;
-using DorbeVex.Client.Library.UI.Recovery;
 using DorbeVex.Client.Library.UI.Tools;
 using VALSAFEN.SharedEverywhere;
 
