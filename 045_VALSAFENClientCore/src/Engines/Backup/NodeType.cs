@@ -11,6 +11,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup
         DriveNetwork,
         FolderNetworkAdd,
         FolderNetwork,
-        FolderNetworkFail
+        FolderNetworkFail,
+
+        /// <summary>
+        /// Kinds the backup tree shows besides the file system's: its "add network connection" link,
+        /// a saved network share, and one that failed to connect.
+        /// </summary>
+        AddNetworkDrive,
+        NetworkShare,
+        BadNetworkShare
     }
 }

@@ -93,17 +93,42 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner
         /// <summary>
         /// Excludes the folder even when it was included: it is taken out of the included folders.
         /// </summary>
-        public void ExcludeFolderByForce(string folder)
+        public long ExcludeFolderByForce(string folder)
         {
+            long size = ScannedSizeAt(folder);
             Exclude(folder);
             if (!IsExcluded(folder)) { Exclude(new[] { folder }); }
             HasChanges = true;
+            return size;
         }
 
-        public void ExcludeFile(string file)
+        /// <summary>
+        /// Leaves the file out; the size of it among the found files is what leaves the backup set.
+        /// </summary>
+        public long ExcludeFile(string file)
         {
+            long size = ScannedSizeAt(file);
             if (!Contains(_excludeFiles, file)) { _excludeFiles.Add(file); }
             HasChanges = true;
+            return size;
+        }
+
+        /// <summary>
+        /// Whether the backup tree may exclude the folder: not when it or a folder above it is
+        /// excluded already, nor when it is itself a scanned (personal or added) folder.
+        /// </summary>
+        public ExcludeResult CanExclude(string folder)
+        {
+            if (ExcludeFolders.Any(e => IsAtOrBelow(folder, e))) { return ExcludeResult.AlreadyExcluded; }
+            if (Contains(PersonalAndAdditionalFolders, folder)) { return ExcludeResult.InInclusionList; }
+            if (PersonalAndAdditionalFolders.Any(f => IsAtOrBelow(f, folder))) { return ExcludeResult.HasIncludedChildren; }
+            if (ExcludeFolders.Any(e => IsAtOrBelow(e, folder))) { return ExcludeResult.PartiallyExcluded; }
+            return ExcludeResult.Allowed;
+        }
+
+        private long ScannedSizeAt(string path)
+        {
+            return ScannedFiles.Where(f => IsAtOrBelow(f.Path(), path)).Sum(f => f.Size);
         }
 
         /// <summary>

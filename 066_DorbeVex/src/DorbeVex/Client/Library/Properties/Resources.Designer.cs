@@ -26,6 +26,111 @@ namespace DorbeVex.Client.Library.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Add network connection.
+        /// </summary>
+        internal static string AddMappedDriveViewHelper_addNetworkConnectionText_Add_network_connection {
+            get { return ResourceManager.GetString("AddMappedDriveViewHelper_addNetworkConnectionText_Add_network_connection", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Some items in this folder are protected by Live Protect. Do you want to include the whole folder?.
+        /// </summary>
+        internal static string BackupTreeView_CheckFolderWithLiveProtectSubItems_ConfirmationMessage {
+            get { return ResourceManager.GetString("BackupTreeView_CheckFolderWithLiveProtectSubItems_ConfirmationMessage", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The following network connections failed to connect:.
+        /// </summary>
+        internal static string BackupTreeView_LoadStartNodes_Following_network_connection_failed_to_connect_ {
+            get { return ResourceManager.GetString("BackupTreeView_LoadStartNodes_Following_network_connection_failed_to_connect_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please reconfigure these connections..
+        /// </summary>
+        internal static string BackupTreeView_LoadStartNodes_Please_reconfigure_these_connections_ {
+            get { return ResourceManager.GetString("BackupTreeView_LoadStartNodes_Please_reconfigure_these_connections_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Already connected to {0}..
+        /// </summary>
+        internal static string BackupTreeView_NewNetworkConnection_Already_connected_to_ {
+            get { return ResourceManager.GetString("BackupTreeView_NewNetworkConnection_Already_connected_to_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Some items in this folder are protected by Live Protect. Do you want to exclude the whole folder?.
+        /// </summary>
+        internal static string BackupTreeView_UncheckFolderWithLiveProtectSubItems_ConfirmationMessage {
+            get { return ResourceManager.GetString("BackupTreeView_UncheckFolderWithLiveProtectSubItems_ConfirmationMessage", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This folder is protected by Live Protect. Do you want to exclude it from the backup?.
+        /// </summary>
+        internal static string BackupTreeView_UncheckLiveProtectedFolder_ConfirmationMessage {
+            get { return ResourceManager.GetString("BackupTreeView_UncheckLiveProtectedFolder_ConfirmationMessage", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Live Protect will be enabled for all files in this folder. Continue?.
+        /// </summary>
+        internal static string BackupTree_EnableLiveProtectForNotEmptyFolder_ConfirmationMessage {
+            get { return ResourceManager.GetString("BackupTree_EnableLiveProtectForNotEmptyFolder_ConfirmationMessage", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Sorry, but you cannot uncheck this file. Please use context menu to change Smart Scanner options..
+        /// </summary>
+        internal static string BackupTree_ItemCheck_Sorry__but_you_cannot_uncheck_this_file__Please_use_context_menu_to_change_Smart_Scanner_options_ {
+            get { return ResourceManager.GetString("BackupTree_ItemCheck_Sorry__but_you_cannot_uncheck_this_file__Please_use_context_menu_to_change_Smart_Scanner_options_", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This file is protected by Live Protect. Do you want to exclude it from the backup?.
+        /// </summary>
+        internal static string BackupTree_UncheckLiveProtectedFile_ConfirmationMessage {
+            get { return ResourceManager.GetString("BackupTree_UncheckLiveProtectedFile_ConfirmationMessage", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to WebDAV drives are not supported..
+        /// </summary>
+        internal static string WebDav_drives_are_not_supported {
+            get { return ResourceManager.GetString("WebDav_drives_are_not_supported", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Date modified.
+        /// </summary>
+        internal static string lv_DateModified {
+            get { return ResourceManager.GetString("lv_DateModified", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        internal static string lv_Name {
+            get { return ResourceManager.GetString("lv_Name", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Size.
+        /// </summary>
+        internal static string lv_Size {
+            get { return ResourceManager.GetString("lv_Size", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Type.
+        /// </summary>
+        internal static string lv_Type {
+            get { return ResourceManager.GetString("lv_Type", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Calculating....
         /// </summary>
         internal static string Calculating {

@@ -17,5 +17,32 @@ namespace DorbeVex.Client.Library.UI.Tools
             }
             action();
         }
+
+        /// <summary>
+        /// Shows the context menu's items on the menu strip (the tool bar form of the menu) while its
+        /// view has focus.
+        /// </summary>
+        public static void AttachToMenuStrip(this ContextMenuStrip menu, MenuStrip strip)
+        {
+            var items = new ToolStripItem[menu.Items.Count];
+            menu.Items.CopyTo(items, 0);
+            strip.Items.AddRange(items);
+            strip.Tag = menu;
+        }
+
+        /// <summary>
+        /// Gives the items AttachToMenuStrip moved back to the context menu.
+        /// </summary>
+        public static void DetachFromMenuStrip(this ContextMenuStrip menu, MenuStrip strip)
+        {
+            if (strip.Tag != menu)
+            {
+                return;
+            }
+            var items = new ToolStripItem[strip.Items.Count];
+            strip.Items.CopyTo(items, 0);
+            menu.Items.AddRange(items);
+            strip.Tag = null;
+        }
     }
 }

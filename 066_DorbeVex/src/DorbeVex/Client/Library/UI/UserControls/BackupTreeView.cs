@@ -138,7 +138,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 					node4.Nodes.Add(string.Empty).Tag = "dummy";
 				}
 			}
-			List<Engines.Backup.NetworkConnection> list = _networkConnectionRepository.Load(userName);
+			List<Engines.Backup.NetworkConnection> list = _networkConnectionRepository.Load(userName, NetworkConnectionType.OnlineBackupNetConnection);
 			foreach (Engines.Backup.NetworkConnection item2 in list)
 			{
 				AddNetworkNode(Nodes.Count, item2);
@@ -233,7 +233,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			// The connection is registered and included even when opening failed, so it can still
 			// be reconfigured later.
 			_openedNetworkConnections[item.RemoteName] = item;
-			_includedFilesset.IncludeFolder(item.RemoteName);
+			_includedFilesset.IncludeFolder(item.RemoteName, false);
 		}
 
 		private static void SetNetworkNodesIcons(TreeNode node, int imageIndex)
@@ -546,7 +546,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			networkConnection.Dispose();
 			_openedNetworkConnections.Remove(networkConnection.RemoteName);
 			_includedFilesset.Exclude(networkConnection.RemoteName);
-			_networkConnectionRepository.Remove(networkConnection.RemoteName, _userName);
+			_networkConnectionRepository.Remove(networkConnection.RemoteName, _userName, NetworkConnectionType.OnlineBackupNetConnection);
 			ProtectManager.RemoveProtectItem(networkConnection.RemoteName);
 			// The protect state is persisted last, after the share has been dropped from every
 			// store.
@@ -606,12 +606,12 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			node.ToolTipText = string.Empty;
 			// Old entries are removed before the new ones are added. When the name is unchanged,
 			// this still leaves exactly one entry in each store.
-			_networkConnectionRepository.Remove(networkConnection2.RemoteName, _userName);
+			_networkConnectionRepository.Remove(networkConnection2.RemoteName, _userName, NetworkConnectionType.OnlineBackupNetConnection);
 			_networkConnectionRepository.Save(networkConnection, _userName);
 			_openedNetworkConnections.Remove(networkConnection2.RemoteName);
 			_includedFilesset.Exclude(networkConnection2.RemoteName);
 			_openedNetworkConnections[networkConnection.RemoteName] = networkConnection;
-			_includedFilesset.IncludeFolder(networkConnection.RemoteName);
+			_includedFilesset.IncludeFolder(networkConnection.RemoteName, false);
 			// The old share's protect item is dropped only when the new connection's folder no
 			// longer covers it.
 			if (!_includedFilesset.Includes(networkConnection2.RemoteName))
@@ -658,7 +658,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			AddNetworkNode(Nodes.Count - 1, newConnection);
 			_networkConnectionRepository.Save(newConnection, _userName);
 			_openedNetworkConnections[newConnection.RemoteName] = newConnection;
-			_includedFilesset.IncludeFolder(newConnection.RemoteName);
+			_includedFilesset.IncludeFolder(newConnection.RemoteName, false);
 			RefreshNodeCheckState(newConnection.RemoteName);
 		}
 
