@@ -3,6 +3,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.UI;
 using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery.GlobalEventNotifier;
 
 namespace DorbeVex.Client.Library.Core.Recovery
 {
@@ -12,7 +13,10 @@ namespace DorbeVex.Client.Library.Core.Recovery
         {
             // The form is created on this thread but run on its own UI thread below.
             FrmRecovery recoveryForm = new FrmRecovery();
-            RecoveryProcessor recoveryProcessor = new RecoveryProcessor(context, new OverrideFileResolver(recoveryForm));
+            OverrideFileResolver resolver = new OverrideFileResolver(recoveryForm);
+            // 045's runner answers the key (pass phrase) and undefined-original-path questions.
+            RecoveryRunner runner = new RecoveryRunner(context, AskPassPhrase, resolver.ResolveFileAction);
+            RecoveryProcessor recoveryProcessor = new RecoveryProcessor(context, resolver, runner, runner, new GlobalNotifier());
 
             RecoveryThread recoveryThread = new RecoveryThread(recoveryProcessor, recoveryForm);
 
@@ -22,6 +26,14 @@ namespace DorbeVex.Client.Library.Core.Recovery
             threadApp.Start(recoveryThread);
 
             recoveryThread.Start();
+        }
+
+        private static string AskPassPhrase()
+        {
+            using (FrmUltrasafeMaxPassPhrase passPhraseForm = new FrmUltrasafeMaxPassPhrase())
+            {
+                return passPhraseForm.ShowDialog() == DialogResult.OK ? passPhraseForm.PassPhrase : null;
+            }
         }
 
         private static void FormThread(object o)
@@ -44,7 +56,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
                 this.RecoveryUi.RecoveryCancel += () =>
                 {
                     recoveryProcessor.Stop();
-                    recoveryProcessor.Unsubscribe();
+                    recoveryProcessor.Context.EventAggregator.Unsubscribe(form);
                     recoveryRunning = false;
                 };
                 this.RecoveryUi.RecoveryPause += state =>
@@ -69,7 +81,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
             {
                 // The processor subscribes to the form before the recovery runs. The finally block
                 // always unsubscribes, even if the recovery throws.
-                this.recoveryProcessor.Subscribe(this.RecoveryUi);
+                this.recoveryProcessor.Context.EventAggregator.Subscribe(this.RecoveryUi);
 
                 this.recoveryRunning = true;
 
@@ -79,7 +91,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
                 }
                 finally
                 {
-                    this.recoveryProcessor.Unsubscribe();
+                    this.recoveryProcessor.Context.EventAggregator.Unsubscribe(this.RecoveryUi);
                     this.recoveryRunning = false;
                 }
             }
