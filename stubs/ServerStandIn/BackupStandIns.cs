@@ -1,7 +1,7 @@
 // Stand-in for the vendor's backup server (FMS and RDSS services under /FMS/ and /RDSS/protect/ on the
 // account's backup host): direct-upload URLs and package paths, file versions recorded by Protect and
 // ProtectByHash, the encryption key, recovery data, file lists and versions, download metadata, and
-// deletes, migration artifact upload links, kept in the stand-in's store. Operations the client does not call are not supported.
+// deletes of files and folders, migration artifact upload links, kept in the stand-in's store. Operations the client does not call are not supported.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -330,6 +330,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
     public class ClientBackupStandIn : IClientBackupService
     {
         private readonly StandIn _host;
+        private readonly Dictionary<Guid, List<DeleteFoldersItemResult>> _folderDeletes = new Dictionary<Guid, List<DeleteFoldersItemResult>>();
 
         public ClientBackupStandIn(StandIn host)
         {
@@ -386,8 +387,43 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return new ConfirmPrivateStorageFileDeletionResult { Result = new MethodResult { Result = (int)ResultCode.Success } };
         }
 
-        public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginDeleteFoldersResult BeginDeleteFolders(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginDeleteFoldersRequest beginDeleteFoldersRequest) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.CheckDeleteFoldersResult CheckDeleteFolders(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.CheckDeleteFoldersRequest checkDeleteFoldersRequest) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Marks every file in the named folders and below deleted at once; the process's outcome
+        /// (one item per folder, with the files it removed) is kept for CheckDeleteFolders.
+        /// </summary>
+        public BeginDeleteFoldersResult BeginDeleteFolders(BeginDeleteFoldersRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new BeginDeleteFoldersResult { MethodResult = new MethodResult { Result = (int)ResultCode.InvalidToken } };
+            var items = _host.Store.Change(d => (request.FolderPaths ?? new string[0]).Select(folder =>
+            {
+                string trimmed = StandIn.TrimFolder(folder);
+                var files = d.Files.Where(f => f.UserName == request.UserName && !f.Deleted && f.SystemName == request.SystemName
+                    && (StandIn.TrimFolder(f.FolderPath) == trimmed || StandIn.TrimFolder(f.FolderPath).StartsWith(trimmed + "\\", StringComparison.Ordinal)
+                        || StandIn.TrimFolder(f.FolderPath).StartsWith(trimmed + "/", StringComparison.Ordinal))).ToList();
+                files.ForEach(f => f.Deleted = true);
+                return new DeleteFoldersItemResult { FolderPath = folder, RemovedFileCount = files.Count, DeleteFolderResult = CheckDeleteFolderResult.DeleteFolderSuccess };
+            }).ToList());
+            var process = Guid.NewGuid();
+            lock (_folderDeletes)
+                _folderDeletes[process] = items;
+            return new BeginDeleteFoldersResult { MethodResult = new MethodResult { Result = (int)ResultCode.Success }, ProcessGuid = process };
+        }
+
+        /// <summary>
+        /// A folder delete is done when it begins, so every known process answers completed.
+        /// </summary>
+        public CheckDeleteFoldersResult CheckDeleteFolders(CheckDeleteFoldersRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, request.Password, request.Token) == null)
+                return new CheckDeleteFoldersResult { MethodResult = new MethodResult { Result = (int)ResultCode.InvalidToken } };
+            List<DeleteFoldersItemResult> items;
+            lock (_folderDeletes)
+                if (!_folderDeletes.TryGetValue(request.ProcessGuid, out items))
+                    return new CheckDeleteFoldersResult { MethodResult = new MethodResult { Result = (int)ResultCode.UnexpectedError } };
+            return new CheckDeleteFoldersResult { MethodResult = new MethodResult { Result = (int)ResultCode.Success }, ProcessIsCompleted = true, CheckDeleteFoldersItemResults = items };
+        }
+
         public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginCancelDeleteFoldersResult BeginCancelDeleteFolders(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.BeginCancelDeleteFoldersRequest beginCancelDeleteFoldersRequest) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.DeleteFileResult DeleteFile(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.DeleteFileRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.ReplicateDeleteFilesResult ReplicateDeleteFiles(global::VALSAFEN.Contracts.BackupServer.FMS.ClientBackupService.ReplicateDeleteFilesRequest request) { throw new NotSupportedException(); }
