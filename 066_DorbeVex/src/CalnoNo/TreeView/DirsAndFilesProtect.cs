@@ -11,6 +11,11 @@ using CalnoNo.TreeView.FSProviders;
 
 using DorbeVex.Common;
 using DorbeVex.Client.Library.UI.Controls;
+using DorbeVex.Client.Library.Core;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.UI.Tools;
+using DorbeVex.Client.Library.Backup;
+using NodeType = VALSAFEN.Client.Core.Engines.Backup.NodeType;
 
 
 namespace CalnoNo.TreeView
@@ -39,7 +44,7 @@ namespace CalnoNo.TreeView
 		private System.Windows.Forms.MenuItem mniSelect;
 		private System.Windows.Forms.MenuItem mniDeselect;
 		private ExplorerTreeView trvFolders;
-		private CalnoNo.TreeView.EditingListView.ListViewEx ltvFiles;
+		private DorbeVex.Client.Library.UI.Controls.EditingListView ltvFiles;
 		private System.Windows.Forms.MenuItem mniEnableLiveProtect;
 		private System.Windows.Forms.MenuItem mniDisableLiveProtect;
 		private SilentComboBox ddlVersion;
@@ -147,7 +152,7 @@ namespace CalnoNo.TreeView
                 listItem.SubItems.Add(subItems.SubItems[j]);
             }
 
-            listItem.ImageIndex = ImagesProvider.Instance.GetImageIndex(listItem.Text, NodeType.File);
+            listItem.ImageIndex = ImagesProvider.Instance.GetImageIndex(NodeType.File, listItem.Text);
             string objTag = subItems.Tag.ToString();
             listItem.Checked = trvFolders.protectManager.IsFileProtected(objTag);
 
@@ -323,25 +328,25 @@ namespace CalnoNo.TreeView
 
 		private void ltvFiles_SubItemClicked(object sender, SubItemEventArgs e)
 		{
-			if(versionProvider != null && e.SubItem == versionProvider.GetVersionColumn())
+			if(versionProvider != null && e.SubItemIndex == versionProvider.GetVersionColumn())
 			{
-				Array versions = versionProvider.GetVersionsForItem(e.Item.Tag);
+				Array versions = versionProvider.GetVersionsForItem(e.ListViewItem.Tag);
 				// With fewer than two versions there is nothing to pick, so no editor opens.
 				// CustomDraw uses the same rule for the drop-down look.
 				if(versions.Length < 2) return;
 
 				// Stored before the combo box is filled, because ddlVersion_SelectedIndexChanged
 				// reads editingItem whenever the selection changes.
-				editingItem = e.Item;
+				editingItem = e.ListViewItem;
 				
 				ddlVersion.Items.Clear();
 				foreach(object version in versions)
 				{
 					ddlVersion.Items.Add(version);
 				}
-				ddlVersion.SelectedItem = versionProvider.GetCurrentVersion(e.Item.Tag);
+				ddlVersion.SelectedItem = versionProvider.GetCurrentVersion(e.ListViewItem.Tag);
 
-				ltvFiles.StartEditing(ddlVersion, e.Item, e.SubItem);
+				ltvFiles.StartEditing(ddlVersion, e.ListViewItem, e.SubItemIndex);
 			}
 		}
 
@@ -410,19 +415,19 @@ namespace CalnoNo.TreeView
 
 		private void ltvFiles_SubItemEndEditing(object sender, SubItemEndEditingEventArgs e)
 		{
-			versionProvider.SetCurrentVersion(e.Item.Tag, ddlVersion.SelectedItem);
+			versionProvider.SetCurrentVersion(e.ListViewItem.Tag, ddlVersion.SelectedItem);
 
-			ListViewItemData data = DataProvider.GetSubItemsForItem(e.Item.Tag);
+			ListViewItemData data = DataProvider.GetSubItemsForItem(e.ListViewItem.Tag);
 
 			ltvFiles.BeginUpdate();
 			// Strips the row down to one subitem so SetDataToItem can append the new version's
 			// columns without duplicates.
-			while(e.Item.SubItems.Count != 1)
+			while(e.ListViewItem.SubItems.Count != 1)
 			{
-				e.Item.SubItems.RemoveAt(0);
+				e.ListViewItem.SubItems.RemoveAt(0);
 			}
 			
-			SetDataToItem(e.Item, data);
+			SetDataToItem(e.ListViewItem, data);
 
 			ltvFiles.EndUpdate();
 
@@ -771,7 +776,7 @@ namespace CalnoNo.TreeView
 			this.fcSplitter = new System.Windows.Forms.Splitter();
 			this.pnlFiles = new System.Windows.Forms.Panel();
 			this.ddlVersion = new SilentComboBox();
-			this.ltvFiles = new CalnoNo.TreeView.EditingListView.ListViewEx();
+			this.ltvFiles = new DorbeVex.Client.Library.UI.Controls.EditingListView();
 			this.mncListView = new System.Windows.Forms.ContextMenu();
 			this.mniView = new System.Windows.Forms.MenuItem();
 			this.mniLarge = new System.Windows.Forms.MenuItem();
@@ -844,11 +849,11 @@ namespace CalnoNo.TreeView
 			this.ltvFiles.Sorting = System.Windows.Forms.SortOrder.Ascending;
 			this.ltvFiles.UseCompatibleStateImageBehavior = false;
 			this.ltvFiles.View = System.Windows.Forms.View.Details;
-			this.ltvFiles.SubItemClicked += new CalnoNo.TreeView.EditingListView.SubItemEventHandler(this.ltvFiles_SubItemClicked);
-			this.ltvFiles.CustomDraw += new CalnoNo.TreeView.EditingListView.CustomDrawHandler(this.ltvFiles_CustomDraw);
+			this.ltvFiles.SubItemClicked += new DorbeVex.Client.Library.UI.Controls.SubItemEventHandler(this.ltvFiles_SubItemClicked);
+			this.ltvFiles.CustomDraw += new DorbeVex.Client.Library.UI.Controls.CustomDrawHandler(this.ltvFiles_CustomDraw);
 			this.ltvFiles.SelectedIndexChanged += new System.EventHandler(this.ltvFiles_SelectedIndexChanged);
 			this.ltvFiles.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.ltvFiles_ItemCheck);
-			this.ltvFiles.SubItemEndEditing += new CalnoNo.TreeView.EditingListView.SubItemEndEditingEventHandler(this.ltvFiles_SubItemEndEditing);
+			this.ltvFiles.SubItemEndEditing += new DorbeVex.Client.Library.UI.Controls.SubItemEndEditingEventHandler(this.ltvFiles_SubItemEndEditing);
 			// 
 			// mncListView
 			// 

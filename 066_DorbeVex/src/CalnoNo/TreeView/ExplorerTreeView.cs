@@ -220,8 +220,8 @@ namespace CalnoNo.TreeView
         private void SetImageIndex(CheckState startState, TreeNode treeNode, string path)
         {
             var type = treeDataProvider.GetNodeType(path);
-            treeNode.ImageIndex = ImagesProvider.Instance.GetImageIndex(path, type, false);
-            treeNode.SelectedImageIndex = ImagesProvider.Instance.GetImageIndex(path, type, true);
+            treeNode.ImageIndex = ImagesProvider.Instance.GetImageIndex((VALSAFEN.Client.Core.Engines.Backup.NodeType)type, path, false);
+            treeNode.SelectedImageIndex = ImagesProvider.Instance.GetImageIndex((VALSAFEN.Client.Core.Engines.Backup.NodeType)type, path, true);
 
             SetChecked(treeNode, startState);
         }

@@ -117,6 +117,69 @@ namespace DorbeVex.Client.Library.UI.Controls
 
 		public event SubItemEndEditingEventHandler SubItemEndEditing;
 
+		/// <summary>
+		/// A click on a cell (a double click when DoubleClickActivation is set).
+		/// </summary>
+		public event SubItemEventHandler SubItemClicked;
+
+		/// <summary>
+		/// Asks the owner to paint a cell; a handler that sets Cancel leaves it to the default
+		/// painting. Handlers make the list draw its cells itself.
+		/// </summary>
+		public event CustomDrawHandler CustomDraw
+		{
+			add { customDraw += value; OwnerDraw = true; }
+			remove { customDraw -= value; }
+		}
+
+		private CustomDrawHandler customDraw;
+
+		public bool DoubleClickActivation { get; set; }
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (!DoubleClickActivation)
+				RaiseSubItemClicked(e.Location);
+		}
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			base.OnMouseDoubleClick(e);
+			if (DoubleClickActivation)
+				RaiseSubItemClicked(e.Location);
+		}
+
+		private void RaiseSubItemClicked(Point location)
+		{
+			ListViewHitTestInfo hit = HitTest(location);
+			var handler = SubItemClicked;
+			if (handler != null && hit.Item != null && hit.SubItem != null)
+				handler(this, new SubItemEventArgs(hit.Item, hit.Item.SubItems.IndexOf(hit.SubItem)));
+		}
+
+		protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)
+		{
+			e.DrawDefault = true;
+			base.OnDrawColumnHeader(e);
+		}
+
+		protected override void OnDrawItem(DrawListViewItemEventArgs e)
+		{
+			// Cells are drawn one by one in the details view; the other views draw whole items.
+			e.DrawDefault = View != View.Details;
+			base.OnDrawItem(e);
+		}
+
+		protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
+		{
+			var args = new CalnoNo.TreeView.EditingListView.CustomDrawEventArgs(e.Graphics, e.Bounds, e.Item, e.ColumnIndex);
+			if (customDraw != null)
+				customDraw(this, args);
+			e.DrawDefault = args.Cancel;
+			base.OnDrawSubItem(e);
+		}
+
 		public void StartEditing(Control c, ListViewItem item, int subItem)
 		{
 			EndEditing(true);
