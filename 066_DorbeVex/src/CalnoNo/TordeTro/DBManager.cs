@@ -67,6 +67,22 @@ namespace CalnoNo.TordeTro
             }
         }
 
+        /// <summary>
+        /// Runs a command built by the caller (SQL and parameter objects reused from row to row) on
+        /// a new connection, with the parameters' current values.
+        /// </summary>
+        public static int ExecuteNonQuery(OleDbCommand command, params OleDbParameter[] parameters)
+        {
+            using (OleDbConnection connection = GetNewConnection())
+            {
+                command.Connection = connection;
+                command.Parameters.Clear();
+                command.Parameters.AddRange(parameters);
+                connection.Open();
+                return command.ExecuteNonQuery();
+            }
+        }
+
         private static OleDbCommand CreateCommand(OleDbConnection connection, string sql, object[] values)
         {
             OleDbCommand command = new OleDbCommand(sql, connection);

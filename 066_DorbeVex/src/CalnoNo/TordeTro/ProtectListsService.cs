@@ -165,7 +165,7 @@ namespace CalnoNo.TordeTro
                 {
                     jalderiaFname.Value = fName;
                     jalderiaUsername.Value = username;
-                    jalderiaFilesize.Value = FileSystemCache.GetFileSize(fName);
+                    jalderiaFilesize.Value = FileSystemCache.GetFileSize(fName, true);
 
                     DBManager.ExecuteNonQuery(cmdInsert, prms);
                 }
@@ -329,7 +329,7 @@ namespace CalnoNo.TordeTro
 
                 jalderiaFname.Value = fName;
                 jalderiaUsername.Value = username;
-                jalderiaFilesize.Value = FileSystemCache.GetFileSize(fName);
+                jalderiaFilesize.Value = FileSystemCache.GetFileSize(fName, true);
 
                 DBManager.ExecuteNonQuery(cmdInsert, prms);
             }
