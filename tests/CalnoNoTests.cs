@@ -243,13 +243,48 @@ namespace VALSAFEN.Tests
         [Fact]
         public void RecoverStarterShowsTheReportWhenTheRunFinishes()
         {
-            CalnoNo.Recovery.RecoverStarter.RecoverFiles(new Account(), new System.Collections.Specialized.StringCollection(), _root, false);
+            CalnoNo.Recovery.RecoverStarter.RecoverFiles(StoredAccount("carl", "secret1"), new System.Collections.Specialized.StringCollection(), _root, false);
 
             var form = WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<CalnoNo.Recovery.RecoverProgressForm>().FirstOrDefault());
             WaitFor(() => (bool)form.Invoke(new Func<bool>(() => form.Controls.OfType<CalnoNo.Recovery.frmReport>().Any())) ? form : null);
             Assert.Equal("Thank you for using Online Backup", (string)form.Invoke(new Func<string>(() => form.TitleText)));
             form.Invoke(new System.Action(form.Close));
             WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<CalnoNo.Recovery.RecoverProgressForm>().Any() ? null : form);
+        }
+
+        // Job: a restore run against the data server (the stand-in's RDSS1 key and utilities
+        // services, as the old client calls them): the key is fetched for the login, and a file the
+        // server does not hold ends as that file's web-service error, with the server's reason,
+        // while the run itself completes.
+        [Fact]
+        public void RecoveryRunReportsAFileTheServerDoesNotHold()
+        {
+            using (var standIn = new StandIn(Path.Combine(_root, "server")))
+            {
+                standIn.Start();
+                standIn.CreateAccount("carl", "secret1", "Carl", "carl@example.test", false, true);
+                WS.ReCreateWebServices("https://" + standIn.BackupHost);
+                var processor = new CalnoNo.Recovery.RecoveryProcessor(StoredAccount("carl", "secret1"), new System.Collections.Specialized.StringCollection { "FDLIST999?-1" }, _root, false, new CalnoNo.Recovery.OverrideFileUtilities().OverrideFileCallback);
+                var errors = new System.Collections.Generic.List<CalnoNo.Recovery.RecoveryErrorEventArgs>();
+                processor.RecoveryError += (sender, e) => errors.Add(e);
+
+                Assert.Equal(CalnoNo.Recovery.RecoverResult.Successfully, processor.Run());
+                var error = Assert.Single(errors);
+                Assert.Equal("FDLIST999?-1", error.Key);
+                Assert.Equal(CalnoNo.Recovery.RecoveryErrorType.WS, error.ErrorType);
+                Assert.Contains("File not found FDLIST999?-1", error.Message);
+            }
+        }
+
+        // The account as the client keeps it in its dbConfig.mdb row (which OleDb cannot read here).
+        private static Account StoredAccount(string login, string password)
+        {
+            var account = (Account)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Account));
+            var row = new VALSAFENDatabaseTables.tbl_configDataTable().Newtbl_configRow();
+            row.tUsername = login;
+            row.tPassword = Global.EncryptPassword(password);
+            typeof(Account).GetField("row", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(account, row);
+            return account;
         }
 
         private static T WaitFor<T>(Func<T> found) where T : class

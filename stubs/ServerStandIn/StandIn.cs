@@ -94,6 +94,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
             Host<IParamlist>(new ParamlistStandIn(this), backup + "/RDSS/protect/getparams/wsparamlist1.asmx", MessageVersion.Soap12);
             Host<IProtectSvc>(new ProtectSvcStandIn(this), backup + "/RDSS/protect/protect/wsprotect.asmx", MessageVersion.Soap11);
             Host<IBulkWebMethods>(new BulkWebMethodsStandIn(this), backup + "/RDSS/protect/bulkWebMethods.asmx", MessageVersion.Soap11);
+            // The old CalnoNo client calls the data server under RDSS1, the utilities in their older form.
+            Host<IProcess>(new ProcessStandIn(this), backup + "/RDSS1/protect/dataprocessing/wsprocess1.asmx", MessageVersion.Soap11);
+            Host<IOldUtilities>(new OldUtilitiesStandIn(this), backup + "/RDSS1/protect/utilities.asmx", MessageVersion.Soap11);
 
             _blobs = new HttpListener();
             _blobs.Prefixes.Add(BlobUrl(string.Empty));

@@ -7,6 +7,15 @@ namespace CalnoNo {
         
         public partial class tbl_configDataTable {
             
+            // The generated constructor, which the first commit does not hold either: without it
+            // InitClass never runs and the table has no columns.
+            public tbl_configDataTable() {
+                this.TableName = "tbl_config";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+            
             private global::System.Data.DataColumn columntUsername;
             
             private global::System.Data.DataColumn columntPassword;
