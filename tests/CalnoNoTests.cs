@@ -276,6 +276,29 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // The tree's protect list: a checked folder covers the files below it and shows checked;
+        // unchecking a subfolder leaves the folder partly checked, and the change is announced with
+        // the folder's path (with its separator) to the views that keep the marks.
+        [Fact]
+        public void ProtectListMarksFoldersCheckedOrPartlyChecked()
+        {
+            string docs = Path.Combine(_root, "docs");
+            string old = Path.Combine(docs, "old");
+            var manager = new CalnoNo.TreeView.ProtectManager();
+            var changed = new System.Collections.Generic.List<string>();
+            manager.ChangeValue += (sender, e) => changed.Add(e.Path);
+
+            manager.AddProtectDir(docs);
+            Assert.True(manager.IsFileProtected(Path.Combine(old, "a.doc")));
+            Assert.Equal(System.Windows.Forms.CheckState.Checked, manager.GetCheckState(docs));
+
+            manager.RemoveProtectDir(old);
+            Assert.False(manager.IsFileProtected(Path.Combine(old, "a.doc")));
+            Assert.Equal(System.Windows.Forms.CheckState.Indeterminate, manager.GetCheckState(docs));
+            Assert.Equal(System.Windows.Forms.CheckState.Unchecked, manager.GetCheckState(old));
+            Assert.Equal(new[] { docs + Path.DirectorySeparatorChar, old + Path.DirectorySeparatorChar }, changed);
+        }
+
         // The account as the client keeps it in its dbConfig.mdb row (which OleDb cannot read here).
         private static Account StoredAccount(string login, string password)
         {
