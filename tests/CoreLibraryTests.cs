@@ -2,18 +2,93 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Windows.Forms;
 using DorbeVex.Client.Library.Core.Delete;
 using DorbeVex.Client.Library.Core.FileLevelReport;
 using DorbeVex.Client.Library.Core.FileTree;
+using DorbeVex.Client.Library.Core.Recovery;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Backup.FileSet;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
+using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
+using RecoveryItemsReader = VALSAFEN.Client.Core.Engines.Recovery.RecoveryItemsReader;
 
 namespace VALSAFEN.Tests
 {
-    // 066 older core (issue 14): the file tree, the file-level report and the protect-history
-    // update that a change of the backup set makes.
+    // 066 older core (issue 14): a restore started by the recovery view's RecoveryStarter, the
+    // file tree, the file-level report and the protect-history update that a change of the backup
+    // set makes.
     public class CoreLibraryTests
     {
+        // The recovery view hands its chosen units to RecoveryStarter, which opens the progress
+        // window on its own thread and restores the files into the chosen folder.
+        [Fact]
+        public void RecoveryStarterRestoresTheChosenFilesUnderItsProgressWindow()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rcs-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            {
+                standIn.Start();
+                string login = "rosa" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Rosa", "rosa@example.test", false, true);
+                byte[] content = new byte[3000];
+                new Random(3).NextBytes(content);
+                standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                string plainFile = Path.Combine(folder, "a.txt");
+                File.WriteAllBytes(plainFile, content);
+                new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
+                using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
+                using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
+                {
+                    byte[] zip = File.ReadAllBytes(plainFile + ".zip");
+                    blob.Write(zip, 0, zip.Length);
+                }
+                RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase())
+                    .StartRefresh(WS.Binding).Wait();
+                var reader = new RecoveryItemsReader();
+                var item = reader.GetRecoveryItems(account, "PC1" + Path.DirectorySeparatorChar + "docs", null, true)
+                    .OfType<RecoveryDirectoryContract>().Single().Children.OfType<RecoveryFileContract>().Single();
+                item.Path = item.Path.Replace('\\', Path.DirectorySeparatorChar);
+                var units = reader.GetDataUnits(account, new RecoveryItemContract[] { item });
+                string target = Path.Combine(folder, "restored");
+                Directory.CreateDirectory(target);
+                var context = new RecoveryContext(units, account, target, units.Sum(u => u.Size), false);
+
+                RecoveryStarter.StartRecoverFiles(context);
+
+                // The window refuses to close (it minimizes) while the restore runs, so it closes
+                // only once the restore has finished.
+                FrmRecovery window = null;
+                for (int i = 0; i < 300 && (window == null || !window.IsDisposed); i++)
+                {
+                    Thread.Sleep(200);
+                    window = window ?? Application.OpenForms.OfType<FrmRecovery>().SingleOrDefault();
+                    if (window != null && window.IsHandleCreated && !window.IsDisposed)
+                        window.Invoke(new Action(window.Close));
+                }
+                Assert.True(window.IsDisposed);
+                Assert.Equal(content, File.ReadAllBytes(Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).Single()));
+            }
+        }
+
         [Fact]
         public void FileTreeIsBuiltFromPathsCountedAndPrinted()
         {
