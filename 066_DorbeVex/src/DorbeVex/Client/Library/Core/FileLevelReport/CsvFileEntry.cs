@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using VALSAFEN.Client.Core.Tools;
 
 namespace DorbeVex.Client.Library.Core.FileLevelReport
 {
@@ -16,7 +17,7 @@ namespace DorbeVex.Client.Library.Core.FileLevelReport
             Path = path;
             Size = size;
             ModifyDate = modifyDate;
-            EventDate = DateTime.Now;
+            EventDate = SystemClock.Now;
             Status = status;
             Details = details;
         }
