@@ -26,6 +26,8 @@ namespace VALSAFENTools
 
 		public static string ApplicationName { get { return DorbeVex.Common.AppSettings.ApplicationName; } }
 
+		public static string ApplicationCaption { get { return DorbeVex.Common.AppSettings.ApplicationCaption; } }
+
 		public static string UrlUpgrade { get { return DorbeVex.Common.AppSettings.UrlUpgrade; } }
 
 		public static string DefaultRecoveryFolder { get { return DorbeVex.Common.AppSettings.DefaultRecoveryFolder; } }
