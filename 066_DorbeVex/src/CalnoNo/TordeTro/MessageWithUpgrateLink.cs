@@ -45,7 +45,7 @@ namespace CalnoNo.TordeTro
 		public DialogResult ShowExceeded(IWin32Window owner, long accountSize, long protectSize)
 		{
 			Text = _account.Login;
-			lblMessage.Text = string.Format("{0}\n{1} / {2}", DorbeVex.Common.Resources.MB_MessageWithUpgrateLink_Exceeded,
+			lblMessage.Text = string.Format("{0}\n{1} / {2}", Properties.Resources.MB_MessageWithUpgrateLink_Exceeded,
 				FileInfoService.SizeOfFile(protectSize), FileInfoService.SizeOfFile(accountSize));
 			lnkUpgrade.Text = VALSAFENTools.AppSettings.UrlUpgrade;
 			return ShowDialog(owner);

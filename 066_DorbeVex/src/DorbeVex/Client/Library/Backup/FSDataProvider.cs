@@ -9,6 +9,9 @@ using System.IO;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Common;
+using CalnoNo.TreeView.FSProviders;
+using Integration.PInvoke.FileSystemProvider;
+using VALSAFEN.SharedEverywhere;
 
 #endregion
 
@@ -49,6 +52,22 @@ namespace DorbeVex.Client.Library.Backup
             }
 
             return specialNodes;
+        }
+
+        /// <summary>
+        /// The name of the tree's root over the special folders.
+        /// </summary>
+        string ITreeDataProvider.GetSpecialRootNodeName()
+        {
+            return "Special Folders";
+        }
+
+        /// <summary>
+        /// The network places the user added to the online backup set.
+        /// </summary>
+        List<VALSAFEN.Client.Core.Engines.Backup.NetworkConnection> ITreeDataProvider.GetNetworkLocations(string username)
+        {
+            return new VALSAFEN.Client.Core.DB.Repositories.NetworkConnectionRepository().Load(username, VALSAFEN.Client.Core.Engines.Backup.NetworkConnectionType.OnlineBackupNetConnection);
         }
 
         StringCollection ITreeDataProvider.GetRootNodes()
@@ -164,7 +183,7 @@ namespace DorbeVex.Client.Library.Backup
             return 60;
         }
 
-        public NodeType GetNodeType(string path)
+        public DorbeVex.Client.Library.Core.Backup.NodeType GetNodeType(string path)
         {
             return FileSystemCache.GetNodeType(path);
         }
