@@ -299,6 +299,36 @@ namespace VALSAFEN.Tests
             Assert.Equal(new[] { docs + Path.DirectorySeparatorChar, old + Path.DirectorySeparatorChar }, changed);
         }
 
+        // Job: the old client's "files to protect" control on the file-system provider: files and
+        // folders dragged onto it from Explorer are accepted and join its protect list (a folder as
+        // a folder, with everything below it).
+        [Fact]
+        public void ProtectControlProtectsWhatIsDroppedOnIt()
+        {
+            string folder = Path.Combine(_root, "docs");
+            System.IO.Directory.CreateDirectory(folder);
+            string file = Path.Combine(_root, "a.doc");
+            System.IO.File.WriteAllText(file, "abc");
+            using (var form = new System.Windows.Forms.Form())
+            using (var control = new CalnoNo.TreeView.DirsAndFilesProtect { DataProvider = new DorbeVex.Client.Library.Backup.FSDataProvider() })
+            {
+                form.Controls.Add(control);
+                form.Show();
+                var data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { folder, file });
+                var drag = new System.Windows.Forms.DragEventArgs(data, 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.None);
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+                typeof(System.Windows.Forms.Control).GetMethod("OnDragEnter", flags).Invoke(control, new object[] { drag });
+                Assert.Equal(System.Windows.Forms.DragDropEffects.All, drag.Effect);
+                typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", flags).Invoke(control, new object[] { drag });
+
+                Assert.True(control.ProtectManager.IsFileProtected(Path.Combine(folder, "b.doc")));
+                Assert.True(control.ProtectManager.IsFileProtected(file));
+                Assert.Equal(System.Windows.Forms.CheckState.Checked, control.ProtectManager.GetCheckState(folder));
+                Assert.False(control.ProtectManager.IsFileProtected(Path.Combine(_root, "other.doc")));
+            }
+        }
+
         // The account as the client keeps it in its dbConfig.mdb row (which OleDb cannot read here).
         private static Account StoredAccount(string login, string password)
         {
