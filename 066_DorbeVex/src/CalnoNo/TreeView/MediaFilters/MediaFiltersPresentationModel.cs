@@ -103,7 +103,7 @@ namespace CalnoNo.TreeView.MediaFilters
         private static string[] GetPredefinedExtensions(string mediaFilterName)
         {
             DorbeVex.Library.WSClientService.NameValuePair[][] predefinedGlobalFilters;
-            new DorbeVex.Library.WSClientService.ClientService().GetAllPredefinedFilters(out predefinedGlobalFilters);
+            WS.GetClientService().GetAllPredefinedFilters(out predefinedGlobalFilters);
 
             string[] predefinedExtentions = null;
             // Each entry is taken as a pair: index 0 holds the category name and index 1 its comma
