@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using VALSAFEN.Client.Core.Helpers;
-using DorbeVex.Client.Library.Core.Backup;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core;
-using VALSAFEN.Client.Core.Domain;
-using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Web;
 using DorbeVex.Client.Library.Core.Recovery;
-using DorbeVex.Client.Library.Core.Throttling;
-using DorbeVex.Client.Library.Core.User;
-using DorbeVex.ObraLio.Transfer;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Recovery;
 using System.Threading;
 using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Threading;
@@ -70,7 +67,7 @@ namespace ObraLio.DataTransfer
                 // share one web lookup.
                 if (recovery == null)
                 {
-                    var recoveries = RecoveryHelper.GetRecoveryRecordsFromWeb(new List<DataUnit>(new [] { recoveryFile }), processor, CancellationToken.None, binding);
+                    var recoveries = new RecoverServer(new CredentialsProvider(account), binding).GetMetadataAboutFilesToRecover(new [] { recoveryFile.CurrentVersion.FileIDAndDeltaID }, CancellationToken.None);
                     // Exactly one record is expected for one file; zero or several both throw.
                     if (recoveries.Length != 1)
                     {
@@ -113,7 +110,7 @@ namespace ObraLio.DataTransfer
 
             var key = new RemoteEncKey(account.BackupServer);
             decryptor = cryptor.GetDecryptor(key.GetSecret(CancellationToken.None));
-            var agent = new DownloadDecryptStreamAgent(path);
+            var agent = new DownloadDecryptStreamAgent(path, binding);
             
             // Each call creates its own scheduler, so the limit of two applies per file and not
             // across files.

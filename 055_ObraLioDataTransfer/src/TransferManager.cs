@@ -3,25 +3,28 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.Text;
+using Operations.Logger;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
-using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Backup;
+using VALSAFEN.Client.Core.Engines.Backup.Caching;
+using VALSAFEN.Client.Core.Engines.Backup.Statistics;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.Exceptions;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Tools.Throttling;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
-using DorbeVex.Client.Library;
-using DorbeVex.Client.Library.AppServices;
-using DorbeVex.Client.Library.Core.Recovery;
-using DorbeVex.Client.Library.Core.User;
-using DorbeVex.Common;
-using DorbeVex.Common.DB;
-using DorbeVex.Common.Settings;
-using DorbeVex.ObraLio;
-using DorbeVex.ObraLio.Caching;
+using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.ObraLio.Transfer;
-using DorbeVex.Client.Library.Core.Throttling;
-using DorbeVex.Client.Library.Exceptions;
 using DorbeVex.ObraLio.Contracts;
+using ObraLio.DataTransfer.Properties;
 
 namespace ObraLio.DataTransfer
 {
@@ -31,7 +34,7 @@ namespace ObraLio.DataTransfer
     /// </summary>
     public class TransferManager
     {
-        private static readonly VALSAFEN.SharedContext.Logging.ILog log = Context.I.LogManager.GetLog(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog log = Context.I.LogManager.GetLog(MethodBase.GetCurrentMethod().DeclaringType);
         public delegate void OperationHandler(string message);
 
         private Account srcAccount;
@@ -64,7 +67,7 @@ namespace ObraLio.DataTransfer
 
                 // Auth source account
                 OnOperation(Resources.TransferManager_Init_Authenticating_EventMsg + sourceUsername);
-                srcAccount = authService.Auth(sourceUsername, sourcePwd, null, null);
+                srcAccount = authService.Auth(new Credentials { Login = sourceUsername, Password = sourcePwd }, null, null);
 
                 // UltrasafeMax accounts are rejected before any backup server or database is set
                 // up for them.
@@ -75,15 +78,15 @@ namespace ObraLio.DataTransfer
                 }
 
                 srcBinding = WS.Binding;
-                var credentials = srcAccount.Credentials;
+                var credentials = new CredentialsProvider(srcAccount);
                 // Only the source gets a backup server built here; the target's comes from its own
                 // sign-in.
-                srcAccount.BackupServer = new BackupServer(credentials, BuildSettings.IsPmu ? PmuSettings.Load(credentials.Login).SystemName : Environment.MachineName, srcBinding);
+                srcAccount.BackupServer = new BackupServer(credentials, Environment.MachineName, srcBinding);
                 OnOperation(Resources.TransferManager_Init_Success_EventMsg);
 
                 // Auth target account
                 OnOperation(Resources.TransferManager_Init_Authenticating_EventMsg + targetUsername);
-                targetAccount = authService.Auth(targetUsername, targetPwd, null, null);
+                targetAccount = authService.Auth(new Credentials { Login = targetUsername, Password = targetPwd }, null, null);
 
                 if (targetAccount.SecurityType == SecurityType.UltrasafeMax)
                 {
@@ -159,6 +162,8 @@ namespace ObraLio.DataTransfer
                 Upload(cloud, new BackupsetRecoveryFile(file, srcAccount, srcBinding));
             }
 
+            cloud.WaitForPendingUploads();
+
             Console.WriteLine(Resources.TransferManager_TransferData_Elapsed___0__ms_EventMsg, uploadWatch.ElapsedMilliseconds);
 
             sb.AppendFormat(Resources.TransferManager_TransferData_Uploaded_0_1__EventMsg, statistics.UploadedFilesCount, statistics.UploadedFilesSize);
@@ -171,34 +176,31 @@ namespace ObraLio.DataTransfer
         }
 
         /// <exception cref="OperationCanceledException"></exception>
-        private Cloud CreateCloud()
+        private ICloud CreateCloud()
         {
             var eventBus = new EventBus();
-            var player = new BackupPlayer();
-            var instantSpeedCalculator = new InstantSpeedCalculator(eventBus, null, null);
-            // Each run is a full backup with a new session id. Batch sizes start at 32768 bytes
+            var player = new EmptyCancellation();
+            var instantSpeedCalculator = new InstantSpeedCalculator(eventBus);
+            // Each run is an online backup with a new session id. Batch sizes start at 32768 bytes
             // and grow by a factor of 2 up to 131072, within a 4194304-byte limit.
-            var session = new OnlineBackupSession(targetAccount, new Request { Type = BackupType.Full }, 
+            var session = new OnlineBackupSession(targetAccount, new Request { Type = BackupType.Online }, 
                 new ExponentialGrowthBatcher(4194304L, 32768, 131072, 2), player, eventBus, 
-                new FingerprintRepository(targetFactory.NewProtectDatabase()), statistics = new OnlineBackupStatistics(eventBus, false), instantSpeedCalculator, 
+                new ProtectRepository(targetFactory.NewProtectDatabase(new object()).Result), statistics = new OnlineBackupStatistics(eventBus, false), instantSpeedCalculator, 
                 new Throttler(instantSpeedCalculator, targetAccount.Settings), Guid.NewGuid());
-            var cache = Cache.New(session.Bus, targetFactory.NewConfigDatabase(), 
-                                  session.NetworkManager, 
-                                  session.Account, session.UserCancelation, 
-                                  session.FingerprintCalculator, 
-                                  new CacheFileRemover(session.NetworkManager), 
-                                  new CacheFilter(VALSAFEN.Client.Core.CacheLevel.NewFiles));
-            return new Cloud(session, targetAccount.BackupServer, cache, new PerFilePackageBuilder(new CloudPackageFactory(session, targetAccount.BackupServer)), player);
+            var cache = Cache.New(targetFactory.NewConfigDatabase(), new CacheParams(session.Account, session.NetworkManager)
+                                  { EventBus = session.Bus, UserCancellation = session.UserCancellation,
+                                    FingerprintCalculator = session.FingerprintCalculator });
+            return CloudFactories.Create(session, new MetaDataCloud(session, cache, player), player);
         }
 
-        private void Upload(Cloud cloud, BackupsetRecoveryFile file)
+        private void Upload(ICloud cloud, BackupsetRecoveryFile file)
         {
             // The fingerprint is made from path, size and modification time only, with an empty
             // hash, so a file whose content changed but whose size and time did not is treated as
             // already protected.
             var print = new Fingerprint(file, file.Size, string.Empty, file.ModificationTimeUtc());
             file.Fingerprint = print;
-            var filtered = cloud.Exclude(new[] { file });
+            var filtered = cloud.MetaDataCloud.Exclude(new[] { file }, new CloudFingerprintCalculator(cloud, null), cloud);
             if (filtered.Count > 0)
             {
                 cloud.Protect(new[] {print}, true);

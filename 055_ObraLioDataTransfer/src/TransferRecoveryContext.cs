@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using VALSAFEN.Client.Core.Domain;
-using DorbeVex.Client.Library.Core.Recovery;
-using DorbeVex.Client.Library.Core.User;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using Caliburn.Micro;
 
 namespace ObraLio.DataTransfer
@@ -97,6 +97,51 @@ namespace ObraLio.DataTransfer
         /// Nothing is written locally, so long local paths are never requested.
         /// </summary>
         public string GetRecoveryFileLongPath(string system, string fileName)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool RecoveringToOriginalLocation
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public string RecoveryId
+        {
+            get
+            {
+                return string.Empty;
+            }
+        }
+
+        public IReadOnlyList<DataUnit> Systems
+        {
+            get
+            {
+                return new DataUnit[0];
+            }
+        }
+
+        public bool IncludePath
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public IReadOnlyDictionary<DataUnit, DataUnit> RecoveryRoots
+        {
+            get
+            {
+                return new Dictionary<DataUnit, DataUnit>();
+            }
+        }
+
+        public void SetRecoveryDirectory(string recoveryDirectory)
         {
             throw new System.NotSupportedException();
         }

@@ -1,4 +1,4 @@
-using DorbeVex.Client.Library.Core.Recovery;
+using VALSAFEN.Client.Core.Engines.Recovery;
 
 namespace ObraLio.DataTransfer
 {
@@ -18,11 +18,54 @@ namespace ObraLio.DataTransfer
             return false;
         }
 
-        public void OnOperation(string operation)
+        public void OnOperation(string operation, string system = null, string fileName = null)
         {
             
         }
 
         public IRecoveryContext Context { get; private set; }
+
+        /// <summary>
+        /// No restore session stands behind the single-file lookup.
+        /// </summary>
+        public IRecoverySession RecoverySession
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public bool IsPaused
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public void OnError(string errorMessage, string system = null, string fileName = null)
+        {
+        }
+
+        public void OnFileStarted(string system, string file, long size)
+        {
+        }
+
+        public void OnFileSuccess(string finalFilePath, long size, System.DateTime modifyDate, bool skipped)
+        {
+        }
+
+        public void OnFileProgress(long progress, long total, string system, string fileName = null)
+        {
+        }
+
+        public void OnFileError(System.Exception exception, string system, string fileName, long size)
+        {
+        }
+
+        public void OnWarning(string warningMessage, string system, string fileName)
+        {
+        }
     }
 }
