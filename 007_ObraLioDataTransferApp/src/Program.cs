@@ -1,4 +1,5 @@
 using System;
+using VALSAFEN.Client.Core.Init;
 
 namespace ObraLio.DataTransfer.App
 {
@@ -27,6 +28,12 @@ namespace ObraLio.DataTransfer.App
       var sourcePassword = args[1];
       var destinationUsername = args[2];
       var destinationPassword = args[3];
+
+      // The client core starts as the other client programs start it.
+      Design.Mode = false;
+      Bootstrapper.SetupLogger();
+      Bootstrapper.SetupDatabase();
+      Bootstrapper.SetupWeb();
 
       var manager = new TransferManager();
       // Subscribed before Init so progress messages raised during Init also reach the console.

@@ -162,8 +162,6 @@ namespace ObraLio.DataTransfer
                 Upload(cloud, new BackupsetRecoveryFile(file, srcAccount, srcBinding));
             }
 
-            cloud.WaitForPendingUploads();
-
             Console.WriteLine(Resources.TransferManager_TransferData_Elapsed___0__ms_EventMsg, uploadWatch.ElapsedMilliseconds);
 
             sb.AppendFormat(Resources.TransferManager_TransferData_Uploaded_0_1__EventMsg, statistics.UploadedFilesCount, statistics.UploadedFilesSize);
