@@ -50,5 +50,7 @@ namespace DorbeVex.ObraLio.Contracts
         InProgress,
         [EnumMember]
         Compressing,
+        [EnumMember]
+        Reconnecting,
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Operations;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.Client.Core.Upload;
 using VALSAFEN.SharedEverywhere;
 

@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Threading;
 using VALSAFEN.Client.Core.Upload;
+using VALSAFEN.Client.Core.Engines;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Client.Core.Web;
 using Ionic.Zip;
@@ -275,7 +276,7 @@ internal class UploaderService : Logged, IUploaderService
     private void ReportFail(string operationName, string path, Exception ex, bool cancelled, ProgressItemOperation operation = ProgressItemOperation.Regular)
     {
         fileEvents.OnFailed(path, ex);
-        ProgressItemBySource pitem = new ProgressItemBySource(path, operationName);
+        ProgressItemBySource pitem = new ProgressItemBySource(path) { OperationName = operationName };
         pitem.Operation = operation;
         pitem.Exception = ex;
         pitem.IsCompleted = true;
@@ -298,7 +299,7 @@ internal class UploaderService : Logged, IUploaderService
             byte[] buffer = new byte[262144];
             // TryTake returns false once the queue is completed and empty. It throws
             // OperationCanceledException when the linked token is cancelled.
-            while (uploadQueue.TryTake(out FileEntryHash fileEntry, executorFactory.LinkedCancel))
+            while (uploadQueue.TryTake(out FileEntryHash fileEntry, Timeout.Infinite, executorFactory.LinkedCancel))
             {
                 if (executorFactory.IsCancellationRequested)
                 {

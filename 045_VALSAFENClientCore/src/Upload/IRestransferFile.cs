@@ -1,5 +1,6 @@
 using System;
 using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Engines;
 
 namespace VALSAFEN.Client.Core.Upload
 {

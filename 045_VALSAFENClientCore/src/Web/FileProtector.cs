@@ -153,5 +153,17 @@ namespace VALSAFEN.Client.Core.Web
 
             public ProtectFileStatus Status { get; }
         }
+
+        /// <summary>
+        /// An uploaded file whose encrypted size is not a whole number of cipher blocks: the upload
+        /// was cut short, so it is not sent for protection.
+        /// </summary>
+        public class FileNotProperlyUploadedException : FileNotProtectedException
+        {
+            public FileNotProperlyUploadedException(ServerFileEntry serverFile)
+                : base(serverFile, ProtectFileStatus.FileNotProperlyUploaded, "size " + serverFile.Size)
+            {
+            }
+        }
     }
 }

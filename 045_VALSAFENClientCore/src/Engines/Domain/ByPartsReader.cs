@@ -7,6 +7,7 @@ using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events.FileFolder;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
+using DorbeVex.Common;
 
 namespace VALSAFEN.Client.Core.Engines.Domain
 {
@@ -36,7 +37,7 @@ namespace VALSAFEN.Client.Core.Engines.Domain
             // fingerprint; otherwise the old hash is kept.
             var calculateHash = ModifyDateUtc != dataUnit.Fingerprint.ModifyDateUtc || FileSize != dataUnit.Fingerprint.FileSize;
             // The hasher may be absent, in which case nothing is hashed even for a changed file.
-            _hashAlgorithm = calculateHash ? fingerprintCalculator.Hasher?.CreateHashAlgorithm() : null;
+            _hashAlgorithm = calculateHash ? fingerprintCalculator.Hasher?.NewHashAlgorithm() : null;
         }
 
         public bool TryReadNextPart(byte[] buffer, out int read, ICancellation cancel)

@@ -19,6 +19,13 @@ namespace VALSAFEN.Client.Core.Engines.Domain
             _hasher = Guard.AgainstNull(hasher, nameof(hasher));
         }
 
+        public IHashCalculator Hasher => _hasher;
+
+        public Fingerprint Create(DataUnit unit, long fileSize, byte[] hash, DateTime modifyDateUtc)
+        {
+            return new Fingerprint(unit, fileSize, hash.ToHex(), modifyDateUtc);
+        }
+
         public Fingerprint Compute(DataUnit unit)
         {
             Guard.AgainstNull(unit, nameof(unit));

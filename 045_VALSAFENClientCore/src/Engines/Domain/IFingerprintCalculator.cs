@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using VALSAFEN.Client.Core.Secure;
 
 namespace VALSAFEN.Client.Core.Engines.Domain
 {
@@ -10,5 +12,15 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         /// </summary>
         /// <param name="unit">File to calculate info about or parts of.</param>
         Fingerprint Compute(DataUnit unit);
+
+        /// <summary>
+        /// The hash the fingerprints are computed with, for a reader that hashes a file part by part.
+        /// </summary>
+        IHashCalculator Hasher { get; }
+
+        /// <summary>
+        /// The fingerprint of a file whose hash the caller computed.
+        /// </summary>
+        Fingerprint Create(DataUnit unit, long fileSize, byte[] hash, DateTime modifyDateUtc);
     }
 }

@@ -10,6 +10,9 @@ using VALSAFEN.Client.Core.Tools;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
 {
+    using SDK = global::VALSAFEN.SDK;
+    using DataUnitPath = global::DorbeVex.Client.Library.Core.DataUnitPath;
+
     /// <summary>
     /// Same scan as NtfsScanMethod, but the file table is read by the local helper service over a
     /// named pipe. Its results are rebuilt here into the volume tree.

@@ -32,6 +32,8 @@ namespace DorbeVex.Client.Library.Core
 
 		public string Tail { get { return partNames[tailIndex]; } }
 
+		public string[] Subpathes { get { return partNames; } }
+
 		/// <summary>
 		/// Search for unit by path,
 		/// if it is not found returns null.

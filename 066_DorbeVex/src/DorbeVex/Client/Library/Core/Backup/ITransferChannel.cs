@@ -1,4 +1,4 @@
-using VALSAFEN.Client.Core.Upload;
+using VALSAFEN.Client.Core.Engines;
 
 namespace DorbeVex.Client.Library.Core.Backup
 {
