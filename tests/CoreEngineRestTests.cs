@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Xml;
+using DorbeVex.ObraLio.Contracts;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
+using VALSAFEN.Client.Core.Engine;
+using VALSAFEN.Client.Core.Engine.Events;
+using VALSAFEN.Client.Core.Engine.FS;
+using VALSAFEN.Client.Core.Engines.Backup.MidaBex;
+using VALSAFEN.Client.Core.Events;
+using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Upload;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Stubs.ServerStandIn;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// The rest of 045's engine: the zipped, encrypted upload of one file through UploaderService
+    /// to the upload server's Restransfer page and its protection on the backup server (nothing in
+    /// the first commit starts UploaderService, so the test builds it as its constructor asks), and
+    /// the MidaBex job watcher's report of a finished job.
+    /// </summary>
+    public class CoreEngineRestTests
+    {
+        [Fact]
+        public void UploaderServiceUploadsAFileInPiecesAndTheServerProtectsIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "uploader-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "big.bin");
+            var content = new byte[40000];
+            new Random(7).NextBytes(content);
+            File.WriteAllBytes(file, content);
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                standIn.Start();
+                ApplicationSettings.Reload();
+                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
+                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
+                string login = "ulla" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Ulla", "ulla@example.test", false, false);
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                try
+                {
+                    Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                    Account account = Global.Account;
+
+                    var info = new FileInfo(file);
+                    var queue = new BlockingCollection<FileEntryHash>();
+                    queue.Add(new FileEntryHash(new FileEntry(file, info.Length, info.LastWriteTimeUtc, info.Attributes), null));
+                    queue.CompleteAdding();
+                    using (var executors = new Executors())
+                    {
+                        var uploader = new UploaderService(queue, account.GetEncKey(), new DotNetFileSystem(),
+                            new ConstantSizeChunkDispenser(8192), account.BackupServer, new RestransferPage(standIn.RestransferUrl),
+                            new FileProtector(account.BackupServer, executors), 1, 1, executors, new ConcurrentBag<FileEntryHash>());
+                        var events = new Listener();
+                        uploader.FileEvents.Subscribe(events);
+
+                        uploader.Start(CancellationToken.None);
+                        uploader.Finish();
+
+                        Assert.Empty(events.Failed);
+                        Assert.Equal(new[] { file }, events.Protected.ToArray());
+                    }
+
+                    var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "big.bin").Versions.Single());
+                    long stored = new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length;
+                    Assert.True(stored > 8192 && stored % 16 == 0, "stored " + stored);
+                }
+                finally
+                {
+                    ApplicationSettings.Reload();
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData(MidaBexJobStatus.Completed, null)]
+        [InlineData(MidaBexJobStatus.Failed, "Backup Job Failed")]
+        [InlineData((MidaBexJobStatus)99, "Unknown status")]
+        public void MidaBexJobWatcherReportsTheJobsEnd(MidaBexJobStatus status, string failure)
+        {
+            var account = new Account("mida");
+            var job = new MidaBexJob(Guid.NewGuid(), "nightly", new[] { "C:" });
+            job.AddImageName("C_VOL-b001.spf");
+            using (var watcher = new MidaBexJobWatcher(job, account))
+            {
+                BackupCompletedArgs completed = null;
+                int progress = 0;
+                watcher.EventBus.Event<BackupCompleted>().Subscribe(a => completed = a);
+                watcher.EventBus.Event<ProgressPercent>().Subscribe(p => progress = p);
+
+                job.Status = status;
+                watcher.BackupCompleted();
+
+                Assert.True(watcher.IsCompleted);
+                Assert.Equal(BackupType.MidaBexBackup, completed.Type);
+                Assert.Equal(failure, completed.Error?.Message);
+                Assert.Equal(failure == null ? 100 : 0, progress);
+            }
+        }
+
+        // The upload server's address as IRestransfer gives it to the server files it makes.
+        private sealed class RestransferPage : IRestransfer
+        {
+            public RestransferPage(string url)
+            {
+                UploadUri = new Uri(url);
+            }
+
+            public string UserName => null;
+
+            public Uri UploadUri { get; }
+
+            public IWebProxy WebProxy { get; set; }
+
+            public HttpWebRequest New() => (HttpWebRequest)WebRequest.Create(UploadUri);
+
+            public RestransferFile NewDestinationFile(string serverFilePath) => new RestransferFile(this, serverFilePath);
+        }
+
+        // Executors with the default limits over one user cancel and one fault cancel.
+        private sealed class Executors : IWebExecutorFactory
+        {
+            private readonly CancellationTokenSource _user = new CancellationTokenSource();
+            private readonly CancellationTokenSource _linked;
+
+            public Executors()
+            {
+                _linked = CancellationTokenSource.CreateLinkedTokenSource(_user.Token, FaultedCts.Token);
+            }
+
+            public int AttemptsLimit => WebExecutor.DefaultAttemptsLimit;
+            public TimeSpan FailesTimeLimit => WebExecutor.DefaultFailesTimeLimit;
+            public CancellationTokenSource FaultedCts { get; } = new CancellationTokenSource();
+            public CancellationToken LinkedCancel => _linked.Token;
+            public CancellationToken UserCancel => _user.Token;
+            public WebExecutor CreateExecutor() => new WebExecutor(LinkedCancel);
+            public WebExecutor CreateExecutor(int attemptsLimit) => new WebExecutor(LinkedCancel, attemptsLimit, FailesTimeLimit);
+            public WebExecutor CreateExecutor(int attemptsLimit, TimeSpan failesTimeLimit) => new WebExecutor(LinkedCancel, attemptsLimit, failesTimeLimit);
+            public WebExecutor CreateExecutor(TimeSpan failesTimeLimit) => new WebExecutor(LinkedCancel, AttemptsLimit, failesTimeLimit);
+            public void Cancel() => _user.Cancel();
+            public bool IsCancellationRequested => LinkedCancel.IsCancellationRequested;
+            public void ThrowIfCancellationRequested() => LinkedCancel.ThrowIfCancellationRequested();
+            public bool IsUserCancellationRequested => _user.IsCancellationRequested;
+            public bool IsFaultedCancellationRequested => FaultedCts.IsCancellationRequested;
+            public void Dispose() => _linked.Dispose();
+        }
+
+        private sealed class Listener : IFileEventListener
+        {
+            public readonly ConcurrentQueue<string> Protected = new ConcurrentQueue<string>();
+            public readonly ConcurrentQueue<string> Failed = new ConcurrentQueue<string>();
+
+            public void OnFailed(string path, Exception exception) => Failed.Enqueue(path + ": " + exception.Message);
+            public void OnSkipped(string path) { }
+            public void OnUnchanged(IProtectRecord record) { }
+            public void OnProtected(IProtectRecord record) => Protected.Enqueue(record.Path);
+            public void OnProgress(IProgressItem item) { }
+            public void OnHashCalculated(IProtectRecord record) { }
+        }
+    }
+}
