@@ -5,22 +5,31 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Xml;
+using DorbeVex.ObraLio;
 using DorbeVex.ObraLio.Contracts;
+using DorbeVex.ObraLio.Service;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.DB.Repositories.Protect.Interfaces;
 using VALSAFEN.Client.Core.Engine;
 using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Engine.FS;
+using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using VALSAFEN.Client.Core.Engines.Backup.MidaBex;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.SDK;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Upload;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
+using StorageType = VALSAFEN.Contracts.Pelnotia.UserAccount.StorageType;
 
 namespace VALSAFEN.Tests
 {
@@ -90,6 +99,80 @@ namespace VALSAFEN.Tests
             }
         }
 
+        [Fact]
+        public void OnlineBackupWithLocalBackupOnKeepsAZipCopyInTheLocalFolderThatRecoversTheFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "localcopy-" + Guid.NewGuid().ToString("N"));
+            var data = Directory.CreateDirectory(Path.Combine(folder, "data"));
+            var local = Directory.CreateDirectory(Path.Combine(folder, "local"));
+            File.WriteAllText(Path.Combine(data.FullName, "a.txt"), "contents of a");
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                standIn.Start();
+                ApplicationSettings.Reload();
+                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
+                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
+                var storage = settings.OwnerDocument.CreateElement("add");
+                storage.SetAttribute("key", "OverrideStorageType");
+                storage.SetAttribute("value", StorageType.GCP.ToString());
+                settings.AppendChild(storage);
+                string login = "lena" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Lena", "lena@example.test", false, false);
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                // The account's local backup, as its options page saves it.
+                Global.Account.IsLocalBackupOn = true;
+                Global.Account.LocalBackupDestinationFolder = local.FullName;
+                new AccountRepository(DB.Config()).Save(Global.Account);
+                new BackupsetRepository().Insert(login, new[]
+                {
+                    new BackupsetRepositoryItem(data.FullName, BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, false)
+                });
+
+                var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
+                BackupRequestQueue.ForgetStored();
+                var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnMainsPower());
+                agent.Initialize();
+                try
+                {
+                    agent.NewBackupRequest(new Request
+                    {
+                        Id = Guid.NewGuid().ToString(),
+                        BackupSessionId = Guid.NewGuid(),
+                        Credo = new Credentials { Login = login, Password = "secret1" },
+                        Type = BackupType.Online,
+                        CallingProcessName = "tests"
+                    });
+                    Thread.Sleep(1000);
+                    for (int i = 0; i < 60 && !agent.IsIdle(); i++)
+                        Thread.Sleep(500);
+                    Assert.True(agent.IsIdle());
+
+                    // Read back through the account's local backup server, as a restore does.
+                    string recovered = null;
+                    var restore = Directory.CreateDirectory(Path.Combine(folder, "restore"));
+                    new LocalBackupManager(Global.Account).TryExecute(server =>
+                    {
+                        var entry = server.ExecuteRecoveryDataReader(CancellationToken.None).Single();
+                        Assert.True(server.TryGetArchiveData(entry.FilePath, out var archive));
+                        server.RecoverFile(archive.ArchiveName, restore.FullName, CancellationToken.None);
+                        recovered = File.ReadAllText(Path.Combine(restore.FullName, archive.ArchiveName));
+                    }, throwException: true);
+                    Assert.Equal("contents of a", recovered);
+                }
+                finally
+                {
+                    agent.Uninitialize();
+                    ApplicationSettings.Reload();
+                }
+            }
+        }
+
         [Theory]
         [InlineData(MidaBexJobStatus.Completed, null)]
         [InlineData(MidaBexJobStatus.Failed, "Backup Job Failed")]
@@ -114,6 +197,12 @@ namespace VALSAFEN.Tests
                 Assert.Equal(failure, completed.Error?.Message);
                 Assert.Equal(failure == null ? 100 : 0, progress);
             }
+        }
+
+        // WinForms' SystemInformation.PowerStatus is not implemented under Mono.
+        private sealed class OnMainsPower : BackupPowerStatusWatcher
+        {
+            public override bool IsOnBattery => false;
         }
 
         // The upload server's address as IRestransfer gives it to the server files it makes.

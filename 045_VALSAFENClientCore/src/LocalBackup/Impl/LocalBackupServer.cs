@@ -5,6 +5,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
   using System.IO;
   using System.Linq;
   using System.Reflection;
+  using System.Threading;
   using VALSAFEN.Client.Core.DB.LocalBackup;
   using VALSAFEN.Client.Core.Domain;
   using Operations.Logger;
@@ -12,6 +13,8 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
   using VALSAFEN.Client.Core.Secure;
   using VALSAFEN.Client.Core.Engines.Backup.LocalBackup;
   using VALSAFEN.Client.Core.Engines.Domain;
+  using VALSAFEN.Client.Core.Engines.Backup;
+  using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 
   /// <summary>
   /// An implementation of a Local Backup server.
@@ -89,7 +92,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
           name = Guid.NewGuid().ToString("N");
         }
 
-        Log.Info(" upload fingerprint: {0} : {1} : {2}", file.Path(), file.ModifyDateUtc, file.Hash);
+        Log.Info(" upload fingerprint: {0} : {1} : {2}", file.Path, file.ModifyDateUtc, file.Hash);
 
         // The hash set is shared across calls, so every read and write of it takes the same lock.
         lock (this._sync)
@@ -105,7 +108,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
         var newLocalBackupArchive = new LocalBackupArchive
                                       {
                                         ArchiveName = name,
-                                        FilePath = file.Path(),
+                                        FilePath = file.Path,
                                         BackupDate = DateTime.UtcNow,
                                         ModifiedDate = file.ModifyDateUtc,
                                         IsBaseline = isBaseline,
@@ -121,7 +124,7 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
 
         if (!lastBackup.Any())
         {
-          Log.Info("last backup for '{0}' is empty", file.Path());
+          Log.Info("last backup for '{0}' is empty", file.Path);
         }
 
         foreach (var f in lastBackup)
@@ -182,6 +185,98 @@ namespace VALSAFEN.Client.Core.LocalBackup.Impl
     public LocalBackupConfigData LoadConfig()
     {
       return _localBackupConfigRepository.LoadConfig();
+    }
+
+    /// <summary>
+    /// Copies the unit into a zip archive of the local backup folder and records it in the
+    /// catalog, under the same rules as Upload: a path whose last backups hold the same modified
+    /// date or hash is skipped, and the first archive of a path is its baseline.
+    /// </summary>
+    public void BackupLocally(DataUnit fileUnit, Fingerprint earlyLoadedFingerprint, IBackupSession session, bool force = false)
+    {
+      var file = earlyLoadedFingerprint ?? fileUnit.Fingerprint;
+      var lastBackup = this._localBackupFilesRepository.GetByFilePath(file.Path) ?? new List<LocalBackupArchive>();
+      if (lastBackup.Any(p => (p.ModifiedDate == file.ModifyDateUtc) || string.Compare(p.FileSha256hash, file.Hash, StringComparison.InvariantCultureIgnoreCase) == 0))
+      {
+        return;
+      }
+
+      var name = Guid.NewGuid().ToString("N");
+      LocalFileUploader.UploadFileLocally(name, fileUnit, Path.Combine(this._pathToLocalBackupFolder, name), session.BackupTerminationToken);
+      _localBackupFilesRepository.InsertOrUpdate(new[]
+      {
+        new LocalBackupArchive
+        {
+          ArchiveName = name,
+          FilePath = file.Path,
+          BackupDate = DateTime.UtcNow,
+          ModifiedDate = file.ModifyDateUtc,
+          IsBaseline = !lastBackup.Any(),
+          FileSha256hash = file.Hash,
+        }
+      });
+    }
+
+    /// <summary>
+    /// Extracts the archive named fileName from the local backup folder into targetPath.
+    /// </summary>
+    public void RecoverFile(string fileName, string targetPath, CancellationToken token, LocalBackupChanged localBackupChanged = null, LocalBackupBytesRead localBackupBytesRead = null)
+    {
+      LocalFileDownloader.RecoverFile(Path.Combine(this._pathToLocalBackupFolder, fileName), targetPath, token, localBackupChanged, localBackupBytesRead);
+    }
+
+    /// <summary>
+    /// Removes every archive of the units' paths from the folder and the catalog.
+    /// </summary>
+    public void DeleteUnits(IEnumerable<DataUnit> units, bool force = false)
+    {
+      foreach (var unit in units)
+      {
+        var path = unit.Path();
+        foreach (var archive in this._localBackupFilesRepository.GetByFilePath(path))
+        {
+          File.Delete(Path.Combine(this._pathToLocalBackupFolder, archive.ArchiveName));
+        }
+
+        this._localBackupFilesRepository.Delete(path);
+      }
+    }
+
+    public void DeleteUnit(DataUnit unit, bool force = false)
+    {
+      DeleteUnits(new[] { unit }, force);
+    }
+
+    /// <summary>
+    /// The latest archive of the file path fileName.
+    /// </summary>
+    public bool TryGetArchiveData(string fileName, out LocalBackupArchive archive)
+    {
+      archive = this._localBackupFilesRepository.GetByFilePath(fileName).LastOrDefault();
+      return archive != null;
+    }
+
+    public bool TryGetArchiveDataByArchiveName(string archiveName, out LocalBackupArchive archive)
+    {
+      archive = this._localBackupFilesRepository.GetByArchiveName(archiveName);
+      return archive != null;
+    }
+
+    public IEnumerable<LocalBackupRecoveryData> ExecuteRecoveryDataReader(CancellationToken cancel)
+    {
+      return this._localBackupFilesRepository.ExecuteRecoveryDataReader(cancel);
+    }
+
+    public IEnumerable<LocalBackupArchive> GetArchiveDataByHashes(IEnumerable<string> hashes)
+    {
+      return this._localBackupFilesRepository.GetByHashes(hashes);
+    }
+
+    /// <summary>
+    /// Archives and catalog rows are written as each call makes them, so nothing is pending.
+    /// </summary>
+    public void Flush()
+    {
     }
   }
 }

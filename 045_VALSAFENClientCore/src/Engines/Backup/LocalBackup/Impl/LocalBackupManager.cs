@@ -1,6 +1,10 @@
 using System;
 using System.Threading;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB;
+using VALSAFEN.Client.Core.DB.LocalBackup;
+using VALSAFEN.Client.Core.LocalBackup.Impl;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using Operations;
@@ -9,11 +13,11 @@ using Operations.Logger;
 namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 {
     /// <summary>
-    /// The account's local backup: hands each action the local backup server and makes the
-    /// uploader that copies backed-up units there. No class of the first commit implements
-    /// ILocalBackupServer yet (045's LocalBackupServer is written on an older interface), so an
-    /// action fails with LocalBackupServerMissingException, which TryExecute logs and throws only
-    /// when asked to.
+    /// The account's local backup: hands each action the local backup server of the account's
+    /// destination folder (045's LocalBackupServer over the catalog beside it, lbprotect.db) and
+    /// makes the uploader that copies backed-up units there. With local backup off or no folder
+    /// set, an action fails with LocalBackupServerMissingException, which TryExecute logs and
+    /// throws only when asked to.
     /// </summary>
     public class LocalBackupManager : Logged, ILocalBackupManager
     {
@@ -70,7 +74,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 
         private ILocalBackupServer GetServer()
         {
-            throw new LocalBackupServerMissingException(_account.Login);
+            var folder = _account.LocalBackupDestinationFolder;
+            if (!_account.IsLocalBackupOn || string.IsNullOrEmpty(folder))
+            {
+                throw new LocalBackupServerMissingException(_account.Login);
+            }
+
+            var catalog = new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder).NewLBProtectDatabase(folder);
+            return new LocalBackupServer(folder, new LocalBackupConfigRepository(), new LocalBackupFilesRepository(catalog));
         }
 
         public class LocalBackupServerMissingException : Exception
