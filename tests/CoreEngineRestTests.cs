@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.ServiceModel;
 using System.Threading;
 using System.Xml;
 using DorbeVex.ObraLio;
@@ -173,6 +174,70 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // The Exchange request goes through the agent as the service hosts it; its performer asks
+        // the VSS stand-in for the Exchange writer, which this machine does not have, and the end
+        // of the session reaches a connected monitor with the writer's name in the error.
+        [Fact]
+        public void QueuedExchangeBackupRunsTheExchangePerformerUpToTheVssWriter()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "exchange-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                standIn.Start();
+                ApplicationSettings.Reload();
+                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
+                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
+                string login = "erik" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Erik", "erik@example.test", false, false);
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                // The Exchange Management Console credentials, as the Exchange wizard saves them.
+                Global.Account.ExchangeUser = @"CORP\admin";
+                Global.Account.ExchangePassword = "exchange1";
+                new AccountRepository(DB.Config()).Save(Global.Account);
+
+                var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
+                BackupRequestQueue.ForgetStored();
+                var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnMainsPower());
+                var host = new ServiceHost(agent);
+                host.AddServiceEndpoint(typeof(IAgent), AgentBinding.CreateBinding(), Urls.UploadAgentUrl);
+                host.Open();
+                var monitor = new SessionEnds();
+                var factory = new DuplexChannelFactory<IAgent>(new InstanceContext(monitor), AgentBinding.CreateBinding(), new EndpointAddress(Urls.UploadAgentUrl));
+                agent.Initialize();
+                try
+                {
+                    factory.CreateChannel().Connect();
+                    agent.NewBackupRequest(new Request
+                    {
+                        Id = Guid.NewGuid().ToString(),
+                        BackupSessionId = Guid.NewGuid(),
+                        Credo = new Credentials { Login = login, Password = "secret1" },
+                        Type = BackupType.Exchange,
+                        CallingProcessName = "tests"
+                    });
+
+                    Assert.True(monitor.Completed.TryTake(out var completed, TimeSpan.FromSeconds(60)));
+                    Assert.StartsWith($"{BackupType.Exchange} {login} ", completed);
+                    Assert.Contains("Microsoft Exchange Writer", completed);
+                }
+                finally
+                {
+                    // Mono's net.tcp duplex Close waits out its timeout, so the channel is aborted.
+                    factory.Abort();
+                    host.Abort();
+                    agent.Uninitialize();
+                    ApplicationSettings.Reload();
+                }
+            }
+        }
+
         [Theory]
         [InlineData(MidaBexJobStatus.Completed, null)]
         [InlineData(MidaBexJobStatus.Failed, "Backup Job Failed")]
@@ -197,6 +262,41 @@ namespace VALSAFEN.Tests
                 Assert.Equal(failure, completed.Error?.Message);
                 Assert.Equal(failure == null ? 100 : 0, progress);
             }
+        }
+
+        [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
+        private sealed class SessionEnds : IAgentMonitor
+        {
+            public readonly BlockingCollection<string> Completed = new BlockingCollection<string>();
+
+            public AfterCompleteActions BackupSessionCompleted(BackupType type, string username, string error)
+            {
+                Completed.Add($"{type} {username} {error}");
+                return AfterCompleteActions.None;
+            }
+
+            public void StatusChanged(AgentStatus status) { }
+            public void BackupSessionStarted(BackupType type, string username) { }
+            public void BackupSessionRunning(BackupType type, string username) { }
+            public void FileStarted(string file, long fileSize, FileStatus fileStatus) { }
+            public void BytesProcessed(long chunkSize) { }
+            public void BytesUploaded(long chunkSize) { }
+            public void Uploaded(string filePath, long fileSize) { }
+            public void FileFailed(string filePath, long fileSize) { }
+            public void FileStatus(string file, FileStatus status) { }
+            public void UnchangedFiles(long filesCount, long filesSize) { }
+            public void SetBackupSummary(BackupSummary summary) { }
+            public void Notify(MessageType messageType, string message) { }
+            public void Ping(BackupStateCounters statistics) { }
+            public void UploadedFileFailed(long size) { }
+            public void SetBytesToProcess(long size) { }
+            public void DatabaseUploaded(string name) { }
+            public void FileProcessed(string name, long size) { }
+            public void DatabaseUnavailable(string dbName) { }
+            public void NotifyBackupStateChanged(BackupStateCounters statistics) { }
+            public void NotifyInstantSpeedChanged(long avgSpeedPerSecond) { }
+            public void BackupQueuePaused() { }
+            public void BackupQueueResumed() { }
         }
 
         // WinForms' SystemInformation.PowerStatus is not implemented under Mono.

@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.BackupPerforming;
 using VALSAFEN.Client.Core.Engines.Backup.FileFolder;
+using VALSAFEN.Client.Core.Engines.Backup.MSExchange;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Migration;
 using VALSAFEN.Client.Core.Settings;
@@ -18,7 +19,8 @@ namespace DorbeVex.ObraLio
     /// <summary>
     /// The engine behind the agent's queue: a files-and-folders request (online or live protect) of a signed-in account is
     /// run by 045's FileBackupPerformer over an OnlineBackupSession on the agent event bus, so
-    /// the engine's events reach the monitors. A migration snapshot request is run by 045's
+    /// the engine's events reach the monitors; an Exchange request is run the same way by 045's
+    /// MSExchangeBackupPerformer. A migration snapshot request is run by 045's
     /// MigrationPass, which gives way once other work waits in the queue. Other backup types have no engine here.
     /// </summary>
     public partial class Agent
@@ -37,7 +39,7 @@ namespace DorbeVex.ObraLio
             }
 
             var type = request.Type.FinalBackupType();
-            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect))
+            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.Exchange))
                 return;
 
             var account = new AccountRepository(DB.Config()).Load(request.Credo.Login);
@@ -53,7 +55,9 @@ namespace DorbeVex.ObraLio
                 speed,
                 new Throttler(speed, account.Settings),
                 request.BackupSessionId);
-            performer = new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
+            performer = type == BackupType.Exchange
+                ? (IBackupPerformer)new MSExchangeBackupPerformer(session)
+                : new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
         }
 
         private bool HasWorkToGiveWayTo()

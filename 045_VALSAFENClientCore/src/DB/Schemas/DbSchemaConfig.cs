@@ -123,7 +123,22 @@ CREATE TABLE tbl_protectMsSqlDb (
 
 CREATE TABLE tbl_protectExchangeDb (
     tUsername                     NVARCHAR(100) COLLATE NOCASE NOT NULL,
-    dbName                        TEXT NULL
+    dbName                        TEXT NULL,
+    dbInstance                    TEXT NULL,
+    dbInstanceNamed               BOOLEAN NULL DEFAULT 0,
+    selectedForBackup             BOOLEAN NOT NULL DEFAULT 0,
+    retentionPolicyDays           INTEGER NULL DEFAULT 0,
+    retentionPolicyEnabled        BOOLEAN NULL DEFAULT 0,
+    fullBackupEvery               INTEGER NULL DEFAULT 0,
+    incBackupEvery                INTEGER NULL DEFAULT 0,
+    tmpBackupFolderPath           TEXT NULL,
+    keepLatestBackupLocal         BOOLEAN NULL DEFAULT 0,
+    lastFullBackup                TIMESTAMP NULL,
+    lastIncrementalBackup         TIMESTAMP NULL,
+    pendingBackupFolder           TEXT NULL,
+    lastFullBackupFolderName      TEXT NULL,
+    latestDiffBackupFilename      TEXT NULL,
+    latestFullBackupFilename      TEXT NULL
 );
 
 CREATE TABLE scan_settings (
@@ -171,6 +186,23 @@ ALTER TABLE tbl_config ADD COLUMN cleanupSharedFilesPointer BLOB NULL;");
                 db.ExecuteNonQuery(@"ALTER TABLE tbl_cache ADD COLUMN tOrgfpath TEXT NULL;
 ALTER TABLE tbl_cache ADD COLUMN numBaselinePkOnServer INTEGER NULL;
 ALTER TABLE tbl_cache ADD COLUMN sha256hash TEXT NULL;");
+            // The Exchange databases (ExchangeRepository) keep what the SQL Server ones keep.
+            if (!db.ColumnExists("tbl_protectExchangeDb", "dbInstance"))
+                db.ExecuteNonQuery(@"ALTER TABLE tbl_protectExchangeDb ADD COLUMN dbInstance TEXT NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN dbInstanceNamed BOOLEAN NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN selectedForBackup BOOLEAN NOT NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN retentionPolicyDays INTEGER NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN retentionPolicyEnabled BOOLEAN NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN fullBackupEvery INTEGER NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN incBackupEvery INTEGER NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN tmpBackupFolderPath TEXT NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN keepLatestBackupLocal BOOLEAN NULL DEFAULT 0;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN lastFullBackup TIMESTAMP NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN lastIncrementalBackup TIMESTAMP NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN pendingBackupFolder TEXT NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN lastFullBackupFolderName TEXT NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN latestDiffBackupFilename TEXT NULL;
+ALTER TABLE tbl_protectExchangeDb ADD COLUMN latestFullBackupFilename TEXT NULL;");
         }
 
     }

@@ -29,6 +29,10 @@ using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
+using DorbeVex.Client.Library.Core.TaskScheduler;
+using DorbeVex.Common.Exceptions;
+using Notifications = VALSAFEN.Client.Core.Events.Notifications;
+using BackupOption = VALSAFEN.Client.Core.Engines.Domain.BackupOption;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 {
@@ -120,11 +124,11 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 
 			// The oldServerBackuped marker is kept. Every other database takes the session's
 			// schedule type for this run.
-			itemToBackup.ScheduleType = itemToBackup.ScheduleType == ScheduleTypes.oldServerBackuped ? ScheduleTypes.oldServerBackuped : Session.ScheduleType;
+			itemToBackup.ScheduleType = itemToBackup.ScheduleType == ScheduleTypes.OnlineBackup ? ScheduleTypes.OnlineBackup : Session.ScheduleType;
 
 			if (Session.BackupType.HasFlag(BackupType.IncrementalOnly))
 			{
-				if (itemToBackup.ScheduleType == ScheduleTypes.regular)
+				if (itemToBackup.ScheduleType == ScheduleTypes.OldBackup)
 				{
 					Session.Bus.Event<Notifications.Warn>().Raise(Properties.Resources.OldServerBackupSchedulingFound);
 				}
@@ -140,7 +144,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 
 			if (Session.IsUserCanceled) return null;
 
-			if (itemToBackup.ScheduleType == ScheduleTypes.regular && !itemToBackup.IsBackupRequired(Session.BackupType))
+			if (itemToBackup.ScheduleType == ScheduleTypes.OldBackup && !itemToBackup.IsBackupRequired(Session.BackupType))
 				return null;
 
 			if (string.IsNullOrEmpty(itemToBackup.TempBackupFolder))
@@ -152,7 +156,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 			Session.IsReportRequired = true;
 
 			// oldServerBackuped databases always get a full backup.
-			_isFullBackup = itemToBackup.ScheduleType == ScheduleTypes.oldServerBackuped || itemToBackup.IsFullBackup(Session.BackupType);
+			_isFullBackup = itemToBackup.ScheduleType == ScheduleTypes.OnlineBackup || itemToBackup.IsFullBackup(Session.BackupType);
 			Log.Debug("isFullBackup={0}", _isFullBackup);
 
 			// Each database gets its own manager and VSS session. The previous one is disposed
@@ -239,7 +243,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 
 				// The resume may itself have satisfied this schedule. The check runs again so that
 				// a second backup does not follow on the same run.
-				if (itemToBackup.ScheduleType == ScheduleTypes.regular && !itemToBackup.IsBackupRequired(Session.BackupType))
+				if (itemToBackup.ScheduleType == ScheduleTypes.OldBackup && !itemToBackup.IsBackupRequired(Session.BackupType))
 					return null;
 			}
 
@@ -691,7 +695,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 		{
 			var selectedDbs = allKnownDatabases.Where(db => db.SelectedForBackup);
 			var unchanged = default(CountSize);
-			if (Session.ScheduleType == ScheduleTypes.regular)
+			if (Session.ScheduleType == ScheduleTypes.OldBackup)
 			{
 				// Despite the name, these are databases that need no backup. They are reported as
 				// unchanged.

@@ -94,6 +94,8 @@ namespace Operations.Logger
 
     public bool LogDirectUploadType { get; set; }
 
+    public bool LogExchangeTempFileExists { get; set; }
+
     public bool LogCloudPackageTransfering
     {
       get { return mLogCloudPackageTransfering; }

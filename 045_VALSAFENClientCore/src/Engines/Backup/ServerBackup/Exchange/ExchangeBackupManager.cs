@@ -21,6 +21,7 @@ using VALSAFEN.Client.Core.Tools;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
+using DorbeVex.Common.Exceptions;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Exchange
 {

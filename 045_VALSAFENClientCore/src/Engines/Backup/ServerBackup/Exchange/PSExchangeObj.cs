@@ -6,5 +6,12 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Exchange
     /// </summary>
     public class PSExchangeObj
     {
+        public string Guid { get; set; }
+
+        public string EdbFilePath { get; set; }
+
+        public bool CircularLoggingEnabled { get; set; }
+
+        public bool Recovery { get; set; }
     }
 }
