@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Threading;
 using System.Xml;
@@ -35,10 +37,10 @@ using StorageType = VALSAFEN.Contracts.Pelnotia.UserAccount.StorageType;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// The rest of 045's engine: the zipped, encrypted upload of one file through UploaderService
-    /// to the upload server's Restransfer page and its protection on the backup server (nothing in
-    /// the first commit starts UploaderService, so the test builds it as its constructor asks), and
-    /// the MidaBex job watcher's report of a finished job.
+    /// The rest of 045's engine: the zipped, encrypted upload through UploaderService to the upload
+    /// server's Restransfer page, with DeDupService before it (nothing in the first commit starts
+    /// them, so the tests build them as their constructors ask); the local backup copy an online
+    /// backup keeps; an Exchange request run by the agent; the MidaBex job watcher's report.
     /// </summary>
     public class CoreEngineRestTests
     {
@@ -53,21 +55,9 @@ namespace VALSAFEN.Tests
             File.WriteAllBytes(file, content);
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                standIn.Start();
-                ApplicationSettings.Reload();
-                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
-                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
-                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
-                string login = "ulla" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Ulla", "ulla@example.test", false, false);
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
+                string login = SignIn(standIn, "ulla", gcpUploads: false);
                 try
                 {
-                    Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
                     Account account = Global.Account;
 
                     var info = new FileInfo(file);
@@ -100,6 +90,66 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // Two files with the same contents go through de-duplication into the upload: the server
+        // knows neither hash, so the first is uploaded and the second is held back until the first
+        // is protected, then protected by its hash without a second upload.
+        [Fact]
+        public void DeDupServiceUploadsOneOfTwoEqualFilesAndProtectsTheOtherByHash()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "dedup-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var content = new byte[40000];
+            new Random(11).NextBytes(content);
+            byte[] hash;
+            using (var sha = SHA256.Create())
+                hash = sha.ComputeHash(content);
+            var hashes = new BlockingCollection<FileEntryHash>();
+            foreach (var name in new[] { "first.bin", "second.bin" })
+            {
+                string file = Path.Combine(folder, name);
+                File.WriteAllBytes(file, content);
+                var info = new FileInfo(file);
+                hashes.Add(new FileEntryHash(new FileEntry(file, info.Length, info.LastWriteTimeUtc, info.Attributes), hash));
+            }
+            hashes.CompleteAdding();
+
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                SignIn(standIn, "dora", gcpUploads: false);
+                try
+                {
+                    Account account = Global.Account;
+                    using (var executors = new Executors())
+                    {
+                        var protector = new FileProtector(account.BackupServer, executors);
+                        var dedup = new DeDupService(hashes, protector);
+                        var uploader = new UploaderService(dedup.UploadHashesQueue, account.GetEncKey(), new DotNetFileSystem(),
+                            new ConstantSizeChunkDispenser(8192), account.BackupServer, new RestransferPage(standIn.RestransferUrl),
+                            protector, 1, 1, executors, new ConcurrentBag<FileEntryHash>());
+                        var events = new Listener();
+                        dedup.FileEvents.Subscribe(events);
+                        uploader.FileEvents.Subscribe(dedup);
+                        uploader.FileEvents.Subscribe(events);
+
+                        uploader.Start(CancellationToken.None);
+                        dedup.Start(executors.CreateExecutor());
+                        uploader.Finish();
+
+                        Assert.Empty(events.Failed);
+                        Assert.Equal(new[] { "first.bin", "second.bin" }, events.Protected.Select(Path.GetFileName).OrderBy(n => n).ToArray());
+                    }
+
+                    var versions = standIn.Store.Read(d => d.Files.SelectMany(f => f.Versions).ToList());
+                    Assert.Equal(2, versions.Count);
+                    Assert.Single(versions.Select(v => v.ServerFileName).Distinct());
+                }
+                finally
+                {
+                    ApplicationSettings.Reload();
+                }
+            }
+        }
+
         [Fact]
         public void OnlineBackupWithLocalBackupOnKeepsAZipCopyInTheLocalFolderThatRecoversTheFile()
         {
@@ -109,23 +159,7 @@ namespace VALSAFEN.Tests
             File.WriteAllText(Path.Combine(data.FullName, "a.txt"), "contents of a");
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                standIn.Start();
-                ApplicationSettings.Reload();
-                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
-                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
-                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
-                var storage = settings.OwnerDocument.CreateElement("add");
-                storage.SetAttribute("key", "OverrideStorageType");
-                storage.SetAttribute("value", StorageType.GCP.ToString());
-                settings.AppendChild(storage);
-                string login = "lena" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Lena", "lena@example.test", false, false);
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                string login = SignIn(standIn, "lena", gcpUploads: true);
                 // The account's local backup, as its options page saves it.
                 Global.Account.IsLocalBackupOn = true;
                 Global.Account.LocalBackupDestinationFolder = local.FullName;
@@ -174,7 +208,7 @@ namespace VALSAFEN.Tests
             }
         }
 
-        // The Exchange request goes through the agent as the service hosts it; its performer asks
+        // The Exchange request goes through the agent as the service serves it; its performer asks
         // the VSS stand-in for the Exchange writer, which this machine does not have, and the end
         // of the session reaches a connected monitor with the writer's name in the error.
         [Fact]
@@ -184,19 +218,7 @@ namespace VALSAFEN.Tests
             Directory.CreateDirectory(folder);
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                standIn.Start();
-                ApplicationSettings.Reload();
-                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
-                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
-                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
-                string login = "erik" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Erik", "erik@example.test", false, false);
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                string login = SignIn(standIn, "erik", gcpUploads: false);
                 // The Exchange Management Console credentials, as the Exchange wizard saves them.
                 Global.Account.ExchangeUser = @"CORP\admin";
                 Global.Account.ExchangePassword = "exchange1";
@@ -205,11 +227,17 @@ namespace VALSAFEN.Tests
                 var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
                 BackupRequestQueue.ForgetStored();
                 var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnMainsPower());
+                // The agent's binding at a port of its own, so another agent served at the
+                // configured address cannot take the monitor.
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                string address = "net.tcp://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/agent";
+                listener.Stop();
                 var host = new ServiceHost(agent);
-                host.AddServiceEndpoint(typeof(IAgent), AgentBinding.CreateBinding(), Urls.UploadAgentUrl);
+                host.AddServiceEndpoint(typeof(IAgent), AgentBinding.CreateBinding(), address);
                 host.Open();
                 var monitor = new SessionEnds();
-                var factory = new DuplexChannelFactory<IAgent>(new InstanceContext(monitor), AgentBinding.CreateBinding(), new EndpointAddress(Urls.UploadAgentUrl));
+                var factory = new DuplexChannelFactory<IAgent>(new InstanceContext(monitor), AgentBinding.CreateBinding(), new EndpointAddress(address));
                 agent.Initialize();
                 try
                 {
@@ -262,6 +290,35 @@ namespace VALSAFEN.Tests
                 Assert.Equal(failure, completed.Error?.Message);
                 Assert.Equal(failure == null ? 100 : 0, progress);
             }
+        }
+
+        // The client signed in to a new account of the stand-in, its server addresses pointing
+        // there (another stand-in may hold the configured port); with gcpUploads its files go
+        // through the GCP plug-in. A new login each run: the client's databases outlive the run.
+        private static string SignIn(StandIn standIn, string name, bool gcpUploads)
+        {
+            standIn.Start();
+            ApplicationSettings.Reload();
+            var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+            foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
+                ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
+            if (gcpUploads)
+            {
+                var storage = settings.OwnerDocument.CreateElement("add");
+                storage.SetAttribute("key", "OverrideStorageType");
+                storage.SetAttribute("value", StorageType.GCP.ToString());
+                settings.AppendChild(storage);
+            }
+
+            string login = name + Guid.NewGuid().ToString("N").Substring(0, 8);
+            standIn.CreateAccount(login, "secret1", name, name + "@example.test", false, false);
+            var loader = new BuildLoader();
+            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+            Global.BuildLoader = loader;
+            WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+            Bootstrapper.SetupDatabase();
+            Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+            return login;
         }
 
         [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
