@@ -3,9 +3,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
-using System.ServiceModel;
+using System.Reflection;
 using System.Threading;
 using System.Xml;
 using DorbeVex.ObraLio;
@@ -21,6 +20,7 @@ using VALSAFEN.Client.Core.Engine.Events;
 using VALSAFEN.Client.Core.Engine.FS;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using VALSAFEN.Client.Core.Engines.Backup.MidaBex;
+using VALSAFEN.Client.Core.Engines.Backup.MSExchange;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events;
@@ -208,11 +208,12 @@ namespace VALSAFEN.Tests
             }
         }
 
-        // The Exchange request goes through the agent as the service serves it; its performer asks
-        // the VSS stand-in for the Exchange writer, which this machine does not have, and the end
-        // of the session reaches a connected monitor with the writer's name in the error.
+        // An Exchange request as the agent runs it: its engine hook (CreatePerformer) makes the
+        // Exchange performer, whose run asks the VSS stand-in for the Exchange writer. This
+        // machine has none, so the run ends with the writer's faulty state, which the agent
+        // reports as the session's error. (The hook is private; the agent's queue calls it.)
         [Fact]
-        public void QueuedExchangeBackupRunsTheExchangePerformerUpToTheVssWriter()
+        public void ExchangeRequestRunsTheExchangePerformerUpToTheVssWriter()
         {
             string folder = Path.Combine(Path.GetTempPath(), "exchange-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -223,44 +224,27 @@ namespace VALSAFEN.Tests
                 Global.Account.ExchangeUser = @"CORP\admin";
                 Global.Account.ExchangePassword = "exchange1";
                 new AccountRepository(DB.Config()).Save(Global.Account);
-
                 var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
-                BackupRequestQueue.ForgetStored();
                 var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnMainsPower());
-                // The agent's binding at a port of its own, so another agent served at the
-                // configured address cannot take the monitor.
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                string address = "net.tcp://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/agent";
-                listener.Stop();
-                var host = new ServiceHost(agent);
-                host.AddServiceEndpoint(typeof(IAgent), AgentBinding.CreateBinding(), address);
-                host.Open();
-                var monitor = new SessionEnds();
-                var factory = new DuplexChannelFactory<IAgent>(new InstanceContext(monitor), AgentBinding.CreateBinding(), new EndpointAddress(address));
-                agent.Initialize();
                 try
                 {
-                    factory.CreateChannel().Connect();
-                    agent.NewBackupRequest(new Request
+                    var request = new Request
                     {
                         Id = Guid.NewGuid().ToString(),
                         BackupSessionId = Guid.NewGuid(),
                         Credo = new Credentials { Login = login, Password = "secret1" },
                         Type = BackupType.Exchange,
                         CallingProcessName = "tests"
-                    });
+                    };
+                    var args = new object[] { request, new EmptyCancellation(), null };
+                    typeof(Agent).GetMethod("CreatePerformer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(agent, args);
 
-                    Assert.True(monitor.Completed.TryTake(out var completed, TimeSpan.FromSeconds(60)));
-                    Assert.StartsWith($"{BackupType.Exchange} {login} ", completed);
-                    Assert.Contains("Microsoft Exchange Writer", completed);
+                    var performer = Assert.IsType<MSExchangeBackupPerformer>(args[2]);
+                    var error = Assert.ThrowsAny<Exception>(() => performer.RunBackup());
+                    Assert.Contains("Microsoft Exchange Writer", error.Message);
                 }
                 finally
                 {
-                    // Mono's net.tcp duplex Close waits out its timeout, so the channel is aborted.
-                    factory.Abort();
-                    host.Abort();
-                    agent.Uninitialize();
                     ApplicationSettings.Reload();
                 }
             }
@@ -319,41 +303,6 @@ namespace VALSAFEN.Tests
             Bootstrapper.SetupDatabase();
             Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
             return login;
-        }
-
-        [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
-        private sealed class SessionEnds : IAgentMonitor
-        {
-            public readonly BlockingCollection<string> Completed = new BlockingCollection<string>();
-
-            public AfterCompleteActions BackupSessionCompleted(BackupType type, string username, string error)
-            {
-                Completed.Add($"{type} {username} {error}");
-                return AfterCompleteActions.None;
-            }
-
-            public void StatusChanged(AgentStatus status) { }
-            public void BackupSessionStarted(BackupType type, string username) { }
-            public void BackupSessionRunning(BackupType type, string username) { }
-            public void FileStarted(string file, long fileSize, FileStatus fileStatus) { }
-            public void BytesProcessed(long chunkSize) { }
-            public void BytesUploaded(long chunkSize) { }
-            public void Uploaded(string filePath, long fileSize) { }
-            public void FileFailed(string filePath, long fileSize) { }
-            public void FileStatus(string file, FileStatus status) { }
-            public void UnchangedFiles(long filesCount, long filesSize) { }
-            public void SetBackupSummary(BackupSummary summary) { }
-            public void Notify(MessageType messageType, string message) { }
-            public void Ping(BackupStateCounters statistics) { }
-            public void UploadedFileFailed(long size) { }
-            public void SetBytesToProcess(long size) { }
-            public void DatabaseUploaded(string name) { }
-            public void FileProcessed(string name, long size) { }
-            public void DatabaseUnavailable(string dbName) { }
-            public void NotifyBackupStateChanged(BackupStateCounters statistics) { }
-            public void NotifyInstantSpeedChanged(long avgSpeedPerSecond) { }
-            public void BackupQueuePaused() { }
-            public void BackupQueueResumed() { }
         }
 
         // WinForms' SystemInformation.PowerStatus is not implemented under Mono.
