@@ -21,6 +21,7 @@ using VALSAFEN.Client.Core.Engine.FS;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
 using VALSAFEN.Client.Core.Engines.Backup.MidaBex;
 using VALSAFEN.Client.Core.Engines.Backup.MSExchange;
+using VALSAFEN.Client.Core.Engines.Backup.MSSql;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.Events;
@@ -242,6 +243,12 @@ namespace VALSAFEN.Tests
                     var performer = Assert.IsType<MSExchangeBackupPerformer>(args[2]);
                     var error = Assert.ThrowsAny<Exception>(() => performer.RunBackup());
                     Assert.Contains("Microsoft Exchange Writer", error.Message);
+
+                    // A SQL Server request gets the SQL performer from the same hook.
+                    request.Type = BackupType.MsSql;
+                    args = new object[] { request, new EmptyCancellation(), null };
+                    typeof(Agent).GetMethod("CreatePerformer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(agent, args);
+                    Assert.IsType<MSSqlBackupPerformer>(args[2]);
                 }
                 finally
                 {

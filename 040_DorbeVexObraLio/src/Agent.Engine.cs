@@ -9,6 +9,7 @@ using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.BackupPerforming;
 using VALSAFEN.Client.Core.Engines.Backup.FileFolder;
 using VALSAFEN.Client.Core.Engines.Backup.MSExchange;
+using VALSAFEN.Client.Core.Engines.Backup.MSSql;
 using VALSAFEN.Client.Core.Engines.Backup.Statistics;
 using VALSAFEN.Client.Core.Engines.Migration;
 using VALSAFEN.Client.Core.Settings;
@@ -19,8 +20,8 @@ namespace DorbeVex.ObraLio
     /// <summary>
     /// The engine behind the agent's queue: a files-and-folders request (online or live protect) of a signed-in account is
     /// run by 045's FileBackupPerformer over an OnlineBackupSession on the agent event bus, so
-    /// the engine's events reach the monitors; an Exchange request is run the same way by 045's
-    /// MSExchangeBackupPerformer. A migration snapshot request is run by 045's
+    /// the engine's events reach the monitors; an Exchange or SQL Server request is run the same way by 045's
+    /// MSExchangeBackupPerformer or MSSqlBackupPerformer. A migration snapshot request is run by 045's
     /// MigrationPass, which gives way once other work waits in the queue. Other backup types have no engine here.
     /// </summary>
     public partial class Agent
@@ -39,7 +40,7 @@ namespace DorbeVex.ObraLio
             }
 
             var type = request.Type.FinalBackupType();
-            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.Exchange))
+            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.Exchange && type != BackupType.MsSql))
                 return;
 
             var account = new AccountRepository(DB.Config()).Load(request.Credo.Login);
@@ -57,6 +58,8 @@ namespace DorbeVex.ObraLio
                 request.BackupSessionId);
             performer = type == BackupType.Exchange
                 ? (IBackupPerformer)new MSExchangeBackupPerformer(session)
+                : type == BackupType.MsSql
+                ? new MSSqlBackupPerformer(session)
                 : new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
         }
 
