@@ -27,3 +27,81 @@ namespace AxLocalBackupLib
         }
     }
 }
+
+namespace AxLocalBackupLib
+{
+    // The other event-argument classes and event delegates of the wrapper, as 027's local
+    // wizard reads them.
+    public delegate void _DAxLocalBackupEvents_DoShowScheduleEventHandler(object sender, _DAxLocalBackupEvents_DoShowScheduleEvent e);
+    public delegate void _DAxLocalBackupEvents_BackupFinishedEventHandler(object sender, _DAxLocalBackupEvents_BackupFinishedEvent e);
+    public delegate void _DAxLocalBackupEvents_BackupStartedEventHandler(object sender, _DAxLocalBackupEvents_BackupStartedEvent e);
+    public delegate void _DAxLocalBackupEvents_RestoreFinishedEventHandler(object sender, _DAxLocalBackupEvents_RestoreFinishedEvent e);
+    public delegate void _DAxLocalBackupEvents_RestoreStartedEventHandler(object sender, _DAxLocalBackupEvents_RestoreStartedEvent e);
+    public delegate void _DAxLocalBackupEvents_WizardPageChangedEventHandler(object sender, _DAxLocalBackupEvents_WizardPageChangedEvent e);
+    public delegate void _DAxLocalBackupEvents_WizardButtonStateChangedEventHandler(object sender, _DAxLocalBackupEvents_WizardButtonStateChangedEvent e);
+    public delegate void _DAxLocalBackupEvents_ConfirmDialogEventHandler(object sender, _DAxLocalBackupEvents_ConfirmDialogEvent e);
+    public delegate void _DAxLocalBackupEvents_WizardPageControlChangedEventHandler(object sender, _DAxLocalBackupEvents_WizardPageControlChangedEvent e);
+
+    public class _DAxLocalBackupEvents_DoShowScheduleEvent
+    {
+        public string pwcsFileName;
+        public _DAxLocalBackupEvents_DoShowScheduleEvent(string pwcsFileName) { this.pwcsFileName = pwcsFileName; }
+    }
+
+    public class _DAxLocalBackupEvents_BackupFinishedEvent
+    {
+        public int hResult;
+        public string pwcsDescription;
+        public bool bClose;
+        public _DAxLocalBackupEvents_BackupFinishedEvent(int hResult, string pwcsDescription, bool bClose)
+        {
+            this.hResult = hResult;
+            this.pwcsDescription = pwcsDescription;
+            this.bClose = bClose;
+        }
+    }
+
+    public class _DAxLocalBackupEvents_BackupStartedEvent
+    {
+        public string pwcsFileName;
+        public _DAxLocalBackupEvents_BackupStartedEvent(string pwcsFileName) { this.pwcsFileName = pwcsFileName; }
+    }
+
+    public class _DAxLocalBackupEvents_RestoreFinishedEvent
+    {
+        public int hResult;
+        public string pwcsDescription;
+        public bool bClose;
+        public _DAxLocalBackupEvents_RestoreFinishedEvent(int hResult, string pwcsDescription, bool bClose)
+        {
+            this.hResult = hResult;
+            this.pwcsDescription = pwcsDescription;
+            this.bClose = bClose;
+        }
+    }
+
+    public class _DAxLocalBackupEvents_RestoreStartedEvent
+    {
+        public string pwcsFileName;
+        public _DAxLocalBackupEvents_RestoreStartedEvent(string pwcsFileName) { this.pwcsFileName = pwcsFileName; }
+    }
+
+    public class _DAxLocalBackupEvents_WizardButtonStateChangedEvent
+    {
+        public uint uPos;
+        public _DAxLocalBackupEvents_WizardButtonStateChangedEvent(uint uPos) { this.uPos = uPos; }
+    }
+
+    public class _DAxLocalBackupEvents_ConfirmDialogEvent
+    {
+        public string pwcsFileName;
+        public int lType;
+        public int lpResult;
+        public _DAxLocalBackupEvents_ConfirmDialogEvent(string pwcsFileName, int lType, int lpResult)
+        {
+            this.pwcsFileName = pwcsFileName;
+            this.lType = lType;
+            this.lpResult = lpResult;
+        }
+    }
+}

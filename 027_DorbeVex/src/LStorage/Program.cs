@@ -10,7 +10,7 @@ namespace LStorage
         /// <summary>
         /// The logger is named after the declaring type, Program.
         /// </summary>
-        private static readonly VALSAFEN.Client.Core.Logging.ILog log = VALSAFEN.Client.Core.Logging.LogManager.GetLog(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly Operations.Logger.ILog log = Operations.Logger.LogManager.GetLog(MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
         /// The main entry point for the application.

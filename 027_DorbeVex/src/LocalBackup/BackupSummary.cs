@@ -7,6 +7,7 @@ using VALSAFEN.Core;
 using VALSAFEN.Client.Core;
 
 using DorbeVex.Client.Library.TaskSheduler;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using DorbeVex.LocalBackup;
 using DorbeVex.Common;
 

@@ -140,20 +140,20 @@ namespace DorbeVex.LocalBackup
         /// Calls the same wizard method as LoadEditBackupSchedule but also hides Back, so this
         /// entry point cannot step back.
         /// </summary>
-        public void LoadEditSchedule(Integration.Scheduler.Task task)
+        public void LoadEditSchedule(Microsoft.Win32.TaskScheduler.Task task)
         {
             ucLocalBackupWizard.LoadEditSchedule(task);
             wizardControl.BackButton.Visible = false;
             wizardControl.NextButton.Focus();
         }
 
-        public void LoadEditBackupSet(Integration.Scheduler.Task task, string fileName)
+        public void LoadEditBackupSet(Microsoft.Win32.TaskScheduler.Task task, string fileName)
         {
             ucLocalBackupWizard.LoadEditBackupSet(task,fileName);
             wizardControl.NextButton.Focus();
         }
 
-        public void LoadEditBackupSchedule(Integration.Scheduler.Task task)
+        public void LoadEditBackupSchedule(Microsoft.Win32.TaskScheduler.Task task)
         {
             ucLocalBackupWizard.LoadEditSchedule(task);
             wizardControl.NextButton.Focus();

@@ -6,7 +6,10 @@ namespace DorbeVex.LocalBackup
     using DorbeVex.Client.Library.TaskSheduler;
     using DorbeVex.Common;
     using DorbeVex.Integration;
-    using DorbeVex.Integration.Scheduler;
+    using VALSAFEN.Integration.Scheduler2;
+    using VALSAFEN.Integration.Scheduler2.TaskTimes;
+    using Task = Microsoft.Win32.TaskScheduler.Task;
+    using ExecAction = Microsoft.Win32.TaskScheduler.ExecAction;
     using System;
     using System.ComponentModel;
     using System.Drawing;
@@ -234,7 +237,7 @@ namespace DorbeVex.LocalBackup
             if (StepControlValue == StepControlEnum.EditFileSet)
             {
                 // Creating scheduler task.
-                Task task = TaskService.SaveTaskLocalBackup(TaskTimeBase.CreateTaskTime(_editScheduler.Triggers[0]),
+                Task task = TaskService.SaveTaskLocalBackup(TaskTimeBase.CreateTaskTime(_editScheduler.Definition.Triggers[0]),
                                                      _editScheduler.Name,
                                                      AxLocalBackup.BackupRunner,
                                                      _pwcsBackupMode,
@@ -428,7 +431,7 @@ namespace DorbeVex.LocalBackup
                     _editScheduler = args.Schedule;
                     // Loads the mode and file from the task's stored parameters before the file
                     // set is opened.
-                    this.SetDefaultScheduledTaskName(_editScheduler.Parameters);
+                    this.SetDefaultScheduledTaskName(((ExecAction)_editScheduler.Definition.Actions[0]).Arguments);
                     EditLocalBackupFileSet(_pwcsFileName);
                     break;
                 case ScheduleSet.TypeButton.New:
@@ -796,7 +799,7 @@ namespace DorbeVex.LocalBackup
                     using (var scheduler = new Scheduler())
                     {
                         scheduler.DeleteTask(_editScheduler.Name);
-                        this.SetDefaultScheduledTaskName(_editScheduler.Parameters);
+                        this.SetDefaultScheduledTaskName(((ExecAction)_editScheduler.Definition.Actions[0]).Arguments);
                         var task = TaskService.SaveTaskLocalBackup(ucBackupTime.GetTaskTime(),
                                                                                          ucBackupTime.ScheduleName,
                                                                                          AxLocalBackup.BackupRunner,

@@ -4,7 +4,10 @@ using System.Security;
 using System.Security.Principal;
 
 using DorbeVex.Common;
-using DorbeVex.Integration.Scheduler;
+using Microsoft.Win32.TaskScheduler;
+using VALSAFEN.Integration.Scheduler2;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using Task = Microsoft.Win32.TaskScheduler.Task;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 
 namespace DorbeVex.Client.Library.TaskSheduler
@@ -27,7 +30,7 @@ namespace DorbeVex.Client.Library.TaskSheduler
         /// FileInfo accepts. Credentials are always null here, so the task runs as the current user
         /// and only while that user is logged on.
         /// </summary>
-        public static Integration.Scheduler.Task SaveTaskLocalBackup(TaskTimeBase taskTime, string taskName,
+        public static Task SaveTaskLocalBackup(TaskTimeBase taskTime, string taskName,
                                                                      string applicationPath,
                                                                      string backupMode,
                                                                      string backupFileName, bool disabled = false)
@@ -44,7 +47,7 @@ namespace DorbeVex.Client.Library.TaskSheduler
         /// A task with the same name is reopened and overwritten rather than duplicated. Failures
         /// are logged and reported as null, never thrown.
         /// </summary>
-        private static Integration.Scheduler.Task SaveTask(WindowsCredentials windowsCredentials,
+        private static Task SaveTask(WindowsCredentials windowsCredentials,
                                                 string applicationPath,
                                                 string applicationParameters,
                                                 string taskName, string creator, TaskTimeBase taskTime,
@@ -53,7 +56,7 @@ namespace DorbeVex.Client.Library.TaskSheduler
         {
             using (Scheduler taskScheduler = new Scheduler())
             {
-                Integration.Scheduler.Task newTask = taskScheduler.OpenTask(taskName);
+                Task newTask = taskScheduler.OpenTask(taskName);
 
                 if (newTask == null)
                 {
@@ -67,50 +70,58 @@ namespace DorbeVex.Client.Library.TaskSheduler
                 }
 
                 // Fill in Task data
-                newTask.ApplicationName = applicationPath;
-                newTask.Parameters = applicationParameters;
+                newTask.Definition.Actions.Clear();
+                newTask.Definition.Actions.Add(new ExecAction(applicationPath, applicationParameters, workingDirectory));
 
                 // Clearing first leaves exactly one trigger, so re-saving an existing task
                 // replaces its schedule.
-                newTask.Triggers.Clear();
-                newTask.Triggers.Add(taskTime.GetTrigger());
+                newTask.Definition.Triggers.Clear();
+                newTask.Definition.Triggers.Add(taskTime.GetTrigger());
 
+                string userName, password;
                 if (windowsCredentials != null)
                 {
-                    // Flags are assigned, not combined, before Disabled is OR-ed in, so old flags
-                    // from a reopened task do not survive.
-                    newTask.Flags = 0;
-                    newTask.SetAccountInformation(windowsCredentials.DomainAndLogin, windowsCredentials.Password);
+                    newTask.Definition.Principal.LogonType = TaskLogonType.Password;
+                    userName = windowsCredentials.DomainAndLogin;
+                    password = windowsCredentials.Password;
                 }
                 else
                 {
-                    newTask.Flags = TaskFlags.RunOnlyIfLoggedOn;
-                    newTask.SetAccountInformation(WindowsIdentity.GetCurrent().Name, null);
+                    newTask.Definition.Principal.LogonType = TaskLogonType.InteractiveToken;
+                    userName = WindowsIdentity.GetCurrent().Name;
+                    password = null;
                 }
-                if (disabled)
-                {
-                    newTask.Flags |= TaskFlags.Disabled;
-                }
+                newTask.Definition.Settings.Enabled = !disabled;
 
-                newTask.WorkingDirectory = workingDirectory;
-                newTask.Hidden = false;
-                newTask.Creator = creator;
+                newTask.Definition.Settings.Hidden = false;
+                newTask.Definition.RegistrationInfo.Author = creator;
 
                 // Save to Scheduler
                 try
                 {
                     // A failed save is logged with the task's ExitCode and returns null; callers
                     // must check for null.
-                    newTask.Save();
+                    taskScheduler.SaveTask(newTask, userName, password);
                 }
                 catch (Exception ex)
                 {
                     SysLog.Error(ex, "Unable to create or save Scheduler Record. Error: ExitCode = {0}.",
-                        newTask.ExitCode);
+                        newTask.LastTaskResult);
                     return null;
                 }
 
                 return newTask;
+            }
+        }
+
+        /// <summary>
+        /// The local backup tasks are those whose author is the local tasks creator.
+        /// </summary>
+        public static System.Collections.Generic.List<Task> GetTasksLocalBackup()
+        {
+            using (Scheduler taskScheduler = new Scheduler())
+            {
+                return taskScheduler.GetTasks(Scheduler.LocalTasksCreator);
             }
         }
 

@@ -8,7 +8,10 @@ using AxLocalBackupLib;
 using System.IO;
 using DorbeVex.Common;
 using DorbeVex.LocalBackup;
-using DorbeVex.Integration.Scheduler;
+using VALSAFEN.Integration.Scheduler2;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using Task = Microsoft.Win32.TaskScheduler.Task;
+using ExecAction = Microsoft.Win32.TaskScheduler.ExecAction;
 using DorbeVex.Client.Library.TaskSheduler;
 
 using System.Diagnostics;
@@ -565,7 +568,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 						_scheduler.DeleteTask(_editScheduler.Name);
 						// This reloads the mode and file name from the old task's parameters
 						// because the new task is built from those fields.
-						SetDefaultScheduledTaskName(_editScheduler.Parameters);
+						SetDefaultScheduledTaskName(((ExecAction)_editScheduler.Definition.Actions[0]).Arguments);
 						Task task = TaskService.SaveTaskLocalBackup(this.ucBackupTime.GetTaskTime(), this.ucBackupTime.ScheduleName, this.AxLocalBackup.BackupRunner, _pwcsBackupMode, _pwcsFileName, false);
 						if (task == null)
 							MessageBox.Show(this, "Unable to create schedule task", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -771,7 +774,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 				// The edited file set keeps the old task's name and its first trigger only; other
 				// triggers of the task are not carried over, and a task with no triggers throws
 				// here.
-				Task task = TaskService.SaveTaskLocalBackup(TaskTimeBase.CreateTaskTime(this._editScheduler.Triggers[0]), this._editScheduler.Name, this.AxLocalBackup.BackupRunner, _pwcsBackupMode, _pwcsFileName, false);
+				Task task = TaskService.SaveTaskLocalBackup(TaskTimeBase.CreateTaskTime(this._editScheduler.Definition.Triggers[0]), this._editScheduler.Name, this.AxLocalBackup.BackupRunner, _pwcsBackupMode, _pwcsFileName, false);
 				if (task == null)
 					MessageBox.Show(this, Resources.MB_UnableCreateSchedule, Resources.MB_Error, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 if (this._loadEditWizardStepFromExternalCode) 
@@ -984,7 +987,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 					break;
 				case ScheduleSet.TypeButton.EditFileSet:
 					this._editScheduler = args.Schedule;
-					this.SetDefaultScheduledTaskName(this._editScheduler.Parameters);
+					this.SetDefaultScheduledTaskName(((ExecAction)this._editScheduler.Definition.Actions[0]).Arguments);
 					this.EditLocalBackupFileSet(this._pwcsFileName);
 					break;
 				case ScheduleSet.TypeButton.New:

@@ -12,6 +12,12 @@ using DorbeVex.Client.Library.UI.ValidatorControls;
 using DorbeVex.Client.Library.UI.ValidatorControls.ConcreteConditions;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.Integration.Scheduler2;
+using Task = Microsoft.Win32.TaskScheduler.Task;
+using Trigger = Microsoft.Win32.TaskScheduler.Trigger;
+using DorbeVex.Client.Library.TaskSheduler;
+using VALSAFEN.Client.Core.Settings;
+using BaseSheduleEdit = CalnoNo.TaskSheduler.BaseSheduleEdit;
+using ValsafenSheduleEdit = CalnoNo.TaskSheduler.ValsafenSheduleEdit;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
@@ -40,7 +46,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 
 			// The schedule is read from the first trigger only. A task with no triggers fails
 			// here, and any other triggers are ignored.
-			Trigger valsafenTrigger = valsafenScheduler.Triggers[0];
+			Trigger valsafenTrigger = valsafenScheduler.Definition.Triggers[0];
 			TaskTimeBase taskTime = TaskTimeBase.CreateTaskTime(valsafenTrigger);
 
 			ucSheduleEditTime.Value = taskTime;

@@ -11,6 +11,9 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
     using DorbeVex.Client.Library.UI;
     using DorbeVex.Common;
     using VALSAFEN.Integration.Scheduler2;
+    using DorbeVex.Client.Library.TaskSheduler;
+    using Task = Microsoft.Win32.TaskScheduler.Task;
+    using ExecAction = Microsoft.Win32.TaskScheduler.ExecAction;
 
     #endregion
 
@@ -397,7 +400,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 
             string cmdName;
             string cmdParams;
-            LocalBackupContainer.ParseSchedulerArguments(scheduler.Parameters, out cmdName, out cmdParams);
+            LocalBackupWizard.ParseSchedulerArguments(((ExecAction)scheduler.Definition.Actions[0]).Arguments, out cmdName, out cmdParams);
             DialogResult result = ElriVia.Show(this, string.Format(Resources.MB_SceduleSet_RunTask, scheduler.Name), MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
             // Anything other than OK, including closing the box, cancels the run.
             if (result != DialogResult.OK)
@@ -496,7 +499,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
             }
 
             // Deletes by creator rather than by the names shown in the list.
-            new Scheduler().DeleteAll(Scheduler.LocalTasksCreator);
+            new Scheduler().DeleteAllTasksFor(Scheduler.LocalTasksCreator);
 
             this.ltvBackupSets.Items.Clear();
 
