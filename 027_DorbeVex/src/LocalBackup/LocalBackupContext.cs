@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace DorbeVex.LocalBackup
@@ -10,6 +11,7 @@ namespace DorbeVex.LocalBackup
     {
         public LocalBackupContext(string[] args)
         {
+            Design.Mode = false;
             FrmRunWizard form = new FrmRunWizard();
             form.LoadBackupUI();
             MainForm = form;
