@@ -54,7 +54,7 @@ namespace VALSAFEN.Tests
                         driven = true;
                         try
                         {
-                            // Files to back up, where the set goes, the schedule page (its name
+                            // As the home page starts it (-backup): files to back up, where the set goes, the schedule page (its name
                             // taken from the set), the summary, Finish.
                             Form form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "FrmRunWizard");
                             var next = (Button)Find(form, "buttonNext");
@@ -76,7 +76,7 @@ namespace VALSAFEN.Tests
                     {
                         Assembly.Load("LStorage").GetType("LStorage.Program")
                             .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)
-                            .Invoke(null, new object[] { new string[0] });
+                            .Invoke(null, new object[] { new[] { "-backup" } });
                     }
                     catch (TargetInvocationException ex)
                     {

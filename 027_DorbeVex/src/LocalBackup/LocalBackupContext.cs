@@ -5,7 +5,8 @@ namespace DorbeVex.LocalBackup
 {
     /// <summary>
     /// The LStorage program's run: the local backup wizard in its own window, ending the program
-    /// when the window closes. Not in the first commit: what LStorage's Main starts.
+    /// when the window closes. Not in the first commit: what LStorage's Main starts. 039's home
+    /// page starts "LStorage.exe -backup" and "LStorage.exe -restore "set file"".
     /// </summary>
     public class LocalBackupContext : ApplicationContext
     {
@@ -13,7 +14,17 @@ namespace DorbeVex.LocalBackup
         {
             Design.Mode = false;
             FrmRunWizard form = new FrmRunWizard();
-            form.LoadBackupUI();
+            if (args.Length > 0 && args[0] == "-restore")
+            {
+                if (args.Length > 1 && args[1].Length > 0)
+                    form.LoadRestoreFileUI(args[1]);
+                else
+                    form.LoadRestoreUI();
+            }
+            else
+            {
+                form.LoadBackupUI();
+            }
             MainForm = form;
             form.Show();
         }
