@@ -6,9 +6,7 @@
 // named after the set beside it, then reports the backup finished.
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using LocalBackupLib;
 

@@ -1,6 +1,7 @@
-// Stands for the event-argument classes of AxLocalBackupLib, the AxHost wrapper generated for the
-// local-backup ActiveX control (not available): the two events 027's old local wizard turns into
-// WizardPageChangedEventArgs and WizardPageControlChangedEventArgs. Fields as the wrapper names them.
+// Stands for the event-argument classes and event delegates of AxLocalBackupLib, the AxHost wrapper
+// generated for the local-backup ActiveX control (not available): the events 027's old local wizard
+// handles (WizardPageChanged and WizardPageControlChanged become WizardPageChangedEventArgs and
+// WizardPageControlChangedEventArgs). Fields as the wrapper names them.
 using LocalBackupLib;
 
 namespace AxLocalBackupLib
@@ -30,8 +31,6 @@ namespace AxLocalBackupLib
 
 namespace AxLocalBackupLib
 {
-    // The other event-argument classes and event delegates of the wrapper, as 027's local
-    // wizard reads them.
     public delegate void _DAxLocalBackupEvents_DoShowScheduleEventHandler(object sender, _DAxLocalBackupEvents_DoShowScheduleEvent e);
     public delegate void _DAxLocalBackupEvents_BackupFinishedEventHandler(object sender, _DAxLocalBackupEvents_BackupFinishedEvent e);
     public delegate void _DAxLocalBackupEvents_BackupStartedEventHandler(object sender, _DAxLocalBackupEvents_BackupStartedEvent e);
