@@ -6,6 +6,9 @@ using System.Windows.Forms;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common;
 using VALSAFEN.Integration.Scheduler2;
+using DorbeVex.LocalBackup;
+using VALSAFEN.Client.Core.Settings;
+using Task = Microsoft.Win32.TaskScheduler.Task;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Local
 {
@@ -21,7 +24,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
         private MenuItem mnuMiscBackupSettings;
         private MenuItem mnuAddModifyFileExclusionFilters;
         private Button btnAdvaced;
-        private LocalBackupContainer ucLocalBackupContainer;
+        private LocalBackupWizard ucLocalBackupContainer;
 	    private BaseWizardContainer ucBaseWizardContainer;
 
         public LocalBackupStepForm()
@@ -303,11 +306,11 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
         {
             switch (ucLocalBackupContainer.GetResultType)
             {
-                case LocalWizardSummary.ResultType.CloseApplication:
+                case BackupSummary.ResultType.CloseApplication:
                     FinishResult = FinishResult.CloseApplication;
                     break;
-                case LocalWizardSummary.ResultType.GoToManageShedule:
-                case LocalWizardSummary.ResultType.GoToHomePage:
+                case BackupSummary.ResultType.GoToManageShedule:
+                case BackupSummary.ResultType.GoToHomePage:
                 default:
                     FinishResult = FinishResult.GoToHomePage;
                     break;
@@ -470,7 +473,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
             this.mnuMiscBackupSettings = new System.Windows.Forms.MenuItem();
             this.mnuAddModifyFileExclusionFilters = new System.Windows.Forms.MenuItem();
             this.btnAdvaced = LocalWizardFactory.Instance.CreateAdvancedButton();
-            this.ucLocalBackupContainer = new DorbeVex.Client.Library.UI.OldWizards.Local.LocalBackupContainer();
+            this.ucLocalBackupContainer = new DorbeVex.Client.Library.UI.OldWizards.Local.LocalBackupWizard();
             this.ucBaseWizardContainer = OnlineWizardFactory.Instance.CreateWizardContainer();
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.LocalBackupStepForm_FormClosing);
             this.SuspendLayout();
