@@ -16,8 +16,23 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	/// <summary>
+	/// A button drawn in gradient colours; the colours are kept as the forms set them.
+	/// </summary>
 	public class ColorButton : Button
 	{
+		public System.Drawing.Drawing2D.LinearGradientMode GradientStyle { get; set; }
+		public System.Drawing.Color NormalColorA { get; set; }
+		public System.Drawing.Color NormalColorB { get; set; }
+		public System.Drawing.Color NormalBorderColor { get; set; }
+		public System.Drawing.Color HoverColorA { get; set; }
+		public System.Drawing.Color HoverColorB { get; set; }
+		public System.Drawing.Color HoverBorderColor { get; set; }
+		public System.Drawing.Color FocusColor { get; set; }
+		public System.Drawing.Color DisableColorA { get; set; }
+		public System.Drawing.Color DisableColorB { get; set; }
+		public System.Drawing.Color DisableForeColor { get; set; }
+		public System.Drawing.Color DisableBorderColor { get; set; }
 	}
 
 	public class WaitButton : Button
