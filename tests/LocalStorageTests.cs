@@ -54,8 +54,9 @@ namespace VALSAFEN.Tests
                         driven = true;
                         try
                         {
-                            // As the home page starts it (-backup): files to back up, where the set goes, the schedule page (its name
-                            // taken from the set), the summary, Finish.
+                            // Started as the home page starts it (-backup): files to back up, where
+                            // the set goes, the schedule page (its name taken from the set), the
+                            // summary, Finish.
                             Form form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "FrmRunWizard");
                             var next = (Button)Find(form, "buttonNext");
                             Find(form, "txtFolders").Text = source;
