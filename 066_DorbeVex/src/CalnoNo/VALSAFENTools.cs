@@ -26,6 +26,8 @@ namespace VALSAFENTools
 
 		public static string ApplicationName { get { return DorbeVex.Common.AppSettings.ApplicationName; } }
 
+		public static string ApplicationCaption { get { return DorbeVex.Common.AppSettings.ApplicationCaption; } }
+
 		public static string UrlUpgrade { get { return DorbeVex.Common.AppSettings.UrlUpgrade; } }
 
 		public static string DefaultRecoveryFolder { get { return DorbeVex.Common.AppSettings.DefaultRecoveryFolder; } }
@@ -67,6 +69,18 @@ namespace VALSAFENTools
 		public static DateTime GetRandomTime(DateTime start, DateTime finish)
 		{
 			return DorbeVex.Common.Services.GetRandomTime(start, finish);
+		}
+	}
+
+	/// <summary>
+	/// The library's images: the application icon of the tray and windows (a system icon stands in,
+	/// the library's own image is not in the first commit).
+	/// </summary>
+	public static class ImageResource
+	{
+		public static System.Drawing.Icon AppIcon
+		{
+			get { return System.Drawing.SystemIcons.Application; }
 		}
 	}
 }
