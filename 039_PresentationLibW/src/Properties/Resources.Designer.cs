@@ -1431,5 +1431,59 @@ namespace PresentationLibW.Properties {
                 return ResourceManager.GetString("PrimeKeySetup_KeyEntry_File_Info_FileAccepted", resourceCulture);
             }
         }
+            
+        /// <summary>
+        ///   Looks up a localized string similar to Preparing the boot media builder....
+        /// </summary>
+        public static string BareMetalCreateISOPage_BussyMsg {
+            get {
+                return ResourceManager.GetString("BareMetalCreateISOPage_BussyMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Done.
+        /// </summary>
+        public static string BaremetalCreateISOPage_Done {
+            get {
+                return ResourceManager.GetString("BaremetalCreateISOPage_Done", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The boot media builder could not be started..
+        /// </summary>
+        public static string BaremetalCreateISOPage_InitializeError {
+            get {
+                return ResourceManager.GetString("BaremetalCreateISOPage_InitializeError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The selected folder does not hold the Windows ADK with Windows PE..
+        /// </summary>
+        public static string BaremetalCreateISOPage_InvalidAdkDirectory {
+            get {
+                return ResourceManager.GetString("BaremetalCreateISOPage_InvalidAdkDirectory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating the bootable ISO image....
+        /// </summary>
+        public static string BaremetalCreateISOPage_CreatingBootableISO {
+            get {
+                return ResourceManager.GetString("BaremetalCreateISOPage_CreatingBootableISO", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating the bootable flash drive....
+        /// </summary>
+        public static string BaremetalCreateISOPage_CreatingBootableFlash {
+            get {
+                return ResourceManager.GetString("BaremetalCreateISOPage_CreatingBootableFlash", resourceCulture);
+            }
+        }
     }
 }

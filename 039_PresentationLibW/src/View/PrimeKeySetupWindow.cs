@@ -46,7 +46,7 @@ namespace PresentationLibW.View
 
             // Only Prime accounts with no stored encrypted private key need the wizard; a
             // non-empty key skips it.
-            return account.SecurityType == SecurityType.Prime &&
+            return account.SecurityType == SecurityType.UltraSafePrime &&
                    string.IsNullOrEmpty(account.PassPhraseEncrypted);
         }
 

@@ -19,6 +19,10 @@ using DorbeVex.Client.Library.UI;
 using ICommand = System.Windows.Input.ICommand;
 using DorbeVex.Common;
 using Timer = System.Timers.Timer;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Tools;
+using Resources = PresentationLibW.Properties.Resources;
 
 namespace PresentationLibW.ViewModel
 {
@@ -71,7 +75,7 @@ namespace PresentationLibW.ViewModel
 
             // Errors from the builder may arrive on any thread, so the message box is queued onto
             // the UI dispatcher.
-            _jalleroISOBuilder = new JalleroISOBuilder(ex => _dispatcher.BeginInvoke(new Action(() => ElriVia.Show(null, ex.Message, ApplicationSettings.ApplicationCaptionBranded, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, null))));
+            _jalleroISOBuilder = new JalleroISOBuilder(ex => _dispatcher.BeginInvoke(new Action(() => ElriVia.Show(null, ex.Message, Global.RebrandingHolder.ApplicationCaptionBranded, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, null))));
             _jalleroISOBuilder.ProgressChanged += (_, progress) => { CreateIsoProgress = progress; };
 
             _backCommand = new DelegateCommand(() =>
@@ -136,7 +140,7 @@ namespace PresentationLibW.ViewModel
             }).ContinueWith(t =>
             {
                 Log.Fatal(t.Exception, "During create iso initialization");
-                _dispatcher.Invoke(new Action(() => ElriVia.Show(null, Resources.BaremetalCreateISOPage_InitializeError, ApplicationSettings.ApplicationCaptionBranded, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, null)));
+                _dispatcher.Invoke(new Action(() => ElriVia.Show(null, Resources.BaremetalCreateISOPage_InitializeError, Global.RebrandingHolder.ApplicationCaptionBranded, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, null)));
                 _dispatcher.Invoke(goToMainPage);
             }, TaskContinuationOptions.OnlyOnFaulted);
         }
@@ -275,7 +279,7 @@ namespace PresentationLibW.ViewModel
                         SelectedAdkWinPeLocationInfo = await _jalleroISOBuilder.GetWindowsAdkDepthToWinPe(AdkPath, _operationCancelation.Token);
                         if (!_operationCancelation.IsCancellationRequested && !IsSelectedAdkPathValid)
                         {
-                            await _dispatcher.InvokeAsync(new Action(() => ElriVia.Show(null, Resources.BaremetalCreateISOPage_InvalidAdkDirectory, ApplicationSettings.ApplicationCaptionBranded, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, null)));
+                            await _dispatcher.InvokeAsync(new Action(() => ElriVia.Show(null, Resources.BaremetalCreateISOPage_InvalidAdkDirectory, Global.RebrandingHolder.ApplicationCaptionBranded, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, null)));
                         }
 
                         IsBrowseAdkButtonEnabled = true;

@@ -39,6 +39,15 @@ namespace VALSAFEN.SharedEverywhere
             return (long) Math.Round(BytesToKB(bytes) / 1024D);
         }
 
+        /// <summary>Divides the rounded MB count, so the result moves in steps of 1/1024 GB.</summary>
+        public static double BytesToGB(this long bytes)
+        {
+            if (bytes < 0)
+                throw new ArgumentException("bytes can't be negative");
+
+            return BytesToMB(bytes) / 1024D;
+        }
+
         public static long KB(this long kiloBytes)
         {
             if (kiloBytes < 0)

@@ -39,6 +39,7 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
         private int _backupThreadsLimit;
         private long _usedSpace;
         private SecurityType _securityType;
+        private byte[] _unlockedKekPriv;
         private IEncKey _enc;
         private string _passPhraseEncrypted;
         private IInfiniscaleServer _infiniscaleServer;
@@ -368,6 +369,17 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
             InfiniscaleServer.ChangeSecureType(aType, newEncKey, CancellationToken.None);
             SecurityType = aType;
             PassPhraseEncrypted = passPhraseEncrypted;
+            _enc = null;
+        }
+
+        /// <summary>
+        /// Keeps a copy of the Prime endpoint's unlocked private key (the key-encryption key) for
+        /// this session; the caller may wipe its own array afterwards. The encryption key is rebuilt.
+        /// </summary>
+        public void AttachUnlockedKekPriv(byte[] privateKey)
+        {
+            Guard.AgainstNull(privateKey, nameof(privateKey));
+            _unlockedKekPriv = (byte[])privateKey.Clone();
             _enc = null;
         }
 

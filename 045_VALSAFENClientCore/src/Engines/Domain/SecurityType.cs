@@ -7,6 +7,7 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         /// </summary>
         Regular = 0,
         Ultrasafe = 1,
-        UltrasafeMax = 2
+        UltrasafeMax = 2,
+        UltraSafePrime = 3
     }
 }

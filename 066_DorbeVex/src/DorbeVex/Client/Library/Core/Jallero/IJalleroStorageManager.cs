@@ -1,4 +1,5 @@
 using Operations.Logger;
+using JalleroStorageUnit = VALSAFEN.Client.Core.Engines.Backup.BareMetal.BareMetalStorageUnit;
 
 
 namespace DorbeVex.Client.Library.Core.Jallero

@@ -6,7 +6,6 @@ using System.Threading;
 using Alphaleonis.Win32.Filesystem;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
-using DorbeVex.Client.Library.Core.FilesAndFolders;
 using DorbeVex.Common;
 
 namespace DorbeVex.Client.Library.Core.Jallero

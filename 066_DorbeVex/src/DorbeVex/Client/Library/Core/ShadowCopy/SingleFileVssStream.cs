@@ -18,7 +18,7 @@ namespace DorbeVex.Client.Library.Core.ShadowCopy
 			if (string.IsNullOrEmpty(filePath)) throw new ArgumentNullException("filePath");
 			try
 			{
-				this.vssBackup = new VssBackup(false, OperationTypeWriterId.FileSystemWiterId);
+				this.vssBackup = new VssBackup(false, OperationTypeWriterId.FileSystemWriterId);
 				this.vssBackup.CreateSnapshot(new System.Collections.Generic.List<string> {filePath});
 				// The Copy backup type is used, so taking the snapshot does not affect other
 				// backup history on the volume.

@@ -82,7 +82,7 @@ namespace DorbeVex.Client.Library.Core.Jallero.VersionManagers
 		/// </summary>
 		public override void CheckAndStartUpdateProcess(string accountName, int entityId, Version targetVersion, CancellationToken cancel)
 		{
-			var availableUpdate = FindUpdate(accountName, entityId);
+			var availableUpdate = FindUpdate(accountName, entityId, null);
 			if (availableUpdate != null)
 			{
 				PrepareForUpdate();
@@ -97,7 +97,7 @@ namespace DorbeVex.Client.Library.Core.Jallero.VersionManagers
 		/// </summary>
 		public override void PrepareForUpdate()
 		{
-			using (Operation operation = OperationExt.Operation(this, 0L, "Close Rapid Photo Downloader", ReportLogModes.AllLogs, LogLevel.Info, null, false))
+			using (Operation operation = OperationExt.Operation(this, 0L, "Close Rapid Photo Downloader", ReportLogModes.All, LogLevel.Info, null, false))
 			{
 				string executablePath = GetRmbExecutablePath();
 				if (!File.Exists(executablePath))

@@ -36,7 +36,7 @@ namespace DorbeVex.Client.Library.Core.Jallero.VersionManagers
 		/// <returns>Installed product version.</returns>
 		public override Version GetInstalledProductVersion()
 		{
-			return Tools.GetCurrentVersion();
+			return Ixvetor.SlimPlatform.Wrapper.Tools.GetCurrentVersion();
 		}
 
 		/// <summary>
@@ -45,14 +45,14 @@ namespace DorbeVex.Client.Library.Core.Jallero.VersionManagers
 		/// </summary>
 		public bool IsProcessRestartRequired(string accountName, int entityId)
 		{
-			var availableUpdate = FindUpdate(accountName, entityId);
+			var availableUpdate = FindUpdate(accountName, entityId, null);
 			if (availableUpdate == null)
 			{
 				return false;
 			}
 
 			// #115688 полная инициализация Jalleroa делает их неперезапускаемыми.
-			return Tools.LibsWasLoadedIntoCurrentProcess;
+			return Ixvetor.SlimPlatform.Wrapper.Tools.LibsWasLoadedIntoCurrentProcess;
 		}
 
 		public override void PrepareForUpdate()

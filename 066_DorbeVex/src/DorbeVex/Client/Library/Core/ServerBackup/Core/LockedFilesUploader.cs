@@ -8,7 +8,6 @@ using Alphaleonis.Win32.Vss;
 
 using DorbeVex.Common;
 using DorbeVex.Common.Logging;
-using DorbeVex.Common.TaskUtils;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.Core.ServerBackup.FilesBackup;
 using DorbeVex.Client.Library.Core.ShadowCopy.DorbeVex.Client.Library.Core.ShadowCopy;

@@ -6,6 +6,9 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.Exchange
     using System.Management.Automation.Runspaces;
     using System.Security;
     using DorbeVex.Common;
+    using DorbeVex.Client.Library.Core.TaskScheduler;
+    using VALSAFEN.Client.Core.Engines;
+    using VALSAFEN.Client.Core.Settings;
 
     /// <summary>
     /// Executes commands against a PowerShell instance.
@@ -26,7 +29,7 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.Exchange
                 throw new ArgumentNullException(q.hg(-1951912049));
             }
 
-            PSCredential credentialToast = new PSCredential(credentials.Login, (SecureString)credentials.SecurePassword);
+            PSCredential credentialToast = new PSCredential(credentials.DomainAndLogin, credentials.Password.ToSecureString());
             Uri wsCsonfigurationEndPoint = new Uri(string.Format(q.hg(-1951921115), string.Format(q.hg(-1951921135), Computer.GetComputerName(), Computer.GetDomainNameFromNetwork())));
 
             WSManConnectionInfo connectionInfo = new WSManConnectionInfo(wsCsonfigurationEndPoint, q.hg(-1951920665), credentialToast);

@@ -23,7 +23,7 @@ namespace DorbeVex.Client.Library.Core.ShadowCopy.DorbeVex.Client.Library.Core.S
             if (filesPath == null) throw new ArgumentNullException("filePath");
             try
             {
-                vssBackup = new VssBackup(false, OperationTypeWriterId.FileSystemWiterId);
+                vssBackup = new VssBackup(false, OperationTypeWriterId.FileSystemWriterId);
                 vssBackup.CreateSnapshot(filesPath);
                 vssBackup.PreBackup(Alphaleonis.Win32.Vss.VssBackupType.Copy);
             }
