@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Engines.Recovery.Exceptions;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
@@ -329,6 +330,9 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
             }
         }
 
+        /// <summary>The Prime endpoint's public key (Base64) from the key envelope; null without one.</summary>
+        public string PublicKey => PrimeKeyEnvelope.TryParse(_passPhraseEncrypted, out var envelope) ? envelope.PublicKey : null;
+
         public bool IsLocalBackupOn { get; set; }
 
         public string LocalBackupDestinationFolder { get; set; }
@@ -386,8 +390,8 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
         public virtual IEncKey GetEncKey() => _enc ?? (_enc = NewEncKey(_securityType, _passPhraseEncrypted));
 
         /// <summary>
-        /// Only UltrasafeMax uses a local key built from the passphrase. Every other type uses the
-        /// backup server's key. A missing passphrase is rethrown as a SystemException with a
+        /// Only UltrasafeMax uses a local key built from the passphrase, and UltraSafePrime the key
+        /// envelope with the attached private key. Every other type uses the backup server's key. A missing passphrase is rethrown as a SystemException with a
         /// localized message.
         /// </summary>
         private IEncKey NewEncKey(SecurityType accType, string keyEncrypted)
@@ -397,6 +401,10 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
                 if (accType == SecurityType.UltrasafeMax)
                 {
                     return ToLocalized(new LocalEncKey(InfiniscaleServer, _credentials.Login, keyEncrypted));
+                }
+                if (accType == SecurityType.UltraSafePrime)
+                {
+                    return new PrimeEnvelopeEncKey(Convert.FromBase64String(PublicKey), _unlockedKekPriv, new P256EciesEncapsulator());
                 }
             }
             catch (PassPhraseNotProvidedException)
