@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using DorbeVex.ObraLio.Contracts;
 using PresentationLibW.View;
 using PresentationLibW.ViewModel;
+using PresentationLibW.ViewModel.AccountTypeSelection;
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Init;
@@ -13,6 +16,7 @@ using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
+using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -22,32 +26,26 @@ namespace VALSAFEN.Tests
     // windows.
     public class PrimeKeysBareMetalTests
     {
-        // Prime key set-up as PrimeKeySetupWindowHelper builds it: the wizard loads the sealed escrow
-        // through the account's backup server, the entered private key opens it, and the set-up is
-        // stored on the account, saved, and its key attached, so the account's key opens what its
-        // public key sealed.
+        // Prime key set-up on a new device, as PrimeKeySetupWindowHelper builds it: the account was
+        // switched to Prime with its sealed escrow (as the account type dialog's migration does); on
+        // sign-in the wizard loads the escrow through the backup server, the entered private key
+        // opens it, and the set-up is stored on the account, saved, and its key attached, so the
+        // account's key opens what its public key sealed.
         [Fact]
         public void PrimeKeySetupStoresTheKeyOnTheAccount()
         {
             string folder = Path.Combine(Path.GetTempPath(), "prime-" + Guid.NewGuid().ToString("N"));
             using (var standIn = new StandIn(folder, 8780))
             {
-                standIn.Start();
                 // After the sign-in the account web services go to UrlInfiniscale (127.0.0.1:8780).
-                string login = "prime" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Pat", "pat@example.test", false, true);
+                var credentials = StartAndSignIn(standIn, "prime", out var migrated);
                 var endpoint = P256.GenerateKeyPair();
                 var escrow = new PrimeEscrowEnvelope { LegacyKey = Convert.ToBase64String(Encoding.UTF8.GetBytes("legacy")) };
                 escrow.Manifest.AddEntry(AlgId.P256EciesAesGcm, endpoint.PublicKey, DateTime.UtcNow);
-                standIn.Store.Find(login).EncryptionKey = escrow.Seal(endpoint.PublicKey);
+                migrated.InfiniscaleServer.ChangeSecureType(SecurityType.UltraSafePrime, "hash", escrow.Seal(endpoint.PublicKey), CancellationToken.None);
 
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
-                account.SecurityType = SecurityType.UltraSafePrime;
+                var account = Global.AuthServiceFactory.Create().Auth(credentials, null, null);
+                Assert.Equal(SecurityType.UltraSafePrime, account.SecurityType);
                 Assert.True(PrimeKeySetupWindowHelper.ShouldShow(account));
 
                 int saves = 0;
@@ -80,6 +78,46 @@ namespace VALSAFEN.Tests
                     reader.CopyTo(opened);
                 Assert.Equal(new byte[] { 1, 2, 3 }, opened.ToArray());
             }
+        }
+
+        // Account type choice as AccountTypeWindowHelper builds it: an account with no backups may
+        // pick UltraSafe; OK changes the type on the server and saves the account.
+        [Fact]
+        public void AccountTypeChoiceChangesTheTypeOnTheServer()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "acctype-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder, 8780))
+            {
+                var credentials = StartAndSignIn(standIn, "kim", out var account);
+                int saves = 0;
+                var closed = new ManualResetEventSlim();
+                var dialog = AccountTypeWindowHelper.BuildViewModel(account, a => saves++);
+                dialog.CloseRequested += (s, e) => { if (e.Confirmed) closed.Set(); };
+                Assert.True(SpinWait.SpinUntil(() => !dialog.IsLoading, TimeSpan.FromSeconds(20)));
+                Assert.Equal(AccountState.Empty, dialog.AccountState);
+
+                dialog.SelectCardCommand.Execute(dialog.Cards.Single(c => c.Type == SecurityTypeContract.UltraSafe));
+                dialog.OkCommand.Execute(null);
+
+                Assert.True(closed.Wait(TimeSpan.FromSeconds(20)));
+                Assert.Equal(1, saves);
+                Assert.Equal(SecurityType.Ultrasafe, account.SecurityType);
+                Assert.Equal(SecurityType.Ultrasafe, Global.AuthServiceFactory.Create().Auth(credentials, null, null).SecurityType);
+            }
+        }
+
+        private static Credentials StartAndSignIn(StandIn standIn, string name, out Account account)
+        {
+            standIn.Start();
+            string login = name + Guid.NewGuid().ToString("N").Substring(0, 8);
+            standIn.CreateAccount(login, "secret1", name, name + "@example.test", false, true);
+            var loader = new BuildLoader();
+            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+            Global.BuildLoader = loader;
+            WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+            Bootstrapper.SetupDatabase();
+            account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+            return new Credentials { Login = login, Password = "secret1" };
         }
 
         // The bare-metal "create ISO" page: with the ADK found in its default folder and a target

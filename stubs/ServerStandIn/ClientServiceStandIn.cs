@@ -64,7 +64,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     AccountStatus = planEnd < DateTime.UtcNow ? UserAccountStatus.Expired : UserAccountStatus.Active,
                     AccountType = account.IsTrial ? UserAccountType.Trial : UserAccountType.Commercial,
                     PaymentFrequency = PaymentFrequency.Annual,
-                    AccountSecurityType = account.IsUltraSafe ? AccountSecurityType.UltraSafe : AccountSecurityType.Regular,
+                    AccountSecurityType = account.SecurityType != AccountSecurityType.Undefined ? account.SecurityType : account.IsUltraSafe ? AccountSecurityType.UltraSafe : AccountSecurityType.Regular,
                     SignupDate = account.SignupDate,
                     TrialDays = TrialDays,
                     PlanStartDate = account.SignupDate,
@@ -179,7 +179,22 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetPasswordByTokenResult GetPasswordByToken(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetPasswordByTokenRequest getPasswordByTokenRequest) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.AssignPolicyResult AssignPolicy(global::VALSAFEN.Contracts.Pelnotia.UserAccount.AssignPolicyRequest assignPolicyRequest) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeResult ChangeAccountSecurityType(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeRequest request) { throw new NotSupportedException(); }
+        // The account's new type is kept; an UltraSafePrime account's sealed escrow becomes its key
+        // (getenckey hands it back).
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeResult ChangeAccountSecurityType(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeRequest request)
+        {
+            var code = _host.Store.Change(d =>
+            {
+                var account = _host.Store.SignIn(request.UserName, request.Password, null);
+                if (account == null)
+                    return ResultCode.InvalidUserNameOrPassword;
+                account.SecurityType = request.AccountSecurityType;
+                if (!string.IsNullOrEmpty(request.SealedEscrow))
+                    account.EncryptionKey = request.SealedEscrow;
+                return ResultCode.Success;
+            });
+            return new global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeAccountSecurityTypeResult { Result = new MethodResult { Result = (int)code } };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyResult VerifyPrivateKey(global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ChangeEasybackupStateResponse ChangeEasybackupState(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeEasybackupStateRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsResult GetBackupAccountSettings(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsRequest request) { throw new NotSupportedException(); }

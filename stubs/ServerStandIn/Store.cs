@@ -18,6 +18,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public int EntityId;
         public bool IsTrial;
         public bool IsUltraSafe;
+        // Set by ChangeAccountSecurityType; Undefined until then (IsUltraSafe tells the type).
+        public global::VALSAFEN.Contracts.Pelnotia.UserAccount.AccountSecurityType SecurityType;
         public string Token;
         public string EncryptionKey;
         public DateTime SignupDate;

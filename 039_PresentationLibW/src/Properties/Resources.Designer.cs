@@ -1485,5 +1485,23 @@ namespace PresentationLibW.Properties {
                 return ResourceManager.GetString("BaremetalCreateISOPage_CreatingBootableFlash", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Storing the key on this computer....
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_Progress_StoringKeyLocally {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_Progress_StoringKeyLocally", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Switching the account to Ultra-Safe Prime....
+        /// </summary>
+        public static string AccountTypeSelection_UltraSafePrime_Progress_ReadyForCloudAccountTypeSwitch {
+            get {
+                return ResourceManager.GetString("AccountTypeSelection_UltraSafePrime_Progress_ReadyForCloudAccountTypeSwitch", resourceCulture);
+            }
+        }
     }
 }

@@ -9,6 +9,7 @@ using PresentationLibW.ViewModel.AccountTypeSelection;
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Exceptions;
 using static VALSAFEN.Client.Core.Global;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
@@ -33,11 +34,11 @@ namespace PresentationLibW.View
          Action<Account> saveAccount)
       {
          return new AccountTypeSelectionViewModel(
-            currentType: account.SecurityType,
+            currentType: (SecurityTypeContract)account.SecurityType,
             isSsoAccount: account.Credentials.IsBySso,
-            checkHasBackedUpFiles: ct => Task.Run(() => account.BackupServer.HasBackedUpFiles(ct), ct),
-            recoveryPhraseGenerator: new Bip39RecoveryPhraseGenerator(),
-            transformAccountForPrime: async (setup, progress, ct) =>
+            hasBackedUpFiles: ct => Task.Run(() => account.BackupServer.HasBackedUpFiles(ct), ct),
+            phraseGenerator: new Bip39RecoveryPhraseGenerator(),
+            dataMigrationAction: async (setup, progress, ct) =>
             {
                PrimePasswordPrecheck.Check(account.Password);
 
@@ -67,7 +68,7 @@ namespace PresentationLibW.View
                // envelope reach the settings.
                saveAccount(account);
             },
-            changeAccountType: async (type, passPhrase, ct) =>
+            typeChangeAction: async (type, passPhrase, ct) =>
             {
                ct.ThrowIfCancellationRequested();
                try
@@ -76,7 +77,7 @@ namespace PresentationLibW.View
                   // saved.
                   if (type != SecurityTypeContract.UltraSafePrime)
                   {
-                     var domainType = type;
+                     var domainType = (SecurityType)type;
                      await Task.Run(() => account.ChangeAccountType(domainType, passPhrase), ct);
                   }
                   saveAccount(account);
@@ -89,7 +90,7 @@ namespace PresentationLibW.View
                catch (Exception ex)
                {
                   SysLog.Error(ex, "Account type change failed.");
-                  ElriVia.Show(null, Properties.Resources.GenericHomePageView_PromptForAccountType_Account_type_changing_caused_an_error_, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                  ElriVia.Show(null, DorbeVex.Client.Library.Properties.Resources.GenericHomePageView_PromptForAccountType_Account_type_changing_caused_an_error_, ElriViaButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                   throw;
                }
             },

@@ -28,6 +28,9 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     [EnumMember]
     UltraSafeMax = 3,
 
+    [EnumMember]
+    UltraSafePrime = 4,
+
     // The client's spelling of the two above (not on the wire).
     [XmlIgnore]
     Ultrasafe = UltraSafe,

@@ -18,7 +18,7 @@ public class ChangeAccountSecurityTypeRequest
     public string Password { get; set; }
 
     /// <summary>
-    /// Required like the credentials; PrivateKeyHash below is the only optional member.
+    /// Required like the credentials; PrivateKeyHash and SealedEscrow below are optional.
     /// </summary>
     [DataMember(IsRequired = true)]
     public AccountSecurityType AccountSecurityType { get; set; }
@@ -26,6 +26,11 @@ public class ChangeAccountSecurityTypeRequest
     // Hash used only in case of UltraSafe account type.
     [DataMember(IsRequired = false)]
     public string PrivateKeyHash { get; set; }
+
+    // The sealed escrow envelope (Base64) of an UltraSafePrime account; the server hands it back
+    // as the account's key.
+    [DataMember(IsRequired = false)]
+    public string SealedEscrow { get; set; }
 }
 
 /// <summary>

@@ -329,6 +329,10 @@ namespace VALSAFEN.Client.Core.AccountManagement
                     securityType = SecurityType.UltrasafeMax;
                     break;
 
+                case AccountSecurityType.UltraSafePrime:
+                    securityType = SecurityType.UltraSafePrime;
+                    break;
+
                 default:
                     securityType = SecurityType.Regular;
                     break;

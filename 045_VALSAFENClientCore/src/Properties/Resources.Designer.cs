@@ -2225,6 +2225,30 @@ namespace VALSAFEN.Client.Core.Properties {
             }
         }
         
+        public static string DownloadingInstaller {
+            get {
+                return ResourceManager.GetString("DownloadingInstaller", resourceCulture);
+            }
+        }
+        
+        public static string InstallingCompatibleBaremetalVersion {
+            get {
+                return ResourceManager.GetString("InstallingCompatibleBaremetalVersion", resourceCulture);
+            }
+        }
+        
+        public static string IntallingCompatibleBaremetalVersionInfo {
+            get {
+                return ResourceManager.GetString("IntallingCompatibleBaremetalVersionInfo", resourceCulture);
+            }
+        }
+        
+        public static string StartingInstaller {
+            get {
+                return ResourceManager.GetString("StartingInstaller", resourceCulture);
+            }
+        }
+        
         public static string UnableToUpgradeBaremetal {
             get {
                 return ResourceManager.GetString("UnableToUpgradeBaremetal", resourceCulture);

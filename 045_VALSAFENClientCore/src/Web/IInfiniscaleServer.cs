@@ -18,6 +18,7 @@ namespace VALSAFEN.Client.Core.Web
     {
         void VerifyPassPhraseHash(string hash, CancellationToken cToken);
         void ChangeSecureType(SecurityType newSecurityType, string passPhraseHash, CancellationToken cToken);
+        void ChangeSecureType(SecurityType newSecurityType, string passPhraseHash, string sealedEscrow, CancellationToken cToken);
         void ChangeEasybackupState(bool newState, CancellationToken cToken);
         void ChangePassword(string newPassword, CancellationToken cToken);
         string GetAuthToken(CancellationToken cToken);

@@ -51,6 +51,8 @@ namespace VALSAFEN.Client.Core.Web
                     return SecurityType.Ultrasafe;
                 case AccountSecurityType.UltraSafeMax:
                     return SecurityType.UltrasafeMax;
+                case AccountSecurityType.UltraSafePrime:
+                    return SecurityType.UltraSafePrime;
                 default:
                     return SecurityType.Regular;
             }

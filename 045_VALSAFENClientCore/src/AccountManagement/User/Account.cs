@@ -115,6 +115,11 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
             IsBackupBlockedDueToAccountOverQuota = accountInfo.IsBackupBlockedDueToAccountOverQuota;
             AccountOverQuotaRatio = accountInfo.AccountOverQuotaRatio;
             StorageType = accountInfo.StorageType;
+            var securityType = InfiniscaleAccount.ToSecurityType(accountInfo.AccountSecurityType);
+            if (securityType != _securityType)
+            {
+                SecurityType = securityType;
+            }
 
             if (isAccountSizeChanged)
             {

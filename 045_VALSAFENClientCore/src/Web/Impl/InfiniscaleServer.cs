@@ -85,6 +85,11 @@ namespace VALSAFEN.Client.Core.Web.Impl
 
 		public void ChangeSecureType(SecurityType newSecurityType, string passPhraseHash, CancellationToken cToken)
 		{
+			ChangeSecureType(newSecurityType, passPhraseHash, null, cToken);
+		}
+
+		public void ChangeSecureType(SecurityType newSecurityType, string passPhraseHash, string sealedEscrow, CancellationToken cToken)
+		{
 			if (Log.IsInfoEnabled)
 			{
 				Log.Info("ChangeAccountType(...) to [{0}] for [{1}]", newSecurityType, Credentials.Login);
@@ -100,7 +105,8 @@ namespace VALSAFEN.Client.Core.Web.Impl
 					UserName = Credentials.Login,
 					Password = Credentials.Password,
 					AccountSecurityType = ToContactType(newSecurityType),
-					PrivateKeyHash = passPhraseHash
+					PrivateKeyHash = passPhraseHash,
+					SealedEscrow = sealedEscrow
 				};
 				ChangeAccountSecurityTypeResult changeAccountSecurityTypeResult = web.Channel.ChangeAccountSecurityType(request);
 				cToken.ThrowIfCancellationRequested();
@@ -148,6 +154,7 @@ namespace VALSAFEN.Client.Core.Web.Impl
 				SecurityType.Regular => AccountSecurityType.Regular, 
 				SecurityType.Ultrasafe => AccountSecurityType.Ultrasafe, 
 				SecurityType.UltrasafeMax => AccountSecurityType.UltrasafeMax, 
+				SecurityType.UltraSafePrime => AccountSecurityType.UltraSafePrime, 
 				_ => throw new ArgumentException($"Cannot find apropriate AccountType for '{stype}'"), 
 			};
 		}

@@ -7,6 +7,8 @@ using Alphaleonis.Win32.Filesystem;
 using Operations.Logger;
 using VALSAFEN.SharedContext.Logging;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core.Settings;
+using Resources = VALSAFEN.Client.Core.Properties.Resources;
 
 namespace DorbeVex.Client.Library.Core.Jallero
 {
@@ -26,7 +28,7 @@ namespace DorbeVex.Client.Library.Core.Jallero
 			if (IsNeededVersionInstalled() == false)
 			{
 				Log.Info(Resources.InstallingCompatibleBaremetalVersion);
-				var onlineBackupManagerUri = new Uri(ApplicationSettings.OnlineBackupManagerUrl);
+				var onlineBackupManagerUri = new Uri(VALSAFEN.Client.Core.Global.RebrandingHolder.OnlineBackupManagerUrl);
 				var onlineBackupUriWithoutVersion = GetOnlineBackupUriWithoutVersion(onlineBackupManagerUri);
 				var relativeUri = new Uri(
 					string.Format(
