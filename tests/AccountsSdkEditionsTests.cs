@@ -108,6 +108,8 @@ namespace VALSAFEN.Tests
                 throw new AuthException("The security code is not valid.");
             }
             public void Logout() { }
+            public bool IsAutoLogin { get; set; }
+            public string[] GetAllLogins() { throw new NotSupportedException(); }
         }
     }
 }

@@ -23,5 +23,18 @@ namespace VALSAFEN.Tests
             var steps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(s => s.GetType()).ToArray();
             Assert.Equal(new[] { typeof(ChangeAccountTypeStep), typeof(ConfirmPassPhraseStep), typeof(ScannerStep), typeof(BackupsetStepGeneric), typeof(SchedulerStep) }, steps);
         }
+
+        // The Business edition's set-up wizard ends with the upgrade, schedule and finish pages.
+        [Fact]
+        public void BusinessEditionGivesItsBuildUiAndSetupWizard()
+        {
+            var loader = new BuildLoaderUi();
+
+            loader.InitSpecificBuild("Business", AppDomain.CurrentDomain.BaseDirectory);
+
+            Assert.Equal("VALSAFEN.Build.Business.BusinessBuildUi", loader.BuildUi.GetType().FullName);
+            var steps = loader.BuildUi.WizardBuilder.BuildSetupWizard(loader.BuildUi.Context).Steps.Select(s => s.GetType()).ToArray();
+            Assert.Equal(new[] { typeof(ChangeAccountTypeStep), typeof(ConfirmPassPhraseStep), typeof(ScannerStep), typeof(BackupsetStep), typeof(UpgradeStep), typeof(SchedulerStep), typeof(FinishStep) }, steps);
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace VALSAFEN.Tests
         [Theory]
         [InlineData("Generic", "VALSAFEN.Build.Generic.GenericBuild", true)]
         [InlineData("Home", "VALSAFEN.Build.Home.HomeBuild", false)]
+        [InlineData("Business", "VALSAFEN.Build.Business.BusinessBuild", false)]
         public void LoaderFindsEachEditionAndItsAnswers(string buildType, string typeName, bool rebrandable)
         {
             var loader = new BuildLoader();

@@ -11,6 +11,8 @@ namespace VALSAFEN.Contracts.Shared
         Wizard,
         ExpiredPage,
         Messaging,
-        MyAccount
+        MyAccount,
+        AccountManagementPage,
+        MainWindow
     }
 }

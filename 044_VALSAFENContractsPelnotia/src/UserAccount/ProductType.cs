@@ -24,6 +24,18 @@ namespace VALSAFEN.Contracts.Pelnotia.UserAccount
     /// Small office product
     /// </summary>
     [EnumMember]
-    Soho = 2
+    Soho = 2,
+
+    /// <summary>
+    /// PC monitoring only (057 BusinessBuild's caption)
+    /// </summary>
+    [EnumMember]
+    PcMonitor = 3,
+
+    /// <summary>
+    /// Server monitoring only
+    /// </summary>
+    [EnumMember]
+    ServerMonitor = 4
   }
 }

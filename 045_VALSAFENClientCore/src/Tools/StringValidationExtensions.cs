@@ -46,6 +46,14 @@ namespace VALSAFEN.SharedEverywhere
         }
 
         /// <summary>
+        /// A secret answer (066 SignInStep's sign-up): any text that is not blank.
+        /// </summary>
+        public static bool IsSecretAnswer(this string value)
+        {
+            return !string.IsNullOrWhiteSpace(value);
+        }
+
+        /// <summary>
         /// An MFA or authenticator code: exactly 6 digits.
         /// </summary>
         public static bool IsMfaPin(this string value)

@@ -7,5 +7,16 @@ public enum ApplicationType
 {
 	None,
 	Home,
-	Business
+	Business,
+	// The sign-up choices of the editions (057 OnlineBackupWizardContextBusiness).
+	BackupManager,
+	OnlineBackupBusiness,
+	InfiniScale,
+	NetworkBackup,
+	SqlServerAgent,
+	SqlBrick,
+	WindowsClient,
+	OtherThickClient,
+	Backup,
+	VaultRecovery
 }

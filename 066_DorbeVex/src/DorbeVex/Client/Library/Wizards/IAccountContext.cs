@@ -30,4 +30,9 @@ public interface IAccountContext
 	void SignInWithPin(MfaPin pin);
 
 	void Logout();
+
+	// The sign-in step's automatic sign-in choice and the logins offered (066 SignInStep).
+	bool IsAutoLogin { get; set; }
+
+	string[] GetAllLogins();
 }

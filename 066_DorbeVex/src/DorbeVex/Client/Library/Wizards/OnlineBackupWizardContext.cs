@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core;
@@ -69,6 +70,31 @@ namespace DorbeVex.Client.Library.Wizards
             yield break;
         }
 
+        /// <summary>
+        /// The popular applications sign-up asks about; an edition names its own.
+        /// </summary>
+        public virtual IEnumerable<KeyValuePair<ApplicationType, string>> EnumeratePopularApplications()
+        {
+            yield break;
+        }
+
+        /// <summary>
+        /// Whether the next start signs in by itself (the configuration's AutoLogin).
+        /// </summary>
+        public bool IsAutoLogin
+        {
+            get { return Config.Instance.AutoLogin; }
+            set { Config.Instance.AutoLogin = value; }
+        }
+
+        /// <summary>
+        /// The logins signed in to before (the configuration's Logins).
+        /// </summary>
+        public string[] GetAllLogins()
+        {
+            return Config.Instance.Logins.Cast<string>().ToArray();
+        }
+
         protected virtual string GetCustomerTypeCode(ApplicationType applicationType)
         {
             return ApplicationSettings.CustomerTypeCode;
@@ -87,7 +113,7 @@ namespace DorbeVex.Client.Library.Wizards
 
         public void SignUp(Credentials credentials, SignUpDetails details)
         {
-            new WebAccess(WS.Binding).SignUp(credentials, new Trial(details.FullName, details.Email, details.IsUltraSafe, phoneNumber: details.Phone), CancellationToken.None);
+            new WebAccess(WS.Binding).SignUp(credentials, new Trial(details.FullName, details.Email, details.IsUltraSafe, details.SecretQuestion, details.SecretAnswer, details.Phone), CancellationToken.None);
             SignIn(credentials);
         }
 

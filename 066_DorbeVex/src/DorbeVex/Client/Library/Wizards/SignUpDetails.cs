@@ -27,5 +27,18 @@ namespace DorbeVex.Client.Library.Wizards
         public bool IsUltraSafe { get; }
 
         public ApplicationType ApplicationType { get; }
+
+        public string SecretQuestion { get; private set; } = string.Empty;
+
+        public string SecretAnswer { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// The secret question and answer (066 SignInStep sets them unless the account is ultra safe).
+        /// </summary>
+        public void SetSecret(string question, string answer)
+        {
+            SecretQuestion = question;
+            SecretAnswer = answer;
+        }
     }
 }

@@ -23,13 +23,25 @@ namespace DorbeVex.Client.Library.Wizards
             return BuildSetupWizard(context);
         }
 
-        /// <summary>
-        /// 066 lists sign-in, scanner, backup set, upgrade, scheduler and finish; the sign-in and
-        /// finish steps (SignInStepView/Presenter, FinishStep) do not compile yet.
-        /// </summary>
         protected virtual List<IWizardStep> BuildSetupWizardSteps(IAccountContext context)
         {
-            throw new NotSupportedException("The setup wizard's sign-in and finish steps are not built.");
+            return new List<IWizardStep>
+                {
+                    new SignInStep(),
+                    new ScannerStep(),
+                    new BackupsetStep(),
+                    new UpgradeStep(),
+                    new SchedulerStep(),
+                    new FinishStep()
+                };
+        }
+
+        /// <summary>
+        /// Contains only the sign-in step.
+        /// </summary>
+        public Wizard BuildSingInWizard(WizardContext context)
+        {
+            return new Wizard(context, new IWizardStep[] { new SignInStep() });
         }
 
         public Wizard BuildOnlineBackupWizard(WizardContext context)

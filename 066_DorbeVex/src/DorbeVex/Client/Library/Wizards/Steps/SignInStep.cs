@@ -1,12 +1,7 @@
 using VALSAFEN.Client.Core.AccountManagement;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Properties;
-using VALSAFEN.Client.Core.Services.Elevation;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Core.VALSAFENAgentServiceBridge;
-using VALSAFEN.Integration.Contracts;
-using VALSAFEN.SharedContext.Contracts.AccountManagement;
-using VALSAFEN.SharedContext.Contracts.Encryption;
 using VALSAFEN.SharedEverywhere;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Presenters;

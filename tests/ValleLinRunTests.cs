@@ -44,6 +44,7 @@ namespace VALSAFEN.Tests
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, true);
 
                 FrmClassicView view = null;
+                string shown = null;
                 Exception failure = null;
                 string login = null;
                 BuildUi buildUi = null;
@@ -64,6 +65,7 @@ namespace VALSAFEN.Tests
                         var timer = new System.Windows.Forms.Timer { Interval = 200 };
                         timer.Tick += (s, e) =>
                         {
+                            shown = string.Join("; ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text + " " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))));
                             view = Application.OpenForms.OfType<FrmClassicView>().FirstOrDefault();
                             if (view == null)
                                 return;
@@ -94,7 +96,7 @@ namespace VALSAFEN.Tests
                 });
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
-                Assert.True(ui.Join(TimeSpan.FromSeconds(90)));
+                Assert.True(ui.Join(TimeSpan.FromSeconds(90)), shown);
                 Context.I = sharedContext;
                 Global.AuthServiceFactory = authServiceFactory;
                 Global.BuildLoader = buildLoader;
