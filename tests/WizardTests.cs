@@ -138,7 +138,7 @@ namespace VALSAFEN.Tests
 
         // The tree shows the drives first and reads a folder's children when it is expanded, as a
         // user opens it down to the folder.
-        private static TreeNode FindNode(TreeView tree, string path)
+        internal static TreeNode FindNode(TreeView tree, string path)
         {
             var root = tree.Nodes.Cast<TreeNode>().Where(n => path.StartsWith((string)n.Tag)).OrderByDescending(n => ((string)n.Tag).Length).First();
             var node = root;

@@ -6,7 +6,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
     /// The set-up wizard's last page: the account is signed in and its backup set scheduled; it
     /// offers the account's page on the web and asks nothing, so it never holds the wizard back.
     /// </summary>
-    public class FinishStep : WizardStep<IAccountContext>
+    public class FinishStep : WizardStep<IBackupsetContext>
     {
         /// <summary>
         /// The finish step of the wizard over this account context (057's set-up wizard).

@@ -7,7 +7,8 @@ using Global = VALSAFEN.Client.Core.Global;
 namespace DorbeVex.Client.Library.Wizards.Steps
 {
     /// <summary>
-    /// The finish page: the account's page on the web (the branded address) and the Finish
+    /// The finish page: the signed-in account's page on the web (the branded address with the
+    /// login and the password as encrypted for the web) and the Finish
     /// caption of the last button.
     /// </summary>
     public class FinishStepPresenter : WizardStepPresenter<FinishStep, IView>, IFinishStepPresenter
@@ -18,7 +19,11 @@ namespace DorbeVex.Client.Library.Wizards.Steps
 
         public string Url
         {
-            get { return Global.RebrandingHolder.UrlMyAccountPage; }
+            get
+            {
+                var account = Step.StepContext.Account;
+                return Global.RebrandingHolder.UrlMyAccountPage.Replace("{username}", account.Login).Replace("{encryptpasswd}", account.PasswordEncForWeb);
+            }
         }
 
         public override string TextMoveNext
