@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
@@ -28,8 +29,6 @@ namespace VALSAFEN.Tests
     // the later tests (ClientUiTests, AccountsSdkEditionsTests then fail their cast to BuildLoaderUi).
     public class ValleLinRunTests
     {
-        private const int StandInPort = 8780;
-
         // Started with a login and password of an account on the stand-in, the start signs in,
         // takes the Generic edition's GenericBuildUi (its set-up wizard on WizardBuilderGeneric) and
         // opens the classic view (Config.ShowWizard false) for the account. (Logging out opens the
@@ -38,9 +37,14 @@ namespace VALSAFEN.Tests
         public void StartSignsInWithTheGenericEditionAndOpensTheClassicView()
         {
             string folder = Path.Combine(Path.GetTempPath(), "vallelin-" + Guid.NewGuid().ToString("N"));
-            using (var standIn = new StandIn(folder, StandInPort))
+            using (var standIn = new StandIn(folder))
             {
                 standIn.Start();
+                // The program's servers (the config's addresses on 127.0.0.1:8780) are this
+                // stand-in's, on a free port; the config is read again after the run.
+                ApplicationSettings.Reload();
+                foreach (XmlElement add in ApplicationSettings.AppConfig.XmlDoc.SelectNodes("//appSettings/add"))
+                    add.SetAttribute("value", add.GetAttribute("value").Replace("http://127.0.0.1:8780", standIn.BaseUrl));
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, true);
 
                 FrmClassicView view = null;
@@ -98,6 +102,7 @@ namespace VALSAFEN.Tests
                 ui.Start();
                 Assert.True(ui.Join(TimeSpan.FromSeconds(90)), shown);
                 Context.I = sharedContext;
+                ApplicationSettings.Reload();
                 Global.AuthServiceFactory = authServiceFactory;
                 Global.BuildLoader = buildLoader;
 
