@@ -3,12 +3,14 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Stubs.ServerStandIn;
+using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.MVP.Presenters;
@@ -100,6 +102,25 @@ namespace VALSAFEN.Tests
             Assert.False(business.IsValid);
             business.SignUpPhone = "+1 (555) 010-0100";
             Assert.True(business.IsValid);
+        }
+
+        // The server (Exchange, SQL Server) scheduler step lets the wizard go on only with a way to
+        // run the backup: now, or on a schedule of full or incremental backups; running when
+        // nobody is logged on also needs the Windows account to run as.
+        [Fact]
+        public void ServerSchedulerStepNeedsARunChoiceAndAScheduleKind()
+        {
+            var step = new ExchangeSchedulerStep { EmailReport = new EmailReportPresenter(new Account("sam", "secret1") { Email = "sam@example.test" }) };
+            Assert.False(step.IsValid);
+            step.ScheduledBackup = true;
+            Assert.False(step.IsValid);
+            step.EnableIncrementalSchedule = true;
+            Assert.True(step.IsValid);
+
+            step.RunWhenNotLoggedOn = true;
+            Assert.False(step.IsValid);
+            step.WindowsCredentials = new WindowsCredentials(@"PC\sam", "pw");
+            Assert.True(step.IsValid);
         }
     }
 }

@@ -22,11 +22,6 @@ namespace VALSAFEN.Tests
     // initializes it; the window shown then follows Config.ShowWizard: the home page that the
     // edition builds is WPF (039 GenericHomePageView), which Mono cannot load, so the run takes the
     // classic view, the code's own switch.
-    // Pending (not compiled): it passes alone and beside EditionsTests, PresentationTests,
-    // ClientSignInTests or ClientUiTests, with xunit's shadow copy off ({"shadowCopy": false} in a
-    // tests/xunit.runner.json copied to the output folder); in a larger set (with WizardTests) the
-    // start does not reach the classic view within 90 s, and the Global factories it sets stay for
-    // the later tests (ClientUiTests, AccountsSdkEditionsTests then fail their cast to BuildLoaderUi).
     public class ValleLinRunTests
     {
         // Started with a login and password of an account on the stand-in, the start signs in,
@@ -48,7 +43,6 @@ namespace VALSAFEN.Tests
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, true);
 
                 FrmClassicView view = null;
-                string shown = null;
                 Exception failure = null;
                 string login = null;
                 BuildUi buildUi = null;
@@ -66,27 +60,6 @@ namespace VALSAFEN.Tests
                 {
                     try
                     {
-                        var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                        timer.Tick += (s, e) =>
-                        {
-                            shown = string.Join("; ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text + " " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))));
-                            view = Application.OpenForms.OfType<FrmClassicView>().FirstOrDefault();
-                            if (view == null)
-                                return;
-                            timer.Stop();
-                            try
-                            {
-                                login = Global.Account.Login;
-                                buildUi = Global.BuildLoader.BuildUi();
-                                setupSteps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(step => step.GetType()).ToArray();
-                            }
-                            catch (Exception ex)
-                            {
-                                failure = ex;
-                            }
-                            Application.ExitThread();
-                        };
-                        timer.Start();
                         ValleLinLib.fmMain.ApplicationStart(new[] { "-login", "frank", "-password", "secret1" });
                     }
                     catch (Exception e)
@@ -100,7 +73,32 @@ namespace VALSAFEN.Tests
                 });
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
-                Assert.True(ui.Join(TimeSpan.FromSeconds(90)), shown);
+                // The classic view is looked at on its own thread once it is open (a WinForms timer
+                // started before the program's message loop does not tick under Mono once another
+                // thread of the process has used WinForms), then that thread's loop is ended.
+                for (int i = 0; i < 450 && view == null && ui.IsAlive; i++)
+                {
+                    Thread.Sleep(200);
+                    view = Application.OpenForms.OfType<FrmClassicView>().FirstOrDefault();
+                }
+                if (view != null)
+                {
+                    view.Invoke((Action)(() =>
+                    {
+                        try
+                        {
+                            login = Global.Account.Login;
+                            buildUi = Global.BuildLoader.BuildUi();
+                            setupSteps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(step => step.GetType()).ToArray();
+                        }
+                        catch (Exception ex)
+                        {
+                            failure = ex;
+                        }
+                        Application.ExitThread();
+                    }));
+                }
+                Assert.True(ui.Join(TimeSpan.FromSeconds(30)));
                 Context.I = sharedContext;
                 ApplicationSettings.Reload();
                 Global.AuthServiceFactory = authServiceFactory;

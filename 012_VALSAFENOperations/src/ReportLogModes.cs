@@ -50,6 +50,7 @@ namespace Operations
         /// </summary>
         BeginToSummary = StartAndFinish,
         Normal = StartAndFinish,
+        Console = StartAndFinish,
         Summary = Finish,
         NoToData = None
     }

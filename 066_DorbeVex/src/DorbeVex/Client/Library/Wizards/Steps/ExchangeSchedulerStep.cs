@@ -1,17 +1,10 @@
 #region Usings
 using System;
 using VALSAFEN.Client.Core.Engines;
-using VALSAFEN.Client.Core.Client;
-using VALSAFEN.Integration.Windows.Scheduler;
 using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core;
-using DorbeVex.Client.Library.Common;
-using DorbeVex.Client.Library.Core.Engines.Recovery;
-using ObraLio.BackupEngine;
-using DorbeVex.Exceptions;
 using DorbeVex.ObraLio.Contracts;
 using VALSAFEN.Client.Core.AccountManagement.User;
-using VALSAFEN.Client.Core.Auditing;
 using System.Threading.Tasks;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using VALSAFEN.SDK.Contracts.DataContracts.Enums;
@@ -19,6 +12,7 @@ using VALSAFEN.Integration.Scheduler2.Exceptions;
 using VALSAFEN.Client.Core.Engines.Recovery.CM;
 using VALSAFEN.Integration.Scheduler2.Settings;
 using DorbeVex.Client.Library.Core.TaskScheduler;
+using SchedulingSettings = VALSAFEN.Integration.Scheduler2.Settings.SchedulingSettings;
 #endregion
 
 namespace DorbeVex.Client.Library.Wizards.Steps
@@ -92,7 +86,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             Task.Factory.StartNew(() =>
             {
                 var sender = new CentralManagementEventSender(StepContext.Account);
-                sender.SendBackupsetIsConfiguredEvent(BackupType.Exchange, null, BackupSessionId);
+                sender.SendBackupsetIsConfiguredEvent(BackupType.Exchange, null, BackupSessionId.Value);
             });
         }
          protected override void UnSchedule()
