@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
@@ -60,6 +61,34 @@ namespace VALSAFEN.Tests
                 {
                     try
                     {
+                        // A control's handle gives this thread its message queue first: Mono
+                        // attaches a timer only to a thread that has one, and this process may have
+                        // shown forms on other threads before.
+                        using (var control = new Control())
+                            control.Handle.ToString();
+                        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                        timer.Tick += (s, e) =>
+                        {
+                            view = Application.OpenForms.OfType<FrmClassicView>().FirstOrDefault();
+                            if (view == null)
+                                return;
+                            timer.Stop();
+                            try
+                            {
+                                login = Global.Account.Login;
+                                buildUi = Global.BuildLoader.BuildUi();
+                                setupSteps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(step => step.GetType()).ToArray();
+                            }
+                            catch (Exception ex)
+                            {
+                                failure = ex;
+                            }
+                            // Mono posts the end of the loop to the context's main form, else to a
+                            // window of the process's first WinForms thread.
+                            ((ApplicationContext)UIContextHolder.Context).MainForm = view;
+                            Application.ExitThread();
+                        };
+                        timer.Start();
                         ValleLinLib.fmMain.ApplicationStart(new[] { "-login", "frank", "-password", "secret1" });
                     }
                     catch (Exception e)
@@ -73,32 +102,7 @@ namespace VALSAFEN.Tests
                 });
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
-                // The classic view is looked at on its own thread once it is open (a WinForms timer
-                // started before the program's message loop does not tick under Mono once another
-                // thread of the process has used WinForms), then that thread's loop is ended.
-                for (int i = 0; i < 450 && view == null && ui.IsAlive; i++)
-                {
-                    Thread.Sleep(200);
-                    view = Application.OpenForms.OfType<FrmClassicView>().FirstOrDefault();
-                }
-                if (view != null)
-                {
-                    view.Invoke((Action)(() =>
-                    {
-                        try
-                        {
-                            login = Global.Account.Login;
-                            buildUi = Global.BuildLoader.BuildUi();
-                            setupSteps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(step => step.GetType()).ToArray();
-                        }
-                        catch (Exception ex)
-                        {
-                            failure = ex;
-                        }
-                        Application.ExitThread();
-                    }));
-                }
-                Assert.True(ui.Join(TimeSpan.FromSeconds(30)));
+                Assert.True(ui.Join(TimeSpan.FromSeconds(90)));
                 Context.I = sharedContext;
                 ApplicationSettings.Reload();
                 Global.AuthServiceFactory = authServiceFactory;
