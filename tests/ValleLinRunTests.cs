@@ -37,10 +37,15 @@ namespace VALSAFEN.Tests
             {
                 standIn.Start();
                 // The program's servers (the config's addresses on 127.0.0.1:8780) are this
-                // stand-in's, on a free port; the config is read again after the run.
-                ApplicationSettings.Reload();
-                foreach (XmlElement add in ApplicationSettings.AppConfig.XmlDoc.SelectNodes("//appSettings/add"))
-                    add.SetAttribute("value", add.GetAttribute("value").Replace("http://127.0.0.1:8780", standIn.BaseUrl));
+                // stand-in's, on a free port (again if a setting was read before the change took);
+                // the config is read again after the run.
+                do
+                {
+                    ApplicationSettings.Reload();
+                    foreach (XmlElement add in ApplicationSettings.AppConfig.XmlDoc.SelectNodes("//appSettings/add"))
+                        add.SetAttribute("value", add.GetAttribute("value").Replace("http://127.0.0.1:8780", standIn.BaseUrl));
+                }
+                while (ApplicationSettings.UrlInfiniscale != standIn.BaseUrl);
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, true);
 
                 FrmClassicView view = null;
