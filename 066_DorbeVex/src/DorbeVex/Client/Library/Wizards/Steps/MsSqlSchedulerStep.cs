@@ -5,6 +5,8 @@ using System.IO;
 using System.Threading.Tasks;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
+using Operations;
+using Operations.Logger;
 using System.Linq;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core.AccountManagement.User;
@@ -31,6 +33,8 @@ namespace DorbeVex.Client.Library.Wizards.Steps
     public class MsSqlSchedulerStep : ServerSchedulerStep
     {
         #region Fields
+
+        private static readonly ILog Log = LogManager.GetLog(typeof(MsSqlSchedulerStep));
 
         private Microsoft.SqlServer.Management.Smo.Backup _backup;
         /// <summary>
@@ -60,7 +64,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             try
             {
                 TaskTimeDaily fullTaskTime = EnableFullSchedule
-                                     ? new TaskTimeDaily(StartTime, FullBackupDaysInterval, Settings.SchedulingSettings.TimeFormat)
+                                     ? new TaskTimeDaily(StartTime, FullBackupDaysInterval, VALSAFEN.Integration.Scheduler2.Settings.SchedulingSettings.TimeFormat)
                                      : null;
                 // With a full schedule, the first incremental is pushed back one incremental
                 // interval so it never starts together with the first full. Example: StartTime day
@@ -68,7 +72,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
                 // 3 at 02:00. Without a full schedule the incremental starts at StartTime.
                 TaskTimeDaily incrTaskTime = EnableIncrementalSchedule
                                      ? new TaskTimeDaily(EnableFullSchedule ? StartTime.AddDays(IncrementalBackupDaysInterval) : StartTime,
-                                                         IncrementalBackupDaysInterval, Settings.SchedulingSettings.TimeFormat)
+                                                         IncrementalBackupDaysInterval, VALSAFEN.Integration.Scheduler2.Settings.SchedulingSettings.TimeFormat)
                                      : null;
                 Account acc = StepContext.Account;
                 
@@ -329,7 +333,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
         private void SendCentralManagementEvent()
         {
             var cmSender = new CentralManagementEventSender(StepContext.Account);
-            cmSender.SendBackupsetIsConfiguredEvent(ObraLio.Contracts.BackupType.Sql, null, BackupSessionId);
+            cmSender.SendBackupsetIsConfiguredEvent(ObraLio.Contracts.BackupType.MsSql, null, BackupSessionId.Value);
         }
 
         #endregion

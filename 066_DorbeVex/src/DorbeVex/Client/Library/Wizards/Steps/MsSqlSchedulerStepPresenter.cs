@@ -7,7 +7,6 @@ using DorbeVex.Client.Library.MVP.Views;
 using DorbeVex.Client.Library.MVP.Views.Core;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI;
-using DorbeVex.Client.Library.Wizards.Backupset;
 
 namespace DorbeVex.Client.Library.Wizards.Steps
 {
