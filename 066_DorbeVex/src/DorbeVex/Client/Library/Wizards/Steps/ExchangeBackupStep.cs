@@ -1,14 +1,9 @@
 #region Usings
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
-using VALSAFEN.Exceptions;
 using DorbeVex.Client.Library.Core;
-using DorbeVex.Client.Library.CustomControls;
-using DorbeVex.Client.Library.Core.Auditing;
-using DorbeVex.Client.Library.Common;
 using DorbeVex.Client.Library.MVP.Presenters;
 using DorbeVex.Client.Library.MVP;
-using DorbeVex.Client.Library.Core.Configuration;
 
 #endregion
 
