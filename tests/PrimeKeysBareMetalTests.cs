@@ -135,7 +135,7 @@ namespace VALSAFEN.Tests
 
             Assert.True(SpinWait.SpinUntil(() => page.IsCreateISOCompleted, TimeSpan.FromSeconds(20)));
             Assert.False(page.IsCreateISORunning);
-            Assert.Equal(PresentationLibW.Properties.Resources.BaremetalCreateISOPage_Done, page.CreateIsoProgressPercents);
+            Assert.Equal(global::PresentationLibW.Properties.Resources.BaremetalCreateISOPage_Done, page.CreateIsoProgressPercents);
             Assert.True(File.Exists(iso));
             File.Delete(iso);
         }
