@@ -1,7 +1,12 @@
 using System;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Web;
 using DorbeVex.Client.Library.UI.Controls;
+using DorbeVex.Client.Library.UI.UserControls;
 
 namespace DorbeVex.Client.Library.UI
 {
@@ -9,6 +14,8 @@ namespace DorbeVex.Client.Library.UI
     /// The classic main window of ValleLin (Config.ShowWizard false) for the signed-in account.
     /// Its menu logs out or switches to the wizard home page: it then closes, and ValleLinContext
     /// reads IsLogout and RunWizards to open the next view. Closing it otherwise ends the program.
+    /// Its Backup page holds the backup tree (the backup set) and its Restore page the recovery
+    /// control, which shows the backed-up files once the recovery data is refreshed from the server.
     /// </summary>
     public class FrmClassicView : VALSAFENForm
     {
@@ -19,12 +26,40 @@ namespace DorbeVex.Client.Library.UI
         private ToolStripMenuItem mnuLogout;
         private ToolStripMenuItem mnuExit;
         private Label lblAccount;
+        private TabControl tabs;
+        private TabPage tabBackup;
+        private TabPage tabRestore;
+        private BackupTree backupTree;
+        private RecoveryControl recoveryControl;
 
         public FrmClassicView(Account account)
         {
             this.account = account;
             this.InitializeComponent();
             this.lblAccount.Text = account.Login;
+        }
+
+        public BackupTree BackupTree => this.backupTree;
+
+        public RecoveryControl RecoveryControl => this.recoveryControl;
+
+        /// <summary>
+        /// Refreshes the account's recovery data from the server and shows its systems in the
+        /// recovery control.
+        /// </summary>
+        public void LoadRecoveryTree()
+        {
+            RecoveryService service = RecoveryService.Get(this.account);
+            // The refresh runs off this window's thread, which its continuations would wait for.
+            System.Threading.Tasks.Task.Run(() => service.StartRefresh(WS.Binding)).Wait();
+            this.recoveryControl.LoadTree(new RecoveryStore().GetSystems(new Root()));
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            this.backupTree.FileProvider = new FileSystemProvider();
+            this.backupTree.LoadStartNodes(this.account.Login);
         }
 
         public bool IsLogout { get; private set; }
@@ -39,11 +74,25 @@ namespace DorbeVex.Client.Library.UI
             this.mnuLogout = new ToolStripMenuItem("&Log out", null, this.mnuLogout_Click);
             this.mnuExit = new ToolStripMenuItem("E&xit", null, (sender, e) => this.Close());
             this.lblAccount = new Label();
+            this.tabs = new TabControl { Dock = DockStyle.Fill, Name = "tabs" };
+            this.tabBackup = new TabPage("Backup") { Name = "tabBackup" };
+            this.tabRestore = new TabPage("Restore") { Name = "tabRestore" };
+            this.backupTree = new BackupTree { Dock = DockStyle.Fill, Name = "backupTree" };
+            // Restore and Delete are chosen from the control's menus here, not by check boxes.
+            this.recoveryControl = new RecoveryControl { Dock = DockStyle.Fill, Name = "recoveryControl", ShowCheckBoxes = false };
+            this.tabBackup.Controls.Add(this.backupTree);
+            this.tabRestore.Controls.Add(this.recoveryControl);
+            this.tabs.TabPages.AddRange(new[] { this.tabBackup, this.tabRestore });
+            this.tabs.SelectedIndexChanged += (sender, e) =>
+            {
+                if (this.tabs.SelectedTab == this.tabRestore) this.LoadRecoveryTree();
+            };
             this.mnuFile.DropDownItems.AddRange(new ToolStripItem[] { this.mnuRunWizards, this.mnuLogout, this.mnuExit });
             this.menuStrip.Items.Add(this.mnuFile);
             this.lblAccount.Dock = DockStyle.Top;
             this.lblAccount.Name = "lblAccount";
             this.ClientSize = new System.Drawing.Size(640, 480);
+            this.Controls.Add(this.tabs);
             this.Controls.Add(this.lblAccount);
             this.Controls.Add(this.menuStrip);
             this.MainMenuStrip = this.menuStrip;

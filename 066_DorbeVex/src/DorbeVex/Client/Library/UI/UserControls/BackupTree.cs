@@ -226,7 +226,8 @@ namespace DorbeVex.Client.Library.UI.UserControls
                 ltvFiles.BeginUpdate();
                 try
                 {
-                    ltvFiles.Clear();
+                    // A virtual list holds no items to clear: its size alone sets the rows.
+                    ltvFiles.SetVirtualListSize(0);
                     ltvFiles.Columns.Clear();
                     foreach (var column in FieldColumns())
                     {
