@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Windows.Forms;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Web;
+using VALSAFEN.Stubs.ServerStandIn;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.UI.UserControls;
+using DorbeVex.ObraLio.Contracts;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// The classic view (066 FrmClassicView): its backup tree and recovery control, and a restore
+    /// started from the recovery control's menu against the server stand-in.
+    /// </summary>
+    public class DorbeVexRecoveryUiTests
+    {
+        private sealed class RunningApp : VALSAFEN.Client.Core.AccountManagement.IAppTerminator
+        {
+            public bool IsApplicationTerminated => false;
+
+            public void TerminateApp(string errorMsg) => throw new InvalidOperationException(errorMsg);
+        }
+
+        // The classic view opens with the backup tree loaded; on its Restore page the recovery
+        // control shows the backed-up folder, and Restore on it (target: the account's recovery
+        // folder, OK in the target dialog) brings the file back through FrmRecovery and 045's
+        // recovery processor.
+        [Fact]
+        public void RestoreFromTheClassicViewsRecoveryControlBringsTheFileBack()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rui-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            // The account's backup server services answer at the UrlInfiniscale setting (127.0.0.1:8780).
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            {
+                standIn.Start();
+                string login = "uma" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                standIn.CreateAccount(login, "secret1", "Uma", "uma@example.test", false, true);
+                byte[] content = new byte[3000];
+                new Random(3).NextBytes(content);
+                standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
+                var loader = new BuildLoader();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+                Bootstrapper.SetupDatabase();
+                Account account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                Global.Account = account;
+                // As ValleLin's start sets them: the controls run, not their designer, and the
+                // program's terminator answers the MFA check (here: still running).
+                Design.Mode = false;
+                Global.AppTerminator = new RunningApp();
+
+                string plainFile = Path.Combine(folder, "a.txt");
+                File.WriteAllBytes(plainFile, content);
+                new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
+                using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
+                using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
+                {
+                    byte[] zip = File.ReadAllBytes(plainFile + ".zip");
+                    blob.Write(zip, 0, zip.Length);
+                }
+
+                string target = Path.Combine(folder, "restored");
+                Directory.CreateDirectory(target);
+                ((VALSAFEN.Client.Core.Settings.IFilterSettings)account.Settings).FolderRecovery = target;
+
+                using (var view = new FrmClassicView(account))
+                {
+                    view.Show();
+                    Application.DoEvents();
+                    Assert.NotEqual(0, view.BackupTree.TreeViewControl.Nodes.Count);
+
+                    view.LoadRecoveryTree();
+                    var tree = view.RecoveryControl.Controls.Cast<Control>()
+                        .SelectMany(c => c.Controls.Cast<Control>()).OfType<RecoveryTreeView>().Single();
+                    TreeNode system = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "PC1");
+                    system.Expand();
+                    tree.SelectedNode = system.Nodes.Cast<TreeNode>().Single(n => n.Text == "docs");
+
+                    // The target dialog is answered with OK as soon as it opens.
+                    var answer = new System.Windows.Forms.Timer { Interval = 100 };
+                    answer.Tick += (s, e) =>
+                    {
+                        FrmRecoveryPath dialog = Application.OpenForms.OfType<FrmRecoveryPath>().FirstOrDefault();
+                        if (dialog != null)
+                        {
+                            answer.Stop();
+                            dialog.AcceptButton.PerformClick();
+                        }
+                    };
+                    answer.Start();
+                    tree.ContextMenuStrip.Items["treeMenuItemRecover"].PerformClick();
+                    answer.Dispose();
+
+                    string restored = null;
+                    for (int i = 0; i < 600 && restored == null; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(100);
+                        restored = Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).FirstOrDefault();
+                        if (restored != null && new FileInfo(restored).Length != content.Length) restored = null;
+                    }
+                    Assert.NotNull(restored);
+                    Assert.Equal(content, File.ReadAllBytes(restored));
+                    for (int i = 0; i < 100 && FrmRecovery.RecoverInProgress; i++) Thread.Sleep(100);
+                    foreach (FrmRecovery progress in Application.OpenForms.OfType<FrmRecovery>().ToArray())
+                    {
+                        progress.Invoke(new Action(progress.Close));
+                    }
+                }
+            }
+        }
+    }
+}
