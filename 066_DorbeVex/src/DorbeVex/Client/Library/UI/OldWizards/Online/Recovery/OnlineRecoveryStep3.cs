@@ -11,6 +11,7 @@ using VALSAFEN.Client.Core.Engines.Backup.Enumerators;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Settings;
+using DorbeVex.Client.Library.Core.Recovery;
 using DorbeVex.Client.Library.Properties;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI.Tools;
