@@ -28,8 +28,53 @@ namespace DorbeVex.Client.Library.UI.Controls
 	{
 	}
 
+	/// <summary>
+	/// A button with two states: Ready shows ReadyPicture and its text, Wait shows WaitPicture and
+	/// TextWait; a click raises ReadyClick or WaitClick by the state.
+	/// </summary>
 	public class WaitButton : Button
 	{
+		public enum WaitState
+		{
+			Ready,
+			Wait
+		}
+
+		private WaitState state;
+		private string readyText;
+
+		public event System.EventHandler ReadyClick;
+		public event System.EventHandler WaitClick;
+
+		public Image WaitPicture { get; set; }
+
+		public Image ReadyPicture { get; set; }
+
+		public string TextWait { get; set; }
+
+		public LinkArea LinkAreaWait { get; set; }
+
+		public WaitState State
+		{
+			get { return state; }
+			set
+			{
+				if (value == WaitState.Wait && state == WaitState.Ready)
+				{
+					readyText = Text;
+				}
+				state = value;
+				Image = value == WaitState.Wait ? WaitPicture : ReadyPicture;
+				Text = value == WaitState.Wait ? TextWait : readyText ?? Text;
+			}
+		}
+
+		protected override void OnClick(System.EventArgs e)
+		{
+			base.OnClick(e);
+			var handler = state == WaitState.Wait ? WaitClick : ReadyClick;
+			if (handler != null) handler(this, e);
+		}
 	}
 
 	public class SilentTextBox : TextBox
@@ -234,8 +279,56 @@ namespace DorbeVex.Client.Library.UI.Controls
 		}
 	}
 
+	/// <summary>
+	/// A framed text (given as RTF, shown as its plain text) with an optional picture and margins.
+	/// </summary>
 	public class InfoBox : Label
 	{
+		private int textMarginRight;
+		private int textMarginTop;
+
+		public bool AllowBold { get; set; }
+
+		public Color BorderColor { get; set; }
+
+		public int ImageMarginLeft { get; set; }
+
+		public int ImageMarginTop { get; set; }
+
+		public Image InfoImage
+		{
+			get { return Image; }
+			set { Image = value; }
+		}
+
+		public string Rtf
+		{
+			get { return Text; }
+			set
+			{
+				if (string.IsNullOrEmpty(value) || !value.StartsWith(@"{\rtf", System.StringComparison.Ordinal))
+				{
+					Text = value ?? string.Empty;
+					return;
+				}
+				using (var box = new RichTextBox { Rtf = value })
+				{
+					Text = box.Text;
+				}
+			}
+		}
+
+		public int TextMarginRigth
+		{
+			get { return textMarginRight; }
+			set { textMarginRight = value; Padding = new Padding(Padding.Left, textMarginTop, value, Padding.Bottom); }
+		}
+
+		public int TextMarginTop
+		{
+			get { return textMarginTop; }
+			set { textMarginTop = value; Padding = new Padding(Padding.Left, value, textMarginRight, Padding.Bottom); }
+		}
 	}
 
 	/// <summary>

@@ -19,6 +19,14 @@ namespace DorbeVex.Client.Library.UI.Tools
         }
 
         /// <summary>
+        /// Runs the handler with its argument on the control's UI thread.
+        /// </summary>
+        public static void SafeInvoke<T>(this Control control, Action<T> action, T argument)
+        {
+            control.SafeInvoke(() => action(argument));
+        }
+
+        /// <summary>
         /// Shows the context menu's items on the menu strip (the tool bar form of the menu) while its
         /// view has focus.
         /// </summary>

@@ -66,7 +66,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
             ucWaitButton.LinkAreaWait = new LinkArea(ucWaitButton.TextWait.Length - 6, 6);
 
             _recoveryService =
-                RecoveryService.Get(account, new LocalBackupManager(account, null), null, 10);
+                RecoveryService.Get(account, new LocalBackupManager(account), null, 10);
             _recoveryService.Events.Subscribe(this);
             mcBackups.BoldedDates = _recoveryService.BackupDates();
             // Set before the first OnWizardOptionsChanged so the summary and filter start from a
@@ -75,7 +75,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
             // Must run before the store is created on the next line, which takes _filter as built
             // from the initial control state.
             OnWizardOptionsChanged(null, null);
-            _recoveryStore = new RecoveryStore(_filter);
+            _recoveryStore = new RecoveryStore(filter: (RecoveryStoreFilter)_filter);
 
             cbxCustomTime.Enabled = false;
             cbxCustomTime.Checked = false;
@@ -161,7 +161,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
             }
 
             // The lower date bound is open; only the upper bound whatTime limits backups.
-            _filter = new RecoveryFilter(txtName.Text.Trim(), nMinSize, nMaxSize, DateTime.MinValue, whatTime);
+            _filter = new RecoveryStoreFilter(txtName.Text.Trim(), nMinSize, nMaxSize, DateTime.MinValue, whatTime);
         }
 
         public override object SharedObject
@@ -171,7 +171,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
                 // The store is kept while the filter still compares equal. The next step
                 // recognises the same store by reference and keeps its tree and checks.
                 if (!_recoveryStore.Filter.Equals(_filter))
-                    _recoveryStore = new RecoveryStore(_filter);
+                    _recoveryStore = new RecoveryStore(filter: (RecoveryStoreFilter)_filter);
                 return _recoveryStore;
             }
         }
@@ -264,7 +264,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
             _recoveryService.StartRefreshWithoutWaiting();
             // A new store instance makes the next step reload its tree after the refresh, even if
             // the filter is unchanged.
-            _recoveryStore = new RecoveryStore(_filter);
+            _recoveryStore = new RecoveryStore(filter: (RecoveryStoreFilter)_filter);
         }
 
         async void ClassicViewLayout(object sender, EventArgs e)
@@ -293,9 +293,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 
             switch (message.OperationType)
             {
-                case RecoveryServiceProgressMessage.OperationTypes.LastAction:
-                    break;
-                case RecoveryServiceProgressMessage.OperationTypes.CleanUpFolders:
+                case RecoveryServiceProgressMessage.OperationTypes.CleanUpDirectories:
                     // Clean-up and deleted-file progress are shown only once
                     // IsRecoveryDataFinished is true.
                     if (_recoveryService.IsRecoveryDataFinished)
@@ -314,7 +312,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
                     }
 
                     break;
-                case RecoveryServiceProgressMessage.OperationTypes.GettingDeletedFiles:
+                case RecoveryServiceProgressMessage.OperationTypes.GettingDeletedData:
                     if (_recoveryService.IsRecoveryDataFinished)
                     {
                         ucWaitButton.TextWait =
@@ -323,7 +321,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
                     }
 
                     break;
-                case RecoveryServiceProgressMessage.OperationTypes.HistoryRead:
+                case RecoveryServiceProgressMessage.OperationTypes.GettingRecoveryData:
                     ucWaitButton.TextWait =
                         Resources.VALSAFENCl_ProcessData.F(message.Count);
                     ucWaitButton.LinkAreaWait = new LinkArea(
@@ -345,7 +343,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 
             switch (message.OperationType)
             {
-                case RecoveryServiceFinishedMessage.OperationTypes.ProcessFinished:
+                case RecoveryServiceFinishedMessage.OperationTypes.All:
                     // The button, calendar and bold dates are restored even when the refresh
                     // reported an error.
                     ucWaitButton.State = WaitButton.WaitState.Ready;
@@ -357,11 +355,8 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
                             MessageBoxIcon.Error);
 
                     break;
-                case RecoveryServiceFinishedMessage.OperationTypes.CleanUpFolders:
-                case RecoveryServiceFinishedMessage.OperationTypes.CleanUpFiles:
-                case RecoveryServiceFinishedMessage.OperationTypes.GettingDeletedFiles:
-                case RecoveryServiceFinishedMessage.OperationTypes.HistoryRead:
-                case RecoveryServiceFinishedMessage.OperationTypes.LastAction:
+                case RecoveryServiceFinishedMessage.OperationTypes.GettingDeletedData:
+                case RecoveryServiceFinishedMessage.OperationTypes.GettingRecoveryData:
                     break;
                 default:
                     throw new InvalidEnumArgumentException();
