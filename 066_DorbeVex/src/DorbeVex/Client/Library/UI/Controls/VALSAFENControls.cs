@@ -87,6 +87,10 @@ namespace DorbeVex.Client.Library.UI.Controls
 
 	public class PictureCheckBox : CheckBox
 	{
+		/// <summary>
+		/// The hint text of the box.
+		/// </summary>
+		public string ToolTip { get; set; }
 	}
 
 	public class PictureRadioButton : RadioButton

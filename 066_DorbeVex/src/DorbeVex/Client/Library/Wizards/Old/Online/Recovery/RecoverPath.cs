@@ -7,6 +7,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
     using DorbeVex.Client.Library.Core;
     using DorbeVex.Client.Library.UI;
     using DorbeVex.Client.Library.UI.Controls;
+    using Account = CalnoNo.Account;
 
     /// <summary>
     /// Lets the user restore to the account's default folder or to a chosen one, and optionally
