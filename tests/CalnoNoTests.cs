@@ -236,5 +236,120 @@ namespace VALSAFEN.Tests
                 }
             }
         }
+
+        // Job: a restore started as the recovery screens start it (RecoverStarter.RecoverFiles) opens
+        // the progress window on its own thread; a run with nothing to restore finishes at once and
+        // the window swaps its progress view for the report, until the user closes it.
+        [Fact]
+        public void RecoverStarterShowsTheReportWhenTheRunFinishes()
+        {
+            CalnoNo.Recovery.RecoverStarter.RecoverFiles(StoredAccount("carl", "secret1"), new System.Collections.Specialized.StringCollection(), _root, false);
+
+            var form = WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<CalnoNo.Recovery.RecoverProgressForm>().FirstOrDefault());
+            WaitFor(() => (bool)form.Invoke(new Func<bool>(() => form.Controls.OfType<CalnoNo.Recovery.frmReport>().Any())) ? form : null);
+            Assert.Equal("Thank you for using Online Backup", (string)form.Invoke(new Func<string>(() => form.TitleText)));
+            form.Invoke(new System.Action(form.Close));
+            WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<CalnoNo.Recovery.RecoverProgressForm>().Any() ? null : form);
+        }
+
+        // Job: a restore run against the data server (the stand-in's RDSS1 key and utilities
+        // services, as the old client calls them): the key is fetched for the login, and a file the
+        // server does not hold ends as that file's web-service error, with the server's reason,
+        // while the run itself completes.
+        [Fact]
+        public void RecoveryRunReportsAFileTheServerDoesNotHold()
+        {
+            using (var standIn = new StandIn(Path.Combine(_root, "server")))
+            {
+                standIn.Start();
+                standIn.CreateAccount("carl", "secret1", "Carl", "carl@example.test", false, true);
+                WS.ReCreateWebServices("https://" + standIn.BackupHost);
+                var processor = new CalnoNo.Recovery.RecoveryProcessor(StoredAccount("carl", "secret1"), new System.Collections.Specialized.StringCollection { "FDLIST999?-1" }, _root, false, new CalnoNo.Recovery.OverrideFileUtilities().OverrideFileCallback);
+                var errors = new System.Collections.Generic.List<CalnoNo.Recovery.RecoveryErrorEventArgs>();
+                processor.RecoveryError += (sender, e) => errors.Add(e);
+
+                Assert.Equal(CalnoNo.Recovery.RecoverResult.Successfully, processor.Run());
+                var error = Assert.Single(errors);
+                Assert.Equal("FDLIST999?-1", error.Key);
+                Assert.Equal(CalnoNo.Recovery.RecoveryErrorType.WS, error.ErrorType);
+                Assert.Contains("File not found FDLIST999?-1", error.Message);
+            }
+        }
+
+        // The tree's protect list: a checked folder covers the files below it and shows checked;
+        // unchecking a subfolder leaves the folder partly checked, and the change is announced with
+        // the folder's path (with its separator) to the views that keep the marks.
+        [Fact]
+        public void ProtectListMarksFoldersCheckedOrPartlyChecked()
+        {
+            string docs = Path.Combine(_root, "docs");
+            string old = Path.Combine(docs, "old");
+            var manager = new CalnoNo.TreeView.ProtectManager();
+            var changed = new System.Collections.Generic.List<string>();
+            manager.ChangeValue += (sender, e) => changed.Add(e.Path);
+
+            manager.AddProtectDir(docs);
+            Assert.True(manager.IsFileProtected(Path.Combine(old, "a.doc")));
+            Assert.Equal(System.Windows.Forms.CheckState.Checked, manager.GetCheckState(docs));
+
+            manager.RemoveProtectDir(old);
+            Assert.False(manager.IsFileProtected(Path.Combine(old, "a.doc")));
+            Assert.Equal(System.Windows.Forms.CheckState.Indeterminate, manager.GetCheckState(docs));
+            Assert.Equal(System.Windows.Forms.CheckState.Unchecked, manager.GetCheckState(old));
+            Assert.Equal(new[] { docs + Path.DirectorySeparatorChar, old + Path.DirectorySeparatorChar }, changed);
+        }
+
+        // Job: the old client's "files to protect" control on the file-system provider: files and
+        // folders dragged onto it from Explorer are accepted and join its protect list (a folder as
+        // a folder, with everything below it).
+        [Fact]
+        public void ProtectControlProtectsWhatIsDroppedOnIt()
+        {
+            string folder = Path.Combine(_root, "docs");
+            System.IO.Directory.CreateDirectory(folder);
+            string file = Path.Combine(_root, "a.doc");
+            System.IO.File.WriteAllText(file, "abc");
+            using (var form = new System.Windows.Forms.Form())
+            using (var control = new CalnoNo.TreeView.DirsAndFilesProtect { DataProvider = new DorbeVex.Client.Library.Backup.FSDataProvider() })
+            {
+                form.Controls.Add(control);
+                form.Show();
+                var data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { folder, file });
+                var drag = new System.Windows.Forms.DragEventArgs(data, 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.None);
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+                typeof(System.Windows.Forms.Control).GetMethod("OnDragEnter", flags).Invoke(control, new object[] { drag });
+                Assert.Equal(System.Windows.Forms.DragDropEffects.All, drag.Effect);
+                typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", flags).Invoke(control, new object[] { drag });
+
+                Assert.True(control.ProtectManager.IsFileProtected(Path.Combine(folder, "b.doc")));
+                Assert.True(control.ProtectManager.IsFileProtected(file));
+                Assert.Equal(System.Windows.Forms.CheckState.Checked, control.ProtectManager.GetCheckState(folder));
+                Assert.False(control.ProtectManager.IsFileProtected(Path.Combine(_root, "other.doc")));
+            }
+        }
+
+        // The account as the client keeps it in its dbConfig.mdb row (which OleDb cannot read here).
+        private static Account StoredAccount(string login, string password)
+        {
+            var account = (Account)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Account));
+            var row = new VALSAFENDatabaseTables.tbl_configDataTable().Newtbl_configRow();
+            row.tUsername = login;
+            row.tPassword = Global.EncryptPassword(password);
+            typeof(Account).GetField("row", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(account, row);
+            return account;
+        }
+
+        private static T WaitFor<T>(Func<T> found) where T : class
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                var result = found();
+                if (result != null)
+                    return result;
+                System.Threading.Thread.Sleep(100);
+            }
+            throw new TimeoutException();
+        }
 }
 }

@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.Engines.Recovery.Exceptions;
 using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.Helpers;
 using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Secure.Container;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Client.Core.Web.Impl;
@@ -39,6 +40,7 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
         private int _backupThreadsLimit;
         private long _usedSpace;
         private SecurityType _securityType;
+        private byte[] _unlockedKekPriv;
         private IEncKey _enc;
         private string _passPhraseEncrypted;
         private IInfiniscaleServer _infiniscaleServer;
@@ -113,6 +115,11 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
             IsBackupBlockedDueToAccountOverQuota = accountInfo.IsBackupBlockedDueToAccountOverQuota;
             AccountOverQuotaRatio = accountInfo.AccountOverQuotaRatio;
             StorageType = accountInfo.StorageType;
+            var securityType = InfiniscaleAccount.ToSecurityType(accountInfo.AccountSecurityType);
+            if (securityType != _securityType)
+            {
+                SecurityType = securityType;
+            }
 
             if (isAccountSizeChanged)
             {
@@ -328,6 +335,9 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
             }
         }
 
+        /// <summary>The Prime endpoint's public key (Base64) from the key envelope; null without one.</summary>
+        public string PublicKey => PrimeKeyEnvelope.TryParse(_passPhraseEncrypted, out var envelope) ? envelope.PublicKey : null;
+
         public bool IsLocalBackupOn { get; set; }
 
         public string LocalBackupDestinationFolder { get; set; }
@@ -371,11 +381,22 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
             _enc = null;
         }
 
+        /// <summary>
+        /// Keeps a copy of the Prime endpoint's unlocked private key (the key-encryption key) for
+        /// this session; the caller may wipe its own array afterwards. The encryption key is rebuilt.
+        /// </summary>
+        public void AttachUnlockedKekPriv(byte[] privateKey)
+        {
+            Guard.AgainstNull(privateKey, nameof(privateKey));
+            _unlockedKekPriv = (byte[])privateKey.Clone();
+            _enc = null;
+        }
+
         public virtual IEncKey GetEncKey() => _enc ?? (_enc = NewEncKey(_securityType, _passPhraseEncrypted));
 
         /// <summary>
-        /// Only UltrasafeMax uses a local key built from the passphrase. Every other type uses the
-        /// backup server's key. A missing passphrase is rethrown as a SystemException with a
+        /// Only UltrasafeMax uses a local key built from the passphrase, and UltraSafePrime the key
+        /// envelope with the attached private key. Every other type uses the backup server's key. A missing passphrase is rethrown as a SystemException with a
         /// localized message.
         /// </summary>
         private IEncKey NewEncKey(SecurityType accType, string keyEncrypted)
@@ -385,6 +406,10 @@ namespace VALSAFEN.Client.Core.AccountManagement.User
                 if (accType == SecurityType.UltrasafeMax)
                 {
                     return ToLocalized(new LocalEncKey(InfiniscaleServer, _credentials.Login, keyEncrypted));
+                }
+                if (accType == SecurityType.UltraSafePrime)
+                {
+                    return new PrimeEnvelopeEncKey(Convert.FromBase64String(PublicKey), _unlockedKekPriv, new P256EciesEncapsulator());
                 }
             }
             catch (PassPhraseNotProvidedException)
