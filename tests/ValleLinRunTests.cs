@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
+using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI;
@@ -21,15 +23,8 @@ namespace VALSAFEN.Tests
     // initializes it; the window shown then follows Config.ShowWizard: the home page that the
     // edition builds is WPF (039 GenericHomePageView), which Mono cannot load, so the run takes the
     // classic view, the code's own switch.
-    // Pending (not compiled): it passes alone and beside EditionsTests, PresentationTests,
-    // ClientSignInTests or ClientUiTests, with xunit's shadow copy off ({"shadowCopy": false} in a
-    // tests/xunit.runner.json copied to the output folder); in a larger set (with WizardTests) the
-    // start does not reach the classic view within 90 s, and the Global factories it sets stay for
-    // the later tests (ClientUiTests, AccountsSdkEditionsTests then fail their cast to BuildLoaderUi).
     public class ValleLinRunTests
     {
-        private const int StandInPort = 8780;
-
         // Started with a login and password of an account on the stand-in, the start signs in,
         // takes the Generic edition's GenericBuildUi (its set-up wizard on WizardBuilderGeneric) and
         // opens the classic view (Config.ShowWizard false) for the account. (Logging out opens the
@@ -38,9 +33,19 @@ namespace VALSAFEN.Tests
         public void StartSignsInWithTheGenericEditionAndOpensTheClassicView()
         {
             string folder = Path.Combine(Path.GetTempPath(), "vallelin-" + Guid.NewGuid().ToString("N"));
-            using (var standIn = new StandIn(folder, StandInPort))
+            using (var standIn = new StandIn(folder))
             {
                 standIn.Start();
+                // The program's servers (the config's addresses on 127.0.0.1:8780) are this
+                // stand-in's, on a free port (again if a setting was read before the change took);
+                // the config is read again after the run.
+                do
+                {
+                    ApplicationSettings.Reload();
+                    foreach (XmlElement add in ApplicationSettings.AppConfig.XmlDoc.SelectNodes("//appSettings/add"))
+                        add.SetAttribute("value", add.GetAttribute("value").Replace("http://127.0.0.1:8780", standIn.BaseUrl));
+                }
+                while (ApplicationSettings.UrlInfiniscale != standIn.BaseUrl);
                 standIn.CreateAccount("frank", "secret1", "Frank", "frank@example.test", false, true);
 
                 FrmClassicView view = null;
@@ -61,6 +66,11 @@ namespace VALSAFEN.Tests
                 {
                     try
                     {
+                        // A control's handle gives this thread its message queue first: Mono
+                        // attaches a timer only to a thread that has one, and this process may have
+                        // shown forms on other threads before.
+                        using (var control = new Control())
+                            control.Handle.ToString();
                         var timer = new System.Windows.Forms.Timer { Interval = 200 };
                         timer.Tick += (s, e) =>
                         {
@@ -78,6 +88,9 @@ namespace VALSAFEN.Tests
                             {
                                 failure = ex;
                             }
+                            // Mono posts the end of the loop to the context's main form, else to a
+                            // window of the process's first WinForms thread.
+                            ((ApplicationContext)UIContextHolder.Context).MainForm = view;
                             Application.ExitThread();
                         };
                         timer.Start();
@@ -96,6 +109,7 @@ namespace VALSAFEN.Tests
                 ui.Start();
                 Assert.True(ui.Join(TimeSpan.FromSeconds(90)));
                 Context.I = sharedContext;
+                ApplicationSettings.Reload();
                 Global.AuthServiceFactory = authServiceFactory;
                 Global.BuildLoader = buildLoader;
 
