@@ -39,6 +39,21 @@ namespace VALSAFEN.Tests
         [Fact]
         public void RestoreFromTheClassicViewsRecoveryControlBringsTheFileBack()
         {
+            // The forms install their synchronization context on this thread; later tests on it
+            // get the one they found.
+            SynchronizationContext previousContext = SynchronizationContext.Current;
+            try
+            {
+                RestoreThroughTheClassicView();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previousContext);
+            }
+        }
+
+        private static void RestoreThroughTheClassicView()
+        {
             string folder = Path.Combine(Path.GetTempPath(), "rui-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             // The account's backup server services answer at the UrlInfiniscale setting (127.0.0.1:8780).
@@ -114,11 +129,15 @@ namespace VALSAFEN.Tests
                     }
                     Assert.NotNull(restored);
                     Assert.Equal(content, File.ReadAllBytes(restored));
-                    for (int i = 0; i < 100 && FrmRecovery.RecoverInProgress; i++) Thread.Sleep(100);
-                    foreach (FrmRecovery progress in Application.OpenForms.OfType<FrmRecovery>().ToArray())
+                    // The progress window closes once its restore has ended (before, closing only
+                    // minimizes it); its message loop thread then ends.
+                    FrmRecovery progress = Application.OpenForms.OfType<FrmRecovery>().Single();
+                    for (int i = 0; i < 100 && !progress.IsDisposed; i++)
                     {
                         progress.Invoke(new Action(progress.Close));
+                        Thread.Sleep(100);
                     }
+                    Assert.True(progress.IsDisposed);
                 }
             }
         }
