@@ -40,27 +40,7 @@ namespace VALSAFEN.Tests
             Directory.CreateDirectory(folder);
             using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
             {
-                standIn.Start();
-                string login = "rosa" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Rosa", "rosa@example.test", false, true);
-                byte[] content = new byte[3000];
-                new Random(3).NextBytes(content);
-                standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
-                string plainFile = Path.Combine(folder, "a.txt");
-                File.WriteAllBytes(plainFile, content);
-                new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
-                using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
-                using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
-                {
-                    byte[] zip = File.ReadAllBytes(plainFile + ".zip");
-                    blob.Write(zip, 0, zip.Length);
-                }
+                var account = RestoreTests.SignInWithBackedUpFile(standIn, folder, "rosa", out byte[] content);
                 RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase())
                     .StartRefresh(WS.Binding).Wait();
                 var reader = new RecoveryItemsReader();

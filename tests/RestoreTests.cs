@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Events.EventBus;
@@ -40,29 +41,7 @@ namespace VALSAFEN.Tests
             // The backup server's account services answer at the UrlInfiniscale setting (127.0.0.1:8780).
             using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
             {
-                standIn.Start();
-                string login = "rita" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Rita", "rita@example.test", false, true);
-                byte[] content = new byte[5000];
-                new Random(7).NextBytes(content);
-                standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
-
-                // The backed-up contents as the backup leaves them on the server.
-                string plainFile = Path.Combine(folder, "a.txt");
-                File.WriteAllBytes(plainFile, content);
-                new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
-                using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
-                using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
-                {
-                    byte[] zip = File.ReadAllBytes(plainFile + ".zip");
-                    blob.Write(zip, 0, zip.Length);
-                }
+                var account = SignInWithBackedUpFile(standIn, folder, "rita", out byte[] content);
 
                 var service = RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase());
                 service.StartRefresh(WS.Binding).Wait();
@@ -87,6 +66,35 @@ namespace VALSAFEN.Tests
                 string restored = Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).Single();
                 Assert.Equal(content, File.ReadAllBytes(restored));
             }
+        }
+
+        // Signs a new account in against the started stand-in, whose PC1\docs\a.txt is backed up
+        // there as the backup leaves it (zipped, then encrypted with the account's key).
+        internal static Account SignInWithBackedUpFile(StandIn standIn, string folder, string name, out byte[] content)
+        {
+            standIn.Start();
+            string login = name + Guid.NewGuid().ToString("N").Substring(0, 8);
+            standIn.CreateAccount(login, "secret1", name, name + "@example.test", false, true);
+            content = new byte[3000];
+            new Random(3).NextBytes(content);
+            standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
+            var loader = new BuildLoader();
+            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+            Global.BuildLoader = loader;
+            WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+            Bootstrapper.SetupDatabase();
+            var account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+
+            string plainFile = Path.Combine(folder, "a.txt");
+            File.WriteAllBytes(plainFile, content);
+            new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
+            using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
+            using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
+            {
+                byte[] zip = File.ReadAllBytes(plainFile + ".zip");
+                blob.Write(zip, 0, zip.Length);
+            }
+            return account;
         }
     }
 }
