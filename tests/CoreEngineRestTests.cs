@@ -56,7 +56,7 @@ namespace VALSAFEN.Tests
             File.WriteAllBytes(file, content);
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                string login = SignIn(standIn, "ulla", gcpUploads: false);
+                string login = OnlineBackupTests.SignIn(standIn, "ulla", gcpUploads: false);
                 try
                 {
                     Account account = Global.Account;
@@ -116,7 +116,7 @@ namespace VALSAFEN.Tests
 
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                SignIn(standIn, "dora", gcpUploads: false);
+                OnlineBackupTests.SignIn(standIn, "dora", gcpUploads: false);
                 try
                 {
                     Account account = Global.Account;
@@ -160,7 +160,7 @@ namespace VALSAFEN.Tests
             File.WriteAllText(Path.Combine(data.FullName, "a.txt"), "contents of a");
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                string login = SignIn(standIn, "lena", gcpUploads: true);
+                string login = OnlineBackupTests.SignIn(standIn, "lena", gcpUploads: true);
                 // The account's local backup, as its options page saves it.
                 Global.Account.IsLocalBackupOn = true;
                 Global.Account.LocalBackupDestinationFolder = local.FullName;
@@ -172,7 +172,7 @@ namespace VALSAFEN.Tests
 
                 var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
                 BackupRequestQueue.ForgetStored();
-                var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnMainsPower());
+                var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnlineBackupTests.OnMainsPower());
                 agent.Initialize();
                 try
                 {
@@ -220,13 +220,13 @@ namespace VALSAFEN.Tests
             Directory.CreateDirectory(folder);
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                string login = SignIn(standIn, "erik", gcpUploads: false);
+                string login = OnlineBackupTests.SignIn(standIn, "erik", gcpUploads: false);
                 // The Exchange Management Console credentials, as the Exchange wizard saves them.
                 Global.Account.ExchangeUser = @"CORP\admin";
                 Global.Account.ExchangePassword = "exchange1";
                 new AccountRepository(DB.Config()).Save(Global.Account);
                 var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
-                var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnMainsPower());
+                var agent = new Agent(new CrossHostContext(new EventBus(), callbacks), new OnlineBackupTests.OnMainsPower());
                 try
                 {
                     var request = new Request
@@ -286,38 +286,6 @@ namespace VALSAFEN.Tests
         // The client signed in to a new account of the stand-in, its server addresses pointing
         // there (another stand-in may hold the configured port); with gcpUploads its files go
         // through the GCP plug-in. A new login each run: the client's databases outlive the run.
-        private static string SignIn(StandIn standIn, string name, bool gcpUploads)
-        {
-            standIn.Start();
-            ApplicationSettings.Reload();
-            var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
-            foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
-                ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
-            if (gcpUploads)
-            {
-                var storage = settings.OwnerDocument.CreateElement("add");
-                storage.SetAttribute("key", "OverrideStorageType");
-                storage.SetAttribute("value", StorageType.GCP.ToString());
-                settings.AppendChild(storage);
-            }
-
-            string login = name + Guid.NewGuid().ToString("N").Substring(0, 8);
-            standIn.CreateAccount(login, "secret1", name, name + "@example.test", false, false);
-            var loader = new BuildLoader();
-            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-            Global.BuildLoader = loader;
-            WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-            Bootstrapper.SetupDatabase();
-            Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
-            return login;
-        }
-
-        // WinForms' SystemInformation.PowerStatus is not implemented under Mono.
-        private sealed class OnMainsPower : BackupPowerStatusWatcher
-        {
-            public override bool IsOnBattery => false;
-        }
-
         // The upload server's address as IRestransfer gives it to the server files it makes.
         private sealed class RestransferPage : IRestransfer
         {

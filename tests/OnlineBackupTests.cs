@@ -39,26 +39,7 @@ namespace VALSAFEN.Tests
             File.WriteAllText(Path.Combine(data.FullName, "a.txt"), "contents of a");
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                standIn.Start();
-                // The client's server addresses point at this stand-in's port (another stand-in
-                // may hold the configured one), and its uploads go through the GCP plug-in.
-                ApplicationSettings.Reload();
-                var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
-                foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
-                    ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
-                var storage = settings.OwnerDocument.CreateElement("add");
-                storage.SetAttribute("key", "OverrideStorageType");
-                storage.SetAttribute("value", StorageType.GCP.ToString());
-                settings.AppendChild(storage);
-                // A new login each run: the client's account database outlives the run.
-                string login = "olga" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Olga", "olga@example.test", false, false);
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                string login = SignIn(standIn, "olga", gcpUploads: true);
                 new BackupsetRepository().Insert(login, new[]
                 {
                     new BackupsetRepositoryItem(data.FullName, BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, false)
@@ -100,9 +81,38 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // Starts the stand-in, points the client's server addresses at its port (another stand-in may
+        // hold the configured one), uploads through the GCP plug-in when asked, and signs a new login in
+        // (the client's account database outlives the run).
+        internal static string SignIn(StandIn standIn, string name, bool gcpUploads)
+        {
+            standIn.Start();
+            ApplicationSettings.Reload();
+            var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+            foreach (var key in new[] { "UrlInfiniscale", "UrlCentralManagement" })
+                ((XmlElement)settings.SelectSingleNode($"add[@key='{key}']")).SetAttribute("value", standIn.BaseUrl);
+            if (gcpUploads)
+            {
+                var storage = settings.OwnerDocument.CreateElement("add");
+                storage.SetAttribute("key", "OverrideStorageType");
+                storage.SetAttribute("value", StorageType.GCP.ToString());
+                settings.AppendChild(storage);
+            }
+
+            string login = name + Guid.NewGuid().ToString("N").Substring(0, 8);
+            standIn.CreateAccount(login, "secret1", name, name + "@example.test", false, false);
+            var loader = new BuildLoader();
+            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+            Global.BuildLoader = loader;
+            WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+            Bootstrapper.SetupDatabase();
+            Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+            return login;
+        }
+
         // The machine's power line: WinForms' SystemInformation.PowerStatus is not implemented
         // under Mono, so the watcher is told the machine runs on mains power.
-        private sealed class OnMainsPower : BackupPowerStatusWatcher
+        internal sealed class OnMainsPower : BackupPowerStatusWatcher
         {
             public override bool IsOnBattery => false;
         }
