@@ -9,6 +9,7 @@ namespace VALSAFEN.Integration.Scheduler2
         Daily,
         Weekly,
         Monthly,
-        Once
+        Once,
+        Manually
     }
 }

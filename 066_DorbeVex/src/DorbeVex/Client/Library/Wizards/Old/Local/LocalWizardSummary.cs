@@ -8,6 +8,7 @@ using VALSAFEN.Integration.Scheduler2.TaskTimes;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Common;
 using VALSAFEN.Integration.Scheduler2;
+using CalnoNo.TreeView;
 
 namespace DorbeVex.Client.Library.UI.OldWizards.Local {
     /// <summary>
@@ -92,17 +93,17 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local {
                     if (scheduleTime == null) {
                         return Resources.LocalWizardSummary_SummaryNotIncremantal.Replace("{0}", backupName);
                     }
-                    return Resources.LocalWizardSummary_SummaryNotIncremantalWithSchedule.Replace("{0}", article + scheduleTime.ToShortString()).Replace("{1}", backupName);
+                    return Resources.LocalWizardSummary_SummaryNotIncremantalWithSchedule.Replace("{0}", article + scheduleTime.ToString()).Replace("{1}", backupName);
                 case 1:
                     if (scheduleTime == null) {
                         return Resources.LocalWizardSummary_SummaryIncremantalFull.Replace("{0}", backupName);
                     }
-                    return Resources.LocalWizardSummary_SummaryIncremantalFullWithSchedule.Replace("{0}", article + scheduleTime.ToShortString()).Replace("{1}", backupName);
+                    return Resources.LocalWizardSummary_SummaryIncremantalFullWithSchedule.Replace("{0}", article + scheduleTime.ToString()).Replace("{1}", backupName);
                 case 2:
                     if (scheduleTime == null) {
                         return Resources.LocalWizardSummary_SummaryIncremantal.Replace("{0}", backupName);
                     }
-                    return Resources.LocalWizardSummary_SummaryIncremantalWithSchedule.Replace("{0}", article + scheduleTime.ToShortString()).Replace("{1}", backupName);
+                    return Resources.LocalWizardSummary_SummaryIncremantalWithSchedule.Replace("{0}", article + scheduleTime.ToString()).Replace("{1}", backupName);
                 default:
                     return string.Empty;
 

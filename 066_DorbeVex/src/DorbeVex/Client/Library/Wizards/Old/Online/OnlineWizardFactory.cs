@@ -7,6 +7,9 @@ using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
 using DorbeVex.Common;
+using DorbeVex.Client.Library.Tools;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Settings;
 
 
 
@@ -76,7 +79,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online
         
         public BaseWizardContainer CreateWizardContainer()
         {
-            return BuildLoader.Build.WizardContainer;
+            return Global.BuildLoader.BuildUi().WizardContainer;
         }        
 
         #endregion
