@@ -37,7 +37,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
 
         public void AddLocalBackupTreeToRoot(Root root, RecoveryFilter filter = null)
         {
-            throw new LocalBackupServerMissingException(_account.Login);
+            // Like the other actions: without a local backup server TryExecute logs the missing
+            // server and the root keeps the online tree only. No local catalog tree is added yet.
+            TryExecute(server => { });
         }
 
         public void TryExecute(Action<ILocalBackupServer> action, bool throwException = false, bool retryPolicy = false)

@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Engines.Recovery;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Stubs.ServerStandIn;
+using DorbeVex.Client.Library;
+using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.UI.OldWizards;
+using DorbeVex.Client.Library.UI.OldWizards.Local;
+using DorbeVex.Client.Library.UI.OldWizards.Online;
+using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
+using Xunit;
+using CommonResources = DorbeVex.Common.Resources;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// 066's old wizards: the online restore wizard that OnlineWizardFactory builds (as the home
+    /// page's Restore opens it) run through its three steps against the server stand-in.
+    /// </summary>
+    public class OldWizardTests
+    {
+        private static IEnumerable<Control> Descendants(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child))
+                    yield return grandChild;
+            }
+        }
+
+        private static void WaitFor(Func<bool> condition, string what)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            Assert.True(condition(), what);
+        }
+
+        // The wizard in the build's container: the first step refreshes the backup history, Next
+        // shows the backed-up system's tree, the checked files go to the target step, and Finish
+        // restores them into the account's recovery folder.
+        [Fact]
+        public void OnlineRecoveryWizardRestoresTheCheckedFiles()
+        {
+            SynchronizationContext previousContext = SynchronizationContext.Current;
+            IBuildLoader previousLoader = Global.BuildLoader;
+            string folder = Path.Combine(Path.GetTempPath(), "owz-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                // The account's backup server services answer at the UrlInfiniscale setting (127.0.0.1:8780).
+                using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+                {
+                    Account account = RestoreTests.SignInWithBackedUpFile(standIn, folder, "owen", out byte[] content);
+                    Global.Account = account;
+                    var loader = new BuildLoaderUi();
+                    loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                    Global.BuildLoader = loader;
+                    Design.Mode = false;
+                    string target = Path.Combine(folder, "restored");
+                    Directory.CreateDirectory(target);
+                    ((VALSAFEN.Client.Core.Settings.IFilterSettings)account.Settings).FolderRecovery = target;
+
+                    using (WizardForm wizard = OnlineWizardFactory.Instance.CreateRecoveryBackupWizardForm(account))
+                    {
+                        Assert.IsType<VALSAFENWizardContainer>(wizard.WizardContainer);
+                        wizard.Show();
+                        Application.DoEvents();
+                        RecoveryService service = RecoveryService.Get(account, new LocalBackupManager(account), null, 10);
+                        WaitFor(() => service.IsRefreshed && !service.IsRefreshing, "refreshed");
+
+                        wizard.WizardContainer.NextButton.PerformClick();
+                        WaitFor(() => wizard.Steps[1].Parent != null, "step 2");
+                        var root = (DataUnit)wizard.Steps[1].SharedObject;
+                        root.IsChecked = true;
+
+                        wizard.WizardContainer.NextButton.PerformClick();
+                        WaitFor(() => wizard.Steps[2].Parent != null, "step 3");
+                        Assert.Equal(target, Descendants(wizard.Steps[2]).OfType<RecoverPathControl>().Single().RecoveryPath);
+
+                        wizard.WizardContainer.NextButton.PerformClick();
+                        string restored = null;
+                        WaitFor(() =>
+                        {
+                            restored = Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).FirstOrDefault();
+                            return restored != null && new FileInfo(restored).Length == content.Length;
+                        }, "restored");
+                        Assert.Equal(content, File.ReadAllBytes(restored));
+                        Assert.Equal(FinishResult.GoToHomePage, wizard.FinishResult);
+                        // The progress window closes once its restore has ended.
+                        FrmRecovery progress = Application.OpenForms.OfType<FrmRecovery>().Single();
+                        for (int i = 0; i < 100 && !progress.IsDisposed; i++)
+                        {
+                            progress.Invoke(new Action(progress.Close));
+                            Thread.Sleep(100);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                Global.BuildLoader = previousLoader;
+                SynchronizationContext.SetSynchronizationContext(previousContext);
+            }
+        }
+            // The local wizard's summary page shows the set it was given: its folders (as folders) and
+        // files in the protected list, and the details of a full set without a schedule.
+        [Fact]
+        public void LocalWizardSummaryShowsTheSet()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "lws-" + Guid.NewGuid().ToString("N"));
+            string docs = Path.Combine(dir, "Docs");
+            string photos = Path.Combine(dir, "Photos");
+            string note = Path.Combine(dir, "note.txt");
+            using (var summary = new LocalWizardSummary())
+            {
+                summary.LoadData(docs + "|" + photos, note, 0, "Nightly", null);
+
+                var list = (ListView)summary.Controls.Find("lvwProtectList", true).Single();
+                Assert.Equal(new[] { docs + "=" + CommonResources.WizardSummary_Folder, photos + "=" + CommonResources.WizardSummary_Folder, note + "=" },
+                    list.Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray());
+                Assert.Equal(CommonResources.LocalWizardSummary_SummaryNotIncremantal.Replace("{0}", "Nightly"),
+                    summary.Controls.Find("lblDetails", true).Single().Text);
+            }
+        }
+    }
+}
