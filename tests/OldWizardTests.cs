@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
@@ -13,6 +14,7 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Stubs.ServerStandIn;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.UI.UserControls;
 using DorbeVex.Client.Library.UI.OldWizards;
 using DorbeVex.Client.Library.UI.OldWizards.Local;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
@@ -83,8 +85,11 @@ namespace VALSAFEN.Tests
 
                         wizard.WizardContainer.NextButton.PerformClick();
                         WaitFor(() => wizard.Steps[1].Parent != null, "step 2");
-                        var root = (DataUnit)wizard.Steps[1].SharedObject;
-                        root.IsChecked = true;
+                        // The system's box in the recovery tree is clicked (the tree's state-icon click).
+                        RecoveryTreeView tree = Descendants(wizard.Steps[1]).OfType<RecoveryTreeView>().Single();
+                        typeof(RecoveryTreeView).GetMethod("OnClickStateIcon", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(tree, new object[] { tree.Nodes[0] });
+                        Assert.True(((DataUnit)wizard.Steps[1].SharedObject).IsChecked);
 
                         wizard.WizardContainer.NextButton.PerformClick();
                         WaitFor(() => wizard.Steps[2].Parent != null, "step 3");
@@ -115,7 +120,8 @@ namespace VALSAFEN.Tests
                 SynchronizationContext.SetSynchronizationContext(previousContext);
             }
         }
-            // The local wizard's summary page shows the set it was given: its folders (as folders) and
+
+        // The local wizard's summary page shows the set it was given: its folders (as folders) and
         // files in the protected list, and the details of a full set without a schedule.
         [Fact]
         public void LocalWizardSummaryShowsTheSet()
