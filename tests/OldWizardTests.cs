@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl;
@@ -20,6 +21,7 @@ using DorbeVex.Client.Library.UI.OldWizards.Local;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
 using Xunit;
+using TaskScheduler = Microsoft.Win32.TaskScheduler;
 using CommonResources = DorbeVex.Common.Resources;
 
 namespace VALSAFEN.Tests
@@ -139,6 +141,62 @@ namespace VALSAFEN.Tests
                     list.Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray());
                 Assert.Equal(CommonResources.LocalWizardSummary_SummaryNotIncremantal.Replace("{0}", "Nightly"),
                     summary.Controls.Find("lblDetails", true).Single().Text);
+            }
+        }
+
+        // The old local wizard's frame (066 LocalBackupStepForm, in the build's wizard container)
+        // around the local backup control: the files, the set file, the schedule and the summary
+        // pages, then Finish, run a local backup into the set's folder.
+        [Fact]
+        public void LocalBackupStepFormRunsALocalBackup()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "lbs-" + Guid.NewGuid().ToString("N"));
+            string source = Path.Combine(dir, "Docs");
+            string backups = Path.Combine(dir, "Backups");
+            string setFile = Path.Combine(backups, "Nightly.bks");
+            Directory.CreateDirectory(source);
+            Directory.CreateDirectory(backups);
+            File.WriteAllText(Path.Combine(source, "a.txt"), "hello");
+            ApplicationSettings.Reload();
+            var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+            ((XmlElement)settings.SelectSingleNode("add[@key='LocalBackupBackgroundImage']"))
+                .SetAttribute("value", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "LocalBackupBackground.png"));
+            string tasksFolder = TaskScheduler.TaskService.TasksFolder;
+            TaskScheduler.TaskService.TasksFolder = Path.Combine(dir, "tasks");
+            IBuildLoader previousLoader = Global.BuildLoader;
+            SynchronizationContext previousContext = SynchronizationContext.Current;
+            try
+            {
+                var loader = new BuildLoaderUi();
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                Global.BuildLoader = loader;
+                using (var form = new LocalBackupStepForm())
+                {
+                    form.Show();
+                    form.LoadBackupUI();
+                    Application.DoEvents();
+                    Button next = ((BaseWizardContainer)form.Controls.Find("ucBaseWizardContainer", true).Single()).NextButton;
+                    form.Controls.Find("txtFolders", true).Single().Text = source;
+                    next.PerformClick();
+                    form.Controls.Find("txtBackupFile", true).Single().Text = setFile;
+                    next.PerformClick();
+                    Assert.Equal("Nightly", form.Controls.Find("txtScheduleName", true).Single().Text);
+                    next.PerformClick();
+                    next.PerformClick();
+                    Application.DoEvents();
+                    Assert.True(form.IsDisposed || !form.Visible);
+                }
+
+                Assert.Equal(new[] { source }, File.ReadAllLines(setFile));
+                Assert.Equal("hello", File.ReadAllText(Path.Combine(backups, "Nightly", "Docs", "a.txt")));
+            }
+            finally
+            {
+                Global.BuildLoader = previousLoader;
+                SynchronizationContext.SetSynchronizationContext(previousContext);
+                TaskScheduler.TaskService.TasksFolder = tasksFolder;
+                ApplicationSettings.Reload();
+                Directory.Delete(dir, true);
             }
         }
     }
