@@ -132,6 +132,60 @@ namespace DorbeVex.Common {
             }
         }
         
+        public static string WizardsHome_RestoreDescription {
+            get {
+                return ResourceManager.GetString("WizardsHome_RestoreDescription", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_SupportDescription {
+            get {
+                return ResourceManager.GetString("WizardsHome_SupportDescription", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_BackupManage {
+            get {
+                return ResourceManager.GetString("WizardsHome_BackupManage", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_LocalBackupSetup {
+            get {
+                return ResourceManager.GetString("WizardsHome_LocalBackupSetup", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_RecoverDescription {
+            get {
+                return ResourceManager.GetString("WizardsHome_RecoverDescription", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_LocalRecoverDescription {
+            get {
+                return ResourceManager.GetString("WizardsHome_LocalRecoverDescription", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_WebPortalDescription {
+            get {
+                return ResourceManager.GetString("WizardsHome_WebPortalDescription", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_OnlineBackupNow {
+            get {
+                return ResourceManager.GetString("WizardsHome_OnlineBackupNow", resourceCulture);
+            }
+        }
+        
+        public static string WizardsHome_LocalBackupNow {
+            get {
+                return ResourceManager.GetString("WizardsHome_LocalBackupNow", resourceCulture);
+            }
+        }
+        
         public static string CloseRecovery {
             get {
                 return ResourceManager.GetString("CloseRecovery", resourceCulture);

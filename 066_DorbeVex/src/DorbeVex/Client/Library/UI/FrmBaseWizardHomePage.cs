@@ -6,10 +6,14 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Domain;
+using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
+using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Exceptions;
-using VALSAFEN.Common.Contracts;
-using VALSAFEN.Common.Enums;
+using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Tools;
 using VALSAFEN.Contracts.Pelnotia.ImageStream;
 using VALSAFEN.Contracts.Shared;
 using VALSAFEN.SharedEverywhere;
@@ -21,18 +25,8 @@ using DorbeVex.Client.Library.Tools;
 using DorbeVex.Client.Library.UI.OldWizards;
 using DorbeVex.Client.Library.UI.OldWizards.Online;
 using DorbeVex.Client.Library.Wizards;
-using DorbeVex.Client.Library.Wizards.Templates;
-using DorbeVex.Client.Library.Wizards.Templates.ExchangeBackup.Steps;
-using DorbeVex.Client.Library.Wizards.Templates.ExchangeBackup.Steps.Conditional;
-using DorbeVex.Client.Library.Wizards.Templates.HomeWizard.Steps;
-using DorbeVex.Client.Library.Wizards.Templates.ImageStreamWizard.Steps;
-using DorbeVex.Client.Library.Wizards.Templates.MsSqlBackup.Steps;
-using DorbeVex.Client.Library.Wizards.Templates.MsSqlBackup.Steps.Conditional;
 using DorbeVex.Common;
-using DorbeVex.Common.Contracts;
-using DorbeVex.Common.Enums;
 using DorbeVex.Common.Exceptions;
-using DorbeVex.Common.Win32;
 
 namespace DorbeVex.Client.Library.UI
 {
@@ -54,7 +48,7 @@ namespace DorbeVex.Client.Library.UI
 
         private bool isLogout;
 
-        private readonly Build build;
+        private readonly BuildUi build;
 
         private readonly IPresenterLoader presenterLoader;
 
@@ -136,7 +130,7 @@ namespace DorbeVex.Client.Library.UI
             // methods must not run in design mode.
             if (!DesignerDetector.IsComponentInDesignMode(this))
             {
-                build = BuildLoader.Build;
+                build = Global.BuildLoader.BuildUi();
                 presenterLoader = build.PresenterLoader;
             }
         }
@@ -207,7 +201,7 @@ namespace DorbeVex.Client.Library.UI
                 wizardForm.WizardContainer.TitleTextColor = ApplicationSettings.TextColor_OnlineRestoreWizard_Header;
                 wizardForm.WizardContainer.LeftPanelTextColor = ApplicationSettings.TextColor_OnlineRestoreWizard_LeftPanel;
                 wizardForm.Location = Location;
-                wizardForm.Text = ApplicationSettings.ApplicationCaptionBranded;
+                wizardForm.Text = Global.RebrandingHolder.ApplicationCaptionBranded;
                 wizardForm.MaximizeBox = false;
                 wizardForm.Icon = Icon;
                 this.Visible = false;
@@ -354,14 +348,14 @@ namespace DorbeVex.Client.Library.UI
         /// </summary>
         protected void Logout()
         {
-            FileSystemCache.Refresh();
+            FileSystemCache.Instance.Refresh();
             IsLogout = true;
             Close();
         }
 
         /// <summary>
         /// Returns true only when a recovery is in progress and the user answers No, meaning the
-        /// close should be cancelled. Answering Yes clears FrmRecovery.recoverInProgress and lets
+        /// close should be cancelled. Answering Yes clears FrmRecovery.RecoverInProgress and lets
         /// the close proceed. Classic view and application close bypass the question.
         /// </summary>
         protected bool BaseFormClosing()
@@ -375,13 +369,13 @@ namespace DorbeVex.Client.Library.UI
             {
                 flag = false;
             }
-            else if (!FrmRecovery.recoverInProgress)
+            else if (!FrmRecovery.RecoverInProgress)
             {
                 flag = false;
             }
             else if (DialogResult.No != ElriVia.Show(this, Resources.CloseRecovery, MessageBoxButtons.YesNo, MessageBoxIcon.Question))
             {
-                FrmRecovery.recoverInProgress = false;
+                FrmRecovery.RecoverInProgress = false;
                 flag = false;
             }
             else
@@ -472,7 +466,7 @@ namespace DorbeVex.Client.Library.UI
                     {
                         // The passphrase is saved to the account and repository only after
                         // VerifyPassphrase returns without throwing.
-                        Global.Account.VerifyPassphrase(encrypt);
+                        Global.Account.VerifyPassPhrase(encrypt);
                         Global.Account.PassPhraseEncrypted = encrypt;
                         Global.AccountRepository.Save(Global.Account);
                         break;
@@ -527,6 +521,63 @@ namespace DorbeVex.Client.Library.UI
                 components.Dispose();
             }
             base.Dispose(disposing);
+        }
+
+        bool IFrmWizardHomePage.Recreate
+        {
+            get
+            {
+                return Recreate;
+            }
+            set
+            {
+                SetRecreate(value);
+            }
+        }
+
+        double IFrmWizardHomePage.Left => Left;
+
+        double IFrmWizardHomePage.Top => Top;
+
+        /// <summary>
+        /// A form is shown in the home page's place and the home page comes back when it closes;
+        /// any other control is put on top of the page.
+        /// </summary>
+        void IFrmWizardHomePage.SetWindowsFormsContent(Control control)
+        {
+            Form form = control as Form;
+            if (form == null)
+            {
+                Controls.Add(control);
+                control.BringToFront();
+                return;
+            }
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = Location;
+            form.FormClosed += (object sender, FormClosedEventArgs e) => {
+                form.Dispose();
+                HandleFinishResult(FinishResult.GoToHomePage);
+            };
+            Hide();
+            form.Show();
+        }
+
+        void IFrmWizardHomePage.GoToHomePage()
+        {
+            HandleFinishResult(FinishResult.GoToHomePage);
+        }
+
+        /// <summary>
+        /// This page has no welcome page: it stays on the home page and tells the caller that no
+        /// start-up mode was picked.
+        /// </summary>
+        void IFrmWizardHomePage.GoToWelcomePage(Action<StartupModes> completed)
+        {
+            HandleFinishResult(FinishResult.GoToHomePage);
+            if (completed != null)
+            {
+                completed(StartupModes.None);
+            }
         }
 
         Icon IFrmWizardHomePage.Icon

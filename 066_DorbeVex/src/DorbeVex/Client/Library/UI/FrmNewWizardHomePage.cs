@@ -3,10 +3,18 @@ namespace DorbeVex.Client.Library.UI
     using System;
     using System.ComponentModel;
     using System.Drawing;
+    using VALSAFEN.Client.Core;
+    using VALSAFEN.Client.Core.DB.Repositories;
+    using VALSAFEN.Client.Core.Engines.Domain;
+    using VALSAFEN.Client.Core.Schedule;
+    using VALSAFEN.Client.Core.Settings;
     using VALSAFEN.Integration.Scheduler2;
+    using VALSAFEN.SharedEverywhere;
     using VALSAFEN.Integration.Scheduler2.TaskTimes;
     using DorbeVex.Client.Library.UI.Controls;
+    using DorbeVex.Client.Library.TaskSheduler;
     using DorbeVex.Common;
+    using Task = Microsoft.Win32.TaskScheduler.Task;
     using System.Windows.Forms;
 
     /// <summary>
@@ -98,14 +106,13 @@ namespace DorbeVex.Client.Library.UI
             this.ActiveTab = FrmNewWizardHomePage.HomeTabs.backup;
 
             this.lblUsedSpace.Text = "Calculating...";
-            this.lblAvailableSpace.Text = Global.Account.AccountSpaceInBytes.ToSizeString();
-            this.lblExpirationDate.Text = Global.Account.DateExpiration.ToShortDateString();
+            this.lblAvailableSpace.Text = Global.Account.AccountSize.ToSizeString();
+            this.lblExpirationDate.Text = Global.Account.ExpirationDate.ToShortDateString();
             // DateTime.MinValue means no backup date is recorded; it is shown as "Unknown" rather
             // than as year 1.
-            this.lblLastBackupDate.Text = Global.Account.LastBackupDate != DateTime.MinValue ? Global.Account.LastBackupDate.ToShortDateString() : "Unknown";
-            // The label reads "Calculating..." until this callback supplies the size in bytes. The
-            // label is updated only through the callback.
-            Global.Account.CalculateUsedSpace(new Action<ulong>((v) => lblUsedSpace.Text = v.ToSizeString()));
+            this.lblLastBackupDate.Text = Global.Account.LastBackupTime != DateTime.MinValue ? Global.Account.LastBackupTime.ToShortDateString() : "Unknown";
+            // The account holds the used space the server reported at sign-in.
+            this.lblUsedSpace.Text = Global.Account.UsedSpace.ToSizeString();
         }
 
 
@@ -190,8 +197,8 @@ namespace DorbeVex.Client.Library.UI
         {
             // With files already protected it starts a full backup directly; otherwise the user
             // must first configure a backup through the wizard.
-            if (Global.Account.HasProtectedFiles)
-                TaskService.StartFullBackup(this.ParentForm, Global.Account.Login);
+            if (new BackupsetRepository().HasBackupset(Global.Account.Login, BackupOption.IsOnlineBackup))
+                BackupScheduler.StartOnlineBackup(Global.Account.Credentials, false);
             else
                 this.RunOnlineBackupWizard();
 

@@ -160,7 +160,7 @@ public class FrmRecovery : VALSAFENForm, Caliburn.Micro.IHandle, Caliburn.Micro.
         }
     }
 
-    public static bool RecoverInProgress => _recoverInProgress;
+    public static bool RecoverInProgress { get => _recoverInProgress; set => _recoverInProgress = value; }
 
     public void RecoveryStarted(long total, string finalDirectory)
     {

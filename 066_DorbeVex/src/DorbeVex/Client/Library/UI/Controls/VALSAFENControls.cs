@@ -28,8 +28,34 @@ namespace DorbeVex.Client.Library.UI.Controls
 		}
 	}
 
+	/// <summary>
+	/// A button with rounded corners and a text shadow, kept as the forms set them; the image at
+	/// ImageIndexHot shows while the mouse is over it.
+	/// </summary>
 	public class SButton : Button
 	{
+		private int normalImageIndex = -1;
+
+		public int CornerRadius { get; set; }
+
+		public Corners RoundCorners { get; set; }
+
+		public System.Drawing.Color TextShadowColor { get; set; }
+
+		public int ImageIndexHot { get; set; } = -1;
+
+		protected override void OnMouseEnter(System.EventArgs e)
+		{
+			normalImageIndex = ImageIndex;
+			if (ImageIndexHot >= 0) ImageIndex = ImageIndexHot;
+			base.OnMouseEnter(e);
+		}
+
+		protected override void OnMouseLeave(System.EventArgs e)
+		{
+			if (ImageIndexHot >= 0) ImageIndex = normalImageIndex;
+			base.OnMouseLeave(e);
+		}
 	}
 
 	/// <summary>

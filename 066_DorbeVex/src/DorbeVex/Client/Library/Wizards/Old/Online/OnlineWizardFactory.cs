@@ -6,7 +6,10 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
+using DorbeVex.Client.Library.Tools;
 using DorbeVex.Common;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.Settings;
 
 
 
@@ -76,7 +79,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online
         
         public BaseWizardContainer CreateWizardContainer()
         {
-            return BuildLoader.Build.WizardContainer;
+            return Global.BuildLoader.BuildUi().WizardContainer;
         }        
 
         #endregion
