@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DorbeVex.Client.Library;
+using DorbeVex.Client.Library.MVP.Views;
+using DorbeVex.Client.Library.UI;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    // Issue 17: 066's WinForms home page (FrmNewWizardHomePage on FrmBaseWizardHomePage) on the
+    // edition's BuildUi, as sign-in leaves it (BuildLoaderUi by the build type, Global.Account).
+    public class HomePageTests
+    {
+        // Its "configure online backup" button hides the page, opens the edition's online backup
+        // wizard in the wizard window, and brings the page back when that window closes.
+        [Fact]
+        public void BackupButtonOpensTheEditionsBackupWizardAndTheHomePageComesBack()
+        {
+            var buildLoader = Global.BuildLoader;
+            var account = Global.Account;
+            var loader = new BuildLoaderUi();
+            loader.InitSpecificBuild("Generic", AppDomain.CurrentDomain.BaseDirectory);
+            Global.BuildLoader = loader;
+            Global.Account = new Account("homer", "secret1") { AlreadyAskedToChangeAccount = true };
+            Type opened = null;
+            bool pageHiddenMeanwhile = false, pageShownAfter = false;
+            Exception failure = null;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    using (var page = new FrmNewWizardHomePage())
+                    {
+                        page.Show();
+                        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                        timer.Tick += (s, e) =>
+                        {
+                            var wizard = Application.OpenForms.OfType<WizardView>().FirstOrDefault();
+                            if (wizard == null)
+                                return;
+                            timer.Stop();
+                            opened = wizard.GetType();
+                            pageHiddenMeanwhile = !page.Visible;
+                            wizard.Close();
+                        };
+                        timer.Start();
+                        ((Button)page.Controls.Find("btnRunOBW", true).Single()).PerformClick();
+                        pageShownAfter = page.Visible;
+                    }
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            bool ended = ui.Join(TimeSpan.FromSeconds(60));
+            Global.BuildLoader = buildLoader;
+            Global.Account = account;
+
+            Assert.True(ended);
+            Assert.Null(failure);
+            Assert.Equal(typeof(WizardView), opened);
+            Assert.True(pageHiddenMeanwhile);
+            Assert.True(pageShownAfter);
+        }
+    }
+}
