@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DorbeVex.Client.Library;
@@ -20,14 +21,57 @@ namespace VALSAFEN.Tests
         [Fact]
         public void BackupButtonOpensTheEditionsBackupWizardAndTheHomePageComesBack()
         {
+            Type opened = null;
+            bool pageHiddenMeanwhile = false, pageShownAfter = false;
+            RunOnHomePage(page =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = Application.OpenForms.OfType<WizardView>().FirstOrDefault();
+                    if (wizard == null)
+                        return;
+                    timer.Stop();
+                    opened = wizard.GetType();
+                    pageHiddenMeanwhile = !page.Visible;
+                    wizard.Close();
+                };
+                timer.Start();
+                ((Button)page.Controls.Find("btnRunOBW", true).Single()).PerformClick();
+                pageShownAfter = page.Visible;
+            });
+
+            Assert.Equal(typeof(WizardView), opened);
+            Assert.True(pageHiddenMeanwhile);
+            Assert.True(pageShownAfter);
+        }
+
+        // The menu's logout closes the page marked as a logout, which the program's context reads
+        // to sign the user out rather than end.
+        [Fact]
+        public void LogoutClosesThePageMarkedAsLogout()
+        {
+            bool closed = false, isLogout = false;
+            RunOnHomePage(page =>
+            {
+                page.FormClosed += (s, e) => closed = true;
+                var logout = (ToolStripMenuItem)typeof(FrmNewWizardHomePage).GetField("miLogout", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+                logout.PerformClick();
+                isLogout = ((IFrmWizardHomePage)page).IsLogout;
+            });
+
+            Assert.True(closed);
+            Assert.True(isLogout);
+        }
+
+        private static void RunOnHomePage(Action<FrmNewWizardHomePage> act)
+        {
             var buildLoader = Global.BuildLoader;
             var account = Global.Account;
             var loader = new BuildLoaderUi();
             loader.InitSpecificBuild("Generic", AppDomain.CurrentDomain.BaseDirectory);
             Global.BuildLoader = loader;
             Global.Account = new Account("homer", "secret1") { AlreadyAskedToChangeAccount = true };
-            Type opened = null;
-            bool pageHiddenMeanwhile = false, pageShownAfter = false;
             Exception failure = null;
             var ui = new Thread(() =>
             {
@@ -36,20 +80,7 @@ namespace VALSAFEN.Tests
                     using (var page = new FrmNewWizardHomePage())
                     {
                         page.Show();
-                        var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                        timer.Tick += (s, e) =>
-                        {
-                            var wizard = Application.OpenForms.OfType<WizardView>().FirstOrDefault();
-                            if (wizard == null)
-                                return;
-                            timer.Stop();
-                            opened = wizard.GetType();
-                            pageHiddenMeanwhile = !page.Visible;
-                            wizard.Close();
-                        };
-                        timer.Start();
-                        ((Button)page.Controls.Find("btnRunOBW", true).Single()).PerformClick();
-                        pageShownAfter = page.Visible;
+                        act(page);
                     }
                 }
                 catch (Exception e)
@@ -65,9 +96,6 @@ namespace VALSAFEN.Tests
 
             Assert.True(ended);
             Assert.Null(failure);
-            Assert.Equal(typeof(WizardView), opened);
-            Assert.True(pageHiddenMeanwhile);
-            Assert.True(pageShownAfter);
         }
     }
 }
