@@ -6,8 +6,8 @@ using VALSAFEN.Client.Core.AccountManagement.User;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.Core.Backup;
 using DorbeVex.Client.Library.UI.OldWizards.Online.Recovery;
-using DorbeVex.Client.Library.Tools;
 using DorbeVex.Common;
+using DorbeVex.Client.Library.Tools;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Settings;
 
