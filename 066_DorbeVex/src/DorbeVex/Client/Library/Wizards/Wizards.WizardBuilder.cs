@@ -64,18 +64,25 @@ namespace DorbeVex.Client.Library.Wizards
                 };
         }
 
-        // The server backup and image-stream wizards: their steps and contexts (ExchangeBackupStep,
-        // ServerBackupStep, MsSqlSchedulerStep, the image-stream steps) do not compile yet.
         public virtual Wizard BuildExchangeBackupWizard(WizardContext context)
         {
-            throw new NotSupportedException("The Exchange backup wizard's steps are not built.");
+            return new Wizard(context, new IWizardStep[]
+                {
+                    new ExchangeBackupStep(),
+                    new ExchangeSchedulerStep()
+                });
         }
 
         public virtual Wizard BuildMsSqlBackupWizard(WizardContext context)
         {
-            throw new NotSupportedException("The SQL Server backup wizard's steps are not built.");
+            return new Wizard(context, new IWizardStep[]
+                {
+                    new ServerBackupStep(),
+                    new MsSqlSchedulerStep()
+                });
         }
 
+        // The image-stream wizard's steps are not in the first commit.
         public virtual Wizard BuildImageStreamWizard(WizardContext context)
         {
             throw new NotSupportedException("The image-stream wizard's steps are not built.");
