@@ -4,7 +4,10 @@ using System.Linq;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement;
+using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL;
 using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Stubs.ServerStandIn;
@@ -73,7 +76,40 @@ namespace VALSAFEN.Tests
                     Assert.False(view.FinishButton.Enabled);
                 }
 
+                // The wizard's scheduler step, reached once a database is chosen: on the first run
+                // it schedules daily full and incremental backups, and submitting it registers both
+                // SQL Server tasks.
+                var scheduler = (MsSqlSchedulerStep)wizard.Steps.Last();
+                scheduler.Init();
+                Assert.True(scheduler.ScheduledBackup && scheduler.EnableFullSchedule && scheduler.EnableIncrementalSchedule);
+                Assert.False(scheduler.BackUpNow);
+                scheduler.Submit();
+                var tasks = BackupScheduler.LoadMSSqlTasks(login);
+                Assert.NotNull(tasks.Full);
+                Assert.NotNull(tasks.Incremental);
+
                 context.Dispose();
+            }
+        }
+
+        // The database step lets the wizard go on only with a database chosen, and each chosen
+        // one needs the temp folder its server writes the backup to.
+        [Fact]
+        public void DatabaseStepNeedsAChosenDatabaseWithItsTempFolder()
+        {
+            using (var context = new MsSqlBackupWizardContext(new Account("sam", "secret1")))
+            {
+                var step = new ServerBackupStep { Context = context };
+                var db = new MsSqlDatabase("Sales", "Sales");
+                Assert.False(step.IsValid);
+
+                step.SelectDatabaseToBackup(db, true);
+                Assert.False(step.IsValid);
+                db.TempBackupFolder = @"D:\SqlTemp";
+                Assert.True(step.IsValid);
+
+                step.SelectDatabaseToBackup(db, false);
+                Assert.False(step.IsValid);
             }
         }
     }
