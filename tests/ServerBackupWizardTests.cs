@@ -43,7 +43,7 @@ namespace VALSAFEN.Tests
         // No SQL Server runs here, so the VSS writer lists no instance: the database step shows
         // an empty list and holds the wizard back, as it does on a machine without SQL Server.
         [Fact]
-        public void SqlServerWizardListsTheDatabasesTheServerManagerFinds()
+        public void SqlServerWizardListsTheServerManagersDatabasesAndSchedulesTheBackups()
         {
             string folder = Path.Combine(Path.GetTempPath(), "sqlwiz-" + Guid.NewGuid().ToString("N"));
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
