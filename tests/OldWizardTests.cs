@@ -27,8 +27,9 @@ using CommonResources = DorbeVex.Common.Resources;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// 066's old wizards: the online restore wizard that OnlineWizardFactory builds (as the home
-    /// page's Restore opens it) run through its three steps against the server stand-in.
+    /// 066's old wizards: the online restore wizard that OnlineWizardFactory builds, opened by the
+    /// home page's restore button and run through its three steps against the server stand-in;
+    /// the local wizard's frame and summary page.
     /// </summary>
     public class OldWizardTests
     {
@@ -52,11 +53,12 @@ namespace VALSAFEN.Tests
             Assert.True(condition(), what);
         }
 
-        // The wizard in the build's container: the first step refreshes the backup history, Next
-        // shows the backed-up system's tree, the checked files go to the target step, and Finish
-        // restores them into the account's recovery folder.
+        // The home page's restore button opens the wizard in the build's container: the first step
+        // refreshes the backup history, Next shows the backed-up system's tree, the checked files
+        // go to the target step, and Finish restores them into the account's recovery folder and
+        // brings the home page back.
         [Fact]
-        public void OnlineRecoveryWizardRestoresTheCheckedFiles()
+        public void HomePageRestoreRunsTheOnlineRecoveryWizardToARestore()
         {
             SynchronizationContext previousContext = SynchronizationContext.Current;
             IBuildLoader previousLoader = Global.BuildLoader;
@@ -77,27 +79,62 @@ namespace VALSAFEN.Tests
                     Directory.CreateDirectory(target);
                     ((VALSAFEN.Client.Core.Settings.IFilterSettings)account.Settings).FolderRecovery = target;
 
-                    using (WizardForm wizard = OnlineWizardFactory.Instance.CreateRecoveryBackupWizardForm(account))
+                    account.AlreadyAskedToChangeAccount = true;
+                    using (var page = new FrmNewWizardHomePage())
                     {
-                        Assert.IsType<VALSAFENWizardContainer>(wizard.WizardContainer);
-                        wizard.Show();
-                        Application.DoEvents();
-                        RecoveryService service = RecoveryService.Get(account, new LocalBackupManager(account), null, 10);
-                        WaitFor(() => service.IsRefreshed && !service.IsRefreshing, "refreshed");
+                        page.Show();
+                        // The wizard runs modal: its pages are driven from a timer, each once the
+                        // previous one has loaded.
+                        int stage = 0;
+                        Exception driveFailure = null;
+                        DateTime giveUp = DateTime.Now.AddSeconds(120);
+                        var drive = new System.Windows.Forms.Timer { Interval = 200 };
+                        drive.Tick += (s, e) =>
+                        {
+                            WizardForm wizard = Application.OpenForms.OfType<WizardForm>().FirstOrDefault();
+                            if (wizard == null)
+                                return;
+                            try
+                            {
+                                Assert.True(DateTime.Now < giveUp, "wizard stage " + stage);
+                                RecoveryService service = RecoveryService.Get(account, new LocalBackupManager(account), null, 10);
+                                if (stage == 0 && service.IsRefreshed && !service.IsRefreshing)
+                                {
+                                    Assert.IsType<VALSAFENWizardContainer>(wizard.WizardContainer);
+                                    wizard.WizardContainer.NextButton.PerformClick();
+                                    stage = 1;
+                                }
+                                else if (stage == 1 && wizard.Steps[1].Parent != null)
+                                {
+                                    // The system's box in the recovery tree is clicked (the tree's state-icon click).
+                                    RecoveryTreeView tree = Descendants(wizard.Steps[1]).OfType<RecoveryTreeView>().Single();
+                                    typeof(RecoveryTreeView).GetMethod("OnClickStateIcon", BindingFlags.NonPublic | BindingFlags.Instance)
+                                        .Invoke(tree, new object[] { tree.Nodes[0] });
+                                    wizard.WizardContainer.NextButton.PerformClick();
+                                    stage = 2;
+                                }
+                                else if (stage == 2 && wizard.Steps[2].Parent != null)
+                                {
+                                    Assert.Equal(target, Descendants(wizard.Steps[2]).OfType<RecoverPathControl>().Single().RecoveryPath);
+                                    stage = 3;
+                                    drive.Stop();
+                                    wizard.WizardContainer.NextButton.PerformClick();
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                driveFailure = ex;
+                                drive.Stop();
+                                wizard.Close();
+                            }
+                        };
+                        drive.Start();
+                        ((Button)page.Controls.Find("btnRunORW", true).Single()).PerformClick();
+                        drive.Dispose();
+                        Assert.Null(driveFailure);
+                        Assert.Equal(3, stage);
+                        Assert.True(page.Visible);
 
-                        wizard.WizardContainer.NextButton.PerformClick();
-                        WaitFor(() => wizard.Steps[1].Parent != null, "step 2");
-                        // The system's box in the recovery tree is clicked (the tree's state-icon click).
-                        RecoveryTreeView tree = Descendants(wizard.Steps[1]).OfType<RecoveryTreeView>().Single();
-                        typeof(RecoveryTreeView).GetMethod("OnClickStateIcon", BindingFlags.NonPublic | BindingFlags.Instance)
-                            .Invoke(tree, new object[] { tree.Nodes[0] });
-                        Assert.True(((DataUnit)wizard.Steps[1].SharedObject).IsChecked);
-
-                        wizard.WizardContainer.NextButton.PerformClick();
-                        WaitFor(() => wizard.Steps[2].Parent != null, "step 3");
-                        Assert.Equal(target, Descendants(wizard.Steps[2]).OfType<RecoverPathControl>().Single().RecoveryPath);
-
-                        wizard.WizardContainer.NextButton.PerformClick();
                         string restored = null;
                         WaitFor(() =>
                         {
@@ -105,7 +142,6 @@ namespace VALSAFEN.Tests
                             return restored != null && new FileInfo(restored).Length == content.Length;
                         }, "restored");
                         Assert.Equal(content, File.ReadAllBytes(restored));
-                        Assert.Equal(FinishResult.GoToHomePage, wizard.FinishResult);
                         // The progress window closes once its restore has ended.
                         FrmRecovery progress = Application.OpenForms.OfType<FrmRecovery>().Single();
                         for (int i = 0; i < 100 && !progress.IsDisposed; i++)
