@@ -93,7 +93,8 @@ namespace VALSAFEN.Tests
                 var closed = new ManualResetEventSlim();
                 var dialog = AccountTypeWindowHelper.BuildViewModel(account, a => saves++);
                 dialog.CloseRequested += (s, e) => { if (e.Confirmed) closed.Set(); };
-                Assert.True(SpinWait.SpinUntil(() => !dialog.IsLoading, TimeSpan.FromSeconds(20)));
+                // The view model ends its busy state before it fills the cards and picks the first.
+                Assert.True(SpinWait.SpinUntil(() => !dialog.IsLoading && dialog.SelectedCard != null, TimeSpan.FromSeconds(20)));
                 Assert.Equal(AccountState.Empty, dialog.AccountState);
 
                 dialog.SelectCardCommand.Execute(dialog.Cards.Single(c => c.Type == SecurityTypeContract.UltraSafe));
