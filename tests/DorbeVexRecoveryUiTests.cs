@@ -59,33 +59,12 @@ namespace VALSAFEN.Tests
             // The account's backup server services answer at the UrlInfiniscale setting (127.0.0.1:8780).
             using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
             {
-                standIn.Start();
-                string login = "uma" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Uma", "uma@example.test", false, true);
-                byte[] content = new byte[3000];
-                new Random(3).NextBytes(content);
-                standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                Account account = Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                Account account = RestoreTests.SignInWithBackedUpFile(standIn, folder, "uma", out byte[] content);
                 Global.Account = account;
                 // As ValleLin's start sets them: the controls run, not their designer, and the
                 // program's terminator answers the MFA check (here: still running).
                 Design.Mode = false;
                 Global.AppTerminator = new RunningApp();
-
-                string plainFile = Path.Combine(folder, "a.txt");
-                File.WriteAllBytes(plainFile, content);
-                new RealTimeZipArchiver().CompressFile(plainFile, plainFile + ".zip");
-                using (var encryptor = Cryptor.NewAes256().GetEncryptor(new RemoteEncKey(account.BackupServer).GetSecret(CancellationToken.None)))
-                using (var blob = new CryptoStream(File.Create(standIn.Store.BlobPath("blob1")), encryptor, CryptoStreamMode.Write))
-                {
-                    byte[] zip = File.ReadAllBytes(plainFile + ".zip");
-                    blob.Write(zip, 0, zip.Length);
-                }
 
                 string target = Path.Combine(folder, "restored");
                 Directory.CreateDirectory(target);
