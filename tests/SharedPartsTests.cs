@@ -8,7 +8,8 @@ using Integration.QrCode;
 using Operations;
 using Operations.Logger;
 using Operations.Settings;
-using VALSAFEN.Integration.Log4net;
+using VALSAFEN.Client.Core.Init;
+using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Integration.SQLite.Win;
 using Xunit;
 
@@ -55,33 +56,20 @@ namespace VALSAFEN.Tests
             }
         }
 
-        // 024: the log4net factory configured from log4net.config in the current folder; a logger writes the log file.
+        // 024/029/045: a program's start (Bootstrapper.SetupLogger) hands the log4net factory, configured by the
+        // log4net.config beside the programs, to the shared log manager; a line logged through LogManager.GetLog
+        // reaches that program's log file in the logs folder.
         [Fact]
-        public void Log4netFactoryWritesTheLogFileItsConfigNames()
+        public void LineLoggedThroughTheLogManagerReachesTheProgramsLogFile()
         {
-            string dir = NewFolder();
-            string logFile = Path.Combine(dir, "client.log");
-            File.WriteAllText(Path.Combine(dir, "log4net.config"),
-                "<log4net><appender name=\"file\" type=\"log4net.Appender.FileAppender\"><file value=\"" + logFile + "\" />" +
-                "<layout type=\"log4net.Layout.PatternLayout\"><conversionPattern value=\"%level %logger %message%newline\" /></layout></appender>" +
-                "<root><level value=\"ALL\" /><appender-ref ref=\"file\" /></root></log4net>");
-            string current = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = dir;
-            try
-            {
-                var factory = new Log4netFactory();
-                factory.Init();
-                factory.GetLogger("Backup").Info("backup of {0} started", "Documents");
-                Assert.Same(factory.GetLogger("Backup"), factory.GetLogger("Backup"));
-            }
-            finally
-            {
-                Environment.CurrentDirectory = current;
-            }
+            Bootstrapper.SetupLogger();
+            string text = "backup of " + Guid.NewGuid().ToString("N") + " started";
+            LogManager.GetLog("Backup").Info(text);
 
+            string logFile = Path.Combine(ApplicationSettings.LogsFolder, log4net.GlobalContext.Properties["AssemblyName"] + ".log");
             using (var reader = new StreamReader(new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
-                Assert.Contains("INFO Backup backup of Documents started", reader.ReadToEnd());
+                Assert.Contains("INFO  Backup - " + text, reader.ReadToEnd());
             }
         }
 

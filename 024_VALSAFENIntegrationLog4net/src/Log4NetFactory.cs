@@ -27,11 +27,12 @@ namespace VALSAFEN.Integration.Log4net
             log4net.GlobalContext.Properties["AppData"] = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             log4net.GlobalContext.Properties["LocalAppData"] = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             log4net.GlobalContext.Properties["CommonAppData"] = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            log4net.GlobalContext.Properties["LogsFolder"] = Client.Core.Settings.ApplicationSettings.LogsFolder;
 
             // Properties are set before configuring so that appenders and layouts resolved during
-            // configuration can already read them. The file path is relative to the current
-            // directory, and later edits to it are reapplied while the process runs.
-            log4net.Config.XmlConfigurator.ConfigureAndWatch(new FileInfo("log4net.config"));
+            // configuration can already read them. The file lies beside the programs, and later
+            // edits to it are reapplied while the process runs.
+            log4net.Config.XmlConfigurator.ConfigureAndWatch(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log4net.config")));
         }
 
         protected override global::Operations.Logger.ILog CreateLogger(string name)

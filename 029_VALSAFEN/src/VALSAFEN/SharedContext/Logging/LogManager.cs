@@ -9,16 +9,23 @@ using VALSAFEN.Client.Core.Logging;
 namespace VALSAFEN.SharedContext.Logging
 {
     /// <summary>
-    /// Only GetFileLog produces a real logger. Named logs all resolve to the shared null logger.
+    /// Named logs come from the factory given to Setup; GetFileLog makes a file logger in the temp folder.
     /// </summary>
     public class LogManager : ILogManager, ISharedLogManager
     {
         private readonly ILog _nullLog = new NullLogger();
 
         private readonly object _sync = new object();
+
+        private LoggerFactoryBase _factory;
         
         public void Setup(LoggerFactoryBase fact)
         {
+            lock (_sync)
+            {
+                _factory = fact;
+                NDC = fact?.NDC;
+            }
         }
 
         public ILog NullLog
@@ -79,8 +86,8 @@ namespace VALSAFEN.SharedContext.Logging
                 if (name.StartsWith("."))
                     name = name.TrimStart('.');
                 
-                 // Every name ends here, so output written through GetLog is discarded.
-                 return _nullLog;
+                 // Without a factory the name gets the null logger.
+                 return _factory == null ? _nullLog : _factory.GetLogger(name);
             }
         }
 
