@@ -161,8 +161,8 @@ namespace PresentationLibW.View
 
         private void dataContext_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only changes to CurrentPage switch the view; the other modes leave their content
-            // unchanged here. Any value not listed throws.
+            // Only changes to CurrentPage switch the view; the welcome page and the Windows Forms
+            // host get their content from their callers. Any value not listed throws.
             if(e.PropertyName == "CurrentPage")
             {
                 switch(this.DataContext.CurrentPage)
@@ -178,6 +178,7 @@ namespace PresentationLibW.View
                         this.GoToBaremetalConfigPage();
                         break;
                     case HomePageModes.BackupPoliciesViewer:
+                        this.WpfPageContainer.Content = new BackupPoliciesViewerUc { DataContext = DataContext.BackupPoliciesViewerViewModel };
                         break;
                     default:
                         throw new InvalidEnumArgumentException();
@@ -344,6 +345,11 @@ namespace PresentationLibW.View
         private void GenericHomePageView_OnLoaded(object sender, RoutedEventArgs e)
         {
             DataContext?.ViewShown();
+        }
+
+        private void MainWindow_Closed(object sender, EventArgs e)
+        {
+            DataContext?.WindowClosingCommand.Execute(null);
         }
     }
 }

@@ -18,6 +18,13 @@ namespace PresentationLibW.View
         {
             InitializeComponent();
             DataContext = viewModel;
+            // The view model asks to close after the key is stored (still on its Persisting step,
+            // a success) or on Cancel (back on Intro).
+            viewModel.CloseRequested += (_, __) =>
+            {
+                DialogResult = viewModel.IsPersistingStep;
+                Close();
+            };
             // The view model is disposed however the window closes, including the title bar
             // button.
             Closed += (_, __) => viewModel.Dispose();
