@@ -81,7 +81,9 @@ namespace VALSAFEN.Tests
         }
 
         // Account type choice as AccountTypeWindowHelper builds it: an account with no backups may
-        // pick UltraSafe; OK changes the type on the server and saves the account.
+        // pick UltraSafe; OK changes the type on the server and saves the account. The card and OK
+        // are the window's buttons (AccountTypeSelectionWindow.xaml; the card's binds the window's
+        // view model).
         [Fact]
         public void AccountTypeChoiceChangesTheTypeOnTheServer()
         {
@@ -97,8 +99,12 @@ namespace VALSAFEN.Tests
                 Assert.True(SpinWait.SpinUntil(() => !dialog.IsLoading && dialog.SelectedCard != null, TimeSpan.FromSeconds(20)));
                 Assert.Equal(AccountState.Empty, dialog.AccountState);
 
-                dialog.SelectCardCommand.Execute(dialog.Cards.Single(c => c.Type == SecurityTypeContract.UltraSafe));
-                dialog.OkCommand.Execute(null);
+                const string window = "039_PresentationLibW/src/View/AccountTypeSelectionWindow.xaml";
+                var card = WpfViewsTests.Xaml.Binding(window, "CardButton", "Command");
+                Assert.StartsWith("DataContext.", card);
+                ((System.Windows.Input.ICommand)WpfViewsTests.Xaml.Resolve(dialog, card.Substring("DataContext.".Length)))
+                    .Execute(dialog.Cards.Single(c => c.Type == SecurityTypeContract.UltraSafe));
+                WpfViewsTests.Xaml.Command(dialog, window, "OkButton").Execute(null);
 
                 Assert.True(closed.Wait(TimeSpan.FromSeconds(20)));
                 Assert.Equal(1, saves);
