@@ -9,12 +9,9 @@ using System.Xml.Linq;
 using DorbeVex.Client.Library;
 using DorbeVex.Client.Library.UI;
 using DorbeVex.Client.Library.Wizards;
-using DorbeVex.ObraLio.Contracts;
 using PresentationLibW.ViewModel;
 using VALSAFEN.Client.Core;
-using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Settings;
-using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -42,15 +39,11 @@ namespace VALSAFEN.Tests
             var terminator = Global.AppTerminator;
             using (var standIn = new StandIn(folder))
             {
-                standIn.Start();
-                string login = "hal" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Hal", "hal@example.test", false, true);
+                OnlineBackupTests.SignIn(standIn, "hal", gcpUploads: false);
+                // The edition's UI half, which the set-up wizard comes from, as ValleLin loads it.
                 var loader = new BuildLoaderUi();
                 loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
                 Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-                Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
                 var context = new RecordingContext();
                 UIContextHolder.Context = context;
                 Global.AppTerminator = new ValleLin.AppTerminator();
