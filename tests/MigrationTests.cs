@@ -48,6 +48,10 @@ namespace VALSAFEN.Tests
                 Bootstrapper.SetupWeb();
                 Bootstrapper.SetupDatabase();
                 Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                // The pass names the device by the installation id, which the desktop client's first
+                // start makes (ValleLinContext); a fresh data folder has none until a later test runs it.
+                if (Config.Instance.InstallationId == Guid.Empty)
+                    Config.Instance.InstallationId = Guid.NewGuid();
                 BackupRequestQueue.ForgetStored();
                 var agent = new Agent(new EventBus());
                 agent.Initialize();
