@@ -40,7 +40,7 @@ namespace VALSAFEN.Tests
                 // The program folder is a fixed install path while Design.Mode holds (as in tests):
                 // the loader is pointed at the output folder, where the editions are built.
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 // The web services are bound as Bootstrapper.SetupWeb binds them, to this stand-in's
                 // port (a sign-in rebinds them to the configured servers, so each one starts here).

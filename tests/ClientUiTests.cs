@@ -35,7 +35,7 @@ namespace VALSAFEN.Tests
                 string login = "erin" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 standIn.CreateAccount(login, "secret1", "Erin", "erin@example.test", false, true);
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 // The web services are bound as Bootstrapper.SetupWeb binds them, to this stand-in's
                 // port (another stand-in may hold the configured one).

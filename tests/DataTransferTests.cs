@@ -22,14 +22,14 @@ namespace VALSAFEN.Tests
             // The program runs from a folder of links to the build output, its config pointing
             // the server addresses at the stand-in's port.
             string app = Path.Combine(home, "app");
-            Process.Start(new ProcessStartInfo("cp", "-rs \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".") + "\" \"" + app + "\"") { UseShellExecute = false }).WaitForExit();
+            Process.Start(new ProcessStartInfo("cp", "-rs \"" + Path.Combine(TestPaths.Bin, ".") + "\" \"" + app + "\"") { UseShellExecute = false }).WaitForExit();
             string exe = Path.Combine(app, "ObraLio.DataTransfer.App.exe");
             string text = File.ReadAllText(exe + ".config").Replace("http://127.0.0.1:8780", serverUrl);
             File.Delete(exe + ".config");
             File.WriteAllText(exe + ".config", text);
             // Mono takes the config beside the exe's own file, so the exe is a copy.
             File.Delete(exe);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ObraLio.DataTransfer.App.exe"), exe);
+            File.Copy(Path.Combine(TestPaths.Bin, "ObraLio.DataTransfer.App.exe"), exe);
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args))
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.EnvironmentVariables["HOME"] = home;

@@ -36,7 +36,7 @@ namespace VALSAFEN.Tests
                 standIn.CreateAccount(login, "secret1", "Dora", "dora@example.test", false, true);
                 standIn.AddVersion(login, "PC1", "docs", "a.txt", 5000, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
                 Bootstrapper.SetupDatabase();
@@ -79,7 +79,7 @@ namespace VALSAFEN.Tests
                 standIn.AddVersion(login, "PC1", "docs\\sub", "b.txt", 700, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h2", "blob2");
                 standIn.AddVersion(login, "PC1", "keep", "c.txt", 900, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h3", "blob3");
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
                 Bootstrapper.SetupDatabase();

@@ -21,8 +21,8 @@ namespace VALSAFEN.Tests
     {
         private static Process StartProgram(string exe, string args)
         {
-            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args)
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
+            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = TestPaths.Bin });
         }
 
         // 001: the Backup command runs the engine with the settings the program sets and prints its events.

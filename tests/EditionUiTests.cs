@@ -17,7 +17,7 @@ namespace VALSAFEN.Tests
         {
             var loader = new BuildLoaderUi();
 
-            loader.InitSpecificBuild("Generic", AppDomain.CurrentDomain.BaseDirectory);
+            loader.InitSpecificBuild("Generic", TestPaths.Bin);
 
             var buildUi = Assert.IsType<GenericBuildUi>(loader.BuildUi);
             var steps = buildUi.WizardBuilder.BuildSetupWizard(buildUi.Context).Steps.Select(s => s.GetType()).ToArray();
@@ -30,7 +30,7 @@ namespace VALSAFEN.Tests
         {
             var loader = new BuildLoaderUi();
 
-            loader.InitSpecificBuild("Business", AppDomain.CurrentDomain.BaseDirectory);
+            loader.InitSpecificBuild("Business", TestPaths.Bin);
 
             Assert.Equal("VALSAFEN.Build.Business.BusinessBuildUi", loader.BuildUi.GetType().FullName);
             var steps = loader.BuildUi.WizardBuilder.BuildSetupWizard(loader.BuildUi.Context).Steps.Select(s => s.GetType()).ToArray();

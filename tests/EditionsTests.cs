@@ -16,7 +16,7 @@ namespace VALSAFEN.Tests
         {
             var loader = new BuildLoader();
 
-            loader.InitSpecificBuild(buildType, AppDomain.CurrentDomain.BaseDirectory);
+            loader.InitSpecificBuild(buildType, TestPaths.Bin);
 
             Assert.Equal(typeName, loader.Build.GetType().FullName);
             Assert.True(loader.Build.AuthorizedToRun);

@@ -69,7 +69,7 @@ namespace VALSAFEN.Tests
             var buildLoader = Global.BuildLoader;
             var account = Global.Account;
             var loader = new BuildLoaderUi();
-            loader.InitSpecificBuild("Generic", AppDomain.CurrentDomain.BaseDirectory);
+            loader.InitSpecificBuild("Generic", TestPaths.Bin);
             Global.BuildLoader = loader;
             Global.Account = new Account("homer", "secret1") { AlreadyAskedToChangeAccount = true };
             Exception failure = null;

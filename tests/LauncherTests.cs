@@ -14,7 +14,7 @@ namespace VALSAFEN.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "launcher-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ValleLinLauncher.exe");
+            string source = Path.Combine(TestPaths.Bin, "ValleLinLauncher.exe");
             File.Copy(source, Path.Combine(dir, "ValleLinLauncher.exe"));
             // A stand-in ValleLin.exe: a shell script that records its working folder.
             string mark = Path.Combine(dir, "started.txt");

@@ -39,7 +39,7 @@ namespace VALSAFEN.Tests
             ApplicationSettings.Reload();
             var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
             ((XmlElement)settings.SelectSingleNode("add[@key='LocalBackupBackgroundImage']"))
-                .SetAttribute("value", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "LocalBackupBackground.png"));
+                .SetAttribute("value", Path.Combine(TestPaths.Bin, "images", "LocalBackupBackground.png"));
             string tasksFolder = TaskScheduler.TaskService.TasksFolder;
             TaskScheduler.TaskService.TasksFolder = Path.Combine(dir, "tasks");
             Exception failure = null;

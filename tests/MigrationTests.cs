@@ -43,7 +43,7 @@ namespace VALSAFEN.Tests
                 standIn.CreateAccount(login, "secret1", "Mona", "mona@example.test", false, true);
                 standIn.Store.Change(d => d.Accounts.Single(a => a.UserName == login).Features = new EnabledFeatures { MigrationSettings = true });
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 Bootstrapper.SetupWeb();
                 Bootstrapper.SetupDatabase();

@@ -16,7 +16,7 @@ namespace VALSAFEN.Tests
     {
         internal static Process StartProgram(string exe, string args)
         {
-            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args)
+            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,

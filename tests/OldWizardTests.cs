@@ -72,7 +72,7 @@ namespace VALSAFEN.Tests
                     Account account = RestoreTests.SignInWithBackedUpFile(standIn, folder, "owen", out byte[] content);
                     Global.Account = account;
                     var loader = new BuildLoaderUi();
-                    loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                    loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                     Global.BuildLoader = loader;
                     Design.Mode = false;
                     string target = Path.Combine(folder, "restored");
@@ -196,7 +196,7 @@ namespace VALSAFEN.Tests
             ApplicationSettings.Reload();
             var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
             ((XmlElement)settings.SelectSingleNode("add[@key='LocalBackupBackgroundImage']"))
-                .SetAttribute("value", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "LocalBackupBackground.png"));
+                .SetAttribute("value", Path.Combine(TestPaths.Bin, "images", "LocalBackupBackground.png"));
             string tasksFolder = TaskScheduler.TaskService.TasksFolder;
             TaskScheduler.TaskService.TasksFolder = Path.Combine(dir, "tasks");
             IBuildLoader previousLoader = Global.BuildLoader;
@@ -204,7 +204,7 @@ namespace VALSAFEN.Tests
             try
             {
                 var loader = new BuildLoaderUi();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 using (var form = new LocalBackupStepForm())
                 {

@@ -113,7 +113,7 @@ namespace VALSAFEN.Tests
                 standIn.Start();
                 standIn.CreateAccount("erin", "secret1", "Erin", "erin@example.test", false, true);
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 Bootstrapper.SetupWeb();
                 Bootstrapper.SetupDatabase();
@@ -159,7 +159,7 @@ namespace VALSAFEN.Tests
                     standIn.Start();
                     standIn.CreateAccount(login, "secret1", "Kai", "kai@example.test", false, true);
                     var loader = new BuildLoader();
-                    loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                    loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                     Global.BuildLoader = loader;
                     Bootstrapper.SetupWeb();
                     Bootstrapper.SetupDatabase();

@@ -79,7 +79,7 @@ namespace VALSAFEN.Tests
             new Random(3).NextBytes(content);
             standIn.AddVersion(login, "PC1", "docs", "a.txt", content.Length, new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc), "h1", "blob1");
             var loader = new BuildLoader();
-            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
             Global.BuildLoader = loader;
             WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
             Bootstrapper.SetupDatabase();

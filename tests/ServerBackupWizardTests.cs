@@ -52,7 +52,7 @@ namespace VALSAFEN.Tests
                 string login = "quinn" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 standIn.CreateAccount(login, "secret1", "Quinn", "quinn@example.test", false, true);
                 var loader = new BuildLoaderUi();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 Global.AppTerminator = new Terminator();
                 WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);

@@ -19,9 +19,9 @@ namespace VALSAFEN.Tests
             string target = Path.Combine(pc, "out", "bin");
             Directory.CreateDirectory(target);
             foreach (string name in new[] { "VALSAFEN.Installer.WixSharp.exe", "VALSAFEN.Client.dll", "Microsoft.Deployment.WindowsInstaller.dll" })
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), Path.Combine(target, name));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VALSAFEN.Build.Home.dll"), Path.Combine(target, "VALSAFEN.Build.Home.dll"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VALSAFEN.Build.Home.dll"), Path.Combine(target, "VALSAFEN.Build.Home.Test.dll"));
+                File.Copy(Path.Combine(TestPaths.Bin, name), Path.Combine(target, name));
+            File.Copy(Path.Combine(TestPaths.Bin, "VALSAFEN.Build.Home.dll"), Path.Combine(target, "VALSAFEN.Build.Home.dll"));
+            File.Copy(Path.Combine(TestPaths.Bin, "VALSAFEN.Build.Home.dll"), Path.Combine(target, "VALSAFEN.Build.Home.Test.dll"));
             File.WriteAllText(Path.Combine(target, "ValleLin.exe"), "");
             File.WriteAllText(Path.Combine(target, "obralio.service.exe"), "");
             File.WriteAllText(Path.Combine(target, "RebrandConfiguration.xml"),
@@ -46,7 +46,7 @@ namespace VALSAFEN.Tests
         }
             private static string RunProgram(string exe, string arguments, string home)
         {
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + arguments)
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + arguments)
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             start.EnvironmentVariables["TMPDIR"] = home;
             start.EnvironmentVariables["XDG_DATA_HOME"] = home;

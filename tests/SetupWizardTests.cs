@@ -40,7 +40,7 @@ namespace VALSAFEN.Tests
                 string login = "sally" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 standIn.CreateAccount(login, "secret1", "Sally", "sally@example.test", false, true);
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
                 Bootstrapper.SetupDatabase();

@@ -16,7 +16,7 @@ namespace VALSAFEN.Tests
     {
         private static Process StartProgram(string home, string exe, string arguments)
         {
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + arguments)
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + arguments)
             { UseShellExecute = false };
             start.EnvironmentVariables["HOME"] = home;
             return Process.Start(start);
@@ -44,7 +44,7 @@ namespace VALSAFEN.Tests
         // arguments it is started with.
         private static string PlaceUploadAgent(string argumentsFile)
         {
-            string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe");
+            string agent = Path.Combine(TestPaths.Bin, "sosuploadagent.exe");
             File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + argumentsFile + "'\n");
             Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
             return agent;
@@ -65,9 +65,9 @@ namespace VALSAFEN.Tests
                 // The program folder is a fixed install path while Design.Mode holds (as in tests):
                 // the edition is loaded from the output folder.
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
-                var api = Activator.CreateInstance(Assembly.LoadFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClientApi.dll"))
+                var api = Activator.CreateInstance(Assembly.LoadFile(Path.Combine(TestPaths.Bin, "ClientApi.dll"))
                                                            .GetType("DorbeVex.Api.Online.Backup.OnlineBackupApi"));
                 Func<string, object[], string> call = (name, args) => api.GetType().GetMethod(name).Invoke(api, args).ToString();
 

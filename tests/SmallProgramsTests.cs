@@ -12,7 +12,7 @@ namespace VALSAFEN.Tests
     {
         private static string RunProgram(string exe, string home)
         {
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\"")
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             start.EnvironmentVariables["HOME"] = home;
             var run = Process.Start(start);
@@ -61,7 +61,7 @@ namespace VALSAFEN.Tests
             using (var standIn = new StandIn(Path.Combine(home, "server"), 8780))
             {
                 standIn.Start();
-                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SMessaging.exe") + "\"")
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, "SMessaging.exe") + "\"")
                 { UseShellExecute = false };
                 start.EnvironmentVariables["HOME"] = home;
                 var run = Process.Start(start);
@@ -115,7 +115,7 @@ namespace VALSAFEN.Tests
                     + "<UpdateLogic xsi:type=\"UpdateLogicRunEXE\"><CheckSignature>true</CheckSignature></UpdateLogic></VersionDescription>"
                     + "</Descriptions></UpdateChannelDescription>");
 
-                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SUpdateNotifier.exe") + "\"")
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, "SUpdateNotifier.exe") + "\"")
                 { UseShellExecute = false };
                 start.EnvironmentVariables["HOME"] = home;
                 var run = Process.Start(start);

@@ -47,7 +47,7 @@ namespace VALSAFEN.Tests
         private static (int ExitCode, List<string> Lines) RunUpdater(UpdaterCommands updaterCommand, UpdaterUpdateCommand command)
         {
             string commandFile = command.Write();
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Updater.exe");
+            var exe = Path.Combine(TestPaths.Bin, "Updater.exe");
             var process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {updaterCommand} \"{commandFile}\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
             var lines = new List<string>();

@@ -132,7 +132,7 @@ namespace VALSAFEN.Tests
 
             public VALSAFEN.SharedContext.Logging.ISharedLogManager LogManager => _context.LogManager;
 
-            public string ApplicationFolder => AppDomain.CurrentDomain.BaseDirectory;
+            public string ApplicationFolder => TestPaths.Bin;
         }
     }
 }

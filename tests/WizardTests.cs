@@ -45,7 +45,7 @@ namespace VALSAFEN.Tests
                 string login = "wendy" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 standIn.CreateAccount(login, "secret1", "Wendy", "wendy@example.test", false, true);
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
                 Bootstrapper.SetupDatabase();
