@@ -51,9 +51,11 @@ namespace VALSAFEN.Tests
         }
 
         // 003: ClientApi.dll, loaded by file and created by type name as the installer's InitAccount
-        // action loads it, signs in to the account (a wrong password is refused with its result
-        // code) and starts its online backup through the upload agent, a program of the install
-        // folder that is not built here: the start reports the agent missing.
+        // action loads it in a process of its own (here a domain of its own, where nothing has left
+        // design mode yet): it finds the edition build beside it, signs in to the account (an empty
+        // user and a wrong password are refused with their result codes) and starts its online
+        // backup through the upload agent, a program of the install folder that is not built here:
+        // the start reports the agent missing.
         [Fact]
         public void ClientApiLoadedAsTheInstallerLoadsItSignsInAndStartsAnOnlineBackup()
         {
@@ -62,21 +64,23 @@ namespace VALSAFEN.Tests
             {
                 standIn.Start();
                 standIn.CreateAccount("apiuser", "secret1", "Api", "api@example.test", false, false);
-                // The program folder is a fixed install path while Design.Mode holds (as in tests):
-                // the edition is loaded from the output folder.
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
-                Global.BuildLoader = loader;
-                var api = Activator.CreateInstance(Assembly.LoadFile(Path.Combine(TestPaths.Bin, "ClientApi.dll"))
-                                                           .GetType("DorbeVex.Api.Online.Backup.OnlineBackupApi"));
-                Func<string, object[], string> call = (name, args) => api.GetType().GetMethod(name).Invoke(api, args).ToString();
+                var installer = AppDomain.CreateDomain("installer", null, AppDomain.CurrentDomain.SetupInformation);
+                var api = (ClientApiCaller)installer.CreateInstanceAndUnwrap(typeof(ClientApiCaller).Assembly.FullName, typeof(ClientApiCaller).FullName);
 
-                Assert.Equal("UserNotAuthenticated", call("RunOnlineBackup", new object[0]));
-                Assert.Equal("WrongLoginOrPassword", call("Login", new object[] { "apiuser", "wrong" }));
-                Assert.Equal("Success", call("Login", new object[] { "apiuser", "secret1" }));
-                Assert.Equal("apiuser", Global.Account.Login);
-                Assert.Equal("VALSAFENUploadagentNotFound", call("RunOnlineBackup", new object[0]));
+                Assert.Equal("UserNotAuthenticated", api.Call("RunOnlineBackup"));
+                Assert.Equal("InvalidInputParameters", api.Call("Login", "", "secret1"));
+                Assert.Equal("WrongLoginOrPassword", api.Call("Login", "apiuser", "wrong"));
+                Assert.Equal("Success", api.Call("Login", "apiuser", "secret1"));
+                Assert.Equal("VALSAFENUploadagentNotFound", api.Call("RunOnlineBackup"));
             }
+        }
+
+        public class ClientApiCaller : MarshalByRefObject
+        {
+            private readonly object _api = Activator.CreateInstance(Assembly.LoadFile(Path.Combine(TestPaths.Bin, "ClientApi.dll"))
+                                                                            .GetType("DorbeVex.Api.Online.Backup.OnlineBackupApi"));
+
+            public string Call(string name, params object[] args) => _api.GetType().GetMethod(name).Invoke(_api, args).ToString();
         }
 
         // 033: live protect, started as its scheduled task starts it (user name and one more

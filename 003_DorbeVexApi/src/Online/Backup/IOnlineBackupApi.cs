@@ -165,6 +165,8 @@ namespace DorbeVex.Api.Online.Backup
     /// </summary>
     public OnlineBackupApi()
     {
+      Design.Mode = false;
+
       // Same setup order as the recovery API: logger first, then database, web, proxy and finally
       // the ClientAPI.
       Bootstrapper.SetupLogger(null);

@@ -21,6 +21,8 @@ namespace DorbeVex.Api.Online.Recover
     /// </summary>
     public OnlineRecoveryApi()
   {
+    Design.Mode = false;
+
     // Setup order matters: the logger is set up before the log is fetched, and the database and
     // web layers before the proxy is applied and a ClientAPI is created, so every later call finds
     // them ready.
