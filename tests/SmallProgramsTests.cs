@@ -18,6 +18,7 @@ namespace VALSAFEN.Tests
             var run = Process.Start(start);
             string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
             Assert.True(run.WaitForExit(120000), output);
+            Assert.True(run.ExitCode == 0, "exit " + run.ExitCode + ": " + output);
             return output;
         }
 
@@ -140,7 +141,8 @@ namespace VALSAFEN.Tests
         }
 
         // 041: CleanUp signs in each stored account and, for a private-storage account, deletes the
-        // files the server lists through their URLs and confirms them, so none is listed again.
+        // files the server lists through their URLs and confirms them, so none is listed again; it
+        // ends with exit 0 (its instance mutex released by the thread that holds it).
         [Fact]
         public void CleanUpDeletesPrivateStorageFilesOfStoredAccounts()
         {

@@ -52,7 +52,7 @@ namespace VALSAFEN.CleanUp
                 Bootstrapper.SetupDatabase();
                 Bootstrapper.SetupWeb();
 
-                await DoCleanUp();
+                DoCleanUp().GetAwaiter().GetResult();
 
                 Mutex.ReleaseMutex();
             }
