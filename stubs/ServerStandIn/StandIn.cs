@@ -32,7 +32,6 @@ namespace VALSAFEN.Stubs.ServerStandIn
     {
         private readonly List<ServiceHost> _hosts = new List<ServiceHost>();
         private readonly HashSet<string> _paidUsers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        private readonly Dictionary<string, int> _generationTokens = new Dictionary<string, int>();
         private HttpListener _blobs;
 
         public StandIn(string dataFolder, int httpPort = 0, int httpsPort = 0, int blobPort = 0)
@@ -142,17 +141,22 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
-        /// An entity's account-generation token (the account creator's GenerationToken); accounts are
-        /// created by token only for a token given here, with the entity it was given for.
+        /// An entity's account-generation token (the account creator's GenerationToken), kept in
+        /// store.xml beside the accounts; accounts are created by token only for a token stored there,
+        /// with the entity it was given for.
         /// </summary>
         public void AddGenerationToken(string token, int entityId)
         {
-            lock (_generationTokens) _generationTokens[token] = entityId;
+            Store.Change(d =>
+            {
+                d.GenerationTokens.Add(new StoredGenerationToken { Token = token, EntityId = entityId });
+                return 0;
+            });
         }
 
         public bool IsGenerationToken(string token, int entityId)
         {
-            lock (_generationTokens) return token != null && _generationTokens.TryGetValue(token, out int id) && id == entityId;
+            return Store.Read(d => token != null && d.GenerationTokens.Any(t => t.Token == token && t.EntityId == entityId));
         }
 
         public ResultCode CreateAccount(string userName, string password, string firstName, string email, bool isUltraSafe, bool isTrial)

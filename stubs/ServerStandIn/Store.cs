@@ -1,5 +1,5 @@
 // Stand-in for the vendor's account and backup databases: accounts, their backed-up files and
-// versions, activations, e-mails and monitoring events, kept in one XML file under the stand-in's
+// versions, activations, e-mails, monitoring events and generation tokens, kept in one XML file under the stand-in's
 // data folder (the uploaded file contents lie beside it, under blobs/).
 using System;
 using System.Collections.Generic;
@@ -60,6 +60,13 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public DateTime Date;
     }
 
+    // An entity's account-generation token: accounts are created by token only for a token listed here.
+    public class StoredGenerationToken
+    {
+        public string Token;
+        public int EntityId;
+    }
+
     public class StoreData
     {
         public int NextEntityId = 1000;
@@ -69,6 +76,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public List<StoredFile> Files = new List<StoredFile>();
         // E-mails relayed, product activations, central-management events and pings, as sent.
         public List<StoredRecord> Records = new List<StoredRecord>();
+        public List<StoredGenerationToken> GenerationTokens = new List<StoredGenerationToken>();
     }
 
     /// <summary>
