@@ -22,7 +22,7 @@ namespace VALSAFEN.Tests
         private static Process StartProgram(string exe, string args)
         {
             return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = TestPaths.Bin });
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = Path.GetTempPath() });
         }
 
         // 001: the Backup command runs the engine with the settings the program sets and prints its events.
@@ -95,7 +95,7 @@ namespace VALSAFEN.Tests
         [Fact]
         public void DataCatalogListsTheBackupsMadeInIt()
         {
-            var catalog = "catalog-" + Guid.NewGuid().ToString("N");
+            var catalog = Path.Combine(Path.GetTempPath(), "catalog-" + Guid.NewGuid().ToString("N"));
             using (var backup = new BackupEngine(new JalleroCommandBackup { DataCatalogPath = catalog, Volumes = new[] { "F" }, IsFullBackup = true }))
                 Assert.Equal(ResultStatus.Success, backup.ExecuteAsync(CancellationToken.None).Result);
 

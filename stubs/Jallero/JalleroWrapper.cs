@@ -1,10 +1,12 @@
 // Stand-in for the native Jallero/SlimPlatform bare-metal imaging engine that part 001 calls through
 // JalleroWrapper (the native library is not available; it images Windows volumes). It keeps each
 // handle's settings in memory; an operation reports Start, progress, one message per volume and
-// Complete(Success) on a worker thread, and touches no disk or volume. Backups made in this process
-// are listed by DataCatalog_EnumBackupSet for their data catalog.
+// Complete(Success) on a worker thread, and touches no volume. A backup leaves one small record
+// (<backup id>.backupset: creation time, full or not, volumes) in its data-catalog folder, which
+// DataCatalog_EnumBackupSet lists, in this process or a later one.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -34,7 +36,7 @@ namespace Ixvetor.SlimPlatform.Wrapper
 
         private static readonly object Sync = new object();
         private static readonly Dictionary<int, Job> Jobs = new Dictionary<int, Job>();
-        private static readonly List<KeyValuePair<string, BackupSetInfo>> Catalog = new List<KeyValuePair<string, BackupSetInfo>>();
+        private const string BackupSetExtension = ".backupset";
         private static int _lastHandle;
 
         public static string BaseDirectoryPath => AppDomain.CurrentDomain.BaseDirectory;
@@ -100,14 +102,9 @@ namespace Ixvetor.SlimPlatform.Wrapper
             }
             if (job.Kind == "Backup")
             {
-                lock (Sync)
-                    Catalog.Add(new KeyValuePair<string, BackupSetInfo>(job.DataCatalog, new BackupSetInfo
-                    {
-                        BackupId = job.BackupId,
-                        CreationTime = DateTime.UtcNow.ToFileTimeUtc(),
-                        IsFullBackup = job.Full,
-                        Volumes = string.Join(",", job.Volumes)
-                    }));
+                Directory.CreateDirectory(job.DataCatalog);
+                File.WriteAllLines(Path.Combine(job.DataCatalog, job.BackupId + BackupSetExtension),
+                    new[] { DateTime.UtcNow.ToFileTimeUtc().ToString(), job.Full.ToString(), string.Join(",", job.Volumes) });
             }
             job.Complete?.Invoke(IntPtr.Zero, id, ResultStatus.Success);
         }
@@ -187,9 +184,7 @@ namespace Ixvetor.SlimPlatform.Wrapper
         public static void DataCatalog_EnumBackupSet(int handle, IntPtr context, EnumBackupSetCallback callback)
         {
             var dataCatalog = Get(handle).DataCatalog;
-            BackupSetInfo[] sets;
-            lock (Sync)
-                sets = Catalog.Where(c => c.Key == dataCatalog).Select(c => c.Value).ToArray();
+            var sets = Directory.Exists(dataCatalog) ? Directory.GetFiles(dataCatalog, "*" + BackupSetExtension).Select(ReadBackupSet).OrderBy(set => set.CreationTime).ToArray() : new BackupSetInfo[0];
             foreach (var set in sets)
             {
                 var info = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(BackupSetInfo)));
@@ -204,6 +199,12 @@ namespace Ixvetor.SlimPlatform.Wrapper
                     Marshal.FreeHGlobal(info);
                 }
             }
+        }
+
+        private static BackupSetInfo ReadBackupSet(string file)
+        {
+            var lines = File.ReadAllLines(file);
+            return new BackupSetInfo { BackupId = Path.GetFileNameWithoutExtension(file), CreationTime = long.Parse(lines[0]), IsFullBackup = bool.Parse(lines[1]), Volumes = lines[2] };
         }
     }
 }
