@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using DorbeVex.Client.Library.Core.TaskScheduler;
+using Microsoft.Win32.TaskScheduler;
+using VALSAFEN.Client.Core.Schedule;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -56,7 +59,8 @@ namespace VALSAFEN.Tests
             return output;
         }
 
-        // 029: the uninstaller removes the tasks its own scheduler made (matched on the creator)
+        // 029: the uninstaller removes the tasks the client's scheduler made (live protect and the
+        // update notifier, matched on the creator they are stored with), keeps another vendor's task,
         // and keeps an install folder that still holds files not marked for deletion.
         [Fact]
         public void UninstallerDeletesScheduledTasksAndKeepsUnmarkedFolder()
@@ -66,27 +70,34 @@ namespace VALSAFEN.Tests
             Directory.CreateDirectory(app);
             File.WriteAllText(Path.Combine(app, "ValleLin.exe.config"),
                 "<configuration><appSettings><add key=\"ApplicationCaption\" value=\"ValleLin\" /></appSettings></configuration>");
-            string tasks = Microsoft.Win32.TaskScheduler.TaskService.TasksFolder;
-            Microsoft.Win32.TaskScheduler.TaskService.TasksFolder = Path.Combine(home, "TaskSchedulerStandIn");
+            string tasks = TaskService.TasksFolder;
+            TaskService.TasksFolder = Path.Combine(home, "TaskSchedulerStandIn");
             try
             {
-#pragma warning disable 618
-                using (var scheduler = new VALSAFEN.Integration.Scheduler2.Scheduler())
-                    Assert.True(scheduler.CreateTaskForUpdateNotifier("SUpdateNotifier.exe"));
-#pragma warning restore 618
-                Assert.NotEmpty(Directory.GetFiles(Microsoft.Win32.TaskScheduler.TaskService.TasksFolder));
+                var engine = BackupSchedulerEngineImpl.Create(Path.Combine(app, "sosuploadagent.exe"));
+                string principal = ScheduledTaskIdentity.Current().PrincipalName;
+                engine.ScheduleUpdateNotifier(principal, false);
+                engine.RunLiveProtect("ann", principal, false);
+                using (var service = new TaskService())
+                {
+                    var other = service.NewTask();
+                    other.RegistrationInfo.Author = "Other Vendor";
+                    other.Actions.Add(new ExecAction("/usr/bin/true"));
+                    service.RootFolder.RegisterTaskDefinition("Other Vendor Updater", other, TaskCreation.Create, principal);
+                }
+                Assert.Equal(3, Directory.GetFiles(TaskService.TasksFolder).Length);
 
                 RunProgram("Uninstaller.exe", "\"" + app + "\" \"hideRebootPrompt\"", home);
 
                 string log = File.ReadAllText(Path.Combine(home, "Uninstall.log"));
-                Assert.Contains("Deleting schedule tasks for Online Backup Update Notifier", log);
                 Assert.Contains("is not marked for deletion", log);
-                Assert.Empty(Directory.GetFiles(Microsoft.Win32.TaskScheduler.TaskService.TasksFolder));
+                using (var service = new TaskService())
+                    Assert.Equal("Other Vendor Updater", Assert.Single(service.RootFolder.AllTasks).Name);
                 Assert.True(File.Exists(Path.Combine(app, "ValleLin.exe.config")));
             }
             finally
             {
-                Microsoft.Win32.TaskScheduler.TaskService.TasksFolder = tasks;
+                TaskService.TasksFolder = tasks;
             }
         }
 

@@ -232,9 +232,7 @@ namespace VALSAFEN.Integration.Scheduler2
 
             TaskDefinition activateEdge = taskService.NewTask();
             activateEdge.Settings.Hidden = hide;
-            // The task name is stored as Author, so LiveProtectTaskCreator is not what identifies
-            // this task.
-            activateEdge.RegistrationInfo.Author = taskName;
+            activateEdge.RegistrationInfo.Author = LiveProtectTaskCreator;
             activateEdge.Principal.LogonType = TaskLogonType.InteractiveToken;
             activateEdge.Actions.Add(modelAction);
          

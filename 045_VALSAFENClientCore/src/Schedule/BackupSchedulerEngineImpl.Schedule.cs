@@ -85,7 +85,7 @@ namespace VALSAFEN.Client.Core.Schedule
                 .CloneData<SchedulingSettings>();
             schedulingSettings.WakePCToStartTasks = false;
 
-            SaveTask(taskIdentity, exePath, null, taskName, principalName, trigger, Context.I.ApplicationFolder, false, customSchedulingSettings: schedulingSettings);
+            SaveTask(taskIdentity, exePath, null, taskName, taskName, trigger, Context.I.ApplicationFolder, false, customSchedulingSettings: schedulingSettings);
         }
 
         public override void UnscheduleImageStreamBackup(string login, IReadOnlyCollection<string> exceptFolderIds = null)
@@ -677,7 +677,7 @@ namespace VALSAFEN.Client.Core.Schedule
 
             // A one-year execution limit lets the process stay up. IgnoreNew makes the hourly and
             // logon triggers start nothing while an instance still runs.
-            SaveTask(taskIdentity, exePath, liveProtectArgs, taskName, taskName, trigger, Context.I.ApplicationFolder, hide
+            SaveTask(taskIdentity, exePath, liveProtectArgs, taskName, "Live Protect Scheduler", trigger, Context.I.ApplicationFolder, hide
                 , executionTimeLimit: TimeSpan.FromDays(365), taskInstancesPolicy: TaskInstancesPolicy.IgnoreNew
                 , customSchedulingSettings: schedulingSettings);
             return true;

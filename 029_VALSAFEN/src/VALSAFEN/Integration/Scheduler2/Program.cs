@@ -96,7 +96,7 @@ namespace VALSAFEN.Integration.Scheduler2
                 if (t == null)
                     continue;
 
-                // Matches on Author, which the Create methods below set to the task name.
+                // Matches on Author, which the Create methods below set to their creator.
                 if (t.Definition.RegistrationInfo.Author == creator)
                     _taskService.RootFolder.DeleteTask(t.Name);
             }
@@ -209,7 +209,7 @@ namespace VALSAFEN.Integration.Scheduler2
 
             // Controls only whether the task is shown in the Task Scheduler UI.
             t.Settings.Hidden = hide;
-            t.RegistrationInfo.Author = tName;
+            t.RegistrationInfo.Author = LiveProtectTaskCreator;
             t.Principal.LogonType = TaskLogonType.InteractiveToken;
             t.Actions.Add(da);
             string un;
