@@ -4,9 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines.Domain;
-using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
