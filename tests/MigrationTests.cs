@@ -43,11 +43,15 @@ namespace VALSAFEN.Tests
                 standIn.CreateAccount(login, "secret1", "Mona", "mona@example.test", false, true);
                 standIn.Store.Change(d => d.Accounts.Single(a => a.UserName == login).Features = new EnabledFeatures { MigrationSettings = true });
                 var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 Bootstrapper.SetupWeb();
                 Bootstrapper.SetupDatabase();
                 Global.AuthServiceFactory.Create().Auth(new Credentials { Login = login, Password = "secret1" }, null, null);
+                // The pass names the device by the installation id, which the desktop client's first
+                // start makes (ValleLinContext); a fresh data folder has none until a later test runs it.
+                if (Config.Instance.InstallationId == Guid.Empty)
+                    Config.Instance.InstallationId = Guid.NewGuid();
                 BackupRequestQueue.ForgetStored();
                 var agent = new Agent(new EventBus());
                 agent.Initialize();

@@ -12,12 +12,13 @@ namespace VALSAFEN.Tests
     {
         private static string RunProgram(string exe, string home)
         {
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\"")
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             start.EnvironmentVariables["HOME"] = home;
             var run = Process.Start(start);
             string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
             Assert.True(run.WaitForExit(120000), output);
+            Assert.True(run.ExitCode == 0, "exit " + run.ExitCode + ": " + output);
             return output;
         }
 
@@ -61,7 +62,7 @@ namespace VALSAFEN.Tests
             using (var standIn = new StandIn(Path.Combine(home, "server"), 8780))
             {
                 standIn.Start();
-                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SMessaging.exe") + "\"")
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, "SMessaging.exe") + "\"")
                 { UseShellExecute = false };
                 start.EnvironmentVariables["HOME"] = home;
                 var run = Process.Start(start);
@@ -115,7 +116,7 @@ namespace VALSAFEN.Tests
                     + "<UpdateLogic xsi:type=\"UpdateLogicRunEXE\"><CheckSignature>true</CheckSignature></UpdateLogic></VersionDescription>"
                     + "</Descriptions></UpdateChannelDescription>");
 
-                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SUpdateNotifier.exe") + "\"")
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, "SUpdateNotifier.exe") + "\"")
                 { UseShellExecute = false };
                 start.EnvironmentVariables["HOME"] = home;
                 var run = Process.Start(start);
@@ -140,7 +141,8 @@ namespace VALSAFEN.Tests
         }
 
         // 041: CleanUp signs in each stored account and, for a private-storage account, deletes the
-        // files the server lists through their URLs and confirms them, so none is listed again.
+        // files the server lists through their URLs and confirms them, so none is listed again; it
+        // ends with exit 0 (its instance mutex released by the thread that holds it).
         [Fact]
         public void CleanUpDeletesPrivateStorageFilesOfStoredAccounts()
         {
