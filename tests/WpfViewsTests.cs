@@ -42,7 +42,7 @@ namespace VALSAFEN.Tests
                 OnlineBackupTests.SignIn(standIn, "hal", gcpUploads: false);
                 // The edition's UI half, which the set-up wizard comes from, as ValleLin loads it.
                 var loader = new BuildLoaderUi();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, AppDomain.CurrentDomain.BaseDirectory);
+                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
                 Global.BuildLoader = loader;
                 var context = new RecordingContext();
                 UIContextHolder.Context = context;
