@@ -65,8 +65,8 @@ namespace VALSAFEN.Tests
         }
 
         // The source account's backed-up file (zipped, then encrypted with its key, as a backup
-        // leaves it) is downloaded, decrypted and backed up into the destination account, whose
-        // files on the server then list it.
+        // leaves it) is downloaded, decrypted, unzipped and backed up into the destination account,
+        // whose files on the server then list it and give back the file's own bytes.
         [Fact]
         public void TransferCopiesTheSourceAccountsFilesIntoTheDestinationAccount()
         {
@@ -99,7 +99,14 @@ namespace VALSAFEN.Tests
                 var copied = standIn.Store.Read(d => d.Files.Where(f => f.UserName == destination).ToArray());
                 Assert.True(copied.Length == 1, output);
                 Assert.EndsWith("a.txt", copied[0].FileName);
-                Assert.True(new FileInfo(standIn.Store.BlobPath(copied[0].Versions.Single().ServerFileName)).Length > 0, output);
+                // Restored from the destination (decrypted with its key, unzipped), the file gives its own bytes back.
+                string restored = Path.Combine(home, "restored");
+                using (var decryptor = Cryptor.NewAes256().GetDecryptor(standIn.Store.Find(destination).EncryptionKey.ToSecureString()))
+                using (var blob = new CryptoStream(File.OpenRead(standIn.Store.BlobPath(copied[0].Versions.Single().ServerFileName)), decryptor, CryptoStreamMode.Read))
+                {
+                    new RealTimeZipArchiver().ExtractFromStream(blob, restored);
+                }
+                Assert.Equal(content, File.ReadAllBytes(Directory.GetFiles(restored).Single()));
             }
         }
     }

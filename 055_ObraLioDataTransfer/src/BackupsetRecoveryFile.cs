@@ -146,17 +146,6 @@ namespace ObraLio.DataTransfer
             base.EndBackup();
         }
 
-        /// <summary>
-        /// The downloaded content keeps its server-side packaging, so it is not zipped again.
-        /// </summary>
-        public override bool CanZip
-        {
-            get
-            {
-                return false;
-            }
-        }
-
         public override string ServerFilenameWithoutExtension
         {
             get
