@@ -3,7 +3,9 @@
 // 027's local wizard calls: its pages (files to back up, backup set location; restore location),
 // the three wizard buttons read and clicked through late binding, and the events it raises. Saving
 // a file set writes the set file (its folders, one a line) and copies those folders into a folder
-// named after the set beside it, then reports the backup finished.
+// named after the set beside it (LocalBackupSet), then reports the backup finished; the restore
+// page copies a set's copy back into the folder it asks for. Scheduled runs start the control's
+// runner (LocalBackupRunner.exe, stubs/LocalBackup/Runner).
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -40,6 +42,7 @@ namespace AxLocalBackupLib
         private readonly TextBox txtFolders = new TextBox { Name = "txtFolders", Dock = DockStyle.Top };
         private readonly TextBox txtBackupFile = new TextBox { Name = "txtBackupFile", Dock = DockStyle.Top };
         private readonly TextBox txtRestoreFile = new TextBox { Name = "txtRestoreFile", Dock = DockStyle.Top };
+        private readonly TextBox txtRestoreFolder = new TextBox { Name = "txtRestoreFolder", Dock = DockStyle.Top };
         private readonly Label lblPage = new Label { Dock = DockStyle.Top };
         private readonly object[] buttons;
         private _WizardPageEnum page = _WizardPageEnum.WIZPAGE_NONE;
@@ -58,6 +61,7 @@ namespace AxLocalBackupLib
 
         public AxAxLocalBackup()
         {
+            Controls.Add(txtRestoreFolder);
             Controls.Add(txtRestoreFile);
             Controls.Add(txtBackupFile);
             Controls.Add(txtFolders);
@@ -74,11 +78,11 @@ namespace AxLocalBackupLib
         public AxHost.State OcxState { get; set; }
 
         /// <summary>
-        /// The program the scheduled tasks start: LStorage.exe beside the control.
+        /// The program the scheduled tasks start: the control's runner beside it.
         /// </summary>
         public string BackupRunner
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LStorage.exe"); }
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LocalBackupRunner.exe"); }
         }
 
         public object CurrentWizardButtons
@@ -169,9 +173,7 @@ namespace AxLocalBackupLib
             string[] folders = txtFolders.Text.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             OnBackupStarted(setFile);
             File.WriteAllLines(setFile, folders);
-            string target = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(setFile)), Path.GetFileNameWithoutExtension(setFile));
-            foreach (string folder in folders)
-                CopyFolder(folder, Path.Combine(target, Path.GetFileName(folder.TrimEnd(Path.DirectorySeparatorChar))));
+            LocalBackupSet.Backup(setFile, GetIsIncremental() > 0);
             SetPage(_WizardPageEnum.WIZPAGE_BACKUP_PROGRESS);
             BackupFinished?.Invoke(this, new _DAxLocalBackupEvents_BackupFinishedEvent(0, string.Empty, true));
         }
@@ -179,15 +181,6 @@ namespace AxLocalBackupLib
         public void Cancel()
         {
             page = _WizardPageEnum.WIZPAGE_NONE;
-        }
-
-        private static void CopyFolder(string source, string target)
-        {
-            Directory.CreateDirectory(target);
-            foreach (string file in Directory.GetFiles(source))
-                File.Copy(file, Path.Combine(target, Path.GetFileName(file)), true);
-            foreach (string folder in Directory.GetDirectories(source))
-                CopyFolder(folder, Path.Combine(target, Path.GetFileName(folder)));
         }
 
         private void OnBackupStarted(string fileName)
@@ -226,6 +219,7 @@ namespace AxLocalBackupLib
                     break;
                 case _WizardPageEnum.WIZPAGE_RESTORE_LOCATION:
                     RestoreStarted?.Invoke(this, new _DAxLocalBackupEvents_RestoreStartedEvent(txtRestoreFile.Text));
+                    LocalBackupSet.Restore(txtRestoreFile.Text, txtRestoreFolder.Text);
                     SetPage(_WizardPageEnum.WIZPAGE_RESTORE_PROGRESS);
                     RestoreFinished?.Invoke(this, new _DAxLocalBackupEvents_RestoreFinishedEvent(0, string.Empty, true));
                     break;
@@ -240,6 +234,7 @@ namespace AxLocalBackupLib
             txtFolders.Visible = newPage == _WizardPageEnum.WIZPAGE_BACKUP_FILESET;
             txtBackupFile.Visible = newPage == _WizardPageEnum.WIZPAGE_BACKUP_LOCATION;
             txtRestoreFile.Visible = newPage == _WizardPageEnum.WIZPAGE_RESTORE_LOCATION;
+            txtRestoreFolder.Visible = newPage == _WizardPageEnum.WIZPAGE_RESTORE_LOCATION;
             ((WizardButton)buttons[1]).Visible = newPage == _WizardPageEnum.WIZPAGE_BACKUP_LOCATION;
             ((WizardButton)buttons[2]).CaptionString =
                 newPage == _WizardPageEnum.WIZPAGE_BACKUP_EXCLUDES || newPage == _WizardPageEnum.WIZPAGE_BACKUP_SETTINGS ? "Save" : "Next >>";
