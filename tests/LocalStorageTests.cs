@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,13 +16,55 @@ namespace VALSAFEN.Tests
 {
     /// <summary>
     /// 027's LStorage.exe: its local backup wizard (the control's stand-in, 066's schedule page,
-    /// the summary) run to the end, and the task arguments the scheduled runs rest on.
+    /// the summary) run to the end, the scheduled task's run, the restore page, and the task
+    /// arguments the scheduled runs rest on.
     /// </summary>
     public class LocalStorageTests
     {
         private static Control Find(Control root, string name)
         {
             return root.Controls.Find(name, true).First();
+        }
+
+        /// <summary>
+        /// Runs LStorage's Main with the arguments on a UI thread, drives its window once it is
+        /// idle, and waits for the program to end.
+        /// </summary>
+        private static void RunLStorage(string[] args, Action<Form> drive)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                bool driven = false;
+                Application.Idle += (s, e) =>
+                {
+                    if (driven) return;
+                    driven = true;
+                    try
+                    {
+                        drive(Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "FrmRunWizard"));
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                        Application.ExitThread();
+                    }
+                };
+                try
+                {
+                    Assembly.Load("LStorage").GetType("LStorage.Program")
+                        .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)
+                        .Invoke(null, new object[] { args });
+                }
+                catch (TargetInvocationException ex)
+                {
+                    failure = ex.InnerException;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromSeconds(60)), "the wizard did not close");
+            Assert.Null(failure);
         }
 
         [Fact]
@@ -42,70 +85,88 @@ namespace VALSAFEN.Tests
                 .SetAttribute("value", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "LocalBackupBackground.png"));
             string tasksFolder = TaskScheduler.TaskService.TasksFolder;
             TaskScheduler.TaskService.TasksFolder = Path.Combine(dir, "tasks");
-            Exception failure = null;
             try
             {
-                var thread = new Thread(() =>
+                // Started as the home page starts it (-backup): files to back up, where the set
+                // goes, the schedule page (its name taken from the set), the summary, Finish with
+                // its "Go to the home page": the wizard opens again at its first page, whose
+                // Cancel ends the program.
+                RunLStorage(new[] { "-backup" }, form =>
                 {
-                    bool driven = false;
-                    Application.Idle += (s, e) =>
-                    {
-                        if (driven) return;
-                        driven = true;
-                        try
-                        {
-                            // Started as the home page starts it (-backup): files to back up, where
-                            // the set goes, the schedule page (its name taken from the set), the
-                            // summary, Finish.
-                            Form form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "FrmRunWizard");
-                            var next = (Button)Find(form, "buttonNext");
-                            Find(form, "txtFolders").Text = source;
-                            next.PerformClick();
-                            Find(form, "txtBackupFile").Text = setFile;
-                            next.PerformClick();
-                            Assert.Equal("Nightly", Find(form, "txtScheduleName").Text);
-                            next.PerformClick();
-                            next.PerformClick();
-                        }
-                        catch (Exception ex)
-                        {
-                            failure = ex;
-                            Application.ExitThread();
-                        }
-                    };
-                    try
-                    {
-                        Assembly.Load("LStorage").GetType("LStorage.Program")
-                            .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)
-                            .Invoke(null, new object[] { new[] { "-backup" } });
-                    }
-                    catch (TargetInvocationException ex)
-                    {
-                        failure = ex.InnerException;
-                    }
+                    var next = (Button)Find(form, "buttonNext");
+                    Find(form, "txtFolders").Text = source;
+                    next.PerformClick();
+                    Find(form, "txtBackupFile").Text = setFile;
+                    next.PerformClick();
+                    Assert.Equal("Nightly", Find(form, "txtScheduleName").Text);
+                    next.PerformClick();
+                    next.PerformClick();
+                    Form home = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "FrmRunWizard");
+                    Assert.NotSame(form, home);
+                    Assert.True(Find(home, "txtFolders").Visible);
+                    ((Button)Find(home, "buttonCancel")).PerformClick();
                 });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                Assert.True(thread.Join(TimeSpan.FromSeconds(60)), "the wizard did not close");
-                Assert.Null(failure);
 
                 Assert.Equal(new[] { source }, File.ReadAllLines(setFile));
                 Assert.Equal("hello", File.ReadAllText(Path.Combine(backups, "Nightly", "Docs", "a.txt")));
 
+                TaskScheduler.ExecAction action;
                 using (var service = new TaskScheduler.TaskService())
                 {
                     TaskScheduler.Task task = service.GetTask("Nightly");
                     Assert.Equal("Local Backup Scheduler", task.Definition.RegistrationInfo.Author);
-                    var action = (TaskScheduler.ExecAction)task.Definition.Actions[0];
-                    Assert.Equal("LStorage.exe", Path.GetFileName(action.Path));
+                    action = (TaskScheduler.ExecAction)task.Definition.Actions[0];
                     Assert.Equal("\"Nightly\" \"full\" \"" + setFile + "\"", action.Arguments);
                     Assert.IsType<TaskScheduler.DailyTrigger>(task.Definition.Triggers.Single());
                 }
+
+                // The task's command line, as the scheduler would run it, backs the changed file up.
+                File.WriteAllText(Path.Combine(source, "a.txt"), "changed");
+                using (var run = Process.Start(new ProcessStartInfo("mono", "\"" + action.Path + "\" " + action.Arguments)
+                    { UseShellExecute = false, WorkingDirectory = action.WorkingDirectory }))
+                {
+                    Assert.True(run.WaitForExit(60000));
+                    Assert.Equal(0, run.ExitCode);
+                }
+                Assert.Equal("changed", File.ReadAllText(Path.Combine(backups, "Nightly", "Docs", "a.txt")));
             }
             finally
             {
                 TaskScheduler.TaskService.TasksFolder = tasksFolder;
                 ApplicationSettings.Reload();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // LStorage -restore "<set file>": the restore page copies the set's copy into the folder
+        // it asks for, and the program ends.
+        [Fact]
+        public void LStorage_RestorePage_CopiesTheSetsFoldersIntoTheFolderGiven()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "LStorageTest_" + Guid.NewGuid().ToString("N"));
+            string setFile = Path.Combine(dir, "Backups", "Nightly.bks");
+            string restored = Path.Combine(dir, "Restored");
+            var bytes = new byte[70000];
+            new Random(45).NextBytes(bytes);
+            Directory.CreateDirectory(Path.Combine(dir, "Backups", "Nightly", "Docs", "sub"));
+            Directory.CreateDirectory(Path.Combine(dir, "Backups", "Nightly", "Pics"));
+            File.WriteAllLines(setFile, new[] { Path.Combine(dir, "Docs"), Path.Combine(dir, "Pics") });
+            File.WriteAllText(Path.Combine(dir, "Backups", "Nightly", "Docs", "sub", "a.txt"), "hello");
+            File.WriteAllBytes(Path.Combine(dir, "Backups", "Nightly", "Pics", "p.bin"), bytes);
+            try
+            {
+                RunLStorage(new[] { "-restore", setFile }, form =>
+                {
+                    Assert.Equal(setFile, Find(form, "txtRestoreFile").Text);
+                    Find(form, "txtRestoreFolder").Text = restored;
+                    ((Button)Find(form, "buttonNext")).PerformClick();
+                });
+
+                Assert.Equal("hello", File.ReadAllText(Path.Combine(restored, "Docs", "sub", "a.txt")));
+                Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(restored, "Pics", "p.bin")));
+            }
+            finally
+            {
                 Directory.Delete(dir, true);
             }
         }
