@@ -32,6 +32,12 @@ namespace VALSAFEN.Tests
         /// </summary>
         private static void RunLStorage(string[] args, Action<Form> drive)
         {
+            // The schedule page's image is found under the application folder, which this process
+            // may have taken as the designer's: it is named here by its full path.
+            ApplicationSettings.Reload();
+            var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
+            ((XmlElement)settings.SelectSingleNode("add[@key='LocalBackupBackgroundImage']"))
+                .SetAttribute("value", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "LocalBackupBackground.png"));
             Exception failure = null;
             var thread = new Thread(() =>
             {
@@ -63,7 +69,9 @@ namespace VALSAFEN.Tests
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromSeconds(60)), "the wizard did not close");
+            bool ended = thread.Join(TimeSpan.FromSeconds(60));
+            ApplicationSettings.Reload();
+            Assert.True(ended, "the wizard did not close");
             Assert.Null(failure);
         }
 
@@ -77,12 +85,6 @@ namespace VALSAFEN.Tests
             Directory.CreateDirectory(source);
             Directory.CreateDirectory(backups);
             File.WriteAllText(Path.Combine(source, "a.txt"), "hello");
-            // The schedule page's image is found under the application folder, which this process
-            // may have taken as the designer's: it is named here by its full path.
-            ApplicationSettings.Reload();
-            var settings = (XmlElement)ApplicationSettings.AppConfig.XmlDoc.SelectSingleNode("//appSettings");
-            ((XmlElement)settings.SelectSingleNode("add[@key='LocalBackupBackgroundImage']"))
-                .SetAttribute("value", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "LocalBackupBackground.png"));
             string tasksFolder = TaskScheduler.TaskService.TasksFolder;
             TaskScheduler.TaskService.TasksFolder = Path.Combine(dir, "tasks");
             try
@@ -133,7 +135,6 @@ namespace VALSAFEN.Tests
             finally
             {
                 TaskScheduler.TaskService.TasksFolder = tasksFolder;
-                ApplicationSettings.Reload();
                 Directory.Delete(dir, true);
             }
         }
