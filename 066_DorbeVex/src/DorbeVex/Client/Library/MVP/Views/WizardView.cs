@@ -28,7 +28,7 @@ namespace DorbeVex.Client.Library.MVP.Views
             StartPosition = FormStartPosition.CenterScreen;
 
             stepPanel = new Panel { Name = "stepPanel", Dock = DockStyle.Fill };
-            var bottom = new Panel { Name = "navigationPanel", Dock = DockStyle.Bottom, Height = 44 };
+            var bottom = new Panel { Name = "navigationPanel", Dock = DockStyle.Bottom, Width = ClientSize.Width, Height = 44 };
             statusLabel = new Label { Name = "statusLabel", Dock = DockStyle.Bottom, Height = 22, ForeColor = Color.DarkRed };
             backButton = new Button { Name = "backButton", Text = "< Back", Size = new Size(90, 26), Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
             nextButton = new Button { Name = "nextButton", Text = "Next >", Size = new Size(90, 26), Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
@@ -72,9 +72,23 @@ namespace DorbeVex.Client.Library.MVP.Views
             stepPanel.Controls.Clear();
             control.Dock = DockStyle.Fill;
             stepPanel.Controls.Add(control);
+            BindStep(control);
             if (suspend) stepPanel.ResumeLayout(true);
             statusLabel.Text = string.Empty;
             UpdateNavigation();
+        }
+
+        /// <summary>
+        /// Mono binds a control's data bindings only when its own binding context changes, which a
+        /// step's controls added to the open window do not see: each bound one gets the window's.
+        /// </summary>
+        private void BindStep(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child.DataBindings.Count > 0) child.BindingContext = BindingContext;
+                BindStep(child);
+            }
         }
 
         public void StartWait(string message)
