@@ -404,12 +404,12 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
             this.pnlMaxTransferUsageCheckBox.SuspendLayout();
             this.SuspendLayout();
             // 
-            // pnlSpeedThrottling
+            // pnlSpeedThrottlingCheckBox
             // 
             this.pnlSpeedThrottlingCheckBox.Controls.Add(this.cbxSpeedThrottlingEnabled);
             this.pnlSpeedThrottlingCheckBox.Controls.Add(this.panel3);
-            resources.ApplyResources(this.pnlSpeedThrottlingCheckBox, "pnlSpeedThrottling");
-            this.pnlSpeedThrottlingCheckBox.Name = "pnlSpeedThrottling";
+            resources.ApplyResources(this.pnlSpeedThrottlingCheckBox, "pnlSpeedThrottlingCheckBox");
+            this.pnlSpeedThrottlingCheckBox.Name = "pnlSpeedThrottlingCheckBox";
             // 
             // cbxSpeedThrottlingEnabled
             // 
