@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Settings;
+using DorbeVex.Client.Library.MVP;
+using DorbeVex.Client.Library.MVP.Presenters;
 using DorbeVex.Client.Library.UI.Controls;
 using DorbeVex.Client.Library.UI.UserControls.Options;
 
@@ -12,13 +15,19 @@ namespace DorbeVex.Client.Library.UI
 {
     /// <summary>
     /// The options window: the pages of UI/UserControls/Options, one at a time, picked from the
-    /// list on the left. OK commits every page that edits (IEditableObject.EndEdit), Cancel
-    /// undoes them (CancelEdit); the account-type and password pages apply their own changes.
+    /// list on the left. OK first asks each page that checks its values (ValidateOption, the
+    /// presenters' IsValid) and stays on the first page that refuses, showing why; then it commits
+    /// every page that edits (IEditableObject.EndEdit) and saves the filter-list and e-mail report
+    /// presenters. Cancel undoes the edits (CancelEdit); the account-type and password pages apply
+    /// their own changes.
     /// LanguageChanged tells the caller to rebuild its window in the new language.
     /// </summary>
     public class FrmOptions : VALSAFENForm
     {
         private readonly List<Control> pages = new List<Control>();
+        private readonly List<Func<string>> validators = new List<Func<string>>();
+        private readonly IOptionsFilterListsPresenter filterLists;
+        private readonly IEmailReportPresenter emailReport;
         private readonly OptionsChangeLanguage optionsChangeLanguage;
         private ListBox lstPages;
         private Panel pnlPage;
@@ -36,14 +45,20 @@ namespace DorbeVex.Client.Library.UI
             this.Text = ApplicationSettings.ApplicationCaption;
 
             this.optionsChangeLanguage = new OptionsChangeLanguage();
-            this.AddPage(new OptionsFolders());
-            this.AddPage(new OptionsCaching());
-            this.AddPage(new OptionsFilterLists());
-            this.AddPage(new OptionsScheduling(agentServiceClient));
-            this.AddPage(new OptionsThrottling(agentServiceClient));
+            this.filterLists = new OptionsFilterListsPresenter(Global.Account.Settings);
+            this.emailReport = new EmailReportPresenter(Global.Account);
+            var folders = new OptionsFolders();
+            var caching = new OptionsCaching();
+            var scheduling = new OptionsScheduling(agentServiceClient);
+            var throttling = new OptionsThrottling(agentServiceClient);
+            this.AddPage(folders, folders.ValidateOption);
+            this.AddPage(caching, caching.ValidateOption);
+            this.AddPage(new OptionsFilterLists { Presenter = this.filterLists }, () => this.filterLists.IsValid ? null : this.filterLists.Error);
+            this.AddPage(scheduling, scheduling.ValidateOption);
+            this.AddPage(throttling, throttling.ValidateOption);
             this.AddPage(new OptionsSSL());
-            this.AddPage(new OptionsEmailReport());
-            this.AddPage(new OptionsChangePassword());
+            this.AddPage(new OptionsEmailReport { Presenter = this.emailReport }, () => this.emailReport.IsValid ? null : this.emailReport[nameof(IEmailReportPresenter.EmailAddress)]);
+            this.AddPage(new OptionsChangePassword { Presenter = new ChangePasswordPresenter(Global.Account) });
             this.AddPage(new OptionsChangeAccountType());
             this.AddPage(this.optionsChangeLanguage);
 
@@ -61,8 +76,9 @@ namespace DorbeVex.Client.Library.UI
             get { return this.optionsChangeLanguage.LanguageChanged; }
         }
 
-        private void AddPage(Control page)
+        private void AddPage(Control page, Func<string> validate = null)
         {
+            this.validators.Add(validate);
             IOptionsPage optionsPage = page as IOptionsPage;
             page.Dock = DockStyle.Fill;
             page.Visible = false;
@@ -79,12 +95,25 @@ namespace DorbeVex.Client.Library.UI
 
         private void btnOK_Click(object sender, EventArgs e)
         {
+            for (int i = 0; i < this.pages.Count; i++)
+            {
+                string error = this.validators[i] == null ? null : this.validators[i]();
+                if (!string.IsNullOrEmpty(error))
+                {
+                    this.lstPages.SelectedIndex = i;
+                    ElriVia.Show(this, error, ElriViaButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+            }
+
             foreach (Control page in this.pages)
             {
                 IEditableObject editable = page as IEditableObject;
                 if (editable != null)
                     editable.EndEdit();
             }
+            this.filterLists.Save();
+            this.emailReport.Save();
 
             this.DialogResult = DialogResult.OK;
             this.Close();

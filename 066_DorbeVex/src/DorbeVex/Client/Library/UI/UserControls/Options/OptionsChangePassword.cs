@@ -11,7 +11,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
   using DorbeVex.Client.Library.UI.Controls;
 
   /// <summary>
-  /// Password page. The presenter holds the three field values and CanChangePassword, and the view
+  /// Password page. The presenter holds the three field values and IsValid, and the view
   /// only binds to them and forwards the click.
   /// </summary>
   public class OptionsChangePassword : ViewUserControl<IChangePasswordPresenter>, IChangePasswordView, IOptionsPage
@@ -101,7 +101,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
 
     private void btnChangePassword_Click(object sender, EventArgs e)
     {
-      // The button is enabled only while its binding reports CanChangePassword as true. The
+      // The button is enabled only while its binding reports IsValid as true. The
       // presenter decides what happens next.
       this.Presenter.ChangePassword();
     }
@@ -171,7 +171,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
       this.txtNewPassword.Name = "txtNewPassword";
       this.txtNewPassword.UseSystemPasswordChar = true;
 
-      this.txtConfirmPassword.DataBindings.Add(new Binding("Text", this.synchronizerViewBindingSource, "ConfirmPassword", true, DataSourceUpdateMode.OnPropertyChanged));
+      this.txtConfirmPassword.DataBindings.Add(new Binding("Text", this.synchronizerViewBindingSource, "ConfirmNewPassword", true, DataSourceUpdateMode.OnPropertyChanged));
       resources.ApplyResources(this.txtConfirmPassword, "txtConfirmPassword");
       this.txtConfirmPassword.Name = "txtConfirmPassword";
       this.txtConfirmPassword.UseSystemPasswordChar = true;
@@ -185,7 +185,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
       resources.ApplyResources(this.label3, "label3");
       this.label3.Name = "label3";
 
-      this.btnChangePassword.DataBindings.Add(new Binding("Enabled", this.synchronizerViewBindingSource, "CanChangePassword", true, DataSourceUpdateMode.OnPropertyChanged));
+      this.btnChangePassword.DataBindings.Add(new Binding("Enabled", this.synchronizerViewBindingSource, "IsValid", true, DataSourceUpdateMode.OnPropertyChanged));
       resources.ApplyResources(this.btnChangePassword, "btnChangePassword");
       this.btnChangePassword.Name = "btnChangePassword";
       this.btnChangePassword.Click += new EventHandler(this.btnChangePassword_Click);

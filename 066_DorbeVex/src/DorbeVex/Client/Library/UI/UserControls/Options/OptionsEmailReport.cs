@@ -9,8 +9,8 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
   using DorbeVex.Client.Library.MVP.Views.Core;
 
   /// <summary>
-  /// E-mail report page whose state lives in the presenter. The check box writes SendEmailReport,
-  /// which enables the address box and its label. Description and EmailsForeColor are read-only
+  /// E-mail report page whose state lives in the presenter. The check box writes SendEmailReports,
+  /// which enables the address box and its label. Description and TextColor are read-only
   /// bindings that never write back.
   /// </summary>
   public class OptionsEmailReport : ViewUserControl<IEmailReportPresenter>, IEmailReportView, IOptionsPage
@@ -55,7 +55,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
     }
 
     /// <summary>
-    /// Focus changes go to the presenter. The box's text colour follows the EmailsForeColor
+    /// Focus changes go to the presenter. The box's text colour follows the TextColor
     /// binding, and gray is only its starting value.
     /// </summary>
     private void textBoxEmails_Enter(object sender, System.EventArgs e)
@@ -100,21 +100,21 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
       this.panelSeparator.Name = "panelSeparator";
 
       resources.ApplyResources(this.textBoxEmails, "textBoxEmails");
-      this.textBoxEmails.DataBindings.Add(new Binding("Text", this.synchronizerViewBindingSource, "Emails", true, DataSourceUpdateMode.OnPropertyChanged));
-      this.textBoxEmails.DataBindings.Add(new Binding("Enabled", this.synchronizerViewBindingSource, "SendEmailReport", true, DataSourceUpdateMode.Never));
-      this.textBoxEmails.DataBindings.Add(new Binding("ForeColor", this.synchronizerViewBindingSource, "EmailsForeColor", true, DataSourceUpdateMode.Never));
+      this.textBoxEmails.DataBindings.Add(new Binding("Text", this.synchronizerViewBindingSource, "EmailAddress", true, DataSourceUpdateMode.OnPropertyChanged));
+      this.textBoxEmails.DataBindings.Add(new Binding("Enabled", this.synchronizerViewBindingSource, "SendEmailReports", true, DataSourceUpdateMode.Never));
+      this.textBoxEmails.DataBindings.Add(new Binding("ForeColor", this.synchronizerViewBindingSource, "TextColor", true, DataSourceUpdateMode.Never));
       this.textBoxEmails.ForeColor = Color.Gray;
       this.textBoxEmails.Name = "textBoxEmails";
       this.textBoxEmails.Enter += new System.EventHandler(this.textBoxEmails_Enter);
       this.textBoxEmails.Leave += new System.EventHandler(this.textBoxEmails_Leave);
 
       resources.ApplyResources(this.lblEmails, "lblEmails");
-      this.lblEmails.DataBindings.Add(new Binding("Enabled", this.synchronizerViewBindingSource, "SendEmailReport", true, DataSourceUpdateMode.Never));
+      this.lblEmails.DataBindings.Add(new Binding("Enabled", this.synchronizerViewBindingSource, "SendEmailReports", true, DataSourceUpdateMode.Never));
       this.lblEmails.ForeColor = Color.Black;
       this.lblEmails.Name = "lblEmails";
 
       resources.ApplyResources(this.chkSendEmailReport, "chkSendEmailReport");
-      this.chkSendEmailReport.DataBindings.Add(new Binding("Checked", this.synchronizerViewBindingSource, "SendEmailReport", true, DataSourceUpdateMode.OnPropertyChanged));
+      this.chkSendEmailReport.DataBindings.Add(new Binding("Checked", this.synchronizerViewBindingSource, "SendEmailReports", true, DataSourceUpdateMode.OnPropertyChanged));
       this.chkSendEmailReport.ForeColor = Color.Black;
       this.chkSendEmailReport.Name = "chkSendEmailReport";
 

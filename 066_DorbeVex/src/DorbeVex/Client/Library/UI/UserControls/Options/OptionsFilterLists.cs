@@ -171,7 +171,7 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
       resources.ApplyResources(this.rbDisableFilterLists, "rbDisableFilterLists");
       this.rbDisableFilterLists.Checked = true;
       this.tableLayoutPanel.SetColumnSpan(this.rbDisableFilterLists, 4);
-      this.rbDisableFilterLists.DataBindings.Add(new Binding("Checked", this.synchronizerViewBindingSource, "FilterListsDisabled", true, DataSourceUpdateMode.OnPropertyChanged));
+      this.rbDisableFilterLists.DataBindings.Add(new Binding("Checked", this.synchronizerViewBindingSource, "AllFiltersDisabled", true, DataSourceUpdateMode.OnPropertyChanged));
       this.rbDisableFilterLists.Name = "rbDisableFilterLists";
       this.rbDisableFilterLists.TabStop = true;
       this.rbDisableFilterLists.UseVisualStyleBackColor = true;
