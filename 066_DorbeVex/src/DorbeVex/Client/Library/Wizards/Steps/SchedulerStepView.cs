@@ -4,12 +4,14 @@ using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.Client.Library.MVP;
 using DorbeVex.Client.Library.MVP.Views.Core;
 using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.UI.UserControls;
 
 namespace DorbeVex.Client.Library.Wizards.Steps
 {
     /// <summary>
     /// The scheduler step's page in plainest form: check boxes for run now, run on a schedule and
-    /// run when not logged on, the e-mail report address, bound to the presenter.
+    /// run when not logged on, the schedule's times (the schedule editor on the presenter's
+    /// TaskTime), the e-mail report address, bound to the presenter.
     /// </summary>
     public class SchedulerStepView : ViewUserControl<ISchedulerStepPresenter>, ISchedulerStepView
     {
@@ -30,6 +32,9 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             AddCheckBox("Back up now", "RunBackupNow", presenter);
             AddCheckBox("Back up on a schedule", "RunScheduledBackup", presenter);
             AddCheckBox("Run when not logged on", "RunWhenNotLoggedOn", presenter);
+            var schedule = new ValsafenSheduleEdit { Name = "scheduleEdit", Task = presenter.TaskTime };
+            schedule.TaskTimeChanged += taskTime => Presenter.TaskTime = taskTime;
+            panel.Controls.Add(schedule);
             AddCheckBox("E-mail backup reports", "SendEmailReports", presenter.EmailReport);
             var email = new TextBox { Name = "txtEmailAddress", Width = 250 };
             email.DataBindings.Add("Text", presenter.EmailReport, "EmailAddress", false, DataSourceUpdateMode.OnPropertyChanged);
