@@ -23,9 +23,11 @@ namespace VALSAFEN.Tests
     public class ClientUiTests
     {
         // The options window as ValleLinContext.ShowOptions opens it: the caching page shows the
-        // account's level; choosing "always" and OK saves it to the account, which reads it back.
+        // account's level; choosing "always", a daily transfer limit, an exclude filter list and
+        // e-mailed reports, OK saves them (a limit under 100 MB is refused first, the window
+        // staying open), and the window opened again shows what was saved.
         [Fact]
-        public void OptionsSaveTheCachingLevelOfTheAccount()
+        public void OptionsKeepWhatTheirPagesSavedAndRefuseAnInvalidLimit()
         {
             string folder = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
             using (var standIn = new StandIn(folder))
@@ -53,11 +55,39 @@ namespace VALSAFEN.Tests
                         options.Show();
                         var caching = Find<OptionsCaching>(options);
                         Assert.True(Field<RadioButton>(caching, "rbMinimal").Checked);
-
                         Field<RadioButton>(caching, "rbNormal").Checked = true;
-                        Field<Button>(options, "btnOK").PerformClick();
+                        ShowPage(options, "Throttling");
+                        Find<CheckBox>(options, "cbxThrottlingEnabled").Checked = true;
+                        var limit = Find<NumericUpDown>(options, "tbxAllowedSize");
+                        limit.Value = 50;
+                        ShowPage(options, "Filter lists");
+                        Find<RadioButton>(options, "rbEnableExcludeFilterList").Checked = true;
+                        Find<Control>(options, "txtExcludeFilesFilterList").Text = "*.tmp";
+                        ShowPage(options, "Backup Reporting");
+                        Find<CheckBox>(options, "chkSendEmailReport").Checked = true;
+                        Find<Control>(options, "textBoxEmails").Text = "erin@example.test";
 
+                        Assert.NotNull(AnswerMessage(() => Field<Button>(options, "btnOK").PerformClick()));
+                        Assert.Equal(DialogResult.None, options.DialogResult);
+                        Assert.Equal(CacheLevel.Intelligent, Global.Account.CacheLevel);
+
+                        limit.Value = 500;
+                        Field<Button>(options, "btnOK").PerformClick();
                         Assert.Equal(DialogResult.OK, options.DialogResult);
+                    }
+
+                    using (var options = new FrmOptions(AgentServiceClient.Instance))
+                    {
+                        options.Show();
+                        Assert.True(Field<RadioButton>(Find<OptionsCaching>(options), "rbNormal").Checked);
+                        Assert.True(Find<CheckBox>(options, "cbxThrottlingEnabled").Checked);
+                        Assert.Equal(500, Find<NumericUpDown>(options, "tbxAllowedSize").Value);
+                        ShowPage(options, "Filter lists");
+                        Assert.True(Find<RadioButton>(options, "rbEnableExcludeFilterList").Checked);
+                        Assert.Equal("*.tmp", Find<Control>(options, "txtExcludeFilesFilterList").Text);
+                        ShowPage(options, "Backup Reporting");
+                        Assert.True(Find<CheckBox>(options, "chkSendEmailReport").Checked);
+                        Assert.Equal("erin@example.test", Find<Control>(options, "textBoxEmails").Text);
                     }
                 }
                 finally
@@ -65,9 +95,81 @@ namespace VALSAFEN.Tests
                     Design.Mode = true;
                 }
 
-                Assert.Equal(CacheLevel.Always, Global.Account.CacheLevel);
                 Assert.Equal(CacheLevel.Always, new AccountRepository(DB.Config()).Load(login).CacheLevel);
             }
+        }
+
+        // The password page changes the password on the server and in the account only when the
+        // current password typed is the account's own.
+        [Fact]
+        public void PasswordPageChangesThePasswordOnlyWithTheCurrentOne()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "password-" + Guid.NewGuid().ToString("N"));
+            using (var standIn = new StandIn(folder))
+            {
+                string login = OnlineBackupTests.SignIn(standIn, "paul", false);
+                Design.Mode = false;
+                try
+                {
+                    using (var options = new FrmOptions(AgentServiceClient.Instance))
+                    {
+                        options.Show();
+                        ShowPage(options, "Change password");
+                        var page = Find<OptionsChangePassword>(options);
+                        Find<Control>(page, "txtCurrentPassword").Text = "wrong1";
+                        Find<Control>(page, "txtNewPassword").Text = "secret2";
+                        Find<Control>(page, "txtConfirmPassword").Text = "secret2";
+                        var change = Find<Button>(page, "btnChangePassword");
+                        Assert.True(change.Enabled);
+                        AnswerMessage(change.PerformClick);
+                        Assert.Null(standIn.Store.SignIn(login, "secret2", null));
+                        Assert.Equal("secret1", Global.Account.Password);
+
+                        Find<Control>(page, "txtCurrentPassword").Text = "secret1";
+                        AnswerMessage(change.PerformClick);
+                    }
+                }
+                finally
+                {
+                    Design.Mode = true;
+                    ApplicationSettings.Reload();
+                }
+
+                Assert.NotNull(standIn.Store.SignIn(login, "secret2", null));
+                Assert.Equal("secret2", Global.Account.Password);
+                Assert.Equal("secret2", new AccountRepository(DB.Config()).Load(login).Password);
+            }
+        }
+
+        // Runs an action that opens a message box, closes the box once it opens and gives back its
+        // window (null when none opened).
+        private static Form AnswerMessage(Action act)
+        {
+            Form shown = null;
+            var answer = new System.Windows.Forms.Timer { Interval = 100 };
+            answer.Tick += (s, e) =>
+            {
+                shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (shown == null)
+                    return;
+                answer.Stop();
+                shown.Close();
+            };
+            answer.Start();
+            act();
+            answer.Dispose();
+            return shown;
+        }
+
+        private static void ShowPage(FrmOptions options, string caption)
+        {
+            var pages = Field<ListBox>(options, "lstPages");
+            pages.SelectedIndex = pages.Items.IndexOf(caption);
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
         }
 
         private static T Find<T>(Control parent) where T : Control

@@ -60,6 +60,9 @@ namespace VALSAFEN.Tests
                 using (var view = (WizardView)presenter.GetView())
                 {
                     view.Show();
+                    // The buttons lie inside the window, where a user can click them.
+                    foreach (var button in new[] { view.BackButton, view.NextButton, view.FinishButton })
+                        Assert.True(view.ClientRectangle.Contains(view.RectangleToClient(button.RectangleToScreen(button.ClientRectangle))), button.Name);
 
                     ((IScannerStepPresenter)presenter.GetCurrentStep()).DoNotScan = true;
                     view.NextButton.PerformClick();
@@ -74,9 +77,13 @@ namespace VALSAFEN.Tests
                     Assert.IsType<UpgradeStepPresenter>(presenter.GetCurrentStep());
                     view.NextButton.PerformClick();
 
-                    var scheduler = (ISchedulerStepPresenter)presenter.GetCurrentStep();
-                    scheduler.RunBackupNow = false;
-                    scheduler.RunScheduledBackup = true;
+                    // The schedule is chosen on the step's page: no backup now, weekly, e-mailed reports.
+                    Assert.IsAssignableFrom<ISchedulerStepPresenter>(presenter.GetCurrentStep());
+                    ((CheckBox)view.Controls.Find("chkRunBackupNow", true).Single()).Checked = false;
+                    ((CheckBox)view.Controls.Find("chkRunScheduledBackup", true).Single()).Checked = true;
+                    ((RadioButton)view.Controls.Find("rbWeekly", true).Single()).Checked = true;
+                    ((CheckBox)view.Controls.Find("chkSendEmailReports", true).Single()).Checked = true;
+                    view.Controls.Find("txtEmailAddress", true).Single().Text = "wendy@example.test";
                     view.FinishButton.PerformClick();
 
                     Assert.True(view.Result);
@@ -85,7 +92,8 @@ namespace VALSAFEN.Tests
                 var stored = Global.ProtectManagerFactory.Create();
                 OnlineBackupRepository.Load(login, stored);
                 Assert.True(stored.IsProtected(chosen));
-                Assert.NotNull(BackupScheduler.LoadOnlineBackupTask(login));
+                Assert.IsType<TaskTimeWeekly>(BackupScheduler.LoadOnlineBackupTask(login).GetTaskFirstTime());
+                Assert.True(new AccountRepository(VALSAFEN.Client.Core.DB.DB.Config()).Load(login).SendEmailReport);
             }
         }
 
