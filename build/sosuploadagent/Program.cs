@@ -152,7 +152,8 @@ namespace DorbeVex.ObraLio.UploadAgent
         {
             switch (mode)
             {
-                case BackupScheduler.RunMode.liveprotect: return BackupType.LiveProtect;
+                // A live-protect run is an online file backup of the live-protected part of the set.
+                case BackupScheduler.RunMode.liveprotect: return BackupType.Online | BackupType.LiveProtect;
                 case BackupScheduler.RunMode.exchange: return BackupType.Exchange;
                 case BackupScheduler.RunMode.exchangeForced: return BackupType.Exchange_forced;
                 case BackupScheduler.RunMode.imagestream: return BackupType.ImageStream;
