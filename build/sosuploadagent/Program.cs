@@ -16,7 +16,6 @@ using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Events.EventBus;
-using VALSAFEN.Client.Core.Events.Notifications;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Localization;
 using VALSAFEN.Client.Core.Schedule;
@@ -45,7 +44,6 @@ namespace DorbeVex.ObraLio.UploadAgent
             catch (ArgumentException ex)
             {
                 log.Error(ex.Message);
-                Console.Error.WriteLine(ex.Message);
                 return 2;
             }
             // -showui and pmustart: no code of the product gives them a task here.
@@ -63,7 +61,6 @@ namespace DorbeVex.ObraLio.UploadAgent
             if (account == null)
             {
                 log.Error("No stored account {0}", request.Credo.Login);
-                Console.Error.WriteLine("No stored account " + request.Credo.Login);
                 return 3;
             }
             // Signed in as the service's SDK signs its accounts in: the account's servers, databases and Global.Account.
@@ -75,15 +72,11 @@ namespace DorbeVex.ObraLio.UploadAgent
             catch (Exception ex)
             {
                 log.Error(ex, "Sign-in of {0} failed", stored.Login);
-                Console.Error.WriteLine(ex.Message);
                 return 4;
             }
             request.Credo = new Credentials(request.Credo.Executor) { Login = stored.Login, Password = stored.Password, AuthToken = stored.AuthToken };
 
-            var bus = new EventBus();
-            bus.Event<Info>().Subscribe(message => Console.WriteLine(message));
-            bus.Event<Error>().Subscribe(message => Console.Error.WriteLine(message));
-            var agent = new Agent(new CrossHostContext(bus, new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()))),
+            var agent = new Agent(new CrossHostContext(new EventBus(), new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()))),
                                   new BackupPowerStatusWatcher());
             agent.Initialize();
             agent.NewBackupRequest(request);
