@@ -63,6 +63,9 @@ namespace VALSAFEN.Client.Core.Tools
             if (backupType.HasFlag(BackupType.SystemState))
                 return RdssBackupType.SystemState;
 
+            if (backupType.HasFlag(BackupType.ImageStream))
+                return RdssBackupType.AdvancedFoldersBackup;
+
             // An online file backup (Online) is a Backup to the server.
             if (backupType.HasAny(BackupType.Backup | BackupType.Online))
                 return RdssBackupType.Backup;
