@@ -1,16 +1,19 @@
 // Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
 // sign-in against the stored password (a plan past its end reported expired), account info pointing the backup and upload hosts at this
 // stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
-// activations recorded, backup policies assigned by a test, encryption-key check, accounts created by an entity's generation token. Operations the client does not call are not supported.
+// activations recorded, backup policies assigned by a test, encryption-key check, accounts created by an entity's generation token, image-stream settings kept as saved. Operations the client does not call are not supported.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
 using VALSAFEN.Contracts.Pelnotia.ProductActivation;
 using VALSAFEN.Contracts.Pelnotia.DataContracts.Mfa;
+using VALSAFEN.Contracts.Pelnotia.ImageStream;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
 using VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService;
 using VALSAFEN.Contracts.Shared;
+using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Stubs.ServerStandIn
 {
@@ -198,8 +201,32 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyResult VerifyPrivateKey(global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ChangeEasybackupStateResponse ChangeEasybackupState(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeEasybackupStateRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsResult GetBackupAccountSettings(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsResult GetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsResult SetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
+        // The account's image-stream (advanced folder) settings as the client last saved them (none at first), each
+        // folder numbered; a wrong password is refused.
+        public GetImageStreamSettingsResult GetImageStreamSettings(GetImageStreamSettingsRequest request)
+        {
+            var account = _host.Store.SignIn(request.Username, request.PasswordEnc.Decrypt(), null);
+            return new GetImageStreamSettingsResult
+            {
+                Result = new MethodResult { Result = (int)(account == null ? ResultCode.InvalidUserNameOrPassword : ResultCode.Success) },
+                ImageStreamSettings = account?.ImageStreamSettings ?? new ImageStreamSettings { ImageStreamFolders = new List<ImageStreamFolder>() }
+            };
+        }
+        public SetImageStreamSettingsResult SetImageStreamSettings(SetImageStreamSettingsRequest request)
+        {
+            var settings = request.ImageStreamSettings;
+            for (int i = 0; i < settings.ImageStreamFolders.Count; i++)
+                settings.ImageStreamFolders[i].ImageStreamFolderId = i + 1;
+            var code = _host.Store.Change(d =>
+            {
+                var account = _host.Store.SignIn(request.Username, request.PasswordEnc.Decrypt(), null);
+                if (account == null)
+                    return ResultCode.InvalidUserNameOrPassword;
+                account.ImageStreamSettings = settings;
+                return ResultCode.Success;
+            });
+            return new SetImageStreamSettingsResult { Result = new MethodResult { Result = (int)code }, ImageStreamSettings = settings };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult GetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.GetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
         /// <summary>
         /// The server lists no ransomware patterns for a signed-in account.
