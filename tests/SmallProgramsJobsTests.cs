@@ -40,11 +40,12 @@ namespace VALSAFEN.Tests
             return condition();
         }
 
-        // The upload agent is its own program, not built here: a script in its place records the
-        // arguments it is started with.
+        // A script in the upload agent's place (the built one set aside until the test ends) records
+        // the arguments it is started with.
         private static string PlaceUploadAgent(string argumentsFile)
         {
             string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe");
+            File.Move(agent, agent + ".built");
             File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + argumentsFile + "'\n");
             Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
             return agent;
@@ -52,8 +53,8 @@ namespace VALSAFEN.Tests
 
         // 003: ClientApi.dll, loaded by file and created by type name as the installer's InitAccount
         // action loads it, signs in to the account (a wrong password is refused with its result
-        // code) and starts its online backup through the upload agent, a program of the install
-        // folder that is not built here: the start reports the agent missing.
+        // code) and starts its online backup through the upload agent, which it looks for in the
+        // install folder (a fixed Windows path while Design.Mode holds): the start reports it missing.
         [Fact]
         public void ClientApiLoadedAsTheInstallerLoadsItSignsInAndStartsAnOnlineBackup()
         {
@@ -126,6 +127,7 @@ namespace VALSAFEN.Tests
             finally
             {
                 File.Delete(agent);
+                File.Move(agent + ".built", agent);
             }
         }
 

@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Principal;
+using DorbeVex.Client.Library.Core.TaskScheduler;
+using DorbeVex.ObraLio.Contracts;
+using DorbeVex.ObraLio.UploadAgent;
+using Microsoft.Win32.TaskScheduler;
+using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Schedule;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.Client.Core.Tools;
+using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using VALSAFEN.Stubs.ServerStandIn;
+using Xunit;
+
+namespace VALSAFEN.Tests
+{
+    /// <summary>
+    /// The upload agent (sosuploadagent.exe), which the scheduler's tasks, live protect and the "back up now"
+    /// buttons start.
+    /// </summary>
+    public class UploadAgentTests
+    {
+        // A daily online backup of two folders, scheduled as the client schedules it, runs when the task's command
+        // line is started: the agent signs the stored account in and uploads both folders' files to the server.
+        [Fact]
+        public void ScheduledTaskCommandLineUploadsTheBackupSet()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "uploadagent-" + Guid.NewGuid().ToString("N"));
+            string savedTasksFolder = TaskService.TasksFolder;
+            TaskService.TasksFolder = Path.Combine(folder, "tasks");
+            var docs = new[] { Path.Combine(folder, "docs"), Path.Combine(folder, "photos") };
+            foreach (var dir in docs)
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(dir).FullName, Path.GetFileName(dir) + ".txt"), "contents of " + dir);
+            try
+            {
+                using (var standIn = new StandIn(Path.Combine(folder, "server")))
+                {
+                    string login = OnlineBackupTests.SignIn(standIn, "una", gcpUploads: true);
+                    new BackupsetRepository().Insert(login, docs.Select(d => new BackupsetRepositoryItem(d, BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, false)).ToArray());
+
+                    // The program runs from a folder of links to the build output, its config naming the stand-in,
+                    // this run's data folder and the GCP storage (the stored account does not keep its storage type).
+                    string app = Path.Combine(folder, "app");
+                    Process.Start(new ProcessStartInfo("cp", "-rs \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".") + "\" \"" + app + "\"") { UseShellExecute = false }).WaitForExit();
+                    string exe = Path.Combine(app, "sosuploadagent.exe");
+                    string config = File.ReadAllText(exe + ".config").Replace("http://127.0.0.1:8780", standIn.BaseUrl)
+                        .Replace("%HOME%/.local/share/VALSAFEN", ApplicationSettings.CommonApplicationDataFolder)
+                        .Replace("</appSettings>", "<add key=\"OverrideStorageType\" value=\"GCP\" /></appSettings>");
+                    File.Delete(exe + ".config");
+                    File.WriteAllText(exe + ".config", config);
+                    File.Delete(exe);
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe"), exe);
+
+                    string principal;
+                    using (var identity = WindowsIdentity.GetCurrent())
+                        principal = identity.Name;
+                    Assert.True(BackupSchedulerEngineImpl.Create(exe).ScheduleOnlineBackup(login, new TaskTimeDaily(DateTime.Today.AddHours(21), "HH:mm"), ScheduledTaskIdentity.FromPrincipalName(principal)));
+                    ExecAction action;
+                    using (var tasks = new TaskService())
+                        action = tasks.RootFolder.Tasks.Single().Definition.Actions.OfType<ExecAction>().Single();
+
+                    // (The task's working folder is the tests' design-mode install path, which does not exist here.)
+                    var run = Process.Start(new ProcessStartInfo("mono", "\"" + action.Path + "\" " + action.Arguments) { UseShellExecute = false, RedirectStandardError = true });
+                    string log = run.StandardError.ReadToEnd();
+                    Assert.True(run.WaitForExit(120000), log);
+                    Assert.True(run.ExitCode == 0, log);
+
+                    var files = standIn.Store.Read(d => d.Files.Where(f => f.UserName == login).ToArray());
+                    Assert.Equal(new[] { "docs.txt", "photos.txt" }, files.Select(f => f.FileName).OrderBy(n => n).ToArray());
+                    Assert.All(files, f => Assert.True(new FileInfo(standIn.Store.BlobPath(f.Versions.Single().ServerFileName)).Length > 0, log));
+                }
+            }
+            finally
+            {
+                TaskService.TasksFolder = savedTasksFolder;
+                ApplicationSettings.Reload();
+            }
+        }
+
+        // The forms its callers write: 045's scheduler (run mode, scheduled, forced full, end time, backup set),
+        // "back up now" (ignore policy, executor, session id), live protect, 066 CalnoNo's "<login> <mode>"; -showui
+        // and pmustart name no backup; anything else is refused.
+        [Fact]
+        public void ArgumentFormsBecomeTheAgentsRequest()
+        {
+            var image = Program.ReadRequest("backupnow ann imagestream scheduledbackup backupset=F1 endtime=18:30:00".Split(' '));
+            Assert.Equal("ann", image.Credo.Login);
+            Assert.Equal(BackupType.ImageStream | BackupType.Scheduled, image.Type);
+            Assert.Equal("F1", image.Id);
+            Assert.Equal(DateTime.Today.AddHours(18.5), image.EndTime);
+
+            Assert.Equal(ScheduleTypes.Forced, Program.ReadRequest("backupnow ann exchange scheduledbackup forcefullbackup".Split(' ')).ScheduleType);
+            Assert.Equal(BackupType.Online | BackupType.LiveProtect, Program.ReadRequest("backupnow ann liveprotect".Split(' ')).Type);
+
+            var session = Guid.NewGuid();
+            var now = Program.ReadRequest(new[] { "backupnow", "ann", "ignorePolicy", "-executor", CredentialsHelper.Protect(new ExecutorCredentials { Login = "admin", Password = "pw" }), "backupSessionId=" + session.ToString("N") });
+            Assert.Equal(BackupType.Online, now.Type);
+            Assert.True(now.IgnorePolicy);
+            Assert.Equal("admin", now.Credo.Executor.Login);
+            Assert.Equal(session, now.BackupSessionId);
+            Assert.Equal(default(DateTime), now.EndTime);
+
+            var old = Program.ReadRequest(new[] { "ann", "scheduledbackup" });
+            Assert.Equal("ann", old.Credo.Login);
+            Assert.Equal(BackupType.Online | BackupType.Scheduled, old.Type);
+            Assert.Null(Program.ReadRequest(new[] { "ann", "pmustart" }));
+            Assert.Null(Program.ReadRequest(new[] { "-showui" }));
+            Assert.Throws<ArgumentException>(() => Program.ReadRequest(new[] { "ann" }));
+        }
+    }
+}
