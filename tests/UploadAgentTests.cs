@@ -40,6 +40,10 @@ namespace VALSAFEN.Tests
                 using (var standIn = new StandIn(Path.Combine(folder, "server")))
                 {
                     string login = OnlineBackupTests.SignIn(standIn, "una", gcpUploads: true);
+                    // Mono cannot read the power line (README), so no backup waits for mains power.
+                    var user = UserSettings.Load(login);
+                    user.SchedulingSettings.StartOnACPowerOnly = user.SchedulingSettings.PauseIfACPowerLost = false;
+                    user.Save();
                     new BackupsetRepository().Insert(login, docs.Select(d => new BackupsetRepositoryItem(d, BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, false)).ToArray());
 
                     // The program runs from a folder of links to the build output, its config naming the stand-in,
