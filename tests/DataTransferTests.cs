@@ -19,17 +19,8 @@ namespace VALSAFEN.Tests
     {
         private static string RunTransfer(string home, string serverUrl, params string[] args)
         {
-            // The program runs from a folder of links to the build output, its config pointing
-            // the server addresses at the stand-in's port.
-            string app = Path.Combine(home, "app");
-            Process.Start(new ProcessStartInfo("cp", "-rs \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".") + "\" \"" + app + "\"") { UseShellExecute = false }).WaitForExit();
-            string exe = Path.Combine(app, "ObraLio.DataTransfer.App.exe");
-            string text = File.ReadAllText(exe + ".config").Replace("http://127.0.0.1:8780", serverUrl);
-            File.Delete(exe + ".config");
-            File.WriteAllText(exe + ".config", text);
-            // Mono takes the config beside the exe's own file, so the exe is a copy.
-            File.Delete(exe);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ObraLio.DataTransfer.App.exe"), exe);
+            // The program's config points the server addresses at the stand-in's port.
+            string exe = LinkedProgram(Path.Combine(home, "app"), "ObraLio.DataTransfer.App.exe", config => config.Replace("http://127.0.0.1:8780", serverUrl));
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args))
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.EnvironmentVariables["HOME"] = home;
@@ -43,6 +34,20 @@ namespace VALSAFEN.Tests
             string output = run.StandardOutput.ReadToEnd() + error.Result;
             Assert.True(run.WaitForExit(180000), output);
             return output;
+        }
+
+        // A folder of links to the build output in which the program runs with its config edited.
+        internal static string LinkedProgram(string app, string program, Func<string, string> editConfig)
+        {
+            Process.Start(new ProcessStartInfo("cp", "-rs \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".") + "\" \"" + app + "\"") { UseShellExecute = false }).WaitForExit();
+            string exe = Path.Combine(app, program);
+            string text = editConfig(File.ReadAllText(exe + ".config"));
+            File.Delete(exe + ".config");
+            File.WriteAllText(exe + ".config", text);
+            // Mono takes the config beside the exe's own file, so the exe is a copy.
+            File.Delete(exe);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program), exe);
+            return exe;
         }
 
         private static string NewHome()

@@ -48,16 +48,10 @@ namespace VALSAFEN.Tests
 
                     // The program runs from a folder of links to the build output, its config naming the stand-in,
                     // this run's data folder and the GCP storage (the stored account does not keep its storage type).
-                    string app = Path.Combine(folder, "app");
-                    Process.Start(new ProcessStartInfo("cp", "-rs \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".") + "\" \"" + app + "\"") { UseShellExecute = false }).WaitForExit();
-                    string exe = Path.Combine(app, "sosuploadagent.exe");
-                    string config = File.ReadAllText(exe + ".config").Replace("http://127.0.0.1:8780", standIn.BaseUrl)
+                    string exe = DataTransferTests.LinkedProgram(Path.Combine(folder, "app"), "sosuploadagent.exe", config => config
+                        .Replace("http://127.0.0.1:8780", standIn.BaseUrl)
                         .Replace("%HOME%/.local/share/VALSAFEN", ApplicationSettings.CommonApplicationDataFolder)
-                        .Replace("</appSettings>", "<add key=\"OverrideStorageType\" value=\"GCP\" /></appSettings>");
-                    File.Delete(exe + ".config");
-                    File.WriteAllText(exe + ".config", config);
-                    File.Delete(exe);
-                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sosuploadagent.exe"), exe);
+                        .Replace("</appSettings>", "<add key=\"OverrideStorageType\" value=\"GCP\" /></appSettings>"));
 
                     string principal;
                     using (var identity = WindowsIdentity.GetCurrent())
