@@ -38,11 +38,12 @@ namespace VALSAFEN.Tests
             return condition();
         }
 
-        // The upload agent is its own program, not built here: a script in its place records the
-        // arguments it is started with.
+        // A script in the upload agent's place (the built one set aside until the test ends) records
+        // the arguments it is started with.
         private static string PlaceUploadAgent(string argumentsFile)
         {
             string agent = Path.Combine(TestPaths.Bin, "sosuploadagent.exe");
+            File.Move(agent, agent + ".built");
             File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + argumentsFile + "'\n");
             Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
             return agent;
@@ -128,6 +129,7 @@ namespace VALSAFEN.Tests
             finally
             {
                 File.Delete(agent);
+                File.Move(agent + ".built", agent);
             }
         }
 
