@@ -40,9 +40,9 @@ namespace VALSAFEN.Tests
 
         // A script in the upload agent's place (the built one set aside until the test ends) records
         // the arguments it is started with.
-        private static string PlaceUploadAgent(string argumentsFile)
+        private static string PlaceUploadAgent(string argumentsFile, string folder = null)
         {
-            string agent = Path.Combine(TestPaths.Bin, "sosuploadagent.exe");
+            string agent = Path.Combine(folder ?? TestPaths.Bin, "sosuploadagent.exe");
             File.Move(agent, agent + ".built");
             File.WriteAllText(agent, "#!/bin/sh\necho \"$@\" > '" + argumentsFile + "'\n");
             Process.Start("chmod", "+x \"" + agent + "\"").WaitForExit();
@@ -53,8 +53,7 @@ namespace VALSAFEN.Tests
         // action loads it in a process of its own (here a domain of its own, where nothing has left
         // design mode yet): it finds the edition build beside it, signs in to the account (an empty
         // user and a wrong password are refused with their result codes) and starts its online
-        // backup through the upload agent, a program of the install folder that is not built here:
-        // the start reports the agent missing.
+        // backup through the upload agent of the install folder, started for that account.
         [Fact]
         public void ClientApiLoadedAsTheInstallerLoadsItSignsInAndStartsAnOnlineBackup()
         {
@@ -70,7 +69,20 @@ namespace VALSAFEN.Tests
                 Assert.Equal("InvalidInputParameters", api.Call("Login", "", "secret1"));
                 Assert.Equal("WrongLoginOrPassword", api.Call("Login", "apiuser", "wrong"));
                 Assert.Equal("Success", api.Call("Login", "apiuser", "secret1"));
-                Assert.Equal("VALSAFENUploadagentNotFound", api.Call("RunOnlineBackup"));
+                string started = Path.Combine(folder, "agent-args.txt");
+                // The installer's domain takes the client library, and so the install folder, from the tests' folder.
+                string agent = PlaceUploadAgent(started, AppDomain.CurrentDomain.BaseDirectory);
+                try
+                {
+                    Assert.Equal("Success", api.Call("RunOnlineBackup"));
+                    Assert.True(WaitFor(() => File.Exists(started), 20));
+                    Assert.StartsWith("backupnow apiuser", File.ReadAllText(started).Trim());
+                }
+                finally
+                {
+                    File.Delete(agent);
+                    File.Move(agent + ".built", agent);
+                }
             }
         }
 
