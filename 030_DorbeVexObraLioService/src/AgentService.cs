@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.ServiceProcess;
 using System.Threading.Tasks;
+using DorbeVex.ObraLio.RemoteControl;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Events.EventBus;
@@ -38,6 +39,7 @@ namespace DorbeVex.ObraLio.Service
         private AppWorkingOperation _appWorkingOperation;
         private readonly CallbackManager _sdkCallbackManager;
         private VALSAFEN.Client.Core.SDK.Jobs.IJobRunner _jobRunner;
+        private IRemoteControlManager _remoteControlManager;
         /// <summary>
         /// This counts retries after the first try, so a host gets at most 4 open tries. Only a
         /// TimeoutException is retried.
@@ -153,6 +155,10 @@ namespace DorbeVex.ObraLio.Service
                 _host = CreateHostWithRetry(() => new ObraLioHost(_jobRunner, _log));
                 _sdkHost = CreateHostWithRetry(() =>new SdkHost(_jobRunner, _log));
 
+                // The hub's scripts run through the SDK host, so the connections open after it.
+                _remoteControlManager = new RemoteControlManager(ApplicationSettings.UrlRemoteControlHub, Global.AccountRepository, Global.AuthServiceFactory.Create());
+                _remoteControlManager.OpenConnections();
+
                 _log.Info("Service initialized.");
                 WriteEventLogEntry("Service initialized.", EventLogEntryType.Information);
             }
@@ -237,6 +243,11 @@ namespace DorbeVex.ObraLio.Service
         {
             try
             {
+                if (_remoteControlManager != null)
+                {
+                    _remoteControlManager.CloseConnections();
+                    _remoteControlManager = null;
+                }
                 if (_host != null)
                 {
                     ServiceReportInfo("Stopping backup agent service host...");

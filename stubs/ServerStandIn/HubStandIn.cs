@@ -5,6 +5,8 @@
 // 015's BackupClientsHubMethods that the client calls, records every call, and pushes events
 // (BackupClientsHubEvents) to the connected clients. The login accepts any non-empty account token
 // and sets the auth and session cookies; the hub refuses requests without the auth cookie.
+// WatchScripts lets a user of the stand-in put scripts to the clients: each NAME.xml put into the
+// folder is sent as XML command script NAME, and the result a client answers is written to NAME.result.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -15,6 +17,7 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using VALSAFEN.Contracts.RemoteControl;
 
 namespace VALSAFEN.Stubs.ServerStandIn
 {
@@ -27,6 +30,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         private readonly BlockingCollection<HubCall> _calls = new BlockingCollection<HubCall>();
         private HttpListener _listener;
         private int _messageId;
+        private string _scriptsFolder;
 
         public HubStandIn(int port = 0)
         {
@@ -68,6 +72,34 @@ namespace VALSAFEN.Stubs.ServerStandIn
             var message = new JObject { ["H"] = HubName, ["M"] = eventName, ["A"] = JArray.FromObject(args) };
             foreach (var queue in _clients.Values)
                 queue.TryAdd(message);
+        }
+
+        /// <summary>
+        /// Sends each NAME.xml put into the folder, once a client is connected, to the clients as the
+        /// XML command script NAME (the file becomes NAME.xml.sent); answered results go to NAME.result.
+        /// </summary>
+        public void WatchScripts(string folder)
+        {
+            Directory.CreateDirectory(folder);
+            _scriptsFolder = folder;
+            Console.WriteLine("Hub scripts: put NAME.xml into " + folder);
+            new Thread(() =>
+            {
+                while (_listener != null)
+                {
+                    foreach (var file in Directory.GetFiles(folder, "*.xml"))
+                    {
+                        if (_clients.IsEmpty)
+                            break;
+                        string name = Path.GetFileNameWithoutExtension(file);
+                        string body = File.ReadAllText(file);
+                        File.Move(file, file + ".sent");
+                        SendToClients("ExecuteScript", new ExecuteScriptData { CommandId = name, ScriptTypeCode = (int)ScriptTypeCodes.XmlCommand, ScriptBody = body, ScriptFriendlyName = name });
+                        Console.WriteLine("Hub: script " + name + " sent");
+                    }
+                    Thread.Sleep(500);
+                }
+            }) { IsBackground = true, Name = "Hub scripts" }.Start();
         }
 
         /// <summary>The next hub method call a client made, or null when none comes in time.</summary>
@@ -130,6 +162,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                             return;
                         }
                         _clients.GetOrAdd(token, _ => new BlockingCollection<JObject>());
+                        Console.WriteLine("Hub: client connected (" + _clients.Count + " connected)");
                         Write(response, new JObject { ["C"] = Cursor(), ["S"] = 1, ["M"] = new JArray() });
                         break;
                     case "start":
@@ -143,6 +176,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                         break;
                     case "abort":
                         _clients.TryRemove(token, out var queue);
+                        Console.WriteLine("Hub: client left (" + _clients.Count + " connected)");
                         response.Close();
                         break;
                     default:
@@ -192,6 +226,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
             var invocation = JObject.Parse(data);
             var call = new HubCall { Method = (string)invocation["M"], Args = (JArray)invocation["A"] ?? new JArray() };
             _calls.Add(call);
+            Console.WriteLine("Hub: " + call.Method + " " + call.Args.ToString(Formatting.None));
+            if (call.Method == "NotifyScriptExecuted" && _scriptsFolder != null)
+                File.WriteAllText(Path.Combine(_scriptsFolder, (string)call.Args[0]["CommandId"] + ".result"), call.Args[0].ToString());
             JToken result;
             switch (call.Method)
             {

@@ -20,6 +20,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             {
                 standIn.Start();
                 hub.Start();
+                hub.WatchScripts(System.IO.Path.Combine(standIn.Store.Folder, "hub-scripts"));
                 Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
                 Console.WriteLine("UrlInfiniscale, UrlCentralManagement, UrlEmailRelay = " + standIn.BaseUrl);
                 Console.WriteLine("Backup and upload server = " + standIn.BackupHost);

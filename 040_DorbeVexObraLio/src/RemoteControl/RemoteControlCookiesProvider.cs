@@ -1,9 +1,9 @@
 using System;
 using VALSAFEN.Contracts.RemoteControl;
 using VALSAFEN.Utils.Rc;
-using DorbeVex.Client.Library.AppServices;
-using VALSAFEN.Client.Core.AccountManagement.User;
-using DorbeVex.Common;
+using VALSAFEN.Client.Core.AccountManagement;
+using VALSAFEN.Client.Core.Settings;
+using DorbeVex.ObraLio.Contracts;
 
 
 namespace DorbeVex.ObraLio.RemoteControl
@@ -14,7 +14,7 @@ namespace DorbeVex.ObraLio.RemoteControl
         /// Both dependencies are required; a null argument throws ArgumentNullException here rather
         /// than failing later when login info is requested.
         /// </summary>
-        public RemoteControlCookiesProvider(UserCredentials credentials, IAuthService authService)
+        public RemoteControlCookiesProvider(Credentials credentials, IAuth authService)
         {
             if (credentials == null)
             {
@@ -35,7 +35,7 @@ namespace DorbeVex.ObraLio.RemoteControl
         /// </summary>
         public override AccountHubAuthInfo GetNewLoginInfo()
         {
-            string authToken = _authService.GetAuthToken(_credentials.Login, _credentials.Password);
+            string authToken = _authService.GetAuthToken(_credentials);
             return new AccountHubAuthInfo
             {
                 BackupAccountAuthToken = authToken,
@@ -46,8 +46,8 @@ namespace DorbeVex.ObraLio.RemoteControl
 
         #region Data Members
 
-        private readonly UserCredentials _credentials;
-        private readonly IAuthService _authService;
+        private readonly Credentials _credentials;
+        private readonly IAuth _authService;
 
 		#endregion
     }

@@ -264,6 +264,11 @@ namespace VALSAFEN.Client.Core.Settings
 
         public static string UrlSupportSubmitTicketLink => GetSettings(null, "UrlSupportSubmitTicketLink");
 
+        /// <summary>
+        /// The remote-control hub (SignalR) the service connects each signed-in account to.
+        /// </summary>
+        public static string UrlRemoteControlHub => GetSettings(null, "UrlRemoteControlHub");
+
         public static string ExchangeAuthMethod => GetSettings(null, "ExchangeAuthMethod");
 
         #endregion

@@ -45,7 +45,7 @@ namespace VALSAFEN.Client.Core.Tools
             {
                 if (_client == null)
                 {
-                    _client = new NorvolorClient(reconnectInCaseConnectionLost: false);
+                    _client = new NorvolorClient(DorbeVex.ObraLio.Contracts.Urls.SDKUrl, reconnectInCaseConnectionLost: false);
                 }
 
                 if (!_client.IsConnected)

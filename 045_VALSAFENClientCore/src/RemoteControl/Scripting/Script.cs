@@ -1,3 +1,5 @@
+using VALSAFEN.Client.Core.AccountManagement.User;
+
 namespace VALSAFEN.Client.Core.RemoteControl.Scripting
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace VALSAFEN.Client.Core.RemoteControl.Scripting
     /// </summary>
     public class Script
     {
+        /// <summary>
+        /// The script text the hub sent (for an XML command, the serialized command).
+        /// </summary>
+        public string Body { get; set; }
+
+        /// <summary>
+        /// The signed-in account whose hub connection received the script; it runs as this account.
+        /// </summary>
+        public Account Account { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Contracts.RemoteControl.XmlCommands;
 using VALSAFEN.SDK;
 using VALSAFEN.SDK.Contracts.DataContracts;
+using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs.Recovery;
 using VALSAFEN.SDK.Contracts.DataContracts.Requests;
@@ -51,7 +52,7 @@ namespace DorbeVex.ObraLio.RemoteControl.Scripting.XmlCommandExecutors
 
                 var request = new RunRecoveryJobRequest
                               {
-                                  ConflictResolution = command.ConflictResolutionType,
+                                  ConflictResolution = (ConflictResolutionContract)command.ConflictResolutionType,
                                   Identity = identity,
                                   IncludePath = command.IncludePath,
                                   RestoreDestination = Encoding.UTF8.GetString(Convert.FromBase64String(command.DestinationPath)),
