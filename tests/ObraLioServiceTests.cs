@@ -1,7 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading;
+using System.Xml.Serialization;
+using VALSAFEN.Contracts.RemoteControl;
+using VALSAFEN.Contracts.RemoteControl.XmlCommands;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -83,6 +87,74 @@ namespace VALSAFEN.Tests
 
                         service.StandardInput.WriteLine("stop");
                         Assert.True(service.WaitForExit(30000));
+                    }
+                    finally
+                    {
+                        if (!service.HasExited)
+                            service.Kill();
+                    }
+                }
+            }
+        }
+
+        // Issue 44: the service connects each account signed in to it to the remote-control hub
+        // (UrlRemoteControlHub, the hub stand-in on 8783) at its start; a recovery script the hub
+        // sends restores the backed-up file into the script's folder through the service's SDK, the
+        // result comes back to the hub, and "stop" closes the connection.
+        [Fact]
+        public void ServiceRunsARecoveryScriptFromTheHubAndAnswersItsResult()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "hub-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            using (var hub = new HubStandIn(8783))
+            {
+                var account = RestoreTests.SignInWithBackedUpFile(standIn, folder, "hugo", out byte[] content);
+                hub.Start();
+                // The service keeps its own accounts: the account signs in to it first, and the
+                // service opens the connections at its next start.
+                using (var service = StartProgram("ObraLio.Service.exe", "-d"))
+                {
+                    Assert.True(WaitForPort(18738, TimeSpan.FromSeconds(60)));
+                    Assert.Equal(0, RunOlbConnector("login", account.Login, "secret1"));
+                    service.StandardInput.WriteLine("stop");
+                    Assert.True(service.WaitForExit(30000));
+                }
+                using (var service = StartProgram("ObraLio.Service.exe", "-d"))
+                {
+                    try
+                    {
+                        for (int i = 0; i < 120 && hub.ClientCount == 0; i++)
+                            Thread.Sleep(500);
+                        Assert.Equal(1, hub.ClientCount);
+
+                        string target = Path.Combine(folder, "restored");
+                        Directory.CreateDirectory(target);
+                        var command = new RecoveryXmlCommand
+                        {
+                            UserName = account.Login, WaitingTimeoutSec = 120, FileToRestore = Path.Combine("PC1", "docs", "a.txt"),
+                            DestinationPath = Convert.ToBase64String(Encoding.UTF8.GetBytes(target)),
+                            ConflictResolutionType = RecoveryXmlCommand.ConflictResolutionTypes.Override
+                        };
+                        var body = new StringWriter();
+                        new XmlSerializer(typeof(RecoveryXmlCommand)).Serialize(body, command);
+                        hub.SendToClients("ExecuteScript", new ExecuteScriptData { CommandId = "restore-1", ScriptTypeCode = (int)ScriptTypeCodes.XmlCommand, ScriptBody = body.ToString() });
+
+                        HubStandIn.HubCall call;
+                        do
+                            call = hub.NextCall(TimeSpan.FromSeconds(120));
+                        while (call != null && call.Method != "NotifyScriptExecuted");
+                        Assert.NotNull(call);
+                        Assert.Equal("restore-1", (string)call.Args[0]["CommandId"]);
+                        Assert.True((int)call.Args[0]["ExitCode"] == 0, (string)call.Args[0]["ScriptOutput"]);
+                        Assert.Equal(content, File.ReadAllBytes(Path.Combine(target, "a.txt")));
+
+                        // The stop closes the hub connections first (the SDK session the script used
+                        // may hold the exit for its close timeout here, see SdkXmlCommandExecutorBase).
+                        service.StandardInput.WriteLine("stop");
+                        for (int i = 0; i < 60 && hub.ClientCount > 0; i++)
+                            Thread.Sleep(500);
+                        Assert.Equal(0, hub.ClientCount);
                     }
                     finally
                     {

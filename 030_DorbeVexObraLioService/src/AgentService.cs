@@ -137,7 +137,8 @@ namespace DorbeVex.ObraLio.Service
         }
 
         /// <summary>
-        /// Builds the shared job runner, bootstraps, then opens the agent host before the SDK host.
+        /// Builds the shared job runner, bootstraps, then opens the agent host before the SDK host, and
+        /// then the remote-control connections.
         /// On any failure it calls Stop(), which reaches OnStop and closes whichever host did open.
         /// </summary>
         private void InitializeService()

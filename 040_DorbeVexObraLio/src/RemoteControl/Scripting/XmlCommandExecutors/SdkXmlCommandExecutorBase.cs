@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Operations;
 using Operations.Logger;
@@ -33,9 +34,16 @@ namespace DorbeVex.ObraLio.RemoteControl.Scripting.XmlCommandExecutors
             try
             {
                 var command = (T)new XmlSerializer(typeof(T)).Deserialize(new StringReader(script.Body));
-                using (var sdk = new NorvolorSDKCommunicator(() => script.Account))
+                var sdk = new NorvolorSDKCommunicator(() => script.Account);
+                try
                 {
                     exitCode = sdk.ExecuteWithGetNorvolorClient((client, identity) => ExecuteWithSdk(client, identity, eventsList, command));
+                }
+                finally
+                {
+                    // Closing the SDK client's session, which got job callbacks, waits out the close
+                    // timeout (60 s) under Mono's net.tcp, so it is closed beside the answer.
+                    Task.Run(() => sdk.Dispose());
                 }
             }
             catch (Exception ex)
