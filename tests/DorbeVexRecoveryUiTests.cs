@@ -52,6 +52,56 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // The Backup page lists the files of the folder chosen in its tree (a virtual list, whose
+        // rows are made as they are drawn): a folder's own files, not its subfolder's.
+        [Fact]
+        public void BackupPageListsTheChosenFoldersFiles()
+        {
+            SynchronizationContext previousContext = SynchronizationContext.Current;
+            string folder = Path.Combine(Path.GetTempPath(), "bui-" + Guid.NewGuid().ToString("N"));
+            // Under the home folder, one of the tree's roots (the temporary folder is left out of backups).
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            string docs = Path.Combine(home, "bui-" + Guid.NewGuid().ToString("N"), "docs");
+            Directory.CreateDirectory(Path.Combine(docs, "sub"));
+            File.WriteAllText(Path.Combine(docs, "b.txt"), "b");
+            File.WriteAllText(Path.Combine(docs, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(docs, "sub", "c.txt"), "c");
+            try
+            {
+                using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+                {
+                    Account account = RestoreTests.SignInWithBackedUpFile(standIn, folder, "bea", out _);
+                    Global.Account = account;
+                    Design.Mode = false;
+                    Global.AppTerminator = new RunningApp();
+                    using (var view = new FrmClassicView(account))
+                    {
+                        view.Show();
+                        Application.DoEvents();
+                        TreeView tree = view.BackupTree.TreeViewControl;
+                        // Opened from the home folder down to the folder, as a user clicks through it.
+                        TreeNode node = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == Path.GetFileName(home));
+                        while (((string)node.Tag).TrimEnd('/') != docs)
+                        {
+                            node.Expand();
+                            node = node.Nodes.Cast<TreeNode>().Single(n => (docs + "/").StartsWith(((string)n.Tag).TrimEnd('/') + "/"));
+                        }
+                        tree.SelectedNode = node;
+                        Application.DoEvents();
+
+                        var files = (ListView)view.BackupTree.Controls.Find("ltvFiles", true)[0];
+                        Assert.Equal(new[] { "a.txt", "b.txt" }, Enumerable.Range(0, files.VirtualListSize).Select(i => files.Items[i].Text));
+                        // Drawing the rows puts none of them in the backup set.
+                        Assert.False(view.BackupTree.ProtectManager.IsProtected(Path.Combine(docs, "a.txt")));
+                    }
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previousContext);
+            }
+        }
+
         private static void RestoreThroughTheClassicView()
         {
             string folder = Path.Combine(Path.GetTempPath(), "rui-" + Guid.NewGuid().ToString("N"));

@@ -1,7 +1,7 @@
 // Stand-in for the vendor's client messaging service (IClientMessagingService,
 // /WebApi/ClientMessagingService/ClientMessagingService.svc): messaging is enabled for every user,
 // and GetMessage hands out the one message a test puts up (a page under the blob server), once per
-// message id the client has not seen yet; each request is recorded.
+// message id the client has not seen yet; each request is recorded. No entity has a footer message.
 using System;
 using System.ServiceModel;
 using VALSAFEN.Contracts.Pelnotia.ClientMessaging;
@@ -34,9 +34,14 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return new IsMessagingEnabledResult { IsEnabled = true };
         }
 
+        /// <summary>
+        /// No entity here has a footer message: a signed-in user gets details without a registry key.
+        /// </summary>
         public GetClientFooterDetailsResult GetClientFooterDetails(GetClientFooterDetailsRequest request)
         {
-            throw new NotSupportedException();
+            if (_host.Store.SignIn(request.UserName, request.Password, null) == null)
+                return new GetClientFooterDetailsResult { Result = GetClientFooterDetailsResultEnum.InvalidUserNameOrPassword };
+            return new GetClientFooterDetailsResult { Result = GetClientFooterDetailsResultEnum.Success, ClientFooterDetails = new ClientFooterDetails() };
         }
     }
 }

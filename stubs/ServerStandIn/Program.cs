@@ -23,6 +23,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
                 Console.WriteLine("UrlInfiniscale, UrlCentralManagement, UrlEmailRelay = " + standIn.BaseUrl);
                 Console.WriteLine("Backup and upload server = " + standIn.BackupHost);
+                Console.WriteLine("UrlRebranding = " + standIn.ContentUrl);
                 Console.WriteLine("Remote-control hub URL = " + hub.Url);
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };

@@ -68,6 +68,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         // The upload server's Restransfer page (WebBinding's UploadUrl when the upload host is "127.0.0.1:" + BlobPort).
         public string RestransferUrl => "http://127.0.0.1:" + BlobPort + "/ResTransferServer/Upload.aspx";
 
+        // The rebranding content (the client's UrlRebranding); Mono's WCF hosts hold the HTTP port, so it is served beside the blobs.
+        public string ContentUrl => "http://127.0.0.1:" + BlobPort + "/content";
+
         public string BlobUrl(string serverFileName)
         {
             return "http://127.0.0.1:" + BlobPort + "/blobs/" + serverFileName;
@@ -101,6 +104,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _blobs = new HttpListener();
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
             _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
+            _blobs.Prefixes.Add(ContentUrl + "/");
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -313,6 +317,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 ServeRestransfer(context);
                 return;
             }
+            if (context.Request.Url.AbsolutePath.StartsWith("/content/"))
+            {
+                ServeContent(context);
+                return;
+            }
             try
             {
                 string name = context.Request.Url.AbsolutePath.Substring("/blobs/".Length);
@@ -360,6 +369,29 @@ namespace VALSAFEN.Stubs.ServerStandIn
             catch (Exception)
             {
                 response.StatusCode = 500;
+            }
+            response.Close();
+        }
+
+        /// <summary>
+        /// The rebranding content: GET /content/{entity}/{file} gives the file from the
+        /// data folder's content/{entity}/ (an entity's logo, banners, icon and rebranding.xml), or 404
+        /// when the entity has none, which the client reads as "no such branding".
+        /// </summary>
+        private void ServeContent(HttpListenerContext context)
+        {
+            var response = context.Response;
+            var parts = context.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            string path = parts.Length == 3 ? Path.Combine(Store.Folder, "content", parts[1], parts[2]) : null;
+            if (path == null || !File.Exists(path))
+            {
+                response.StatusCode = 404;
+            }
+            else
+            {
+                var bytes = File.ReadAllBytes(path);
+                response.ContentLength64 = bytes.Length;
+                response.OutputStream.Write(bytes, 0, bytes.Length);
             }
             response.Close();
         }

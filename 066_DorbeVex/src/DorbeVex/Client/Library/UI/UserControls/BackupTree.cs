@@ -396,7 +396,6 @@ namespace DorbeVex.Client.Library.UI.UserControls
             ltvFiles.BeginUpdate();
             try
             {
-                ltvFiles.Items.Clear();
                 GetFiles().ClearFiles();
                 _files.Clear();
                 ltvFiles.SetVirtualListSize(0);
@@ -816,7 +815,9 @@ namespace DorbeVex.Client.Library.UI.UserControls
         void OnBeforeDrawListItem(object sender, DrawListViewItemEventArgs e)
         {
             e.DrawDefault = true;
-            if (!e.Item.Checked)
+            // Only the native (Windows) list needs the toggle to draw an empty box; elsewhere it is a
+            // check (ItemCheck) that invalidates the row being drawn, which is drawn again without end.
+            if (!e.Item.Checked && NativeInterop.IsWinXP)
             {
                 e.Item.Checked = true;
                 e.Item.Checked = false;
