@@ -54,6 +54,8 @@ namespace VALSAFEN.Tests
                 var recoverDb = new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase();
                 var service = RecoveryService.Get(account, recoverDb);
                 service.StartRefresh(WS.Binding).Wait();
+                // A second refresh asks only for what came after the marks the first one kept.
+                service.StartRefresh(WS.Binding).Wait();
 
                 Assert.False(service.IsRefreshingFailed);
                 Assert.True(service.IsRefreshed);

@@ -235,8 +235,10 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         /// <summary>
-        /// One record per file, newest file first, in the client's form:
-        /// fileId?versionId?\\folder\\name?date?size KB?system.
+        /// One record per file whose newest version came after the client's marks (deltaID, the
+        /// highest version id it holds), oldest first, in the client's form:
+        /// fileId?versionId?\\folder\\name?date?size KB?system?fileMark?versionMark?, where the marks
+        /// (the highest file and version ids of the batch) are what the client pages by next.
         /// </summary>
         public ResultCode GetRecoveryData(long fileListID, long deltaID, string userName, int maxRowCount, out string[] recoveryData, out string errorMessage, string password, string token)
         {
@@ -244,16 +246,18 @@ namespace VALSAFEN.Stubs.ServerStandIn
             recoveryData = null;
             if (_host.Store.SignIn(userName, password, token) == null)
                 return ResultCode.InvalidToken;
-            recoveryData = _host.Store.Read(d => d.Files
-                .Where(f => f.UserName == userName && !f.Deleted && (fileListID <= 0 || f.FileId < fileListID))
-                .OrderByDescending(f => f.FileId)
+            var batch = _host.Store.Read(d => d.Files
+                .Where(f => f.UserName == userName && !f.Deleted && f.Versions.Last().VersionId > deltaID)
+                .OrderBy(f => f.Versions.Last().VersionId)
                 .Take(maxRowCount > 0 ? maxRowCount : int.MaxValue)
-                .Select(f =>
+                .ToList());
+            string marks = batch.Count == 0 ? null : batch.Max(f => f.FileId) + "?" + batch.Max(f => f.Versions.Last().VersionId) + "?";
+            recoveryData = batch.Select(f =>
                 {
                     var v = f.Versions.Last();
                     return string.Join("?", f.FileId, v.VersionId, Path.DirectorySeparatorChar + Path.Combine(f.FolderPath ?? "", f.FileName),
-                        v.ModifyDateUtc.ToString(CultureInfo.InvariantCulture), (v.Size / 1024) + " KB", f.SystemName);
-                }).ToArray());
+                        v.ModifyDateUtc.ToString(CultureInfo.InvariantCulture), (v.Size / 1024) + " KB", f.SystemName, marks);
+                }).ToArray();
             return ResultCode.Success;
         }
 

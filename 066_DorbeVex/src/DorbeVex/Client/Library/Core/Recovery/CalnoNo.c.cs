@@ -259,7 +259,8 @@ namespace DorbeVex.Client.Library.Core.Recovery
 
 	public sealed class RecoveryMax : global::System.IEquatable<RecoveryMax>
 	{
-		private const string IdPattern = "ID_PATTERN";
+		// The marks are read as CalnoNo's GrdService reads them: the first run of digits in the field.
+		private const string IdPattern = @"\d{1,}";
 
 		private readonly IDatabase db;
 
