@@ -353,17 +353,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                         name = Store.Read(d => d.Files.Where(f => f.FileId == fileId && !f.Deleted).SelectMany(f => f.Versions)
                             .Where(v => v.VersionId == versionId).Select(v => v.ServerFileName).FirstOrDefault());
                     }
-                    string path = name == null ? null : Store.BlobPath(name);
-                    if (path == null || !File.Exists(path))
-                    {
-                        response.StatusCode = 404;
-                    }
-                    else
-                    {
-                        var bytes = File.ReadAllBytes(path);
-                        response.ContentLength64 = bytes.Length;
-                        response.OutputStream.Write(bytes, 0, bytes.Length);
-                    }
+                    SendFile(response, name == null ? null : Store.BlobPath(name));
                 }
             }
             catch (Exception)
@@ -382,18 +372,23 @@ namespace VALSAFEN.Stubs.ServerStandIn
         {
             var response = context.Response;
             var parts = context.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            string path = parts.Length == 3 ? Path.Combine(Store.Folder, "content", parts[1], parts[2]) : null;
+            SendFile(response, parts.Length == 3 ? Path.Combine(Store.Folder, "content", parts[1], parts[2]) : null);
+            response.Close();
+        }
+
+        /// <summary>
+        /// Answers the file's bytes, or 404 when there is none.
+        /// </summary>
+        private static void SendFile(HttpListenerResponse response, string path)
+        {
             if (path == null || !File.Exists(path))
             {
                 response.StatusCode = 404;
+                return;
             }
-            else
-            {
-                var bytes = File.ReadAllBytes(path);
-                response.ContentLength64 = bytes.Length;
-                response.OutputStream.Write(bytes, 0, bytes.Length);
-            }
-            response.Close();
+            var bytes = File.ReadAllBytes(path);
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>
