@@ -67,6 +67,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         // The upload server's Restransfer page (WebBinding's UploadUrl when the upload host is "127.0.0.1:" + BlobPort).
         public string RestransferUrl => "http://127.0.0.1:" + BlobPort + "/ResTransferServer/Upload.aspx";
 
+        // The rebranding content (the client's UrlRebranding); Mono's WCF hosts hold the HTTP port, so it is served beside the blobs.
+        public string ContentUrl => "http://127.0.0.1:" + BlobPort + "/content";
+
         public string BlobUrl(string serverFileName)
         {
             return "http://127.0.0.1:" + BlobPort + "/blobs/" + serverFileName;
@@ -100,6 +103,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _blobs = new HttpListener();
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
             _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
+            _blobs.Prefixes.Add(ContentUrl + "/");
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -317,6 +321,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 ServeRestransfer(context);
                 return;
             }
+            if (context.Request.Url.AbsolutePath.StartsWith("/content/"))
+            {
+                ServeContent(context);
+                return;
+            }
             try
             {
                 string name = context.Request.Url.AbsolutePath.Substring("/blobs/".Length);
@@ -348,17 +357,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                         name = Store.Read(d => d.Files.Where(f => f.FileId == fileId && !f.Deleted).SelectMany(f => f.Versions)
                             .Where(v => v.VersionId == versionId).Select(v => v.ServerFileName).FirstOrDefault());
                     }
-                    string path = name == null ? null : Store.BlobPath(name);
-                    if (path == null || !File.Exists(path))
-                    {
-                        response.StatusCode = 404;
-                    }
-                    else
-                    {
-                        var bytes = File.ReadAllBytes(path);
-                        response.ContentLength64 = bytes.Length;
-                        response.OutputStream.Write(bytes, 0, bytes.Length);
-                    }
+                    SendFile(response, name == null ? null : Store.BlobPath(name));
                 }
             }
             catch (Exception)
@@ -366,6 +365,34 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 response.StatusCode = 500;
             }
             response.Close();
+        }
+
+        /// <summary>
+        /// The rebranding content: GET /content/{entity}/{file} gives the file from the
+        /// data folder's content/{entity}/ (an entity's logo, banners, icon and rebranding.xml), or 404
+        /// when the entity has none, which the client reads as "no such branding".
+        /// </summary>
+        private void ServeContent(HttpListenerContext context)
+        {
+            var response = context.Response;
+            var parts = context.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            SendFile(response, parts.Length == 3 ? Path.Combine(Store.Folder, "content", parts[1], parts[2]) : null);
+            response.Close();
+        }
+
+        /// <summary>
+        /// Answers the file's bytes, or 404 when there is none.
+        /// </summary>
+        private static void SendFile(HttpListenerResponse response, string path)
+        {
+            if (path == null || !File.Exists(path))
+            {
+                response.StatusCode = 404;
+                return;
+            }
+            var bytes = File.ReadAllBytes(path);
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>
