@@ -37,9 +37,12 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public StandIn(string dataFolder, int httpPort = 0, int httpsPort = 0, int blobPort = 0)
         {
             Store = new Store(dataFolder);
-            HttpPort = httpPort > 0 ? httpPort : FreePort();
-            HttpsPort = httpsPort > 0 ? httpsPort : FreePort();
-            BlobPort = blobPort > 0 ? blobPort : FreePort();
+            // The free ports are held until all are picked, so that no two of them are the same.
+            var held = new List<TcpListener>();
+            HttpPort = httpPort > 0 ? httpPort : FreePort(held);
+            HttpsPort = httpsPort > 0 ? httpsPort : FreePort(held);
+            BlobPort = blobPort > 0 ? blobPort : FreePort(held);
+            held.ForEach(listener => listener.Stop());
         }
 
         public Store Store { get; }
@@ -483,13 +486,12 @@ namespace VALSAFEN.Stubs.ServerStandIn
             }
         }
 
-        private static int FreePort()
+        private static int FreePort(List<TcpListener> held)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            held.Add(listener);
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
     }
 }
