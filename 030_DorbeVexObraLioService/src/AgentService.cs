@@ -106,6 +106,7 @@ namespace DorbeVex.ObraLio.Service
 
                 Bootstrapper.SetupLogger();
                 Global.FileSystemCache = FileSystemCache.Instance;
+                Global.FileSystemProviderFactory = new FileSystemProviderFactory();
 
                 Operation.Settings = new OperationsSettingsVALSAFEN();
                 // Until this line _log is null, which is why the catch below uses _log?.

@@ -18,11 +18,12 @@ using VALSAFEN.Client.Core.Tools.Throttling;
 namespace DorbeVex.ObraLio
 {
     /// <summary>
-    /// The engine behind the agent's queue: a files-and-folders request (online or live protect) of a signed-in account is
-    /// run by 045's FileBackupPerformer over an OnlineBackupSession on the agent event bus, so
-    /// the engine's events reach the monitors; an Exchange or SQL Server request is run the same way by 045's
-    /// MSExchangeBackupPerformer or MSSqlBackupPerformer. A migration snapshot request is run by 045's
-    /// MigrationPass, which gives way once other work waits in the queue. Other backup types have no engine here.
+    /// The engine behind the agent's queue: a files-and-folders request (online, the SDK's manual online, live protect,
+    /// image stream or backup policy) of a signed-in account is run by 045's FileBackupPerformer over an
+    /// OnlineBackupSession on the agent event bus, so the engine's events reach the monitors; an Exchange or SQL Server
+    /// request is run the same way by 045's MSExchangeBackupPerformer or MSSqlBackupPerformer. The session is disposed
+    /// when the run ends, which writes its reports. A migration snapshot request is run by 045's MigrationPass, which
+    /// gives way once other work waits in the queue. Other backup types have no engine here.
     /// </summary>
     public partial class Agent
     {
@@ -35,13 +36,17 @@ namespace DorbeVex.ObraLio
             {
                 var pass = new MigrationPass(() => !cancellation.IsCanceled() && !HasWorkToGiveWayTo(), gate: _migrationGate);
                 var snapshotAccount = new AccountRepository(DB.Config()).Load(request.Credo.Login);
-                performer = new MigrationSnapshotPerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
+                performer = new DelegatePerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
                 return;
             }
 
             var type = request.Type.FinalBackupType();
-            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.Exchange && type != BackupType.MsSql))
+            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.ImageStream && type != BackupType.Exchange && type != BackupType.MsSql))
                 return;
+            // The SDK's manual online backup is the online file backup, which the session's option and the server's
+            // backup type read under Online.
+            if (request.Type.HasFlag(BackupType.ManualOnline))
+                request.Type |= BackupType.Online;
 
             var account = new AccountRepository(DB.Config()).Load(request.Credo.Login);
             var speed = new InstantSpeedCalculator(_eventBus);
@@ -56,11 +61,16 @@ namespace DorbeVex.ObraLio
                 speed,
                 new Throttler(speed, account.Settings),
                 request.BackupSessionId);
-            performer = type == BackupType.Exchange
+            var engine = type == BackupType.Exchange
                 ? (IBackupPerformer)new MSExchangeBackupPerformer(session)
                 : type == BackupType.MsSql
                 ? new MSSqlBackupPerformer(session)
                 : new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
+            performer = new DelegatePerformer(() =>
+            {
+                using (session)
+                    engine.RunBackup();
+            });
         }
 
         private bool HasWorkToGiveWayTo()
@@ -69,11 +79,11 @@ namespace DorbeVex.ObraLio
                 return MigrationSnapshotRequest.HasWorkToGiveWayTo(_queue.ToArray());
         }
 
-        private sealed class MigrationSnapshotPerformer : IBackupPerformer
+        private sealed class DelegatePerformer : IBackupPerformer
         {
             private readonly Action _run;
 
-            public MigrationSnapshotPerformer(Action run)
+            public DelegatePerformer(Action run)
             {
                 _run = run;
             }

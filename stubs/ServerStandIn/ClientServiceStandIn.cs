@@ -73,7 +73,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     UsedSpace = usedKb,
                     StorageType = (StorageType)account.StorageType,
                     BackupServerName = _host.BackupHost,
-                    UploadServerName = _host.BackupHost,
+                    UploadServerName = StandIn.UploadHost,
                     AuthenticationToken = account.Token,
                     AuthenticationTokenValidForTicks = TimeSpan.FromHours(1).Ticks,
                     DeleteBackupDataEnabled = true

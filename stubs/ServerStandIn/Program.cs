@@ -22,7 +22,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 hub.Start();
                 Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
                 Console.WriteLine("UrlInfiniscale, UrlCentralManagement, UrlEmailRelay = " + standIn.BaseUrl);
-                Console.WriteLine("Backup and upload server = " + standIn.BackupHost);
+                Console.WriteLine("Backup server = " + standIn.BackupHost + ", upload server = " + StandIn.UploadHost);
                 Console.WriteLine("Remote-control hub URL = " + hub.Url);
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };

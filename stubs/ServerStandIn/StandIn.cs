@@ -1,8 +1,9 @@
 // Stand-in for the vendor's servers as one process on 127.0.0.1: the account web API, central
 // management and the e-mail relay answer on an HTTP port (the client's UrlInfiniscale,
 // UrlCentralManagement and UrlEmailRelay settings point at BaseUrl); the backup server answers on an
-// HTTPS port (the account info names BackupHost as backup and upload server) with a test certificate
-// made at start; uploaded file contents are taken and given back under /blobs/ on a third port.
+// HTTPS port (the account info names BackupHost as backup server) with a test certificate
+// made at start; uploaded file contents are taken and given back under /blobs/ on a third port, where the
+// upload server's Restransfer page also answers (and on UploadHost's default HTTPS port, as the client reads its name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +69,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
         // The upload server's Restransfer page (WebBinding's UploadUrl when the upload host is "127.0.0.1:" + BlobPort).
         public string RestransferUrl => "http://127.0.0.1:" + BlobPort + "/ResTransferServer/Upload.aspx";
 
+        // The upload server the account info names: FailOverWebBinding puts the name in its upload URL as the host
+        // alone, so the page is also served over HTTPS on the default port (the account's uploads use SSL by default).
+        public const string UploadHost = "127.0.0.1";
+        private const int UploadPort = 443;
+
         public string BlobUrl(string serverFileName)
         {
             return "http://127.0.0.1:" + BlobPort + "/blobs/" + serverFileName;
@@ -76,6 +82,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public void Start()
         {
             TestCertificate.InstallFor(HttpsPort);
+            TestCertificate.InstallFor(UploadPort);
 
             Host<IClientService>(new ClientServiceStandIn(this), BaseUrl + "/WebAPI/ClientService/ClientService.asmx", MessageVersion.Soap12);
             Host<IUserService>(new UserServiceStandIn(this), BaseUrl + "/UMS/UserService/UserService.asmx", MessageVersion.Soap11);
@@ -101,6 +108,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _blobs = new HttpListener();
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
             _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
+            _blobs.Prefixes.Add("https://" + UploadHost + ":" + UploadPort + "/ResTransferServer/");
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -114,6 +122,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 _blobs.Close();
             _blobs = null;
             TestCertificate.RemoveFor(HttpsPort);
+            TestCertificate.RemoveFor(UploadPort);
         }
 
         /// <summary>

@@ -156,8 +156,8 @@ CREATE TABLE scan_selectedFilters (
     minSizeValue                  BIG INT NULL,
     maxSizeValue                  BIG INT NULL,
     isEnabled                     BOOLEAN NULL DEFAULT 0,
-    minSizeUnit                   INTEGER NULL,
-    maxSizeUnit                   INTEGER NULL
+    minSizeUnit                   TEXT NULL,
+    maxSizeUnit                   TEXT NULL
 );
 
 CREATE TABLE scan_excludedItems (
