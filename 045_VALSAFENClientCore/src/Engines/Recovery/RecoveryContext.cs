@@ -63,7 +63,8 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
         public IReadOnlyDictionary<DataUnit, DataUnit> RecoveryRoots { get; }
 
         /// <summary>
-        /// The files to restore: each chosen file, and every file below each chosen folder.
+        /// The files to restore: each chosen file, and every file below each chosen folder, each once (a chosen
+        /// file may lie below a chosen folder).
         /// </summary>
         public IEnumerable<DataUnit> GetRecoveryFiles()
         {
@@ -75,7 +76,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
                 else
                     files.Add(unit);
             }
-            return files;
+            return files.Distinct();
         }
 
         public void Cleanup()

@@ -95,7 +95,8 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 		/// </summary>
 		private static DataUnit FindUnit(DataUnit[] systems, string path)
 		{
-			string[] pathFragments = path.Split(DataUnitPath.Separator, System.StringSplitOptions.RemoveEmptyEntries);
+			// The items' paths are the units' own (DataUnit.Path joins with '\\'), where the local separator may differ.
+			string[] pathFragments = path.Split(new[] { '\\', DataUnitPath.SeparatorChar }, System.StringSplitOptions.RemoveEmptyEntries);
 			DataUnit unit = systems.FirstOrDefault(s => s.Name == pathFragments[0]);
 			if (unit == null)
 			{
