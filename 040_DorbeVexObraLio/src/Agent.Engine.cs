@@ -1,6 +1,7 @@
 using System;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.Transfer;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
@@ -49,6 +50,9 @@ namespace DorbeVex.ObraLio
                 request.Type |= BackupType.Online;
 
             var account = new AccountRepository(DB.Config()).Load(request.Credo.Login);
+            // The stored account holds none of the server's answers (storage type, token, servers): they are asked
+            // again, as the SDK's sign-in does, so that the account's storage type picks its cloud plug-in.
+            account.RefreshInformation();
             var speed = new InstantSpeedCalculator(_eventBus);
             var session = new OnlineBackupSession(
                 account,

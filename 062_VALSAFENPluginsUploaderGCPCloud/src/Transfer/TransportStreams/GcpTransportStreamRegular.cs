@@ -118,8 +118,10 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
         {
             var finalCrc32C = GetFinalCrc32C();
             // Getting the response completes the PUT, so all data must already be written and the
-            // stream closed.
-            var gcpHashes = GetGcpHashes((HttpWebResponse)_regularRequest.GetResponse());
+            // stream closed. The response is closed at once, which frees the connection for the next upload.
+            Dictionary<string, string> gcpHashes;
+            using (var response = (HttpWebResponse)_regularRequest.GetResponse())
+                gcpHashes = GetGcpHashes(response);
 
             // With the simulator enabled, an upload whose CRC32C matches can still be counted as
             // failed to exercise retry paths.
