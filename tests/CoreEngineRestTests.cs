@@ -240,7 +240,8 @@ namespace VALSAFEN.Tests
                     var args = new object[] { request, new EmptyCancellation(), null };
                     typeof(Agent).GetMethod("CreatePerformer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(agent, args);
 
-                    var performer = Assert.IsType<MSExchangeBackupPerformer>(args[2]);
+                    var performer = Assert.IsType<Agent.SessionPerformer>(args[2]);
+                    Assert.IsType<MSExchangeBackupPerformer>(performer.Engine);
                     var error = Assert.ThrowsAny<Exception>(() => performer.RunBackup());
                     Assert.Contains("Microsoft Exchange Writer", error.Message);
 
@@ -248,7 +249,7 @@ namespace VALSAFEN.Tests
                     request.Type = BackupType.MsSql;
                     args = new object[] { request, new EmptyCancellation(), null };
                     typeof(Agent).GetMethod("CreatePerformer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(agent, args);
-                    Assert.IsType<MSSqlBackupPerformer>(args[2]);
+                    Assert.IsType<MSSqlBackupPerformer>(((Agent.SessionPerformer)args[2]).Engine);
                 }
                 finally
                 {

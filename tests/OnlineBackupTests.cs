@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -19,6 +20,11 @@ using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
+using VALSAFEN.Contracts.Pelnotia.BackupPolicy;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.Shedule;
+using VALSAFEN.Contracts.Pelnotia.ImageStream;
+using VALSAFEN.SDK.DataAccess.Schedule;
+using VALSAFEN.Contracts.Pelnotia.Policy;
 using StorageType = VALSAFEN.Contracts.Pelnotia.UserAccount.StorageType;
 
 namespace VALSAFEN.Tests
@@ -50,34 +56,140 @@ namespace VALSAFEN.Tests
                 var errors = new ConcurrentQueue<string>();
                 bus.Event<FileUploaded>().Subscribe(a => uploaded.Enqueue(a.Path));
                 bus.Event<Error>().Subscribe(e => errors.Enqueue(e));
-                var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
-                BackupRequestQueue.ForgetStored();
-                var agent = new Agent(new CrossHostContext(bus, callbacks), new OnMainsPower());
-                agent.Initialize();
                 try
                 {
-                    agent.NewBackupRequest(new Request
-                    {
-                        Id = Guid.NewGuid().ToString(),
-                        BackupSessionId = Guid.NewGuid(),
-                        Credo = new Credentials { Login = login, Password = "secret1" },
-                        Type = BackupType.Online,
-                        CallingProcessName = "tests"
-                    });
-                    Thread.Sleep(1000);
-                    for (int i = 0; i < 60 && !agent.IsIdle(); i++)
-                        Thread.Sleep(500);
+                    RunQueued(bus, NewRequest(login, BackupType.Online));
 
-                    Assert.True(agent.IsIdle());
                     Assert.Equal(new[] { Path.Combine(data.FullName, "a.txt") }, uploaded.ToArray());
                     var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
                     Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0, string.Join("; ", errors));
                 }
                 finally
                 {
-                    agent.Uninitialize();
                     ApplicationSettings.Reload();
                 }
+            }
+        }
+
+        // A backup queued as the SDK's "back up now" queues it (ManualOnline) goes through the cloud
+        // plug-in of the storage type the server names for the account (the agent refreshes the
+        // stored account): GCP's files are named by the upload URLs the server hands out, where the
+        // vendor's own storage (EllaRix) names them *.zip.aes256. The run ends with its CSV report.
+        [Fact]
+        public void SdkQueuedBackupUploadsThroughThePlugInOfTheAccountsStorageType()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString("N"));
+            var data = Directory.CreateDirectory(Path.Combine(folder, "data"));
+            File.WriteAllText(Path.Combine(data.FullName, "a.txt"), "contents of a");
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                string login = SignIn(standIn, "gina", gcpUploads: false);
+                standIn.Store.Change(d => d.Accounts.Single(a => a.UserName == login).StorageType = (int)StorageType.GCP);
+                new BackupsetRepository().Insert(login, new[]
+                {
+                    new BackupsetRepositoryItem(data.FullName, BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, false)
+                });
+                try
+                {
+                    RunQueued(new EventBus(), NewRequest(login, BackupType.ManualOnline));
+
+                    var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
+                    Assert.False(version.ServerFileName.EndsWith(".zip.aes256"), version.ServerFileName);
+                    Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0);
+                    Assert.Single(Directory.GetFiles(ApplicationSettings.CsvReportsFolderFor(login), "*.csv"));
+                }
+                finally
+                {
+                    ApplicationSettings.Reload();
+                }
+            }
+        }
+
+        // An image-stream request backs up the image-stream folder it names and a backup-policy
+        // request the folders of the policy it names, both as the server sets them: both reach 045's
+        // file engine, and their files land on the stand-in (through the vendor's own storage, whose
+        // upload server the account info names).
+        [Fact]
+        public void ImageStreamAndPolicyRequestsBackUpTheirFolders()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "isp-" + Guid.NewGuid().ToString("N"));
+            var stream = Directory.CreateDirectory(Path.Combine(folder, "stream"));
+            var policed = Directory.CreateDirectory(Path.Combine(folder, "policed"));
+            File.WriteAllText(Path.Combine(stream.FullName, "s.txt"), "image stream file");
+            File.WriteAllText(Path.Combine(policed.FullName, "p.txt"), "policy file");
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                string login = SignIn(standIn, "ivo", gcpUploads: false);
+                // The server's image-stream folder 7, backed up daily (as the advanced folder page sets it).
+                standIn.Store.Change(d => d.Accounts.Single(a => a.UserName == login).ImageStreamSettings = new ImageStreamSettings
+                {
+                    ImageStreamFolders = new List<ImageStreamFolder>
+                    {
+                        new ImageStreamFolder
+                        {
+                            ImageStreamFolderId = 7, FolderPath = stream.FullName, FolderFriendlyName = "stream", RetentionPolicyTypeId = 1,
+                            BackupSchedule = new BackupSchedule { ScheduleTypeId = (int)ScheduledTypeEnum.Daily, StartTime = DateTime.Today.AddHours(23) }
+                        }
+                    }
+                });
+                standIn.Store.Change(d => d.Accounts.Single(a => a.UserName == login).Policies = new[]
+                {
+                    new PolicyInfo
+                    {
+                        PolicyId = "p1", PolicyName = "Folders", IncludedCustomFolders = new[] { policed.FullName },
+                        BackupScheduleSettings = new[] { new BackupScheduleSettingsInfo { ScheduleType = BackupPolicyScheduleType.Daily, ScheduledTime = DateTime.Today.AddHours(22) } }
+                    }
+                });
+                try
+                {
+                    var imageStream = NewRequest(login, BackupType.ImageStream);
+                    imageStream.Id = "7";
+                    var policy = NewRequest(login, BackupType.BackupPolicy);
+                    policy.Id = "p1";
+                    RunQueued(new EventBus(), imageStream, policy);
+
+                    var files = standIn.Store.Read(d => d.Files.Where(f => f.UserName == login).Select(f => f.FileName).OrderBy(n => n).ToArray());
+                    Assert.Equal(new[] { "p.txt", "s.txt" }, files);
+                }
+                finally
+                {
+                    ApplicationSettings.Reload();
+                }
+            }
+        }
+
+        internal static Request NewRequest(string login, BackupType type)
+        {
+            return new Request
+            {
+                Id = Guid.NewGuid().ToString(),
+                BackupSessionId = Guid.NewGuid(),
+                Credo = new Credentials { Login = login, Password = "secret1" },
+                Type = type,
+                StartTime = DateTime.Now,
+                CallingProcessName = "tests"
+            };
+        }
+
+        // Runs the requests through an agent built as ObraLioHost builds it, until its queue is empty.
+        internal static void RunQueued(EventBus bus, params Request[] requests)
+        {
+            var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
+            BackupRequestQueue.ForgetStored();
+            var agent = new Agent(new CrossHostContext(bus, callbacks), new OnMainsPower());
+            agent.Initialize();
+            try
+            {
+                foreach (var request in requests)
+                    agent.NewBackupRequest(request);
+                Thread.Sleep(1000);
+                for (int i = 0; i < 120 && !agent.IsIdle(); i++)
+                    Thread.Sleep(500);
+                Assert.True(agent.IsIdle());
+            }
+            finally
+            {
+                agent.Uninitialize();
             }
         }
 

@@ -32,7 +32,8 @@ namespace VALSAFEN.Tests
     {
         // A file backed up on the stand-in (zipped, then encrypted with the account's key) is found
         // by the recovery browse, and the recovery job downloads, decrypts and unzips it into the
-        // chosen folder without an error.
+        // chosen folder without an error, once though it is chosen both alone and with its folder
+        // (as the SDK console's recover verb asks), by the paths the browse answers.
         [Fact]
         public void RecoveryJobRestoresABackedUpFileIntoTheChosenFolder()
         {
@@ -45,15 +46,12 @@ namespace VALSAFEN.Tests
 
                 var service = RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase());
                 service.StartRefresh(WS.Binding).Wait();
-                var item = new RecoveryItemsReader().GetRecoveryItems(account, "PC1" + Path.DirectorySeparatorChar + "docs", null, true)
-                    .OfType<RecoveryDirectoryContract>().Single().Children.OfType<RecoveryFileContract>().Single();
-                // Browse answers paths in the client's Windows form; the job looks them up by this
-                // machine's separator.
-                item.Path = item.Path.Replace('\\', Path.DirectorySeparatorChar);
+                var docs = new RecoveryItemsReader().GetRecoveryItems(account, @"PC1\docs", null, true).OfType<RecoveryDirectoryContract>().Single();
+                var item = docs.Children.OfType<RecoveryFileContract>().Single();
 
                 string target = Path.Combine(folder, "restored");
                 Directory.CreateDirectory(target);
-                var request = new RunRecoveryJobRequest { Items = new RecoveryItemContract[] { item }, RestoreDestination = target, ConflictResolution = ConflictResolutionContract.Override };
+                var request = new RunRecoveryJobRequest { Items = new RecoveryItemContract[] { new RecoveryDirectoryContract { Path = docs.Path }, item }, RestoreDestination = target, ConflictResolution = ConflictResolutionContract.Override };
                 var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
                 using (var job = new JobFactory(new EventBus()).CreateJob(request, account, callbacks))
                 {
@@ -63,7 +61,7 @@ namespace VALSAFEN.Tests
                     Assert.Equal(0, session.Progress.Failed.Count);
                 }
 
-                string restored = Directory.GetFiles(target, "a.txt", SearchOption.AllDirectories).Single();
+                string restored = Directory.GetFiles(target, "*", SearchOption.AllDirectories).Single();
                 Assert.Equal(content, File.ReadAllBytes(restored));
             }
         }

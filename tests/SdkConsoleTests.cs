@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using VALSAFEN.Stubs.ServerStandIn;
@@ -16,8 +17,9 @@ namespace VALSAFEN.Tests
     {
         // The console's verbs typed on its prompt: sign in, put a folder in the backup set, save it
         // and run the online backup now; the console prints what the service answered to each (the
-        // backup job comes back queued under the signed-in account; its completion event does not
-        // reach the console here, so the test stops at the service's answer).
+        // backup job comes back queued under the signed-in account), and the service's agent then
+        // uploads the file to the stand-in (the vendor's own storage, at the upload server the
+        // account info names).
         [Fact]
         public void ConsoleSignsInAndRunsAnOnlineBackupThroughTheService()
         {
@@ -58,6 +60,12 @@ namespace VALSAFEN.Tests
                         Assert.Contains("BackupState=Queued", output.ToString());
                         Assert.Contains("AccountLogin='" + login + "'", output.ToString());
                         Assert.DoesNotContain("Exception", output.ToString());
+
+                        Func<bool> uploaded = () => standIn.Store.Read(d => d.Files.Any(f => f.UserName == login && f.FileName == "a.txt"));
+                        for (int i = 0; i < 120 && !uploaded(); i++)
+                            Thread.Sleep(500);
+                        var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
+                        Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0);
                     }
                     finally
                     {

@@ -37,7 +37,7 @@ namespace DorbeVex.ObraLio
             {
                 var pass = new MigrationPass(() => !cancellation.IsCanceled() && !HasWorkToGiveWayTo(), gate: _migrationGate);
                 var snapshotAccount = new AccountRepository(DB.Config()).Load(request.Credo.Login);
-                performer = new DelegatePerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
+                performer = new MigrationSnapshotPerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
                 return;
             }
 
@@ -70,11 +70,7 @@ namespace DorbeVex.ObraLio
                 : type == BackupType.MsSql
                 ? new MSSqlBackupPerformer(session)
                 : new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
-            performer = new DelegatePerformer(() =>
-            {
-                using (session)
-                    engine.RunBackup();
-            });
+            performer = new SessionPerformer(session, engine);
         }
 
         private bool HasWorkToGiveWayTo()
@@ -83,16 +79,39 @@ namespace DorbeVex.ObraLio
                 return MigrationSnapshotRequest.HasWorkToGiveWayTo(_queue.ToArray());
         }
 
-        private sealed class DelegatePerformer : IBackupPerformer
+        private sealed class MigrationSnapshotPerformer : IBackupPerformer
         {
             private readonly Action _run;
 
-            public DelegatePerformer(Action run)
+            public MigrationSnapshotPerformer(Action run)
             {
                 _run = run;
             }
 
             public void RunBackup() => _run();
+        }
+
+        /// <summary>
+        /// Runs the engine over its session and disposes the session when the run ends, which writes the run's
+        /// reports (CSV file, e-mail) and saves the account's last backup time.
+        /// </summary>
+        internal sealed class SessionPerformer : IBackupPerformer
+        {
+            private readonly OnlineBackupSession _session;
+
+            public SessionPerformer(OnlineBackupSession session, IBackupPerformer engine)
+            {
+                _session = session;
+                Engine = engine;
+            }
+
+            public IBackupPerformer Engine { get; }
+
+            public void RunBackup()
+            {
+                using (_session)
+                    Engine.RunBackup();
+            }
         }
     }
 }

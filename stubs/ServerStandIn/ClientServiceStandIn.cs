@@ -198,8 +198,38 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyResult VerifyPrivateKey(global::VALSAFEN.Contracts.Pelnotia.UserAccount.VerifyPrivateKeyRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.UserAccount.ChangeEasybackupStateResponse ChangeEasybackupState(global::VALSAFEN.Contracts.Pelnotia.UserAccount.ChangeEasybackupStateRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsResult GetBackupAccountSettings(global::VALSAFEN.Contracts.Pelnotia.UserAccount.GetBackupAccountSettingsRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsResult GetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
-        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsResult SetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsRequest request) { throw new NotSupportedException(); }
+        /// <summary>
+        /// The account's image-stream settings as last set (no folders until then); a wrong password is refused.
+        /// </summary>
+        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsResult GetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsRequest request)
+        {
+            var account = _host.Store.SignIn(request.Username, global::VALSAFEN.SharedEverywhere.StringEncryption.Decrypt(request.PasswordEnc), null);
+            return new global::VALSAFEN.Contracts.Pelnotia.ImageStream.GetImageStreamSettingsResult
+            {
+                Result = new MethodResult { Result = (int)(account == null ? ResultCode.InvalidUserNameOrPassword : ResultCode.Success) },
+                ImageStreamSettings = account?.ImageStreamSettings ?? new global::VALSAFEN.Contracts.Pelnotia.ImageStream.ImageStreamSettings
+                {
+                    ImageStreamFolders = new System.Collections.Generic.List<global::VALSAFEN.Contracts.Pelnotia.ImageStream.ImageStreamFolder>()
+                }
+            };
+        }
+
+        /// <summary>
+        /// Keeps the account's image-stream settings and answers them; a wrong password is refused.
+        /// </summary>
+        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsResult SetImageStreamSettings(global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsRequest request)
+        {
+            string password = global::VALSAFEN.SharedEverywhere.StringEncryption.Decrypt(request.PasswordEnc);
+            var code = _host.Store.Change(d =>
+            {
+                var account = _host.Store.SignIn(request.Username, password, null);
+                if (account == null)
+                    return ResultCode.InvalidUserNameOrPassword;
+                account.ImageStreamSettings = request.ImageStreamSettings;
+                return ResultCode.Success;
+            });
+            return new global::VALSAFEN.Contracts.Pelnotia.ImageStream.SetImageStreamSettingsResult { Result = new MethodResult { Result = (int)code }, ImageStreamSettings = request.ImageStreamSettings };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult GetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.GetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
         /// <summary>
         /// The server lists no ransomware patterns for a signed-in account.

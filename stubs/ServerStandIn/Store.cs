@@ -29,6 +29,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.Policy.PolicyInfo[] Policies;
         // The features a test switches on for the account (none when null).
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.EnabledFeatures Features;
+        // The image-stream (advanced folder) settings the client last set (none when null).
+        public global::VALSAFEN.Contracts.Pelnotia.ImageStream.ImageStreamSettings ImageStreamSettings;
     }
 
     public class StoredVersion

@@ -63,8 +63,12 @@ namespace VALSAFEN.Client.Core.Tools
             if (backupType.HasFlag(BackupType.SystemState))
                 return RdssBackupType.SystemState;
 
-            // An online file backup (Online) is a Backup to the server.
-            if (backupType.HasAny(BackupType.Backup | BackupType.Online))
+            // An image-stream backup goes to the server as an advanced-folders backup.
+            if (backupType.HasFlag(BackupType.ImageStream))
+                return RdssBackupType.AdvancedFoldersBackup;
+
+            // An online file backup (Online) and a backup policy's folders are a Backup to the server.
+            if (backupType.HasAny(BackupType.Backup | BackupType.Online | BackupType.BackupPolicy))
                 return RdssBackupType.Backup;
 
             throw new ArgumentException("can't detect RDSSBackupType");
