@@ -1,6 +1,7 @@
 using System;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.Transfer;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.DB.Repositories.Protect;
@@ -18,11 +19,12 @@ using VALSAFEN.Client.Core.Tools.Throttling;
 namespace DorbeVex.ObraLio
 {
     /// <summary>
-    /// The engine behind the agent's queue: a files-and-folders request (online or live protect) of a signed-in account is
-    /// run by 045's FileBackupPerformer over an OnlineBackupSession on the agent event bus, so
-    /// the engine's events reach the monitors; an Exchange or SQL Server request is run the same way by 045's
-    /// MSExchangeBackupPerformer or MSSqlBackupPerformer. A migration snapshot request is run by 045's
-    /// MigrationPass, which gives way once other work waits in the queue. Other backup types have no engine here.
+    /// The engine behind the agent's queue: a files-and-folders request (online, the SDK's manual online, live protect,
+    /// image stream or backup policy) of a signed-in account is run by 045's FileBackupPerformer over an
+    /// OnlineBackupSession on the agent event bus, so the engine's events reach the monitors; an Exchange or SQL Server
+    /// request is run the same way by 045's MSExchangeBackupPerformer or MSSqlBackupPerformer. The session is disposed
+    /// when the run ends, which writes its reports. A migration snapshot request is run by 045's MigrationPass, which
+    /// gives way once other work waits in the queue. Other backup types have no engine here.
     /// </summary>
     public partial class Agent
     {
@@ -40,10 +42,17 @@ namespace DorbeVex.ObraLio
             }
 
             var type = request.Type.FinalBackupType();
-            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.Exchange && type != BackupType.MsSql))
+            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.ImageStream && type != BackupType.Exchange && type != BackupType.MsSql))
                 return;
+            // The SDK's manual online backup is the online file backup, which the session's option and the server's
+            // backup type read under Online.
+            if (request.Type.HasFlag(BackupType.ManualOnline))
+                request.Type |= BackupType.Online;
 
             var account = new AccountRepository(DB.Config()).Load(request.Credo.Login);
+            // The stored account holds none of the server's answers (storage type, token, servers): they are asked
+            // again, as the SDK's sign-in does, so that the account's storage type picks its cloud plug-in.
+            account.RefreshInformation();
             var speed = new InstantSpeedCalculator(_eventBus);
             var session = new OnlineBackupSession(
                 account,
@@ -56,11 +65,12 @@ namespace DorbeVex.ObraLio
                 speed,
                 new Throttler(speed, account.Settings),
                 request.BackupSessionId);
-            performer = type == BackupType.Exchange
+            var engine = type == BackupType.Exchange
                 ? (IBackupPerformer)new MSExchangeBackupPerformer(session)
                 : type == BackupType.MsSql
                 ? new MSSqlBackupPerformer(session)
                 : new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
+            performer = new SessionPerformer(session, engine);
         }
 
         private bool HasWorkToGiveWayTo()
@@ -79,6 +89,29 @@ namespace DorbeVex.ObraLio
             }
 
             public void RunBackup() => _run();
+        }
+
+        /// <summary>
+        /// Runs the engine over its session and disposes the session when the run ends, which writes the run's
+        /// reports (CSV file, e-mail) and saves the account's last backup time.
+        /// </summary>
+        internal sealed class SessionPerformer : IBackupPerformer
+        {
+            private readonly OnlineBackupSession _session;
+
+            public SessionPerformer(OnlineBackupSession session, IBackupPerformer engine)
+            {
+                _session = session;
+                Engine = engine;
+            }
+
+            public IBackupPerformer Engine { get; }
+
+            public void RunBackup()
+            {
+                using (_session)
+                    Engine.RunBackup();
+            }
         }
     }
 }

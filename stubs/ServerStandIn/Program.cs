@@ -23,7 +23,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 hub.WatchScripts(System.IO.Path.Combine(standIn.Store.Folder, "hub-scripts"));
                 Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
                 Console.WriteLine("UrlInfiniscale, UrlCentralManagement, UrlEmailRelay = " + standIn.BaseUrl);
-                Console.WriteLine("Backup and upload server = " + standIn.BackupHost);
+                Console.WriteLine("Backup server = " + standIn.BackupHost + ", upload server = " + StandIn.UploadHost);
                 Console.WriteLine("UrlRebranding = " + standIn.ContentUrl);
                 Console.WriteLine("Remote-control hub URL = " + hub.Url);
                 var stop = new ManualResetEvent(false);

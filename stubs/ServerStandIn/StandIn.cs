@@ -1,8 +1,9 @@
 // Stand-in for the vendor's servers as one process on 127.0.0.1: the account web API, central
 // management and the e-mail relay answer on an HTTP port (the client's UrlInfiniscale,
 // UrlCentralManagement and UrlEmailRelay settings point at BaseUrl); the backup server answers on an
-// HTTPS port (the account info names BackupHost as backup and upload server) with a test certificate
-// made at start; uploaded file contents are taken and given back under /blobs/ on a third port.
+// HTTPS port (the account info names BackupHost as backup server) with a test certificate
+// made at start; uploaded file contents are taken and given back under /blobs/ on a third port, where the
+// upload server's Restransfer page also answers (and on UploadHost's default HTTPS port, as the client reads its name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,6 +73,10 @@ namespace VALSAFEN.Stubs.ServerStandIn
 
         // The rebranding content (the client's UrlRebranding); Mono's WCF hosts hold the HTTP port, so it is served beside the blobs.
         public string ContentUrl => "http://127.0.0.1:" + BlobPort + "/content";
+        // The upload server the account info names: FailOverWebBinding puts the name in its upload URL as the host
+        // alone, so the page is also served over HTTPS on the default port (the account's uploads use SSL by default).
+        public const string UploadHost = "127.0.0.1";
+        private const int UploadPort = 443;
 
         public string BlobUrl(string serverFileName)
         {
@@ -81,6 +86,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public void Start()
         {
             TestCertificate.InstallFor(HttpsPort);
+            TestCertificate.InstallFor(UploadPort);
 
             Host<IClientService>(new ClientServiceStandIn(this), BaseUrl + "/WebAPI/ClientService/ClientService.asmx", MessageVersion.Soap12);
             Host<IUserService>(new UserServiceStandIn(this), BaseUrl + "/UMS/UserService/UserService.asmx", MessageVersion.Soap11);
@@ -107,6 +113,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
             _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
             _blobs.Prefixes.Add(ContentUrl + "/");
+            _blobs.Prefixes.Add("https://" + UploadHost + ":" + UploadPort + "/ResTransferServer/");
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -120,6 +127,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 _blobs.Close();
             _blobs = null;
             TestCertificate.RemoveFor(HttpsPort);
+            TestCertificate.RemoveFor(UploadPort);
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
         {
             var finalCrc32C = GetFinalCrc32C();
             // Getting the response completes the PUT, so all data must already be written and the
-            // stream closed.
+            // stream closed. The response is closed at once, which frees the connection for the next upload.
             Dictionary<string, string> gcpHashes;
             using (var response = (HttpWebResponse)_regularRequest.GetResponse())
                 gcpHashes = GetGcpHashes(response);
