@@ -335,7 +335,7 @@ namespace VALSAFEN.Tests
                 Assert.True(cloud.Protect(new[] { unit.Fingerprint }, false));
                 Assert.Equal(unit.Path(), uploaded.Single().Path);
                 var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
-                Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0);
+                Assert.True(new FileInfo(standIn.Store.BlobPath("frank", version.ServerFileName)).Length > 0);
             }
         }
     }

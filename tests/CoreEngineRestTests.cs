@@ -81,7 +81,7 @@ namespace VALSAFEN.Tests
                     }
 
                     var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "big.bin").Versions.Single());
-                    long stored = new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length;
+                    long stored = new FileInfo(standIn.Store.BlobPath(login, version.ServerFileName)).Length;
                     Assert.True(stored > 8192 && stored % 16 == 0, "stored " + stored);
                 }
                 finally

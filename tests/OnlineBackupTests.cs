@@ -62,7 +62,7 @@ namespace VALSAFEN.Tests
 
                     Assert.Equal(new[] { Path.Combine(data.FullName, "a.txt") }, uploaded.ToArray());
                     var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
-                    Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0, string.Join("; ", errors));
+                    Assert.True(new FileInfo(standIn.Store.BlobPath(login, version.ServerFileName)).Length > 0, string.Join("; ", errors));
                 }
                 finally
                 {
@@ -95,7 +95,7 @@ namespace VALSAFEN.Tests
 
                     var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
                     Assert.False(version.ServerFileName.EndsWith(".zip.aes256"), version.ServerFileName);
-                    Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0);
+                    Assert.True(new FileInfo(standIn.Store.BlobPath(login, version.ServerFileName)).Length > 0);
                     Assert.Single(Directory.GetFiles(ApplicationSettings.CsvReportsFolderFor(login), "*.csv"));
                 }
                 finally

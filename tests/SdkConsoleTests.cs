@@ -65,7 +65,7 @@ namespace VALSAFEN.Tests
                         for (int i = 0; i < 120 && !uploaded(); i++)
                             Thread.Sleep(500);
                         var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
-                        Assert.True(new FileInfo(standIn.Store.BlobPath(version.ServerFileName)).Length > 0);
+                        Assert.True(new FileInfo(standIn.Store.BlobPath(login, version.ServerFileName)).Length > 0);
                     }
                     finally
                     {

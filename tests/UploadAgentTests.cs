@@ -69,7 +69,7 @@ namespace VALSAFEN.Tests
 
                     var files = standIn.Store.Read(d => d.Files.Where(f => f.UserName == login).ToArray());
                     Assert.Equal(new[] { "docs.txt", "photos.txt" }, files.Select(f => f.FileName).OrderBy(n => n).ToArray());
-                    Assert.All(files, f => Assert.True(new FileInfo(standIn.Store.BlobPath(f.Versions.Single().ServerFileName)).Length > 0, log));
+                    Assert.All(files, f => Assert.True(new FileInfo(standIn.Store.BlobPath(login, f.Versions.Single().ServerFileName)).Length > 0, log));
                 }
             }
             finally

@@ -141,7 +141,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 return new ProtectResult { Result = ProtectResultEnum.InvalidUserNameOrPassword };
             var results = (request.Files ?? new ProtectFileInfo[0]).Select(f =>
             {
-                var blob = _host.Store.BlobPath(f.ServerFileName ?? string.Empty);
+                var blob = _host.Store.BlobPath(request.UserName, f.ServerFileName ?? string.Empty);
                 if (string.IsNullOrEmpty(f.ServerFileName) || !File.Exists(blob))
                     return new ProtectFileInfoResult { Index = f.Index, Status = ProtectFileStatus.FileNotProperlyUploaded };
                 long id = _host.AddVersion(request.UserName, request.SystemName, f.ClientFolderPath, f.ClientFileName,
@@ -319,7 +319,16 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return new MethodResult { Result = (int)ResultCode.Success };
         }
 
-        public global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.GetReuploadFilesResult GetReuploadFiles(global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.GetReuploadFilesRequest request) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Every upload is kept here, so no file is asked for again.
+        /// </summary>
+        public GetReuploadFilesResult GetReuploadFiles(GetReuploadFilesRequest request)
+        {
+            if (_host.Store.SignIn(request.UserName, null, request.Token) == null)
+                return new GetReuploadFilesResult { Result = GetReuploadFilesResultEnum.InvalidToken, Files = new List<ReuploadFileInfo>() };
+            return new GetReuploadFilesResult { Result = GetReuploadFilesResultEnum.Success, Files = new List<ReuploadFileInfo>() };
+        }
+
         public global::VALSAFEN.Contracts.Shared.MethodResult GetAccountFolders(string userName, string password, string systemName, string path, out global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.FolderInfo[] folders, string token, string clientIp) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Shared.MethodResult SearchFiles2(string userName, string password, string systemName, string path, bool searchInSubfolders, string fileName, global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.SortField sortField, global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.FileInfo[] items, string token, string clientIp) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Shared.MethodResult SearchFilesEx(string userName, string password, string systemName, string path, bool searchInSubfolders, string fileName, string fileTypes, long? fileSizeInKbFrom, long? fileSizeInKbTo, global::System.DateTime? backupDateFrom, global::System.DateTime? backupDateTo, global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.SortField sortField, global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.SortDirection sortDirection, int startIndex, int pageSize, out int totalCount, out global::VALSAFEN.Contracts.BackupServer.FMS.BackupDataService.FileInfo[] items, string token, string clientIp) { throw new NotSupportedException(); }

@@ -365,10 +365,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
                         long fileId, versionId;
                         long.TryParse(context.Request.QueryString["rand2"], out fileId);
                         long.TryParse(context.Request.QueryString["rand3"], out versionId);
-                        name = Store.Read(d => d.Files.Where(f => f.FileId == fileId && !f.Deleted).SelectMany(f => f.Versions)
-                            .Where(v => v.VersionId == versionId).Select(v => v.ServerFileName).FirstOrDefault());
+                        SendFile(response, Store.Read(d => d.Files.Where(f => f.FileId == fileId && !f.Deleted).SelectMany(f => f.Versions
+                            .Where(v => v.VersionId == versionId).Select(v => Store.BlobPath(f.UserName, v.ServerFileName))).FirstOrDefault()));
                     }
-                    SendFile(response, name == null ? null : Store.BlobPath(name));
+                    else
+                        SendFile(response, Store.BlobPath(name));
                 }
             }
             catch (Exception)
@@ -408,8 +409,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
 
         /// <summary>
         /// The Restransfer page (the EllaRix plug-in's transfer channel): ?file={server path} names a
-        /// blob by the path's last part; POST with offset={n}&amp;last={0|1} writes the body there (409 when
-        /// n is not the blob's length); GET and POST answer "length;CRC32" (hex) of what the blob holds.
+        /// package by the path's last two parts (the account's folder and the file); POST with
+        /// offset={n}&amp;last={0|1} writes the body there (409 when n is not the package's length);
+        /// GET and POST answer "length;CRC32" (hex) of what the package holds.
         /// </summary>
         private void ServeRestransfer(HttpListenerContext context)
         {
@@ -417,7 +419,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
             try
             {
                 string file = context.Request.QueryString["file"] ?? string.Empty;
-                string path = Store.BlobPath(file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1));
+                var parts = file.Split('\\', '/');
+                string path = Path.Combine(Store.Folder, "packages", parts[parts.Length - 2], parts[parts.Length - 1]);
                 var held = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
                 if (context.Request.HttpMethod == "POST")
                 {

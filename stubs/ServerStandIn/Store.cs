@@ -155,5 +155,15 @@ namespace VALSAFEN.Stubs.ServerStandIn
         {
             return Path.Combine(BlobFolder, Path.GetFileName(serverFileName));
         }
+
+        /// <summary>
+        /// A package the client uploaded to the account's physical path (packages/{user}, which
+        /// GetPhysicalPath names) lies there, so two accounts may hold files of one name; else the blob.
+        /// </summary>
+        public string BlobPath(string userName, string serverFileName)
+        {
+            string package = Path.Combine(Folder, "packages", userName, Path.GetFileName(serverFileName));
+            return File.Exists(package) ? package : BlobPath(serverFileName);
+        }
     }
 }
