@@ -103,7 +103,8 @@ namespace VALSAFEN.Tests
 
                 var copied = standIn.Store.Read(d => d.Files.Where(f => f.UserName == destination).ToArray());
                 Assert.True(copied.Length == 1, output);
-                Assert.EndsWith("a.txt", copied[0].FileName);
+                // The copy keeps its folder (the recovery tree's path in this machine's form).
+                Assert.Equal(new[] { "docs", "a.txt" }, new[] { copied[0].FolderPath, copied[0].FileName });
                 // Restored from the destination (decrypted with its key, unzipped), the file gives its own bytes back.
                 string restored = Path.Combine(home, "restored");
                 using (var decryptor = Cryptor.NewAes256().GetDecryptor(standIn.Store.Find(destination).EncryptionKey.ToSecureString()))

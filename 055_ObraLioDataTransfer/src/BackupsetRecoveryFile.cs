@@ -35,10 +35,11 @@ namespace ObraLio.DataTransfer
 
         /// <summary>
         /// The relative path drops everything up to and including the first backslash; a path with
-        /// no backslash gives IndexOf -1, so the whole path is kept.
+        /// no backslash gives IndexOf -1, so the whole path is kept. The recovery tree joins names with
+        /// backslashes, which become this machine's separator, so the copy keeps its folders.
         /// </summary>
         public BackupsetRecoveryFile(RecoveryFile recoveryFile, Account account, IWebBinding binding)
-            : base(recoveryFile.Path().Substring(recoveryFile.Path().IndexOf("\\", StringComparison.Ordinal) + 1), recoveryFile.Size, recoveryFile.ModificationTimeUtc())
+            : base(recoveryFile.Path().Substring(recoveryFile.Path().IndexOf("\\", StringComparison.Ordinal) + 1).Replace('\\', System.IO.Path.DirectorySeparatorChar), recoveryFile.Size, recoveryFile.ModificationTimeUtc())
         {
             Guard.AgainstNull(recoveryFile, "recoveryFile");
             Guard.AgainstNull(account, "account");
