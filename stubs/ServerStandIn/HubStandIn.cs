@@ -6,7 +6,8 @@
 // (BackupClientsHubEvents) to the connected clients. The login accepts any non-empty account token
 // and sets the auth and session cookies; the hub refuses requests without the auth cookie.
 // WatchScripts lets a user of the stand-in put scripts to the clients: each NAME.xml put into the
-// folder is sent as XML command script NAME, and the result a client answers is written to NAME.result.
+// folder is sent as XML command script NAME to the connections of the account it names (UserName, the
+// account AccountOfToken finds for each login), and the result a client answers is written to NAME.result.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,7 +15,9 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using VALSAFEN.Contracts.RemoteControl;
@@ -28,6 +31,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
 
         private readonly ConcurrentDictionary<string, BlockingCollection<JObject>> _clients = new ConcurrentDictionary<string, BlockingCollection<JObject>>();
         private readonly BlockingCollection<HubCall> _calls = new BlockingCollection<HubCall>();
+        // The account of each login cookie and of each connection.
+        private readonly ConcurrentDictionary<string, string> _loginAccounts = new ConcurrentDictionary<string, string>();
+        private readonly ConcurrentDictionary<string, string> _connectionAccounts = new ConcurrentDictionary<string, string>();
         private HttpListener _listener;
         private int _messageId;
         private string _scriptsFolder;
@@ -38,6 +44,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         }
 
         public int Port { get; }
+
+        /// <summary>The account whose token a login gives (the server's accounts); unset, a script goes to every client.</summary>
+        public Func<string, string> AccountOfToken { get; set; }
         public string Url => "http://127.0.0.1:" + Port;
 
         public class HubCall
@@ -69,8 +78,13 @@ namespace VALSAFEN.Stubs.ServerStandIn
         /// <summary>Raises a hub event on every connected client.</summary>
         public void SendToClients(string eventName, params object[] args)
         {
+            Send(_clients.Values, eventName, args);
+        }
+
+        private static void Send(IEnumerable<BlockingCollection<JObject>> clients, string eventName, params object[] args)
+        {
             var message = new JObject { ["H"] = HubName, ["M"] = eventName, ["A"] = JArray.FromObject(args) };
-            foreach (var queue in _clients.Values)
+            foreach (var queue in clients)
                 queue.TryAdd(message);
         }
 
@@ -89,17 +103,31 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 {
                     foreach (var file in Directory.GetFiles(folder, "*.xml"))
                     {
-                        if (_clients.IsEmpty)
-                            break;
                         string name = Path.GetFileNameWithoutExtension(file);
                         string body = File.ReadAllText(file);
+                        var clients = ClientsOf(ScriptAccount(body));
+                        if (clients.Length == 0)
+                            continue;
                         File.Move(file, file + ".sent");
-                        SendToClients("ExecuteScript", new ExecuteScriptData { CommandId = name, ScriptTypeCode = (int)ScriptTypeCodes.XmlCommand, ScriptBody = body, ScriptFriendlyName = name });
+                        Send(clients, "ExecuteScript", new ExecuteScriptData { CommandId = name, ScriptTypeCode = (int)ScriptTypeCodes.XmlCommand, ScriptBody = body, ScriptFriendlyName = name });
                         Console.WriteLine("Hub: script " + name + " sent");
                     }
                     Thread.Sleep(500);
                 }
             }) { IsBackground = true, Name = "Hub scripts" }.Start();
+        }
+
+        private static string ScriptAccount(string body)
+        {
+            try { return (string)XDocument.Parse(body).Root.Element("UserName"); }
+            catch (Exception) { return null; }
+        }
+
+        private BlockingCollection<JObject>[] ClientsOf(string account)
+        {
+            return _clients.Where(c => account == null || AccountOfToken == null
+                    || string.Equals(_connectionAccounts.TryGetValue(c.Key, out var own) ? own : null, account, StringComparison.OrdinalIgnoreCase))
+                .Select(c => c.Value).ToArray();
         }
 
         /// <summary>The next hub method call a client made, or null when none comes in time.</summary>
@@ -162,7 +190,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
                             return;
                         }
                         _clients.GetOrAdd(token, _ => new BlockingCollection<JObject>());
-                        Console.WriteLine("Hub: client connected (" + _clients.Count + " connected)");
+                        _loginAccounts.TryGetValue(request.Cookies[AuthCookie].Value, out var account);
+                        _connectionAccounts[token] = account;
+                        Console.WriteLine("Hub: client " + account + " connected (" + _clients.Count + " connected)");
                         Write(response, new JObject { ["C"] = Cursor(), ["S"] = 1, ["M"] = new JArray() });
                         break;
                     case "start":
@@ -196,7 +226,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
             var info = JObject.Parse(body);
             if (string.IsNullOrEmpty((string)info["BackupAccountAuthToken"]))
                 return new JObject { ["Succeeded"] = false, ["Details"] = "No account token" };
-            response.Headers.Add("Set-Cookie", AuthCookie + "=" + Guid.NewGuid().ToString("N") + "; path=/");
+            string cookie = Guid.NewGuid().ToString("N");
+            _loginAccounts[cookie] = AccountOfToken?.Invoke((string)info["BackupAccountAuthToken"]);
+            response.Headers.Add("Set-Cookie", AuthCookie + "=" + cookie + "; path=/");
             response.Headers.Add("Set-Cookie", "ASP.NET_SessionId=" + Guid.NewGuid().ToString("N") + "; path=/");
             return new JObject { ["Succeeded"] = true };
         }

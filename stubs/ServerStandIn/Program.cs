@@ -2,6 +2,7 @@
 // [httpPort] [httpsPort] [blobPort] [hubPort]` serves on 127.0.0.1 until stopped and prints the settings that point the
 // client at it.
 using System;
+using System.Linq;
 using System.Threading;
 
 namespace VALSAFEN.Stubs.ServerStandIn
@@ -19,6 +20,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             using (var hub = new HubStandIn(hubPort))
             {
                 standIn.Start();
+                hub.AccountOfToken = token => standIn.Store.Read(d => d.Accounts.FirstOrDefault(a => a.Token == token)?.UserName);
                 hub.Start();
                 hub.WatchScripts(System.IO.Path.Combine(standIn.Store.Folder, "hub-scripts"));
                 Console.WriteLine("Server stand-in on 127.0.0.1, data in " + standIn.Store.Folder);
