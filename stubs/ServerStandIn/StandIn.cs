@@ -261,7 +261,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return aes;
         }
 
-        private static byte[] RandomBytes(int count)
+        internal static byte[] RandomBytes(int count)
         {
             var bytes = new byte[count];
             using (var rng = RandomNumberGenerator.Create())

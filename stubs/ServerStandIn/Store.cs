@@ -101,6 +101,12 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     _data = (StoreData)Serializer.Deserialize(s);
             else
                 _data = new StoreData();
+            // An account written into store.xml by hand gets the token and key a new account gets.
+            foreach (var account in _data.Accounts)
+            {
+                account.Token = string.IsNullOrEmpty(account.Token) ? Guid.NewGuid().ToString("N") : account.Token;
+                account.EncryptionKey = string.IsNullOrEmpty(account.EncryptionKey) ? Convert.ToBase64String(StandIn.RandomBytes(32)) : account.EncryptionKey;
+            }
         }
 
         public string Folder { get; }
