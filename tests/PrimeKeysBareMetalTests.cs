@@ -140,8 +140,8 @@ namespace VALSAFEN.Tests
 
             page.CreateISOCommand.Execute(null);
 
-            Assert.True(SpinWait.SpinUntil(() => page.IsCreateISOCompleted, TimeSpan.FromSeconds(20)));
-            Assert.False(page.IsCreateISORunning);
+            // The build marks itself completed, then no longer running.
+            Assert.True(SpinWait.SpinUntil(() => page.IsCreateISOCompleted && !page.IsCreateISORunning, TimeSpan.FromSeconds(20)));
             Assert.Equal(global::PresentationLibW.Properties.Resources.BaremetalCreateISOPage_Done, page.CreateIsoProgressPercents);
             Assert.True(File.Exists(iso));
             File.Delete(iso);
