@@ -18,15 +18,20 @@ namespace VALSAFEN.Tests
     /// </summary>
     public class ObraLioServiceTests
     {
-        internal static Process StartProgram(string exe, string args)
+        // The programs log to standard error as well as to their log file: the error stream is read
+        // away (into errors, when given), or a full pipe would hold the program at its next log line.
+        internal static Process StartProgram(string exe, string args, StringBuilder errors = null)
         {
-            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
+            var program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             });
+            program.ErrorDataReceived += (s, e) => { if (errors != null) lock (errors) errors.AppendLine(e.Data); };
+            program.BeginErrorReadLine();
+            return program;
         }
 
         internal static bool WaitForPort(int port, TimeSpan timeout)

@@ -31,7 +31,8 @@ namespace VALSAFEN.Tests
             {
                 standIn.Start();
                 standIn.CreateAccount(login, "secret1", "Sven", "sven@example.test", false, false);
-                using (var service = ObraLioServiceTests.StartProgram("ObraLio.Service.exe", "-d"))
+                var log = new StringBuilder();
+                using (var service = ObraLioServiceTests.StartProgram("ObraLio.Service.exe", "-d", log))
                 {
                     Process console = null;
                     try
@@ -62,8 +63,10 @@ namespace VALSAFEN.Tests
                         Assert.DoesNotContain("Exception", output.ToString());
 
                         Func<bool> uploaded = () => standIn.Store.Read(d => d.Files.Any(f => f.UserName == login && f.FileName == "a.txt"));
-                        for (int i = 0; i < 120 && !uploaded(); i++)
+                        for (int i = 0; i < 240 && !uploaded(); i++)
                             Thread.Sleep(500);
+                        lock (log)
+                            Assert.True(uploaded(), log.ToString());
                         var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
                         Assert.True(new FileInfo(standIn.Store.BlobPath(login, version.ServerFileName)).Length > 0);
                     }
