@@ -35,7 +35,8 @@ namespace VALSAFEN.Tests
 
             var run = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(target, "VALSAFEN.Installer.WixSharp.exe") + "\"")
             { UseShellExecute = false, WorkingDirectory = pc, RedirectStandardOutput = true, RedirectStandardError = true });
-            string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
+            var error = run.StandardError.ReadToEndAsync();
+            string output = run.StandardOutput.ReadToEnd() + error.Result;
             run.WaitForExit(60000);
 
             Assert.Contains("The MSI was not compiled properly", output);
@@ -54,7 +55,8 @@ namespace VALSAFEN.Tests
             start.EnvironmentVariables["TMPDIR"] = home;
             start.EnvironmentVariables["XDG_DATA_HOME"] = home;
             var run = Process.Start(start);
-            string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
+            var error = run.StandardError.ReadToEndAsync();
+            string output = run.StandardOutput.ReadToEnd() + error.Result;
             Assert.True(run.WaitForExit(60000), output);
             return output;
         }

@@ -16,7 +16,8 @@ namespace VALSAFEN.Tests
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             start.EnvironmentVariables["HOME"] = home;
             var run = Process.Start(start);
-            string output = run.StandardOutput.ReadToEnd() + run.StandardError.ReadToEnd();
+            var error = run.StandardError.ReadToEndAsync();
+            string output = run.StandardOutput.ReadToEnd() + error.Result;
             Assert.True(run.WaitForExit(120000), output);
             Assert.True(run.ExitCode == 0, "exit " + run.ExitCode + ": " + output);
             return output;
