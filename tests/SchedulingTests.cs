@@ -68,6 +68,22 @@ namespace VALSAFEN.Tests
             Assert.Empty(engine.LoadAllScheduleTasks());
         }
 
+        // The live-protect task of a config that hides tasks (Config.HideTask) is hidden, and still
+        // enabled, so that it starts at logon and every hour.
+        [Fact]
+        public void HiddenLiveProtectTaskStaysEnabled()
+        {
+            var engine = BackupSchedulerEngineImpl.Create("/opt/app/sosuploadagent.exe");
+            engine.RunLiveProtect("ann@example.com", ScheduledTaskIdentity.Current().PrincipalName, true);
+
+            using (var service = new TaskService())
+            {
+                var task = service.RootFolder.AllTasks.Single(t => t.Name == "Online Backup Live Protect");
+                Assert.True(task.Definition.Settings.Hidden);
+                Assert.True(task.Enabled);
+            }
+        }
+
         // Triggers read back from the Task Scheduler: a repeated daily trigger is hourly (whole hours),
         // a monthly one keeps its first day, a day-of-week one comes back for all months, a one-off is refused.
         [Fact]

@@ -677,7 +677,7 @@ namespace VALSAFEN.Client.Core.Schedule
 
             // A one-year execution limit lets the process stay up. IgnoreNew makes the hourly and
             // logon triggers start nothing while an instance still runs.
-            SaveTask(taskIdentity, exePath, liveProtectArgs, taskName, "Live Protect Scheduler", trigger, Context.I.ApplicationFolder, hide
+            SaveTask(taskIdentity, exePath, liveProtectArgs, taskName, "Live Protect Scheduler", trigger, Context.I.ApplicationFolder, false, hidden: hide
                 , executionTimeLimit: TimeSpan.FromDays(365), taskInstancesPolicy: TaskInstancesPolicy.IgnoreNew
                 , customSchedulingSettings: schedulingSettings);
             return true;
