@@ -101,6 +101,11 @@ namespace VALSAFEN.Tests
                     Find(form, "txtBackupFile").Text = setFile;
                     next.PerformClick();
                     Assert.Equal("Nightly", Find(form, "txtScheduleName").Text);
+                    // The daily frequency shows its time picker inside the timing group, the other panels hidden.
+                    Control daily = Find(form, "pnlDaily");
+                    Assert.True(Find(form, "dtpTime").Visible);
+                    Assert.False(Find(form, "pnlWeekly").Visible);
+                    Assert.True(daily.Top >= 0 && daily.Bottom <= daily.Parent.Height);
                     next.PerformClick();
                     next.PerformClick();
                     Form home = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "FrmRunWizard");
