@@ -3,6 +3,9 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml.Linq;
 using DorbeVex.Features.Upgrade;
 using DorbeVex.Features.Upgrade.CommandLine;
 using DorbeVex.Features.Upgrade.UpgradeScripts;
@@ -19,24 +22,10 @@ namespace VALSAFEN.Tests
         [Fact]
         public void UpgradeRun_BringsAnOlderStorageDatabaseUp()
         {
-            // The scripts find Storage.db in the common application data folder under the product
-            // name that the installed client's config names.
-            string product = "UpgradeToolTest_" + Guid.NewGuid().ToString("N");
-            string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), product);
-            string appDir = Path.Combine(Path.GetTempPath(), product);
-            Directory.CreateDirectory(dataFolder);
-            Directory.CreateDirectory(appDir);
-            try
+            InInstall((appDir, dataFolder, db) =>
             {
-                File.WriteAllText(Path.Combine(appDir, "ValleLin.exe.config"),
-                    "<configuration><appSettings><add key=\"ProductName\" value=\"" + product + "\" /></appSettings></configuration>");
                 string json = Path.Combine(dataFolder, "old.json");
                 File.WriteAllText(json, "{}");
-                string db = Path.Combine(dataFolder, "Storage.db");
-                Sql(db, "CREATE TABLE DbVersion (Version TEXT, UpgradeInProgress INTEGER)");
-                Sql(db, "INSERT INTO DbVersion VALUES ('6.1.1', 0)");
-                Sql(db, "CREATE TABLE PendingDatabaseModifications (Id INTEGER, JsonFilePath TEXT, TableToModify TEXT, Modification TEXT)");
-                Sql(db, "CREATE TABLE JsonFiles (Id INTEGER PRIMARY KEY, FileSize TEXT, ContentHash TEXT)");
                 Sql(db, "INSERT INTO JsonFiles VALUES (7, '120', 'abc')");
                 Sql(db, "INSERT INTO PendingDatabaseModifications VALUES (7, @path, 'JsonFiles', 'Delete')", json);
 
@@ -48,12 +37,42 @@ namespace VALSAFEN.Tests
                 Assert.False(File.Exists(json));
                 Assert.Equal("0", Scalar(db, "SELECT FileSize FROM JsonFiles WHERE Id = 7"));
                 Assert.Equal("8.4.0", Scalar(db, "SELECT Version FROM DbVersion"));
-            }
-            finally
+            }, "6.1.1");
+        }
+
+        [Fact]
+        public void UpgradeFrom610_FillsTheAgentColumnAndResetsTheClientInfo()
+        {
+            InInstall((appDir, dataFolder, db) =>
             {
-                Directory.Delete(dataFolder, true);
-                Directory.Delete(appDir, true);
-            }
+                Sql(db, "CREATE TABLE UpgradeRuleTable (Id INTEGER)");
+                Sql(db, "INSERT INTO UpgradeRuleTable VALUES (1)");
+                Sql(db, "CREATE TABLE ClientInfo (IdClient TEXT, LastServerListCheck TEXT)");
+                Sql(db, "INSERT INTO ClientInfo VALUES ('old', '2020-05-05')");
+
+                Assert.Equal(0, Program.Main(new[] { "/AppDir:" + appDir, "/Version:6.1.0" }));
+
+                Assert.Equal(Environment.MachineName, Scalar(db, "SELECT IdAgent FROM UpgradeRuleTable"));
+                Assert.Equal(Environment.MachineName + "|2017-01-01 00:00:00.000", Scalar(db, "SELECT IdClient || '|' || LastServerListCheck FROM ClientInfo"));
+                Assert.Equal("8.4.0", Scalar(db, "SELECT Version FROM DbVersion"));
+            }, "6.1.0");
+        }
+
+        // 6.2.0 replaces the IdClient GUID of ClientInfo.xml with its machine-protected form.
+        [Fact]
+        public void UpgradeFrom620_ProtectsTheClientId()
+        {
+            InInstall((appDir, dataFolder, db) =>
+            {
+                string id = Guid.NewGuid().ToString();
+                string clientInfo = Path.Combine(dataFolder, "ClientInfo.xml");
+                File.WriteAllText(clientInfo, "<ClientInfo><IdClient>" + id + "</IdClient></ClientInfo>");
+
+                Assert.Equal(0, Program.Main(new[] { "/AppDir:" + appDir, "/Version:6.2.0" }));
+
+                string stored = XDocument.Load(clientInfo).Root.Element("IdClient").Value;
+                Assert.Equal(id, Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.LocalMachine)));
+            }, "6.1.1");
         }
 
         [Fact]
@@ -102,6 +121,34 @@ namespace VALSAFEN.Tests
                 Console.SetError(previous);
             }
             Assert.Contains("Usage: Upgrade.exe /AppDir:", error.ToString());
+        }
+
+        // An installed client (its config naming a new product) and a storage database at the
+        // given version, with the tables the later scripts read: the scripts find Storage.db in the
+        // common application data folder under the product name that the client's config names.
+        private static void InInstall(Action<string, string, string> run, string dbVersion)
+        {
+            string product = "UpgradeToolTest_" + Guid.NewGuid().ToString("N");
+            string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), product);
+            string appDir = Path.Combine(Path.GetTempPath(), product);
+            Directory.CreateDirectory(dataFolder);
+            Directory.CreateDirectory(appDir);
+            try
+            {
+                File.WriteAllText(Path.Combine(appDir, "ValleLin.exe.config"),
+                    "<configuration><appSettings><add key=\"ProductName\" value=\"" + product + "\" /></appSettings></configuration>");
+                string db = Path.Combine(dataFolder, "Storage.db");
+                Sql(db, "CREATE TABLE DbVersion (Version TEXT, UpgradeInProgress INTEGER)");
+                Sql(db, "INSERT INTO DbVersion VALUES ('" + dbVersion + "', 0)");
+                Sql(db, "CREATE TABLE PendingDatabaseModifications (Id INTEGER, JsonFilePath TEXT, TableToModify TEXT, Modification TEXT)");
+                Sql(db, "CREATE TABLE JsonFiles (Id INTEGER PRIMARY KEY, FileSize TEXT, ContentHash TEXT)");
+                run(appDir, dataFolder, db);
+            }
+            finally
+            {
+                Directory.Delete(dataFolder, true);
+                Directory.Delete(appDir, true);
+            }
         }
 
         private static void Sql(string db, string sql, string path = null)

@@ -1,6 +1,9 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using DorbeVex.Features.Upgrade.Hash;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Settings.Const;
@@ -51,6 +54,26 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         {
             string value = StorageDb.TableExists("DbVersion") ? StorageDb.ExecuteScalar<string>("SELECT Version FROM DbVersion") : null;
             return string.IsNullOrEmpty(value) ? new Version(0, 0) : Version.Parse(value);
+        }
+
+        /// <summary>
+        /// Runs a statement whose placeholders are named ($Name), binding the values to the names
+        /// in the order they first appear: the provider binds values without a name to ? only.
+        /// </summary>
+        protected int ExecuteNonQueryNamed(string sql, params object[] values)
+        {
+            string[] names = Regex.Matches(sql, @"\$\w+").Cast<Match>().Select(m => m.Value).Distinct().ToArray();
+            using (IDbConnection connection = StorageDb.NewConnection())
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                for (int i = 0; i < values.Length; i++)
+                {
+                    StorageDb.AddParameterWithName(command, names[i], values[i]);
+                }
+                connection.Open();
+                return command.ExecuteNonQuery();
+            }
         }
 
         protected IDatabase NewSqliteDatabase(string filePath, string nameFormat)

@@ -21,13 +21,13 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
             }
 
             // The column check also gates the ClientInfo reset, so the reset runs only together
-            // with adding the column. IdClient is set to the machine name.
+            // with adding the column. IdAgent and IdClient are set to the machine name.
             if (!StorageDb.ColumnExists("UpgradeRuleTable", "IdAgent"))
             {
                 Program.Log.Debug("ALTER TABLE UpgradeRuleTable ADD IdAgent TEXT NULL");
                 StorageDb.ExecuteNonQuery("ALTER TABLE UpgradeRuleTable ADD IdAgent TEXT NULL", new object[] { });
-                StorageDb.ExecuteNonQuery(@"UPDATE UpgradeRuleTable SET IdAgent=$IdAgent" , new object[] { });
-                StorageDb.ExecuteNonQuery(@"UPDATE ClientInfo SET LastServerListCheck=$LastServerListCheck, IdClient=$IdClient", new object[] { "2017-01-01 00:00:00.000", Environment.MachineName });
+                ExecuteNonQueryNamed(@"UPDATE UpgradeRuleTable SET IdAgent=$IdAgent" , new object[] { Environment.MachineName });
+                ExecuteNonQueryNamed(@"UPDATE ClientInfo SET LastServerListCheck=$LastServerListCheck, IdClient=$IdClient", new object[] { "2017-01-01 00:00:00.000", Environment.MachineName });
             }
         }
 

@@ -33,13 +33,13 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
             {
                 XmlFile ClientInfoFile = new XmlFile(ClientInfoFileName, Program.Log);
                 // IdClient - MachineGuid IdClient in ClientInfo File
-                var MachineGuid = ClientInfoFile.GetValue<string>("//IdClient");
+                var MachineGuid = ClientInfoFile.GetValue<string>("IdClient");
 
                 // An empty or non-GUID id throws before Save, so the file stays unchanged.
                 var protectedMachineGuid = ProtectGuid(MachineGuid);
 
                 // replace MachineGuid in ClientInfoFile
-                ClientInfoFile.SetValue("//IdClient", protectedMachineGuid);
+                ClientInfoFile.SetValue("IdClient", protectedMachineGuid);
                 ClientInfoFile.Save(ClientInfoFileName);
             }
             catch (Exception ex)
