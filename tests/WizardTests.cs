@@ -41,20 +41,8 @@ namespace VALSAFEN.Tests
             File.WriteAllText(Path.Combine(chosen, "a.txt"), "hello");
             using (var standIn = new StandIn(Path.Combine(folder, "server")))
             {
-                standIn.Start();
                 string login = "wendy" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                standIn.CreateAccount(login, "secret1", "Wendy", "wendy@example.test", false, true);
-                var loader = new BuildLoader();
-                loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
-                Global.BuildLoader = loader;
-                WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
-                Bootstrapper.SetupDatabase();
-
-                var context = new OnlineBackupWizardContext();
-                context.SignIn(new Credentials { Login = login, Password = "secret1" });
-                // Past its first launch: on the first, the scheduler step stores the Windows user's
-                // SID, which Mono's WindowsIdentity does not give.
-                context.Account.IsFirstAppLaunch = false;
+                var context = SignedIn(standIn, login);
                 var wizard = new WizardBuilderBase().BuildOnlineBackupWizard(context);
                 var presenter = new PresenterLoader().GetPresenter(wizard);
                 using (var view = (WizardView)presenter.GetView())
@@ -94,6 +82,49 @@ namespace VALSAFEN.Tests
                 Assert.True(stored.IsProtected(chosen));
                 Assert.IsType<TaskTimeWeekly>(BackupScheduler.LoadOnlineBackupTask(login).GetTaskFirstTime());
                 Assert.True(new AccountRepository(VALSAFEN.Client.Core.DB.DB.Config()).Load(login).SendEmailReport);
+            }
+        }
+
+        // Two small folders deep in a larger folder: the set step counts their size, not that of
+        // the folders above them, Finish stores it in the user's config, and the step counts it
+        // again when the wizard is opened on the stored set.
+        [Fact]
+        public void BackupsetStepCountsOnlyTheChosenFolders_AndAgainOnReopening()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "wiz-" + Guid.NewGuid().ToString("N"));
+            string big = Path.Combine(folder, "big");
+            var chosen = new[] { Path.Combine(big, "deep", "a"), Path.Combine(big, "deep", "b") };
+            foreach (var dir in chosen)
+            {
+                Directory.CreateDirectory(dir);
+                File.WriteAllBytes(Path.Combine(dir, "f.txt"), new byte[3072]);
+            }
+            File.WriteAllBytes(Path.Combine(big, "big.bin"), new byte[1 << 20]);
+            using (var standIn = new StandIn(Path.Combine(folder, "server")))
+            {
+                var context = SignedIn(standIn, "walt" + Guid.NewGuid().ToString("N").Substring(0, 8));
+                for (int round = 0; round < 2; round++)
+                {
+                    var presenter = new PresenterLoader().GetPresenter(new WizardBuilderBase().BuildOnlineBackupWizard(context));
+                    using (var view = (WizardView)presenter.GetView())
+                    {
+                        view.Show();
+                        ((IScannerStepPresenter)presenter.GetCurrentStep()).DoNotScan = true;
+                        view.NextButton.PerformClick();
+                        var step = (BackupsetStepPresenter)presenter.GetCurrentStep();
+                        if (round == 0)
+                            foreach (var dir in chosen)
+                                FindNode(((BackupsetStepView)step.GetView()).Tree, dir).Checked = true;
+                        Assert.Equal(2 * 3072, step.BackupsetSize);
+                        view.NextButton.PerformClick();
+                        view.NextButton.PerformClick();
+                        ((CheckBox)view.Controls.Find("chkRunBackupNow", true).Single()).Checked = false;
+                        ((CheckBox)view.Controls.Find("chkRunScheduledBackup", true).Single()).Checked = true;
+                        view.FinishButton.PerformClick();
+                        Assert.True(view.Result);
+                    }
+                    Assert.Equal(2 * 3072, Config.Instance.BackupSetFilesSize);
+                }
             }
         }
 
@@ -142,6 +173,26 @@ namespace VALSAFEN.Tests
                 Assert.Equal(docs.DisplayName, kinds.Items[0].ToString());
                 Assert.Equal(2, files.VirtualListSize);
             }
+        }
+
+        // A new account on the started stand-in, signed in through the wizard's context as the
+        // program signs in (the edition loaded, the web services bound to the stand-in).
+        private static OnlineBackupWizardContext SignedIn(StandIn standIn, string login)
+        {
+            standIn.Start();
+            standIn.CreateAccount(login, "secret1", "Wendy", "wendy@example.test", false, true);
+            var loader = new BuildLoader();
+            loader.InitSpecificBuild(ApplicationSettings.BuildTypeString, TestPaths.Bin);
+            Global.BuildLoader = loader;
+            WS.Binding = new FailOverWebBinding(standIn.BaseUrl, null, null, standIn.BaseUrl, standIn.BaseUrl, false);
+            Bootstrapper.SetupDatabase();
+
+            var context = new OnlineBackupWizardContext();
+            context.SignIn(new Credentials { Login = login, Password = "secret1" });
+            // Past its first launch: on the first, the scheduler step stores the Windows user's
+            // SID, which Mono's WindowsIdentity does not give.
+            context.Account.IsFirstAppLaunch = false;
+            return context;
         }
 
         // The tree shows the drives first and reads a folder's children when it is expanded, as a

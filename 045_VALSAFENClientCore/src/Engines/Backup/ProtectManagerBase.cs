@@ -509,7 +509,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup
 
         /// <summary>
         /// 获取文件夹列表.
-        /// 条件是 item.isFile 为false 并且 item.checkState 不等于 NBool.False 并且 item.path 不为null.
+        /// 条件是 item.isFile 为false 并且 item.checkState 不等于 NBool.Null 并且 item.path 不为null.
         /// </summary>
         /// <returns>返回涉及到的文件夹的列表.</returns>
         public IReadOnlyCollection<BackupsetRepositoryItem> GetDirs(bool calcBackupsetSize = true)
@@ -523,7 +523,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup
             // report size 0 without retrying.
             var ignoreNetworkErrors = false;
 
-            foreach (var dir in EnumerateSubItems().Where(item => !item.IsFile && item.State != NBool.False)
+            foreach (var dir in EnumerateSubItems().Where(item => !item.IsFile && item.State != NBool.Null)
                                                     .Where(item => !item.Path.IsNullOrEmpty()))
             {
                 var backupOption = BackupOption.IsOnlineBackup | BackupOption.IsFolder;

@@ -10,7 +10,8 @@ namespace DorbeVex.Client.Library.Wizards.Steps
 {
     /// <summary>
     /// The backup set step's page: the tree of the account's set (filled from the protect manager
-    /// and the scan results) and the size of the chosen set, counted again on each change.
+    /// and the scan results) and the size of the chosen set (its excluded items left out), counted
+    /// when the page opens and again on each change.
     /// </summary>
     public class BackupsetStepPresenter : WizardStepPresenter<BackupsetStep, IBackupsetStepView>, IBackupsetStepPresenter
     {
@@ -48,6 +49,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
         /// </summary>
         public void FillView()
         {
+            SelectionChanged();
             View.FillTree(Account.Login, Step.StepContext.Scanner.SmartScannerSettings);
         }
 
@@ -59,7 +61,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             IsCalculating = true;
             try
             {
-                BackupsetSize = ProtectManager.GetFiles().Sum(i => i.Size) + ProtectManager.GetDirs().Sum(i => i.Size);
+                BackupsetSize = ProtectManager.GetFiles().Concat(ProtectManager.GetDirs()).Where(i => !i.IsExcluded).Sum(i => i.Size);
             }
             finally
             {
