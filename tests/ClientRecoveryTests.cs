@@ -73,6 +73,15 @@ namespace VALSAFEN.Tests
                     .OfType<RecoveryDirectoryContract>().Single().Children.OfType<RecoveryFileContract>().ToArray();
                 Assert.Single(versions);
                 Assert.Equal(8, versions[0].FileVersion.SizeBytes / 1024);
+
+                // A restore item in a folder that was never backed up is dropped, the others kept.
+                string sep = Path.DirectorySeparatorChar.ToString();
+                var units = reader.GetDataUnits(account, new RecoveryItemContract[]
+                {
+                    new RecoveryFileContract { Path = string.Join(sep, "PC1", "docs", "b.txt") },
+                    new RecoveryFileContract { Path = string.Join(sep, "PC1", "nowhere", "c.txt") }
+                });
+                Assert.Equal("b.txt", units.Single().Name);
             }
         }
 

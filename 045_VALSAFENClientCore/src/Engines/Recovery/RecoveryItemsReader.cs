@@ -103,7 +103,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 				return null;
 			}
 
-			for (int i = 1; i < pathFragments.Length; i++)
+			for (int i = 1; i < pathFragments.Length && unit != null; i++)
 			{
 				// Children are loaded before indexing so that the lookup sees them.
 				if (unit.IsContainer)
