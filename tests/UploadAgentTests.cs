@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -6,13 +7,20 @@ using System.Security.Principal;
 using DorbeVex.Client.Library.Core.TaskScheduler;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.UploadAgent;
+using Ixvetor.SlimPlatform.Wrapper;
+using Ixvetor.SlimPlatform.Wrapper.Engines;
+using Ixvetor.SlimPlatform.Wrapper.Shared.Commands;
 using Microsoft.Win32.TaskScheduler;
+using VALSAFEN.Client.Core;
+using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Schedule;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Tools;
+using VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Business;
 using VALSAFEN.Integration.Scheduler2.TaskTimes;
+using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -75,6 +83,57 @@ namespace VALSAFEN.Tests
             finally
             {
                 TaskService.TasksFolder = savedTasksFolder;
+                ApplicationSettings.Reload();
+            }
+        }
+
+        // A bare-metal backup as the bare-metal tile's "Back up now" and its schedule start the agent: the account's
+        // bare-metal settings (saved as its settings page saves them) name two volumes and a destination, which the
+        // engine's host (001's wrapper in Wcf mode) takes as its data catalog; forced, the backup is full, and the next
+        // run without the flag is incremental.
+        [Fact]
+        public void BareMetalBackupNowWritesFullThenIncrementalBackupIntoTheDestination()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "baremetal-" + Guid.NewGuid().ToString("N"));
+            string destination = Path.Combine(folder, "nas", "images");
+            var host = ObraLioServiceTests.StartProgram("Ixvetor.SlimPlatform.Wrapper.exe", "Wcf");
+            try
+            {
+                Assert.True(ObraLioServiceTests.WaitForPort(8741, TimeSpan.FromSeconds(30)));
+                using (var standIn = new StandIn(Path.Combine(folder, "server")))
+                {
+                    string login = OnlineBackupTests.SignIn(standIn, "bart", gcpUploads: false);
+                    var account = Global.Account;
+                    account.InfiniscaleServer.SetBareMetalSettings(new BareMetalSettings
+                    {
+                        SourceVolumes = new List<char> { 'C', 'D' },
+                        DestinationPath = destination,
+                        DestinationPathUserName = "nas",
+                        DestinationPathPasswordEncrypted = StringEncryption.Encrypt("secret", null)
+                    }, () => account.AuthToken, () => account.RefreshInformation());
+                    string exe = DataTransferTests.LinkedProgram(Path.Combine(folder, "app"), "sosuploadagent.exe", config => config
+                        .Replace("http://127.0.0.1:8780", standIn.BaseUrl)
+                        .Replace("%HOME%/.local/share/VALSAFEN", ApplicationSettings.CommonApplicationDataFolder));
+
+                    foreach (var force in new[] { "forcefullbackup", "" })
+                    {
+                        var run = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" backupnow {login} baremetal {force}") { UseShellExecute = false, RedirectStandardError = true });
+                        string log = run.StandardError.ReadToEnd();
+                        Assert.True(run.WaitForExit(120000), log);
+                        Assert.Contains($"Backup BareMetal for {login} completed", log);
+                        Assert.DoesNotContain($"Backup BareMetal for {login} failed", log);
+                    }
+
+                    var sets = new List<BackupSetInfo>();
+                    using (var catalog = new DataCatalogEnumeratorEngine(new JalleroDataCatalogEnumeratorCommand { DataCatalogPath = destination }))
+                        catalog.EnumBackupSet(sets.Add);
+                    Assert.Equal(new[] { true, false }, sets.Select(set => set.IsFullBackup).ToArray());
+                    Assert.All(sets, set => Assert.Equal("C,D", set.Volumes));
+                }
+            }
+            finally
+            {
+                host.Kill();
                 ApplicationSettings.Reload();
             }
         }

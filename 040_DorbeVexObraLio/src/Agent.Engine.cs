@@ -8,6 +8,7 @@ using VALSAFEN.Client.Core.DB.Repositories.Protect;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Backup.BackupPerforming;
+using VALSAFEN.Client.Core.Engines.Backup.BareMetal;
 using VALSAFEN.Client.Core.Engines.Backup.FileFolder;
 using VALSAFEN.Client.Core.Engines.Backup.MSExchange;
 using VALSAFEN.Client.Core.Engines.Backup.MSSql;
@@ -22,7 +23,8 @@ namespace DorbeVex.ObraLio
     /// The engine behind the agent's queue: a files-and-folders request (online, the SDK's manual online, live protect,
     /// image stream or backup policy) of a signed-in account is run by 045's FileBackupPerformer over an
     /// OnlineBackupSession on the agent event bus, so the engine's events reach the monitors; an Exchange or SQL Server
-    /// request is run the same way by 045's MSExchangeBackupPerformer or MSSqlBackupPerformer. The session is disposed
+    /// request is run the same way by 045's MSExchangeBackupPerformer or MSSqlBackupPerformer, a bare-metal request by
+    /// 045's BaremetalBackupManager with the account's bare-metal settings from the server. The session is disposed
     /// when the run ends, which writes its reports. A migration snapshot request is run by 045's MigrationPass, which
     /// gives way once other work waits in the queue. Other backup types have no engine here.
     /// </summary>
@@ -37,12 +39,12 @@ namespace DorbeVex.ObraLio
             {
                 var pass = new MigrationPass(() => !cancellation.IsCanceled() && !HasWorkToGiveWayTo(), gate: _migrationGate);
                 var snapshotAccount = new AccountRepository(DB.Config()).Load(request.Credo.Login);
-                performer = new MigrationSnapshotPerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
+                performer = new ActionPerformer(() => pass.Run(snapshotAccount, Environment.MachineName, Config.Instance.InstallationId));
                 return;
             }
 
             var type = request.Type.FinalBackupType();
-            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.ImageStream && type != BackupType.Exchange && type != BackupType.MsSql))
+            if (_crossHostContext == null || (type != BackupType.Online && type != BackupType.LiveProtect && type != BackupType.ImageStream && type != BackupType.Exchange && type != BackupType.MsSql && type != BackupType.BareMetal))
                 return;
             // The SDK's manual online backup is the online file backup, which the session's option and the server's
             // backup type read under Online.
@@ -69,6 +71,11 @@ namespace DorbeVex.ObraLio
                 ? (IBackupPerformer)new MSExchangeBackupPerformer(session)
                 : type == BackupType.MsSql
                 ? new MSSqlBackupPerformer(session)
+                : type == BackupType.BareMetal
+                ? new ActionPerformer(() => new BaremetalBackupManager(session).RunBackup(new BareMetalStorageUnit
+                {
+                    Settings = account.InfiniscaleServer.GetBareMetalSettings(() => account.AuthToken, () => account.RefreshInformation())
+                }))
                 : new FileBackupPerformer(session, _crossHostContext, BackupPolicyRepository.Create(session), null);
             performer = new SessionPerformer(session, engine);
         }
@@ -79,11 +86,11 @@ namespace DorbeVex.ObraLio
                 return MigrationSnapshotRequest.HasWorkToGiveWayTo(_queue.ToArray());
         }
 
-        private sealed class MigrationSnapshotPerformer : IBackupPerformer
+        private sealed class ActionPerformer : IBackupPerformer
         {
             private readonly Action _run;
 
-            public MigrationSnapshotPerformer(Action run)
+            public ActionPerformer(Action run)
             {
                 _run = run;
             }

@@ -3,7 +3,10 @@
 // handle's settings in memory; an operation reports Start, progress, one message per volume and
 // Complete(Success) on a worker thread, and touches no volume. A backup leaves one small record
 // (<backup id>.backupset: creation time, full or not, volumes) in its data-catalog folder, which
-// DataCatalog_EnumBackupSet lists, in this process or a later one.
+// DataCatalog_EnumBackupSet lists, in this process or a later one. A catalog path's backslashes are
+// folder separators here too (one way, with or without MONO_IOMAP). A restore of a backup the catalog
+// does not hold, or a catalog that cannot be written, reports Error and Complete(Error), as the engine
+// reports its failures.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,26 +91,41 @@ namespace Ixvetor.SlimPlatform.Wrapper
         private static void Run(int id, Job job)
         {
             job.Start?.Invoke(IntPtr.Zero, id);
-            var steps = Math.Max(1, job.Volumes.Count);
-            for (var i = 0; i < steps; i++)
+            try
             {
-                if (job.Cancelled)
+                if (job.Kind == "Restore" && !File.Exists(BackupSetFile(job.DataCatalog, job.BackupId)))
+                    throw new FileNotFoundException($"No backup {job.BackupId} in the data catalog {job.DataCatalog}");
+                var steps = Math.Max(1, job.Volumes.Count);
+                for (var i = 0; i < steps; i++)
                 {
-                    job.Complete?.Invoke(IntPtr.Zero, id, ResultStatus.Cancelled);
-                    return;
+                    if (job.Cancelled)
+                    {
+                        job.Complete?.Invoke(IntPtr.Zero, id, ResultStatus.Cancelled);
+                        return;
+                    }
+                    var what = job.Volumes.Count > 0 ? job.Volumes[i] : job.DataCatalog;
+                    job.Message?.Invoke(IntPtr.Zero, id, 0, $"{job.Kind} {what}");
+                    job.Progress?.Invoke(IntPtr.Zero, id, i + 1, steps);
                 }
-                var what = job.Volumes.Count > 0 ? job.Volumes[i] : job.DataCatalog;
-                job.Message?.Invoke(IntPtr.Zero, id, 0, $"{job.Kind} {what}");
-                job.Progress?.Invoke(IntPtr.Zero, id, i + 1, steps);
+                if (job.Kind == "Backup")
+                {
+                    Directory.CreateDirectory(CatalogFolder(job.DataCatalog));
+                    File.WriteAllLines(BackupSetFile(job.DataCatalog, job.BackupId),
+                        new[] { DateTime.UtcNow.ToFileTimeUtc().ToString(), job.Full.ToString(), string.Join(",", job.Volumes) });
+                }
             }
-            if (job.Kind == "Backup")
+            catch (Exception ex)
             {
-                Directory.CreateDirectory(job.DataCatalog);
-                File.WriteAllLines(Path.Combine(job.DataCatalog, job.BackupId + BackupSetExtension),
-                    new[] { DateTime.UtcNow.ToFileTimeUtc().ToString(), job.Full.ToString(), string.Join(",", job.Volumes) });
+                job.Error?.Invoke(IntPtr.Zero, id, ex.Message, ex.HResult);
+                job.Complete?.Invoke(IntPtr.Zero, id, ResultStatus.Error);
+                return;
             }
             job.Complete?.Invoke(IntPtr.Zero, id, ResultStatus.Success);
         }
+
+        private static string CatalogFolder(string dataCatalog) => dataCatalog?.Replace('\\', Path.DirectorySeparatorChar);
+
+        private static string BackupSetFile(string dataCatalog, string backupId) => Path.Combine(CatalogFolder(dataCatalog), backupId + BackupSetExtension);
 
         public static void Physical_Wait(int handle) => Get(handle).Worker?.Join();
 
@@ -183,7 +201,7 @@ namespace Ixvetor.SlimPlatform.Wrapper
 
         public static void DataCatalog_EnumBackupSet(int handle, IntPtr context, EnumBackupSetCallback callback)
         {
-            var dataCatalog = Get(handle).DataCatalog;
+            var dataCatalog = CatalogFolder(Get(handle).DataCatalog);
             var sets = Directory.Exists(dataCatalog) ? Directory.GetFiles(dataCatalog, "*" + BackupSetExtension).Select(ReadBackupSet).OrderBy(set => set.CreationTime).ToArray() : new BackupSetInfo[0];
             foreach (var set in sets)
             {

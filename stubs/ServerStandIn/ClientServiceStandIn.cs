@@ -1,7 +1,7 @@
 // Stand-in for the vendor's account web API (IClientService, /WebAPI/ClientService/ClientService.asmx):
 // sign-in against the stored password (a plan past its end reported expired), account info pointing the backup and upload hosts at this
 // stand-in, trial sign-up, commercial sign-up (unpaid unless a test accepts the payment), no licences,
-// activations recorded, backup policies assigned by a test, encryption-key check, accounts created by an entity's generation token, image-stream settings kept as saved. Operations the client does not call are not supported.
+// activations recorded, backup policies assigned by a test, encryption-key check, accounts created by an entity's generation token, image-stream and bare-metal settings kept as saved. Operations the client does not call are not supported.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -227,7 +227,20 @@ namespace VALSAFEN.Stubs.ServerStandIn
             });
             return new SetImageStreamSettingsResult { Result = new MethodResult { Result = (int)code }, ImageStreamSettings = settings };
         }
-        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult GetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.GetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
+        // The account's bare-metal settings as the client last set them (none at first); an unknown token is refused.
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult GetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.GetBareMetalSettingsRequest request)
+        {
+            var account = _host.Store.Read(d => AccountOfToken(d, request.AuthenticationToken));
+            return new global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.GetBareMetalSettingsResult
+            {
+                Result = new MethodResult { Result = (int)(account == null ? ResultCode.InvalidToken : ResultCode.Success) },
+                BareMetalSettings = account?.BareMetalSettings
+            };
+        }
+        private static StoredAccount AccountOfToken(StoreData data, string token)
+        {
+            return string.IsNullOrEmpty(token) ? null : data.Accounts.FirstOrDefault(a => a.Token == token);
+        }
         /// <summary>
         /// The server lists no ransomware patterns for a signed-in account.
         /// </summary>
@@ -241,7 +254,18 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 Settings = signedIn ? new global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Business.RansomwareSettings { Criterias = new global::VALSAFEN.Contracts.Pelnotia.DataContracts.Ransomware.Business.RansomwareCriteria[0] } : null
             };
         }
-        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.SetBareMetalSettingsResult SetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.SetBareMetalSettingsRequest request) { throw new NotSupportedException(); }
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.SetBareMetalSettingsResult SetBareMetalSettings(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Requests.SetBareMetalSettingsRequest request)
+        {
+            var code = _host.Store.Change(d =>
+            {
+                var account = AccountOfToken(d, request.AuthenticationToken);
+                if (account == null)
+                    return ResultCode.InvalidToken;
+                account.BareMetalSettings = request.BareMetalSettings;
+                return ResultCode.Success;
+            });
+            return new global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Results.SetBareMetalSettingsResult { Result = new MethodResult { Result = (int)code } };
+        }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.SetBackupSetResult SetBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.SetBackupSetRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.GetBackupSetResult GetBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.GetBackupSetRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Results.DeleteBackupSetResult DeepDeleteBackupSet(global::VALSAFEN.Contracts.Pelnotia.DataContracts.BackupSet.Requests.DeleteBackupSetRequest request) { throw new NotSupportedException(); }

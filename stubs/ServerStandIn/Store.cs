@@ -31,6 +31,8 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.UserAccount.EnabledFeatures Features;
         // The image-stream (advanced folder) settings the client last set (none when null).
         public global::VALSAFEN.Contracts.Pelnotia.ImageStream.ImageStreamSettings ImageStreamSettings;
+        // The bare-metal settings the client last set (none when null).
+        public global::VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Business.BareMetalSettings BareMetalSettings;
     }
 
     public class StoredVersion

@@ -1,3 +1,5 @@
+using VALSAFEN.Contracts.Pelnotia.DataContracts.BareMetal.Business;
+
 namespace VALSAFEN.Client.Core.Engines.Backup.BareMetal
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.BareMetal
     /// </summary>
     public class BareMetalStorageUnit
     {
+        /// <summary>
+        /// The account's bare-metal settings: the volumes and the destination (the engine's data catalog) with its credentials.
+        /// </summary>
+        public BareMetalSettings Settings { get; set; }
     }
 }
