@@ -31,7 +31,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 
             Program.Log.Debug($"{nameof(UpgradeScriptTo_5_8)}: clear ClientInfo.LastServerListCheck");
 
-            int result = StorageDb.ExecuteNonQuery(
+            int result = ExecuteNonQueryNamed(
                 @"UPDATE ClientInfo SET LastServerListCheck = $LastServerListCheck WHERE IdClient = $IdClient ;",
                 new object[]
                 {
