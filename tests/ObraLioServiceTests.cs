@@ -20,9 +20,9 @@ namespace VALSAFEN.Tests
     {
         // The programs log to standard error as well as to their log file: the error stream is read
         // away (into errors, when given), or a full pipe would hold the program at its next log line.
-        internal static Process StartProgram(string exe, string args, StringBuilder errors = null)
+        internal static Process StartProgram(string exe, string args, StringBuilder errors = null, string monoOptions = "")
         {
-            var program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
+            var program = Process.Start(new ProcessStartInfo("mono", monoOptions + " \"" + Path.Combine(TestPaths.Bin, exe) + "\" " + args)
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -100,6 +100,34 @@ namespace VALSAFEN.Tests
                     }
                 }
             }
+        }
+
+        // Issue 52: the idle service's hosts wait for their next client without a loop of caught
+        // errors (Mono's net.tcp listener threw ArgumentOutOfRangeException "timeout", some forty a
+        // second, at every wait with a ReceiveTimeout longer than a wait handle takes).
+        [Fact]
+        public void IdleServiceThrowsNothingInALoop()
+        {
+            var trace = new StringBuilder();
+            using (var service = StartProgram("ObraLio.Service.exe", "-d", null, "--trace=E:System.ArgumentOutOfRangeException"))
+            {
+                try
+                {
+                    service.OutputDataReceived += (s, e) => { lock (trace) trace.AppendLine(e.Data); };
+                    service.BeginOutputReadLine();
+                    Assert.True(WaitForPort(18738, TimeSpan.FromSeconds(60)));
+                    Thread.Sleep(2000);
+                    service.StandardInput.WriteLine("stop");
+                    Assert.True(service.WaitForExit(30000));
+                }
+                finally
+                {
+                    if (!service.HasExited)
+                        service.Kill();
+                }
+            }
+            lock (trace)
+                Assert.DoesNotContain("ArgumentOutOfRangeException", trace.ToString());
         }
 
         // Issue 44: the service connects each account signed in to it to the remote-control hub

@@ -45,12 +45,12 @@ namespace DorbeVex.ObraLio.Contracts
                                 };
             }
 
-            // A ReceiveTimeout of MaxValue keeps an idle session and its callback channel open
-            // indefinitely. SendTimeout caps every request-reply call, callbacks included, at 60
-            // seconds.
+            // A ReceiveTimeout of int.MaxValue ms (the longest time Mono's listener can wait for the
+            // next client) keeps an idle session and its callback channel open for about 24 days.
+            // SendTimeout caps every request-reply call, callbacks included, at 60 seconds.
             return new CustomBinding(encoding, transport)
                    {
-                       ReceiveTimeout = TimeSpan.MaxValue,
+                       ReceiveTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
                        SendTimeout = TimeSpan.FromSeconds(60),
                        OpenTimeout = TimeSpan.FromSeconds(60),
                        CloseTimeout = TimeSpan.FromSeconds(60)
