@@ -177,6 +177,31 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // Issue 52: a set file that is not there fails the restore page (the control's failure
+        // event; the page stays, and Cancel ends the program) and the scheduled run (its message,
+        // exit code 1), where both crashed.
+        [Fact]
+        public void MissingSetFile_FailsTheRestorePageAndTheRunner()
+        {
+            string setFile = Path.Combine(Path.GetTempPath(), "LStorageTest_" + Guid.NewGuid().ToString("N"), "None.bks");
+            RunLStorage(new[] { "-restore", setFile }, form =>
+            {
+                ((Button)Find(form, "buttonNext")).PerformClick();
+                Assert.True(Find(form, "txtRestoreFile").Visible);
+                ((Button)Find(form, "buttonCancel")).PerformClick();
+            });
+
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.Bin, "LocalBackupRunner.exe") + "\" \"Nightly\" \"full\" \"" + setFile + "\"")
+                { UseShellExecute = false, RedirectStandardError = true };
+            using (var run = Process.Start(start))
+            {
+                string error = run.StandardError.ReadToEnd();
+                Assert.True(run.WaitForExit(60000));
+                Assert.Equal(1, run.ExitCode);
+                Assert.StartsWith("Nightly: Could not find", error);
+            }
+        }
+
         // The task's arguments are read back into mode and set file when a schedule or its set is
         // edited.
         [Fact]

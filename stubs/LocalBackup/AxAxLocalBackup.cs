@@ -4,7 +4,8 @@
 // the three wizard buttons read and clicked through late binding, and the events it raises. Saving
 // a file set writes the set file (its folders, one a line) and copies those folders into a folder
 // named after the set beside it (LocalBackupSet), then reports the backup finished; the restore
-// page copies a set's copy back into the folder it asks for. Scheduled runs start the control's
+// page copies a set's copy back into the folder it asks for (a set it cannot read: RestoreFinished
+// with the error's HRESULT and message, and the page stays). Scheduled runs start the control's
 // runner (LocalBackupRunner.exe, stubs/LocalBackup/Runner).
 using System;
 using System.ComponentModel;
@@ -219,7 +220,16 @@ namespace AxLocalBackupLib
                     break;
                 case _WizardPageEnum.WIZPAGE_RESTORE_LOCATION:
                     RestoreStarted?.Invoke(this, new _DAxLocalBackupEvents_RestoreStartedEvent(txtRestoreFile.Text));
-                    LocalBackupSet.Restore(txtRestoreFile.Text, txtRestoreFolder.Text);
+                    try
+                    {
+                        LocalBackupSet.Restore(txtRestoreFile.Text, txtRestoreFolder.Text);
+                    }
+                    catch (IOException e)
+                    {
+                        // A set file (or copy) that is not there: the failure event, and the page stays.
+                        RestoreFinished?.Invoke(this, new _DAxLocalBackupEvents_RestoreFinishedEvent(e.HResult, e.Message, false));
+                        break;
+                    }
                     SetPage(_WizardPageEnum.WIZPAGE_RESTORE_PROGRESS);
                     RestoreFinished?.Invoke(this, new _DAxLocalBackupEvents_RestoreFinishedEvent(0, string.Empty, true));
                     break;
