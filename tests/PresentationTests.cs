@@ -65,16 +65,15 @@ namespace VALSAFEN.Tests
         [Fact]
         public async Task PassphraseRecoveryVerifiesTheProtectedPassphrase()
         {
-            var expected = ProtectString.Protect("correct horse");
             var vm = new UltraSafeMaxRecoveryViewModel(ProtectString.Protect,
-                (encrypted, ct) => encrypted == expected ? Task.CompletedTask : throw new InvalidOperationException("Wrong passphrase"));
+                (encrypted, ct) => ProtectString.Unprotect(encrypted) == "correct horse" ? Task.CompletedTask : throw new InvalidOperationException("Wrong passphrase"));
 
             vm.PassPhrase = "battery staple";
             Assert.Null(await vm.TryConfirmAsync(CancellationToken.None));
             Assert.Equal("Wrong passphrase", vm.ErrorMessage);
 
             vm.PassPhrase = "correct horse";
-            Assert.Equal(expected, await vm.TryConfirmAsync(CancellationToken.None));
+            Assert.Equal("correct horse", ProtectString.Unprotect(await vm.TryConfirmAsync(CancellationToken.None)));
             Assert.False(vm.HasError);
         }
     }

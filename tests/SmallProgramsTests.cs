@@ -2,7 +2,9 @@ using System;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
+using System.Security.Cryptography;
 using System.Threading;
+using DorbeVex.Client.Library;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -107,7 +109,7 @@ namespace VALSAFEN.Tests
                 using (var command = new SQLiteCommand("INSERT INTO tbl_config (tUserName, tPassword) VALUES (@user, @password)", connection))
                 {
                     command.Parameters.AddWithValue("@user", "upd");
-                    command.Parameters.AddWithValue("@password", "secret1encrypted");
+                    command.Parameters.AddWithValue("@password", new WindowsStringProtection(DataProtectionScope.LocalMachine).Protect("secret1"));
                     connection.Open();
                     command.ExecuteNonQuery();
                 }
@@ -174,7 +176,7 @@ namespace VALSAFEN.Tests
                 using (var command = new SQLiteCommand("INSERT INTO tbl_config (tUserName, tPassword) VALUES (@user, @password)", connection))
                 {
                     command.Parameters.AddWithValue("@user", "cln");
-                    command.Parameters.AddWithValue("@password", "secret1encrypted");
+                    command.Parameters.AddWithValue("@password", new WindowsStringProtection(DataProtectionScope.LocalMachine).Protect("secret1"));
                     connection.Open();
                     command.ExecuteNonQuery();
                 }

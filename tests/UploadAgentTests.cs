@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -75,6 +76,44 @@ namespace VALSAFEN.Tests
             finally
             {
                 TaskService.TasksFolder = savedTasksFolder;
+                ApplicationSettings.Reload();
+            }
+        }
+
+        // A program's start (Bootstrapper.SetupDatabase) protects stored passwords with DPAPI at machine scope: the
+        // client's sign-in stores the password in no readable form, and the agent, another program, reads it back
+        // and signs in (exit code 4 if its sign-in is refused).
+        [Fact]
+        public void PasswordStoredAtClientSignInIsProtectedAndTheAgentSignsInWithIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "uploadagent-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var standIn = new StandIn(Path.Combine(folder, "server")))
+                {
+                    string login = OnlineBackupTests.SignIn(standIn, "ute", gcpUploads: false);
+                    using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(ApplicationSettings.CommonApplicationDataFolder, "ValleLin.db")))
+                    using (var command = new SQLiteCommand("SELECT tPassword FROM tbl_config WHERE tUserName = @user", connection))
+                    {
+                        command.Parameters.AddWithValue("@user", login);
+                        connection.Open();
+                        Assert.DoesNotContain("secret1", (string)command.ExecuteScalar());
+                    }
+                    var user = UserSettings.Load(login);
+                    user.SchedulingSettings.StartOnACPowerOnly = user.SchedulingSettings.PauseIfACPowerLost = false;
+                    user.Save();
+
+                    string exe = DataTransferTests.LinkedProgram(Path.Combine(folder, "app"), "sosuploadagent.exe", config => config
+                        .Replace("http://127.0.0.1:8780", standIn.BaseUrl)
+                        .Replace("%HOME%/.local/share/VALSAFEN", ApplicationSettings.CommonApplicationDataFolder));
+                    var run = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" backupnow " + login) { UseShellExecute = false, RedirectStandardError = true });
+                    string log = run.StandardError.ReadToEnd();
+                    Assert.True(run.WaitForExit(120000), log);
+                    Assert.True(run.ExitCode == 0, log);
+                }
+            }
+            finally
+            {
                 ApplicationSettings.Reload();
             }
         }

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
+using DorbeVex.Client.Library;
 using VALSAFEN.Client.Core.DB;
 using VALSAFEN.Client.Core.Logging;
+using VALSAFEN.Client.Core.Secure;
 using VALSAFEN.Client.Core.Settings;
 using VALSAFEN.Client.Core.Web;
 using VALSAFEN.Integration.Log4net;
@@ -32,10 +35,14 @@ namespace VALSAFEN.Client.Core.Init
 
         /// <summary>
         /// Creates the data folder and creates or upgrades the config and statistics databases;
-        /// with a user name, that account's recover and protect databases too.
+        /// with a user name, that account's recover and protect databases too. The passwords and keys
+        /// stored there are protected with DPAPI at machine scope, since the service and the upload
+        /// agent read what the client stored.
         /// </summary>
         public static void SetupDatabase(string userName = null)
         {
+            ProtectString.Setup(new WindowsStringProtection(DataProtectionScope.LocalMachine));
+
             string folder = ApplicationSettings.CommonApplicationDataFolder;
             Directory.CreateDirectory(folder);
 
