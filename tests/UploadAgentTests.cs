@@ -104,6 +104,9 @@ namespace VALSAFEN.Tests
                 using (var standIn = new StandIn(Path.Combine(folder, "server")))
                 {
                     string login = OnlineBackupTests.SignIn(standIn, "bart", gcpUploads: false);
+                    var user = UserSettings.Load(login);
+                    user.SchedulingSettings.StartOnACPowerOnly = user.SchedulingSettings.PauseIfACPowerLost = false;
+                    user.Save();
                     var account = Global.Account;
                     account.InfiniscaleServer.SetBareMetalSettings(new BareMetalSettings
                     {
@@ -121,7 +124,7 @@ namespace VALSAFEN.Tests
                         var run = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" backupnow {login} baremetal {force}") { UseShellExecute = false, RedirectStandardError = true });
                         string log = run.StandardError.ReadToEnd();
                         Assert.True(run.WaitForExit(120000), log);
-                        Assert.Contains($"Backup BareMetal for {login} completed", log);
+                        Assert.True(log.Contains($"Backup BareMetal for {login} completed"), log);
                         Assert.DoesNotContain($"Backup BareMetal for {login} failed", log);
                     }
 
