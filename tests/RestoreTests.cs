@@ -66,6 +66,32 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // A folder restored with its folder structure (IncludePath, as a hub script or the classic
+        // view's tick asks) keeps its subfolder: docs\a.txt and docs\sub\a.txt both come back, each
+        // in its own folder, as the server's recovery data names each file by its whole client path.
+        [Fact]
+        public void RecoveryJobKeepsTheRestoredFoldersSubfolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rsf-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            {
+                var account = SignInWithBackedUpFile(standIn, folder, "sami", out byte[] content);
+                standIn.AddVersion(account.Login, "PC1", Path.Combine("docs", "sub"), "a.txt", content.Length, DateTime.UtcNow, "h1", "blob1");
+                RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase()).StartRefresh(WS.Binding).Wait();
+                var docs = new RecoveryItemsReader().GetRecoveryItems(account, @"PC1\docs", null, true).OfType<RecoveryDirectoryContract>().Single();
+
+                string target = Path.Combine(folder, "restored");
+                Directory.CreateDirectory(target);
+                var request = new RunRecoveryJobRequest { Items = new RecoveryItemContract[] { new RecoveryDirectoryContract { Path = docs.Path } }, RestoreDestination = target, IncludePath = true, ConflictResolution = ConflictResolutionContract.Override };
+                using (var job = new JobFactory(new EventBus()).CreateJob(request, account, new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()))))
+                    job.Execute();
+
+                Assert.Equal(content, File.ReadAllBytes(Path.Combine(target, "docs", "a.txt")));
+                Assert.Equal(content, File.ReadAllBytes(Path.Combine(target, "docs", "sub", "a.txt")));
+            }
+        }
+
         // Signs a new account in against the started stand-in, whose PC1\docs\a.txt is backed up
         // there as the backup leaves it (zipped, then encrypted with the account's key).
         internal static Account SignInWithBackedUpFile(StandIn standIn, string folder, string name, out byte[] content)

@@ -504,18 +504,20 @@ namespace VALSAFEN.Stubs.ServerStandIn
                     errorMessage = "File not found " + input;
                     return null;
                 }
+                // The client reads the file's whole path there (its folder and name as sent at backup time).
+                string clientPath = Path.Combine(file.FolderPath ?? string.Empty, file.FileName);
                 result.Add(new Recovery
                 {
                     DownLoadPath = _host.DownloadUrl,
                     VSystemName = file.SystemName,
-                    FileName = file.FileName,
+                    FileName = clientPath,
                     FileIdAndDeltaId = file.FileId + "_" + version.VersionId,
                     AdditionalInfo = new[]
                     {
                         new _RecoveryInfo
                         {
                             VListPK = file.FileId.ToString(), DeltaPK = version.VersionId.ToString(), ServerFileName = version.ServerFileName,
-                            ClientFileName = file.FileName, DownloadUrl = _host.BlobUrl(version.ServerFileName)
+                            ClientFileName = clientPath, DownloadUrl = _host.BlobUrl(version.ServerFileName)
                         }
                     }
                 });

@@ -171,12 +171,12 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public global::VALSAFEN.Contracts.Pelnotia.Tokens.IsTokenValidResult IsActivationCodeValid(global::VALSAFEN.Contracts.Pelnotia.Tokens.IsTokenValidRequest request) { throw new NotSupportedException(); }
         public global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.GetAccountPasswordAsAdminResult GetAccountPasswordAsAdmin(global::VALSAFEN.Contracts.Pelnotia.WebAPI.ClientService.GetAccountPasswordAsAdminRequest request) { throw new NotSupportedException(); }
         /// <summary>
-        /// Creates the account when the token is the entity's generation token; any other token is refused.
+        /// Creates the account in the token's entity when the token is that entity's generation token; any other token is refused.
         /// </summary>
         public CreateAccountByTokenResult CreateAccountByToken(CreateAccountByTokenRequest request)
         {
             var code = _host.IsGenerationToken(request.Token, request.EntityId)
-                ? _host.CreateAccount(request.Username, request.Password, request.FullName, request.Email, false, false)
+                ? _host.CreateAccount(request.Username, request.Password, request.FullName, request.Email, false, false, request.EntityId)
                 : ResultCode.InvalidAuthToken;
             return new CreateAccountByTokenResult { Result = new MethodResult { Result = (int)code } };
         }

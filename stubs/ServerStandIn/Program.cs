@@ -1,5 +1,5 @@
 // Stand-in for the vendor's servers (see StandIn.cs): `mono bin/ServerStandIn.exe [dataFolder]
-// [httpPort] [httpsPort] [blobPort] [hubPort]` serves on 127.0.0.1 until stopped and prints the settings that point the
+// [httpPort] [blobPort] [hubPort]` serves on 127.0.0.1 until stopped and prints the settings that point the
 // client at it.
 using System;
 using System.Linq;
@@ -13,10 +13,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
         {
             string folder = args.Length > 0 ? args[0] : "standin-data";
             int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8780;
-            int httpsPort = args.Length > 2 ? int.Parse(args[2]) : 8781;
-            int blobPort = args.Length > 3 ? int.Parse(args[3]) : 8782;
-            int hubPort = args.Length > 4 ? int.Parse(args[4]) : 8783;
-            using (var standIn = new StandIn(folder, httpPort, httpsPort, blobPort))
+            int blobPort = args.Length > 2 ? int.Parse(args[2]) : 8782;
+            int hubPort = args.Length > 3 ? int.Parse(args[3]) : 8783;
+            using (var standIn = new StandIn(folder, httpPort, blobPort))
             using (var hub = new HubStandIn(hubPort))
             {
                 standIn.Start();

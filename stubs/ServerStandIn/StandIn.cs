@@ -1,9 +1,9 @@
 // Stand-in for the vendor's servers as one process on 127.0.0.1: the account web API, central
 // management and the e-mail relay answer on an HTTP port (the client's UrlInfiniscale,
-// UrlCentralManagement and UrlEmailRelay settings point at BaseUrl); the backup server answers on an
-// HTTPS port (the account info names BackupHost as backup server) with a test certificate
+// UrlCentralManagement and UrlEmailRelay settings point at BaseUrl); the backup server answers on the
+// default HTTPS port (the account info names BackupHost as backup server) with a test certificate
 // made at start; uploaded file contents are taken and given back under /blobs/ on a third port, where the
-// upload server's Restransfer page also answers (and on UploadHost's default HTTPS port, as the client reads its name).
+// upload server's Restransfer page also answers (and on UploadHost's default HTTPS and HTTP ports, as the client reads its name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,13 +35,12 @@ namespace VALSAFEN.Stubs.ServerStandIn
         private readonly HashSet<string> _paidUsers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private HttpListener _blobs;
 
-        public StandIn(string dataFolder, int httpPort = 0, int httpsPort = 0, int blobPort = 0)
+        public StandIn(string dataFolder, int httpPort = 0, int blobPort = 0)
         {
             Store = new Store(dataFolder);
             // The free ports are held until all are picked, so that no two of them are the same.
             var held = new List<TcpListener>();
             HttpPort = httpPort > 0 ? httpPort : FreePort(held);
-            HttpsPort = httpsPort > 0 ? httpsPort : FreePort(held);
             BlobPort = blobPort > 0 ? blobPort : FreePort(held);
             held.ForEach(listener => listener.Stop());
         }
@@ -61,11 +60,10 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public long MaxMigrationArtifactLength { get; set; } = 64L * 1024 * 1024;
 
         public int HttpPort { get; }
-        public int HttpsPort { get; }
         // Mono's WCF hosts hold their whole port, so the file contents have a port of their own.
         public int BlobPort { get; }
         public string BaseUrl => "http://127.0.0.1:" + HttpPort;
-        public string BackupHost => "127.0.0.1:" + HttpsPort;
+        public string BackupHost => UploadHost;
         public string DownloadUrl => BlobUrl("download");
 
         // The upload server's Restransfer page (WebBinding's UploadUrl when the upload host is "127.0.0.1:" + BlobPort).
@@ -73,10 +71,11 @@ namespace VALSAFEN.Stubs.ServerStandIn
 
         // The rebranding content (the client's UrlRebranding); Mono's WCF hosts hold the HTTP port, so it is served beside the blobs.
         public string ContentUrl => "http://127.0.0.1:" + BlobPort + "/content";
-        // The upload server the account info names: FailOverWebBinding puts the name in its upload URL as the host
-        // alone, so the page is also served over HTTPS on the default port (the account's uploads use SSL by default).
+        // The backup and upload server the account info names: FailOverWebBinding puts a refreshed name into its URLs
+        // as the host alone, so the backup services answer on the default HTTPS port, and the Restransfer page on the
+        // default HTTPS and HTTP ports too (the account's uploads use SSL unless the user turns it off).
         public const string UploadHost = "127.0.0.1";
-        private const int UploadPort = 443;
+        private const int HttpsPort = 443;
 
         public string BlobUrl(string serverFileName)
         {
@@ -86,7 +85,6 @@ namespace VALSAFEN.Stubs.ServerStandIn
         public void Start()
         {
             TestCertificate.InstallFor(HttpsPort);
-            TestCertificate.InstallFor(UploadPort);
 
             Host<IClientService>(new ClientServiceStandIn(this), BaseUrl + "/WebAPI/ClientService/ClientService.asmx", MessageVersion.Soap12);
             Host<IUserService>(new UserServiceStandIn(this), BaseUrl + "/UMS/UserService/UserService.asmx", MessageVersion.Soap11);
@@ -113,7 +111,9 @@ namespace VALSAFEN.Stubs.ServerStandIn
             _blobs.Prefixes.Add(BlobUrl(string.Empty));
             _blobs.Prefixes.Add(RestransferUrl.Substring(0, RestransferUrl.LastIndexOf('/') + 1));
             _blobs.Prefixes.Add(ContentUrl + "/");
-            _blobs.Prefixes.Add("https://" + UploadHost + ":" + UploadPort + "/ResTransferServer/");
+            // Mono's WCF hosts listen on every address of their port, so the page there is under the same wildcard.
+            _blobs.Prefixes.Add("https://*:" + HttpsPort + "/ResTransferServer/");
+            _blobs.Prefixes.Add("http://" + UploadHost + ":80/ResTransferServer/");
             _blobs.Start();
             new Thread(ServeBlobs) { IsBackground = true, Name = "StandIn blobs" }.Start();
         }
@@ -127,7 +127,6 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 _blobs.Close();
             _blobs = null;
             TestCertificate.RemoveFor(HttpsPort);
-            TestCertificate.RemoveFor(UploadPort);
         }
 
         /// <summary>
@@ -174,7 +173,10 @@ namespace VALSAFEN.Stubs.ServerStandIn
             return Store.Read(d => token != null && d.GenerationTokens.Any(t => t.Token == token && t.EntityId == entityId));
         }
 
-        public ResultCode CreateAccount(string userName, string password, string firstName, string email, bool isUltraSafe, bool isTrial)
+        /// <summary>
+        /// A new account, in the given entity or else in an entity of its own.
+        /// </summary>
+        public ResultCode CreateAccount(string userName, string password, string firstName, string email, bool isUltraSafe, bool isTrial, int? entityId = null)
         {
             if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
                 return ResultCode.InvalidInputParameters;
@@ -185,7 +187,7 @@ namespace VALSAFEN.Stubs.ServerStandIn
                 d.Accounts.Add(new StoredAccount
                 {
                     UserName = userName, Password = password, FirstName = firstName, Email = email, IsUltraSafe = isUltraSafe,
-                    IsTrial = isTrial, EntityId = d.NextEntityId++, SignupDate = DateTime.UtcNow,
+                    IsTrial = isTrial, EntityId = entityId ?? d.NextEntityId++, SignupDate = DateTime.UtcNow,
                     Token = Guid.NewGuid().ToString("N"), EncryptionKey = Convert.ToBase64String(RandomBytes(32))
                 });
                 return ResultCode.Success;

@@ -4,6 +4,7 @@
 // current user (~/.config/.mono/new-certs/Trust) so the client on this machine accepts it.
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
@@ -59,7 +60,12 @@ namespace VALSAFEN.Stubs.ServerStandIn
             var random = new SecureRandom();
             var keys = new RsaKeyPairGenerator();
             keys.Init(new KeyGenerationParameters(random, 2048));
-            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+            AsymmetricCipherKeyPair pair;
+            // The key blob pads a shorter parameter with a leading zero byte, which Mono keeps in the key it hands
+            // its TLS library, and that refuses it: a key is drawn until every parameter fills its field.
+            do
+                pair = keys.GenerateKeyPair();
+            while (!FillsItsFields((RsaPrivateCrtKeyParameters)pair.Private));
 
             var name = new X509Name("CN=" + Subject);
             var generator = new X509V3CertificateGenerator();
@@ -80,6 +86,16 @@ namespace VALSAFEN.Stubs.ServerStandIn
             var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private, random));
             File.WriteAllBytes(pvk, Pvk((RsaPrivateCrtKeyParameters)pair.Private));
             File.WriteAllBytes(cer, certificate.GetEncoded());
+        }
+
+        /// <summary>
+        /// The private exponent fills the modulus's length, the primes and CRT values half of it, each with a non-zero first byte.
+        /// </summary>
+        private static bool FillsItsFields(RsaPrivateCrtKeyParameters key)
+        {
+            int bits = key.Modulus.BitLength;
+            return key.Exponent.BitLength > bits - 8
+                   && new[] { key.P, key.Q, key.DP, key.DQ, key.QInv }.All(value => value.BitLength > bits / 2 - 8);
         }
 
         /// <summary>
