@@ -24,8 +24,9 @@ namespace VALSAFEN.Tests
     {
         // The options window as ValleLinContext.ShowOptions opens it: the caching page shows the
         // account's level; choosing "always", a daily transfer limit, an exclude filter list and
-        // e-mailed reports, OK saves them (a limit under 100 MB is refused first, the window
-        // staying open), and the window opened again shows what was saved.
+        // e-mailed reports to a comma-separated list, OK saves them (a limit under 100 MB, then a
+        // list with an entry that is no address, is refused first, the window staying open), and
+        // the window opened again shows what was saved.
         [Fact]
         public void OptionsKeepWhatTheirPagesSavedAndRefuseAnInvalidLimit()
         {
@@ -65,14 +66,17 @@ namespace VALSAFEN.Tests
                         Find<Control>(options, "txtExcludeFilesFilterList").Text = "*.tmp";
                         ShowPage(options, "Backup Reporting");
                         Find<CheckBox>(options, "chkSendEmailReport").Checked = true;
-                        Find<Control>(options, "textBoxEmails").Text = "erin@example.test";
+                        Find<Control>(options, "textBoxEmails").Text = "erin@example.test, nothing";
 
                         Assert.NotNull(AnswerMessage(() => Field<Button>(options, "btnOK").PerformClick()));
                         Assert.Equal(DialogResult.None, options.DialogResult);
                         Assert.Equal(CacheLevel.Intelligent, Global.Account.CacheLevel);
 
                         limit.Value = 500;
-                        Field<Button>(options, "btnOK").PerformClick();
+                        Assert.NotNull(AnswerMessage(() => Field<Button>(options, "btnOK").PerformClick()));
+                        Assert.Equal(DialogResult.None, options.DialogResult);
+                        Find<Control>(options, "textBoxEmails").Text = "erin@example.test, erin2@example.test";
+                        Assert.Null(AnswerMessage(() => Field<Button>(options, "btnOK").PerformClick()));
                         Assert.Equal(DialogResult.OK, options.DialogResult);
                     }
 
@@ -87,7 +91,7 @@ namespace VALSAFEN.Tests
                         Assert.Equal("*.tmp", Find<Control>(options, "txtExcludeFilesFilterList").Text);
                         ShowPage(options, "Backup Reporting");
                         Assert.True(Find<CheckBox>(options, "chkSendEmailReport").Checked);
-                        Assert.Equal("erin@example.test", Find<Control>(options, "textBoxEmails").Text);
+                        Assert.Equal("erin@example.test, erin2@example.test", Find<Control>(options, "textBoxEmails").Text);
                     }
                 }
                 finally

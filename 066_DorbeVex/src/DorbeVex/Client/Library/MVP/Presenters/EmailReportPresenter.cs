@@ -1,5 +1,7 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Text.RegularExpressions;
 using VALSAFEN.Client.Core.AccountManagement.User;
 using VALSAFEN.Client.Core.DB.Repositories;
@@ -8,9 +10,9 @@ using DorbeVex.Client.Library.MVP.Core;
 namespace DorbeVex.Client.Library.MVP.Presenters
 {
     /// <summary>
-    /// Whether the account's backup reports are e-mailed and to which address (Account.SendEmailReport
-    /// and Account.Email, kept in the account's configuration row). The address must look like one
-    /// while reports are sent.
+    /// Whether the account's backup reports are e-mailed and to which addresses (Account.SendEmailReport
+    /// and Account.Email, kept in the account's configuration row). While reports are sent, the text
+    /// must hold at least one address, and each entry that Account.Emails splits out must look like one.
     /// </summary>
     public class EmailReportPresenter : IEmailReportPresenter
     {
@@ -30,7 +32,11 @@ namespace DorbeVex.Client.Library.MVP.Presenters
 
         public bool IsValid
         {
-            get { return !SendEmailReports || (EmailAddress != null && EmailPattern.IsMatch(EmailAddress)); }
+            get
+            {
+                var addresses = (EmailAddress ?? string.Empty).Split(new[] { ';', ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                return !SendEmailReports || (addresses.Length > 0 && addresses.All(EmailPattern.IsMatch));
+            }
         }
 
         public bool SendEmailReports
