@@ -53,7 +53,8 @@ namespace VALSAFEN.Tests
         }
 
         // The Backup page lists the files of the folder chosen in its tree (a virtual list, whose
-        // rows are made as they are drawn): a folder's own files, not its subfolder's.
+        // rows are made as they are drawn): a folder's own files, not its subfolder's. Checking a
+        // row's box puts that file alone in the backup set.
         [Fact]
         public void BackupPageListsTheChosenFoldersFiles()
         {
@@ -93,6 +94,11 @@ namespace VALSAFEN.Tests
                         Assert.Equal(new[] { "a.txt", "b.txt" }, Enumerable.Range(0, files.VirtualListSize).Select(i => files.Items[i].Text));
                         // Drawing the rows puts none of them in the backup set.
                         Assert.False(view.BackupTree.ProtectManager.IsProtected(Path.Combine(docs, "a.txt")));
+                        // As a click on the box sets it.
+                        files.Items[0].Checked = true;
+                        Assert.True(files.Items[0].Checked);
+                        Assert.True(view.BackupTree.ProtectManager.IsProtected(Path.Combine(docs, "a.txt")));
+                        Assert.False(view.BackupTree.ProtectManager.IsProtected(Path.Combine(docs, "b.txt")));
                     }
                 }
             }

@@ -350,8 +350,17 @@ namespace DorbeVex.Client.Library.UI.UserControls
                 ProtectManager.RemoveProtectItem(path);
             }
             // Re-reads checked state and colour from ProtectManager so the row shows what was
-            // actually recorded, whatever e.NewValue ended as.
-            SetItemLiveProtectState(ltvFiles.Items[e.Index]);
+            // actually recorded, whatever e.NewValue ended as. Mono's list raises ItemCheck again for
+            // that Checked change (Windows' virtual list does not): the flag lets it only mirror.
+            _checkedChanging = true;
+            try
+            {
+                SetItemLiveProtectState(ltvFiles.Items[e.Index]);
+            }
+            finally
+            {
+                _checkedChanging = false;
+            }
         }
 
         void SetItemChecked(ListViewItem item, bool isChecked, bool checkRepaint)
