@@ -1,11 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB.Repositories;
+using VALSAFEN.Client.Core.Engines.Backup;
 using VALSAFEN.Client.Core.Engines.Recovery;
 using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Client.Core.Secure;
@@ -53,8 +56,10 @@ namespace VALSAFEN.Tests
         }
 
         // The Backup page lists the files of the folder chosen in its tree (a virtual list, whose
-        // rows are made as they are drawn): a folder's own files, not its subfolder's. Checking a
-        // row's box puts that file alone in the backup set.
+        // rows are made as they are drawn): a folder's own files, not its subfolder's. It shows the
+        // account's stored set: a stored folder's file is ticked. Checking a row's box puts that
+        // file alone in the set, Space on a stored folder's node takes it out, and closing the
+        // view stores the set so changed.
         [Fact]
         public void BackupPageListsTheChosenFoldersFiles()
         {
@@ -75,6 +80,8 @@ namespace VALSAFEN.Tests
                     Global.Account = account;
                     Design.Mode = false;
                     Global.AppTerminator = new RunningApp();
+                    string sub = Path.Combine(docs, "sub");
+                    OnlineBackupRepository.Save(account.Login, new string[0], new[] { sub });
                     using (var view = new FrmClassicView(account))
                     {
                         view.Show();
@@ -99,7 +106,21 @@ namespace VALSAFEN.Tests
                         Assert.True(files.Items[0].Checked);
                         Assert.True(view.BackupTree.ProtectManager.IsProtected(Path.Combine(docs, "a.txt")));
                         Assert.False(view.BackupTree.ProtectManager.IsProtected(Path.Combine(docs, "b.txt")));
+
+                        node.Expand();
+                        tree.SelectedNode = node.Nodes.Cast<TreeNode>().Single(n => n.Text == "sub");
+                        Application.DoEvents();
+                        Assert.True(files.Items[0].Checked);
+                        // The tree's own boxes are not drawn here; Space on the node chooses.
+                        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(tree, new object[] { new KeyEventArgs(Keys.Space) });
+                        Assert.False(view.BackupTree.ProtectManager.IsProtected(Path.Combine(sub, "c.txt")));
+                        view.Close();
                     }
+                    IProtectManager stored = Global.ProtectManagerFactory.Create();
+                    OnlineBackupRepository.Load(account.Login, stored);
+                    Assert.True(stored.IsProtected(Path.Combine(docs, "a.txt")));
+                    Assert.False(stored.IsProtected(Path.Combine(sub, "c.txt")));
                 }
             }
             finally

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using VALSAFEN.Client.Core.AccountManagement.User;
+using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Backup.FileSystem;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery;
@@ -14,7 +15,8 @@ namespace DorbeVex.Client.Library.UI
     /// The classic main window of ValleLin (Config.ShowWizard false) for the signed-in account.
     /// Its menu logs out or switches to the wizard home page: it then closes, and ValleLinContext
     /// reads IsLogout and RunWizards to open the next view. Closing it otherwise ends the program.
-    /// Its Backup page holds the backup tree (the backup set) and its Restore page the recovery
+    /// Its Backup page holds the backup tree (the account's stored backup set, saved again when the
+    /// window closes) and its Restore page the recovery
     /// control, which shows the backed-up files once the recovery data is refreshed from the server.
     /// </summary>
     public class FrmClassicView : VALSAFENForm
@@ -59,7 +61,17 @@ namespace DorbeVex.Client.Library.UI
         {
             base.OnLoad(e);
             this.backupTree.FileProvider = new FileSystemProvider();
+            // The tree shows, and changes, the account's stored backup set.
+            OnlineBackupRepository.Load(this.account.Login, this.backupTree.ProtectManager);
             this.backupTree.LoadStartNodes(this.account.Login);
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            // Whatever closes the window (Exit, Log out, Wizards), the set chosen on the Backup page
+            // is kept before Closed lets ValleLinContext open the next view.
+            OnlineBackupRepository.Save(this.account.Login, this.backupTree.ProtectManager, true);
+            base.OnClosed(e);
         }
 
         public bool IsLogout { get; private set; }

@@ -428,7 +428,9 @@ namespace DorbeVex.Client.Library.UI.UserControls
 				return;
 			}
 			string text = tn.Tag.ToString();
-			CheckState state = GetState(tn);
+			// Read from ProtectManager, which the node's box mirrors (RefreshNodeCheckState): Mono's
+			// tree keeps no state image to read back.
+			CheckState state = GetCheckState(ProtectManager.GetCheckState(text));
 			// Only a fully checked node is unchecked. Indeterminate and unchecked nodes both go
 			// down the add path below.
 			if (state == CheckState.Checked)
