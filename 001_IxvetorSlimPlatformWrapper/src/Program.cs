@@ -40,13 +40,13 @@ namespace Ixvetor.SlimPlatform.Wrapper
                         break;
 
                     case CommandTypes.Backup:
-                        // Too few arguments only prints help; the backup still runs, because its
-                        // settings are set in code below rather than read from args[1].
+                        // The backup's settings are set in code below rather than read from args[1].
                         if (args.Length < 2)
                         {
                             WriteHelp();
 
                             Console.Error.WriteLine("Inconsistent commandline arguments");
+                            break;
                         }
                         var backupCommand = new JalleroCommandBackup();
                         backupCommand.DataCatalogPath = @"D:\Temp\Jalderia3";
@@ -74,6 +74,7 @@ namespace Ixvetor.SlimPlatform.Wrapper
                             WriteHelp();
 
                             Console.Error.WriteLine("Inconsistent commandline arguments");
+                            break;
                         }
                         var comRestore = new JalleroCommandRestore();
 
