@@ -69,6 +69,10 @@ namespace VALSAFEN.Tests
                 Assert.Equal("InvalidInputParameters", api.Call("Login", "", "secret1"));
                 Assert.Equal("WrongLoginOrPassword", api.Call("Login", "apiuser", "wrong"));
                 Assert.Equal("Success", api.Call("Login", "apiuser", "secret1"));
+                // A profile template that cannot be resolved (here no USERPROFILE is set) fails the
+                // request although the other folder exists.
+                Assert.Equal("FileOrFolderDoesNotExistOrAccessDenied",
+                             api.Call("ProtectFilesOrFolders", new string[0], new[] { Path.GetTempPath(), "%Desktop%" }, null, null));
                 string started = Path.Combine(folder, "agent-args.txt");
                 // The installer's domain takes the client library, and so the install folder, from the tests' folder.
                 string agent = PlaceUploadAgent(started, AppDomain.CurrentDomain.BaseDirectory);

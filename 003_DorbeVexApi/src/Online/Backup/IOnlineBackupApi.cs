@@ -285,7 +285,7 @@ namespace DorbeVex.Api.Online.Backup
               else
               {
                 // An empty result means the template could not be resolved; it is reported with
-                // the error folders but only if some other item also fails the existence check.
+                // the error folders and fails the request.
                 errorFoldersDueTopOfTemplateDoesNotExist.Add(folder);
               }
             }
@@ -297,7 +297,8 @@ namespace DorbeVex.Api.Online.Backup
         }
 
         //Check what exists and what doesnt. If sth not there, add to client side error list.
-        if (!this.ItemsExistAndAccessible(filesListedByUser, foldersListedByUser, foldersCorrespondingToUserTemplats, out errorFilesList, out errorFoldersList))
+        if (!this.ItemsExistAndAccessible(filesListedByUser, foldersListedByUser, foldersCorrespondingToUserTemplats, out errorFilesList, out errorFoldersList)
+            || errorFoldersDueTopOfTemplateDoesNotExist.Count != 0)
         {
           if (errorFilesList.Count != 0)
           {
