@@ -117,7 +117,8 @@ namespace Jalderia.Base
 					val = GetComparable(v);
 					// The catalog value is compared against the filter value, so a positive cmp
 					// means the catalog value is greater.
-					cmp = val.CompareTo(value);
+					if((filterOperator & ~SearchFilterOperator.Not) != SearchFilterOperator.Between)
+						cmp = val.CompareTo(value);
 				}
 				// Negation is a flag, stripped here and applied after the match is computed.
 				switch (filterOperator & ~SearchFilterOperator.Not)
@@ -144,7 +145,7 @@ namespace Jalderia.Base
 						if((value != null) && (v != null))
 							res = v.Equals(value);
 						else
-							res = (value == null);
+							res = (value == null) && (v == null);
 						break;
 					case SearchFilterOperator.GreaterOrEqual:
 						res = (0 <= cmp);
