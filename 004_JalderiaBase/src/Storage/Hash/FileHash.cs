@@ -42,12 +42,18 @@ namespace Jalderia.Base.Storage.Hash
 		}
 
 		/// <summary>
-		/// Uses the array reference, so two hashes with equal bytes in different arrays generally
-		/// hash differently.
+		/// Uses the array content, so two hashes with equal bytes in different arrays
+		/// hash the same.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return hashValue.GetHashCode();
+			if (hashValue == null) return 0;
+			unchecked
+			{
+				int hash = 17;
+				foreach (var b in hashValue) hash = hash * 31 + b;
+				return hash;
+			}
 		}
 
 		public bool Equals(FileHash other)
