@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Jalderia.Base.Storage.Hash
@@ -32,6 +33,16 @@ namespace Jalderia.Base.Storage.Hash
 			// Equal per-file sequences make two hashes equal even when the algorithms differ.
 			return (this.Algorithm == other.Algorithm) && ReferenceEquals(this.Value, other.Value)
 				|| (this.Value != null && other.Value != null && this.Value.SequenceEqual(other.Value));
+		}
+
+		public override int GetHashCode()
+		{
+			// The algorithm is left out, since equal per-file sequences are equal regardless of it.
+			if (Value == null) return 0;
+			int hash = 17;
+			foreach (var item in Value)
+				hash = unchecked(hash * 31 + EqualityComparer<FileHash>.Default.GetHashCode(item));
+			return hash;
 		}
 	}
 }
