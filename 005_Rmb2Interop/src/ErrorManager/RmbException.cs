@@ -8,6 +8,7 @@ namespace Rmb2.Interop.ErrorManager
     /// <summary>
     /// Carries a native result code next to the message and keeps it across serialization.
     /// </summary>
+    [Serializable]
     public class RmbException : ApplicationException
     {
         private readonly Rmb2ResultCode errorCode = Rmb2ResultCode.RMB2_UNKNOWN_ERROR;
