@@ -13,6 +13,7 @@ namespace Jalderia.Common
         {
             Platform = platform;
             Version = version;
+            ServicePack = string.Empty;
         }
 
         /// <summary>
