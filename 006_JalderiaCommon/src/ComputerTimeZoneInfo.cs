@@ -494,14 +494,25 @@ namespace Jalderia.Common
         /// </summary>
         protected bool Equals(ComputerTimeZoneInfo other)
         {
-            return Equals(adjustmentRules, other.adjustmentRules) && BaseUtcOffset.Equals(other.BaseUtcOffset) && string.Equals(DaylightName, other.DaylightName) && string.Equals(DisplayName, other.DisplayName) && string.Equals(Id, other.Id) && string.Equals(StandardName, other.StandardName) && SupportsDaylightSavingTime.Equals(other.SupportsDaylightSavingTime);
+            return RulesEqual(adjustmentRules, other.adjustmentRules) && BaseUtcOffset.Equals(other.BaseUtcOffset) && string.Equals(DaylightName, other.DaylightName) && string.Equals(DisplayName, other.DisplayName) && string.Equals(Id, other.Id) && string.Equals(StandardName, other.StandardName) && SupportsDaylightSavingTime.Equals(other.SupportsDaylightSavingTime);
+        }
+
+        private static bool RulesEqual(TimeZoneInfo.AdjustmentRule[] a, TimeZoneInfo.AdjustmentRule[] b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a == null || b == null || a.Length != b.Length) return false;
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (a[i] == null ? b[i] != null : !a[i].Equals(b[i])) return false;
+            }
+            return true;
         }
 
         public override int GetHashCode()
         {
             unchecked
             {
-                int hashCode = (adjustmentRules != null ? adjustmentRules.GetHashCode() : 0);
+                int hashCode = (adjustmentRules != null ? adjustmentRules.Length : 0);
                 hashCode = (hashCode * 397) ^ BaseUtcOffset.GetHashCode();
                 hashCode = (hashCode * 397) ^ (DaylightName != null ? DaylightName.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ (DisplayName != null ? DisplayName.GetHashCode() : 0);
