@@ -17,16 +17,16 @@ namespace Jalderia.Common
         public JalderiaDriveInfo( DriveInfo driveInfo )
         {
             // Reading the size and label properties of a drive that is not ready throws
-            // IOException, so this constructor fails on such a drive before isReady is ever
-            // stored.
-            this.availableFreeSpace = driveInfo.AvailableFreeSpace;
-            this.driveFormat = driveInfo.DriveFormat;
+            // IOException, so those values are read only when the drive is ready.
+            bool ready = driveInfo.IsReady;
+            this.availableFreeSpace = ready ? driveInfo.AvailableFreeSpace : 0;
+            this.driveFormat = ready ? driveInfo.DriveFormat : null;
             this.driveType = driveInfo.DriveType;
-            this.isReady = driveInfo.IsReady;
+            this.isReady = ready;
             this.name = driveInfo.Name;
-            this.totalFreeSpace = driveInfo.TotalFreeSpace;
-            this.totalSize = driveInfo.TotalSize;
-            this.volumeLabel = driveInfo.VolumeLabel;
+            this.totalFreeSpace = ready ? driveInfo.TotalFreeSpace : 0;
+            this.totalSize = ready ? driveInfo.TotalSize : 0;
+            this.volumeLabel = ready ? driveInfo.VolumeLabel : null;
         }
 #endregion // Construction
 #region Data
