@@ -54,21 +54,20 @@ namespace Jalderia.Common
         }
 
         /// <summary>
-        /// Keyed by the boxed enum value, so values of different enum types with the same number
-        /// have separate entries.
+        /// Keyed by the attribute type and the boxed enum value, so values of different enum types
+        /// with the same number have separate entries.
         /// </summary>
         static ConcurrentDictionary<object, object> cachedAttributes =
             new ConcurrentDictionary<object, object>();
 
         /// <summary>
-        /// The cache is shared across every T. A value cached under one attribute type then comes
-        /// back as null when a different T is asked for.
+        /// The cache is shared across every T, with a separate entry for each attribute type.
         /// </summary>
         public static T GetCustomAttribute<T>(this Enum e) where T : Attribute
         {
             lock (cachedAttributes)
             {
-                var attribute = cachedAttributes.GetOrAdd(e, key => ReflectionHelper
+                var attribute = cachedAttributes.GetOrAdd(Tuple.Create(typeof(T), (object)e), key => ReflectionHelper
                         .GetFieldAttribute<T>(e.GetType().GetField(Enum.GetName(e.GetType(), e)))) as Attribute;
 
                 // A member marked DoNotLocalize yields null, so GetDescription falls back to the
