@@ -117,7 +117,7 @@ namespace Jalderia.Common
                                       && objToStringDeclareType != typeof(ValueType);
 
                 // This if is used to avod a possibility of exceptions from Jalderia system code being parsed by us. 
-                if (typeHasOwnToString && !toStringWasInvokedOnBase && !objType.Namespace.StartsWith("Jalderia."))
+                if (typeHasOwnToString && !toStringWasInvokedOnBase && !(objType.Namespace?.StartsWith("Jalderia.") ?? false))
                 {
                     // If a type has own toString implementation and this implementation was not invoked in the middle of ours then use it as string representation
                     return obj.ToString();
