@@ -460,6 +460,7 @@ namespace Jalderia.Common
 				{
 					if (!Enum.TryParse(setting, ignoreCase: true, result: out securityModeValue))
 					{
+						securityModeValue = SecurityMode.Native;
 						bool boolSecurityValue;
 						if (Boolean.TryParse(setting, out boolSecurityValue))
 							securityModeValue = boolSecurityValue ? SecurityMode.Native : SecurityMode.None;
