@@ -82,7 +82,14 @@ namespace Jalderia.Common
         /// <returns>System.Net.IPAddress</returns>
         public IPAddress GetIpAddress()
         {
-            return new IPAddress(addressBytes);
+            return new IPAddress(getAddressBytes());
+        }
+
+        private byte[] getAddressBytes()
+        {
+            if (addressBytes == null && Address != null)
+                addressBytes = IPAddress.Parse(Address).GetAddressBytes();
+            return addressBytes;
         }
 
         /// <summary>
@@ -158,13 +165,16 @@ namespace Jalderia.Common
                 return -1;
             }
 
-            if (addressBytes.Length != other.addressBytes.Length)
-                return addressBytes.Length - other.addressBytes.Length;
+            byte[] bytes = getAddressBytes();
+            byte[] otherBytes = other.getAddressBytes();
 
-            for(int i = 0; i < addressBytes.Length; i++)
+            if (bytes.Length != otherBytes.Length)
+                return bytes.Length - otherBytes.Length;
+
+            for(int i = 0; i < bytes.Length; i++)
             {
-                if(addressBytes[i] != other.addressBytes[i])
-                    return addressBytes[i] - other.addressBytes[i];
+                if(bytes[i] != otherBytes[i])
+                    return bytes[i] - otherBytes[i];
             }
             return 0;
         }
