@@ -14,8 +14,7 @@ namespace Jalderia.Common
         /// </summary>
         static ConcurrentDictionary<JalderiaPolicyType, JalderiaPolicyTaskOptions> policyTaskOptionsDictionary = new ConcurrentDictionary<JalderiaPolicyType, JalderiaPolicyTaskOptions>();
         /// <summary>
-        /// A plain Dictionary written without a lock in GetPolicyComponentMask; concurrent first
-        /// calls can interfere.
+        /// A plain Dictionary read and written under a lock on itself in GetPolicyComponentMask.
         /// </summary>
         static Dictionary<JalderiaPolicyType, JalderiaComponentFlag> policyComponentMaskDictionary = new Dictionary<JalderiaPolicyType, JalderiaComponentFlag>();
 
@@ -94,14 +93,17 @@ namespace Jalderia.Common
 
         public static JalderiaComponentFlag GetPolicyComponentMask( JalderiaPolicyType policyType )
         {
-            if (!policyComponentMaskDictionary.ContainsKey(policyType))
+            lock (policyComponentMaskDictionary)
             {
-                // Caches the mask from the attribute, which is All when the member has no
-                // attribute.
-                policyComponentMaskDictionary[policyType] = JalderiaComponentMaskAttribute.GetPolicyComponentMask(policyType);
-            }
+                if (!policyComponentMaskDictionary.ContainsKey(policyType))
+                {
+                    // Caches the mask from the attribute, which is All when the member has no
+                    // attribute.
+                    policyComponentMaskDictionary[policyType] = JalderiaComponentMaskAttribute.GetPolicyComponentMask(policyType);
+                }
 
-            return policyComponentMaskDictionary[policyType];
+                return policyComponentMaskDictionary[policyType];
+            }
         }
 
         public override String ToString()
