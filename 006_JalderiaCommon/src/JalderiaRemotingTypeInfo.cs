@@ -28,7 +28,7 @@ namespace Jalderia.Common
         private bool CompareTypes(Type fromType, string toTypeName)
         {
              var toType = cache.GetOrAdd(toTypeName, (key) => Type.GetType(key, false));
-             return toType != null && toType.IsAssignableFrom(fromType);
+             return toType != null && fromType.IsAssignableFrom(toType);
         }
 
         public string TypeName { get; set; }
