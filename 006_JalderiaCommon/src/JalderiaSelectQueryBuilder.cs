@@ -156,9 +156,8 @@ namespace Jalderia.Common
         /// </summary>
         private string AppendWhere(JalderiaSearchFilter<TField> filter)
         {
-            // Checks the outer Filter, not the filter argument, so an empty nested filter is still
-            // processed.
-            if (Filter.IsEmpty) return "";
+            // An empty filter gives an empty string.
+            if (filter.IsEmpty) return "";
             // A filter node holds either one field condition or a list of child filters, never
             // both.
             if (filter.filterOperator != SearchFilterOperator.None && filter.filters != null)
@@ -285,8 +284,9 @@ namespace Jalderia.Common
                         }
                         builder.Append(')');
                         break;
-                    // The NOT flag is ignored for Like.
+                    // Like honours the NOT flag as well.
                     case SearchFilterOperator.Like:
+                        if (notOperator) builder.Append(" NOT");
                         builder.Append(" LIKE ");
                         AppendFilterValueString(builder, columnDbType, filter.value);
                         break;
@@ -348,6 +348,8 @@ namespace Jalderia.Common
                 bool first = true;
                 foreach (JalderiaSearchFilter<TField> elem in filter.filters)
                 {
+                    string elemWhere = AppendWhere(elem);
+                    if (elemWhere.Length == 0) continue;
                     if (first)
                     {
                         first = false;
@@ -359,7 +361,7 @@ namespace Jalderia.Common
                         builder.Append(" " + filter.junctionOperator + " ");
                     }
                     builder.Append('(');
-                    builder.Append(AppendWhere(elem));
+                    builder.Append(elemWhere);
                     builder.Append(')');
                 }
             }
@@ -368,7 +370,7 @@ namespace Jalderia.Common
 
         /// <summary>
         /// Writes a value as an SQL literal. Strings double their single quotes. Other types are
-        /// written as ToString output, and enums as their integer value.
+        /// written as invariant-culture text, and enums as their integer value.
         /// </summary>
         private void AppendFilterValueString(StringBuilder builder, DbType columnDbType, object value)
         {
@@ -399,7 +401,7 @@ namespace Jalderia.Common
                         builder.Append(Convert.ToInt64(value).ToString());
                         break;
                     }
-                    builder.Append(value.ToString());
+                    builder.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
                     break;
             }
         }
