@@ -327,7 +327,9 @@ namespace Jalderia.Common.Security
 						result = Permission.Administrator;
 
 					callingName = string.Format("[{0}/{1}].{2}", calledMethodBase.ReflectedType.FullName, remoteTypeName, calledMethod.MethodBase.Name);
-					break;
+					// The result depends on the server type behind the URI, so it is not cached
+					// per method.
+					return result;
 				case 1:
 					AllowedRoleAttribute attr = (AllowedRoleAttribute)secAttribs[0];
 					result = attr.Permission;
