@@ -13,9 +13,8 @@ namespace Jalderia.Common.Security.Helpers
 
         public static System.Guid ReadGuid(Stream stream)
         {
-            // Read results are not checked, so a short stream leaves zero bytes in the Guid.
-            var bytes = new byte[16];
-            stream.Read(bytes, 0, 16);
+            // A short stream throws instead of leaving zero bytes in the Guid.
+            var bytes = ReadPayload(stream, 16);
             return new System.Guid(bytes);
         }
 
@@ -50,9 +49,8 @@ namespace Jalderia.Common.Security.Helpers
 
         public static int ReadInt32(Stream stream)
         {
-            byte[] bytes = new byte[sizeof(int)];
-            // A short read is not checked here; missing bytes read as zero.
-            stream.Read(bytes, 0, sizeof(int));
+            // Reads exactly four bytes or throws on a short stream.
+            byte[] bytes = ReadPayload(stream, sizeof(int));
             return (int)(((uint)bytes[0])
                 | (((uint)bytes[1]) << 8)
                 | (((uint)bytes[2]) << 16)
