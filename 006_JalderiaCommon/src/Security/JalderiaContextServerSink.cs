@@ -15,7 +15,7 @@ namespace Jalderia.Common.Security
         {
         }
 
-        public ServerProcessing ProcessMessage(IServerChannelSinkStack sinkStack, IMessage requestMessage,
+        public override ServerProcessing ProcessMessage(IServerChannelSinkStack sinkStack, IMessage requestMessage,
                                                ITransportHeaders requestHeaders, Stream requestStream,
                                                out IMessage responseMessage, out ITransportHeaders responseHeaders,
                                                out Stream responseStream)
