@@ -194,16 +194,19 @@ namespace Jalderia.Common.Security
             ValidateLocalhost(ref host);
 
             RemotingInfo info = null;
-            if (!string.IsNullOrEmpty(host))
+            lock (latch)
             {
-                this.remotingInfos.TryGetValue(host, out info);
-            }
+                if (!string.IsNullOrEmpty(host))
+                {
+                    this.remotingInfos.TryGetValue(host, out info);
+                }
 
-            // Falls back to the default entry; returns null when neither the host nor the default
-            // entry is registered.
-            if (info == null)
-            {
-                this.remotingInfos.TryGetValue(string.Empty, out info);
+                // Falls back to the default entry; returns null when neither the host nor the default
+                // entry is registered.
+                if (info == null)
+                {
+                    this.remotingInfos.TryGetValue(string.Empty, out info);
+                }
             }
 
             realTraceSource.TraceMessage(TraceEventType.Information, "RemotingInfo.GetInfo: returning info '{0}'", info == null ? "Null" : info.ToString());
@@ -365,17 +368,9 @@ namespace Jalderia.Common.Security
         {
             ValidateLocalhost(ref host);
 
-            // This first check is done without the lock; the second check inside the lock decides
-            // the removal.
-            if (this.remotingInfos.ContainsKey(host))
+            lock (latch)
             {
-                lock (latch)
-                {
-                    if (this.remotingInfos.ContainsKey(host))
-                    {
-                        this.remotingInfos.Remove(host);
-                    }
-                }
+                this.remotingInfos.Remove(host);
             }
         }
 
@@ -448,6 +443,7 @@ namespace Jalderia.Common.Security
                 {
                     this.Encryption.Clear();
                     this.Encryption.Dispose();
+                    encryption = null;
                 }
 
                 // Clears the singleton, so the next Current builds a fresh, undisposed client.
