@@ -414,7 +414,7 @@ namespace Jalderia.Common.Security
                                 throw new JalderiaException(JalderiaErrorId.AuthenticationFailed);
                             }
                         }
-                        this.traceSource.TraceMessage(TraceEventType.Warning, "[ClientSink  {0}] Empty decrypted stream at the end of async processing the original request '{1}'. Throw to retry synchronous processing", this.current.GetLogId());
+                        this.traceSource.TraceMessage(TraceEventType.Warning, "[ClientSink  {0}] Empty decrypted stream at the end of async processing the original request. Throw to retry synchronous processing", this.current.GetLogId());
                         throw new JalderiaException(JalderiaErrorId.AuthenticationFailed);
                     }
                     responseStream = asyncResponseStream;
