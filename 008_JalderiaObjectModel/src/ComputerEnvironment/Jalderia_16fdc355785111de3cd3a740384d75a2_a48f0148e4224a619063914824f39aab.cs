@@ -46,13 +46,16 @@ namespace Jalderia.ObjectModel.ComputerEnvironment
         {
             this.Name = driveInfo.Name;
             this.Path = driveInfo.RootDirectory.Name;
-            this.AvailableFreeSpace = driveInfo.AvailableFreeSpace;
-            this.DriveFormat = driveInfo.DriveFormat;
             this.DriveType = driveInfo.DriveType;
             this.IsReady = driveInfo.IsReady;
-            this.TotalFreeSpace = driveInfo.TotalFreeSpace;
-            this.TotalSize = driveInfo.TotalSize;
-            this.VolumeLabel = driveInfo.VolumeLabel;
+            if (this.IsReady)
+            {
+                this.AvailableFreeSpace = driveInfo.AvailableFreeSpace;
+                this.DriveFormat = driveInfo.DriveFormat;
+                this.TotalFreeSpace = driveInfo.TotalFreeSpace;
+                this.TotalSize = driveInfo.TotalSize;
+                this.VolumeLabel = driveInfo.VolumeLabel;
+            }
         }
 
         #endregion Constructors
