@@ -148,10 +148,11 @@ namespace Jalderia.ObjectModel.Esx
             }
 
             // Every container gets the exploded list field in the constructor, so the cast looks
-            // it up without checking the key; a null list here would throw.
+            // it up without checking the key; a null list here adds no subitems.
             if (Container)
             {
                 var explodedList = ((String[])this.Fields[Jalderia.Base.Esx.Constants.ESXQueryItemFieldType.ESX_ITEM_FIELD_EXPLODED_LIST]);
+                if (explodedList != null)
                 foreach (var item in explodedList)
                     if (metaItems.ContainsKey(item))
                         this.Subitems.Add(metaItems[item]);
