@@ -65,9 +65,8 @@ namespace Jalderia.ObjectModel
             }
             set
             {
-                // Zeroed on set so a stale binary value is never decoded again; the new value only
-                // lives in the cached field.
-                TaskTimingBinary = 0;
+                // Kept in step with the cached field so the persisted form carries the new value.
+                TaskTimingBinary = value.HasValue ? value.Value.ToBinary() : 0;
                 taskTiming = value;
             }
         }
