@@ -28,8 +28,8 @@ namespace Jalderia.ObjectModel.Messaging
 		public MessageFilter(SerializationInfo info, StreamingContext context)
 			: this()
 		{
-			// Types are stored by full name so the filter survives serialization; Type.GetType
-			// returns null for names it cannot resolve, and a null key makes Add throw.
+			// Types are stored by full name so the filter survives serialization; a name that
+			// Type.GetType cannot resolve is looked up in the loaded assemblies.
 			var serializedCriteria = (List<KeyValuePair<JalderiaComponentFlag, List<KeyValuePair<string, MessageOrigin>>>>)info.GetValue("criteria", typeof(List<KeyValuePair<JalderiaComponentFlag, List<KeyValuePair<string, MessageOrigin>>>>));
 
 			if (serializedCriteria != null)
@@ -44,7 +44,7 @@ namespace Jalderia.ObjectModel.Messaging
 
 						foreach (KeyValuePair<string, MessageOrigin> messageType in componentCriteria.Value)
 						{
-							types.Add(Type.GetType(messageType.Key), messageType.Value);
+							types.Add(Type.GetType(messageType.Key) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(messageType.Key)).FirstOrDefault(t => t != null), messageType.Value);
 						}
 					}
 
@@ -197,9 +197,8 @@ namespace Jalderia.ObjectModel.Messaging
 
 						foreach (KeyValuePair<Type, MessageOrigin> messageType in componentCriteria.Value)
 						{
-							// FullName is read back with Type.GetType, which without an
-							// assembly-qualified name resolves only types in the calling assembly
-							// or the core library.
+							// FullName is read back with Type.GetType, and from the loaded
+							// assemblies where that finds no type.
 							types.Add(new KeyValuePair<string, MessageOrigin>(messageType.Key.FullName, messageType.Value));
 						}
 					}
