@@ -44,7 +44,7 @@ namespace Jalderia.ObjectModel.Physical
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Type.GetHashCode() ^ (Value == null ? 0 : StringComparer.InvariantCulture.GetHashCode(Value));
         }
 
         public override string ToString()
