@@ -113,9 +113,9 @@ namespace Jalderia.ObjectModel.Physical.Recovery
             // its Guid and bool fields alone.
             if (this.StoragePath != null)
             {
-                // This uses the case-sensitive string hash, while Equals ignores case. Paths that
-                // Equals treats as the same may therefore hash differently.
-                hash = (hash * 31) + this.StoragePath.GetHashCode();
+                // This uses the same case-insensitive comparison as Equals, so paths that Equals
+                // treats as the same hash the same.
+                hash = (hash * 31) + StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.StoragePath);
             }
 
             return hash;
