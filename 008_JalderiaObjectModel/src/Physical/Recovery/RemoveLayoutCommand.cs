@@ -101,8 +101,8 @@ namespace Jalderia.ObjectModel.Physical.Recovery
         /// </returns>
         public override int GetHashCode()
         {
-            // The hash is the reference hash, so it does not depend on TargetDisk.
-            return base.GetHashCode();
+            // The hash depends only on TargetDisk, matching Equals.
+            return this.TargetDisk == null ? 0 : this.TargetDisk.GetHashCode();
         }
 
         /// <summary>
