@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 #pragma warning disable 1591
 
@@ -35,7 +36,10 @@ namespace Jalderia.ObjectModel.Physical.Recovery
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return (Number.GetHashCode() * 397) ^ EqualityComparer<TargetDiskState>.Default.GetHashCode(State);
+            }
         }
 
         public override string ToString()
