@@ -81,8 +81,8 @@ namespace Jalderia.ObjectModel.Physical
         /// </returns>
         public override int GetHashCode()
         {
-            // Reference hash: two equal extents can produce different hashes.
-            return base.GetHashCode();
+            // Hash combines the same fields that Equals compares, so equal extents hash alike.
+            return unchecked(((17 * 31 + this.DiskNumber.GetHashCode()) * 31 + this.Offset.GetHashCode()) * 31 + this.Size.GetHashCode());
         }
 
         /// <summary>
