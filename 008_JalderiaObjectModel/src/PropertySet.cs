@@ -207,9 +207,9 @@ namespace Jalderia.ObjectModel
             var containsKeyMethod = typeof(Hashtable).GetMethod("ContainsKey", new[] { typeof(object) });
             var indexerMethod = typeof(Hashtable).GetMethod("get_Item", new[] { typeof(object) });
 
-            // The method is attached to PropertySet, which lets the IL access non-public fields of
-            // the target type.
-            var method = new DynamicMethod("Properties2" + type.Name, typeof(void), new[] { typeof(object), typeof(Hashtable) }, typeof(PropertySet));
+            // The method is attached to PropertySet and skips visibility checks, which lets the IL
+            // access non-public fields of the target type.
+            var method = new DynamicMethod("Properties2" + type.Name, typeof(void), new[] { typeof(object), typeof(Hashtable) }, typeof(PropertySet), true);
 
             method.InitLocals = true;
 
@@ -269,7 +269,7 @@ namespace Jalderia.ObjectModel
 
             var indexerMethod = typeof(Hashtable).GetMethod("set_Item", new [] { typeof(object), typeof(object) });
 
-            var method = new DynamicMethod(type.Name + "2Properties", typeof(void), new[] { typeof(object), typeof(Hashtable) }, typeof(PropertySet));
+            var method = new DynamicMethod(type.Name + "2Properties", typeof(void), new[] { typeof(object), typeof(Hashtable) }, typeof(PropertySet), true);
 
             method.InitLocals = true;
 
