@@ -91,9 +91,10 @@ namespace Jalderia.ObjectModel
             {
                 while (!process.StandardOutput.EndOfStream)
                 {
+                    string line = process.StandardOutput.ReadLine();
                     lock (writer)
                     {
-                        writer.WriteLine(process.StandardOutput.ReadLine());
+                        writer.WriteLine(line);
                     }
                 }
             });
@@ -102,9 +103,10 @@ namespace Jalderia.ObjectModel
             {
                 while (!process.StandardError.EndOfStream)
                 {
+                    string line = process.StandardError.ReadLine();
                     lock (writer)
                     {
-                        writer.WriteLine(process.StandardError.ReadLine());
+                        writer.WriteLine(line);
                     }
                 }
             });
