@@ -402,6 +402,8 @@ namespace Jalderia.ObjectModel.VirtualFramework.Esx {
 			Name = vm.Name;
 			Path = vm.Path;
 			State = vm.State;
+			CpuCores = vm.CpuCores;
+			MemoryMb = vm.MemoryMb;
 		}
 		public string Datastore { get; set; }
 		public string Vmfolder { get; set; }
