@@ -69,6 +69,10 @@ namespace VALSAFEN.Tests
                 Assert.Contains("Restoring C:\\data", error);
                 Assert.Contains("Restore failed", error);
                 Assert.Contains("Server did not answer", error);
+
+                // Braces in an exception's text, such as a server's JSON answer, are logged as they are.
+                op.Error(new InvalidOperationException("Server answered {\"error\":\"busy\"}"), "Restoring {0}", "C:\\data");
+                Assert.Contains(log.Lines, l => l.Item1 == LogLevel.Error && l.Item2.Contains("Restoring C:\\data") && l.Item2.Contains("Server answered {\"error\":\"busy\"}"));
             }
         }
 

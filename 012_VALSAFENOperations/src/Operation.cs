@@ -158,8 +158,8 @@ namespace Operations
             {
                 // The parent is held weakly. If it was collected, TryGetTarget sets the current
                 // operation to null rather than leaving this disposed one current. With no parent,
-                // the current operation is left unchanged.
-                if (_parentOperation != null) _parentOperation.TryGetTarget(out _currentOperation);
+                // the current operation is cleared if it is this one.
+                if (_parentOperation != null) _parentOperation.TryGetTarget(out _currentOperation); else if (_currentOperation == this) _currentOperation = null;
             }
             catch (Exception) { }
             // The finish line is written only if a start or publish happened earlier, so a delayed
@@ -372,7 +372,7 @@ namespace Operations
                 // For exceptions, the messages of the whole chain are logged; statistics record
                 // only the type name.
                 var messageStr = exception == null ? message.ToStringOrEmpty() : exception.GetAllMessages();
-                var logMessage = GetPublishLogMessage(messageStr);
+                var logMessage = GetPublishLogMessage("{0}", messageStr);
                 Log.Fatal(logMessage);
             }
 
@@ -421,7 +421,7 @@ namespace Operations
             if (IsFatalEnabled)
             {
                 PublishIfNotPublished();
-                format = GetPublishLogMessage("{0}: {1}".F(format, exception.GetAllMessages()), args);
+                format = GetPublishLogMessage("{0}: {1}", format.F(args), exception.GetAllMessages());
                 Log.Fatal(exception, format);
             }
 
@@ -438,7 +438,7 @@ namespace Operations
             {
                 PublishIfNotPublished();
                 var messageStr = exception == null ? message.ToStringOrEmpty() : exception.GetAllMessages();
-                var logMessage = GetPublishLogMessage(messageStr);
+                var logMessage = GetPublishLogMessage("{0}", messageStr);
                 Log.Error(logMessage);
             }
 
@@ -485,7 +485,7 @@ namespace Operations
             if (IsErrorEnabled)
             {
                 PublishIfNotPublished();
-                format = GetPublishLogMessage("{0}: {1}".F(format, exception.GetAllMessages()), args);
+                format = GetPublishLogMessage("{0}: {1}", format.F(args), exception.GetAllMessages());
                 Log.Error(exception, format);
             }
 
@@ -502,7 +502,7 @@ namespace Operations
                 PublishIfNotPublished();
                 var exception = message as Exception;
                 var messageStr = exception == null ? message.ToStringOrEmpty() : exception.GetAllMessages();
-                var logMessage = GetPublishLogMessage(messageStr);
+                var logMessage = GetPublishLogMessage("{0}", messageStr);
                 Log.Debug(logMessage);
             }
         }
@@ -534,7 +534,7 @@ namespace Operations
             if (IsDebugEnabled)
             {
                 PublishIfNotPublished();
-                format = GetPublishLogMessage($"{format}: {exception.GetAllMessages()}", args);
+                format = GetPublishLogMessage("{0}: {1}", format.F(args), exception.GetAllMessages());
                 Log.Debug(exception, format);
             }
         }
@@ -546,7 +546,7 @@ namespace Operations
                 PublishIfNotPublished();
                 var exception = message as Exception;
                 var messageStr = exception == null ? message.ToStringOrEmpty() : exception.GetAllMessages();
-                var logMessage = GetPublishLogMessage(messageStr);
+                var logMessage = GetPublishLogMessage("{0}", messageStr);
                 Log.Warn(logMessage);
             }
         }
@@ -578,7 +578,7 @@ namespace Operations
             if (IsWarnEnabled)
             {
                 PublishIfNotPublished();
-                format = GetPublishLogMessage($"{format}: {exception.GetAllMessages()}", args);
+                format = GetPublishLogMessage("{0}: {1}", format.F(args), exception.GetAllMessages());
                 Log.Warn(exception, format);
             }
         }
@@ -590,7 +590,7 @@ namespace Operations
                 PublishIfNotPublished();
                 var exception = message as Exception;
                 var messageStr = exception == null ? message.ToStringOrEmpty() : exception.GetAllMessages();
-                var logMessage = GetPublishLogMessage(messageStr);
+                var logMessage = GetPublishLogMessage("{0}", messageStr);
                 Log.Info(logMessage);
             }
         }
@@ -622,7 +622,7 @@ namespace Operations
             if (IsInfoEnabled)
             {
                 PublishIfNotPublished();
-                format = GetPublishLogMessage($"{format}: {exception.GetAllMessages()}", args);
+                format = GetPublishLogMessage("{0}: {1}", format.F(args), exception.GetAllMessages());
                 Log.Info(exception, format);
             }
         }
