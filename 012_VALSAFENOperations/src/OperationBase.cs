@@ -190,7 +190,7 @@ namespace Operations
         [StringFormatMethod("format")]
         public void LogError(Exception exception, string message, params object[] args)
         {
-            message = GetPublishLogMessage("{0}: {1}".F(message, exception.GetAllMessages()), args);
+            message = GetPublishLogMessage("{0}: {1}".F(message, exception.GetAllMessages().EscapeBraces()), args);
 
             Report("ERROR    ", message);
             Log.Error(exception, message);
@@ -198,7 +198,7 @@ namespace Operations
 
         public void LogError(Exception exception)
         {
-            LogError(exception, exception.Message);
+            LogError(exception, exception.Message.EscapeBraces());
         }
 
         [StringFormatMethod("format")]
@@ -264,7 +264,8 @@ namespace Operations
                     {
                         case LogLevel.Errors:
                         case LogLevel.Critical:
-                            LogError(ex, message.TrimEnd('\r', '\n'));
+                            if (ex == null) LogError(message.TrimEnd('\r', '\n'));
+                            else LogError(ex, message.TrimEnd('\r', '\n'));
                             break;
                         case LogLevel.Warnings:
                             LogWarn(message);
@@ -290,7 +291,8 @@ namespace Operations
                     {
                         case LogLevel.Errors:
                         case LogLevel.Critical:
-                            LogError(ex, message.TrimEnd('\r', '\n'));
+                            if (ex == null) LogError(message.TrimEnd('\r', '\n'));
+                            else LogError(ex, message.TrimEnd('\r', '\n'));
                             break;
                         case LogLevel.Warnings:
                             LogWarn(message);

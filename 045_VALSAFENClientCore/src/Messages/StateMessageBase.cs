@@ -130,7 +130,7 @@ namespace VALSAFEN.Client.Core.Messages
         [StringFormatMethod("format")]
         public void LogError(Exception exception, string message, params object[] args)
         {
-            message = GetPublishLogMessage("{0}: {1}".F(message, exception.Message), args);
+            message = GetPublishLogMessage("{0}: {1}".F(message, exception.Message.EscapeBraces()), args);
             log.Error(exception, message);
         }
 
