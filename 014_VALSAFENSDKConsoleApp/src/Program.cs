@@ -204,8 +204,8 @@ namespace VALSAFEN.SDK.ConsoleApp
                                                                              }
                                                                              ExecuteWithConsole(() => GetRecoveryItems(path, filter));
                                                                          }, "gri");
-            // Only disconnects from the agent when connected; the read loop in Main keeps running.
-            CommandManager.Register("exit", "will terminate this console", args => { if (_client.IsConnected) _client.Disconnect(); }, "quit");
+            // Disconnects from the agent when connected, then ends the process.
+            CommandManager.Register("exit", "will terminate this console", args => { if (_client.IsConnected) _client.Disconnect(); Environment.Exit(0); }, "quit");
 
             //OnlineBackupSettings
             CommandManager.Register("OBSI.Clear", "Create an instance of backupsettings for prepare a request for saving",args =>
