@@ -4,7 +4,7 @@ using VALSAFEN.SDK.Contracts.DataContracts.Enums;
 namespace VALSAFEN.SDK.Contracts.DataContracts.Jobs
 {
     /// <summary>
-    /// Events for one backup session; JobType is marked as a data member and has no setter.
+    /// Events for one backup session; JobType is marked as a data member, with an empty setter.
     /// </summary>
     [DataContract]
     public class BackupJobEventsContract : JobSessionContract
@@ -16,6 +16,7 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Jobs
         public override JobTypeContract JobType
         {
             get { return JobTypeContract.Backup; }
+            set { }
         }
     }
 }

@@ -16,6 +16,7 @@ namespace VALSAFEN.SDK.Contracts.DataContracts.Jobs
         public override JobTypeContract JobType
         {
             get { return JobTypeContract.Backup; }
+            set { }
         }
     }
 }
