@@ -3,8 +3,9 @@ using System.Runtime.Serialization;
 namespace VALSAFEN.SDK.Contracts.DataContracts.Jobs
 {
     /// <summary>
-    /// Has no DataContract attribute; validation requires Id to be non-blank.
+    /// Marked with the DataContract attribute; validation requires Id to be non-blank.
     /// </summary>
+    [DataContract]
     public class ImageStreamBackupJobContract : BackupJobContract
     {
         [DataMember]
