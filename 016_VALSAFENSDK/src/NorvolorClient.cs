@@ -240,10 +240,9 @@ namespace VALSAFEN.SDK
             // it again from inside.
             lock (_syncTimer)
             {
-                // A non-null pipe means an earlier Connect succeeded; a faulted pipe is still
-                // non-null here, so reconnect relies on IsConnected reading the channel state
-                // rather than on this check.
-                if (_pipe != null) return;
+                // An open pipe means an earlier Connect succeeded; a faulted or closed pipe is
+                // replaced by a new channel below.
+                if (IsConnected) return;
 
                 Trace("Connecting...");
 
@@ -649,8 +648,8 @@ namespace VALSAFEN.SDK
             var oChannel = sender as IClientChannel;
             if (oChannel != null) oChannel.Faulted -= PipeFaulted;
             OnConnectionLost();
-            // _pipe is left pointing at the faulted channel; Connect returns early while it is
-            // non-null, so the tick's Connect does nothing until Disconnect clears it.
+            // _pipe is left pointing at the faulted channel; the tick's Connect replaces it
+            // because the channel is no longer open.
             if (_reconnectInCaseConnectionLost)
                 StartCheckTimer();
         }
