@@ -64,9 +64,11 @@ namespace VALSAFEN.SDK.Tools
         private static string ValidateImageStreamBackupJob(JobContract jobContract)
         {
             // NotDefaults returns null for a null Id, and Check then gives its default null, so
-            // the message covers only empty or whitespace Ids.
+            // a null Id is tested before that chain runs.
             return jobContract is ImageStreamBackupJobContract
-                ? ((ImageStreamBackupJobContract)jobContract).Id.NotDefaults().Check(x => string.IsNullOrWhiteSpace(x) ? "ImageStreamJobContract.Id must be defined" : null)
+                ? (((ImageStreamBackupJobContract)jobContract).Id == null
+                    ? "ImageStreamJobContract.Id must be defined"
+                    : ((ImageStreamBackupJobContract)jobContract).Id.NotDefaults().Check(x => string.IsNullOrWhiteSpace(x) ? "ImageStreamJobContract.Id must be defined" : null))
                 : null;
         }
 
