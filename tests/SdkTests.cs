@@ -20,7 +20,7 @@ namespace VALSAFEN.Tests
         }
 
         // An aggregated listener holds the notices that come before its job id is known, then
-        // replays only that job's; an error of a failed queued notice is kept whatever its job.
+        // replays only that job's; the error of a failed queued notice of another job is not kept.
         [Fact]
         public void AggregatedListenerReplaysQueuedNoticesOfItsJobOnly()
         {
@@ -39,7 +39,7 @@ namespace VALSAFEN.Tests
 
                     Assert.Equal(new[] { "mine" }, completed);
                     Assert.True(listener.WaitForCompletion(TimeSpan.Zero));
-                    Assert.Equal("quota exceeded", listener.ErrorMessage);
+                    Assert.Null(listener.ErrorMessage);
 
                     callback.JobCompleted(new OnlineBackupJobSessionContract { JobId = "other", State = SessionStateContract.Completed });
                     Assert.Equal(new[] { "mine" }, completed);

@@ -25,6 +25,7 @@ namespace VALSAFEN.SDK.Tools.Listeners
         /// </summary>
         private readonly ConcurrentQueue<T> _delayedEvents = new ConcurrentQueue<T>();
         private string _filterJobId;
+        private readonly object _sync = new object();
 
         protected JobSessionListenerBase(INorvolorClient client, Action<T> handler, bool waitForFilter = true)
         {
@@ -39,6 +40,8 @@ namespace VALSAFEN.SDK.Tools.Listeners
         {
             get => _filterJobId; set
             {
+                lock (_sync)
+                {
                 // The replay happens only on the first switch from empty to a non-empty id, and
                 // only while a handler is still set.
                 if (_waitForFilter && string.IsNullOrEmpty(_filterJobId)
@@ -47,14 +50,14 @@ namespace VALSAFEN.SDK.Tools.Listeners
                 {
                     while (_delayedEvents.TryDequeue(out var session))
                     {
-                        // An error from a failed queued notice is recorded before the job id
-                        // check, and the last such notice wins.
-                        if (session.State == SessionStateContract.Failed
-                            && !String.IsNullOrEmpty(session.ErrorMessage))
-                            ErrorMessage = session.ErrorMessage;
                         // Queued notices for other jobs are dropped, not kept.
                         if (session.JobId == value)
                         {
+                            // An error from a failed queued notice of this job is recorded, and
+                            // the last such notice wins.
+                            if (session.State == SessionStateContract.Failed
+                                && !String.IsNullOrEmpty(session.ErrorMessage))
+                                ErrorMessage = session.ErrorMessage;
                             _handler.Invoke(session);
                             OnHandled(session);
                         }
@@ -62,6 +65,7 @@ namespace VALSAFEN.SDK.Tools.Listeners
                 }
                 // Set after the drain, so Listen goes on queuing until the replay ends.
                 _filterJobId = value;
+                }
             }
         }
 
@@ -118,7 +122,16 @@ namespace VALSAFEN.SDK.Tools.Listeners
                 if (_waitForFilter)
                 {
                     // Held until FilterJobId is set; if it is never set, they are never handled.
-                    _delayedEvents.Enqueue(args_);
+                    lock (_sync)
+                    {
+                        if (string.IsNullOrEmpty(FilterJobId))
+                        {
+                            _delayedEvents.Enqueue(args_);
+                            return;
+                        }
+                    }
+                    // The id was set meanwhile; handle the notice against it.
+                    Listen(args);
                     return;
                 }
 
