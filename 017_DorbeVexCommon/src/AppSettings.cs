@@ -160,7 +160,7 @@ namespace DorbeVex.Common
                     DirectorySecurity dSecurity = di.GetAccessControl();
                     // ContainerInherit with NoPropagateInherit makes the rule cover this folder
                     // and its direct subfolders, but not files and not deeper folders.
-                    dSecurity.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+                    dSecurity.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.ReadAndExecute, InheritanceFlags.ContainerInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
                     di.SetAccessControl(dSecurity);
                 }
 
@@ -1250,7 +1250,7 @@ namespace DorbeVex.Common
         {
             get
             {
-                return GetSettingsBoolean("ShlOverlays_LiveProtectedOverlayIconEnabled");
+                return GetSettingsBoolean("ShlOverlays_SharedOverlayIconEnabled");
             }
         }
 
@@ -1258,7 +1258,7 @@ namespace DorbeVex.Common
         {
             get
             {
-                return System.IO.Path.Combine(DefaultImagePath, GetSettings("ShlOverlays_LiveProtectedOverlayIcon"));
+                return System.IO.Path.Combine(DefaultImagePath, GetSettings("ShlOverlays_SharedOverlayIcon"));
             }
         }
 
@@ -1266,7 +1266,7 @@ namespace DorbeVex.Common
         {
             get
             {
-                return GetSettingsInt("ShlOverlays_LiveProtectedOverlayIconIndex");
+                return GetSettingsInt("ShlOverlays_SharedOverlayIconIndex");
             }
 
         }
