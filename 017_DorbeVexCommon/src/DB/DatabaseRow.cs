@@ -93,7 +93,7 @@ namespace DorbeVex.Common.DB
 
                     // The underlying type is probably an integer, so we use ChangeType to convert to that.
                     // But if it happens to be a string, don't convert.
-                    return (underlying == typeof(string))
+                    return (obj is string)
                         ? (T)Enum.Parse(type, obj.ToString())
                         : (T)Enum.ToObject(type, Convert.ChangeType(obj, underlying));
                 }
