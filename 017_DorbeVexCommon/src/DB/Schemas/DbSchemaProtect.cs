@@ -18,7 +18,7 @@ namespace DorbeVex.Common.DB.Schemas
     {
         protected override string Sql
         {
-            get { return NewProtectedFilesTableSql(ProtectTableName) + Index; }
+            get { return NewProtectedFilesTableSql(ProtectTableName) + Index + "\ncommit;"; }
         }
 
         /// <summary>
