@@ -18,6 +18,10 @@ namespace DorbeVex.Common
         private static string ResolveEnum(Enum e)
         {
             var fi = e.GetType().GetField(e.ToString());
+            if (fi == null)
+            {
+                return e.ToString();
+            }
 
             var attributes =
                 (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);

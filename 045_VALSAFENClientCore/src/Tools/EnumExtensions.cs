@@ -31,9 +31,13 @@ namespace VALSAFEN.Client.Core.Tools
 
 		private static string GetDescriptionForSingeEnumValue(System.Enum value)
 		{
+			var field = value.GetType().GetField(value.ToString());
+			if (field == null)
+			{
+				return value.ToString();
+			}
 			var descriptionAttributes = (DescriptionAttribute[])
-			  value.GetType().GetField(value.ToString())
-				.GetCustomAttributes(typeof(DescriptionAttribute), false);
+			  field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 			if (descriptionAttributes.Length == 0)
 			{
 				return value.ToString();
