@@ -75,7 +75,7 @@ namespace DorbeVex.Common.Logging {
 		}
 
 		public void Debug(string format, params object[] args) {
-			Debug(FormatMessage(format, args));
+			Debug<string>(FormatMessage(format, args));
 		}
 
 		public void Debug(Exception exception, string format, params object[] args) {
@@ -95,7 +95,7 @@ namespace DorbeVex.Common.Logging {
 		}
 
 		public void Info(string format, params object[] args) {
-			Info(FormatMessage(format, args));
+			Info<string>(FormatMessage(format, args));
 		}
 
 		public void Info(Exception exception, string format, params object[] args) {
@@ -115,7 +115,7 @@ namespace DorbeVex.Common.Logging {
 		}
 
 		public void Warn(string format, params object[] args) {
-			Warn(FormatMessage(format, args));
+			Warn<string>(FormatMessage(format, args));
 		}
 
 		public void Warn(Exception exception, string format, params object[] args) {
@@ -135,7 +135,7 @@ namespace DorbeVex.Common.Logging {
 		}
 
 		public void Error(string format, params object[] args) {
-			Error(FormatMessage(format, args));
+			Error<string>(FormatMessage(format, args));
 		}
 
 		public void Error(Exception exception, string format, params object[] args) {
@@ -155,7 +155,7 @@ namespace DorbeVex.Common.Logging {
 		}
 
 		public void Fatal(string format, params object[] args) {
-			Fatal(FormatMessage(format, args));
+			Fatal<string>(FormatMessage(format, args));
 		}
 
 		public void Fatal(Exception exception, string format, params object[] args) {
