@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Operations.Logger;
@@ -56,9 +57,9 @@ namespace DorbeVex.Common.Xml
             }
             try
             {
-                // Conversion uses the current culture, so for example "1.5" read as double depends
-                // on the machine's decimal separator.
-                return (T) Convert.ChangeType(xnode.InnerText, typeof (T));
+                // Conversion uses the invariant culture, so for example "1.5" read as double does not
+                // depend on the machine's decimal separator.
+                return (T) Convert.ChangeType(xnode.InnerText, typeof (T), CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {
@@ -98,7 +99,7 @@ namespace DorbeVex.Common.Xml
 
             try
             {
-                return (T) Convert.ChangeType(node.InnerText, typeof (T));
+                return (T) Convert.ChangeType(node.InnerText, typeof (T), CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {

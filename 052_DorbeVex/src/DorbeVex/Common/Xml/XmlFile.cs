@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -52,9 +53,9 @@ namespace DorbeVex.Common.Xml
 
       try
       {
-        // Uses the current culture for numbers and dates. A missing node and unconvertible text
+        // Uses the invariant culture for numbers and dates. A missing node and unconvertible text
         // both yield default(T), e.g. 0 for int.
-        var result = (T)Convert.ChangeType((object)node.InnerText, typeof(T));
+        var result = (T)Convert.ChangeType((object)node.InnerText, typeof(T), CultureInfo.InvariantCulture);
         return result;
       }
       catch (Exception ex)
@@ -93,7 +94,7 @@ namespace DorbeVex.Common.Xml
 
       try
       {
-        var result = (T)Convert.ChangeType((object)node.InnerText, typeof(T));
+        var result = (T)Convert.ChangeType((object)node.InnerText, typeof(T), CultureInfo.InvariantCulture);
         return result;
       }
       catch (Exception ex)
