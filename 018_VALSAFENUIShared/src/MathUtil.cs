@@ -14,9 +14,8 @@ namespace VALSAFEN.UI.Shared
             }
             else
             {
-                // Decrement floors at 0, not minValue, so with minValue above 1 the result can
-                // fall below the range; with negative minValue, values at or below 0 become 0.
-                currentNum = Math.Max(currentNum - 1, 0);
+                // Decrement floors at minValue, so the result stays within the range.
+                currentNum = Math.Max(currentNum - 1, minValue);
             }
 
             return currentNum;
