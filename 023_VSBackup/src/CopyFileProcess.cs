@@ -70,13 +70,17 @@ namespace VSBackup
             }
             else
             {
-                // NormalCopy catches its own exceptions and returns false, which is ignored here,
-                // so a failed direct copy still ends as Success unless it was cancelled.
-                NormalCopy();
+                // NormalCopy catches its own exceptions and returns false; a failure not caused by
+                // cancel is raised to the caller, as on the snapshot path.
+                bool copied = NormalCopy();
 
                 if (_cancel)
                 {
                     return CopyResult.Cancelled;
+                }
+                if (!copied)
+                {
+                    throw new System.ApplicationException("Copying file " + _oldFileName + " to " + _newFileName + " failed.");
                 }
                 return CopyResult.Success;	
             }
