@@ -213,7 +213,7 @@ namespace VSBackup
                     copyFileProcess = new CopyFileProcess(oldFileName, newFileName);
                     // The outer OnCopyProgress event's current handlers are captured as the
                     // delegate here; handlers added later are not reached by this file.
-                    copyFileProcess.OnCopyProgress += new CopyProgressEventHandler(OnCopyProgress);
+                    copyFileProcess.OnCopyProgress += OnCopyProgress;
                     _copyFileProcesses.Add(oldFileName + newFileName, copyFileProcess);
                 }
 				SysLog.Info("Finish to add file to copy list: oldFileName=[{0}], newFileName=[{1}]", oldFileName, newFileName);
@@ -344,9 +344,9 @@ namespace VSBackup
 
                     // The start event fires before each file and the complete event after it, with
                     // the result from Copy.
-                    OnCopyStart(oldFileName, newFileName);
+                    if (OnCopyStart != null) { OnCopyStart(oldFileName, newFileName); }
                     CopyResult res = cp.Copy();
-                    OnCopyComplete(oldFileName, newFileName, res);
+                    if (OnCopyComplete != null) { OnCopyComplete(oldFileName, newFileName, res); }
                 }
                 SysLog.Info("Done");
             }
@@ -354,7 +354,7 @@ namespace VSBackup
             {
                 string strError = "Error during " + oldFileName + " file copy to " + newFileName + ".";
                 SysLog.Error(e, strError);
-                OnCopyError(oldFileName, newFileName, CopyError.General, e.Message);
+                if (OnCopyError != null) { OnCopyError(oldFileName, newFileName, CopyError.General, e.Message); }
             }
             finally
             {
