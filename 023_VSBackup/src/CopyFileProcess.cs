@@ -213,7 +213,7 @@ namespace VSBackup
 
         private void VscsCopyXP()
         {
-            while (_cancel == false)
+            while (true)
             {
                 if (_cancel == true)
                 {
@@ -254,7 +254,7 @@ namespace VSBackup
                 _snapShot.MakeNewSnapshot(deviceName + "\\");
                 _snapShot.OnCreateProgress -= new SnapshotCreateProgressEventHandler(OnSnapshotCreateProgress);
 
-                while (_cancel == false)
+                while (true)
                 {
                     if (_cancel == true)
                     {

@@ -64,7 +64,7 @@ namespace VSBackup
         {
             // Runs on each CopyFileEx callback; returning Cancel stops the native copy, which then
             // fails and throws from CopyFile.
-            while (_cancel == false)
+            while (true)
             {
                 if (_cancel == true)
                 {
