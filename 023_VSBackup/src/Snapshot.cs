@@ -176,9 +176,9 @@ namespace VSBackup
                         {
                             int errorRes = 0;
 
-                            // The loop stops only on VSS_S_ASYNC_FINISHED. Any other status,
-                            // including cancelled or an error code, keeps it polling every 500 ms.
-                            while (errorRes != VSS_S_ASYNC_FINISHED)
+                            // The loop keeps polling every 500 ms while the status is
+                            // VSS_S_ASYNC_PENDING. Any other status, including cancelled or an error code, ends it.
+                            do
                             {
                                 // Blocks here while paused, checking every 100 ms; progress is not
                                 // queried during a pause.
@@ -199,8 +199,8 @@ namespace VSBackup
 
                                 System.Threading.Thread.Sleep(500);
                                
-                            }
-                            result = true;
+                            } while (errorRes == VSS_S_ASYNC_PENDING);
+                            result = (errorRes == VSS_S_ASYNC_FINISHED);
                         }
                     }
                 }
