@@ -28,6 +28,7 @@ namespace AccountCreatorRunner
         private const string MachineNamePlaceholder = "{machinename}";
         private readonly IAuth _authService;
         private readonly AccountRepository _accountRepository;
+        private WindowsAccount _targetWindowsAccount;
 
         public AccountCreator()
         {
@@ -47,7 +48,7 @@ namespace AccountCreatorRunner
                     new AccountCreatorResultDescription(windowsAccount, result)
                 }.AsReadOnly();
 
-            if (settings.PolicyId > 0 && !string.IsNullOrEmpty(settings.Username))
+            if (settings != null && settings.PolicyId > 0 && !string.IsNullOrEmpty(settings.Username))
             {
                 Account account = _accountRepository.Load(settings.Username);
                 if (account != null)
@@ -130,6 +131,7 @@ namespace AccountCreatorRunner
                 return AccountCreatorResult.AlreadyAuthenticated;
             }
 
+            _targetWindowsAccount = windowsAccount;
             if (!CreateAccount(username, email, settings, out string password))
             {
                 return AccountCreatorResult.FailedToCreateAccount;
@@ -339,6 +341,7 @@ namespace AccountCreatorRunner
             int accountSize)
         {
             MethodResult result;
+            WindowsAccount targetAccount = _targetWindowsAccount ?? GetCurrentWindowsAccount();
             using (IWebService<IClientService> service = WS.Init<IClientService>())
             {
                 var request = new CreateAccountByTokenRequest
@@ -351,7 +354,7 @@ namespace AccountCreatorRunner
                     Username = backupUsername,
                     FullName = "Not set",
                     EndGuardLicense = true,
-                    DomainUserName = $"{Domain}\\{WindowsUserName}"
+                    DomainUserName = $"{targetAccount.Domain}\\{targetAccount.UserName}"
                 };
 
                 result = service.Channel.CreateAccountByToken(request).Result;
