@@ -57,6 +57,12 @@ namespace AccountCreatorRunner
                     wtsSessionInfo.State == WtsConnectStateClass.WTSConnected)
                 {
                     string username = Query(wtsSessionInfo, WtsInfoClass.WTSUserName);
+                    if (string.IsNullOrEmpty(username))
+                    {
+                        sessionInfo += dataSize;
+                        continue;
+                    }
+
                     string domain = Query(wtsSessionInfo, WtsInfoClass.WTSDomainName);
                     var sid = (SecurityIdentifier)new NTAccount(domain + "\\" + username)
                         .Translate(typeof(SecurityIdentifier));
