@@ -44,10 +44,10 @@ namespace DorbeVex.Client.Library.TaskSheduler
             {
                 var dailyTrigger = (DailyTrigger)trigger;
                 // A repeating interval marks the hourly form. Minutes are divided by 60 with
-                // integer truncation, so 90 minutes becomes 1 hour.
+                // integer truncation, so 90 minutes becomes 1 hour; anything under an hour becomes 1 hour.
                 if (dailyTrigger.IntervalMinutes > 0)
                 {
-                    return new TaskTimeHourly(dailyTrigger.IntervalMinutes / 60);
+                    return new TaskTimeHourly(Math.Max(1, dailyTrigger.IntervalMinutes / 60));
                 }
                 DateTime runTime = dailyTrigger.BeginDate + TimeSpan.FromHours(dailyTrigger.StartHour) +
                                    TimeSpan.FromMinutes(dailyTrigger.StartMinute);
