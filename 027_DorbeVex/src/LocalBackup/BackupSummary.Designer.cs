@@ -85,6 +85,7 @@ namespace DorbeVex.LocalBackup
             this.Controls.Add(this.radioButtonGoToHomePage);
             this.Controls.Add(this.radioButtonGoToManageShedule);
             this.Controls.Add(this.radioButtonCloseApplication);
+            this.Controls.Add(this.lblProtectedFilesAandFolders);
             this.Name = "BackupSummary";
             resources.ApplyResources(this, "$this");
             this.ResumeLayout(false);
