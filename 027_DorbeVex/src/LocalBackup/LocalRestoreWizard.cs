@@ -808,6 +808,12 @@ namespace DorbeVex.LocalBackup
           false);
                         if (task == null)
                         {
+                            // Puts the original task back so the existing schedule is kept.
+                            TaskService.SaveTaskLocalBackup(TaskTimeBase.CreateTaskTime(_editScheduler.Definition.Triggers[0]),
+                                                            _editScheduler.Name,
+                                                            AxLocalBackup.BackupRunner,
+                                                            _pwcsBackupMode,
+                                                            this._pwcsFileName, false);
                             MessageBox.Show(this, "Unable to create schedule task", "Error",
                                             MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }

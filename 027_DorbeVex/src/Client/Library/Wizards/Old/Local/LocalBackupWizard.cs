@@ -563,15 +563,18 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 					Scheduler _scheduler = new Scheduler();
 					try 
 					{
-						// The old task is deleted before the new one is saved, so if saving fails
-						// the original schedule is gone; the user is told but the deletion stands.
+						// The old task is deleted before the new one is saved; if saving fails it is
+						// put back, so the existing schedule is kept, and the user is told.
 						_scheduler.DeleteTask(_editScheduler.Name);
 						// This reloads the mode and file name from the old task's parameters
 						// because the new task is built from those fields.
 						SetDefaultScheduledTaskName(((ExecAction)_editScheduler.Definition.Actions[0]).Arguments);
 						Task task = TaskService.SaveTaskLocalBackup(this.ucBackupTime.GetTaskTime(), this.ucBackupTime.ScheduleName, this.AxLocalBackup.BackupRunner, _pwcsBackupMode, _pwcsFileName, false);
 						if (task == null)
+						{
+							TaskService.SaveTaskLocalBackup(TaskTimeBase.CreateTaskTime(_editScheduler.Definition.Triggers[0]), _editScheduler.Name, this.AxLocalBackup.BackupRunner, _pwcsBackupMode, _pwcsFileName, false);
 							MessageBox.Show(this, "Unable to create schedule task", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						}
 						_editScheduler = null;
 						this.StepControlValue = StepControlEnum.ManageSchedule;
 					}
