@@ -96,6 +96,16 @@ namespace VALSAFEN.Tests
                 using (var service = new TaskService())
                     Assert.Equal("Other Vendor Updater", Assert.Single(service.RootFolder.AllTasks).Name);
                 Assert.True(File.Exists(Path.Combine(app, "ValleLin.exe.config")));
+
+                // The common data folder it cleans is the caption's, or the company's one when the
+                // installer passes a company name before the flag (one with a space, which Mono quotes).
+                string common = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                Assert.Contains("[" + Path.Combine(common, "ValleLin", "config.xml") + "]", log);
+                string acme = Path.Combine(home, "acme");
+                Directory.CreateDirectory(acme);
+                RunProgram("Uninstaller.exe", "\"" + app + "\" \"Acme Corp\" hideRebootPrompt", acme);
+                Assert.Contains("[" + Path.Combine(common, "Acme Corp", "ValleLin", "config.xml") + "]",
+                    File.ReadAllText(Path.Combine(acme, "Uninstall.log")));
             }
             finally
             {

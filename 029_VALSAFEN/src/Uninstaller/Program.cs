@@ -55,13 +55,13 @@ namespace Uninstaller
                 // Entry 1 is either the install folder to clean or the word "uninstall", which
                 // hands the work to msiexec.
                 var appPath = arguments[1];
-                // The condition is always true at this point because fewer than two entries
-                // already returned, so params1 is always empty. The Uninstall constructor receives
-                // it as the company name.
-                var params1 = (arguments.Count >= 2) ? string.Empty : arguments[2];
                 // Only the last entry is checked, so "hideRebootPrompt" must come last to suppress
                 // the restart question.
                 var hideRebootPrompt = arguments.Last().Equals("hideRebootPrompt", StringComparison.OrdinalIgnoreCase);
+                // params1 is entry 2 when present and not that closing flag (an empty company name
+                // drops out of the split), otherwise empty. The Uninstall constructor receives it as
+                // the company name.
+                var params1 = (arguments.Count > (hideRebootPrompt ? 3 : 2)) ? arguments[2] : string.Empty;
                 
                 if (arguments[1].Equals("uninstall", StringComparison.OrdinalIgnoreCase))
                 {
