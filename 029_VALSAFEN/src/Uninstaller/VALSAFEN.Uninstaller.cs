@@ -132,6 +132,10 @@ namespace Uninstaller
             //4. Windows ScheduleTasks
             DeleteScheduleTasks();
 
+            // The users' settings files are read now: step 5 deletes them with the common
+            // application data folder.
+            var usersFolders = GetAllFoldersFromUsersConfig();
+
             //5. AppData
             DeleteRootAppDataFolders();
 
@@ -145,7 +149,7 @@ namespace Uninstaller
             DeleteFiles();
 
             //9. Delete other folders
-            DeleteFolders(GetFoldersForDeletion());
+            DeleteFolders(GetFoldersForDeletion(usersFolders));
         }
 
         private void DeleteShortcutFromDesktop()
@@ -476,10 +480,10 @@ namespace Uninstaller
             }
         }
 
-        private FoldersCollection GetFoldersForDeletion()
+        private FoldersCollection GetFoldersForDeletion(FoldersCollection usersFolders)
         {
             var folders = new FoldersCollection();
-            folders.Add(GetAllFoldersFromUsersConfig());
+            folders.Add(usersFolders);
             folders.Add(GetDefaultRecoveryFolder(), DeleteCondition.IfEmpty);
             folders.Add(GetDefaultLocalBackupFolder(), DeleteCondition.IfEmpty);
             // Both "DownChache" and "DownCache" are listed so that either folder name gets
@@ -672,7 +676,7 @@ namespace Uninstaller
 
         private string GetAppFolderInAllUsersFolder()
         {
-            var sb = new StringBuilder();
+            var sb = new StringBuilder(255);
             // The buffer gets a capacity of 255 characters, which is enough for a typical
             // %ALLUSERSPROFILE% path.
             ExpandEnvironmentStrings("%ALLUSERSPROFILE%", sb, 255);
