@@ -68,6 +68,7 @@ namespace DorbeVex.ObraLio.Service
                 if (log != null) log.Error(exc, "Cannot start Backup Agent Service.");
                 WriteEventLogEntry(string.Format("Cannot start Backup Agent Service. See .log file for more details. - {0}", exc.Message),
                     EventLogEntryType.Error);
+                throw;
             }
         }
 

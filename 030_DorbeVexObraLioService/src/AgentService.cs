@@ -134,6 +134,7 @@ namespace DorbeVex.ObraLio.Service
                 _log?.Error( e, "Cannot start Backup Agent Service." );
                 WriteEventLogEntry( "Cannot start Backup Agent Service. See .log file for more details. - " + e.Message, EventLogEntryType.Error );
                 StopService();
+                throw;
             }
         }
 
