@@ -105,8 +105,9 @@ namespace DorbeVex.ObraLio.Service
                 }
                 _serviceHost = null;
 
-                // Throws if OpenHost failed before assigning _sdk.
-                _sdk.Dispose();
+                // _sdk is null if OpenHost failed before assigning it.
+                if (_sdk != null)
+                    _sdk.Dispose();
                 _sdk = null;
             }
         }
