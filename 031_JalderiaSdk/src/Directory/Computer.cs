@@ -202,8 +202,8 @@ namespace Jalderia.Sdk.Directory
 			{
 				lock (SyncRoot)
 				{
-					// The converted hardware info is cached on first read and cleared by nothing
-					// in this class. Each call returns a new SDK copy built from the cache.
+					// The converted hardware info is cached on first read and cleared when the
+					// computer info is replaced. Each call returns a new SDK copy built from the cache.
 					if (hardware == null && computerInfo.properties != null &&
 					    computerInfo.properties.ContainsKey((JalderiaComputerProperty.HardwareInfo).ToString()))
 					{
@@ -742,6 +742,9 @@ namespace Jalderia.Sdk.Directory
 					roles = null;
 					policies = null;
 					events = null;
+					hardware = null;
+					software = null;
+					partitionAlignment = null;
 					NotifyChangedProperties();
 					IsDirty = false;
 				}
@@ -882,15 +885,15 @@ namespace Jalderia.Sdk.Directory
 			}
 			byte[] buffer = new byte[bufferLenght];
 			int bytesRead;
-			// The loop stops on a zero-byte read, or on a read shorter than the buffer. A source
-			// that returns partial reads before its end can therefore stop the copy early.
+			// The loop stops only on a zero-byte read, so partial reads before the end are copied
+			// in full.
 			do
 			{
 				bytesRead = sourceStream.Read(buffer, 0, (int)bufferLenght);
 				if (bytesRead == 0) break;
 				destinationStream.Write(buffer, 0, bytesRead);
 			}
-			while (bytesRead >= bufferLenght);
+			while (bytesRead > 0);
 		}
 
 		/// <summary>
@@ -1287,13 +1290,18 @@ namespace Jalderia.Sdk.Directory
 			}
 		}
 		/// <summary>
-		/// Saves pending changes first; a failed save throws before any policy is built. With the
+		/// Saves pending changes first; a failed save throws and an update conflict returns false,
+		/// before any policy is built. With the
 		/// default time the task starts at once. With a given time a once-scheduled policy is
 		/// registered instead, and no task is returned.
 		/// </summary>
 		private bool UpdateRole(out Task installationTask, DateTime installationTime = default(DateTime))
 		{
-			Update();
+			if (!Update() && IsDirty)
+			{
+				installationTask = null;
+				return false;
+			}
 			
 			InstallationPolicy policy = new InstallationPolicy(Infrastructure)
 			                            	{
