@@ -177,13 +177,12 @@ namespace Jalderia.Sdk.Directory
         /// <param name="role">Role</param>
         public void Insert(int index, ComputerRole role)
         {
-            // Count and roles.Count are the same value, so this condition is never true and the
-            // body never runs; only IsDirty changes.
-            if (this.Count + 1 <= this.roles.Count)
+            // Indexes from 0 to Count are accepted; Count appends at the end.
+            if (index >= 0 && index <= this.Count)
             {
-                if (index < this.Count && index >= 0)
+                if (index <= this.Count && index >= 0)
                 {
-                    this.Count++;
+                    this.roles.Add(role);
 
                     for (int i = this.Count - 1; i > index; i--)
                     {
@@ -267,10 +266,16 @@ namespace Jalderia.Sdk.Directory
         {
             try
             {
-                // IndexOf returns -1 when absent; RemoveAt ignores -1, so a missing role still
-                // marks the collection dirty and returns true. Only a thrown exception, such as a
-                // null role, gives false.
-                this.RemoveAt(this.IndexOf(role));
+                // IndexOf returns -1 when absent, which gives false. A thrown exception, such as
+                // a null role, also gives false.
+                int index = this.IndexOf(role);
+
+                if (index < 0)
+                {
+                    return false;
+                }
+
+                this.RemoveAt(index);
             }
             catch (Exception)
             {
