@@ -516,8 +516,12 @@ namespace Jalderia.Sdk.Directory
 
             var machine = BackupItemNavigator.EnumBackupItems(paths.ToArray()).FirstOrDefault(i => i.text == machineName);
 
-            // A machine not found is still passed to ConvertMachineInfo, which then reads its
-            // tags.
+            // A machine not found is reported in the same way as in EnumBackupItems.
+            if (String.IsNullOrEmpty(machine.name))
+            {
+                throw new ApplicationException(string.Format("There are no virtual machines found by path {0} with name {1}", string.Join("/", paths.ToArray()), machineName));
+            }
+
             return ConvertMachineInfo(machine, machineName);
         }
 
