@@ -81,11 +81,10 @@ namespace Jalderia.Sdk.Directory.Policies
 				{
 					lock (RPolicyLatch)
 					{
-						// The Select is deferred, so each enumeration of the cached sequence
-						// builds new EsxVmProtection objects; IsDirty flags set on one enumeration
-						// are not seen by the next.
+						// The projection is materialized once, so every enumeration of the cached
+						// sequence returns the same EsxVmProtection objects and their IsDirty flags.
 						esxVmProtection = GetMultipleRuleRawValues<EsxVmProtectionRule>(JalderiaPolicyRuleType.EsxSelectedVmToProtect)
-							.Select(Policies.EsxVmProtection.FromEsxVmProtectionRule);
+							.Select(Policies.EsxVmProtection.FromEsxVmProtectionRule).ToList();
 					}
 				}
 				return esxVmProtection;
