@@ -223,7 +223,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
 			MetaItemSelection<Jalderia.Base.VSphereMetaItemFields> baseSelection;
 
-			if(!selection.filter.IsEmpty)
+			if(selection.filter != null && !selection.filter.IsEmpty)
 			{
 				Sdk.Searching.SearchFilter<Jalderia.Base.VSphereMetaItemFields> filter = new Sdk.Searching.SingleFilter<Base.VSphereMetaItemFields>(selection.filter);
 				baseSelection = new MetaItemSelection<Base.VSphereMetaItemFields>(selection.path, filter, selection.recursive);
