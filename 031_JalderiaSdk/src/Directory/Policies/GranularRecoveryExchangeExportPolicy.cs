@@ -62,14 +62,17 @@ namespace Jalderia.Sdk.Directory.Policies {
         public string ExportPath {
             get {
                 string val;
-                // Unlike the other properties, this getter and setter take no lock.
+                // Unlike the other properties, this getter takes no lock.
                 GetSingleRuleValue(JalderiaPolicyRuleType.GranularRecoveryExportPath, out val);
                 return val;
             }
 
             set {
-                // This setter does not set IsDirty.
-                SetSingleRuleValue(JalderiaPolicyRuleType.GranularRecoveryExportPath, value);
+                // This setter sets IsDirty.
+                lock (LockObject) {
+                    SetSingleRuleValue(JalderiaPolicyRuleType.GranularRecoveryExportPath, value);
+                    IsDirty = true;
+                }
                 NotifyPropertyChanged("ExportPath");
             }
         }
