@@ -36,7 +36,7 @@ namespace Jalderia.Sdk.Directory.Policies
                     GetSingleRuleValue(JalderiaPolicyRuleType.MAINTENANCE_STORAGES, out storageIds);
                     // Only the first stored id is used; an empty or empty-Guid first id makes the
                     // getter return null.
-                    Guid storageId = storageIds.FirstOrDefault();
+                    Guid storageId = storageIds == null ? Guid.Empty : storageIds.FirstOrDefault();
 
                     if (storageId == Guid.Empty)
                         return null;
