@@ -116,8 +116,8 @@ namespace Jalderia.Sdk.Directory.Policies
             }
             set
             {
-                // Hours must lie in 1..23, so hour 0 cannot be excluded; months must lie in 1..12.
-                if (value.HoursOfDay != null && value.HoursOfDay.Count(hour => hour < 1 || hour > 23) != 0)
+                // Hours must lie in 0..23; months must lie in 1..12.
+                if (value.HoursOfDay != null && value.HoursOfDay.Count(hour => hour < 0 || hour > 23) != 0)
                     throw new ArgumentOutOfRangeException("HourOfDay");
 
                 if (value.MonthsOfYear != null && value.MonthsOfYear.Count(month => month < 1 || month > 12) != 0)
