@@ -63,7 +63,8 @@ namespace Jalderia.Sdk.Directory.Policies
                 lock (sync)
                 {
                     Guid[] s;
-                    GetSingleRuleValue(JalderiaPolicyRuleType.AdvancedVssRequesterLog, out s);
+                    if (!GetSingleRuleValue(JalderiaPolicyRuleType.AdvancedVssRequesterLog, out s))
+                        return Enumerable.Empty<Computer>();
                     // Each stored id is mapped to the computer currently in the infrastructure.
                     // Ids with no matching computer are dropped, so the result can be shorter than
                     // the stored list, and it is evaluated lazily after the lock has been
