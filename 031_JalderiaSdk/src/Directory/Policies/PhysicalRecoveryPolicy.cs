@@ -256,9 +256,11 @@ namespace Jalderia.Sdk.Directory.Policies
             {
                 lock(rulesLock)
                 {
-                    // No null branch here, so a null value throws NullReferenceException inside
-                    // the lock before IsDirty is set.
-                    SetSingleRuleValue(JalderiaPolicyRuleType.JalderiaPolicyRuleType_Exchange2K7_CreateRecoveryStorageGroup, value.JalderiaExchangeRsgParams);
+                    // Null clears the rule; a non-null value stores its underlying rule object.
+                    if (value == null)
+                        SetSingleRuleValue(JalderiaPolicyRuleType.JalderiaPolicyRuleType_Exchange2K7_CreateRecoveryStorageGroup, value);
+                    else
+                        SetSingleRuleValue(JalderiaPolicyRuleType.JalderiaPolicyRuleType_Exchange2K7_CreateRecoveryStorageGroup, value.JalderiaExchangeRsgParams);
                     IsDirty = true;
                 }
                 NotifyPropertyChanged("ExchangeToRsgParams");
