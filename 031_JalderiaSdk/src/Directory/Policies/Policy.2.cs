@@ -71,10 +71,11 @@ namespace Jalderia.Sdk.Directory.Policies
 			set
 			{
 				// A storage with a temporary id is saved by its full info, any other by its id;
-				// the getter reads whichever one is present.
+				// the getter falls back to the info when no id is stored.
 				if (value.Catalog.Storage.TempStorageId != Guid.Empty)
 				{
 					SetSingleRuleValue(JalderiaPolicyRuleType.SourceStorageInfo, value.Catalog.Storage.StorageInfo);
+					SetSingleRuleValue(JalderiaPolicyRuleType.SourceStorageObjectRef, (object)null);
 				}
 				else
 				{
@@ -230,9 +231,9 @@ namespace Jalderia.Sdk.Directory.Policies
 
 			set
 			{
-				// Unlike the other setters, this one does not mark the policy dirty.
 				SetSingleRuleValue(JalderiaPolicyRuleType.ExportSessionHypervisorType, value);
 
+				IsDirty = true;
 				NotifyPropertyChanged("HypervisorType");
 			}
 		}
