@@ -63,10 +63,20 @@ namespace Jalderia.Sdk.Directory.Policies
                 lock (SynchronizerObject)
                 {
                     Guid catalogId;
-                    // The catalog is found only through BackupStorage, so if the storage rule is
-                    // missing or unknown this returns null even when the catalog id is stored.
+                    // The catalog is looked up in TemporaryStorage of a PhysicalRecoveryPolicy first,
+                    // then through BackupStorage, so if neither holds it this returns null even when
+                    // the catalog id is stored.
                     if (GetSingleRuleValue(JalderiaPolicyRuleType.jalderiaBackupLocationCatalog, out catalogId))
+                    {
+                        PhysicalRecoveryPolicy physicalPolicy = this as PhysicalRecoveryPolicy;
+                        if (physicalPolicy != null && physicalPolicy.TemporaryStorage != null)
+                        {
+                            Catalog temporaryCatalog = physicalPolicy.TemporaryStorage.Catalogs.FirstOrDefault(catalog1 => catalog1.Id == catalogId);
+                            if (temporaryCatalog != null)
+                                return temporaryCatalog;
+                        }
                         return BackupStorage == null ? null : BackupStorage.Catalogs.FirstOrDefault(catalog1 => catalog1.Id == catalogId);
+                    }
                     return null;
                 }
             }
