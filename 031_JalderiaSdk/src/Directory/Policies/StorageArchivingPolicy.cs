@@ -120,6 +120,8 @@ namespace Jalderia.Sdk.Directory.Policies
                     {
                         var sourceStorage = Infrastructure.Storages.FirstOrDefault(storage => storage.Id == archivingRule.storageId);
                         var archiveStorage = Infrastructure.Storages.FirstOrDefault(storage => storage.Id == archivingRule.archiveStorageId);
+                        if (sourceStorage == null || archiveStorage == null)
+                            continue;
 
                         var sourceCatalogs = Enumerable.Empty<Catalog>();
                         // Catalog filtering applies only when ids were stored and the source
@@ -130,8 +132,7 @@ namespace Jalderia.Sdk.Directory.Policies
                         }
 
                         // If none of the stored catalog ids resolve, the object falls back to the
-                        // whole storage. A storage that no longer exists gives a null source,
-                        // which makes the constructor throw ArgumentNullException.
+                        // whole storage. Rules whose storages no longer exist are skipped above.
                         yield return sourceCatalogs.Any() 
                             ? new StorageArchivingObject(sourceStorage, sourceCatalogs, archiveStorage) 
                             : new StorageArchivingObject(sourceStorage, archiveStorage);
