@@ -26,8 +26,8 @@ namespace Jalderia.Sdk.Directory.Policies
         /// Creates a new storage integrity check object with the given checking mode.
         /// </summary>
         public StorageIntegrityCheckObject(IntegrityCheckMode mode)
-            : this(null, mode)
         {
+            Mode = mode;
         }
         
         /// <summary>
@@ -61,7 +61,7 @@ namespace Jalderia.Sdk.Directory.Policies
         /// <param name="useHash">Flags for hash calculating and checking.</param>
         public StorageIntegrityCheckObject(Catalog catalog, IntegrityCheckMode mode, bool useHash = false)
         {
-            // Every constructor ends up here, so a catalog is always required.
+            // Constructors given a catalog end up here, so a catalog is required.
             if (catalog == null)
                 throw new ArgumentNullException("catalog");
 
