@@ -66,11 +66,11 @@ namespace Jalderia.Sdk.Directory.Policies
                             {
                                 throw new ApplicationException("Maintained storage isn't specified. Specify storage first or specify catalogs id");
                             }
+                            var rules = new List<JalderiaCheckIntegrityRule>();
                             foreach (Catalog ctlg in MaintainedStorage.Catalogs)
                             {
-                                // Each call replaces the single rule of this type, so after the
-                                // loop only the last catalog's rule is kept, not one per catalog.
-                                SetSingleRuleValue(CheckIntegrityRuleType, new JalderiaCheckIntegrityRule
+                                // One rule is collected per catalog and all are stored together.
+                                rules.Add(new JalderiaCheckIntegrityRule
                                                                                {
                                                                                    catalogId = ctlg.Id,
                                                                                    sessionIds = ctlg.Sessions.Select
@@ -79,6 +79,7 @@ namespace Jalderia.Sdk.Directory.Policies
                                                                                    UseHash = useHash
                                                                                });
                             }
+                            SetMultipleRuleRawValues(CheckIntegrityRuleType, rules);
                         }
                         else
                         {
