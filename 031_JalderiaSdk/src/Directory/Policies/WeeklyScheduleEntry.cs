@@ -54,9 +54,9 @@ namespace Jalderia.Sdk.Directory.Policies
         #endregion
 
         /// <summary>
-        /// Time.Days is the offset from the culture's first day, not a DayOfWeek value, so this
-        /// equals the day passed in only when the first day is Sunday.
+        /// Time.Days is the offset from the culture's first day, not a DayOfWeek value, so the
+        /// first day is added back to restore the day passed in.
         /// </summary>
-        public DayOfWeek DayOfWeek => (DayOfWeek) Time.Days;
+        public DayOfWeek DayOfWeek => (DayOfWeek) ( ( Time.Days + (int) System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek ) % 7 );
     }
 }
