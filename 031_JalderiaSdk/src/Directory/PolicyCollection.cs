@@ -96,11 +96,19 @@ namespace Jalderia.Sdk.Directory
                     }
 
                     // The policy is put in the local list before policy.Add() contacts the server;
-                    // if that call throws, the policy stays in the list and no Add notification is
-                    // raised.
+                    // if that call throws, the policy is taken out of the list again and no Add
+                    // notification is raised.
                     List.Add(policy);
 
-                    policy.Add();
+                    try
+                    {
+                        policy.Add();
+                    }
+                    catch
+                    {
+                        List.Remove(policy);
+                        throw;
+                    }
                     // Listeners are notified while Latch is still held, so a handler that calls
                     // back into this collection from another thread can block.
                     NotifyCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, policy));
@@ -120,10 +128,10 @@ namespace Jalderia.Sdk.Directory
         /// </summary>
         public override void Clear()
         {
-            // Iterates over a copy because Remove changes List.
-            foreach (Policy policy in List.ToList())
+            lock (Latch)
             {
-                lock (Latch)
+                // Iterates over a copy because Remove changes List.
+                foreach (Policy policy in List.ToList())
                 {
                     try
                     {
@@ -138,9 +146,9 @@ namespace Jalderia.Sdk.Directory
                         ; // server might be down
                     }
                 }
-            }
 
-            List.Clear();
+                List.Clear();
+            }
             NotifyCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
@@ -307,9 +315,13 @@ namespace Jalderia.Sdk.Directory
                     }
                     else if (policyInfo.Rules != null && policyInfo.Rules.Any(rule => rule.type == JalderiaPolicyRuleType.FsClusterProtection))
                     {
-                        // This branch always uses the parameterless constructor, even when
-                        // createByInfo is true.
+                        // This branch always uses the parameterless constructor; when createByInfo
+                        // is true the info is assigned afterwards.
                         policy = new HyperVClusterBackupPolicy(Infrastructure);
+                        if (createByInfo)
+                        {
+                            policy.PolicyInfo = policyInfo;
+                        }
                     }
                     else
                     {
