@@ -78,15 +78,22 @@ namespace Jalderia.Sdk.Directory
             get
             {
                 uint res;
-                // The name is tried first and the stored entry is the fallback. Only the single
-                // character right after "disk=" is parsed, so with "disk=12" the result is 1.
+                // The name is tried first and the stored entry is the fallback. All digits right
+                // after "disk=" are parsed, wherever it occurs, so with "disk=12" the result is 12.
                 if (this.Name.Contains(VolumeMetaItem.Disk))
                 {
                     try
                     {
-                        // Substring and Convert throw when the character is missing or not a
-                        // digit; the catch then falls back to the stored entry.
-                        res = Convert.ToUInt32(this.Name.Substring(VolumeMetaItem.Disk.Length, 1));
+                        // Convert throws when no digit follows the prefix; the catch then falls
+                        // back to the stored entry.
+                        int start = this.Name.IndexOf(VolumeMetaItem.Disk) + VolumeMetaItem.Disk.Length;
+                        int end = start;
+                        while (end < this.Name.Length && this.Name[end] >= '0' && this.Name[end] <= '9')
+                        {
+                            end++;
+                        }
+
+                        res = Convert.ToUInt32(this.Name.Substring(start, end - start));
                     }
                     catch
                     {
@@ -108,16 +115,22 @@ namespace Jalderia.Sdk.Directory
             get
             {
                 uint res;
-                // The offset assumes the form "disk=D, part=P": 5 + 5 + 2 = 12, so in "disk=0,
-                // part=3" index 12 holds '3'. Only one digit is read, and the offset is counted
-                // from the start of the name, not from where "part=" was found.
+                // All digits right after "part=" are parsed, wherever it occurs, so with
+                // "disk=12, part=3" the result is 3.
                 if (this.Name.Contains(VolumeMetaItem.Partition))
                 {
                     try
                     {
-                        // Any parse failure, including a name too short for index 12, drops to the
-                        // stored partition entry.
-                        res = Convert.ToUInt32(this.Name.Substring(VolumeMetaItem.Disk.Length + VolumeMetaItem.Partition.Length + 2, 1));
+                        // Convert throws when no digit follows the prefix; the catch then falls
+                        // back to the stored partition entry.
+                        int start = this.Name.IndexOf(VolumeMetaItem.Partition) + VolumeMetaItem.Partition.Length;
+                        int end = start;
+                        while (end < this.Name.Length && this.Name[end] >= '0' && this.Name[end] <= '9')
+                        {
+                            end++;
+                        }
+
+                        res = Convert.ToUInt32(this.Name.Substring(start, end - start));
                     }
                     catch
                     {
