@@ -160,9 +160,9 @@ namespace Jalderia.Sdk.Events
             // partly swapped record.
             lock (this.syncRoot)
             {
-                // An empty record is passed by ref and filled by GetEvent; it is stored only when
-                // the call returns true.
-                JalderiaEventInfo refreshedInfo = default(JalderiaEventInfo);
+                // A copy of the current record, carrying the event id, is passed by ref and filled
+                // by GetEvent; it is stored only when the call returns true.
+                JalderiaEventInfo refreshedInfo = this.eventInfo;
                 if (this.Infrastructure.EventManager.GetEvent(ref refreshedInfo))
                 {
                     EventInfo = refreshedInfo;
