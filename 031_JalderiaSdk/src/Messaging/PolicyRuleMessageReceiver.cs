@@ -102,12 +102,11 @@ namespace Jalderia.Sdk.Messaging
                             case MessageOrigin.Delete:
                                 if (policy == null)
                                 {
-                                    // The format string has three placeholders but only the policy
-                                    // id is passed.
+                                    // The trace names the policy id and the rule id.
                                     TraceSourceExtension.TraceMessage(Infrastructure.TraceSource,
                                         TraceEventType.Error, 
-                                        "cannot delete rule for policy because policy hasn't been found at local collection, policy id:{0}, rule id: {1}, name: {2}", 
-                                        ((PolicyRuleMessage)message).PolicyId);
+                                        "cannot delete rule for policy because policy hasn't been found at local collection, policy id:{0}, rule id: {1}", 
+                                        ((PolicyRuleMessage)message).PolicyId, newRule.Id);
                                 }
                                 else
                                 {
