@@ -78,10 +78,14 @@ namespace Jalderia.Sdk.Messaging
                             lock (this.latch)
                             {
                                 // Only composite tasks become top-level entries, with no parent;
-                                // adds for other tasks are ignored.
+                                // other tasks are attached under their composite when it is held locally.
                                 if (newTask.Id.IsCompositeTask)
                                 {
                                     this.Infrastructure.Tasks.AddInternal(new Task(this.Infrastructure, null, newTask));
+                                }
+                                else if (origin != null)
+                                {
+                                    this.CreateOrUpdateSubtask(origin, newTask, true);
                                 }
                             }
                             break;
@@ -98,11 +102,15 @@ namespace Jalderia.Sdk.Messaging
                             }
                             else
                             {
-                                // Only composite tasks are refreshed; updates for other tasks are
-                                // not applied even when their composite is found.
+                                // Composite tasks are refreshed directly; other tasks are refreshed
+                                // within the subtasks of their composite.
                                 if (newTask.Id.IsCompositeTask)
                                 {
                                     this.Infrastructure.Tasks.First(t => t.ActivityId == newTask.Id.ActivityId).RefreshInternal(newTask);
+                                }
+                                else
+                                {
+                                    this.CreateOrUpdateSubtask(origin, newTask, false);
                                 }
                             }
                             break;
@@ -113,55 +121,39 @@ namespace Jalderia.Sdk.Messaging
         }
 
         /// <summary>
-        /// Walks the subtasks of rootTask looking for newTask's parent; with add true it appends a
-        /// new child, otherwise it refreshes the child or adds it if missing. Returns true once a
-        /// level was descended into or the parent was found.
+        /// Looks for newTask's parent in rootTask and, below it, in the subtasks already listed;
+        /// with add true it appends a new child, otherwise it refreshes the child or adds it if
+        /// missing. Returns true once the parent was found. Subtasks not yet listed are left for
+        /// the next GetSubtasks.
         /// </summary>
         private bool CreateOrUpdateSubtask(Task rootTask, Jalderia.ObjectModel.Task newTask, bool add)
         {
+            if (rootTask.Subtasks == null)
+            {
+                return false;
+            }
+
+            if (newTask.Id.ParentActivityId == rootTask.ActivityId)
+            {
+                Task subtask = rootTask.Subtasks.FirstOrDefault(t1 => t1.ActivityId == newTask.Id.ActivityId);
+                if (subtask == null)
+                {
+                    rootTask.Subtasks.AddInternal(new Task(this.Infrastructure, rootTask, newTask));
+                }
+                else if (!add)
+                {
+                    subtask.RefreshInternal(newTask);
+                }
+
+                return true;
+            }
+
             foreach (Task task in rootTask.Subtasks)
             {
-                // A subtask above the target's hierarchy level is descended into, and the walk
-                // stops at the first such subtask whatever the recursive call returns.
-                if (task.HierarchyLevel < newTask.Id.HierarchyLevel)
+                // Only subtasks above the target's hierarchy level can hold its parent.
+                if (task.HierarchyLevel < newTask.Id.HierarchyLevel && CreateOrUpdateSubtask(task, newTask, add))
                 {
-                    if (task.Subtasks != null)
-                    {
-                        CreateOrUpdateSubtask(task, newTask, add);
-                    }
-
-                    return true; // level changed
-                }
-                else
-                {
-                    if (newTask.Id.ParentActivityId == task.ActivityId)
-                    {
-                        if (add)
-                        {
-                            if (task.Subtasks != null)
-                            {
-                                task.Subtasks.AddInternal(new Task(this.Infrastructure, task, newTask));
-                            }
-                        }
-                        else
-                        {
-                            if (task.Subtasks != null)
-                            {
-                                if (task.Subtasks.FirstOrDefault(t1 => t1.ActivityId == newTask.Id.ActivityId) == null)
-                                {
-                                    // On this path the new task gets task.Parent as its parent,
-                                    // while the add path passes task itself.
-                                    task.Subtasks.AddInternal(new Task(this.Infrastructure, task.Parent, newTask));
-                                }
-                                else
-                                {
-                                    task.Subtasks.First(t1 => t1.ActivityId == newTask.Id.ActivityId).RefreshInternal(newTask);
-                                }
-                            }
-                        }
-
-                        return true;
-                    }
+                    return true;
                 }
             }
 
