@@ -543,9 +543,12 @@ namespace Jalderia.Sdk.Notifications
                 }
                 else if (sdkCollector is UnknownNotificationStreamCollector)
                 {
-                    // An unknown collector is sent with only its Error, not its CollectorId.
+                    // An unknown collector is sent with its Error and its CollectorId.
                     collectors.Add(
-                        new Jalderia.ObjectModel.Notifications.UnknownNotificationStreamCollector(null, ((UnknownNotificationStreamCollector)sdkCollector).Error));
+                        new Jalderia.ObjectModel.Notifications.UnknownNotificationStreamCollector(null, ((UnknownNotificationStreamCollector)sdkCollector).Error)
+                        {
+                            CollectorId = sdkCollector.CollectorId
+                        });
                 }
                 else
                 {
