@@ -223,10 +223,21 @@ namespace Jalderia.Sdk.Notifications
         protected override void RefreshStreamInternal(ObjectModel.Notifications.NotificationStream stream)
         {
             base.RefreshStreamInternal(stream);
-            // Assumes Filter is not null. If no filter was ever set or read, this line throws
-            // NullReferenceException. The existing filter object is changed in place, so anyone
+            // If no filter was ever set or read, one is mapped from the stream. Otherwise the
+            // existing filter object is changed in place, so anyone
             // holding it sees the new value, and no notification is raised for Filter.
-            Filter.JalderiaSearchFilter = stream.Filter;
+            var currentFilter = Filter;
+            if (currentFilter == null)
+            {
+                lock (Locker)
+                {
+                    this.filter = stream.Filter == null ? null : SearchFilterHelper.MapSearchFilter<TSearchFieldId>(stream.Filter);
+                }
+            }
+            else
+            {
+                currentFilter.JalderiaSearchFilter = stream.Filter;
+            }
             Templates = ObjectModelToSdkStreamTemplates(stream.Templates);
         }
         #endregion
