@@ -459,11 +459,11 @@ namespace Jalderia.Sdk.Rmb
         /// </summary>
         internal void RelocateProductConfigs()
         {
-            SafeMoveFile(BmrConfig.FilePath, System.IO.Path.Combine(ImageStorageProductPath, System.IO.Path.GetFileName(BmrConfig.FilePath)));
-            SafeMoveFile(ProductServiceConfig.FilePath, System.IO.Path.Combine(ImageStorageProductPath, System.IO.Path.GetFileName(ProductServiceConfig.FilePath)));
+            SafeMoveFile(BmrConfig.FilePath, System.IO.Path.Combine(ImageStorageProductPath, System.IO.Path.GetFileName(BmrConfig.FilePath ?? string.Empty)));
+            SafeMoveFile(ProductServiceConfig.FilePath, System.IO.Path.Combine(ImageStorageProductPath, System.IO.Path.GetFileName(ProductServiceConfig.FilePath ?? string.Empty)));
             // The Linux config goes into the RMB storage tree; SafeMoveFile creates the missing
             // "custom" directory.
-            SafeMoveFile(LinuxLifeCdConfig.FilePath, System.IO.Path.Combine(RmbStorageLinuxCustomPath, System.IO.Path.GetFileName(LinuxLifeCdConfig.FilePath)));
+            SafeMoveFile(LinuxLifeCdConfig.FilePath, System.IO.Path.Combine(RmbStorageLinuxCustomPath, System.IO.Path.GetFileName(LinuxLifeCdConfig.FilePath ?? string.Empty)));
         }
 
         /// <summary>
