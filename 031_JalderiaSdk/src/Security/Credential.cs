@@ -236,6 +236,8 @@ namespace Jalderia.Sdk.Security
                         IsDirty = false;
                     }
                 }
+
+                NotifyChangedProperties();
             }
             catch (Exception ex)
             {
@@ -302,6 +304,7 @@ namespace Jalderia.Sdk.Security
                         // modification time; the result of the read is not checked.
                         Infrastructure.CredentialManager.GetCredential(ref cred);
                         jalderiaCredential = cred;
+                        IsDirty = false;
                     }
                     else
                     {
