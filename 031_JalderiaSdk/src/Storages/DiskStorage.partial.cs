@@ -155,8 +155,8 @@ namespace Jalderia.Sdk.Storages
                     // Only the credential's Host value is stored with the storage; the full
                     // credential is looked up again on every read, so a credential removed from
                     // the infrastructure reads back as null.
-                    var encKeyFingerprint = GetStoragePropertyValue<StorageEncryptionCredential>(
-                        JalderiaStorageProperty.EncryptionKey).Host;
+                    var encKeyFingerprint = GetStoragePropertyValue<string>(
+                        JalderiaStorageProperty.EncryptionKey);
                     // The lookup compares Host with string.Equals, which is ordinal and
                     // case-sensitive, and the result is cast, so a matching credential of another
                     // credential type throws InvalidCastException.
