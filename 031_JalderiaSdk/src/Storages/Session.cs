@@ -474,7 +474,7 @@ namespace Jalderia.Sdk.Storages
             if (fileTransferAddon == null)
             {
                 // With no file transfer addon an empty array is returned, and neither field is
-                // set, so DisposeAddon would then fail on the null _fileTransfer.
+                // set, so DisposeAddon then has nothing to release.
                 return new SessionDriveInfo[0];
             }
 
@@ -491,19 +491,25 @@ namespace Jalderia.Sdk.Storages
         }
 
         /// <summary>
-        /// Call only after GetDrivesViaAddon has created a transfer. The finally clause closes and
+        /// Does nothing for fields GetDrivesViaAddon has not set. The finally clause closes and
         /// disconnects the sponsor even if Dispose throws.
         /// </summary>
         public void DisposeAddon()
         {
             try
             {
-                ((IDisposable)_fileTransfer).Dispose();
+                if (_fileTransfer != null)
+                {
+                    ((IDisposable)_fileTransfer).Dispose();
+                }
             }
             finally
             {
-                _mySponsor.Close();
-                RemotingServices.Disconnect(_mySponsor);
+                if (_mySponsor != null)
+                {
+                    _mySponsor.Close();
+                    RemotingServices.Disconnect(_mySponsor);
+                }
             }
         }
 
