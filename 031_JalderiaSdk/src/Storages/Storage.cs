@@ -147,10 +147,11 @@ namespace Jalderia.Sdk.Storages
             {
                 try
                 {
-                    // Goes to the backup server on every read, and the result is not kept in
-                    // jalderiaStorage. Any exception, including one from a missing backup server,
+                    // A registered storage is looked up on the backup server on every read, and
+                    // the result is not kept in jalderiaStorage. A temporary storage is opened once
+                    // and then reused. Any exception, including one from a missing backup server,
                     // is reported as false.
-                    InitializeJalderiaStorage();
+                    var storage = IsTemporary ? JalderiaStorage : InitializeJalderiaStorage();
                     return true;
                 }
                 catch (Exception)
@@ -1041,7 +1042,7 @@ namespace Jalderia.Sdk.Storages
             {
                 // Temporary storages never report a mounting task. Registered storages report one
                 // only when the attendant returns it.
-                return InitializeTemporaryStorage(storageAttendant);
+                return JalderiaStorage;
             }
             else
             {
