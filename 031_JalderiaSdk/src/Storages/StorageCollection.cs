@@ -106,7 +106,7 @@ namespace Jalderia.Sdk.Storages
                 var refinedList = List.Where(el => storageInfos.All(s => s.id != el.Id)).ToList();
                 foreach (var storage in refinedList)
                 {
-                    List.Remove(storage);
+                    RemoveInternal(storage);
                 }
                 Infrastructure.TraceSource.TraceMessage(TraceEventType.Information, "storage collection has been refreshed, storage count:{0}", new object[] { List.Count });
             }
