@@ -778,16 +778,17 @@ namespace Jalderia.Sdk.Tasks
                 {
                     try
                     {
-                        // The loop ends only when the server reports the TaskCompleted flag.
-                        // Cancellation does not end the loop by itself; it keeps polling until the
-                        // server reports completion.
+                        // The loop ends when the server reports the TaskCompleted flag, or when
+                        // cancellation is requested.
                         while (!task.State.HasFlag(TaskState.TaskCompleted))
                         {
-                            // A cancellation request is forwarded to the server. It is checked
-                            // before each sleep, so it is seen within one five-second interval.
+                            // A cancellation request is forwarded to the server and then ends the
+                            // loop. It is checked before each sleep, so it is seen within one
+                            // five-second interval.
                             if (cancellationToken.IsCancellationRequested)
                             {
                                 task.Cancel();
+                                cancellationToken.ThrowIfCancellationRequested();
                             }
 
                             // This blocks a pool thread for 5000 ms between polls.
@@ -800,7 +801,7 @@ namespace Jalderia.Sdk.Tasks
                     catch (Exception e)
                     {
                         // The exception is rethrown after tracing, so the returned TPL task ends
-                        // faulted with it.
+                        // faulted with it, or cancelled for a cancellation request.
                         Infrastructure.TraceSource.TraceException(TraceEventType.Error, e, string.Empty);
                         throw;
                     }
@@ -816,6 +817,21 @@ namespace Jalderia.Sdk.Tasks
             {
                 task.Changed += taskHandler;
             }
+
+            // The handlers stay attached while the watched task is polled and are detached once
+            // the TPL task ends.
+            tplTask.ContinueWith(t =>
+                {
+                    if (progressHandler != null)
+                    {
+                        task.ProgressChanged -= progressHandler;
+                    }
+
+                    if (taskHandler != null)
+                    {
+                        task.Changed -= taskHandler;
+                    }
+                });
 
             try
             {
@@ -833,16 +849,19 @@ namespace Jalderia.Sdk.Tasks
             }
             finally
             {
-                // This finally block runs whether or not Start succeeds, so the handlers are
-                // detached by the time Create returns.
-                if (progressHandler != null)
+                // When Start did not schedule the task, the continuation never runs, so the
+                // handlers are detached here.
+                if (tplTask.Status == System.Threading.Tasks.TaskStatus.Created)
                 {
-                    task.ProgressChanged -= progressHandler;
-                }
+                    if (progressHandler != null)
+                    {
+                        task.ProgressChanged -= progressHandler;
+                    }
 
-                if (taskHandler != null)
-                {
-                    task.Changed -= taskHandler;
+                    if (taskHandler != null)
+                    {
+                        task.Changed -= taskHandler;
+                    }
                 }
             }
             
@@ -961,6 +980,11 @@ namespace Jalderia.Sdk.Tasks
             // the lock is held.
             lock(latch)
             {
+                policy = null;
+                results = null;
+                historyItems = null;
+                subtasks = null;
+                events = null;
                 ObjectModelTask = objectTask;
             }
 
