@@ -778,16 +778,17 @@ namespace Jalderia.Sdk.Tasks
                 {
                     try
                     {
-                        // The loop ends only when the server reports the TaskCompleted flag.
-                        // Cancellation does not end the loop by itself; it keeps polling until the
-                        // server reports completion.
+                        // The loop ends when the server reports the TaskCompleted flag, or when
+                        // cancellation is requested.
                         while (!task.State.HasFlag(TaskState.TaskCompleted))
                         {
-                            // A cancellation request is forwarded to the server. It is checked
-                            // before each sleep, so it is seen within one five-second interval.
+                            // A cancellation request is forwarded to the server and then ends the
+                            // loop. It is checked before each sleep, so it is seen within one
+                            // five-second interval.
                             if (cancellationToken.IsCancellationRequested)
                             {
                                 task.Cancel();
+                                cancellationToken.ThrowIfCancellationRequested();
                             }
 
                             // This blocks a pool thread for 5000 ms between polls.
@@ -800,9 +801,22 @@ namespace Jalderia.Sdk.Tasks
                     catch (Exception e)
                     {
                         // The exception is rethrown after tracing, so the returned TPL task ends
-                        // faulted with it.
+                        // faulted with it, or cancelled for a cancellation request.
                         Infrastructure.TraceSource.TraceException(TraceEventType.Error, e, string.Empty);
                         throw;
+                    }
+                    finally
+                    {
+                        // The handlers are detached once polling ends.
+                        if (progressHandler != null)
+                        {
+                            task.ProgressChanged -= progressHandler;
+                        }
+
+                        if (taskHandler != null)
+                        {
+                            task.Changed -= taskHandler;
+                        }
                     }
                 }
                 , cancellationToken);
@@ -827,14 +841,8 @@ namespace Jalderia.Sdk.Tasks
             {
 
                 Infrastructure.TraceSource.TraceException(TraceEventType.Error, e, string.Empty);
-                // The task never ran, so it is disposed before the start failure is rethrown.
-                tplTask.Dispose();
-                throw;
-            }
-            finally
-            {
-                // This finally block runs whether or not Start succeeds, so the handlers are
-                // detached by the time Create returns.
+                // The task never ran, so the handlers are detached here and it is disposed before
+                // the start failure is rethrown.
                 if (progressHandler != null)
                 {
                     task.ProgressChanged -= progressHandler;
@@ -844,6 +852,9 @@ namespace Jalderia.Sdk.Tasks
                 {
                     task.Changed -= taskHandler;
                 }
+
+                tplTask.Dispose();
+                throw;
             }
             
             return tplTask;
@@ -961,6 +972,9 @@ namespace Jalderia.Sdk.Tasks
             // the lock is held.
             lock(latch)
             {
+                policy = null;
+                results = null;
+                historyItems = null;
                 ObjectModelTask = objectTask;
             }
 
