@@ -708,9 +708,12 @@ namespace Jalderia.Sdk.Tasks
             set
             {
                 // Setting the snapshot raises change notifications for all raised properties.
-                // Unlike Refresh, it leaves the cached policy, results, history, subtasks and
-                // events in place.
+                // The cached policy, results and history are dropped so the next reads rebuild
+                // them from the new snapshot.
                 objectModelTask = value;
+                policy = null;
+                results = null;
+                historyItems = null;
                 NotifyChangedProperties();
             }
         }
@@ -777,16 +780,17 @@ namespace Jalderia.Sdk.Tasks
                 {
                     try
                     {
-                        // The loop ends only when the server reports the TaskCompleted flag.
-                        // Cancellation does not end the loop by itself; it keeps polling until the
-                        // server reports completion.
+                        // The loop ends when the server reports the TaskCompleted flag, or when
+                        // cancellation is requested.
                         while (!task.State.HasFlag(TaskState.TaskCompleted))
                         {
-                            // A cancellation request is forwarded to the server. It is checked
-                            // before each sleep, so it is seen within one five-second interval.
+                            // A cancellation request is forwarded to the server and then ends the
+                            // loop. It is checked before each sleep, so it is seen within one
+                            // five-second interval.
                             if (cancellationToken.IsCancellationRequested)
                             {
                                 task.Cancel();
+                                cancellationToken.ThrowIfCancellationRequested();
                             }
 
                             // This blocks a pool thread for 5000 ms between polls.
@@ -799,7 +803,7 @@ namespace Jalderia.Sdk.Tasks
                     catch (Exception e)
                     {
                         // The exception is rethrown after tracing, so the returned TPL task ends
-                        // faulted with it.
+                        // faulted with it, or cancelled for a cancellation request.
                         Infrastructure.TraceSource.TraceException(TraceEventType.Error, e, string.Empty);
                         throw;
                     }
@@ -816,11 +820,27 @@ namespace Jalderia.Sdk.Tasks
                 task.Changed += taskHandler;
             }
 
+            bool started = false;
             try
             {
                 // Start schedules the task on the default scheduler. It throws if the task was
                 // already started or cannot be scheduled.
                 tplTask.Start();
+                // The handlers stay attached while the watched task runs and are detached once
+                // the TPL task ends.
+                tplTask.ContinueWith(t =>
+                {
+                    if (progressHandler != null)
+                    {
+                        task.ProgressChanged -= progressHandler;
+                    }
+
+                    if (taskHandler != null)
+                    {
+                        task.Changed -= taskHandler;
+                    }
+                });
+                started = true;
             }
             catch (Exception e)
             {
@@ -832,16 +852,18 @@ namespace Jalderia.Sdk.Tasks
             }
             finally
             {
-                // This finally block runs whether or not Start succeeds, so the handlers are
-                // detached by the time Create returns.
-                if (progressHandler != null)
+                // When Start fails, the handlers are detached before the failure is rethrown.
+                if (!started)
                 {
-                    task.ProgressChanged -= progressHandler;
-                }
+                    if (progressHandler != null)
+                    {
+                        task.ProgressChanged -= progressHandler;
+                    }
 
-                if (taskHandler != null)
-                {
-                    task.Changed -= taskHandler;
+                    if (taskHandler != null)
+                    {
+                        task.Changed -= taskHandler;
+                    }
                 }
             }
             
