@@ -708,8 +708,12 @@ namespace Jalderia.Sdk.Tasks
             set
             {
                 // Setting the snapshot raises change notifications for all raised properties.
-                // Unlike Refresh, it leaves the cached policy, results, history, subtasks and
-                // events in place.
+                // Like Refresh, it drops the cached policy, results, history and events; the
+                // subtasks collection stays in place.
+                policy = null;
+                results = null;
+                historyItems = null;
+                events = null;
                 objectModelTask = value;
                 NotifyChangedProperties();
             }
@@ -777,16 +781,17 @@ namespace Jalderia.Sdk.Tasks
                 {
                     try
                     {
-                        // The loop ends only when the server reports the TaskCompleted flag.
-                        // Cancellation does not end the loop by itself; it keeps polling until the
-                        // server reports completion.
+                        // The loop ends when the server reports the TaskCompleted flag, or when
+                        // cancellation is requested.
                         while (!task.State.HasFlag(TaskState.TaskCompleted))
                         {
-                            // A cancellation request is forwarded to the server. It is checked
-                            // before each sleep, so it is seen within one five-second interval.
+                            // A cancellation request is forwarded to the server and then ends the
+                            // loop. It is checked before each sleep, so it is seen within one
+                            // five-second interval.
                             if (cancellationToken.IsCancellationRequested)
                             {
                                 task.Cancel();
+                                cancellationToken.ThrowIfCancellationRequested();
                             }
 
                             // This blocks a pool thread for 5000 ms between polls.
@@ -799,7 +804,7 @@ namespace Jalderia.Sdk.Tasks
                     catch (Exception e)
                     {
                         // The exception is rethrown after tracing, so the returned TPL task ends
-                        // faulted with it.
+                        // faulted with it, or cancelled for a cancellation request.
                         Infrastructure.TraceSource.TraceException(TraceEventType.Error, e, string.Empty);
                         throw;
                     }
@@ -816,6 +821,21 @@ namespace Jalderia.Sdk.Tasks
                 task.Changed += taskHandler;
             }
 
+            // The handlers stay attached while the watched task is polled and are detached once
+            // the TPL task ends, whether it ran, was cancelled or could not be started.
+            tplTask.ContinueWith(t =>
+                {
+                    if (progressHandler != null)
+                    {
+                        task.ProgressChanged -= progressHandler;
+                    }
+
+                    if (taskHandler != null)
+                    {
+                        task.Changed -= taskHandler;
+                    }
+                });
+
             // Start schedules the task on the default scheduler. It throws if the task was already
             // started or cannot be scheduled.
             try
@@ -828,20 +848,6 @@ namespace Jalderia.Sdk.Tasks
                 // The task never ran, so it is disposed before the start failure is rethrown.
                 tplTask.Dispose();
                 throw;
-            }
-            finally
-            {
-                // This finally block runs whether or not Start succeeds, so the handlers are
-                // detached by the time Create returns.
-                if (progressHandler != null)
-                {
-                    task.ProgressChanged -= progressHandler;
-                }
-
-                if (taskHandler != null)
-                {
-                    task.Changed -= taskHandler;
-                }
             }
             
             return tplTask;
