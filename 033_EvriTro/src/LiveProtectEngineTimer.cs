@@ -11,6 +11,8 @@ namespace EvriTro {
       private readonly       TimeSpan _reloadBackupsetInterval ;
       private readonly       Stopwatch _reloadBackupsetSw = new Stopwatch() ;
       private readonly       TimeSpan _processInterval ;
+      private readonly       object _timerLock = new object() ;
+      private                bool _disposed ;
 
       public LiveProtectEngineTimer( TimeSpan processInterval ) {
          int interval = ApplicationSettings.LiveProtectReloadBackupsetInterval ;
@@ -27,20 +29,28 @@ namespace EvriTro {
       public void ForceProcessEvents() { ProcessEvents?.Invoke() ; }
 
       public void Dispose() {
-         _processTimer?.Dispose() ;
+         lock ( _timerLock ) {
+            _disposed = true ;
+            _processTimer?.Dispose() ;
+         }
       }
 
       private void ReInitProcessTimer() {
-         _processTimer?.Dispose();
-         // One-shot timer (period -1): each run re-arms it, so the interval counts from the end of
-         // one run to the next start and runs never overlap.
-         _processTimer = new System.Threading.Timer(RunProcessEvents, null, (int)_processInterval.TotalMilliseconds, (int)LiveProtectEngineTimer.InfiniteTimeSpan.TotalMilliseconds ) ; // Interval between EndTime and next StartTime; Interval between StartTime and next StartTime
-
+         lock ( _timerLock ) {
+            if ( _disposed )
+               return ;
+            _processTimer?.Dispose();
+            // One-shot timer (period -1): each run re-arms it, so the interval counts from the end of
+            // one run to the next start and runs never overlap.
+            _processTimer = new System.Threading.Timer(RunProcessEvents, null, (int)_processInterval.TotalMilliseconds, (int)LiveProtectEngineTimer.InfiniteTimeSpan.TotalMilliseconds ) ; // Interval between EndTime and next StartTime; Interval between StartTime and next StartTime
+         }
       }
       private void RunProcessEvents( object state ) {
          try {
             // Processing events
             ForceProcessEvents() ;
+         } catch ( Exception ex ) {
+            Trace.TraceError( ex.ToString() ) ;
          } finally {
             try {
                // Reload backupset with period
@@ -53,6 +63,8 @@ namespace EvriTro {
                   ForceReloadBackupset() ;
                   _reloadBackupsetSw.Restart() ;
                }
+            } catch ( Exception ex ) {
+               Trace.TraceError( ex.ToString() ) ;
             } finally {
                // Init timer for next operation
                ReInitProcessTimer() ;
