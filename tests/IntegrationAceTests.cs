@@ -37,5 +37,19 @@ namespace VALSAFEN.Tests
             new AceArchiver().ExtractFile(archive, target);
             Assert.Empty(Directory.GetFileSystemEntries(target));
         }
+
+        // The ACE compressor (AceV2.dll) is not here either, so packing a file fails: an archive
+        // already at the target path is kept, not deleted.
+        [Fact]
+        public void FailedCompressionKeepsTheExistingArchive()
+        {
+            var file = Path.Combine(_dir, "notes.txt");
+            File.WriteAllText(file, "new notes");
+            var archive = Path.Combine(_dir, "notes.ace");
+            File.WriteAllText(archive, "old archive");
+
+            Record.Exception(() => new AceArchiver().CompressFile(file, archive));
+            Assert.Equal("old archive", File.ReadAllText(archive));
+        }
     }
 }

@@ -23,11 +23,14 @@ namespace DorbeVex.Integration.Ace
 
             var directory = new FileInfo(finalFile).DirectoryName;
 
-            // Deleted first so the add call writes a new archive instead of adding to an old one.
+            // Moved aside first so the add call writes a new archive instead of adding to an old one;
+            // the old archive is put back if no new one is written.
             var archive = new FileInfo(finalFile);
+            string backup = null;
             if (archive.Exists)
             {
-                archive.Delete();
+                backup = Path.Combine(directory, Path.GetRandomFileName());
+                archive.MoveTo(backup);
             }
 
             var ace = new AceWrap();
@@ -47,6 +50,18 @@ namespace DorbeVex.Integration.Ace
                 // Unsubscribed in finally so this archiver is not kept alive by the wrapper after
                 // an exception.
                 ace.Progress -= AceOnProgress;
+
+                if (backup != null)
+                {
+                    if (File.Exists(finalFile))
+                    {
+                        File.Delete(backup);
+                    }
+                    else
+                    {
+                        File.Move(backup, finalFile);
+                    }
+                }
             }
         }
 

@@ -52,11 +52,13 @@ namespace DorbeVex.Integration.Ace
             var workingDirectory = new FileInfo(finalFile).DirectoryName;
 
             var zipFile = new FileInfo(finalFile);
-            // Any existing archive is deleted first, so the result holds only the new file rather
-            // than adding to an old archive.
+            // Any existing archive is moved aside first, so the result holds only the new file rather
+            // than adding to an old archive; it is put back if no new archive is written.
+            string backup = null;
             if(zipFile.Exists)
             {
-                zipFile.Delete();
+                backup = Path.Combine(workingDirectory, Path.GetRandomFileName());
+                zipFile.MoveTo(backup);
             }
 
             var ace = new AceWrap();
@@ -75,6 +77,18 @@ namespace DorbeVex.Integration.Ace
                 // Unsubscribe in finally so the wrapper's event never keeps a reference to this
                 // archiver after the call, even when adding throws.
                 ace.Progress -= OnProgress;
+
+                if(backup != null)
+                {
+                    if(File.Exists(finalFile))
+                    {
+                        File.Delete(backup);
+                    }
+                    else
+                    {
+                        File.Move(backup, finalFile);
+                    }
+                }
             }
         }
 
