@@ -27,25 +27,45 @@ namespace DorbeVex.Integration.Ace
 			// file name gives a null folder here.
 			string archiveDir = new FileInfo(finalFile).DirectoryName;
 
-			//check if final file already exists and deletes it if so
+			//check if final file already exists and moves it aside if so
 			FileInfo finalZipFileInfo = new FileInfo(finalFile);
-			// An existing archive is removed first, so the new one does not mix with old contents.
+			// An existing archive is moved aside first, so the new one does not mix with old contents;
+			// it is put back if no new archive is written.
+			string backup = null;
 			if (finalZipFileInfo.Exists)
 			{
-				finalZipFileInfo.Delete();
+				backup = Path.Combine(archiveDir, Path.GetRandomFileName());
+				finalZipFileInfo.MoveTo(backup);
 			}
 			
 			AceWrap aceWrap = new AceWrap();
 
 			aceWrap.Progress += aceWrap_Progress;
 
-            //activating ace dll with specified directory reference
-			if (aceWrap.CallAceInitDll(archiveDir))
-				aceWrap.CallAceAdd(finalFile, initialFile, String.Empty, 0, false);
-			
-			// Unsubscribing lets this wrapper be released along with the AceWrap, and stops later
-			// reports from reaching it.
-			aceWrap.Progress -= aceWrap_Progress;
+			bool compressed = false;
+			try
+			{
+				//activating ace dll with specified directory reference
+				compressed = aceWrap.CallAceInitDll(archiveDir) &&
+					aceWrap.CallAceAdd(finalFile, initialFile, String.Empty, 0, false);
+			}
+			finally
+			{
+				// Unsubscribing lets this wrapper be released along with the AceWrap, and stops later
+				// reports from reaching it.
+				aceWrap.Progress -= aceWrap_Progress;
+
+				if (backup != null)
+				{
+					if (File.Exists(finalFile))
+						File.Delete(backup);
+					else
+						File.Move(backup, finalFile);
+				}
+			}
+
+			if (!compressed)
+				throw new IOException("Ace compression failed for " + finalFile);
 		}
 
 		/// <summary>
@@ -62,11 +82,13 @@ namespace DorbeVex.Integration.Ace
 			aceWrap.Progress += aceWrap_Progress;
 
 			//activating ace dll with specified directory reference
+			bool extracted = false;
 			if (aceWrap.CallAceInitDll(finalDirectory))
 			{
-				// A failed extraction returns false instead of throwing, so it is only logged and
-				// callers see no error.
-				string resultMessage = aceWrap.CallAceExtract(initialFile, finalDirectory, 0) ? 
+				// A failed extraction returns false instead of throwing, so it is logged here and
+				// reported to callers as an exception below.
+				extracted = aceWrap.CallAceExtract(initialFile, finalDirectory, 0);
+				string resultMessage = extracted ? 
 					VALSAFEN.Uncompressing_File_Successful : 
 					VALSAFEN.Uncompressing_File_Error;
 
@@ -74,6 +96,9 @@ namespace DorbeVex.Integration.Ace
 			}
 
 			aceWrap.Progress -= aceWrap_Progress;
+
+			if (!extracted)
+				throw new IOException("Ace extraction failed for " + initialFile);
 		}
 
 		protected void OnProgress(long progressSize, long totalSize)
