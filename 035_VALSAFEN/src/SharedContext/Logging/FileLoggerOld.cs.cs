@@ -282,7 +282,7 @@ namespace VALSAFEN.SharedContext.Logging
         {
             while (exception != null)
             {
-                sb.AppendFormat("{0}Message: {1}{0}{2}", Environment.NewLine, exception.GetType().FullName,
+                sb.AppendFormat("{0}{1}{0}Message: {2}{0}{3}", Environment.NewLine, exception.GetType().FullName,
                                 exception.Message, exception.StackTrace);
                 exception = exception.InnerException;
                 if (exception != null)
