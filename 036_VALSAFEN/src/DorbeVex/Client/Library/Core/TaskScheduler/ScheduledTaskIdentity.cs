@@ -76,7 +76,8 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
                 : new ScheduledTaskIdentity
                 {
                     IdentityType = ScheledTaskIdentityType.Credentials,
-                    Credentials = credentials
+                    Credentials = credentials,
+                    PrincipalName = null
                 };
         }
 
