@@ -49,9 +49,9 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
 			Guard.AgainstNullOrEmpty(timeFormat, nameof(timeFormat));
 
 			_daysInterval = daysInterval;
-			_startTime = startTime;
+			_startTime = startTime.ToUnspecified();
 			_timeFormat = timeFormat;
-			EndTime = endTime;
+			EndTime = endTime.ToUnspecified();
 		}
 
 		/// <summary>
