@@ -378,6 +378,17 @@ namespace PresentationLibW.ViewModel.AccountTypeSelection
             {
             }
 
+            Task migration = _migrationTask;
+            if (migration != null && !migration.IsCompleted)
+            {
+                migration.ContinueWith(_ =>
+                {
+                    ResetToIntro();
+                    _vmCts.Dispose();
+                }, TaskScheduler.Default);
+                return;
+            }
+
             ResetToIntro();
             _vmCts.Dispose();
         }
