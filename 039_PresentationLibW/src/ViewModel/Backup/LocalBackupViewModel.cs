@@ -110,18 +110,19 @@ namespace PresentationLibW.ViewModel.Backup
             catch (Exception ex)
             {
                 SysLog.Error(ex);
+                exitCode = 2;
             }
             finally
             {
                 // If the process object could not be created, the wizard is never notified. A
                 // failed Start still reports a result, and since ExitCode throws, that result is
-                // Success.
+                // Failure.
                 if (process != null)
                 {
                     try
                     {
                         // ExitCode throws if the process never started or has not exited; exitCode
-                        // then stays 0.
+                        // then keeps its earlier value.
                         exitCode = process.ExitCode;
                     }
                     catch (Exception ex)
@@ -186,6 +187,7 @@ namespace PresentationLibW.ViewModel.Backup
             catch (Exception ex)
             {
                 SysLog.Error(ex);
+                exitCode = 2;
             }
             finally
             {
