@@ -325,9 +325,8 @@ namespace PresentationLibW.ViewModel
 
         public bool CreateUSBEnabled
         {
-            // Depends only on a drive being selected; ADK validity and a running build are not
-            // part of this check.
-            get { return SelectedRemovableDrive != null ; }
+            // Requires a usable ADK and a selected drive, and is false during any build, ISO or USB.
+            get { return SelectedRemovableDrive != null && IsAdkPathValid && !IsCreateISORunning; }
         }
 
         public bool IsCreateISORunning
@@ -338,6 +337,7 @@ namespace PresentationLibW.ViewModel
                 _isCreateISORunning = value;
                 OnPropertyChanged(() => IsCreateISORunning);
                 OnPropertyChanged(() => CreateISOEnabled);
+                OnPropertyChanged(() => CreateUSBEnabled);
                 OnPropertyChanged(() => IsCancelCreateISOEnabled);
                 OnPropertyChanged(() => IsCreateISORunningOrCompleted);
                 OnPropertyChanged(() => CreatingISOString);
@@ -449,6 +449,8 @@ namespace PresentationLibW.ViewModel
                 SelectedAdkWinPeLocationInfo = AdkWinPeLocationInfo.Default;
                 OnPropertyChanged(() => AdkPath);
                 OnPropertyChanged(() => IsAdkPathValid);
+                OnPropertyChanged(() => CreateISOEnabled);
+                OnPropertyChanged(() => CreateUSBEnabled);
                 OnPropertyChanged(() => IsAdkInstalledButNotValid);
             }
         }
@@ -486,6 +488,8 @@ namespace PresentationLibW.ViewModel
                 OnPropertyChanged(() => IsSelectedAdkPathValid);
                 OnPropertyChanged(() => IsAdkInstalledButNotValid);
                 OnPropertyChanged(() => IsAdkPathValid);
+                OnPropertyChanged(() => CreateISOEnabled);
+                OnPropertyChanged(() => CreateUSBEnabled);
             }
         }
 
@@ -507,6 +511,8 @@ namespace PresentationLibW.ViewModel
                 _isAdkInstalledToDefaultDirectory = value;
                 OnPropertyChanged(() => IsAdkInstalledToDefaultDirectory);
                 OnPropertyChanged(() => IsAdkPathValid);
+                OnPropertyChanged(() => CreateISOEnabled);
+                OnPropertyChanged(() => CreateUSBEnabled);
                 OnPropertyChanged(() => IsAdkInstalledButNotValid);
             }
         }
