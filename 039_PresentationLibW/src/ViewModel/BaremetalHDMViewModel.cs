@@ -228,7 +228,7 @@ namespace PresentationLibW.ViewModel
         {
             // A non-null token source means an update is already running; this guard keeps a retry
             // or repeated command from starting a second job.
-            if (_updateHDMCts != null)
+            if (Interlocked.CompareExchange(ref _updateHDMCts, new CancellationTokenSource(), null) != null)
                 return;
             Task.Factory.StartNew(() =>
             {
@@ -239,10 +239,6 @@ namespace PresentationLibW.ViewModel
                     // job begins.
                     RefreshIsInstalledState().Wait();
 
-                    // The token source is created only after the state check; until then
-                    // _updateHDMCts stays null, so a second RunUpdateHDM call in that window
-                    // passes the guard and starts another run.
-                    _updateHDMCts = new CancellationTokenSource();
                     IsHDMUpdateStarted = true;
                     SDKHelper.ExecuteWithSDK(
                         Global.Account,
