@@ -108,21 +108,25 @@ namespace PresentationLibW.ViewModel
                 sourceItems.Add(item);
 
             // Don't create a list of a single item
-            if (sourceItems.Count == 1)
+            if (sourceItems.Count == 1 && CanGoInside(sourceItems.First(), level))
                 GetPropertiesInternal(root, sourceItems.First(), level + 1);
             else
             {
                 // Display each item of the list with an index
                 var itemIndex = 0;
                 foreach (var item in sourceItems)
-                    GetPropertiesInternal(root.AddChild(null, $"{GetValue(item)} №{++itemIndex}"), item, level + 1);
+                {
+                    var child = root.AddChild(null, $"{GetValue(item)} №{++itemIndex}");
+                    if (CanGoInside(item, level))
+                        GetPropertiesInternal(child, item, level + 1);
+                }
             }
         }
 
         static void GetPropertiesSingle(PropertyTreeItem root, object source, int level)
         {
             // Grab all Public and Instance (non-static) properties
-            foreach (var propertyInfo in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(item => item.CanRead))
+            foreach (var propertyInfo in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(item => item.CanRead && item.GetIndexParameters().Length == 0))
             {
                 // Hide properties that marked as not Browsable
                 if (!IsBrowsable(propertyInfo))
