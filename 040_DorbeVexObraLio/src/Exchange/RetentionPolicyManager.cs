@@ -77,12 +77,12 @@ namespace DorbeVex.ObraLio.Exchange
         }
 
         /// <summary>
-        /// Names must begin with a 17-character timestamp; shorter names throw, and only the date
+        /// Names must begin with a 20-character timestamp; shorter names throw, and only the date
         /// part is kept.
         /// </summary>
         private static DateTime ParseDateTimeFromDataUnitName(string dataUnitName)
         {
-            string dateString = dataUnitName.Substring(0, 17);
+            string dateString = dataUnitName.Substring(0, 20);
 
             return DateTime.ParseExact(dateString, "yyyy-MM-dd HHmmssfff", CultureInfo.InvariantCulture).Date;
         }
