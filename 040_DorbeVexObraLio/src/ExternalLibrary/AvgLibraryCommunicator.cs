@@ -445,9 +445,11 @@ namespace DorbeVex.ObraLio.ExternalLibrary
                 var fullNextRunTime = fullTask.NextRunTime.ToUniversalTime();
 
                 // The earlier time wins. For example, incremental at 10:00 and full at 08:00 gives
-                // 08:00. The full time can never be earlier than the default, so when there is no
-                // incremental time the default stays in place.
-                if (fullNextRunTime != default(DateTime) && fullNextRunTime < nextRunTime)
+                // 08:00. When there is no incremental time, the full time is used.
+                if (fullNextRunTime != default(DateTime)
+                    && (fullNextRunTime < nextRunTime
+                        || enabledTask == null
+                        || enabledTask.NextRunTime == default(DateTime)))
                 {
                     nextRunTime = fullNextRunTime;
                 }
