@@ -74,7 +74,7 @@ namespace DorbeVex.ObraLio.Jobs.Implementations
             // value unchanged.
             if (message.OperationType == RecoveryServiceProgressMessage.OperationTypes.Scan)
             {
-                _onProgress(message.Count);
+                _onProgress?.Invoke(message.Count);
             }
         }
 
@@ -85,7 +85,7 @@ namespace DorbeVex.ObraLio.Jobs.Implementations
             if (message.OperationType == RecoveryServiceFinishedMessage.OperationTypes.Refresh)
             {
                 _errorMessage = message.Error;
-                _onCompleted(_isRestarted
+                _onCompleted?.Invoke(_isRestarted
                     ? SessionStateContract.CancelledUp
                     : string.IsNullOrWhiteSpace(_errorMessage)
                         ? SessionStateContract.Completed
