@@ -58,6 +58,7 @@ namespace DorbeVex.ObraLio.MSExchange
         private Dictionary<string, CountSize> _dbBackupCounters;
         private bool _isFullBackup = false;
         private bool _pendingBackupUploaded = false;
+        private int _uploadRunId;
 
         public MSExchangeBackupPerformer(IBackupSession session)
             : base(session)
@@ -133,6 +134,7 @@ namespace DorbeVex.ObraLio.MSExchange
         protected override List<DataUnit> PrepareFolder(ExchangeDatabase itemToBackup)
         {
             Log.Debug(@"Processing database: {0}", itemToBackup.Name);
+            _pendingBackupUploaded = false;
 
             // A Manually schedule is kept. Any other schedule is replaced by the session's
             // schedule type.
@@ -251,7 +253,7 @@ namespace DorbeVex.ObraLio.MSExchange
                     Session.Bus.Event<DatabaseUploaded>().Raise(
                         itemToBackup.ServerUnit.Name + Constants.StorePathSeparator + itemToBackup.Name,
                         itemToBackup.Size,
-                        _dbBackupCounters[itemToBackup.Name].Size);
+                        _dbBackupCounters.ContainsKey(itemToBackup.Name) ? _dbBackupCounters[itemToBackup.Name].Size : 0L);
                 }
                 else
                 {
@@ -396,11 +398,13 @@ namespace DorbeVex.ObraLio.MSExchange
         {
             bool failed = false;
             var failedException = new Exception();
+            var runId = ++_uploadRunId;
 
             // Any ProtectFileFailed or FileFailed raised while this runs marks the upload as
             // failed and stops it.
             Session.Bus.Event<ProtectFileFailed>().Subscribe(e =>
             {
+                if (runId != _uploadRunId) return;
                 failed = true;
                 Session.StopUpload();
                 failedException = new ServerTooBusyException("GSA busy, waiting for free space");
@@ -408,6 +412,7 @@ namespace DorbeVex.ObraLio.MSExchange
 
             Session.Bus.Event<FileFailed>().Subscribe(e =>
             {
+                if (runId != _uploadRunId) return;
                 failed = true;
                 Session.StopUpload();
                 failedException = new ServerTooBusyException("GSA busy, waiting for free space");

@@ -48,6 +48,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 		private Dictionary<string, CountSize> _filesWaitingForUpload;
 		private bool _isFullBackup;
 		private bool _resumeOccured;
+		private int _uploadRunId;
 
 		public MSExchangeBackupPerformer(IBackupSession session)
 			: base(session)
@@ -339,11 +340,13 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 			// Placeholder, so that the warning below always has an exception to format. Each
 			// failure path replaces it.
 			var ex = new Exception();
+			var runId = ++_uploadRunId;
 
 			// Any failed file stops the whole upload. The loop keeps running but sees the stop
 			// through cancellation or the cloud's own state.
 			Action<FileArgs> onFileProtectFailed = f =>
 			{
+				if (runId != _uploadRunId) return;
 				uploadFailed = true;
 				Session.StopUpload();
 				ex = new ServerTooBusyException("File protect failed");
@@ -351,12 +354,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 
 			Action<FileArgs> onFileFailed = f =>
 			{
+				if (runId != _uploadRunId) return;
 				uploadFailed = true;
 				Session.StopUpload();
 				ex = new ServerTooBusyException("File protect failed");
 			};
 
-			// These handlers are never unsubscribed, so every call adds another pair to the bus.
+			// These handlers are never unsubscribed; those of an earlier call see a newer run id
+			// and do nothing.
 			Session.Bus.Event<ProtectFileFailed>().Subscribe(onFileProtectFailed);
 			Session.Bus.Event<FileFailed>().Subscribe(onFileFailed);
 
