@@ -235,7 +235,7 @@ namespace DorbeVex.ObraLio.MSSql
             this.Session.Bus.Event<Info>().Raise(Resources.MSSqlBackupPerformer_RunBackup_Uploading___EventMsg);
 
             var skippedDueToFailure = false;
-            var uploaded = false;
+            var uploaded = backupsetUnits.Count > 0;
 
             foreach (var file in backupsetUnits.Cast<BackupsetFile>())
             {
@@ -264,9 +264,9 @@ namespace DorbeVex.ObraLio.MSSql
                 try
                 {
                     file.Fingerprint = this.Session.FingerprintCalculator.Compute(file);
-                    // uploaded holds the result of the last file processed. An empty set leaves it
+                    // uploaded stays true only while every file processed succeeds. An empty set leaves it
                     // false.
-                    uploaded = cloud.ProtectAndWaitForPendingUploads(new List<Fingerprint> { file.Fingerprint });
+                    uploaded = cloud.ProtectAndWaitForPendingUploads(new List<Fingerprint> { file.Fingerprint }) && uploaded;
                 }
                 catch (Exception ex)
                 {
@@ -291,7 +291,7 @@ namespace DorbeVex.ObraLio.MSSql
                 this.Session.Bus.Event<Warn>().Raise(errorMessage);
             }
 
-            // Success needs no cancel, no failure events and a true result from the last upload.
+            // Success needs no cancel, no failure events and a true result from every upload.
             return !this.Session.IsUserCanceled 
                    && !skippedDueToFailure 
                    && uploaded;
