@@ -269,7 +269,7 @@ namespace DorbeVex.ObraLio
             // Unavailable databases are reported as failed databases here but are left out of
             // FailedDataBaseSize.
             counters.FailedDatabaseCount = FailedDatabaseCount + DatabaseUnavailableCount;
-            counters.FailedFilesCount = FailedDatabaseCount;
+            counters.FailedFilesCount = failedFilesCount;
             counters.FailedFilesSize = FailedFilesSize;
             counters.TotalFilesCount = TotalFilesCount;
             counters.TotalFilesSize = TotalFilesSize;

@@ -145,7 +145,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Statistics
 				UnchangedFilesSize = UnchangedFilesSize,
 				FailedDataBaseSize = _failedDatabaseSize,
 				FailedDatabaseCount = (_failedDatabaseCount + UnavailableDatabasesCount),
-				FailedFilesCount = _failedDatabaseCount,
+				FailedFilesCount = FailedFilesCount,
 				FailedFilesSize = FailedFilesSize,
 				TotalFilesCount = TotalFilesCount,
 				TotalFilesSize = TotalFilesSize,
