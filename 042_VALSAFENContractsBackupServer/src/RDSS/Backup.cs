@@ -258,10 +258,10 @@ namespace VALSAFEN.Contracts.BackupServer.RDSS {
 				return this.outError;
 			}
 			set {
-				// The pattern is greedy, so everything from the first ",Password=" to the last
-				// comma after it collapses into one comma; text with no trailing comma after the
-				// password keeps it. Example: "a,Password=x,b,c" becomes "a,c".
-				this.outError = value == null ? null : new System.Text.RegularExpressions.Regex(",Password=(.*),").Replace(value, ",");
+				// Each ",Password=" (any casing) and its value up to the next comma or the end
+				// of the text is removed; other fields are kept. Example: "a,Password=x,b,c"
+				// becomes "a,b,c".
+				this.outError = value == null ? null : new System.Text.RegularExpressions.Regex(",Password=[^,]*", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Replace(value, "");
 			}
 		}
 		
