@@ -97,13 +97,13 @@ namespace VALSAFEN.Tests
             Assert.Equal("Operation succeed.", ResultCode.Succeeded.Description());
         }
 
-        // Pending and Suspended count as active at entity level, only Active at account level.
+        // Active and Pending count as active at entity level, only Active at account level.
         [Fact]
         public void AccountStatusLevels()
         {
             Assert.True(UserAccountStatus.Pending.IsActiveAtEntityLevel());
-            Assert.True(UserAccountStatus.Suspended.IsActiveAtEntityLevel());
-            Assert.False(UserAccountStatus.Active.IsActiveAtEntityLevel());
+            Assert.False(UserAccountStatus.Suspended.IsActiveAtEntityLevel());
+            Assert.True(UserAccountStatus.Active.IsActiveAtEntityLevel());
             Assert.True(UserAccountStatus.Active.IsActiveAtAccountLevel());
             Assert.False(UserAccountStatus.Pending.IsActiveAtAccountLevel());
         }

@@ -15,9 +15,9 @@ namespace VALSAFEN.Contracts.Pelnotia
         // entity is suspended or active
         public static bool IsActiveAtEntityLevel(this UserAccountStatus @this)
         {
-            // Pending and Suspended both count as active at entity level, while Active itself
+            // Active and Pending both count as active at entity level, while Suspended
             // returns false here.
-            return ((@this == UserAccountStatus.Pending) || (@this == UserAccountStatus.Suspended));
+            return ((@this == UserAccountStatus.Pending) || (@this == UserAccountStatus.Active));
         }
     }
 }
