@@ -238,8 +238,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
         }
 
         /// <summary>
-        /// The bool result of func is ignored here. Only thrown exceptions and warnings reach the
-        /// log.
+        /// A false result of func, thrown exceptions and warnings all reach the log.
         /// </summary>
         public static void ExecRemoveBackupSet(RemoveBackupsetFunc func, Account account, Operation op, StringBuilder log)
         {
@@ -251,7 +250,12 @@ namespace VALSAFEN.Client.Core.AccountManagement
             {
                 bool isWarning;
                 string warningDetails;
-                func(account, out isWarning, out warningDetails);
+                if (!func(account, out isWarning, out warningDetails))
+                {
+                    var failMessage = string.Format("Error: removing {0} BackupSet failed", func.Method.Name);
+                    op.Warn(failMessage);
+                    log.AppendLine(failMessage);
+                }
                 if (isWarning)
                 {
                     op.Warn(warningDetails);
@@ -287,7 +291,7 @@ namespace VALSAFEN.Client.Core.AccountManagement
                         {
                             DeleteFile(path);
                         }
-                        catch (System.IO.IOException exc)
+                        catch (Exception exc) when (exc is System.IO.IOException || exc is UnauthorizedAccessException)
                         {
                             SysLog.Warn(exc, "Error occured during file {0} removal", path);
                             isWarning = true;

@@ -217,8 +217,7 @@ namespace DorbeVex.Client.Library.Core
         }
 
         /// <summary>
-        /// Only warnings and thrown exceptions reach the log. The remover's bool result is not used
-        /// here.
+        /// A false result of the remover, warnings and thrown exceptions all reach the log.
         /// </summary>
         public static void ExecRemoveBackupSet(RemoveBackupsetFunc func, Account account, Operation op, StringBuilder log)
         {
@@ -232,7 +231,11 @@ namespace DorbeVex.Client.Library.Core
             {
                 bool isWarning;
                 string warningDetails;
-                func.Invoke(account, out isWarning, out warningDetails);
+                if (!func.Invoke(account, out isWarning, out warningDetails))
+                {
+                    op.Warn(string.Format("Failed: {0}", func.Method.Name));
+                    log.AppendLine(string.Format("Failed: {0}", func.Method.Name));
+                }
                 if (!isWarning)
                 {
                     return;
@@ -274,7 +277,7 @@ namespace DorbeVex.Client.Library.Core
                         {
                             DeleteCachedFile(cachedPath);
                         }
-                        catch (System.IO.IOException exception)
+                        catch (Exception exception) when (exception is System.IO.IOException || exception is UnauthorizedAccessException)
                         {
                             SysLog.Warn(exception, "Failed to remove cached file {0}.", new object[] { cachedPath });
                             isWarning = true;
