@@ -54,7 +54,7 @@ namespace DorbeVex.ObraLio.Service
             channel.OperationTimeout = TimeSpan.FromSeconds(60); // big enough to load resources files for some time
             channel.Open();
 
-            while (channel.State != CommunicationState.Opened)
+            while (channel.State == CommunicationState.Opening)
             {
                 Thread.Sleep(10);
             }

@@ -152,9 +152,9 @@ namespace DorbeVex.ObraLio.Service
             
             co.Open();
             
-            // make sure proxy is in opened state before returning
+            // wait while the proxy is still opening
             
-            while (co.State != CommunicationState.Opened)
+            while (co.State == CommunicationState.Opening)
             {
                 Thread.Sleep(10);
             }

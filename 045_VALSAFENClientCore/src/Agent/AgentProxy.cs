@@ -154,9 +154,8 @@ namespace VALSAFEN.Client.Core.Agent
             proxy.Faulted += PipeFaulted;
             proxy.Open();
 
-            // Open is blocking; this loop never ends if the channel closes or faults without
-            // reaching Opened.
-            while (proxy.State != CommunicationState.Opened)
+            // Open is blocking; this loop only waits while the channel is still opening.
+            while (proxy.State == CommunicationState.Opening)
                 Thread.Sleep(10);
 
             return channel;
@@ -196,9 +195,12 @@ namespace VALSAFEN.Client.Core.Agent
 
         private void OnCheckConnectionTick(object state)
         {
-            // Another path may already have reconnected, so nothing is done.
+            // Another path may already have reconnected, so the timer is only stopped.
             if (IsConnected)
+            {
+                StopCheckTimer();
                 return;
+            }
 
             try
             {
