@@ -35,6 +35,8 @@ namespace VALSAFEN.Client.Core.Agent
 
         private Timer _connectionTimer;
         private IAgent _pipe;
+        private DuplexChannelFactory<IAgent> _pipeFactory;
+        private readonly object _syncConnect = new object();
 
         public event EventHandler ConnectionEstablished;
         public event EventHandler ConnectionLost;
@@ -113,7 +115,7 @@ namespace VALSAFEN.Client.Core.Agent
                     _runningBackups.RemoveAll(
                         t =>
                             t.Item1.Equals(userName, StringComparison.OrdinalIgnoreCase) &&
-                            t.Item2.HasFlag(backupType));
+                            backupType.HasFlag(t.Item2));
                 }
             }
 
@@ -310,35 +312,64 @@ namespace VALSAFEN.Client.Core.Agent
         /// </summary>
         private void Connect()
         {
-            var pipe = new DuplexChannelFactory<IAgent>(_callback, AgentBinding.CreateBinding(),
-                new EndpointAddress(Urls.UploadAgentUrl));
-            pipe.SetMaxObjectItemsInGraph(int.MaxValue);
-            try
+            lock (_syncConnect)
             {
-                var clientPipe = pipe.CreateChannel();
-                var comPipe = clientPipe as ICommunicationObject;
-                if (!(clientPipe is IClientChannel))
+                if (!IsDisconnected)
                 {
-                    throw new InvalidOperationException("Channel is not a client channel");
+                    return;
                 }
 
-                // Handlers are attached before Open so that both the Opened event and any fault
-                // during opening are observed.
-                comPipe.Faulted += PipeFaulted;
-                comPipe.Opened += PipeOpened;
-                comPipe.Open();
-                
-                // Stops polling as soon as the channel opens, because PipeFaulted restarts the
-                // timer if the channel later drops.
-                StopCheckTimer();
+                var pipe = new DuplexChannelFactory<IAgent>(_callback, AgentBinding.CreateBinding(),
+                    new EndpointAddress(Urls.UploadAgentUrl));
+                pipe.SetMaxObjectItemsInGraph(int.MaxValue);
+                IAgent clientPipe = null;
+                try
+                {
+                    clientPipe = pipe.CreateChannel();
+                    var comPipe = clientPipe as ICommunicationObject;
+                    if (!(clientPipe is IClientChannel))
+                    {
+                        throw new InvalidOperationException("Channel is not a client channel");
+                    }
 
-                // Calls the service's own Connect operation; _pipe is assigned only after it
-                // succeeds, so IsDisconnected reflects only a fully registered channel.
-                clientPipe.Connect();
-                _pipe = clientPipe;
-            }
-            catch (Exception)
-            {
+                    // Handlers are attached before Open so that both the Opened event and any fault
+                    // during opening are observed.
+                    comPipe.Faulted += PipeFaulted;
+                    comPipe.Opened += PipeOpened;
+                    comPipe.Open();
+
+                    // Stops polling as soon as the channel opens, because PipeFaulted restarts the
+                    // timer if the channel later drops.
+                    StopCheckTimer();
+
+                    // Calls the service's own Connect operation; _pipe is assigned only after it
+                    // succeeds, so IsDisconnected reflects only a fully registered channel.
+                    clientPipe.Connect();
+                    var oldFactory = _pipeFactory;
+                    var oldPipe = _pipe as ICommunicationObject;
+                    _pipe = clientPipe;
+                    _pipeFactory = pipe;
+                    if (oldPipe != null)
+                    {
+                        oldPipe.Abort();
+                    }
+                    if (oldFactory != null)
+                    {
+                        oldFactory.Abort();
+                    }
+                }
+                catch (Exception)
+                {
+                    var failedPipe = clientPipe as ICommunicationObject;
+                    if (failedPipe != null)
+                    {
+                        failedPipe.Faulted -= PipeFaulted;
+                        failedPipe.Opened -= PipeOpened;
+                        failedPipe.Abort();
+                    }
+                    pipe.Abort();
+                    StartCheckTimer();
+                }
             }
         }
 

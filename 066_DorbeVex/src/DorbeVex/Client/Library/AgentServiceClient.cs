@@ -105,7 +105,7 @@ namespace DorbeVex.Client.Library
 			if( !string.IsNullOrEmpty( fileName ) )
 			{
 				lock( _syncBackupNames )
-					_backups.RemoveAll( n => n.Item1.Equals( fileName, StringComparison.OrdinalIgnoreCase ) && n.Item2.HasFlag( type ) );
+					_backups.RemoveAll( n => n.Item1.Equals( fileName, StringComparison.OrdinalIgnoreCase ) && type.HasFlag( n.Item2 ) );
 			}
 
 			var eventArg = new BackupCompletedEventArgs( fileName, type );
@@ -303,11 +303,14 @@ namespace DorbeVex.Client.Library
 
 				// The channel becomes visible only after Connect returns, so IsDisconnected stays
 				// true until then.
+				( _client as ICommunicationObject )?.Abort();
 				_client = client;
 
 			}
 			catch( Exception )
 			{
+				factory.Abort();
+				StartPingChecking();
 			}
 		}
 		private void Channel_Opened( object sender, EventArgs e )
