@@ -69,7 +69,10 @@ namespace VALSAFEN.Client.Core.DB.Protect
             lock (this.locker)
             {
                 this.flushed = true;
-                this.saveTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                if (!this.cancel.IsCancellationRequested)
+                {
+                    this.saveTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                }
                 this.saveTimer.Dispose();
 
                 if (this.buffer.Count > 0)
