@@ -2,9 +2,12 @@ using System;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
+using VALSAFEN.Client.Core.DB.Repositories;
 using VALSAFEN.Client.Core.Engines.Domain;
+using VALSAFEN.Client.Core.Init;
 using VALSAFEN.Stubs.ServerStandIn;
 using Xunit;
 
@@ -147,6 +150,28 @@ namespace VALSAFEN.Tests
                 File.Delete(agent);
                 File.Move(agent + ".built", agent);
             }
+        }
+
+        // The live-protect set (what 033 watches and the agent's liveprotect run backs up) is the
+        // live-protected folder with the choices stored inside it, an excluded subfolder included;
+        // a folder beside it whose name begins the same is not part of it.
+        [Fact]
+        public void LiveProtectSetHoldsOnlyWhatIsInsideItsFolder()
+        {
+            Bootstrapper.SetupDatabase();
+            string login = "lp" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string docs = Path.Combine(Path.GetTempPath(), login, "docs");
+            new BackupsetRepository().Insert(login, new[]
+            {
+                new BackupsetRepositoryItem(docs, BackupOption.IsOnlineBackup | BackupOption.IsLiveProtect | BackupOption.IsFolder, 0, false),
+                new BackupsetRepositoryItem(Path.Combine(docs, "tmp"), BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, true),
+                new BackupsetRepositoryItem(docs + "2", BackupOption.IsOnlineBackup | BackupOption.IsFolder, 0, false)
+            });
+
+            var units = new BackupsetRepository().LoadUnits(login, BackupOption.IsLiveProtect, out var fileset);
+
+            Assert.Equal(new[] { docs }, units.Select(u => u.Path()).ToArray());
+            Assert.True(fileset.Excludes(Path.Combine(docs, "tmp", "a.txt")));
         }
 
         // 033: the tray text keeps the live-protect name whole and cuts only the application name,

@@ -116,7 +116,7 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                          !item.BackupOption.HasFlag(BackupOption.IsFolder)) ||
                         folders.Any(item1 =>
                             item.Path.Length > item1.Path.Length &&
-                            item.Path.StartsWith(item1.Path)))
+                            item.Path.StartsWith(item1.Path + DataUnitPath.SeparatorChar)))
                         filtered.Add(item);
                 }
 
