@@ -800,7 +800,7 @@ WHERE folderPath = ? AND fileName = ?;";
 
                 _cmdReadByFolder = _connection.CreateCommand();
                 _cmdReadByFolder.CommandText = @"
-SELECT fileName, modifyDate, fileSize, sha256hash
+SELECT fileName, modifyDate, fileSize, sha256hash, backupDate
 FROM ProtectedFolders fld
 JOIN ProtectedFiles fls
 ON fld.id = fls.folderId
@@ -847,8 +847,8 @@ WHERE folderPath = ? AND fileName = ?;";
               
                 // Cache keys are folder path plus file name and are matched case-insensitively
                 // against the full protect path. A hit builds the fingerprint from the cached
-                // values. BackupDate is passed from the cache item, which ReadByFolder does not
-                // fill, so it holds the default.
+                // values. BackupDate is passed from the cache item, which ReadByFolder fills
+                // from the stored row.
                 if (cacheItems.TryGet(protectPath, out var fingerprint))
                     return new Fingerprint(unit, fingerprint.FileSize, fingerprint.Sha256Hash, fingerprint.ModifyDate, fingerprint.BackupDate);
                 return null;
@@ -863,7 +863,8 @@ WHERE folderPath = ? AND fileName = ?;";
                         Path = folderPath + row.As<string>("fileName"),
                         FileSize = row.As<long>("fileSize"),
                         Sha256Hash = row.As<string>("sha256hash"),
-                        ModifyDate = row.As<DateTime>("modifyDate")
+                        ModifyDate = row.As<DateTime>("modifyDate"),
+                        BackupDate = row.As<DateTime>("backupDate")
                     }).ToArray();
             }
 
