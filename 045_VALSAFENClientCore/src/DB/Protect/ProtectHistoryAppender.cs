@@ -132,8 +132,8 @@ namespace VALSAFEN.Client.Core.DB.Protect
                         }
                         catch (Exception exception)
                         {
-                            // A failed write is logged, not rethrown, and the records already
-                            // cleared from the buffer are not re-added.
+                            // A failed write is logged, not rethrown; its records stay in the
+                            // buffer for the next save.
                             operation.LogError(exception, "Exception occured");
                         }
                     }
@@ -151,10 +151,10 @@ namespace VALSAFEN.Client.Core.DB.Protect
             // Monitor locks are re-entrant, so callers that already hold locker can call this.
             lock (this.locker)
             {
-                // The values are copied before Clear so the write gets a stable array.
+                // The buffer is cleared only after Write succeeds, so failed records are kept.
                 var records = this.buffer.Values.ToArray();
-                this.buffer.Clear();
                 this.protectHistory.Write(records);
+                this.buffer.Clear();
             }
         }
 

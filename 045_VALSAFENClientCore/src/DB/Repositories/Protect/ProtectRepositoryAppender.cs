@@ -51,7 +51,13 @@ namespace VALSAFEN.Client.Core.DB.Repositories.Protect
             cancel.Register(
                 () =>
                 {
-                    _saveTimer.Change(milliseconds, milliseconds);
+                    lock (_syncObj)
+                    {
+                        if (!_flushed)
+                        {
+                            _saveTimer.Change(milliseconds, milliseconds);
+                        }
+                    }
                 });
         }
 
@@ -150,11 +156,11 @@ namespace VALSAFEN.Client.Core.DB.Repositories.Protect
         {
             lock (_syncObj)
             {
-                // Buffer is copied and cleared before Write, so if Write fails those records are
-                // not kept for another try.
+                // Buffer is cleared only after Write succeeds, so if Write fails those records are
+                // kept for another try.
                 var toSave = _buffer.Values.ToArray();
-                _buffer.Clear();
                 _protectRepository.Write(toSave);
+                _buffer.Clear();
             }
         }
 
