@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -147,6 +148,33 @@ namespace VALSAFEN.Tests
                 Assert.Equal(modified.AddHours(1), read.BackupDateUtc);
                 Assert.Null(reader.Read(@"C:\Docs\other.docx"));
             }
+        }
+
+        // A protect database of the older layout (the whole path in one column) is converted when it
+        // is opened; two paths that differ only in letter case become one file, as the new columns
+        // ignore case.
+        [Fact]
+        public void OldProtectDatabaseWithPathsDifferingInCaseIsConverted()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "protect-old-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var factory = new SqliteDatabaseFactory(folder, "tester");
+            using (var connection = new SQLiteConnection("Data Source=" + factory.ProtectDbFilePath))
+            using (var command = new SQLiteCommand(@"CREATE TABLE ProtectedFiles (filePath TEXT, modifyDate TIMESTAMP, fileSize INTEGER,
+sha256hash TEXT, backupDate TIMESTAMP, deleteDate TIMESTAMP, notificationDeletedSentOn TIMESTAMP, notificationMoveToCloudSentOn TIMESTAMP,
+notificationUnchangedSentOn TIMESTAMP);
+INSERT INTO ProtectedFiles (filePath, fileSize, sha256hash) VALUES (@first, 10, 'ab12'), (@second, 10, 'ab12');", connection))
+            {
+                command.Parameters.AddWithValue("@first", Path.Combine(folder, "Docs", "a.txt"));
+                command.Parameters.AddWithValue("@second", Path.Combine(folder, "docs", "a.txt"));
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+
+            var db = factory.NewProtectDatabase(new object()).Result;
+
+            using (var reader = new ProtectRepository(db).OpenReader())
+                Assert.Equal("ab12", reader.Read(Path.Combine(folder, "Docs", "a.txt")).Hash);
         }
 
         // The stored password hash accepts the password only.

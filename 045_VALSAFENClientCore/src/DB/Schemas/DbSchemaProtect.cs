@@ -72,8 +72,8 @@ CREATE TABLE IF NOT EXISTS {filesTableName} (
                 if (IsFilePathColumnSplitted(protectDb))
                     return;
 
-                var folders = new Dictionary<string, int>();
-                var inserted = new HashSet<string>();
+                var folders = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                var inserted = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 var duplicates = new List<string>();
                 // Folder ids are handed out in the order folders are first met in the sorted scan,
                 // starting at 1.
