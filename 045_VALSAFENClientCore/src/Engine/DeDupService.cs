@@ -132,7 +132,11 @@ namespace VALSAFEN.Client.Core.Engine
                 awaitingRequests.CompleteAdding();
 
                 Log.Debug("Waiting for last de-dup response from the server...");
-                task.Wait();
+                try
+                {
+                    task.Wait();
+                }
+                catch (AggregateException) when (executor.IsCancellationRequested) { }
                 Log.Debug("Ok. Got it.");
 
                 Log.Debug("Quit de-dup thread #{0}", Thread.CurrentThread.ManagedThreadId);
@@ -167,10 +171,16 @@ namespace VALSAFEN.Client.Core.Engine
                 {
                     Log.Debug("Put new protect by hash request ({0})", forceProtectHashesList.Count);
                     // Add throws once CompleteAdding has been called. A batch flushed that late is
-                    // dropped.
+                    // reported as failed.
                     awaitingRequests.Add(forceProtectHashesList);
                 }
-                catch (InvalidOperationException) { }
+                catch (InvalidOperationException ex)
+                {
+                    foreach (FileEntryHash item in forceProtectHashesList)
+                    {
+                        fileEvents.OnFailed(item.Entry.Path, ex);
+                    }
+                }
             }
         }
 
