@@ -217,8 +217,12 @@ namespace VALSAFEN.Client.Core.Engine
 
                     awaitingRequests.Add(hashes);
                 }
-                catch (InvalidOperationException) //adding completed
+                catch (InvalidOperationException ex) //adding completed
                 {
+                    foreach (var f in hashes)
+                    {
+                        fileEvents.OnFailed(f.Entry.Path, ex);
+                    }
                 }
             }
         }
