@@ -135,6 +135,7 @@ internal class UploaderService : Logged, IUploaderService
                 operation.Debug("chunkBuilder.Quit");
                 chunkBuilder.Quit();
                 uploadPacketsLongTask.Wait();
+                taskExecutor.WaitAll();
             }
         }
     }
