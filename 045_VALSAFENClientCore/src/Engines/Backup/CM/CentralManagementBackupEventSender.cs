@@ -87,19 +87,27 @@ namespace VALSAFEN.Client.Core.Engines.Backup.CM
 				if (_disposed)
 					return;
 
+				// A new BackupStarted while already running closes the previous session with a
+				// success event, still carrying that session's id and job name.
+				if (_isStarted)
+					SendEvent(EventType.BackupSuccess);
+
 				_isScheduled = backupStartedArgs.Type.HasAll(BackupType.Scheduled);
 				_eventBackupType = backupStartedArgs.Type.ToEventBackupType();
-				_events = new Queue<Event>();
+				lock (_locker)
+				{
+					if (!_isStarted)
+						_events = new Queue<Event>();
+				}
 				// An empty session id from the caller is replaced so every event still carries a
 				// distinct backup id.
 				_backupSessionId = backupStartedArgs.BackupSessionId == Guid.Empty ? Guid.NewGuid() : backupStartedArgs.BackupSessionId;
 				_jobName = backupStartedArgs.JobName;
 
-				// A new BackupStarted while already running closes the previous session with a
-				// success event before opening the next, reusing the existing timer and thread.
+				// When already running, the next session is opened reusing the existing timer and
+				// thread.
 				if (_isStarted)
 				{
-					SendEvent(EventType.BackupSuccess);
 					SendEvent(EventType.BackupStart);
 					return;
 				}
