@@ -62,7 +62,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
             using (var basLn = File.OpenRead(baseLine))
             using (var nwVer = File.OpenRead(newVersion))
             using (var resFs = File.OpenWrite(output))
-            using (var tmpFs = File.OpenWrite(GetTempFileName()))
+            using (var tmpFs = new FileStream(GetTempFileName(), FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 4096, FileOptions.DeleteOnClose))
             {
                 var comparer = new Crc32CHashCalculator();
                 var writer = new BlockHashDeltaWriter();
