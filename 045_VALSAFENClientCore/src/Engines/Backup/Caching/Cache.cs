@@ -109,7 +109,10 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
                 }
 
                 //Track new cachefile
-                _cacheFiles.Add(cacheFile);
+                lock (_candy)
+                {
+                    _cacheFiles.Add(cacheFile);
+                }
                 _eventBus.Event<Events.FileFolder.FileStatusChanged>().Raise(unit.Path(), FileStatus.Creating);
                 _eventBus.Event<Events.FileFolder.FileStarted>().Raise(unit.Path(), unit.Size, FileStatus.Creating);
                 // Runs before CreateCache so the cache is built against a fingerprint that matches
@@ -193,7 +196,10 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
                     // record must survive the next Cleanup.
                     record.Keep = true;
                     // Tracked so Confirm or Dispose deletes the delta file later.
-                    _deltaFiles.Add(deltaFile);
+                    lock (_candy)
+                    {
+                        _deltaFiles.Add(deltaFile);
+                    }
                     return result;
                 }
             }
@@ -322,6 +328,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 
             // A confirmed new baseline becomes a database record, and stops being tracked so
             // Dispose no longer deletes it.
+            lock (_candy)
             if (_cacheFiles.Contains(cacheFile))
             {
                 var rec = new CacheRecord

@@ -102,7 +102,10 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 
                 // Tracked before CreateCache runs, so a failed creation is still deleted on
                 // Dispose.
-                _cacheFiles.Add((ICacheFile) cachefile);
+                lock (_candy)
+                {
+                    _cacheFiles.Add((ICacheFile) cachefile);
+                }
 
                 _eventBus.Event<FileStatusChanged>().Raise(unit.Path(), FileStatus.Cache);
                 _eventBus.Event<FileStarted>().Raise(unit.Path(), unit.Size, FileStatus.Cache);
@@ -160,6 +163,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
 
                 // Only files created by this instance are recorded; each is recorded once, then
                 // untracked so Dispose keeps it.
+                lock (_candy)
                 if (_cacheFiles.Contains(cacheFile))
                 {
                     var rec = new Cache.CacheRecord
@@ -238,13 +242,16 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
             using (this.Operation(0, "Cleanup"))
             {
                 // Only records with Keep false are deleted; the list is cleared either way.
-                foreach (var rec in _cleanup) {
-                    if (!rec.Keep) {
-                        _fileRemover.DeleteFile(rec.CachedPath);
+                lock (_candy)
+                {
+                    foreach (var rec in _cleanup) {
+                        if (!rec.Keep) {
+                            _fileRemover.DeleteFile(rec.CachedPath);
+                        }
                     }
-                }
 
-                _cleanup.Clear();
+                    _cleanup.Clear();
+                }
             }
         }
 
@@ -253,11 +260,14 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
             using (this.Operation(0, "Dispose"))
             {
                 // Deletes every file still tracked, i.e. created but never confirmed.
-                foreach (var cacheFile in _cacheFiles)
+                lock (_candy)
                 {
-                    _fileRemover.DeleteFile(cacheFile.Path);
+                    foreach (var cacheFile in _cacheFiles)
+                    {
+                        _fileRemover.DeleteFile(cacheFile.Path);
+                    }
+                    _cacheFiles = new HashSet<ICacheFile>();
                 }
-                _cacheFiles = new HashSet<ICacheFile>();
             }
         }
 
