@@ -250,9 +250,19 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSet
         /// </summary>
         public bool HaveIncludedParent(string path)
         {
-            // FindOrCreate adds nodes for a path that is not in the tree yet, so this query can
-            // grow the tree.
-            var item = FindOrCreate(path);
+            // Only existing nodes are read; when the path has no node of its own, its deepest
+            // existing ancestor is checked as well.
+            Guard.AgainstNullOrEmpty(path, nameof(path));
+            var itemPath = new FilesetItemPath(path);
+            var item = itemPath.FindTop(_root);
+            if (item == null)
+            {
+                return false;
+            }
+            if (!ReferenceEquals(item, itemPath.Find(_root)) && item.State == NBool.True)
+            {
+                return true;
+            }
             while ((item = item.Parent) != null)
             {
                 if (item.State == NBool.True)
@@ -487,7 +497,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSet
                 return ancestorOrSelf.IsLiveProtected || ancestorOrSelf.IsUnderLiveProtectedFolder; 
             }
 
-            if (ReferenceEquals(ancestorOrSelf, itemPath.Find(_root)))
+            if (ReferenceEquals(ancestorOrSelf, itemPath.Find(_root)) && ancestorOrSelf.State != NBool.Null)
             {
                 return ancestorOrSelf.State == NBool.True && (ancestorOrSelf.IsLiveProtected || ancestorOrSelf.IsUnderLiveProtectedFolder);
             }
