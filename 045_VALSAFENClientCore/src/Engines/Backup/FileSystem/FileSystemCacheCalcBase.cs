@@ -110,20 +110,22 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
 					Interlocked.Exchange(ref _totalSize, 0);
 					AddItemsSize(_directories, CalculateFolderSize);
 					AddItemsSize(_files, file => FileSystemCache.Instance.GetFileSize(file));
+					if (_needRestart)
+						continue;
+
+					string[] exclusions;
+					lock (_sync)
+					{
+						// Copied under the lock because ReStartCalc may replace the set while this
+						// thread reads it.
+						exclusions = _exclusions.ToArray();
+					}
+
+					// Exclusions are summed as file sizes and subtracted once, after the items have
+					// been summed without a restart.
+					long removeTotalSize = exclusions.Sum(exclusion => CalculateWithRetry(() => FileSystemCache.Instance.GetFileSize(exclusion)));
+					Interlocked.Add(ref _totalSize, -removeTotalSize);
 				} while (_needRestart);
-
-				string[] exclusions;
-				lock (_sync)
-				{
-					// Copied under the lock because ReStartCalc may replace the set while this
-					// thread reads it.
-					exclusions = _exclusions.ToArray();
-				}
-
-				// Exclusions are summed as file sizes and subtracted once, after the loop has
-				// finished without a restart.
-				long removeTotalSize = exclusions.Sum(exclusion => CalculateWithRetry(() => FileSystemCache.Instance.GetFileSize(exclusion)));
-				Interlocked.Add(ref _totalSize, -removeTotalSize);
 
 				IsRunning = false;
 			}
