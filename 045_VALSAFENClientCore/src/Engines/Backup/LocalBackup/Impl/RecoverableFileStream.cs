@@ -59,8 +59,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
             while (!readSuccessfull)
             {
                 // Pause holds the reading thread here, checking every 200 ms, until Resume is
-                // called.
-                while (_pause) { Thread.Sleep(200); }
+                // called or the token is cancelled.
+                while (_pause) { _token.ThrowIfCancellationRequested(); Thread.Sleep(200); }
                 var currentReadOffset = 0L;
                 try
                 {
@@ -133,9 +133,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
                     }
                     else
                     {
-                        // Waits with no cancellation, so a write during an outage blocks until the
-                        // network returns.
-                        InternetService.Wait(CancellationToken.None);
+                        // Waits on the token, so a write during an outage blocks until the
+                        // network returns or the token is cancelled.
+                        InternetService.Wait(_token);
                         ReopenAndSetPos(currentWriteOffset);
                     }
                 }
