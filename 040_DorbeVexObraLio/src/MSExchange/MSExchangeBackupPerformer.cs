@@ -225,9 +225,9 @@ namespace DorbeVex.ObraLio.MSExchange
                         FinalizeLastBackup(itemToBackup, _exchangeBackupManager, pendingBackupFolder);
                     }
                     // Recomputed after FinalizeLastBackup has refreshed the item's known backup
-                    // dates. Unlike the first computation, a Manually schedule no longer forces a
-                    // full backup here.
-                    _exchangeBackupManager.IsFullBackup = _isFullBackup = itemToBackup.IsFullBackup(Session.BackupType);
+                    // dates. As in the first computation, a Manually schedule forces a full backup.
+                    _exchangeBackupManager.IsFullBackup = _isFullBackup = itemToBackup.ScheduleType == ScheduleTypes.Manually ||
+                                                                          itemToBackup.IsFullBackup(Session.BackupType);
                 }
                 catch (MSExchangeBackupInconsistentException)
                 {
@@ -725,9 +725,9 @@ namespace DorbeVex.ObraLio.MSExchange
                     return result;
                 }
 
-                // Here the collected units are the direct children of the parent folder, not of
-                // the backup folder itself.
-                filesFromServer.AddRange(parentFolderUnit.Children(false, null));
+                // The collected units are the backup folder's own, the same folder that supplies
+                // the names below.
+                filesFromServer.AddRange(backupFolderUnit.Children(false, null));
                 result = backupFolderUnit.Children(false, null).Select(e => Path.GetFileName(e.Name));
             }
 

@@ -122,6 +122,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 		protected override List<DataUnit> PrepareFolder(ExchangeDatabase itemToBackup)
 		{
 			Log.Debug("Processing Exchange database: {0}", itemToBackup.Name);
+			_resumeOccured = false;
 
 			// The oldServerBackuped marker is kept. Every other database takes the session's
 			// schedule type for this run.
@@ -199,7 +200,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 					// After a successful or cancelled resume, the full-or-incremental decision is
 					// made again. FinalizeResumedBackup has refreshed the backup dates, so a
 					// resumed full backup can turn the next run into an incremental one.
-					_backupManager.IsFullBackup = _isFullBackup = itemToBackup.IsFullBackup(Session.BackupType);
+					_backupManager.IsFullBackup = _isFullBackup = itemToBackup.ScheduleType == ScheduleTypes.OnlineBackup || itemToBackup.IsFullBackup(Session.BackupType);
 				}
 				catch (MSExchangeBackupInconsistentException)
 				{
@@ -228,7 +229,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 				{
 					Session.Bus.Event<DatabaseUploaded>()
 						.Raise(itemToBackup.ServerUnit.Name + "\\" + itemToBackup.Name, itemToBackup.Size,
-							_filesWaitingForUpload[itemToBackup.Name].Size);
+							_filesWaitingForUpload.TryGetValue(itemToBackup.Name, out countSize) ? countSize.Size : 0);
 				}
 				else
 				{
@@ -680,9 +681,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSExchange
 				{
 					return alreadyUploadedFileNames;
 				}
-				// Takes its units from the full backup folder (sqlServerRecovery), not from the
-				// incremental folder that supplies the names on the next line.
-				alreadyUploadedDataUnits.AddRange(sqlServerRecovery.Children(false, null));
+				// Takes its units from the incremental folder, the same folder that supplies the
+				// names on the next line.
+				alreadyUploadedDataUnits.AddRange(serverFolder.Children(false, null));
 				alreadyUploadedFileNames = serverFolder.Children(false, null).Select(d => Path.GetFileName(d.Name));
 			}
 			return alreadyUploadedFileNames;
