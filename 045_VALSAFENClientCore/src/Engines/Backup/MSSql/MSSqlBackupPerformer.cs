@@ -217,6 +217,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSSql
 
             bool protectFailed = false;
             bool failedUnitsHasPassedAway = false;
+            bool anyWaitFailed = false;
 
             foreach (var unit in backupsetUnits.Cast<BackupsetFile>())
             {
@@ -230,9 +231,10 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSSql
                 try
                 {
                     unit.Fingerprint = Session.FingerprintCalculator.Compute(unit);
-                    // The upload result of the last file processed decides the return value,
+                    // The upload results of all files processed decide the return value,
                     // together with the protect-failure flag.
                     failedUnitsHasPassedAway = cloud.ProtectAndWaitForPendingUploads(new List<Fingerprint> { unit.Fingerprint });
+                    anyWaitFailed |= !failedUnitsHasPassedAway;
                 }
                 catch (Exception ex)
                 {
@@ -251,8 +253,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup.MSSql
                 Session.Bus.Event<Warn>().Raise(message);
             }
             // Success needs no cancel, no protect or file failure events, and a passing result
-            // from the last wait.
-            var uploaded = !Session.IsUserCanceled && !protectFailed && failedUnitsHasPassedAway;
+            // from every wait.
+            var uploaded = !Session.IsUserCanceled && !protectFailed && failedUnitsHasPassedAway && !anyWaitFailed;
 
             return uploaded;
         }
