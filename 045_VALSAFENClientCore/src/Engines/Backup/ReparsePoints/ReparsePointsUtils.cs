@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Linq;
 using System.Text;
@@ -163,11 +164,16 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ReparsePoints
                 // the loop always has a path to resolve.
                 if (string.IsNullOrEmpty(reparsePointInfo.FullPath)) reparsePointInfo.FullPath = Path.GetLongPath(reparsePoint);
 
-                // A cycle of links never reaches a non-reparse entry. Only a failed lookup inside
-                // the loop ends it early.
+                // A cycle of links never reaches a non-reparse entry. It ends when a link is seen
+                // a second time, and a failed lookup inside the loop also ends it early.
+                var visited = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 while (reparsePointInfo.IsReparsePoint)
                 {
                     var cleanedReparsePoint = Path.GetLongPath(reparsePointInfo.FullPath);
+                    if (!visited.Add(cleanedReparsePoint))
+                    {
+                        break;
+                    }
 
                     var linkTargetInfo = GetLinkTargetInfo(cleanedReparsePoint);
                     rootTarget = linkTargetInfo.SubstituteName;
