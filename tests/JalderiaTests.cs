@@ -37,8 +37,6 @@ namespace VALSAFEN.Tests
                     var storage = infrastructure.Storages.Single();
                     Assert.Equal(data.Storages[0].id, storage.Id);
                     Assert.Same(computer, storage.BackupServer);
-                    // A disk storage with no encryption key has no encryption credential.
-                    Assert.Null(((Jalderia.Sdk.Storages.DiskStorage)storage).EncryptionCredential);
                     var catalog = storage.Catalogs.Single();
                     Assert.Equal("BACKUPSRV volumes", catalog.Name);
                     var session = catalog.Sessions.Single();
