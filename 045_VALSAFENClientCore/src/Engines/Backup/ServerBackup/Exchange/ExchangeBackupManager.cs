@@ -181,6 +181,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Exchange
         public List<ExchangeBackupsetFile> GetBackupsetFiles()
         {
             List<ExchangeBackupsetFile> files;
+            var prepared = false;
             try
             {
                 // The snapshot must exist before copying, because every file is read through its
@@ -236,12 +237,15 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.Exchange
                 // This sums only the copies, so files missing from the snapshot are not counted.
                 long totalSize = files2.Sum(f => new FileInfo(f).Length);
                 _session.Bus.Event<DatabaseUploadStarted>().Raise(_database.Name, totalSize);
-
+                prepared = true;
             }
             finally
             {
-                // This runs even when preparing or copying throws.
-                _vss.SetBackupSucceeded();
+                // The writer is told of success only when preparing and copying completed.
+                if (prepared)
+                {
+                    _vss.SetBackupSucceeded();
+                }
             }
 
             return files;
