@@ -100,9 +100,10 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL
             var serverConnection = GetServerConnection(database);
             try
             {
+                serverConnection.DatabaseName = database.DatabaseID;
                 serverConnection.Connect();
-                // is_rolemember is evaluated in the connection's current database, which is
-                // whatever the connection defaults to, not necessarily the target database.
+                // is_rolemember is evaluated in the connection's current database, which is set
+                // to the target database above.
                 var executeScalar = serverConnection.ExecuteScalar("select is_rolemember('db_owner');");
                 var result = false;
                 if (executeScalar != null)
@@ -125,6 +126,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ServerBackup.SQL
             var serverConnection = GetServerConnection(database);
             try
             {
+                serverConnection.DatabaseName = database.DatabaseID;
                 serverConnection.Connect();
                 var executeScalar = serverConnection.ExecuteScalar("select is_rolemember('db_backupoperator');");
                 var result = false;
