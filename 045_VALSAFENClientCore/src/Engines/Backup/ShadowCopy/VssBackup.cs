@@ -163,7 +163,26 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ShadowCopy
 
 		protected virtual void Dispose(bool disposing)
 		{
-			FinishBackup();
+			try
+			{
+				FinishBackup();
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex);
+
+				if (_snapshot != null)
+				{
+					_snapshot.Dispose();
+					_snapshot = null;
+				}
+
+				if (_vssBackupComponents != null)
+				{
+					_vssBackupComponents.Dispose();
+					_vssBackupComponents = null;
+				}
+			}
 		}
 
 		/// <returns>[true] - VSS writer was notified for successful finishing of backup operation; [false] - some error occured in VSS processing</returns>
@@ -306,9 +325,10 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ShadowCopy
 				}
 				catch
 				{
-					// A failure while adding volumes aborts the backup and is not rethrown to the
+					// A failure while adding volumes aborts the backup and is rethrown to the
 					// caller.
 					this.AbortBackup();
+					throw;
 				}	
 			}
 		}
@@ -317,11 +337,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ShadowCopy
 		{
 			Guard.AgainstNullOrEmpty(componentName, "componentName");
 
-			// The list is replaced on each call, so FinishBackup reports only the components
-			// matched by the latest call. Names match case-insensitively, and only selectable
+			// The list accumulates across calls, so FinishBackup reports every component
+			// matched by any call. Names match case-insensitively, and only selectable
 			// components of the chosen writer count.
-			_backedUpComponents = new List<string>();
-
 			foreach (IVssExamineWriterMetadata writer in _vssBackupComponents.WriterMetadata)
 			{
 				if (writer.WriterId.Equals(VssWriterId))
