@@ -162,9 +162,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ShadowCopy
 						if (!DorbeVex.Client.Library.Core.Impersonation.WindowsUserContext.AmIAdministrator())
 						{
 							op.Warn("I'm still not an administrator. Will try to continue without elevation.");
-							// Returns without a snapshot but leaves _noVss false. IsVssEnabled
-							// stays true, yet _components is null, so a later GetSnapshotPath
-							// throws InvalidOperationException.
+							// Returns without a snapshot and sets _noVss, so IsVssEnabled is
+							// false and units and paths pass through unconverted.
+							_noVss = true;
 							return;
 						}
 					}
