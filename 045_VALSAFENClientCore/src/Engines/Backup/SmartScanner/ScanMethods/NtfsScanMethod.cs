@@ -23,9 +23,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
                 // built.
                 MarkIncludedAndExcluded(session);
 
-                // The flag is reset to false, so the next call scans the volume again instead of
-                // reusing the tree.
-                session.Volume.IsScanCompleted = false;
+                // The flag is set to true, so the next call reuses the tree instead of scanning
+                // the volume again.
+                session.Volume.IsScanCompleted = true;
             }
 
             using (var op = this.Operation("Filling accumulators"))
