@@ -124,7 +124,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
             // This also runs when the scan was skipped, so the inclusion and exclusion marks are
             // always applied to the current tree.
             MarkIncludedAndExcluded(session);
-            session.Volume.IsScanCompleted = false;
+            session.Volume.IsScanCompleted = true;
 
             op.Operation("Calculation size and accessibility of files on '" + session.Volume.Name + "'", () =>
             {
