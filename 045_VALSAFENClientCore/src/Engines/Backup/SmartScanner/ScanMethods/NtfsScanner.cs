@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
 using VALSAFEN.SharedContext.Logging;
 using Operations.Logger;
 using DorbeVex.Client.Library.Pinvoke;
@@ -159,7 +160,13 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
 				{
 					if (!Win32Api.DeviceIoControl(journalRootHandle, Win32Api.FSCTL_ENUM_USN_DATA, mftEnumDataHandle, usnEnumBufferSize, outBuffer, outBufferSize, out bytesReturned, IntPtr.Zero))
 					{
-						break;
+						const int ErrorHandleEof = 38;
+						int lastError = Marshal.GetLastWin32Error();
+						if (lastError == ErrorHandleEof)
+						{
+							break;
+						}
+						throw new System.ComponentModel.Win32Exception(lastError);
 					}
 					var pData = new IntPtr(outBuffer.ToInt64() + sizeof(ulong)); // skip first 8 bytes
 
@@ -281,7 +288,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
 			FreeHgGlobal(_fileStandardInfoHandle, "_fileStandardInfoHandle");
 			FreeHgGlobal(_objAttIntPtr, "_objAttIntPtr");
 			FreeHgGlobal(_refPtr, "_refPtr");
-			FreeHgGlobal(_journalRootHandle, "_journalRootHandle");
+			new SafeFileHandle(_journalRootHandle, true).Dispose();
 			FreeHgGlobal(_journalDataHandle, "_journalDataHandle");
 			FreeHgGlobal(_mftEnumDataHandle, "_mftEnumDataHandle");
 		}
