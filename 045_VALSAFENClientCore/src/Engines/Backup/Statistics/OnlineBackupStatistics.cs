@@ -210,7 +210,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Statistics
 			foreach (var fileGroup in GetWarningFileGroups())
 			{
 				if (!_warningFilesGroups.TryGetValue(fileGroup.Reason, out var backupId) && //We've already added it
-				    !_warningFilesGroups.TryAdd(fileGroup.Reason, Interlocked.Increment(ref _currentBackupScopeIdentity))) //We can't add it
+				    !_warningFilesGroups.TryAdd(fileGroup.Reason, backupId = Interlocked.Increment(ref _currentBackupScopeIdentity))) //We can't add it
 					_warningFilesGroups.TryGetValue(fileGroup.Reason, out backupId); //Id already exists add get it
 				
 				var details = new FailedItemsDetails(backupId);
