@@ -106,9 +106,9 @@ namespace VALSAFEN.Client.Core.Engines.Backup
 
         public override Stream OpenRead()
         {
-            // Opened with a plain FileStream on TempPath, so the long-path and locked-file
+            // Opened through the long-path API on TempPath, so the locked-file
             // handling of the base class does not apply here.
-            return new FileStream(TempPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            return Alphaleonis.Win32.Filesystem.File.Open(TempPath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         public override void EndBackup()
