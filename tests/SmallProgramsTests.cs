@@ -144,8 +144,10 @@ namespace VALSAFEN.Tests
         }
 
         // 041: CleanUp signs in each stored account and, for a private-storage account, deletes the
-        // files the server lists through their URLs and confirms them, so none is listed again; it
-        // ends with exit 0 (its instance mutex released by the thread that holds it).
+        // files the server lists through their URLs and confirms them, so none is listed again; a
+        // file whose delete keeps failing (its stored copy is gone) stays listed, and the ones deleted
+        // before it are still confirmed; it ends with exit 0 (its instance mutex released by the
+        // thread that holds it).
         [Fact]
         public void CleanUpDeletesPrivateStorageFilesOfStoredAccounts()
         {
@@ -161,6 +163,8 @@ namespace VALSAFEN.Tests
                     d.Accounts.Find(a => a.UserName == "cln").StorageType = 2;
                     d.Files.Add(new StoredFile { FileId = d.NextId++, UserName = "cln", SystemName = "PC", FolderPath = @"C:\docs", FileName = "old.txt", Deleted = true,
                         Versions = { new StoredVersion { VersionId = d.NextId++, ServerFileName = "cln-old" } } });
+                    d.Files.Add(new StoredFile { FileId = d.NextId++, UserName = "cln", SystemName = "PC", FolderPath = @"C:\docs", FileName = "gone.txt", Deleted = true,
+                        Versions = { new StoredVersion { VersionId = d.NextId++, ServerFileName = "cln-gone" } } });
                     return 0;
                 });
                 File.WriteAllText(standIn.Store.BlobPath("cln-old"), "old");
@@ -184,6 +188,7 @@ namespace VALSAFEN.Tests
                 string output = RunProgram("VALSAFEN.CleanUp.exe", home);
                 Assert.False(File.Exists(standIn.Store.BlobPath("cln-old")), output);
                 Assert.Empty(standIn.Store.Read(d => d.Files.Find(f => f.FileName == "old.txt").Versions));
+                Assert.Single(standIn.Store.Read(d => d.Files.Find(f => f.FileName == "gone.txt").Versions));
             }
         }
 

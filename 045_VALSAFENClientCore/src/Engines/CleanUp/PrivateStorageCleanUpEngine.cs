@@ -82,18 +82,18 @@ namespace VALSAFEN.Client.Core.Engines.CleanUp
                     throw new DeleteException();
                 }
 
-                // Pointers are saved before any deletion, so an interrupted run resumes from the
-                // next batch rather than repeating this one.
-                UpdatePointers(account, fileResult);
+                // Pointers are saved only once a batch is deleted and confirmed, so an interrupted
+                // run repeats this batch.
                 if (!fileResult.FilesToDelete.AnySafe())
                 {
+                    UpdatePointers(account, fileResult);
                     account.LastCleanUp = DateTime.UtcNow;
                     _accountRepository.UpdateCleanUpParameters(account);
                     break;
                 }
 
-                // On a failed delete the confirm request carries no DeletionResults, so the server
-                // is told of no deletions for this batch.
+                // On a failed delete the confirm request carries only the files deleted before the
+                // failure, and the pointers stay put so the batch is fetched again.
                 var confirmRequest = await ProcessFilesBatch(fileResult);
                 AuthHelper.CallWithTokenRenew(
                     cp =>
@@ -107,6 +107,13 @@ namespace VALSAFEN.Client.Core.Engines.CleanUp
                         response.Result.ThrowIfInvalidToken();
                         return response;
                     }, credentialsProvider, "CleanUpAccount");
+
+                if (confirmRequest.DeletionResults.Count() < fileResult.FilesToDelete.Count())
+                {
+                    op.Error("Couldn't delete all files in the batch.");
+                    throw new DeleteException();
+                }
+                UpdatePointers(account, fileResult);
             }
         }
 
@@ -135,9 +142,9 @@ namespace VALSAFEN.Client.Core.Engines.CleanUp
             var failed = false;
             foreach (var file in task.FilesToDelete)
             {
-                await MultipliedRetry.Retry<Task>("DeleteFile", new MultipliedPause(2000, 1.1, null), 3, async () =>
+                MultipliedRetry.Retry("DeleteFile", new MultipliedPause(2000, 1.1, null), 3, () =>
                     {
-                        var result = await httpClient.DeleteAsync(file.FileDeleteSignedUrl);
+                        var result = httpClient.DeleteAsync(file.FileDeleteSignedUrl).GetAwaiter().GetResult();
                         if (result.IsSuccessStatusCode)
                             deletionResults.Add(new PrivateStorageFileDeletionConfirmed
                             {
@@ -146,8 +153,8 @@ namespace VALSAFEN.Client.Core.Engines.CleanUp
                         else
                             throw new Exception($"Error deleting file. Server response = [{file.FileId}] {result.StatusCode}");
                     }, null, default, null, (r, e) => failed = true);
-                // Files already deleted in this batch are left out of the returned request.
-                if (failed) return new ConfirmPrivateStorageFileDeletionRequest();
+                // Files already deleted in this batch are still listed in the returned request.
+                if (failed) return new ConfirmPrivateStorageFileDeletionRequest { DeletionResults = deletionResults.ToArray() };
             }
             return new ConfirmPrivateStorageFileDeletionRequest { DeletionResults = deletionResults.ToArray() };
         }
