@@ -80,7 +80,10 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         {
             get
             {
-                return _children.TryGetValue(name, out DataUnit value) ? value : null;
+                lock (sync)
+                {
+                    return _children.TryGetValue(name, out DataUnit value) ? value : null;
+                }
             }
         }
 
@@ -177,7 +180,7 @@ namespace VALSAFEN.Client.Core.Engines.Domain
         {
             foreach (var child in Children())
             {
-                foreach (var childSub in child.Enumerate())
+                foreach (var childSub in child.Enumerate(failureHandler))
                 {
                     yield return childSub;
                 }
