@@ -433,9 +433,9 @@ namespace VALSAFEN.Client.Core.Engines.Recovery.Delete
 
         private void FillDeletedEmptyDirectories(IEnumerable<DataUnit> units, HashSet<long> deletedFolders)
         {
-            // Only one unit per parent is examined, because units that share a parent share the
-            // same ancestor chain walked below.
-            foreach (DataUnit unit in units.GroupBy(item => item.Parent().ID).Select(item => item.First()))
+            // Every unit is examined; units that share a parent share the same ancestor chain
+            // walked below, and IDs already recorded are skipped.
+            foreach (DataUnit unit in units)
             {
                 // Only IDs that the recovery service reported as removed are recorded, and each ID
                 // is recorded once, so repeated batches do not add duplicates.
