@@ -157,6 +157,8 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 							return false;
 						});
 
+					filePath = finalFilePath;
+
 					// The reported name is updated to the unique file name that was picked.
 					fileName = Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileName(finalFilePath));
 				}
