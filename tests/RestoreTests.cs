@@ -92,6 +92,34 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // A restore of all versions (the classic view's choice) ends when a version's download
+        // keeps failing (its stored copy is gone), with the file counted as failed.
+        [Fact]
+        public void RestoreOfAllVersionsEndsWhenAVersionCannotBeDownloaded()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rav-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var standIn = new StandIn(Path.Combine(folder, "server"), 8780))
+            {
+                var account = SignInWithBackedUpFile(standIn, folder, "vera", out byte[] content);
+                File.Delete(standIn.Store.BlobPath("blob1"));
+                RecoveryService.Get(account, new SqliteDatabaseFactory(ApplicationSettings.CommonApplicationDataFolder, account.Login).NewRecoverDatabase()).StartRefresh(WS.Binding).Wait();
+                var reader = new RecoveryItemsReader();
+                var item = reader.GetRecoveryItems(account, @"PC1\docs", null, false).OfType<RecoveryDirectoryContract>().Single().Children.Single();
+                var units = reader.GetDataUnits(account, new[] { item });
+
+                var runner = new RecoveryRunner(new RecoveryContext(units, account, folder, units.Sum(u => u.Size), false, recoverAllVersion: true), () => null, path => OverrideAction.Override);
+                int failed = -1;
+                using (var completed = new ManualResetEventSlim())
+                {
+                    runner.Completed += (sender, progress) => { failed = progress.FailedCount; completed.Set(); };
+                    runner.Run();
+                    Assert.True(completed.Wait(TimeSpan.FromMinutes(2)));
+                }
+                Assert.Equal(1, failed);
+            }
+        }
+
         // Signs a new account in against the started stand-in, whose PC1\docs\a.txt is backed up
         // there as the backup leaves it (zipped, then encrypted with the account's key).
         internal static Account SignInWithBackedUpFile(StandIn standIn, string folder, string name, out byte[] content)

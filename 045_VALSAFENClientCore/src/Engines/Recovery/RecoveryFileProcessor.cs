@@ -95,12 +95,14 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 					{
 						Cancellation.ThrowIfCancellationRequested();
 
-						// In recover-all mode, a failed version is skipped and the same version is
-						// retried on the next pass.
+						// In recover-all mode, a failed version is reported and work moves on to
+						// the next version; if it is the oldest, the error is rethrown.
 						if (e is FileRecoveryFailedException)
 						{
-							if (!recoverAll)
+							if (!recoverAll || versionIter >= versions.Length - 1)
 								throw;
+							RecoveryProcessor.OnFileError(e, recoveryData?.VSystemName, DataUnit.Path(), version.Size);
+							version = versions[++versionIter];
 						}
 						else if (e?.GetBaseException() is RecoveryServerChangedException)
 						{
