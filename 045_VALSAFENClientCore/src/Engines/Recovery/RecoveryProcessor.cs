@@ -89,10 +89,11 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 				{
 					OnOperation(Resources.Preparing);
 					IEncKey encryptionKey = GetEncryptionKey();
-					// A cancel during key retrieval returns quietly, but the finally block still
-					// reports the end and cleans up.
+					// A cancel during key retrieval completes the run without an error message;
+					// the finally block still reports the end and cleans up.
 					if (_cancellation.IsCancellationRequested)
 					{
+						OnRecoveryCompleted();
 						return;
 					}
 
