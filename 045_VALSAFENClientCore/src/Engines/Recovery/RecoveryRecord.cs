@@ -60,8 +60,8 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
 
          string sizePart = parts[sizePartIndex];
          // The last three characters of the size field are dropped before parsing. A size shorter
-         // than three characters throws here; a non-numeric one leaves zero.
-         long.TryParse(sizePart.Substring(0, sizePart.Length - 3), out _fileSizeKb);
+         // than three characters leaves zero, as does a non-numeric one.
+         long.TryParse(sizePart.Substring(0, Math.Max(0, sizePart.Length - 3)), out _fileSizeKb);
 
          SysName = parts[systemNamePartIndex];
       }
