@@ -160,6 +160,7 @@ Decision: {isEverywhereEnabled}");
 						if (!WindowsUserContext.AmIAdministrator())
 						{
 							op.Warn("I'm still not an administrator. Will try to continue without elevation.");
+							_noVss = true;
 							return;
 						}
 					}
@@ -205,10 +206,15 @@ Decision: {isEverywhereEnabled}");
 		{
 			if (Guid.TryParse(Config.Instance.SystemWriterGuid, out var systemWriterGuid))
 			{
-				if (writersIds.Remove(systemWriterGuid))
+				List<Guid> otherWriters;
+				lock (WritersIds)
+				{
+					otherWriters = new List<Guid>(writersIds);
+				}
+				if (otherWriters.Remove(systemWriterGuid))
 				{
 					Log.Info($"Found System VSS Writer {systemWriterGuid}. Will disable all other writers.");
-					return writersIds;
+					return otherWriters;
 				}
 			}
 
