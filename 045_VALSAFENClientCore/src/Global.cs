@@ -168,12 +168,12 @@ namespace VALSAFEN.Client.Core
                 var keys = new List<string>();
                 keys.AddRange(GetVersions(@"SOFTWARE\Microsoft\PowerShell"));
                 keys.AddRange(GetVersions(@"SOFTWARE\Wow6432Node\Microsoft\PowerShell"));
-                // Versions are ordered by their numeric value, with unparseable ones counted as 0.
+                // Versions are ordered as versions (a bare "5" as 5.0), unparseable ones as 0.0.
                 // For example, "5.1" comes before "2.0". When every entry is unparseable, the
                 // first one in list order is returned. An empty list returns null.
                 return keys.OrderByDescending(v =>
-                    double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result)
-                        ? result : 0).FirstOrDefault();
+                    Version.TryParse(v.Contains(".") ? v : v + ".0", out var result)
+                        ? result : new Version(0, 0)).FirstOrDefault();
             }
             catch (Exception ex)
             {
@@ -194,7 +194,7 @@ namespace VALSAFEN.Client.Core
             if (powerShellKey == null)
             {
                 // A missing container key yields an empty string, which counts as 0 in the
-                // ordering and so is returned only when nothing parses as a number.
+                // ordering and so is returned only when nothing parses as a version.
                 yield return string.Empty;
                 yield break;
             }
