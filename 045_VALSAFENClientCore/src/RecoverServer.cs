@@ -78,6 +78,11 @@ namespace VALSAFEN.Client.Core
                     }
                     , CredentialsProvider, "RequestNextPage"
                     );
+                if (getDeleteFileResult.Result.ResultCode != ResultCode.OK)
+                {
+                    Log.Error("Server response={0}", getDeleteFileResult.Result.Message);
+                    throw new ServerBadResponseException(getDeleteFileResult.Result.Description());
+                }
                 return getDeleteFileResult;
             }
         }
