@@ -113,6 +113,10 @@ namespace VALSAFEN.Tests
 
                     cts.Cancel();
                     Assert.Throws<OperationCanceledException>(() => stream.Read(buffer, 0, buffer.Length));
+                    // A paused read ends on cancellation too, instead of waiting for a resume.
+                    stream.Pause();
+                    var paused = System.Threading.Tasks.Task.Run(() => stream.Read(buffer, 0, buffer.Length));
+                    Assert.IsType<OperationCanceledException>(Assert.Throws<AggregateException>(() => paused.Wait(5000)).InnerException);
                     // Stop is checked before cancellation.
                     stream.Stop();
                     Assert.Throws<DownloadAbortedException>(() => stream.Read(buffer, 0, buffer.Length));

@@ -43,8 +43,8 @@ namespace VALSAFEN.Client.Core.Recovery
         public override int Read(byte[] buffer, int offset, int count)
         {
             // Waits in 200 ms steps while paused, so Resume takes effect with up to about 200 ms
-            // delay. Stop and cancellation are not checked while paused.
-            while (this.pause)
+            // delay. Stop and cancellation also end the wait while paused.
+            while (this.pause && !this.stop && !cancel.IsCancellationRequested)
             {
                 Thread.Sleep(200);
             }
