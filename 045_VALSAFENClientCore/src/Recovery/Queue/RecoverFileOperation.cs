@@ -87,6 +87,10 @@ namespace VALSAFEN.Client.Core.Recovery.Queue
               Log.Warn(e, "Failed to get recovery info for file with id [{0}]. Will retry {1} more time(s).", fileID, maxDownloadAttempts - num);
               continue;
             }
+            Log.Error(e, "Failed to get recovery info for file with id [{0}].", fileID);
+            var ex = new RecoveryFileException(String.Format("Failed to get recovery info for file with id [{0}]. See log file for details.", fileID), e);
+            failDetails = ex;
+            throw ex;
           }
         }
 
