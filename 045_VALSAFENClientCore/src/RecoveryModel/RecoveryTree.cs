@@ -522,7 +522,7 @@ namespace VALSAFEN.Client.Core.RecoveryModel {
                         }
                     }, null);
                 },
-                cSrc.Token, TaskCreationOptions.None, this.taskScheduler);
+                CancellationToken.None, TaskCreationOptions.None, this.taskScheduler);
         }
         public void DeleteFromCloud(IRecoveryNode[] nodes) {
             if (nodes == null || nodes.Length == 0) {
@@ -583,7 +583,7 @@ namespace VALSAFEN.Client.Core.RecoveryModel {
                         // Removing from rootNodes matters when the deleted node is shown as a
                         // root, as search results are; a change there redraws the whole tree
                         // instead of one node.
-                        if (null != parentNode && rootNodes.Remove(this.KeyForNode(currentNode))) {
+                        if (null != rootNodes && rootNodes.Remove(this.KeyForNode(currentNode))) {
                             refreshTree = true;
                         }
 
