@@ -155,7 +155,9 @@ namespace VALSAFEN.Client.Core.SDK.Jobs
                 throw FaultTools.SdkIsStopped("SDK Service is stopped. Cannot execute GetJobs.");
             }
 
-            var jobs = _queue
+            var currentJob = _currentJob;
+
+            var jobs = (currentJob == null ? _queue : new[] { currentJob }.Concat(_queue))
                 .Where(kv => credentialsProvider == null || Equals(kv.Account.Credentials, credentialsProvider.Credentials))
                 .Select(rj => rj.GetJobSession())
                 .ToArray();
