@@ -337,6 +337,9 @@ namespace VALSAFEN.Client.Core.SDK
 
         public GetApplicationSettingsResponse GetApplicationSettings(GetApplicationSettingsRequest request)
         {
+            if (!request.HideSensitiveData)
+                GetAccount(request);
+
             var response = new GetApplicationSettingsResponse();
 
             var internetSettings = InternetSettings.Instance;
@@ -346,7 +349,7 @@ namespace VALSAFEN.Client.Core.SDK
                 Address = internetSettings.Address,
                 Password = request.HideSensitiveData ? new string('*', 6) : internetSettings.SecurePassword.ToInsecureString(),
                 Port = (ushort)internetSettings.Port,
-                User = internetSettings.SecureUser.ToInsecureString()
+                User = request.HideSensitiveData ? new string('*', 6) : internetSettings.SecureUser.ToInsecureString()
             };
 
             response.SdkSettings = new SdkSettingsContract
