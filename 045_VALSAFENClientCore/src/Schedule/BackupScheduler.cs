@@ -77,21 +77,21 @@ namespace VALSAFEN.Client.Core.Schedule
             BackupScheduleTypes backupScheduleTypes = BackupScheduleTypes.Full | BackupScheduleTypes.Incremental)
         {
             BackupSchedulerEngine.UnscheduleBaremetalBackup(login,
-                BackupScheduleTypes.Full | BackupScheduleTypes.Incremental);
+                backupScheduleTypes);
         }
 
         public static void UnscheduleExchangeBackup(string login,
             BackupScheduleTypes backupScheduleTypes = BackupScheduleTypes.Full | BackupScheduleTypes.Incremental)
         {
             BackupSchedulerEngine.UnscheduleExchangeBackup(login,
-                BackupScheduleTypes.Full | BackupScheduleTypes.Incremental);
+                backupScheduleTypes);
         }
 
         public static void UnscheduleMSSqlBackup(string login,
             BackupScheduleTypes backupScheduleTypes = BackupScheduleTypes.Full | BackupScheduleTypes.Incremental)
         {
             BackupSchedulerEngine.UnscheduleMSSqlBackup(login,
-                BackupScheduleTypes.Full | BackupScheduleTypes.Incremental);
+                backupScheduleTypes);
         }
 
         public static void RunLiveProtect(string login, string principalName, bool hideInControlPanel)
@@ -221,6 +221,7 @@ namespace VALSAFEN.Client.Core.Schedule
                     fullAndIncremental = LoadMSSqlTasks(Global.Account.Login);
                     break;
                 case BackupType.BareMetal:
+                    fullAndIncremental = LoadBaremetalTasks(Global.Account.Login);
                     break;
             }
 
