@@ -299,6 +299,7 @@ namespace VALSAFEN.Client.Core.Schedule
         {
             foreach (var process in Process.GetProcessesByName("EvriTro"))
             {
+                process.Kill();
                 process.Close();
             }
         }
@@ -891,6 +892,7 @@ namespace VALSAFEN.Client.Core.Schedule
                 catch (Exception ex)
                 {
                     this.Log.Error(ex, "Unable to create or save Scheduler Record. Error: ExitCode = {0}", task.LastTaskResult);
+                    return false;
                 }
                 return true;
             }
