@@ -65,14 +65,14 @@ namespace VALSAFEN.Client.Core.Threading
             }
 
             /// <summary>
-            /// This overload does not unwrap. The tracked task completes as soon as func returns
-            /// its Task, so the slot is freed before the returned async work has finished.
+            /// Unwrap makes the tracked task finish when the Task returned by func finishes, so
+            /// the slot is held for the whole async operation.
             /// </summary>
             public Task Run(Func<Task> func, System.Threading.Tasks.TaskCreationOptions tco = System.Threading.Tasks.TaskCreationOptions.None)
             {
                 //check space for new task
                 WaitForRunNew();
-                var task = Task.Factory.StartNew(function: func, cancellationToken: CancellationToken.None, creationOptions:tco, scheduler: limitedTaskScheduler);
+                var task = Task.Factory.StartNew(function: func, cancellationToken: CancellationToken.None, creationOptions:tco, scheduler: limitedTaskScheduler).Unwrap();
                 OnTaskStarted(task);
                 return task;
             }
@@ -130,7 +130,7 @@ namespace VALSAFEN.Client.Core.Threading
                     Task x;
                     runningTasks.TryRemove(task.Id, out x);
                     are.Set();
-                });
+                }, TaskScheduler.Default);
             }
 
             /// <summary>
