@@ -68,12 +68,10 @@ namespace VALSAFEN.Client.Core.Tools.Internet
 
         public void Establish(CancellationToken cancellation)
         {            
-            // Cancellation opens the gate so a waiting caller is released instead of blocking for
-            // good.
-            using (cancellation.Register(() => up.Set()))
-                up.WaitOne();
-            // A cancellation wake-up leaves the gate open; close it again so later callers still
-            // wait while offline.
+            // Cancellation releases a waiting caller instead of blocking for good, without opening
+            // the shared gate.
+            WaitHandle.WaitAny(new WaitHandle[] { up, cancellation.WaitHandle });
+            // Close the gate while offline so later callers still wait.
             if (!NetworkStatus.IsAvailable)
                 up.Reset();
             // Thrown only after the gate state is restored.
