@@ -20,9 +20,6 @@ namespace VALSAFEN.Client.Core.Tools
             return IsProcessRunning("ValsafenLocalBackup");
         }
 
-        private static string _lastProcess;
-        private static string _lastProcessArg;
-
         public static void RunProcess(string processName, string processArgs = null)
         {
             if (string.IsNullOrEmpty(processName))
@@ -30,13 +27,10 @@ namespace VALSAFEN.Client.Core.Tools
                 throw new ArgumentNullException("processName");
             }
 
-            // The name and arguments go through static fields to the new thread, so two RunProcess
-            // calls in quick succession can start the second process twice.
-            _lastProcess = processName;
-            _lastProcessArg = processArgs;
+            // The name and arguments are captured per call and passed to the new thread.
             // Process.Start runs on a separate thread, so the caller never blocks, and a failure
-            // to start is not reported to the caller.
-            new Thread(StartProcessImp).Start();
+            // to start is logged, not reported to the caller.
+            new Thread(() => StartProcessImp(processName, processArgs)).Start();
         }
 
 
@@ -73,9 +67,18 @@ namespace VALSAFEN.Client.Core.Tools
             return found;
         }
 
-        private static void StartProcessImp()
+        private static void StartProcessImp(string processName, string processArgs)
         {
-            Process.Start(_lastProcess, _lastProcessArg);
+            try
+            {
+                using (Process.Start(processName, processArgs))
+                {
+                }
+            }
+            catch (Exception e)
+            {
+                SysLog.Error(e, "Error starting process at StartProcessImp([{0}])", processName);
+            }
         }
     }
 }

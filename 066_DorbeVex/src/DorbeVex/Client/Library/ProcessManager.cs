@@ -12,8 +12,6 @@ namespace DorbeVex.Client.Library
 	/// </summary>
 	public static class ProcessManager
 	{
-		private static string _lastProcess;
-
 		public static bool IsUploadAgentRunning()
 		{
 			return IsProcessRunning("caldador");
@@ -51,10 +49,8 @@ namespace DorbeVex.Client.Library
 				throw new System.ArgumentNullException("processName");
 			}
 
-			// The name is handed to the worker thread through a shared static field, so two quick
-			// calls can both start the later name.
-			_lastProcess = processName;
-			Thread thread = new Thread(StartProcessImp);
+			// The name is captured per call and handed to the worker thread.
+			Thread thread = new Thread(() => StartProcessImp(processName));
 			thread.Start();
 		}
 
@@ -80,9 +76,16 @@ namespace DorbeVex.Client.Library
 			return false;
 		}
 
-		private static void StartProcessImp()
+		private static void StartProcessImp(string processName)
 		{
-			Process.Start(_lastProcess);
+			try
+			{
+				Process.Start(processName);
+			}
+			catch (System.Exception ex)
+			{
+				SysLog.Error(ex, "Error starting process at StartProcessImp([{0}])", processName);
+			}
 		}
 	}
 }
