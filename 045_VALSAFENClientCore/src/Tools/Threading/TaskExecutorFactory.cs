@@ -63,9 +63,9 @@ namespace VALSAFEN.Client.Core.Tools.Threading
             {
                 WaitForRunNew();
 
-                // Not unwrapped: the returned Task<Task> completes as soon as func returns its
-                // task, so the slot can be freed before the async work ends.
-                var task = Task.Factory.StartNew(func, CancellationToken.None, tco, limitedTaskScheduler);
+                // Unwrapped: the returned task completes when the task returned by func finishes,
+                // so the slot is held until the async work ends.
+                var task = Task.Factory.StartNew(func, CancellationToken.None, tco, limitedTaskScheduler).Unwrap();
                 OnTaskStarted(task);
                 return task;
             }
