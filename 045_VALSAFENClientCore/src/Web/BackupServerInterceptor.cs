@@ -108,7 +108,7 @@ namespace VALSAFEN.Client.Core.Web
 					  || method is MethodInfo && (method as MethodInfo).ReturnType == typeof(IAsyncResult);
 
 			// Picks up a server name changed by another call before this one is sent.
-			if (!isAsync && !string.Equals(_webServiceOwner.Service.Address.Host, _binding.BackupServerName, StringComparison.OrdinalIgnoreCase))
+			if (!isAsync && !string.Equals(_webServiceOwner.Service.Address.Host, new Uri(_binding.Url<T>()).Host, StringComparison.OrdinalIgnoreCase))
 				CreateAndSetNewWebService();
 
 			try
