@@ -110,9 +110,9 @@ namespace VALSAFEN.Plugins.Uploader.Core.Transfer.ChunkedStream
             public DataBuffer(DataBufferFactory owner)
             {
                 _owner = new WeakReference<DataBufferFactory>(Guard.AgainstNull(owner, nameof(owner)));
-                // Capacity is rounded down to whole 64 KiB parts: a buffer size of 256 KiB gives 4
-                // parts, while 100 000 bytes gives 1 part, 65 536 bytes.
-                for (var i = 0; i < owner.BufferSize / SmallPartSize; i++)
+                // Capacity is rounded down to whole 64 KiB parts, with at least one part: a buffer
+                // size of 256 KiB gives 4 parts, while 100 000 bytes gives 1 part, 65 536 bytes.
+                for (var i = 0; i < Math.Max(1, owner.BufferSize / SmallPartSize); i++)
                 {
                     _smallParts.Add(new byte[SmallPartSize]);
                     Capacity += SmallPartSize;
