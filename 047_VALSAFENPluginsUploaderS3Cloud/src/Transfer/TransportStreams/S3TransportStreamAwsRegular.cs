@@ -25,6 +25,7 @@ namespace VALSAFEN.Plugins.Uploader.S3Cloud.Transfer.TransportStreams
         private readonly BufferedPayloadCollector _payloadCollector;
         private readonly AwsS3UploadContext _uploadContext;
         private readonly MD5Algorithm _md5 = new MD5Algorithm();
+        private Boolean _uploadAttempted;
 
         public S3TransportStreamAwsRegular(UploadFileInfoExt uploadFileInfo, IUploadSizeLimitCalculator calculator,
             IBackupSession session, CancellationToken forceCancel, ManualResetEventSlim pauseUploadEvent)
@@ -38,12 +39,16 @@ namespace VALSAFEN.Plugins.Uploader.S3Cloud.Transfer.TransportStreams
         }
 
         /// <summary>
-        /// Close only flushes; the buffered payload stays alive until Dispose, because the upload
-        /// happens later in ValidateTransportHash.
+        /// Close only flushes until ValidateTransportHash has run, because the upload happens there;
+        /// after that it closes the base stream, which releases the buffered payload.
         /// </summary>
         public override void Close()
         {
             Flush();
+            if (_uploadAttempted)
+            {
+                base.Close();
+            }
         }
 
         protected override void PrepareRequest(HttpWebRequest request)
@@ -67,6 +72,7 @@ namespace VALSAFEN.Plugins.Uploader.S3Cloud.Transfer.TransportStreams
             // Finalizes the MD5 so _md5.Hash is usable both for the request digest and the ETag
             // comparison; calling this method twice would finalize twice.
             _md5.TransformFinalBlock(Array.Empty<byte>(), 0, 0);
+            _uploadAttempted = true;
             PutObjectResponse response;
 
             try
