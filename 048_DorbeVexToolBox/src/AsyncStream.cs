@@ -16,6 +16,7 @@ namespace DorbeVex.ToolBox
         private readonly FastRandom fastRandom = new FastRandom();
         private readonly AutoResetEvent writeJunkEvent = new AutoResetEvent(false);
         private FileStream writeStream;
+        private long writeStart;
 
         public AsyncStream(string filePath)
             : this(filePath, 8192)
@@ -89,6 +90,7 @@ namespace DorbeVex.ToolBox
             {
                 if (dataLength < bufferSize) bufferSize = (uint) dataLength;
                 WriteStream.Position = WriteStream.Length;
+                writeStart = WriteStream.Position;
                 WriteStream.BeginWrite(data, 0, (int) bufferSize, WriteIsDone, data);
             }
         }
@@ -97,10 +99,12 @@ namespace DorbeVex.ToolBox
         {
             writeStream.EndWrite(ar);
             var data = (byte[]) ar.AsyncState;
-            if (data.Length == writeStream.Length)
+            var written = (int) (writeStream.Length - writeStart);
+            if (data.Length == written)
                 writeStream.Close();
             else
-                writeStream.BeginWrite(data, (int) writeStream.Length, (int) bufferSize, WriteIsDone, data);
+                writeStream.BeginWrite(data, written, (int) Math.Min(bufferSize, (uint) (data.Length - written)),
+                    WriteIsDone, data);
         }
 
         private Stream WriteStream
