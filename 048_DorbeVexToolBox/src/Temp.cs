@@ -19,7 +19,7 @@ namespace DorbeVex.ToolBox
         protected Temp location;
 
         protected Temp(Temp location)
-            : this(null, location)
+            : this(RandomName(), location)
         {
         }
 
@@ -100,7 +100,7 @@ namespace DorbeVex.ToolBox
             name = newName;
             path = null;
             if (ItemsCount > 0)
-                Array.ForEach(Items, item => item.path = null);
+                Array.ForEach(Items, item => item.ResetPath());
         }
 
         public void Move(Temp destination)
@@ -129,7 +129,14 @@ namespace DorbeVex.ToolBox
             location = destination;
             path = null;
             if (ItemsCount > 0)
-                Array.ForEach(Items, item => item.path = null);
+                Array.ForEach(Items, item => item.ResetPath());
+        }
+
+        private void ResetPath()
+        {
+            path = null;
+            if (ItemsCount > 0)
+                Array.ForEach(Items, item => item.ResetPath());
         }
 
         public Temp Copy(Temp destination)
