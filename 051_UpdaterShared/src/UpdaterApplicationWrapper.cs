@@ -40,15 +40,14 @@ namespace Updater.Shared
         {
             if (disposing)
             {
-                this._updaterProcess?.Close();
                 var completed = Stopwatch.StartNew();
                 while (true)
                 {
                     try
                     {
-                        if (completed.Elapsed > TimeSpan.FromMinutes(1))
+                        if (completed.Elapsed > TimeSpan.FromMinutes(1) && this._updaterProcess?.HasExited == false)
                         {
-                            this._updaterProcess?.Kill();
+                            this._updaterProcess.Kill();
                         }
 
                         File.Delete(this._updaterPath);
@@ -59,6 +58,7 @@ namespace Updater.Shared
                         Thread.Sleep(100);
                     }
                 }
+                this._updaterProcess?.Close();
             }
         }
 
@@ -240,10 +240,11 @@ namespace Updater.Shared
 
                 this._updaterProcess = process;
 
-                // A cancellation after the exit can make Kill throw on the callback thread.
-                cancel.Register(() => process.Kill());
-
-                process.WaitForExit();
+                // The cancellation registration lasts only until the process exits.
+                using (cancel.Register(() => process.Kill()))
+                {
+                    process.WaitForExit();
+                }
             }, cancel);
         }
     }
