@@ -122,6 +122,17 @@ namespace VALSAFEN.Tests
             Assert.True(notOffered.NotOffered);
         }
 
+        // A version of two parts, as new Version(2, 0), goes into the command file with four.
+        [Fact]
+        public void ATwoPartVersionIsWrittenToTheCommandFile()
+        {
+            var command = Command(Path.GetTempPath());
+            command.TargetVersion = new Version(2, 0);
+            string file = command.Write();
+            Assert.Equal(new Version(2, 0, 0, 0), (Version)UpdaterUpdateCommand.Read(file).TargetVersion);
+            File.Delete(file);
+        }
+
         [Fact]
         public void VersionRangesAreInclusiveAndOpenWhereABoundIsMissing()
         {

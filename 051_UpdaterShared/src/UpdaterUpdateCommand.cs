@@ -103,7 +103,7 @@ namespace Updater.Shared
 
         public void WriteXml(System.Xml.XmlWriter writer)
         {
-            writer.WriteValue(_value.Revision <= 0 ? (_value.ToString(3) + ".0") : _value.ToString(4));
+            writer.WriteValue(_value.Build < 0 ? (_value.ToString(2) + ".0.0") : _value.Revision <= 0 ? (_value.ToString(3) + ".0") : _value.ToString(4));
         }
     }
 
