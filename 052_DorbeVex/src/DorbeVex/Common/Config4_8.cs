@@ -80,7 +80,7 @@ namespace DorbeVex.Common
             // Instantiate the SoapFormatter for XML deserialization
             SoapFormatter soapFormatter = new SoapFormatter { AssemblyFormat = FormatterAssemblyStyle.Simple, Binder = new CustomBinder() };
 
-            using (var serializationStream = new MemoryStream(Encoding.ASCII.GetBytes(value)))
+            using (var serializationStream = new MemoryStream(Encoding.UTF8.GetBytes(value)))
             {
               // 'as' yields null when the root object is another allowed type, the same result as
               // a missing file.
