@@ -149,6 +149,7 @@ SET BackupType=(
 UPDATE TaskHistory
 SET TaskType=(
     CASE TaskType WHEN 'Backup' THEN 'Backup'
+                    WHEN 'Backup3' THEN 'Backup'
                     WHEN 'Restore' THEN 'Restore'
                     WHEN 'BackupNow' THEN 'BackupNow'
                     WHEN 'BackupUpdateOnly' THEN 'BackupUpdateOnly'
