@@ -91,8 +91,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         }
 
         /// <summary>
-        /// Credentials is copied into Credentials__V2 and the old table is dropped, but no rename
-        /// back to Credentials appears here. ExternalStorageType comes from the region: NULL gives
+        /// Credentials is copied into Credentials__V2, the old table is dropped, and Credentials__V2
+        /// is renamed back to Credentials. ExternalStorageType comes from the region: NULL gives
         /// 0, any region gives 7. Existing task, set, directory and plugin rows are deleted, not
         /// migrated.
         /// </summary>
@@ -138,6 +138,7 @@ FROM Credentials;",
                 "DELETE FROM TaskItem;",
                 "DELETE FROM TaskProtectItem;",
                 "DROP TABLE Credentials;",
+                "ALTER TABLE Credentials__V2 RENAME TO Credentials;",
                 @"CREATE TABLE IF NOT EXISTS BackupPlan (
     Id                              INTEGER PRIMARY KEY AUTOINCREMENT,
     EncryptionPassword              TEXT NULL,
