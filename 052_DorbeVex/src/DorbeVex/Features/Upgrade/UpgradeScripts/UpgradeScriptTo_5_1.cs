@@ -340,7 +340,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 storageDbConnection.Open();
                 using (var transaction = storageDbConnection.BeginTransaction())
                 {
-                    // The source columns IsHiddenFile and IsDotFile feed IsUnixHiddenFile and
+                    // The source columns IsDotFile and IsHiddenFile feed IsUnixHiddenFile and
                     // IsWindowsHiddenFile, in that order; the insert relies on this order.
                     foreach (DatabaseRow excludedSetItem in MdbConfig.ExecuteReader("SELECT * FROM ExclusionSetItem WHERE CredentialsId = ?", id))
                     {
@@ -350,8 +350,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                             excludedSetItem["BackupPlanId"],
                             excludedSetItem["OriginalPath"],
                             excludedSetItem["CustomData"],
-                            excludedSetItem["IsHiddenFile"],
-                            excludedSetItem["IsDotFile"]
+                            excludedSetItem["IsDotFile"],
+                            excludedSetItem["IsHiddenFile"]
                         });
                     }
                     transaction.Commit();
