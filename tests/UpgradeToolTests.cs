@@ -58,6 +58,30 @@ namespace VALSAFEN.Tests
             }, "6.1.0");
         }
 
+        // 5.10 rebuilds the set tables around set names: the image-stream set's newest policy
+        // moves to Imagestream_Policy_Table under the set's name, and that set is deleted.
+        [Fact]
+        public void UpgradeFrom59_MovesTheImageStreamPolicyAndDeletesItsSet()
+        {
+            InInstall((appDir, dataFolder, db) =>
+            {
+                Sql(db, @"CREATE TABLE backup_set_instance (Pkey INTEGER, Uuid INTEGER, Name TEXT, Set_ID TEXT, Backup_Option INTEGER, Status INTEGER, Schduler_Type INTEGER, Imagestream_Container_ID INTEGER);
+                    INSERT INTO backup_set_instance VALUES (3, 11, 'Files', 'F', 0, 1, 2, 0), (4, 12, 'Image', 'I', 8, 1, 2, 5);
+                    CREATE TABLE imagestream_policy (Pkey INTEGER, Backup_Set_Instance_Pkey INTEGER, Policy TEXT, Policy_Type INTEGER, Schedule_Policy_Type INTEGER, Schedule_Policy_GUID TEXT, Schedule_Policy_Name TEXT, Yearly_Reset_Day_Of_Year INTEGER, Recreate_Container_Daily INTEGER);
+                    INSERT INTO imagestream_policy VALUES (4, 12, '/old', 1, 0, 'g', 'n', 1, 0), (9, 12, '/new', 1, 0, 'g', 'n', 1, 0);
+                    CREATE TABLE Imagestream_Policy_Table (UUID TEXT, BackupSetInstanceId TEXT, ImagestreamPath TEXT, PolicyType INTEGER, SimpleYearResetDayOfYear INTEGER);
+                    CREATE TABLE Available_Set (Pkey INTEGER); CREATE TABLE Cached_Data (Pkey INTEGER); CREATE TABLE File_Exclusion_Pattern (Pkey INTEGER);
+                    CREATE TABLE Retention_Policies (Pkey INTEGER); CREATE TABLE Backup_Location_Info (Pkey INTEGER, Passphrase TEXT, RepositoryType INTEGER);
+                    CREATE TABLE Repository_Params (Backup_Location_Info_Pkey INTEGER, Parameter TEXT, Value TEXT); CREATE TABLE Backup_Selection (Path TEXT);
+                    CREATE TABLE UpgradeRuleTable (Id INTEGER); CREATE TABLE ClientInfo (IdClient TEXT, LastServerListCheck TEXT)");
+
+                Assert.Equal(0, Program.Main(new[] { "/AppDir:" + appDir, "/Version:5.10" }));
+
+                Assert.Equal("Image|/new", Scalar(db, "SELECT BackupSetInstanceId || '|' || ImagestreamPath FROM Imagestream_Policy_Table"));
+                Assert.Equal("Files", Scalar(db, "SELECT group_concat(Name) FROM backup_set_instance"));
+            }, "5.9");
+        }
+
         // 6.2.0 replaces the IdClient GUID of ClientInfo.xml with its machine-protected form.
         [Fact]
         public void UpgradeFrom620_ProtectsTheClientId()

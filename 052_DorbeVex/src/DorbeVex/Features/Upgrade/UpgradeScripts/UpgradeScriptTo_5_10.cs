@@ -148,9 +148,12 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			var backupOption = BackupOption.IsImagestream;
 			// Grouping by set instance with Max(Pkey) picks one row per set; for a set with policy
 			// rows Pkey 4 and 9, the row with Pkey 9 is the one meant.
-			var backupSetInstanceRows = StorageDb.ExecuteQuery(
-				 @"SELECT Max(Pkey) as MaxPkey, Backup_Set_Instance_Pkey, Policy FROM imagestream_policy 
-                    WHERE Policy <> 'Simple'  Group By Backup_Set_Instance_Pkey", backupOption, backupOption);
+			// Read on the transaction's connection, so the rebuilt rows (set names, which the
+			// INTEGER column holds as text) are the ones read.
+			command.CommandText =
+				 @"SELECT Max(Pkey) as MaxPkey, CAST(Backup_Set_Instance_Pkey AS TEXT) AS Backup_Set_Instance_Pkey, Policy FROM imagestream_policy 
+                    WHERE Policy <> 'Simple'  Group By Backup_Set_Instance_Pkey";
+			var backupSetInstanceRows = StorageDb.ExecuteQuery(command);
 
 			command.CommandText =
 				@"INSERT INTO Imagestream_Policy_Table(UUID, BackupSetInstanceId, ImagestreamPath, PolicyType, SimpleYearResetDayOfYear) VALUES (?, ?, ?, ?, ?)";
@@ -169,8 +172,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			}
 
 			command.CommandText =
-				@"DELETE FROM Backup_Set_Instance WHERE (BackupOption = ? AND Imagestream_Container_ID > 0) OR BackupOption = ?";
-			StorageDb.ExecuteNonQuery(command, backupOption, backupOption);
+				@"DELETE FROM Backup_Set_Instance WHERE BackupOption = ?";
+			StorageDb.ExecuteNonQuery(command, backupOption);
 		}
 
 		/// <summary>
@@ -193,8 +196,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			foreach (var row in rows)
 			{
 				StorageDb.ExecuteNonQuery(
-					command, backupSetInstanceRows[row.As<long>("Uuid")], row["Set_ID"], row["Backup_Option"],
-					row["Status"], row["Schduler_Type"], row["Pkey"]);
+					command, row["Pkey"], row["Uuid"], backupSetInstanceRows[row.As<long>("Uuid")], row["Set_ID"],
+					row["Backup_Option"], row["Status"], row["Schduler_Type"]);
 			}
 		}
 
@@ -241,9 +244,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			{
 				var row = pair.Value;
 				StorageDb.ExecuteNonQuery(
-					command, pair.Key, row["Storage_Account"], row["Policy_Type"],
-					row["Storer_ID"], row["Limit_Data"], row["Incremental_Only"], row["Create_Catalogs"],
-					row["Last_Modified"]);
+					command, row["Pkey"], pair.Key, row["Storage_Account"], row["Policy_Type"],
+					row["Storer_ID"], row["Limit_Data"], row["Incremental_Only"], row["Create_Catalogs"]);
 			}
 		}
 
@@ -268,9 +270,10 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			foreach (var row in rows)
 			{
 				StorageDb.ExecuteNonQuery(
-					command, backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Id")],
+					command, row["Pkey"], backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Id")],
 					row["Other_Device_Guid"], row["Backup_Location_Info_Pkey"], row["Storer_Guid"],
-					row["Storer_Name"], row["Description"], row["Set_ID"]);
+					row["Storer_Name"], row["Description"], row["Set_ID"], row["Set_GUID"], row["Set_Creation_Date"],
+					row["Type_Value"], row["Set_File_Path"], row["Set_Key_File_Path"]);
 			}
 		}
 
@@ -294,8 +297,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			foreach (var row in rows)
 			{
 				StorageDb.ExecuteNonQuery(
-					command, backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Id")], row["Storer_Guid"],
-					row["Path"]);
+					command, row["Pkey"], backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Id")], row["Storer_Guid"],
+					row["Path"], row["Last_Modified"], row["Size"], row["Age"], row["Flags"]);
 			}
 		}
 
@@ -319,12 +322,9 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			foreach (var row in rows)
 			{
 				StorageDb.ExecuteNonQuery(
-					command, backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Id")], row["Pattern"],
+					command, row["Pkey"], backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Id")], row["Pattern"],
 					row["Match_Type"],
-					row["Case_Sensitivity"], row["Keep_Daily"], row["Keep_Weekly"], row["Keep_Monthly"],
-					row["Keep_Yearly"], row["Weekly_Day_To_Save"], row["Monthly_Day_To_Save"], row["Yearly_Month"],
-					row["Simple_Delete_Value"], row["Simple_Delete_Type"], row["Limit_Data"],
-					row["Incremental_Only"]);
+					row["Case_Sensitivity"]);
 			}
 		}
 
@@ -349,13 +349,9 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 			foreach (var row in rows)
 			{
 				StorageDb.ExecuteNonQuery(
-					command, backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Pkey")], row["Policy"],
-					row["Policy_Type"], row["Match_Type"], row["Case_Sensitivity"], row["Keep_Daily"],
-					row["Keep_Weekly"], row["Keep_Monthly"], row["Keep_Yearly"], row["Weekly_Day_To_Save"],
-					row["Monthly_Day_To_Save"], row["Yearly_Month"],
-					row["Schedule_Policy_GUID"], row["Schedule_Policy_Name"], row["Yearly_Reset_Day_Of_Year"],
-					row["Simple_Delete_Value"], row["Simple_Delete_Type"], row["Limit_Data"],
-					row["Incremental_Only"]);
+					command, row["Pkey"], backupSetInstanceRows[row.As<long>("Backup_Set_Instance_Pkey")], row["Policy"],
+					row["Policy_Type"], row["Schedule_Policy_Type"], row["Schedule_Policy_GUID"],
+					row["Schedule_Policy_Name"], row["Yearly_Reset_Day_Of_Year"], row["Recreate_Container_Daily"]);
 			}
 		}
 
