@@ -93,12 +93,12 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         }
 
         /// <summary>
-        /// The update runs only when the column check reports FolderRecovery missing.
+        /// The update runs only when the column check reports FolderRecovery present.
         /// </summary>
         private void fixFolderSettingsDefaults(IDbCommand command)
         {
             command.CommandText = "UPDATE Settings SET FolderRecovery = ''";
-            if (!StorageDb.ColumnExists("Settings", "FolderRecovery"))
+            if (StorageDb.ColumnExists("Settings", "FolderRecovery"))
             {
                 Program.Log.Debug(command.CommandText);
                 command.ExecuteNonQuery();
