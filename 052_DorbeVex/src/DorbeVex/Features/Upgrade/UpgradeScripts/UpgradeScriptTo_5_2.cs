@@ -42,14 +42,14 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 		{
 			Program.Log.Debug("Check whether need to add FilterType and FilterMethod columns to Backup_Selection");
 
-			// The bracketed columns are queried before the columns are added.
+			// The first row is read to see which columns already exist.
 			var dbBackupSelectionRows =
-				StorageDb.ExecuteQuery(@"SELECT [FilterType], [FilterMethod] FROM Backup_Selection Limit 1");
+				StorageDb.ExecuteQuery(@"SELECT * FROM Backup_Selection Limit 1");
 			if (dbBackupSelectionRows.Count > 0)
 			{
 				var hasFilterType = dbBackupSelectionRows.First().HasField("FilterType");
 				var hasFilterMethod = dbBackupSelectionRows.First().HasField("FilterMethod");
-				if (!hasFilterType && !hasFilterMethod)
+				if (hasFilterType && hasFilterMethod)
 				{
 					Program.Log.Debug("No need to add FilterType and FilterMethod columns to Backup_Selection");
 					return;
@@ -69,8 +69,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 
 				var pkey = 0;
 				command.CommandText = "UPDATE Backup_Selection SET FilterType = ?, FilterMethod = ? WHERE Pkey = ?";
-				command.Prepare();
 				connection.Open();
+				command.Prepare();
 
 				using (var trans = connection.BeginTransaction())
 				{
