@@ -41,7 +41,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         {
             // Get all backups
             var Databases = StorageDb.ExecuteQuery("select * from Backup").Select(e => e["Path"].ToString())
-                .ToDictionary(e => Hash(e), e => NewSqliteDatabase(Path.Combine(CommonApplicationDataFolder, string.Format("{0}.version.db", e)), "VersionDb.{0}"));
+                .ToDictionary(e => Hash(e), e => NewSqliteDatabase(Path.Combine(CommonApplicationDataFolder, string.Format("{0}.version.db", Hash(e))), "VersionDb.{0}"));
 
             foreach (var DbKey in Databases.Keys.ToArray())
             {
@@ -51,8 +51,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 using (var Cmd = Conn.CreateCommand())
                 {
                     Cmd.CommandText = @"DELETE FROM SVFile WHERE SourcePath = ?";
-                    Cmd.Prepare();
                     Conn.Open();
+                    Cmd.Prepare();
                     using (var Trsn = Conn.BeginTransaction())
                     {
                         // Only ProperRemove rows whose Id equals this backup's key are applied to
