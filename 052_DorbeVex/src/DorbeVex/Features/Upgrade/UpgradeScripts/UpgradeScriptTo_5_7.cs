@@ -69,7 +69,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
             {
                 if (Offset < 0) Offset = 0;
                 else Offset += 10000;
-                string Query = string.Format("SELECT SourceVersion, SourcePath, SourceTimeStamp, TargetPath, Version FROM SVFile limit {1} OFFSET {0}", Offset, 10000);
+                string Query = string.Format("SELECT rowid AS RowKey, SourceVersion, SourcePath, SourceTimeStamp, TargetPath, Version FROM SVFile limit {1} OFFSET {0}", Offset, 10000);
                 var Rows = Db.ExecuteQuery(Query);
                 if (Rows.Count == 0)
                 {
@@ -80,9 +80,9 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 using (var Conn = Db.NewConnection())
                 using (var Cmd = Conn.CreateCommand())
                 {
-                    Cmd.CommandText = @"UPDATE SVFile SET SourceTimeStamp = ? WHERE SourcePath = ?";
-                    Cmd.Prepare();
+                    Cmd.CommandText = @"UPDATE SVFile SET SourceTimeStamp = ? WHERE rowid = ?";
                     Conn.Open();
+                    Cmd.Prepare();
                     using (var Trsn = Conn.BeginTransaction())
                     {
                         foreach (var Row in Rows)
@@ -92,7 +92,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                             // becomes 10:00 UTC. Running this twice would shift the times twice.
                             var LocalTimestamp = DateTime.SpecifyKind(Row.As<DateTime>("SourceTimeStamp"), DateTimeKind.Local);
                             var UniversalTimestamp = LocalTimestamp.ToUniversalTime();
-                            Db.ExecuteNonQuery(Cmd, UniversalTimestamp, SourcePath);
+                            Db.ExecuteNonQuery(Cmd, UniversalTimestamp, Row["RowKey"]);
                         }
 
                         Trsn.Commit();
