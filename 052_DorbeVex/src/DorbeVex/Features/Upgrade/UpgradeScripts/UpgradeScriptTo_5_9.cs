@@ -48,28 +48,28 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                     , new object[] { });
             }
 
-            if (!StorageDb.ColumnExists(@"BackupSession", "BadFlsHash"))
+            if (!StorageDb.ColumnExists(@"BackupSession", "DtStart"))
             {
                 Program.Log.Debug(@"ALTER TABLE BackupSession ADD DtStart DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00.000'");
                 StorageDb.ExecuteNonQuery(@"ALTER TABLE BackupSession ADD DtStart DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00.000'"
                     , new object[] { });
             }
 
-            if (!StorageDb.ColumnExists(@"UpgradeRuleTable", "IsRestoreTest"))
+            if (!StorageDb.ColumnExists(@"BackupSession", "DtCreated"))
             {
                 Program.Log.Debug(@"ALTER TABLE BackupSession ADD DtCreated DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00.000'");
                 StorageDb.ExecuteNonQuery(@"ALTER TABLE BackupSession ADD DtCreated DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00.000'"
                     , new object[] { });
             }
 
-            if (!StorageDb.ColumnExists(@"UpgradeRuleTable", "StateCode"))
+            if (!StorageDb.ColumnExists(@"BackupSession", "DtFinish"))
             {
                 Program.Log.Debug(@"ALTER TABLE BackupSession ADD DtFinish DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00.000'");
                 StorageDb.ExecuteNonQuery(@"ALTER TABLE BackupSession ADD DtFinish DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00.000'"
                     , new object[] { });
             }
 
-            if (!StorageDb.ColumnExists(@"UpgradeRuleTable", "BackupSessionStats"))
+            if (!StorageDb.ColumnExists(@"BackupSession", "Resume"))
             {
                 Program.Log.Debug(@"ALTER TABLE BackupSession ADD Resume TEXT");
                 StorageDb.ExecuteNonQuery(@"ALTER TABLE BackupSession ADD Resume TEXT"
@@ -84,7 +84,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         private void UpdateSessionDates()
         {
             IReadOnlyCollection<DatabaseRow> rows 
-                = StorageDb.ExecuteQuery(@"SELECT * FROM VersioningServer", new object[] { });
+                = StorageDb.ExecuteQuery(@"SELECT * FROM BackupSession", new object[] { });
             foreach (DatabaseRow databaseRow in rows)
             {
                 UpdateSessionDate(databaseRow);
@@ -101,8 +101,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 DateTime dtFinish = d.As<DateTime>("DtCreated").ToLocalTime();
                 DateTime dtStart = d.As<DateTime>("DtStart").ToLocalTime();
                 id = d.As<string>("Id");
-                StorageDb.ExecuteNonQuery(@"UPDATE BackupSession SET DtStart=$DtStart, DtFinish=$DtFinish WHERE Id=$Id ;"
-                    , new object[]{dtFinish, dtStart, id});
+                ExecuteNonQueryNamed(@"UPDATE BackupSession SET DtStart=$DtStart, DtFinish=$DtFinish WHERE Id=$Id ;"
+                    , new object[]{dtStart, dtFinish, id});
             }
             catch (Exception ex)
             {
@@ -162,8 +162,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                     return;
                 }
 
-                StorageDb.ExecuteNonQuery(
-                    $@"UPDATE VersioningServer SET BadFlsHash = $BadFlsHash WHERE IdVersioning=$IdVersioning AND OS = $OS AND ServerVersion = $ServerVersion AND Version = $Version ;"
+                ExecuteNonQueryNamed(
+                    $@"UPDATE VersioningServer SET BadFlsHash = $BadFlsHash WHERE IdVersioning=$IdVersioning AND Id = $Id ;"
                     , new object[] { dd[idVersioning], idVersioning, id });
             }
             catch (Exception ex)
