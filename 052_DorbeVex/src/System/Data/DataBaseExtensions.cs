@@ -15,14 +15,14 @@ namespace System.Data
             {
                 cmd.CommandText = "PRAGMA freelist_count;";
                 long free = DatabaseRow.CastTo<long>(cmd.ExecuteScalar());
-                // Returns without reading the page count or compacting when no free pages exist.
+                // Returns without reading the page size or compacting when no free pages exist.
                 if (free == 0)
                 {
                     return;
                 }
-                cmd.CommandText = "PRAGMA page_count;";
-                long total = DatabaseRow.CastTo<long>(cmd.ExecuteScalar());
-                var freeBytes = free * total;
+                cmd.CommandText = "PRAGMA page_size;";
+                long pageSize = DatabaseRow.CastTo<long>(cmd.ExecuteScalar());
+                var freeBytes = free * pageSize;
                 if (freeBytes < MinVacuumFileSize)
                 {
                     return;
