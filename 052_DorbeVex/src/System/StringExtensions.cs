@@ -93,10 +93,9 @@ namespace System
 
         public static string TruncateLongString(this string @this, int messageTruncateWidth)
         {
-            // The format string has two placeholders but only one argument is passed, so
-            // String.Format throws FormatException whenever truncation happens; a string at or
-            // under the width is returned unchanged.
-            return messageTruncateWidth < @this.Length ? string.Format("{0}{1}", @this.Substring(0, messageTruncateWidth)) : @this;
+            // A string longer than the width is cut to the width and ends with "...", as the
+            // other copies do; a string at or under the width is returned unchanged.
+            return messageTruncateWidth < @this.Length ? string.Format("{0}{1}", @this.Substring(0, messageTruncateWidth), "...") : @this;
         }
 
         /// <summary>
