@@ -323,11 +323,11 @@ namespace Operations
 				}
 			}
 
-			// Beyond a day the minutes field overflows, so centiseconds replace milliseconds to
+			// Beyond a day a days field is added, so centiseconds replace milliseconds to
 			// keep the columns aligned.
 			var isBig = operations.Any(a => a.Time.TotalDays > 1);
 
-			var fileFormat = isBig ? @"mm""m""ss""s""ff""c""" : @"mm""m""ss""s""fff""ms""";
+			var fileFormat = isBig ? @"d""d""hh""h""mm""m""ss""s""ff""c""" : @"hh""h""mm""m""ss""s""fff""ms""";
 			var maxLoggerNameLength = Math.Max(11, operations.Max(a => a.LoggerName.ToStringOrEmpty().Length)) + 1;
 			// Width allows two characters per level for the tree prefix plus one for the marker;
 			// 14 fits the header.
@@ -577,7 +577,7 @@ namespace Operations
 				}
 			}
 
-			var result = string.Format(CultureInfo.InvariantCulture.NumberFormat, countDbl.IsEquals(count) ? countDbl.ToString() : "F2", countDbl, Measurement[measurement]);
+			var result = string.Format(CultureInfo.InvariantCulture.NumberFormat, countDbl.IsEquals(count) ? "{0}{1}" : "{0:F2}{1}", countDbl, Measurement[measurement]);
 
 			return result;
 		}
