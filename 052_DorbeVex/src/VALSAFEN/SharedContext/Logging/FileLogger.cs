@@ -40,7 +40,7 @@ namespace Operations.Logger
 
             // Produces lines such as "time [threadId] Warn : message", with the level padded to
             // five characters.
-            string logEntry = string.Format ("{3} [{1}] {2,-5}: {0}", entry.Item4, entry.Item3, entry.Item1, entry.Item2);
+            string logEntry = string.Format ("{0} [{1}] {2,-5}: {3}", entry.Item4, entry.Item3, entry.Item1, entry.Item2);
             sw.WriteLine (logEntry);
           }
         }
