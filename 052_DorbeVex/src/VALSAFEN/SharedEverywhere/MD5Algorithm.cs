@@ -163,11 +163,11 @@ public class MD5Algorithm : HashAlgorithm
         // happened.
         using(var cloneInternal = Clone())
         {
-            cloneInternal.TransformFinalBlock([],
+            cloneInternal.HashCore([],
                 0,
                 0);
 
-            var internalHash = cloneInternal.Hash;
+            var internalHash = cloneInternal.HashFinal();
 
             // Copy the hash value to a new array because the hash is stored in the clone's internal state.
             // It should be fast as MD5 is fairly short (16 bytes).
