@@ -17,12 +17,13 @@ namespace DorbeVex.ObraLio.Contracts
         }
 
         /// <summary>
-        /// A null executor leaves Login and Password null.
+        /// A null executor leaves Login, Password and AuthToken null.
         /// </summary>
         public Credentials(ExecutorCredentials executor)
         {
             this.Login = executor?.Login;
             this.Password = executor?.Password;
+            this.AuthToken = executor?.AuthToken;
         }
 
         [DataMember(IsRequired = true)]
