@@ -116,10 +116,16 @@ namespace ObraLio.DataTransfer
             // Each call creates its own scheduler, so the limit of two applies per file and not
             // across files.
             downloadTask = Task.Factory.StartNew(() => agent.Download(decryptor), CancellationToken.None, TaskCreationOptions.None, new LimitedConcurrencyLevelTaskScheduler(2));
-            // Busy-waits until the agent publishes its stream; if the download fails before that,
-            // this loop never ends.
+            // Busy-waits until the agent publishes its stream; if the download ends before that,
+            // its error is rethrown here.
             while (agent.CurrentStream == null)
             {
+                if (downloadTask.IsCompleted && agent.CurrentStream == null)
+                {
+                    downloadTask.Wait();
+                    throw new IOException("The download ended without providing a stream.");
+                }
+
                 Thread.Sleep(100);
             }
 
@@ -127,11 +133,22 @@ namespace ObraLio.DataTransfer
         }
 
         /// <summary>
-        /// Releases the decryptor and the download task before the base class finishes the backup;
-        /// each is nulled so a second call does nothing.
+        /// Releases the decryptor and the download task before the base class finishes the backup,
+        /// or once a still running download ends; each is nulled so a second call does nothing.
         /// </summary>
         public override void EndBackup()
         {
+            if (downloadTask != null && !downloadTask.IsCompleted)
+            {
+                var runningDecryptor = decryptor;
+                downloadTask.ContinueWith(t =>
+                {
+                    if (runningDecryptor != null) runningDecryptor.Dispose();
+                    t.Dispose();
+                });
+                decryptor = null;
+                downloadTask = null;
+            }
             if (decryptor != null)
             {
                 decryptor.Dispose();
