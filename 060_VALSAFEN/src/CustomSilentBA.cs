@@ -66,7 +66,6 @@ public class CustomSilentBA : BootstrapperApplication
                 case LaunchAction.Uninstall:
                     ApplyComplete += (s, e) => done.Set();
                     Error += (s, e) => MessageBox.Show(e.ErrorMessage);
-                    Engine.Plan(LaunchAction.Uninstall);
                     Engine.Detect(); // Silent uninstall
                     done.WaitOne();
                     break;
@@ -107,11 +106,6 @@ public class CustomSilentBA : BootstrapperApplication
         {
             Engine.Log(LogLevel.Verbose, "Invoking automatic plan for uninstall");
             Engine.Plan(LaunchAction.Uninstall);
-        }
-
-        if (Command.Action == LaunchAction.Uninstall)
-        {
-            Engine.Quit(0);
         }
 
         base.OnDetectComplete(args);
