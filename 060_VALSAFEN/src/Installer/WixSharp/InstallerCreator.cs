@@ -67,7 +67,7 @@ namespace VALSAFEN.Installer.WixSharp
 
 		/// <summary>
 		/// Detaches the bundle engine with insignia, signs it, and reattaches it. Returns
-		/// insignia's nonzero detach code, otherwise 0.
+		/// insignia's nonzero detach or reattach code, otherwise 0.
 		/// </summary>
 		public static int DigitalySignBootstrapperEngine(string bootstrapperFileToSign)
 		{
@@ -101,7 +101,7 @@ namespace VALSAFEN.Installer.WixSharp
 										bootstrapperFileToSign, engineFile)
 				};
 
-				tool.ConsoleRun();
+				exitCode = tool.ConsoleRun();
 
 				return exitCode;
 			}
