@@ -136,6 +136,7 @@ public static class DotNetFrameworkTools
     {
         // Turns the asynchronous download into a blocking call released by the completion handler.
         var asyncOperation = new AutoResetEvent(false);
+        Exception downloadError = null;
 
         // A fresh GUID folder per call keeps repeated downloads of the same file name from
         // colliding.
@@ -160,7 +161,7 @@ public static class DotNetFrameworkTools
                 }
                 else
                 {
-                    throw e.Error;
+                    downloadError = e.Error;
                 }
 
                 asyncOperation.Set();
@@ -170,6 +171,11 @@ public static class DotNetFrameworkTools
 
             // now wait until file download completes
             asyncOperation.WaitOne();
+
+            if (downloadError != null)
+            {
+                throw downloadError;
+            }
 
             return fileName;
         }
