@@ -21,7 +21,7 @@ namespace VALSAFEN.Installer.WixSharp.Tools
                                            RedirectStandardError = true,
                                    };
 
-            Console.WriteLine(processStartInfo.FileName + @" " + processStartInfo.Arguments);
+            Console.WriteLine(processStartInfo.FileName);
             var process = Process.Start(processStartInfo);
 
             // Standard error is drained asynchronously while standard output is read, so neither
