@@ -147,7 +147,7 @@ public static class SignTool
         cmd.Append($"/d \"{RebrandConfiguration.I.ApplicationCaption}\" ");                    // Description for the signed content
         cmd.Append($"/du \"{RebrandConfiguration.I.SignProductLink}\" ");                      // Specifies the link to provide to users when the signed content is viewed in a browser
         cmd.Append($"/t \"{RebrandConfiguration.I.TimeStampUrl}\" ");                          // Specifies the timestamp server's URL. 
-        cmd.Append(filePath);                                                                       // Binary file to sign
+        cmd.Append($"\"{filePath}\"");                                                              // Binary file to sign
 
         return cmd.ToString();
     }
@@ -162,7 +162,7 @@ public static class SignTool
         cmd.Append($"-kvs \"{RebrandConfiguration.I.AZURE_KEY_VAULT_CLIENT_SECRET}\" ");
         cmd.Append($"-kvc \"{RebrandConfiguration.I.AZURE_KEY_VAULT_CERTIFICATE}\" ");
         cmd.Append($"-tr \"{RebrandConfiguration.I.TimeStampUrl}\" ");
-        cmd.Append(filePath);
+        cmd.Append($"\"{filePath}\"");
         return cmd.ToString();
     }
 
