@@ -116,6 +116,7 @@ namespace VALSAFEN.Tests
 
             Assert.True(new WildcardMatcher("*.log").IsMatch("a.b.log"));
             Assert.True(new WildcardMatcher("abc*").IsMatch("abc"));
+            Assert.True(new WildcardMatcher("abc**").IsMatch("abc"));
             Assert.False(new WildcardMatcher("abc").IsMatch(null));
             Assert.Equal(1, filter.RemoveWildcard(@"*\Thumbs.db"));
             Assert.False(filter.SatisfiedWith(File(@"C:\Users\me\Pictures\Thumbs.db")));

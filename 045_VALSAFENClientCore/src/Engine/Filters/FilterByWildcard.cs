@@ -355,8 +355,8 @@ namespace VALSAFEN.Client.Core.Engine.Filters
 		}
 
 		/// <summary>
-		/// A null value never matches. An empty value matches only an empty pattern or a single
-		/// "*".
+		/// A null value never matches. An empty value matches only an empty pattern or one of
+		/// stars only.
 		/// </summary>
 		public bool IsMatch(string value)
 		{
@@ -425,9 +425,9 @@ namespace VALSAFEN.Client.Core.Engine.Filters
 				patternPointer++;
 			}
 
-			// Once the value is consumed, one remaining '*' may match nothing, so "abc*" matches
-			// "abc".
-			if (patternPointer < this.patternMatch.Length && this.patternMatch[patternPointer] == '*')
+			// Once the value is consumed, remaining stars may match nothing, so "abc*" and "abc**"
+			// match "abc".
+			while (patternPointer < this.patternMatch.Length && this.patternMatch[patternPointer] == '*')
 			{
 				patternPointer++;
 			}

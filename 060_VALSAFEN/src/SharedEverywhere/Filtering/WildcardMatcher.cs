@@ -76,7 +76,7 @@ namespace VALSAFEN.SharedEverywhere.Filtering
 
                 if (!mismatch)
                 {
-                    if (patternIndex < Pattern.Length && Pattern[patternIndex] == '*')
+                    while (patternIndex < Pattern.Length && Pattern[patternIndex] == '*')
                     {
                         patternIndex++;
                     }

@@ -111,9 +111,9 @@ namespace VALSAFEN.SharedEverywhere.Filtering
 
                 if (mIx >= value.Length)
                 {
-                    // One leftover star may match an empty remainder: "ab*" matches "ab". An empty
-                    // value matches only "" or "*".
-                    if (cIx < Pattern.Length && Pattern[cIx] == '*')
+                    // Leftover stars may match an empty remainder: "ab*" and "ab**" match "ab". An
+                    // empty value matches only "" or stars.
+                    while (cIx < Pattern.Length && Pattern[cIx] == '*')
                     {
                         cIx++;
                     }
