@@ -134,7 +134,7 @@ namespace VALSAFEN.SharedEverywhere
 
             MD5Final(_digest, _state);
 
-            return Hash;
+            return _digest;
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace VALSAFEN.SharedEverywhere
             // Clone algorithm state
             using var algorithm = Clone();
             algorithm.TransformFinalBlock(new byte[0], 0, 0);
-            var hash = algorithm.Hash;
+            var hash = algorithm._digest;
             var digest = new byte[hash.Length];
             Array.Copy(hash, digest, hash.Length);
             return digest;
