@@ -93,9 +93,9 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix
                 }
                 finally
                 {
-                    // The replacement collection is unbounded, unlike the 20-item queue created
+                    // The replacement collection is bounded to 20 items, like the queue created
                     // with the instance.
-                    _lowPriorityTasks = new BlockingCollection<UploadPackageTaskData>();
+                    _lowPriorityTasks = new BlockingCollection<UploadPackageTaskData>(20);
                     _stuckUploadProcessor.Dispose();
                     _stuckUploadProcessor = null;
                 }
