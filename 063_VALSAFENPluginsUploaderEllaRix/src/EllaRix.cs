@@ -97,9 +97,9 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix
                     }
                     finally
                     {
-                        // A fresh, unbounded collection replaces the completed one, since a
+                        // A fresh, bounded collection replaces the completed one, since a
                         // completed collection rejects further adds.
-                        _lowPriorityTasks = new BlockingCollection<UploadPackageTaskData>();
+                        _lowPriorityTasks = new BlockingCollection<UploadPackageTaskData>(20);
                         _stuckUploadProcessor.Dispose();
                         _stuckUploadProcessor = null;
                     }
@@ -172,20 +172,21 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix
             {
                 if (uploadTask.Package.IsStuck)
                 {
+                    // Paused rather than cancelled, so the processor can resume it later from
+                    // where it stopped.
+                    uploadTask.PauseUpload();
                     // TryAdd does not block; it fails when 20 items are already queued or adding
                     // has been completed.
                     if (_lowPriorityTasks.TryAdd(uploadTask))
                     {
                         operation.Info("Upload package stuck and moved to stuck queue");
-                        // Paused rather than cancelled, so the processor can resume it later from
-                        // where it stopped.
-                        uploadTask.PauseUpload();
                         StartUploadStuckPacks();
                     }
                     else
                     {
                         operation.Info("Upload package cancelled; there are {0} items int stuck queue.", _lowPriorityTasks.Count);
                         uploadTask.CancelSource.Cancel();
+                        uploadTask.ContinueUpload();
                         // Cancelled packages are handed back to the caller for its own handling.
                         notProperlyUploadPackages.Enqueue(uploadTask.Package);
                     }
