@@ -134,8 +134,9 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
         }
 
         /// <summary>
-        /// Returns true once the packet is confirmed or skipped past after a warning, and false
-        /// when the same data must be retried. Dispose loops on this result for the last packet.
+        /// Returns true once the packet is confirmed, or after a warning once the server holds all
+        /// queued data, and false when data must be sent again. Dispose loops on this result for
+        /// the last packet.
         /// </summary>
         private bool Transfer(byte[] packet, bool isLast)
         {
@@ -226,7 +227,7 @@ namespace VALSAFEN.Plugins.Uploader.EllaRix.Transfer
 
                 _log.Info("Updating local crc+length with [{0}] bytes starting from [{1}] offset.", gap.Length, _crc32Length);
                 TransferDone(gap, remotePosition);
-                return true;
+                return _bytesQueue.Length == 0;
             }
 
             _forceCancel.ThrowIfCancellationRequested();
