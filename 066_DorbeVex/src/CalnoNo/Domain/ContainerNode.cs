@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace CalnoNo.Domain
 {
@@ -10,8 +11,13 @@ namespace CalnoNo.Domain
 	public abstract class ContainerNode : Node
 	{
 		[NonSerialized]
-		protected readonly Dictionary<string,Node> children 
+		protected Dictionary<string,Node> children 
 			= new Dictionary<string,Node>(StringComparer.OrdinalIgnoreCase);
+
+		[OnDeserializing]
+		private void InitChildren(StreamingContext context) {
+			children = new Dictionary<string,Node>(StringComparer.OrdinalIgnoreCase);
+		}
 
 		protected ContainerNode() : base() { }
 		protected ContainerNode(string name) : base (name) { }
