@@ -83,6 +83,7 @@ namespace CalnoNo.Domain
 			// The parent is set only after AddChild succeeds, so a name collision leaves the child
 			// detached.
 			child.parent = this;
+			RefreshPath(child);
 			return child;
 		}
 		
@@ -92,6 +93,7 @@ namespace CalnoNo.Domain
 			RemoveChild(child);
 			child.parent = null;
 			child.root = null;
+			RefreshPath(child);
 		}
 		
 		public void Delete() {
@@ -147,6 +149,8 @@ namespace CalnoNo.Domain
 			
 			foreach (Node child in Children)
 				child.MoveTo(this);
+			
+			RefreshPath(this);
 		}
 		
 		public virtual void Rename(string newName) {
@@ -163,8 +167,15 @@ namespace CalnoNo.Domain
 			} else {
 				// The node is taken out and re-added because containers index children by name.
 				parent.RemoveChild(this);
+				string oldName = name;
 				name = newName;
-				parent.Add(this);
+				try {
+					parent.Add(this);
+				} catch {
+					name = oldName;
+					parent.AddChild(this);
+					throw;
+				}
 			}
 			
 			// Clears cached paths of this node and every descendant, since they all include the
@@ -175,6 +186,7 @@ namespace CalnoNo.Domain
 		private void RefreshPath(Node node) {
 			
 			node.path = null;
+			node.root = null;
 			
 			if (node.ChildCount == 0) return;
 			
