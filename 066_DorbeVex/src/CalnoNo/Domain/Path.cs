@@ -61,7 +61,8 @@ namespace CalnoNo.Domain
 			
 			// The root-name prefix is compared ignoring case. Stripping it leaves a leading empty
 			// part, and that offset is matched by start = 0.
-			isAbsolute = this.path.ToLower().StartsWith(root.Name.ToLower());
+			isAbsolute = this.path.ToLower().StartsWith(root.Name.ToLower())
+				&& (this.path.Length == root.Name.Length || this.path[root.Name.Length] == Separator[0]);
 			
 			if (isAbsolute) {
 				int pos = root.Name.Length;
