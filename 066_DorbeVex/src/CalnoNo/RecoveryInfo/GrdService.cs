@@ -100,7 +100,7 @@ namespace CalnoNo.RecoveryInfo
             if (IsRuning)
             {
                 log.Info("GRD is already running. Terminating.");
-                OnFinish(RefreshDataResult.Busy);
+                if (Finish != null) Finish(RefreshDataResult.Busy);
                 return;
             }
             // Callbacks are replaced before the connection check, so a start that fails here still
