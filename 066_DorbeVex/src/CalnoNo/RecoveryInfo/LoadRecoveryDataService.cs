@@ -482,6 +482,9 @@ namespace CalnoNo.RecoveryInfo
                             insertCommand.Parameters["id_account"].Value = (int)account.id;
                             insertCommand.Parameters["tUserName"].Value = account.Login;
 
+                            using (conn)
+                            using (insertCommand)
+                            {
                             conn.Open();
 
                             int nr = 0;
@@ -625,6 +628,7 @@ namespace CalnoNo.RecoveryInfo
                                 recMax.ListMax = lastListMax;
                                 recMax.Save();
 
+                            }
                             }
                         }
                     }
