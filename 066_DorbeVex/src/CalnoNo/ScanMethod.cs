@@ -67,7 +67,14 @@ namespace CalnoNo
 					
 				foreach (string file in files)
 				{
-					if ((System.IO.File.GetAttributes(file) & FileAttributes.System) != 0) // system file
+					FileAttributes fileAttributes;
+					try {
+						fileAttributes = System.IO.File.GetAttributes(file);
+					} catch {
+						continue;
+					}
+					
+					if ((fileAttributes & FileAttributes.System) != 0) // system file
 						continue;
 
 					var child = drive.NewFile(System.IO.Path.GetFileName(file));
@@ -97,7 +104,14 @@ namespace CalnoNo
 					if (settings.IsExcluded(subpath)) //exclusion
 						continue;
 					
-					if ((System.IO.File.GetAttributes(subpath) & FileAttributes.System) != 0) // system dir
+					FileAttributes dirAttributes;
+					try {
+						dirAttributes = System.IO.File.GetAttributes(subpath);
+					} catch {
+						continue;
+					}
+					
+					if ((dirAttributes & FileAttributes.System) != 0) // system dir
 						continue;
 					
 					Node child = drive.NewDirectory(System.IO.Path.GetFileName(subpath));
