@@ -60,6 +60,7 @@ namespace CalnoNo
     private bool bLogNetworkTransferEnabled;
     private bool backupOnFirstDayEnabled;
     private bool backupOnLastDayEnabled;
+    private bool useTempPath;
     private bool accountUploadLimitResetAut;
     private bool useSQLSecondaryServer;
     private bool bIsBackup;
@@ -182,8 +183,8 @@ namespace CalnoNo
     /// </summary>
     public bool UseTempPath
     {
-      get { return this.backupOnFirstDayEnabled; }
-      set { this.backupOnFirstDayEnabled = value; }
+      get { return this.useTempPath; }
+      set { this.useTempPath = value; }
     }
 
     /// <summary>
