@@ -228,6 +228,7 @@ namespace CalnoNo.TordeTro
             // Resets both flags so an agent stopped before can be started again.
             _pause = false; _stop = false;
             Stream instream = null; Stream outstream = null;
+            HttpWebResponse resp = null; bool succeeded = false;
 
             System.SysLog.Trace("Start download from \"{0}\" to \"{1}\".", _downloadURL, _downloadPath);
            
@@ -244,7 +245,7 @@ namespace CalnoNo.TordeTro
                 HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(_downloadURL);
                 req.Credentials = CredentialCache.DefaultCredentials;
 
-                HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
+                resp = (HttpWebResponse)req.GetResponse();
 
                 // Taken from the response header; it is -1 when the server sends no length.
                 _totalBytes = resp.ContentLength;
@@ -278,22 +279,25 @@ namespace CalnoNo.TordeTro
                 }
                 //Successfully finish
                 System.SysLog.Trace("Download Successfully");
-                OnFinish(string.Empty, DownloadResult.Successfully);
-                // Finish is raised while the streams are still open, so handlers cannot yet rely
-                // on the file being closed.
+                succeeded = true;
+                // Finish is raised after the streams are closed, so handlers can rely on the
+                // file being closed.
                 instream.Close();
             }
             catch (Exception e)
             {
                 System.SysLog.LogError(e, "cannot download file");
-                // Any failure, including the request, a write or a handler throwing, ends as
-                // ServerError with the exception message.
+                // Any failure, including the request, a write or an Aborted handler throwing,
+                // ends as ServerError with the exception message.
                 OnFinish(e.Message, DownloadResult.ServerError);
             }
             finally
             {
                 if (outstream != null) outstream.Close();
+                if (instream != null) instream.Close();
+                if (resp != null) resp.Close();
             }
+            if (succeeded) OnFinish(string.Empty, DownloadResult.Successfully);
         }
     }
 }
