@@ -789,11 +789,11 @@ namespace CalnoNo.TordeTro
                 {
                     const string deletSQL =
                         @"DELETE FROM tbl_cache
-						WHERE     tOrgfpath =?";
+						WHERE     tOrgfpath =? AND tUsername = ?";
 
-                    // Cache rows are deleted by path alone, without the user name, so the same
-                    // path cached under another user is removed too.
-                    DBManager.ExecuteNonQuery(deletSQL, fName);
+                    // Cache rows are deleted by path and user name, so the same path cached under
+                    // another user is kept.
+                    DBManager.ExecuteNonQuery(deletSQL, fName, username);
                 }
             }
         }
