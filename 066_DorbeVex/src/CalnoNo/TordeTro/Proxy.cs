@@ -594,10 +594,19 @@ namespace CalnoNo.TordeTro
                         // gives "C:". A path shorter than 2 characters throws and ends the build.
                         if (diskName != row.tFolderPath.ToString().Trim().Substring(0, 2))
                         {
-                            // Only the disk is added here. The open folder and file from the
-                            // previous disk are dropped unless they were already attached.
+                            // The open folder and file from the previous disk are attached
+                            // before that disk is added.
                             if (diskName != string.Empty)
                             {
+                                if (folder != null)
+                                {
+                                    folder.AddFile(file);
+                                    disk.AddFolder(folder);
+                                }
+                                else
+                                {
+                                    disk.AddFile(file);
+                                }
                                 smallBackup.AddDisk(disk);
                             }
                             diskName =
@@ -606,9 +615,9 @@ namespace CalnoNo.TordeTro
 
                             folder = null;
                             file = null;
-                            // Set to empty, not null, so a root-level path (also empty) on the new
-                            // disk does not open a second folder.
-                            folderPath = string.Empty;
+                            // Set to null so the first path on the new disk, a root-level one
+                            // included, opens a folder.
+                            folderPath = null;
                             fileName = string.Empty;
                         }
                         // A three-character path is a disk root such as "C:\", so its folder key
@@ -749,6 +758,7 @@ namespace CalnoNo.TordeTro
                     // is written when a new key starts.
                     if (pkTmp != string.Empty) res.Add(pkTmp + ver.ToString());
                     pkTmp = row["tVlistpk"].ToString() + "|";
+                    vlist = row["tVlistpk"].ToString();
                     ver = Convert.ToInt16(row["nVer"]);
                 }
                 else
@@ -793,6 +803,7 @@ namespace CalnoNo.TordeTro
                 {
                     if (pkTmp != string.Empty) res.Add(pkTmp + ver.ToString());
                     pkTmp = row["tVlistpk"].ToString() + "|";
+                    vlist = row["tVlistpk"].ToString();
                     ver = Convert.ToInt16(row["nVer"]);
                 }
                 else
@@ -1367,10 +1378,11 @@ namespace CalnoNo.TordeTro
                 }
                 
                 // аутентификация на найденном сервере
+                WS.ReCreateWebServices(ipToUse);
                 WSAuthetication.auth autentication = WS.GetAutentication();
 
-                // Authenticates against the web services as they are currently configured. The
-                // catch below rebuilds them for the found server and retries once.
+                // Authenticates against the web services rebuilt for the found server. The
+                // catch below looks the server up again and retries once.
                 IAsyncResult asyncResult = autentication.BeginAuthenticate(Login, Password, null, null);
 
                 while (!asyncResult.IsCompleted)
