@@ -344,9 +344,10 @@ namespace CalnoNo.TreeView
                 return;
             }
 
-            // Only tagNodes is cleared here, so entries in dublicateTagNodes stay from earlier
-            // loads.
+            // Both tagNodes and dublicateTagNodes are cleared here, so no entries stay from
+            // earlier loads.
             tagNodes.Clear();
+            dublicateTagNodes.Clear();
             BeginUpdate();
             this.Nodes.Clear();
             // The image list must be set before nodes get image indexes.
