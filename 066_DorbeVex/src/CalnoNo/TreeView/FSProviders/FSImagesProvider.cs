@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using DorbeVex.Common;
 
 namespace CalnoNo.TreeView.FSProviders
@@ -39,6 +40,9 @@ namespace CalnoNo.TreeView.FSProviders
         }
 
         private static object _lockFlag = new object();
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         private ImageList treeViewImageList;
         private ImageList listViewSmallImageList;
@@ -193,6 +197,11 @@ namespace CalnoNo.TreeView.FSProviders
                 }
                 else
                     ind = (int)tbl_iIcon_idx_lv[shinfoLarge.iIcon];
+
+                if (shinfoLarge.hIcon != IntPtr.Zero)
+                    DestroyIcon(shinfoLarge.hIcon);
+                if (shinfoSmall.hIcon != IntPtr.Zero)
+                    DestroyIcon(shinfoSmall.hIcon);
 
                 // The result is cached even when it is 0, so a failed lookup is not retried.
                 tbl_path_view_idx.Add(tmpFileName, ind);
