@@ -130,7 +130,10 @@ namespace CalnoNo.TreeView.MediaFilters
 
             foreach (MediaFilterType filter in _selectedFilters)
             {
-                ChangeFilterState(filter);
+                if (!Filters[filter].FilterSelected)
+                {
+                    ChangeFilterState(filter);
+                }
             }
         }
 
@@ -276,8 +279,8 @@ namespace CalnoNo.TreeView.MediaFilters
         public void ChangeFilterState(MediaFilterType filter)
         {
             // Acts as a toggle: an unselected filter starts a scan, a selected one is cancelled
-            // and its results dropped. LoadSelectedFilters relies on every filter being unselected
-            // beforehand, so running it over already selected filters would cancel them instead.
+            // and its results dropped. LoadSelectedFilters toggles only filters that are still
+            // unselected, so already selected filters stay selected.
             if (!Filters[filter].FilterSelected)
                 StartScan(filter);
             else
@@ -334,9 +337,13 @@ namespace CalnoNo.TreeView.MediaFilters
             // running scan reports.
             Filters[filter].ScanInProgress = false;
             // Runs on the scan thread, so handlers of ScanCompleted run there too and must marshal
-            // any UI work themselves. There is no null check, so a scan that finishes before
-            // PrepareGlobalFilterData has subscribed throws here on the worker thread.
-            ScanCompleted(this, filter);
+            // any UI work themselves. A scan that finishes before PrepareGlobalFilterData has
+            // subscribed raises no event.
+            ScanResultsEventHandler handler = ScanCompleted;
+            if (handler != null)
+            {
+                handler(this, filter);
+            }
 
             SysLog.Trace("Scan complete for {0} filter", filter);
         }
