@@ -118,7 +118,7 @@ namespace VALSAFEN.Tests
         }
 
         // The recovery tree's file: versions are kept newest first, whatever order they come in,
-        // and the newest is current until another of them is chosen.
+        // and the newest is current until another of them is chosen, which then stays current.
         [Fact]
         public void RecoverFileInfoKeepsVersionsNewestFirst()
         {
@@ -132,6 +132,8 @@ namespace VALSAFEN.Tests
             Assert.Equal(new[] { newer, older }, file.Versions);
             Assert.Same(newer, file.CurrentVersion);
             file.CurrentVersion = older;
+            Assert.Same(older, file.CurrentVersion);
+            file.AddVersion(new VersionInfo { DateUpload = new DateTime(2022, 1, 1) });
             Assert.Same(older, file.CurrentVersion);
         }
 

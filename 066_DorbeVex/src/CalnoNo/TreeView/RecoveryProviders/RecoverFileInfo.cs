@@ -12,10 +12,11 @@ namespace CalnoNo.TreeView.RecoveryProviders
   public class RecoverFileInfo
   {
     /// <summary>
-    /// This is a position in versions, not a reference. AddVersion re-sorts, so the version at this
-    /// position can change after an add.
+    /// This is a position in versions, not a reference. Until a version is set, it marks the newest;
+    /// once one is set, AddVersion re-sorts and then moves this position so it still marks it.
     /// </summary>
     private int currentIndex;
+    private bool currentSet;
 
     public string FullPath
     {
@@ -70,6 +71,7 @@ namespace CalnoNo.TreeView.RecoveryProviders
           throw new ArgumentException(string.Format("Version [{0}] not found", value), "value");
         }
         currentIndex = versions.IndexOf(value);
+        currentSet = true;
       }
     }
 
@@ -84,6 +86,7 @@ namespace CalnoNo.TreeView.RecoveryProviders
       {
         throw new ArgumentException(string.Format("Version [{0}] already exsists", version), "version");
       }
+      VersionInfo current = currentSet ? versions[currentIndex] : null;
       versions.Add(version);
       // Sorts newest first: uploads on the 3rd, 1st and 2nd end up in the order 3rd, 2nd, 1st.
       // List.Sort is not stable, so versions with equal dates may swap places.
@@ -91,6 +94,10 @@ namespace CalnoNo.TreeView.RecoveryProviders
                     {
                       return v2.DateUpload.CompareTo(v1.DateUpload);
                     });
+      if (current != null)
+      {
+        currentIndex = versions.IndexOf(current);
+      }
     }
 
     public VersionInfo[] Versions
