@@ -293,7 +293,7 @@ namespace CalnoNo.TreeView
         /// Layout must match the native TVHITTESTINFO, since the control writes flags and hItem
         /// back into it.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        [StructLayout(LayoutKind.Sequential)]
         internal struct TV_HITTESTINFO
         {
             public Point pt;
