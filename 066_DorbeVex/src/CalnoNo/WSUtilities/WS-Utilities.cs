@@ -23,7 +23,7 @@ namespace CalnoNo.WSUtilities {
         /// constructor to reach a different server.
         /// </summary>
         public utilities() {
-            this.Url = "http://ev5.dorbevex.com/RDSS1/protect/utilities.asmx";
+            this.Url = "https://ev5.dorbevex.com/RDSS1/protect/utilities.asmx";
         }
 
         /// <summary>
