@@ -91,9 +91,9 @@ namespace DorbeVex.Client.Library.Backup
                 Win32Exception exception;
                 exception = new Win32Exception(errorCode);
                 SysLog.Log.Info("Adding network drive [{0}] - [{1}]. Error Code = [{2}] [{3}]", localName, remoteName, errorCode, exception.Message);
-                // isConnected is set even when the call failed, so this call returns false but the
-                // next one returns true.
-                isConnected = true;
+                // isConnected stays false when the call failed, so the next call tries to map the
+                // drive again.
+                isConnected = false;
                 return false;
             }
             isConnected = true;
