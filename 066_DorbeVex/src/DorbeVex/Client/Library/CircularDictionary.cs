@@ -66,7 +66,7 @@ namespace DorbeVex.Client.Library
 
         void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
         {
-            Array.Copy(collection.ToArray(), 0, array, 0, array.Length);
+            collection.CopyTo(array, arrayIndex);
         }
 
         public int Count => dictionary.Count;
@@ -102,8 +102,7 @@ namespace DorbeVex.Client.Library
         }
 
         /// <summary>
-        /// The setter goes straight to the dictionary, so a new key added here is not queued and is
-        /// never evicted.
+        /// The setter passes a new key to Add, so it is queued and evicted in turn like any other.
         /// </summary>
         public TValue this[TKey key]
         {
@@ -113,7 +112,10 @@ namespace DorbeVex.Client.Library
             }
             set
             {
-                dictionary[key] = value;
+                if (dictionary.ContainsKey(key))
+                    dictionary[key] = value;
+                else
+                    Add(key, value);
             }
         }
 
