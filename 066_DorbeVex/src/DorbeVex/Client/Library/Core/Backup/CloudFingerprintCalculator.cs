@@ -107,10 +107,9 @@ namespace DorbeVex.Client.Library.Core.Backup
                 Fingerprint existingFingerprint = modifiedUnit.Fingerprint;
                 Fingerprint calculatedFingerprint = CalcFingerprint(u);
 
-                // Any missing fingerprint counts as a real change. Note the hash compared is
-                // u.Fingerprint, not calculatedFingerprint; the calculated value is used here only
-                // for its null check.
-                if (calculatedFingerprint == null || existingFingerprint == null || u.Fingerprint.Hash != existingFingerprint.Hash)
+                // Any missing fingerprint counts as a real change. The hash compared is the freshly
+                // calculated one against the stored one.
+                if (calculatedFingerprint == null || existingFingerprint == null || calculatedFingerprint.Hash != existingFingerprint.Hash)
                 {
                     modifiedUnit.SetModifiedResults(true);
                     return;
