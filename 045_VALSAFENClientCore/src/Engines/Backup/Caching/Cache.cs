@@ -412,7 +412,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
         }
 
         /// <summary>
-        /// Removes rows and files but leaves the in-memory dictionaries unchanged.
+        /// Removes rows and drops them from the in-memory dictionaries; a stored copy is deleted
+        /// only when no remaining record uses it.
         /// </summary>
         private void ForgetRecords(IReadOnlyCollection<CacheRecord> unitsToDelete)
         {
@@ -435,12 +436,21 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
                             try
                             {
                                 operation.Debug("Removing from database=[{0}]", item.OriginalPath);
-                                // The cached file is deleted only when a row was actually removed;
-                                // a failure for one item is logged and the rest still run and
-                                // commit.
+                                // The cached file is deleted only when a row was actually removed
+                                // and no other record uses it; a failure for one item is logged and
+                                // the rest still run and commit.
                                 if (_database.ExecuteNonQuery(command, Username, item.OriginalPath) > 0)
                                 {
-                                    FileRemover.DeleteFile(item.CachedPath);
+                                    _cachedFilesByOriginalPath.Remove(item.OriginalPath);
+                                    if (!_cachedFilesByOriginalPath.Values.Any(r => string.Equals(r.CachedPath, item.CachedPath, StringComparison.OrdinalIgnoreCase)))
+                                    {
+                                        foreach (var hash in _cachedFilesByHash.Where(p => string.Equals(p.Value, item.CachedPath, StringComparison.OrdinalIgnoreCase)).Select(p => p.Key).ToArray())
+                                        {
+                                            _cachedFilesByHash.Remove(hash);
+                                        }
+
+                                        FileRemover.DeleteFile(item.CachedPath);
+                                    }
                                 }
                             }
                             catch (Exception e)

@@ -289,8 +289,8 @@ namespace DorbeVex.Client.Library.Core.Caching {
 
     /// <summary>
     /// A failed row is logged and the loop goes on, so one bad entry does not roll back the others.
-    /// The stored copy is deleted only if a database row was removed. The in-memory maps are not
-    /// updated here.
+    /// The stored copy is deleted only if a database row was removed and no remaining record uses
+    /// it. The forgotten entries are also dropped from the in-memory maps.
     /// </summary>
     private void RemoveFromCache(IReadOnlyCollection<CacheRecord> toRemove) {
       if (!AnySafe(toRemove)) return;
@@ -307,7 +307,18 @@ namespace DorbeVex.Client.Library.Core.Caching {
               try {
                 operation.Debug("Forgetting {0}", new object[]{item.OriginalPath});
                 var result = database.ExecuteNonQuery(command, new object[]{login, item.OriginalPath});
-                if (result > 0) fileRemover.DeleteFile(item.CachedPath);
+                if (result > 0) {
+                  cacheByPath.Remove(item.OriginalPath);
+                  if (!cacheByPath.Values.Any(r => string.Equals(r.CachedPath, item.CachedPath,
+                        StringComparison.OrdinalIgnoreCase))) {
+                    foreach (var key in cacheByFingerprint
+                               .Where(p => string.Equals(p.Value, item.CachedPath,
+                                 StringComparison.OrdinalIgnoreCase))
+                               .Select(p => p.Key).ToArray())
+                      cacheByFingerprint.Remove(key);
+                    fileRemover.DeleteFile(item.CachedPath);
+                  }
+                }
               } catch (Exception ex) {
                 operation.Error(ex, "Could not remove Cache Entry from Cache");
               }
