@@ -140,7 +140,7 @@ namespace DorbeVex.Client.Library.Core
     {
         /// <summary>
         /// Keeps each include from one set that falls inside an include of the other set. Of the
-        /// two matching paths, the shorter one is kept.
+        /// two matching paths, the longer one is kept.
         /// </summary>
         public static Fileset Intersect(this Fileset me, Fileset other)
         {
@@ -172,7 +172,7 @@ namespace DorbeVex.Client.Library.Core
                     string closestPath = closest.Path;
                     // Example: with "C:\a" in one set and "C:\a" in the other, both are equal in
                     // length and "path" is yielded; Include then collapses duplicates.
-                    string matchedPath = closestPath.Length < path.Length ? closestPath : path;
+                    string matchedPath = closestPath.Length > path.Length ? closestPath : path;
 
                     yield return matchedPath;
                 }
