@@ -73,7 +73,7 @@ namespace DorbeVex.Client.Library.Core
         private StringBuilder Path_R(StringBuilder builder)
         {
             if (parent != null)
-                return parent.Path_R(builder).Append(parent.parent == null ? (IsUnc ? String.Format(@"\{0}", entryName) : entryName) : String.Format(@"\{0}", entryName));
+                return parent.Path_R(builder).Append(parent.parent == null ? (IsUnc ? String.Format(@"\\{0}", entryName) : entryName) : String.Format(@"\{0}", entryName));
 
             return builder;
         }
