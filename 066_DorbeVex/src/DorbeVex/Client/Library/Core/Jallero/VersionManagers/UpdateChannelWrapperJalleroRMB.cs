@@ -58,7 +58,7 @@ namespace DorbeVex.Client.Library.Core.Jallero.VersionManagers
 
 					// Takes the first four-part dotted run from FileVersion. If there is none, the
 					// fallback has only three parts, with no revision.
-					Regex regex = new Regex(@"[0-9].+\.[0-9].+\.[0-9].+\.[0-9]+");
+					Regex regex = new Regex(@"[0-9]+\.[0-9]+\.[0-9]+\.[0-9]+");
 					string matchVersion = regex.Match(vInfo.FileVersion).Value;
 					if (matchVersion.IsNullOrEmpty())
 					{
