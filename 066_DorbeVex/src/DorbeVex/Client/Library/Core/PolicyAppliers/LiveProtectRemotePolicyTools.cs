@@ -78,8 +78,8 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
         }
 
         /// <summary>
-        /// Fingerprint of the whole policy, built by XOR-ing the hash codes of every leaf value
-        /// found by walking its readable public properties.
+        /// Fingerprint of the whole policy, built by combining in order the hash codes of every leaf
+        /// value found by walking its readable public properties.
         /// </summary>
         public static int ComputerHash(AccountBackupPolicyInfo info)
         {
@@ -90,20 +90,20 @@ namespace DorbeVex.Client.Library.Core.PolicyAppliers
         }
 
         /// <summary>
-        /// XOR makes the result ignore order and lets equal values cancel: leaves 5, 5 and 7 give
-        /// 7, the same as 7 alone.
+        /// Leaves are combined in walk order, so equal values do not cancel and swapping two values
+        /// changes the result.
         /// </summary>
         private static void ProcessItem(object t, ref int totalHashCode)
         {
             switch (true)
             {
-                // Strings and value types are leaves; the first leaf seeds the total rather than
-                // being XOR-ed with 0, which gives the same number either way.
+                // Strings and value types are leaves; each leaf is folded into the total by
+                // multiply-and-add, so both order and repeated values affect the result.
                 case true when t is string || t is ValueType:
                 {
                     // String hash codes are not guaranteed stable across processes or runtimes, so
                     // a saved fingerprint matches only where string hashing gives the same values.
-                    totalHashCode = totalHashCode == 0 ? t.GetHashCode() : totalHashCode ^ t.GetHashCode();
+                    totalHashCode = unchecked(totalHashCode * 31 + t.GetHashCode());
                     break;
                 }
                 // Tested before the general object case because a string is enumerable;
