@@ -191,6 +191,10 @@ namespace DorbeVex.Client.Library.Core.Recovery
 					((ContainerDataUnit)dataUnit).Children(false, null);
 				}
 				dataUnit = dataUnit[parts[i]];
+				if (dataUnit == null)
+				{
+					return null;
+				}
 			}
 			return dataUnit;
 		}
