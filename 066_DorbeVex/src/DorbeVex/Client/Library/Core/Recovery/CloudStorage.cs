@@ -116,15 +116,15 @@ namespace DorbeVex.Client.Library.Core.Recovery {
 SELECT tSysName, tClientFname, tVlistpk, tDeltapk, tDateClient, tSpace 
 FROM tbl_Recover 
 WHERE id_account = ? 
-	AND tDateClient BETWEEN ? AND ? 
+	AND tDateClient >= ? AND tDateClient < ? 
 	AND tClientFname LIKE ? 
 	AND tSpace >= ? 
 	AND tSpace <= ? 
 ORDER BY tSysName, tClientFname, tDateClient DESC";
 
-            // Only the date parts of the range are passed, so the upper bound is midnight of
-            // BackupDateTo.
-            var rows = db.ExecuteQuery(query, account.Id, searchRequest.BackupDateFrom.Date, searchRequest.BackupDateTo.Date, searchQueryParam, searchRequest.FileSizeInKbFrom, searchRequest.FileSizeInKbTo);
+            // Only the date parts of the range are passed, so the exclusive upper bound is the
+            // midnight after BackupDateTo.
+            var rows = db.ExecuteQuery(query, account.Id, searchRequest.BackupDateFrom.Date, searchRequest.BackupDateTo.Date.AddDays(1), searchQueryParam, searchRequest.FileSizeInKbFrom, searchRequest.FileSizeInKbTo);
 
 		    Node fileNode = null;
 		    List<NodeVersion> fileVersions = null;
@@ -164,7 +164,7 @@ ORDER BY tSysName, tClientFname, tDateClient DESC";
 
 			    // Rows come sorted by system, path and then newest date, so a row belongs to the
 			    // current file while its path after the system prefix equals tClientFname.
-			    var isNewFileNode = fileNode == null || fileNode.Path.Remove(0, volumeNode.Parent.Path.Length + 1) != clientName;
+			    var isNewFileNode = fileNode == null || fileNode.TopParent() != systemNode || fileNode.Path.Remove(0, volumeNode.Parent.Path.Length + 1) != clientName;
 			    if (isNewFileNode)
 			    {
 				    // The collected versions of the previous file are stored before a new file
@@ -404,9 +404,9 @@ ORDER BY tSysName, tClientFname, tDateClient DESC";
 	        {
 		        var refPath = (string)row["tClientFname"];
 
-		        // A new file starts when the path relative to the parent of the node differs from
+		        // A new file starts when the path relative to the system node differs from
 		        // the row path; rows must be sorted by path for versions to group.
-		        var isNewFile = currentFile == null || currentFile.RelativePathTo(node.Parent) != refPath;
+		        var isNewFile = currentFile == null || currentFile.RelativePathTo(currentFile.TopParent()) != refPath;
 
 		        if (isNewFile)
 		        {
