@@ -95,9 +95,9 @@ namespace DorbeVex.Client.Library.Core.Recovery
                                 _overrideState = OverrideState.SkipAll;
                                 return OverrideAction.Skip;
                             default:
-                                // Any other dialog result, such as closing the window, ends in an
-                                // exception rather than a default action.
-                                throw new NotSupportedException(res + " not supported in MyMessageBox");
+                                // Any other dialog result, such as closing the window, cancels the
+                                // restore.
+                                return OverrideAction.Cancel;
                         }
                     }
             }
