@@ -55,7 +55,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
 				Environment.SpecialFolder.ProgramFilesX86
 			}
 			.Select(Environment.GetFolderPath)
-			.Union(new[] { Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles).Replace(Path.VolumeSeparatorChar.ToString(), string.Empty).TrimEnd() })
+			.Union(new[] { Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles).Replace("(x86)", string.Empty).TrimEnd() })
 			.ToArray();
 
 		private UndefinedOriginalPathActionBase lastOriginalPathAction = UndefinedOriginalPathActions.None;
