@@ -149,9 +149,12 @@ namespace DorbeVex.Client.Library.Core.Recovery
                         switch (ex)
                         {
                             case FileRecoveryFailedException _:
-                                // In all-versions mode a failed version loops again. idx is
-                                // unchanged, so the same version is retried.
+                                // In all-versions mode a failed version is reported and the next
+                                // version is tried. A failed last version is rethrown.
                                 if (!recoverAllVersion) throw;
+                                if (idx >= allVersions.Length - 1) throw;
+                                this.RecoveryProcessor.OnFileError(ex, recovery?.VSystemName, this.DataUnit.Path(), version.Size);
+                                version = allVersions[++idx];
                                 break;
 
                             case Exception _ when ex.GetBaseException() is RecoveryServerChangedException:
