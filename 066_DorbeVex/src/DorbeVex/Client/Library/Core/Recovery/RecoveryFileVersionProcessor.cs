@@ -519,10 +519,9 @@ namespace DorbeVex.Client.Library.Core.Recovery
                 }
                 catch
                 {
-                    // Any other move failure deletes the unpacked file and loops again; the next
-                    // move attempt then works on a file that no longer exists.
+                    // Any other move failure deletes the unpacked file and is rethrown.
                     fileInfo.Delete();
-                    continue;
+                    throw;
                 }
                 break;
             }
