@@ -58,6 +58,11 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
                _recoveryProcessor.Context.EventAggregator.Subscribe(this);
                _recoveryProcessor.RunRecovery();
             }
+            catch (Exception ex)
+            {
+               SysLog.Error(ex.Message);
+               RecoveryCompleted(ex.Message);
+            }
             finally
             {
                _recoveryProcessor.Context.EventAggregator.Unsubscribe(this);

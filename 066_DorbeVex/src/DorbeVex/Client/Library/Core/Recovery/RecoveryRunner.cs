@@ -82,12 +82,17 @@ namespace DorbeVex.Client.Library.Core.Recovery
                     _recoveryProcessor.Context.EventAggregator.Subscribe(this);
                     _recoveryProcessor.RunRecovery();
                 }
+                catch (Exception ex)
+                {
+                    SysLog.Error(ex.Message);
+                    RecoveryCompleted(ex.Message);
+                }
                 finally
                 {
                     _recoveryProcessor.Context.EventAggregator.Unsubscribe(this);
                 }
-                // This is reached only when RunRecovery returns normally. After an exception the
-                // field keeps the task.
+                // This is reached when RunRecovery returns normally or after its exception has been
+                // reported through Completed.
                 _recoveryProcessorTask = null;
             });
         }
