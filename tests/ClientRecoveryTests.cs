@@ -59,6 +59,16 @@ namespace VALSAFEN.Tests
 
                 Assert.False(service.IsRefreshingFailed);
                 Assert.True(service.IsRefreshed);
+                // A stop asked for while the refresh waits for its turn (the machine-wide mutex)
+                // ends it once the turn comes.
+                using (var turn = new Mutex(false, "RecoveryServiceDbMutex"))
+                {
+                    turn.WaitOne();
+                    service.StartRefreshWithoutWaiting(WS.Binding);
+                    var stopped = service.StopRefresh();
+                    turn.ReleaseMutex();
+                    Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
+                }
 
                 var reader = new RecoveryItemsReader();
                 var systems = reader.GetRecoveryItems(account, null, null, false);

@@ -176,6 +176,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
                 }
                 catch (Exception)
                 {
+                    isRefreshingFailed = true;
                     attempts++;
                     // The delay also follows the final failed attempt before the loop exits.
                     Thread.Sleep(retryAfter);
@@ -436,13 +437,24 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
             Cts = new CancellationTokenSource();
             _recoveryEvent = new AsyncAutoResetEvent();
             var parentOp = Operation.Current;
-            await Task.Factory.StartNew(() =>
+            var refreshTask = Task.Factory.StartNew(() =>
             {
                 // The logging operation context is carried onto the worker thread so its log
                 // entries nest under the caller's operation.
                 Operation.Current = parentOp;
                 RefreshImpl(wbObj: wb);
             }, cancellationToken: _token);
+            try
+            {
+                await refreshTask;
+            }
+            catch (Exception)
+            {
+                // A task cancelled before it started, or a mutex wait that timed out, never
+                // reaches RefreshImpl's finally, so the end is reported here.
+                OnFinish(_errorMessage);
+                throw;
+            }
         }
 
         /// <summary>
@@ -487,13 +499,13 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
             using (var op = this.Operation())
             using (var mutex = SetRefreshingMutex())
             {
-                ThrowIfCancelled();
                 _errorMessage = null;
                 IsRefreshingFailed = false;
                 IsRecoveryDataFinished = false;
                 IWebBinding wb = wbObj as IWebBinding ?? WS.Binding;
                 try
                 {
+                    ThrowIfCancelled();
                     var parentOp = Operation.Current;
                     var localBackupTask = _localBackupManager != null 
                         ? Task.Run(() =>
@@ -870,7 +882,7 @@ DELETE FROM Folders WHERE folderId IN (
                                 }
                             }
 
-                            if (result.HasValue && !result.Value.IsSuccess())
+                            if (!result.HasValue || !result.Value.IsSuccess())
                             {
                                 var message =
                                     "Unexpected server response while getting recovery data. Please contact support or try again later.\r\n" +

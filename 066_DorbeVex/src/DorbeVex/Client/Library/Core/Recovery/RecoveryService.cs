@@ -169,7 +169,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
         /// </summary>
         private static Mutex AcquireRecoveryMutex()
         {
-            var retVal = new Mutex(true, "81e70ddde2b945ab96e39b42b3c2dd67");
+            var retVal = new Mutex(false, "81e70ddde2b945ab96e39b42b3c2dd67");
             bool acquired;
             try
             {
@@ -208,6 +208,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
                 }
                 catch (Exception)
                 {
+                    failed = true;
                     failures++;
                     Thread.Sleep(retryAfter);
                     continue;
@@ -489,7 +490,15 @@ order by FileDate desc", Array.Empty<object>()).Select(row => row["FileDate"]).C
                 Operation.Current = current;
                 Refresh(wb);
             }, cancellationToken);
-            await refreshTask;
+            try
+            {
+                await refreshTask;
+            }
+            catch (Exception)
+            {
+                FinishRefresh(lastError);
+                throw;
+            }
         }
 
         /// <summary>
@@ -527,7 +536,6 @@ order by FileDate desc", Array.Empty<object>()).Select(row => row["FileDate"]).C
             {
                 using (var mutex = AcquireRecoveryMutex())
                 {
-                    ThrowIfCancelled();
                     lastError = null;
                     SetRefreshingFailed(false);
                     SetRecoveryDataFinished(false);
@@ -535,6 +543,7 @@ order by FileDate desc", Array.Empty<object>()).Select(row => row["FileDate"]).C
                     var web = state as IWebBinding ?? WS.Binding;
                     try
                     {
+                        ThrowIfCancelled();
                         var current = Operation.Current;
                         var cacheTask = localBackupManager == null ? null : Task.Run(() =>
                         {
@@ -659,10 +668,11 @@ order by FileDate desc", Array.Empty<object>()).Select(row => row["FileDate"]).C
                     using (var transaction = connection.BeginTransaction())
                     {
                         command.CommandText = "VACUUM";
-                        command.ExecuteNonQuery();
                         transaction.Commit();
-                        return;
                     }
+
+                    command.ExecuteNonQuery();
+                    return;
                 }
             }
         }
@@ -874,7 +884,7 @@ where ID = ?
                                     }
                                 }
 
-                                if (result.HasValue && !result.Value.IsSuccess())
+                                if (!result.HasValue || !result.Value.IsSuccess())
                                 {
                                     var message = "Error in GetRecoveryData: " + result?.Description();
                                     batchOperation.Error(message);
