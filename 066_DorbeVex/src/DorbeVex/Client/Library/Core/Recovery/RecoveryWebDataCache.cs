@@ -295,7 +295,7 @@ namespace DorbeVex.Client.Library.Core.Recovery
                 {
                     // Only connection-type failures lead to a reconnect and retry; everything else
                     // is rethrown unchanged.
-                    if (ex is WebException || ex is EndpointNotFoundException || ex is CommunicationException)
+                    if ((ex is WebException || ex is EndpointNotFoundException || ex is CommunicationException) && !(ex is FaultException))
                     {
                         RecoveryProcessor.OnOperation(Resources.InternetConnectionLost);
                         var pc = new PingConnection(WebBinding.Url<IUtilities>());
