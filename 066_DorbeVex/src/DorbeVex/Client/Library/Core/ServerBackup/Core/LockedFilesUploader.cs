@@ -147,13 +147,24 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.Core
                 lockedFilesVssStream = new BatchFileVssStream(pathToUpload);
                 var fingerprintedUnits = unitsToUpload.Select(@in => Location(@in, session.Cache)).ToList();
                 DoUpload(session, fingerprintedUnits, cloud, resolver);
-                lockedFilesVssStream.Dispose();
+            }
+            catch (LowBandwidthConnectionException)
+            {
+                throw;
             }
             catch (Exception exception)
             {
                 foreach (var u in batch)
                 {
                     session.Bus.Event<DorbeVex.Common.Events.FileFolder.FileFailed>().Raise(new DorbeVex.Common.Events.FileFolder.FileFailedArgs(u.Path(), u.Size, u.ModificationTime, exception.Message));
+                }
+            }
+            finally
+            {
+                if (lockedFilesVssStream != null)
+                {
+                    lockedFilesVssStream.Dispose();
+                    lockedFilesVssStream = null;
                 }
             }
         }
