@@ -119,16 +119,21 @@ namespace DorbeVex.Client.Library.Core.ServerBackup
 				}
 			}
 
-			Runspace runSpace = RunspaceFactory.CreateRunspace( rsConfig );
-			runSpace.Open();
+			System.Collections.ObjectModel.Collection<System.Management.Automation.PSObject> psObjectCollection;
+			using ( Runspace runSpace = RunspaceFactory.CreateRunspace( rsConfig ) )
+			{
+				runSpace.Open();
 
-			Pipeline pipeLine = runSpace.CreatePipeline();
-			var cmd = new Command( "Get-MailboxDatabase" );
-			// Status must be requested, or the last backup dates come back empty.
-			cmd.Parameters.Add( new CommandParameter( "Status", true ) );
-			pipeLine.Commands.Add( cmd );
+				using ( Pipeline pipeLine = runSpace.CreatePipeline() )
+				{
+					var cmd = new Command( "Get-MailboxDatabase" );
+					// Status must be requested, or the last backup dates come back empty.
+					cmd.Parameters.Add( new CommandParameter( "Status", true ) );
+					pipeLine.Commands.Add( cmd );
 
-			var psObjectCollection = pipeLine.Invoke();
+					psObjectCollection = pipeLine.Invoke();
+				}
+			}
 			var result = new List<ExchangeDatabase>();
 
 			foreach ( var ed in exchangeDatabases )
