@@ -487,7 +487,7 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
             // The task name is also passed as the author. The one-year execution limit keeps the
             // long-running process from being stopped by the scheduler. IgnoreNew stops the hourly
             // trigger from starting a second instance while one is still running.
-            SaveTask(identity, executablepath, arguments, taskname, taskname, trigger, Context.I.ApplicationFolder, hideInControlPanel, true, false, TimeSpan.FromDays(365), TaskInstancesPolicy.IgnoreNew);
+            SaveTask(identity, executablepath, arguments, taskname, taskname, trigger, Context.I.ApplicationFolder, false, true, hideInControlPanel, TimeSpan.FromDays(365), TaskInstancesPolicy.IgnoreNew);
             return true;
         }
 
@@ -699,9 +699,10 @@ namespace DorbeVex.Client.Library.Core.TaskScheduler
                 catch (Exception exception)
                 {
                     Log.Error(exception, ExceptionMessageText.TaskSchedulerEngine_ScheduleBackup_Exception, task.LastTaskResult);
+                    return false;
                 }
 
-                // Returns true even when saving throws, because the error is only logged.
+                // Returns false when saving throws; the error is also logged.
                 return true;
             }
         }
