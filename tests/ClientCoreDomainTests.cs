@@ -100,6 +100,22 @@ namespace VALSAFEN.Tests
             Assert.Equal(1, listener.Lost);
         }
 
+        // A lambda over a local has no owner but its subscription: it still runs after a collection.
+        [Fact]
+        public void EventBusKeepsALambdaOverALocal()
+        {
+            var bus = new EventBus();
+            var bytes = new List<long>();
+            SubscribeLambda(bus, bytes);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            bus.Event<BytesUploaded>().Raise(3);
+            Assert.Equal(new List<long> { 3 }, bytes);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void SubscribeLambda(EventBus bus, List<long> bytes) => bus.Event<BytesUploaded>().Subscribe(b => bytes.Add(b));
+
         // With a synchronization context, handlers are posted to it instead of running at once.
         [Fact]
         public void EventBusPostsToItsContext()

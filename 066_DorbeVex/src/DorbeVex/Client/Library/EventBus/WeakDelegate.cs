@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace DorbeVex.Client.Library.EventBus
 {
@@ -9,12 +10,16 @@ namespace DorbeVex.Client.Library.EventBus
 		private readonly Type delType;
 		private readonly MethodInfo method;
 		private readonly WeakReference reference;
+		private readonly object closureTarget;
 		
 		public WeakDelegate(Delegate deleg)
 		{
 			if (deleg == null)
 				throw new ArgumentNullException("Target");
 
+			// Closure objects made by the compiler have no other owner, so they are kept alive here.
+			if (deleg.Target != null && deleg.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+				closureTarget = deleg.Target;
 			reference = new WeakReference(deleg.Target);
 			method = deleg.Method;
 			delType = deleg.GetType();
