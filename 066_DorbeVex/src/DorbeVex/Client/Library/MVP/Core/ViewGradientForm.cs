@@ -64,7 +64,7 @@ namespace DorbeVex.Client.Library.MVP.Core
         /// </summary>
         [Category("Appearance")]
         [Description("Will display sharp change in the colors in the face of the form.")]
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool Blended
         {
             get { return blended; }
@@ -95,7 +95,7 @@ namespace DorbeVex.Client.Library.MVP.Core
         /// </summary>
         [Category("Appearance")]
         [Description("Will display sharp change in the colors in the face of the form with darker header on top.")]
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool BlendedWithHeader
         {
             get { return blendedWithHeader; }
