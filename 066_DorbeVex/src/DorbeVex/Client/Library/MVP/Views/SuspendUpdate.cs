@@ -51,6 +51,13 @@ namespace DorbeVex.Client.Library.MVP.Views
         {
             try
             {
+                ISuspendable suspendableControl = control as ISuspendable;
+
+                if (suspendableControl != null)
+                {
+                    suspendableControl.IsSuspended = false;
+                }
+
                 var wParam = new IntPtr(1);
 
                 // The same message as in SuspendDrawing, sent with wParam 1 to resume drawing.
