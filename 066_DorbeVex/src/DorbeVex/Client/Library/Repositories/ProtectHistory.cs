@@ -25,14 +25,14 @@ namespace DorbeVex.Client.Library.Repositories
             IDatabase database = DB.Protect();
 
             // The UNION yields one row per table, each named by the first SELECT's column, and
-            // only the first row is read; UNION also collapses equal maxima into one row.
+            // the latest of those rows is taken; UNION also collapses equal maxima into one row.
             var rows = database.ExecuteQuery("SELECT MAX(sesDateTime) FROM ProtectHistory UNION SELECT MAX(filesBackedUpWhen) FROM ProtectedFiles", new object[0]);
 
             if (!rows.Any())
                 return null;
 
             // MinValue is treated as "no date", which covers a MAX over empty tables.
-            var date = rows.First().As<DateTime>("MAX(sesDateTime)");
+            var date = rows.Select(row => row.As<DateTime>("MAX(sesDateTime)")).Max();
 
             return date == DateTime.MinValue ? (DateTime?)null : date;
         }
@@ -50,7 +50,7 @@ namespace DorbeVex.Client.Library.Repositories
             if (!rows.Any())
                 return null;
 
-            var date = rows.First().As<DateTime>("MAX(sesDateTime)");
+            var date = rows.Select(row => row.As<DateTime>("MAX(sesDateTime)")).Max();
 
             return date == DateTime.MinValue ? (DateTime?)null : date;
         }
