@@ -213,7 +213,7 @@ namespace DorbeVex.Client.Library.UI.Controls
     {
       if(e.Button!=MouseButtons.Right)
       {
-        base.OnClick(e);
+        base.OnMouseClick(e);
         return;
       }
       TreeViewHitTestInfo htTest = HitTest(e.Location);
