@@ -216,6 +216,7 @@ namespace DorbeVex.Client.Library.UI
         {
             Process process = null;
             int num = 0;
+            bool started = false;
             try
             {
                 process = new Process()
@@ -228,16 +229,16 @@ namespace DorbeVex.Client.Library.UI
                 // The form is hidden before the external wizard starts and stays hidden while
                 // WaitForExit blocks the UI thread. HandleFinishResult shows it again.
                 Hide();
-                process.Start();
+                started = process.Start();
                 process.WaitForExit();
             }
             finally
             {
                 // Runs in finally, so the home page is restored or closed even if waiting fails.
-                // If Start() threw, ExitCode throws again here because the process never started.
+                // If Start() threw, ExitCode is not read because the process never started.
                 if (process != null)
                 {
-                    num = process.ExitCode;
+                    num = started ? process.ExitCode : 0;
                     process.Close();
                     HandleFinishResult(MapExitCode(num));
                 }
@@ -248,6 +249,7 @@ namespace DorbeVex.Client.Library.UI
         {
             Process process = null;
             int num = 0;
+            bool started = false;
             try
             {
                 process = new Process()
@@ -258,14 +260,14 @@ namespace DorbeVex.Client.Library.UI
                     }
                 };
                 Hide();
-                process.Start();
+                started = process.Start();
                 process.WaitForExit();
             }
             finally
             {
                 if (process != null)
                 {
-                    num = process.ExitCode;
+                    num = started ? process.ExitCode : 0;
                     process.Close();
                     HandleFinishResult(MapExitCode(num));
                 }
