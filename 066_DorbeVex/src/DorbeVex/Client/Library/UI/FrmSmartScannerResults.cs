@@ -209,13 +209,13 @@ namespace DorbeVex.Client.Library.UI
             // 
             sor_lst_cms_opendir.Name = "sor_lst_cms_opendir";
             resources.ApplyResources(sor_lst_cms_opendir, "sor_lst_cms_opendir");
-            sor_lst_cms_opendir.Click += OpenFile;
+            sor_lst_cms_opendir.Click += OpenNode;
             // 
             // sor_lst_cms_openfile
             // 
             sor_lst_cms_openfile.Name = "sor_lst_cms_openfile";
             resources.ApplyResources(sor_lst_cms_openfile, "sor_lst_cms_openfile");
-            sor_lst_cms_openfile.Click += OpenNode;
+            sor_lst_cms_openfile.Click += OpenFile;
             // 
             // sor_lst_il
             // 
