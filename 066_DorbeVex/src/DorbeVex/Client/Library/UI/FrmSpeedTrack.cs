@@ -94,10 +94,10 @@ namespace DorbeVex.Client.Library.UI
                         maxSpeed = pair.Value;
                         continue;
                     }
-                    // This assumes the keys are in ascending order; a zero gap makes
-                    // smallestDateStep zero.
+                    // This assumes the keys are in ascending order; a zero gap is not taken as
+                    // smallestDateStep.
                     double currentDateDiff = (pair.Key - lastDate).TotalSeconds;
-                    if (currentDateDiff < smallestDateStep)
+                    if (currentDateDiff > 0 && currentDateDiff < smallestDateStep)
                     {
                         smallestDateStep = currentDateDiff;
                     }
@@ -131,6 +131,10 @@ namespace DorbeVex.Client.Library.UI
                     if (i == 0)
                     {
                         points[0] = new PointF(x, y);
+                        if (o.Value == maxSpeed)
+                        {
+                            maxSpeedPoint = points[0];
+                        }
                         firstDate = o.Key;
                         ++i;
                         continue;
@@ -140,8 +144,8 @@ namespace DorbeVex.Client.Library.UI
                     x = (float)(x * (o.Key - firstDate).TotalSeconds / smallestDateStep);
                     points[i] = new PointF(x, y);
                     firstDate = o.Key;
-                    // Only the first sample after index 0 that reaches maxSpeed is recorded. When
-                    // index 0 holds the maximum, this stays at (0,0).
+                    // Only the first sample that reaches maxSpeed is recorded. When index 0 holds
+                    // the maximum, it was recorded above.
                     if (maxSpeedPoint == default(PointF) && o.Value == maxSpeed)
                     {
                         maxSpeedPoint = points[i];
