@@ -335,8 +335,8 @@ namespace DorbeVex.Client.Library.UI.UserControls
                         return;
                     }
                 }
-                // Scanned files are forced back to checked. A single toggle shows the message and
-                // stops here. During a bulk change (_dontTracebackOne) no message is shown, so
+                // Scanned files are forced back to checked and stop here. A single toggle shows the
+                // message. During a bulk change (_dontTracebackOne) no message is shown, so
                 // select-all over many scanned files raises no dialog per file.
                 if (needConfirmation)
                 {
@@ -344,8 +344,8 @@ namespace DorbeVex.Client.Library.UI.UserControls
                     if (!_dontTracebackOne)
                     {
                         ShowMessageBox(Resources.BackupTree_ItemCheck_Sorry__but_you_cannot_uncheck_this_file__Please_use_context_menu_to_change_Smart_Scanner_options_);
-                        return;
                     }
+                    return;
                 }
                 ProtectManager.RemoveProtectItem(path);
             }
@@ -713,14 +713,12 @@ namespace DorbeVex.Client.Library.UI.UserControls
             var node = treeView.SelectedNode;
             if (node == null)
                 return;
-            // The connection is disposed when the edit ends, whether or not it changed.
-            using (var networkConnection = treeView.GetNetworkConnectionFrom(node))
-            {
-                if (networkConnection == null)
-                    return;
-                if (treeView.EditNetworkConnection(networkConnection))
-                    RefreshNodeContent(node);
-            }
+            // The connection stays owned by the tree node and is not disposed here.
+            var networkConnection = treeView.GetNetworkConnectionFrom(node);
+            if (networkConnection == null)
+                return;
+            if (treeView.EditNetworkConnection(networkConnection))
+                RefreshNodeContent(node);
         }
 
         void cmAddLocalLocation_Click(object sender, EventArgs e)
