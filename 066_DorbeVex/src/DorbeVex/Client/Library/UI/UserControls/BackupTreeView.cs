@@ -207,6 +207,10 @@ namespace DorbeVex.Client.Library.UI.UserControls
 		private void AddNetworkNode(int index, Engines.Backup.NetworkConnection item)
 		{
 			TreeNode treeNode = AddNode(index, item.RemoteName, item.RemoteName);
+			if (treeNode == null)
+			{
+				return;
+			}
 			// The connection object replaces the path string. GetNetworkConnectionFrom and
 			// IsParentNodeIsNetworkConnectionFor recognise network nodes by this type.
 			treeNode.Tag = item;
@@ -462,8 +466,8 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			{
 				return;
 			}
-			// Any path still starting with two backslashes at this point is refused.
-			if (text.StartsWith("\\\\", StringComparison.OrdinalIgnoreCase))
+			// Any other path starting with two backslashes is refused.
+			if (!PathUtils.IsUnc(text) && text.StartsWith("\\\\", StringComparison.OrdinalIgnoreCase))
 			{
 				ElriVia.Show(null, Resources.WebDav_drives_are_not_supported, ElriViaButtons.OK, MessageBoxIcon.Asterisk);
 				return;
