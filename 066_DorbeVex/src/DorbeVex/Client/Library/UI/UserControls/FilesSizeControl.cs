@@ -66,7 +66,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 					_hideHeader = value;
 					labelFilesCount.Visible = !_hideHeader;
 					labelFileSize.Visible = !_hideHeader;
-					if (_hideHeader)
+					if (!_hideHeader)
 					{
 						tableLayoutPanel1.RowStyles[0].SizeType = SizeType.Percent;
 						tableLayoutPanel1.RowStyles[0].Height = 30f;
