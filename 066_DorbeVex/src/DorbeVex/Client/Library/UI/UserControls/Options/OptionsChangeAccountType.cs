@@ -140,6 +140,15 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
                 tlpWarning.Visible = flag;
                 tlpMain.Enabled = true;
                 SetControlsEnabled(!flag);
+                if (!flag)
+                {
+                    bool isMixed = rbMixed.Checked;
+                    txtPassphrase.Enabled = isMixed;
+                    txtConfirmPassphrase.Enabled = isMixed;
+                    lblPassphrase.Enabled = isMixed;
+                    lblConfirmPassphrase.Enabled = isMixed;
+                    btnApplyChanges.Enabled = currentSecurityType != GetSelectedSecurityType();
+                }
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
