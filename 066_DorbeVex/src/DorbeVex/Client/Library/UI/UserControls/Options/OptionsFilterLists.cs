@@ -55,6 +55,8 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
           this.rbEnableExcludeFilterList.Checked = true;
         else
           this.rbDisableFilterLists.Checked = true;
+
+      this.EnablePanels_EventHandler(this, System.EventArgs.Empty);
     }
 
     #region IProductView implementation
