@@ -112,7 +112,8 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
                 // Temp gets a subfolder named after the application: picking D:\Work stores
                 // D:\Work\<ApplicationName>Temp. The backup and recovery buttons keep the chosen
                 // path as is.
-                if (DialogResult.OK == folderBrowser.ShowDialog(this))
+                if (DialogResult.OK == folderBrowser.ShowDialog(this)
+                    && !string.Equals(folderBrowser.SelectedPath, this.textBoxTemp.Text, StringComparison.OrdinalIgnoreCase))
                     this.textBoxTemp.Text = IO.Combine(folderBrowser.SelectedPath, ApplicationSettings.ApplicationName+"Temp");
             }
             finally
@@ -129,7 +130,8 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
                 folderBrowser.SelectedPath = this.textBoxCache.Text;
                 // The cache gets a subfolder the same way: D:\Work becomes
                 // D:\Work\<ApplicationName>Cache.
-                if (DialogResult.OK == folderBrowser.ShowDialog(this))
+                if (DialogResult.OK == folderBrowser.ShowDialog(this)
+                    && !string.Equals(folderBrowser.SelectedPath, this.textBoxCache.Text, StringComparison.OrdinalIgnoreCase))
                     this.textBoxCache.Text = IO.Combine(folderBrowser.SelectedPath, ApplicationSettings.ApplicationName+"Cache");
             }
             finally
