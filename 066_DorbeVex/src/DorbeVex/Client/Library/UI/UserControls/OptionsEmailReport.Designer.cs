@@ -113,7 +113,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.txtEmailAddress.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bindingSource, "EmailReportsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
             this.txtEmailAddress.DataBindings.Add(new System.Windows.Forms.Binding("CueText", this.bindingSource, "EmailAddressesCueText", true, System.Windows.Forms.DataSourceUpdateMode.Never));
-            this.txtEmailAddress.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "EmailAddresses", true, System.Windows.Forms.DataSourceUpdateMode.Never));
+            this.txtEmailAddress.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "EmailAddresses", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
             this.txtEmailAddress.ForeColor = System.Drawing.Color.Gray;
             this.txtEmailAddress.Location = new System.Drawing.Point(39, 181);
             this.txtEmailAddress.Name = "txtEmailAddress";
