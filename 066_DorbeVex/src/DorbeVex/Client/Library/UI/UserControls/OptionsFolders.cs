@@ -295,7 +295,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			txtRecoveryLocation.Size = new Size(361, 20);
 			txtRecoveryLocation.TabIndex = 43;
 
-			panel7.Controls.Add(lblTempFilesLocation);
+			panel7.Controls.Add(lblLocalBackupLocation);
 			panel7.Controls.Add(BtnLocalBackupLocation);
 			panel7.Controls.Add(txtLocalBackupLocation);
 			panel7.Dock = DockStyle.Top;
@@ -329,7 +329,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 				}
 			});
 			
-			panel8.Controls.Add(lblLocalBackupLocation);
+			panel8.Controls.Add(lblPreRecoveryFiles);
 			panel8.Controls.Add(BtnCacheFilesLocation);
 			panel8.Controls.Add(txtRecoveryLocation);
 			panel8.Dock = DockStyle.Top;
@@ -347,7 +347,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			BtnCacheFilesLocation.Text = "...";
 			BtnCacheFilesLocation.Click += new EventHandler(this.ChangeFolder_Recovery);
 			
-			panel9.Controls.Add(lblCacheFilesLocation);
+			panel9.Controls.Add(lblTempFilesLocation);
 			panel9.Controls.Add(BtnTempFilesLocation);
 			panel9.Controls.Add(txtTempFilesLocation);
 			panel9.Dock = DockStyle.Top;
@@ -383,7 +383,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 				}
 			});
 			
-			panel10.Controls.Add(lblPreRecoveryFiles);
+			panel10.Controls.Add(lblCacheFilesLocation);
 			panel10.Controls.Add(BtnRecoveryLocation);
 			panel10.Controls.Add(txtCacheFilesLocation);
 			panel10.Dock = DockStyle.Top;
