@@ -58,6 +58,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 		private long totalFilesSize;
 		private int totalFilesCount;
 		private readonly ILocalBackupManager localBackupManager;
+		private bool lastDeleteSucceeded;
 
 		#region Events
 
@@ -199,6 +200,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 		{
 			// Assigned first so every early return still yields an empty list.
 			removedDataUnits = new List<DataUnit>();
+			lastDeleteSucceeded = false;
 			Account account = Global.Account;
 			// The early return leaves removedDataUnits as an empty list, so the caller never gets
 			// null.
@@ -265,10 +267,12 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			{
 				item.Delete();
 			}
+			lastDeleteSucceeded = true;
 		}
 
 		private void DeleteSelectedLocalBackupRecoveryDataUnitsThreadStart(IEnumerable<DataUnit> list)
 		{
+			lastDeleteSucceeded = false;
 			var account = Global.Account;
 			if (AccountExtensions.CheckMfaStateAndTerminate(account, true))
 			{
@@ -292,6 +296,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			{
 				d.Delete();
 			}
+			lastDeleteSucceeded = true;
 		}
 		#endregion
 
@@ -622,15 +627,19 @@ namespace DorbeVex.Client.Library.UI.UserControls
 				}
 			}
 
+			bool localDeleted = true;
 			if (gridFilesRemove.Any())
 			{
 				DeleteSelectedLocalBackupRecoveryDataUnitsThreadStart(gridFilesRemove);
+				localDeleted = lastDeleteSucceeded;
 			}
 
 			List<DataUnit> gridUnitsToRemove = null;
+			bool recoveryDeleted = true;
 			if (gridFilesRemoveFromLocalBackUp.Any())
 			{
 				DeleteSelectedRecoveryDataUnitsThreadStart(gridFilesRemoveFromLocalBackUp, out gridUnitsToRemove);
+				recoveryDeleted = lastDeleteSucceeded;
 			}
 
 			// The selection is cleared before fileList changes, so SelectedIndices cannot point at
@@ -639,7 +648,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
 			if (isFileListShown)
 			{
-				foreach (DataUnit gridFile in gridLocalBackUp.Concat(gridFilesRemove).Concat(gridUnitsToRemove ?? new List<DataUnit>()))
+				foreach (DataUnit gridFile in (localDeleted ? gridFilesRemove : new List<DataUnit>()).Concat(recoveryDeleted ? gridFilesRemoveFromLocalBackUp : new List<DataUnit>()).Concat(gridUnitsToRemove ?? new List<DataUnit>()))
 				{
 					// Remove returns false for a unit not in the list, so the totals drop only
 					// once per unit even when it appears in several of the concatenated sources.
@@ -715,14 +724,20 @@ namespace DorbeVex.Client.Library.UI.UserControls
             {
                 DeleteSelectedLocalBackupRecoveryDataUnitsThreadStart(new List<DataUnit>{treeViewFolders.SelectedDataUnit});
 
-                DeleteSelectedNodeThreadStart();
+                if (lastDeleteSucceeded)
+                {
+                    DeleteSelectedNodeThreadStart();
+                }
             }
             else
             {
                 List<DataUnit> gridUnitsToRemove;
                 DeleteSelectedRecoveryDataUnitsThreadStart(new List<DataUnit> { treeViewFolders.SelectedDataUnit }, out gridUnitsToRemove);
 
-                DeleteSelectedNodeThreadStart();
+                if (lastDeleteSucceeded)
+                {
+                    DeleteSelectedNodeThreadStart();
+                }
             }
         }
 
@@ -1188,7 +1203,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
 		private void viewRecovery_KeyPress(object sender, KeyPressEventArgs e)
 		{
-            if (ShowCheckBoxes)
+            if (ShowCheckBoxes && e.KeyChar == ' ')
 			{
 				var list = (ListView)sender;
 				bool hasSelectedChecked = false;
