@@ -556,8 +556,8 @@ namespace CalnoNo.Recovery
 
 		public bool Cancel()
 		{
-			// Processing is paused while the confirmation dialog is open. Answering No resumes it,
-			// so the dialog never leaves the run paused by itself.
+			// Processing is paused while the confirmation dialog is open. Answering No resumes it
+			// unless the user had paused it, so the dialog never leaves the run paused by itself.
 			this._recoveryProcessor.Pause();
 
 			if (ElriVia.Show((ContainerControl)this, SR.RecoverProgress.Question_Abort, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -568,7 +568,10 @@ namespace CalnoNo.Recovery
 			}
 			else
 			{
-				this._recoveryProcessor.Resume();
+				if (!this._pause)
+				{
+					this._recoveryProcessor.Resume();
+				}
 				return false;
 			}
 		}

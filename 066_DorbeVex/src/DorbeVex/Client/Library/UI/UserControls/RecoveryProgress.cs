@@ -65,13 +65,15 @@ namespace DorbeVex.Client.Library.UI.UserControls {
 		/// </returns>
 		public bool Cancel() {
 			// Pause while the question is shown so the restore does not advance while the user
-			// decides; answering No resumes it.
+			// decides; answering No resumes it unless the user had paused it.
 			recoveryProcessor.Pause();
 			if(ElriVia.Show(this, Resources.MB_RecoverProgress_Question_Abort, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) {
 				recoveryProcessor.Stop();
 				return true;
 			}
-			recoveryProcessor.Resume();
+			if(!pause) {
+				recoveryProcessor.Resume();
+			}
 			return false;
 		}
 
