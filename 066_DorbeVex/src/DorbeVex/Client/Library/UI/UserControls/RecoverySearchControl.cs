@@ -143,11 +143,10 @@ namespace DorbeVex.Client.Library.UI.UserControls
 			                                      	{
 			                                      		foreach (Node node in selected)
 			                                      		{
-			                                      			all.Remove(node);
 			                                      			node.Delete();
 			                                      		}
 			                                      	};
-			// The removal and node.Delete() run on a thread-pool thread. The delegate is passed as
+			// node.Delete() runs on a thread-pool thread. The delegate is passed as
 			// state so UpdateDone can call EndInvoke on it.
 			ac.BeginInvoke(listViewNodes, selectedNodes, UpdateDone, ac);
 		}
@@ -167,6 +166,10 @@ namespace DorbeVex.Client.Library.UI.UserControls
 				                            		// after removal, or RetrieveVirtualItem asks for
 				                            		// indexes past the end. For example, 120 results
 				                            		// with 3 deleted gives 117.
+				                            		foreach (Node node in selectedNodes)
+				                            		{
+				                            			listViewNodes.Remove(node);
+				                            		}
 				                            		lv.VirtualListSize -= selectedNodes.Count;
 				                            		lv.Refresh();
 				                            	}), sListViewSearchResults);
@@ -337,7 +340,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
 			if (rbSpecifyDates.Checked)
 			{
-				req.BackupDateFrom = dtpFrom.Value;
+				req.BackupDateFrom = dtpFrom.Value.Date;
 				// The upper bound moves one day past the To date, so backups later on that day
 				// fall inside.
 				req.BackupDateTo = dtpTo.Value.AddDays(1);
