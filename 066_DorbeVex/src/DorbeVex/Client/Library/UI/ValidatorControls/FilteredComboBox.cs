@@ -87,9 +87,9 @@ namespace DorbeVex.Client.Library.UI.ValidatorControls
 			if (filteredText != newText)
 			{
 				Text = filteredText;
-				// Puts the caret after what survived the filter: the edit start plus the net
-				// change in length.
-				this.SelectionStart = (start + filteredText.Length - _prevText.Length);
+				// Puts the caret after what survived the filter: the edit start plus the replaced
+				// length plus the net change in length.
+				this.SelectionStart = (start + length + filteredText.Length - _prevText.Length);
 				OnLossChar();
 			}
 			// Stores the filtered text as the baseline that the next edit is compared against.
