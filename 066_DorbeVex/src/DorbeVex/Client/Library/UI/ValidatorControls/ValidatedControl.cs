@@ -221,8 +221,8 @@ namespace DorbeVex.Client.Library.UI.ValidatorControls
 
 		private void AddError(StringBuilder sb, BaseCondition condition)
 		{
-			if (condition == null || condition.IsValidAll(Text)) return;
-			StringCollection errors = condition.GetErrors(Text);
+			if (condition == null || condition.IsValidAll(_iFiltered.Control.Text)) return;
+			StringCollection errors = condition.GetErrors(_iFiltered.Control.Text);
 			foreach (string str in errors)
 			{
 				sb.Append("\r\n");
@@ -358,8 +358,8 @@ namespace DorbeVex.Client.Library.UI.ValidatorControls
 
 		private void AddErrors(ICollection<string> list, BaseCondition condition)
 		{
-			if (condition == null || condition.IsValidAll(Text)) return;
-			StringCollection errors = condition.GetErrors(Text);
+			if (condition == null || condition.IsValidAll(_iFiltered.Control.Text)) return;
+			StringCollection errors = condition.GetErrors(_iFiltered.Control.Text);
 			foreach (string str in errors)
 			{
 				list.Add(str.Replace("{0}", _validatingName));
