@@ -198,7 +198,7 @@ namespace DorbeVex.Client.Library.Web
             }
 
             // If we do not know the current backup server name - just return, that we did not change used url.
-            return !string.Equals(oldBackupServerName, BackupServerName, StringComparison.OrdinalIgnoreCase);
+            return oldBackupServerName != null && !string.Equals(oldBackupServerName, BackupServerName, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
