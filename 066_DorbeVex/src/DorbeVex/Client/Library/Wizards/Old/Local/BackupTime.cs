@@ -159,9 +159,9 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 		/// </summary>
 		private void chkScheduled_CheckedChanged(object sender, System.EventArgs e)
 		{
-			// A hidden checkbox never disables the schedule, even when it is unchecked. This keeps
-			// the group editable in Create and Edit.
-			_disableSchedule = (chkScheduled.Visible && !chkScheduled.Checked);
+			// Outside Create_AllowDisable, where the checkbox is hidden, it never disables the
+			// schedule, even when it is unchecked. This keeps the group editable in Create and Edit.
+			_disableSchedule = (_shedulerEditMode == ShedulerMode.Create_AllowDisable && !chkScheduled.Checked);
 
 			OnRunModeChenged();
 		}
