@@ -274,7 +274,8 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
             // The current left-pane text is saved before it is replaced, so eShowNothing can put
             // it back. Two control events in a row without eShowNothing between them overwrite the
             // saved text with the first control's help, so the page text is then lost.
-            currentDescription = ucBaseWizardContainer.DescriptionText;
+            if (e.Ctrl != LocalBackupLib._WizardControlEnum.eShowNothing)
+                currentDescription = ucBaseWizardContainer.DescriptionText;
             switch (e.Ctrl)
             {
                 case LocalBackupLib._WizardControlEnum.eShowMgScheds:
