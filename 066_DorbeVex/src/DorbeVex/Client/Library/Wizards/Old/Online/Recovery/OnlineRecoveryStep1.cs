@@ -337,7 +337,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
                 ElriVia.Show(this, 
                                    string.Format(
                                             Resources.MB_ErrorRefreshFromServer, 
-                                            Resources.MB_ErrorRefreshFromServer), 
+                                            errorMessage), 
                                    MessageBoxButtons.OK, 
                                    MessageBoxIcon.Error
                                    );
@@ -484,6 +484,11 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && _recoveryServie != null)
+            {
+                _recoveryServie.Finish   -= new Action<string>(ucWaitButton_Finished);
+                _recoveryServie.Progress -= new Action<int>(ucWaitButton_Progress);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
