@@ -112,9 +112,11 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online.Recovery
 			}
 			else
 			{
-				// Convert.ToInt32 throws on text that is not a number or exceeds Int32, for
-				// example "99999999999".
-				int intSize = Convert.ToInt32( txtSize.Text );
+				// Text that cannot be read as an int, for example "99999999999", is taken as the
+				// largest size.
+				int intSize;
+				if (!int.TryParse( txtSize.Text, out intSize ))
+					intSize = int.MaxValue;
 				switch ((string) cmbCompare.SelectedItem)
 				{
 					case "=": { _searchFilter.FileSizeInKbFrom = intSize; _searchFilter.FileSizeInKbTo = intSize; } break;
