@@ -220,9 +220,9 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Online
 			}
 			catch (Exception ex)
 			{
-				// An exception is only logged; control then reaches Process and the wizard still
-				// advances.
+				// An exception is logged and the wizard stays where it is.
 				SysLog.Error(ex, "System failure whilst checking step conditions");
+				return;
 			}
 			finally
 			{
