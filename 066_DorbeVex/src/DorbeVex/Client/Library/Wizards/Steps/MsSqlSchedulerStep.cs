@@ -144,6 +144,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
                     CheckServerPermissions(database);
                     try
                     {
+                        _backupToTempFails = false;
                         _backup = GetFakeBackup(database.DatabaseID, database.TempBackupFolder + @"\upload.data");
                         // The handler aborts the backup at its first progress report. Reaching
                         // progress proves the server could start writing to the temp folder, and
@@ -280,9 +281,9 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             try
             {
                 var sql = MsSqlDatabaseHelper.GetServerConnection(database);
-                // The session id from @@spid is sent to the agent as ProcessId, together with the
+                // The server's OS process id is sent to the agent as ProcessId, together with the
                 // temp folder to test.
-                var pid = (int)sql.ExecuteScalar("select @@spid");
+                var pid = Convert.ToInt32(sql.ExecuteScalar("select SERVERPROPERTY('ProcessID')"));
 
                 var checkRequest = new ObraLio.Contracts.ProcessHasWritePermissionRequest
                 {
