@@ -430,7 +430,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
 
         protected virtual int GetProtectedFilesCount()
         {
-            return StepContext.ProtectManager.ProtectedFilesCount;
+            return StepContext.ProtectManager?.ProtectedFilesCount ?? 0;
         }
 
         /// <summary>
