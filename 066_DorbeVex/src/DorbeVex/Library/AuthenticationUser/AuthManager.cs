@@ -229,7 +229,7 @@ namespace DorbeVex.Library.AuthenticationUser
                 var newBkTime = DateTime.Today.AddHours(23);
                 var newBkTime2 = DateTime.Today.AddDays(1).AddHours(5);
                 // The backup time is random between 23:00 today and 05:00 tomorrow. For example, a
-                // pick of 02:30 tomorrow still keeps only the hour and minute.
+                // pick of 02:30 tomorrow makes the next run 02:30 tomorrow.
                 var newBackupTime = Services.GetRandomTime(newBkTime, newBkTime2);
 
                 var mySqlConnection = DBManager.GetNewConnection();
@@ -248,7 +248,7 @@ namespace DorbeVex.Library.AuthenticationUser
                         new OleDbParameter("@imissedevent", 3),
                         new OleDbParameter("@d_path", recovePath),
                         new OleDbParameter("@tSchdComplete", "Complete"),
-                        new OleDbParameter("@dNextSchdTime", new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, newBackupTime.Hour, newBackupTime.Minute, newBackupTime.Second)),
+                        new OleDbParameter("@dNextSchdTime", new DateTime(newBackupTime.Year, newBackupTime.Month, newBackupTime.Day, newBackupTime.Hour, newBackupTime.Minute, newBackupTime.Second)),
                         new OleDbParameter("@autolog", 1),
                         new OleDbParameter("@autoSync", 1),
                         new OleDbParameter("@protectView", 1),
@@ -329,7 +329,7 @@ namespace DorbeVex.Library.AuthenticationUser
                         new OleDbParameter("@imissedevent",3),
                         new OleDbParameter("@d_path",recovePath),
                         new OleDbParameter("@tSchdComplete","Complete"),
-                        new OleDbParameter("@dNextSchdTime",new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, newBackupTime.Hour, newBackupTime.Minute, newBackupTime.Second)),
+                        new OleDbParameter("@dNextSchdTime",new DateTime(newBackupTime.Year, newBackupTime.Month, newBackupTime.Day, newBackupTime.Hour, newBackupTime.Minute, newBackupTime.Second)),
                         new OleDbParameter("@autolog", 1),
                         new OleDbParameter("@autoSync", 1),
                         new OleDbParameter("@protectView", 1),
