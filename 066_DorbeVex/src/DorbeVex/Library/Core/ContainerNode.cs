@@ -41,7 +41,9 @@ namespace DorbeVex.Library.Core {
 		public override Node this[string name] {
 			get {
 				Node result;
-				return children.TryGetValue(name, out result) ? result : null;
+				lock(sync) {
+					return children.TryGetValue(name, out result) ? result : null;
+				}
 			}
 		}
 

@@ -610,9 +610,12 @@ namespace DorbeVex.Library.Core
             get
             {
                 Node node;
-                if (!children.TryGetValue(name, out node))
+                lock (sync)
                 {
-                    return null;
+                    if (!children.TryGetValue(name, out node))
+                    {
+                        return null;
+                    }
                 }
                 return node;
             }
