@@ -109,13 +109,13 @@ WHERE id_account = ?
 	AND tSpace <= ? 
 ORDER BY tSysName, tClientFname, tDateClient DESC";
 
-            // Dates are cut to midnight, so rows later on the final day are outside the range.
+            // The range runs from midnight of the first day to the last moment of the final day.
             List<DatabaseRow> rows = 
                 DBManager.ExecuteQuery(
                     sql, 
                     account.id,
                     searchRequest.BackupDateFrom.Date,
-                    searchRequest.BackupDateTo.Date, 
+                    searchRequest.BackupDateTo.Date.AddDays(1).AddTicks(-1), 
                     fileName,
                     searchRequest.FileSizeInKbFrom,
                     searchRequest.FileSizeInKbTo);
@@ -281,7 +281,7 @@ ORDER BY tSysName, tClientFname, tDateClient DESC";
                 string clientFileName = (string)row["tClientFname"];
                 // Rows sorted by name then newest date put all versions of one file next to each
                 // other.
-                bool newBackup = (path == null || path.RelativePathTo(node.Parent) != clientFileName);
+                bool newBackup = (path == null || path.RelativePathTo(node.TopParent(1)) != clientFileName);
 
                 if (newBackup)
                 {
