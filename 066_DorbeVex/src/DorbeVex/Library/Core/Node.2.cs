@@ -23,6 +23,7 @@ namespace DorbeVex.Library.Core {
 		protected string path;
 
 		private Node root;
+		private bool copying;
 		private string extension;
 		private string dotExtension;
 		private List<NodeVersion> versions;
@@ -242,6 +243,7 @@ namespace DorbeVex.Library.Core {
 			child.parent = null;
 			child.root = null;
 			child.path = null;
+			RefreshPath(child);
 		}
 
 		public abstract Node[] Children { get; }
@@ -270,9 +272,16 @@ namespace DorbeVex.Library.Core {
 		public virtual void Copy(Node node) {
 			var newNode = Clone();
 			node.Add(newNode);
+			newNode.copying = true;
 
-			foreach(var child in Children) {
-				child.Copy(newNode);
+			try {
+				foreach(var child in Children) {
+					if(child.copying) continue;
+					child.Copy(newNode);
+				}
+			}
+			finally {
+				newNode.copying = false;
 			}
 		}
 
@@ -288,6 +297,8 @@ namespace DorbeVex.Library.Core {
 			foreach(var child in Children) {
 				child.MoveTo(this);
 			}
+
+			RefreshPath(this);
 		}
 
 		private void MoveTo(Node node) {
@@ -341,6 +352,7 @@ namespace DorbeVex.Library.Core {
 
 		private void RefreshPath(Node node) {
 			node.path = null;
+			node.root = null;
 			if(node.ChildCount == 0) return;
 
 			foreach(var child in node.Children) RefreshPath(child);

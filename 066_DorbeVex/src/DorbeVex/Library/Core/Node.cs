@@ -68,6 +68,8 @@ namespace DorbeVex.Library.Core
 
         private Node root;
 
+        private bool copying;
+
         private string extension;
 
         private List<NodeVersion> versions;
@@ -356,10 +358,11 @@ namespace DorbeVex.Library.Core
 
             RemoveChild(child);
             child.parent = null;
-            // Cached root and path belong to the old position and must be dropped once the node is
-            // detached.
+            // Cached root and path belong to the old position and must be dropped, in the whole
+            // subtree, once the node is detached.
             child.root = null;
             child.path = null;
+            RefreshPath(child);
         }
 
         public void Delete()
@@ -394,10 +397,20 @@ namespace DorbeVex.Library.Core
             Node newNode = Clone();
 
             node.Add(newNode);
+            newNode.copying = true;
 
-            foreach (Node child in Children)
+            try
             {
-                child.Copy(newNode);
+                // A copy into this node or below it is skipped, so it is not copied again.
+                foreach (Node child in Children)
+                {
+                    if (child.copying) continue;
+                    child.Copy(newNode);
+                }
+            }
+            finally
+            {
+                newNode.copying = false;
             }
         }
 
