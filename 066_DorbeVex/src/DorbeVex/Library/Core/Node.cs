@@ -437,6 +437,7 @@ namespace DorbeVex.Library.Core
             // events and clears their cached path and root.
             foreach (Node child in Children)
                 child.MoveTo(this);
+            RefreshPath(this);
         }
 
         private void MoveTo(Node node)
@@ -481,6 +482,11 @@ namespace DorbeVex.Library.Core
             {
                 // Children are keyed by name in the parent, so the node must be taken out under
                 // the old key and put back under the new one.
+                Node existing = parent[newName];
+                if (existing != null && existing != this)
+                {
+                    throw new NameCollisionException(parent, this);
+                }
                 parent.RemoveChild(this);
                 name = newName;
                 parent.Add(this);
@@ -494,6 +500,7 @@ namespace DorbeVex.Library.Core
         private void RefreshPath(Node node)
         {
             node.path = null;
+            node.root = null;
             
             if (node.ChildCount == 0)
             {
