@@ -170,7 +170,8 @@ namespace VALSAFEN.Tests
         }
 
         // Including folders in the scan settings: a folder twice, one below an included folder
-        // and a network path are refused with their reasons; found files below a path taken out
+        // and a network path are refused with their reasons, a sibling whose name starts with the
+        // included folder's is not; found files below a path taken out
         // of the results leave the scanned files.
         [Fact]
         public void SmartScannerSettingsIncludeFoldersAndDropResultsBelowAPath()
@@ -186,6 +187,7 @@ namespace VALSAFEN.Tests
             Assert.Equal(IncludeResult.AlreadyIncluded, result);
             Assert.False(settings.TryIncludeDirectory(@"D:\Data\Sub", out result));
             Assert.Equal(IncludeResult.SubfolderOfAlreadyIncluded, result);
+            Assert.True(settings.TryIncludeDirectory(@"D:\Database", out result));
             Assert.False(settings.TryIncludeDirectory(@"\\server\share", out result));
             Assert.Equal(IncludeResult.InExclusionList, result);
 

@@ -246,7 +246,9 @@ namespace DorbeVex.Library.FileSystem.SmartScanner
             {
                 // The check ignores case, while IsIncluded and IsExcluded above use exact,
                 // case-sensitive matching.
-                if (path.StartsWith(incPath, StringComparison.OrdinalIgnoreCase))
+                var folder = incPath.TrimEnd('\\', '/');
+                if (path.StartsWith(folder, StringComparison.OrdinalIgnoreCase) &&
+                    (path.Length == folder.Length || path[folder.Length] == '\\' || path[folder.Length] == '/'))
                 {
                     result = IncludeResult.SubfolderOfAlreadyIncluded;
                     return false;
