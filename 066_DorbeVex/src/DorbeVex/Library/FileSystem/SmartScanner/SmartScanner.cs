@@ -136,12 +136,26 @@ namespace DorbeVex.Library.FileSystem.SmartScanner
 			// blocks until every drive is finished.
 			Volume[] volumes = VolumeHelper.FixedVolumes();
 			var waitHandles = new WaitHandle[volumes.Length];
+			var actions = new DorbeVex.Common.Extensions.Action<Volume>[volumes.Length];
+			var results = new IAsyncResult[volumes.Length];
 			for (int i = 0; i < volumes.Length; i++)
 			{
-				var action = new DorbeVex.Common.Extensions.Action<Volume>(ScanVolume);
-				waitHandles[i] = action.BeginInvoke(volumes[i], null, null).AsyncWaitHandle;
+				actions[i] = new DorbeVex.Common.Extensions.Action<Volume>(ScanVolume);
+				results[i] = actions[i].BeginInvoke(volumes[i], null, null);
+				waitHandles[i] = results[i].AsyncWaitHandle;
 			}
 			WaitHandle.WaitAll(waitHandles);
+			for (int i = 0; i < volumes.Length; i++)
+			{
+				try
+				{
+					actions[i].EndInvoke(results[i]);
+				}
+				catch (Exception ex)
+				{
+					log.Error(ex);
+				}
+			}
 
 			// Accumulators queued for rescan get no callback here; they report after their rescan,
 			// so each gets one callback.
