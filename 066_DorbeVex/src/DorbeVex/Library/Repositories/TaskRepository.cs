@@ -64,7 +64,7 @@ namespace DorbeVex.Library.Repositories
 
 					case FrequencyCode.MONTHLY:
 						var monthlyTrigger = new MonthlyTrigger((short) taskTrigger.StartDateTime.Value.Hour, (short) taskTrigger.StartDateTime.Value.Minute,
-						                                        new[] {taskTrigger.DaysOfMonthMask.IndexOf("1")});
+						                                        new[] {taskTrigger.DaysOfMonthMask.IndexOf("1") + 1});
 						monthlyTrigger.BeginDate = DateTime.Now.Date;
 						taskTime = TaskTimeBase.CreateTaskTime(monthlyTrigger);
 						break;
