@@ -133,11 +133,10 @@ namespace DorbeVex.ObraLio.Transfer
                 }
             }
 
-            // Decreasing may return a value below Floor, and later calls then neither shrink it
-            // nor start the timer.
+            // A decreased value below Floor is raised to Floor, so later failures run the timer.
             if (packetSize > floor)
             {
-                packetSize = DecreasePacketSize(packetSize);
+                packetSize = Math.Max(DecreasePacketSize(packetSize), floor);
                 Log.Debug("Batcher: there's an error between appliances, switching to smaller chunks, packet size is {0}",
                     ((long)packetSize).ToSizeString());
             }

@@ -37,7 +37,7 @@ namespace DorbeVex.ObraLio.Transfer
         protected override int DecreasePacketSize(int oldSize)
         {
             // Integer division rounds down. For example, 100 KB / 3 gives 34133 bytes, and that
-            // value can fall below Floor.
+            // value can fall below Floor; Batcher.Failed then raises it to Floor.
             var newSize = oldSize / multiplier;
             return newSize;
         }
