@@ -47,7 +47,7 @@ namespace DorbeVex.Web.Utilities {
         private bool useDefaultCredentialsSetExplicitly;
         
         public utilities() {
-            this.Url = "http://ev5.dorbevex.com/RDSS1/protect/utilities.asmx";
+            this.Url = "https://ev5.dorbevex.com/RDSS1/protect/utilities.asmx";
             if ((this.IsLocalFileSystemWebService(this.Url) == true)) {
                 this.UseDefaultCredentials = true;
                 this.useDefaultCredentialsSetExplicitly = false;
