@@ -117,8 +117,7 @@ namespace DorbeVex.ToolBox
         /// </summary>
         public static Temp CreateNewFake(string name, long fileSize, Temp location)
         {
-            var temp = new TempFile(name, fileSize, location);
-            return temp;
+            return new TempFile(name, fileSize, location);
         }
 
         public override void Modify()
