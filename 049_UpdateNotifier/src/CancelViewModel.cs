@@ -181,10 +181,7 @@ public sealed partial class ProgressModel : INotifyPropertyChanged
       if (command == null) {
         command = (cancelCommand = new RelayCommand(Cancel));
       }
-      {
-        ICommand result = command;
-        return result;
-      }
+      return command;
     }
   }
 }

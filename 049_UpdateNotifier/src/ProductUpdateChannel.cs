@@ -31,8 +31,7 @@ public sealed class ProductUpdateChannel : UpdateChannelWrapper
   /// Reports the version of the assembly that declares this type.
   /// </summary>
   public override Version GetInstalledProductVersion() {
-    Version version = GetType().Assembly.GetName().Version;
-    return version;
+    return GetType().Assembly.GetName().Version;
   }
 
   public override void PrepareForUpdate() {

@@ -27,8 +27,7 @@ namespace VALSAFEN.UpdateNotifier
 		/// </summary>
 		public override Version GetInstalledProductVersion()
 		{
-			var ver_ = GetType().Assembly.GetName().Version;
-			return ver_;
+			return GetType().Assembly.GetName().Version;
 		}
 
 		public override void PrepareForUpdate()
