@@ -60,13 +60,13 @@ public sealed class RelayCommand : ICommand
     if (noPredicate) {
       result = true;
     } else {
-      result = canExecute((object)parameter);
+      result = canExecute(parameter);
     }
     return result;
   }
 
   public void Execute(object parameter) {
-    execute((object)parameter);
+    execute(parameter);
   }
 }
 
