@@ -187,7 +187,6 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.Packaging
         private GcpCloudFile Upload(DataUnit dataUnit, UploadUrlType uploadType, IEncKey encKey, CancellationToken forceCancel, ManualResetEventSlim pauseUploadEvent)
         {
             var operation = Operations.Operation.CurrentOrNew;
-            // fix #175366
             if (uploadType == UploadUrlType.Regular && dataUnit.Size > this._uploadSizeLimitCalculator.UploadSizeLimit)
             {
                 uploadType = UploadUrlType.Resumable; // some upload urls could be broken. all files will fail

@@ -31,7 +31,7 @@ public sealed class GcpCloudPackageFactory : ICloudPackageFactory, IDisposable
         UploadSizeLimitCalculator = uploadSizeLimitCalculator
             ?? new UploadSizeLimitCalculator(5_000, 15_000, 300_000);
 
-        // The provider is built from the raw session argument rather than Session, but line 29 has
+        // The provider is built from the raw session argument rather than Session, but the check above has
         // already rejected null, so both refer to the same non-null session.
         DirectUrlProvider = directUrlProvider ?? new DirectUrlProvider(session);
     }
