@@ -144,7 +144,7 @@ namespace VALSAFEN.Messaging
                 aw.SetLogStatisticsPeriod(TimeSpan.FromMinutes(Config.Instance.WriteStatisticsEveryMinutes));
                 aw.Publish();
 
-                // The database and web setup must come before the repository at 161 and the
+                // The database and web setup must come before the account repository and the
                 // service calls that use WS.Init.
                 Bootstrapper.SetupDatabase(null);
                 Bootstrapper.SetupWeb();
