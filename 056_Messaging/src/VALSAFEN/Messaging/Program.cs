@@ -259,7 +259,7 @@ namespace VALSAFEN.Messaging
                 if (account != null)
                     lastBackupDate = account.LastBackupTime;
 
-                var result = pelnotiaWM.Channel.GetMessage(new GetMessageRequest
+                return pelnotiaWM.Channel.GetMessage(new GetMessageRequest
                 {
                     ClientTime = DateTime.Now,
                     LastMessages = GetMessagesDisabled() ? null : MessageHistory, //отправляю ИД уже просмотренных сообщений
@@ -274,8 +274,6 @@ namespace VALSAFEN.Messaging
                     ProtectedFilesSize = Config.Instance.ProtectedFilesSize,
                     ProtectedFilesCount = Config.Instance.ProtectedFilesCount,
                 });
-
-                return result;
             }
         }
 
