@@ -173,7 +173,7 @@ public sealed class MessagePopupForm : VALSAFENForm
   {
     this.shown = value;
     if (!this.shown)
-      ((Control) this).SafeInvoke((Action) (() => this.HideForm()));
+      this.SafeInvoke((Action) (() => this.HideForm()));
     Program.GetLogger().Debug($"Current stopCalled = {value}");
   }
 
@@ -188,7 +188,7 @@ public sealed class MessagePopupForm : VALSAFENForm
     // Keeps the form hidden unless SetShown(true) was set first.
     if (this.IsShown())
       return;
-    ((Control) this).SafeInvoke((Action) (() => this.HideForm()));
+    this.SafeInvoke((Action) (() => this.HideForm()));
     Program.GetLogger().Debug($"Shown handler: stopCalled={this.IsShown()}; {Environment.NewLine + new StackTrace()?.ToString()}");
   }
 
@@ -196,7 +196,7 @@ public sealed class MessagePopupForm : VALSAFENForm
   {
     if (!this.Visible || this.IsShown())
       return;
-    ((Control) this).SafeInvoke((Action) (() => this.HideForm()));
+    this.SafeInvoke((Action) (() => this.HideForm()));
     Program.GetLogger().Debug($"VisibleChanged handler: stopCalled={this.IsShown()}; {Environment.NewLine + new StackTrace()?.ToString()}");
   }
 
@@ -224,7 +224,7 @@ public sealed class MessagePopupForm : VALSAFENForm
     this.AutoScaleDimensions = new SizeF(6f, 13f);
     this.AutoScaleMode = AutoScaleMode.Font;
     this.ClientSize = new Size(500, 350);
-    this.Controls.Add((Control) this.webBrowser);
+    this.Controls.Add(this.webBrowser);
     this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
     this.Location = new Point(-500, -500);
     this.Name = nameof (MessagePopupForm);
