@@ -21,8 +21,8 @@ namespace DorbeVex.Integration.Ace
                 do
                 {
                     action = progressAction;
-                    var action2 = (Action<long, long>)Delegate.Combine(action, value);
-                    progressAction = Interlocked.CompareExchange(ref this.progressAction, action2, action);
+                    var combined = (Action<long, long>)Delegate.Combine(action, value);
+                    progressAction = Interlocked.CompareExchange(ref this.progressAction, combined, action);
                 }
                 while(progressAction != action);
             }
@@ -36,8 +36,8 @@ namespace DorbeVex.Integration.Ace
                     action = progressAction;
                     // Delegate.Remove returns null once the last handler is gone, which OnProgress
                     // treats as having no listeners.
-                    var action2 = (Action<long, long>)Delegate.Remove(action, value);
-                    progressAction = Interlocked.CompareExchange(ref this.progressAction, action2, action);
+                    var remaining = (Action<long, long>)Delegate.Remove(action, value);
+                    progressAction = Interlocked.CompareExchange(ref this.progressAction, remaining, action);
                 }
                 while(progressAction != action);
             }
