@@ -7,7 +7,7 @@ using VALSAFEN.SharedEverywhere;
 namespace VALSAFEN.Client.Core.Tools
 {
     /// <summary>
-    /// Name class was taken from ticket #2018031610001140
+    /// Keeps the tail of a written zip stream so that its footers can be checked.
     /// </summary>
     public class ZipCheckerStream : CyclicStream
     {

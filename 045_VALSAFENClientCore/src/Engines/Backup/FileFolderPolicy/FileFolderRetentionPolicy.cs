@@ -603,7 +603,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileFolderPolicy
             if (unit != null || !IsNetworkResource(file.Path))
                 return unit;
 
-            //fix for UNC paths
+            //for UNC paths
             var mappedPath = BackupSession.NetworkManager.GetMappedPathFromUnc(file.Path);
             // There is no mapping, or the mapped path is the same as the UNC path, so a second
             // lookup could not find anything new.

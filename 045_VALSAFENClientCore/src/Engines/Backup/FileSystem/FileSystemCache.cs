@@ -329,7 +329,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
                     Log.Warn("Cannot get filesize for [{0}]. {1}", filePath, ex.Message);
                     if (ex.Message.Contains("The network path was not found"))
                     {
-                        //[#26812] [Critical Error]: Network path not found error on Windows Disaster Recovery
+                        //Network path not found error on Windows Disaster Recovery
                         throw new EnumerateNetworkFolderException();
                     }
                     // A failure is cached as 0, so the file is not retried until Refresh. A
@@ -401,7 +401,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
                         operation.Error("Gettings files from [{0}] - {1}", dirname, ex.Message);
                         if (ex.Message.Contains("The network path was not found"))
                         {
-                            //[#26812] [Critical Error]: Network path not found error on Windows Disaster Recovery 
+                            //Network path not found error on Windows Disaster Recovery 
                             throw new EnumerateNetworkFolderException();
                         }
                     }
@@ -423,7 +423,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
             // error lets enumeration continue past the failing entry.
             if (errormessage.Contains("The network path was not found"))
             {
-                //[#26812] [Critical Error]: Network path not found error on Windows Disaster Recovery 
+                //Network path not found error on Windows Disaster Recovery 
                 throw new IOException("The network path was not found");
             }
             return true;
@@ -447,7 +447,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
                     // _cacheDirs is not cleared of an entry after most failures, so a folder that
                     // failed to enumerate stays empty until Refresh.
                     dirs = new Dirs();
-                    _cacheDirs[dirname] = dirs; // it should be before GetDirs(..) to prevent re-running loop (#33228)
+                    _cacheDirs[dirname] = dirs; // it should be before GetDirs(..) to prevent re-running loop
                     try
                     {
                         var dir = new DirectoryInfo(dirname);
@@ -496,7 +496,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
                         operation.Warn(ex.Message);
                         if (ex.Message.Contains("The network path was not found"))
                         {
-                            //[#26812] [Critical Error]: Network path not found error on Windows Disaster Recovery 
+                            //Network path not found error on Windows Disaster Recovery 
                             _cacheDirs.Remove(dirname);
                             throw new EnumerateNetworkFolderException();
                         }

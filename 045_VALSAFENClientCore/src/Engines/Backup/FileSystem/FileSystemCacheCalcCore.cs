@@ -2,7 +2,7 @@ using System;
 
 namespace VALSAFEN.Client.Core.Engines.Backup.FileSystem
 {
-    //!!! This class should be AppDomain agnostic (#30132)
+    //!!! This class should be AppDomain agnostic
     public class FileSystemCacheCalcCore : FileSystemCacheCalcBase
     {
         /// <summary>
