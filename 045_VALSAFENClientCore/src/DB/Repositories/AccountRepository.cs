@@ -120,14 +120,14 @@ namespace VALSAFEN.Client.Core.DB.Repositories
                 if (defaultFloorThreshold <= 0 || defaultCeilingThreshold <= 0)
                 {
                     defaultFloorThreshold = 1;      // 1 mb
-                    defaultCeilingThreshold = 5120; // 5 GB
+                    defaultCeilingThreshold = Account.IntlCacheCeilingThresholdDefault; // 5 GB
                 }
 
                 accountSettings.IntlCacheFloorThresholdInMb = defaultFloorThreshold;
                 accountSettings.IntlCacheCeilingThresholdInMb = defaultCeilingThreshold;
             }
 
-            accountSettings.IntlCacheCeilingThresholdInMb = Math.Min(accountSettings.IntlCacheCeilingThresholdInMb, 99999);
+            accountSettings.IntlCacheCeilingThresholdInMb = Math.Min(accountSettings.IntlCacheCeilingThresholdInMb, Account.IntlCacheThresholdMax);
             accountSettings.IntlCacheFloorThresholdInMb = Math.Min(accountSettings.IntlCacheFloorThresholdInMb, accountSettings.IntlCacheCeilingThresholdInMb);
         }
 
