@@ -154,8 +154,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup
 
                 var result = AuthHelper.CallWithTokenRenew(cp =>
                 {
-                    ((SecureRequest)request).UserName = cp.Login;
-                    ((SecureRequest)request).Token = cp.AuthToken;
+                    request.UserName = cp.Login;
+                    request.Token = cp.AuthToken;
 
                     var res = recoveryChannel.Channel.GetMaxDeletedFileId(request);
                     res.Result.ThrowIfInvalidToken();
@@ -204,15 +204,15 @@ namespace VALSAFEN.Client.Core.Engines.Backup
                 LastIid = cloudDeletedInfo.CloudDeletedLastId,
                 LastDeletedDate = cloudDeletedInfo.CloudDeletedLastDate
             };
-            ((SecureRequest)request).Password = _backupSession.Account.Password;
-            ((SecureRequest)request).UserName = _backupSession.Account.Login;
+            request.Password = _backupSession.Account.Password;
+            request.UserName = _backupSession.Account.Login;
 
             Log.Info("Requesting next page.");
 
             return AuthHelper.CallWithTokenRenew(cp =>
             {
-                ((SecureRequest)request).UserName = cp.Login;
-                ((SecureRequest)request).Token = cp.AuthToken;
+                request.UserName = cp.Login;
+                request.Token = cp.AuthToken;
 
                 var res = recoveryChannel.Channel.GetDeletedFilesListPaged(request);
                 res.Result.ThrowIfInvalidToken();

@@ -241,7 +241,7 @@ namespace VALSAFEN.Client.Core.Engines.Recovery
             skipped = false;
 
             var operation = Operations.Operation.Current;
-            ILog op = operation ?? (ILog)Log;
+            ILog op = operation ?? Log;
 
             if (File.Exists(finalFilePath))
             {

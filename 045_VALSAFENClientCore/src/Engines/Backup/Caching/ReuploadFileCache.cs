@@ -104,7 +104,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.Caching
                 // Dispose.
                 lock (_candy)
                 {
-                    _cacheFiles.Add((ICacheFile) cachefile);
+                    _cacheFiles.Add(cachefile);
                 }
 
                 _eventBus.Event<FileStatusChanged>().Raise(unit.Path(), FileStatus.Cache);

@@ -88,7 +88,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.SmartScanner.ScanMethods
 				IntPtr.Zero,
 				0,
 				out usnJournalData,
-				(int)Marshal.SizeOf(typeof(Win32Api.USN_JOURNAL_DATA)),
+				Marshal.SizeOf(typeof(Win32Api.USN_JOURNAL_DATA)),
 				out bytesReturned,
 				IntPtr.Zero))
 			{
