@@ -188,8 +188,7 @@ namespace VALSAFEN.Client.Core.Web
 			}
 			// Without a refresh, still true if the name differs from the caller's host, e.g.
 			// another thread already updated it.
-			var notEquals = !string.Equals(oldBackupServerName, BackupServerName, StringComparison.OrdinalIgnoreCase);
-			return notEquals;
+			return !string.Equals(oldBackupServerName, BackupServerName, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public override bool TryUpdateUploadServerName()

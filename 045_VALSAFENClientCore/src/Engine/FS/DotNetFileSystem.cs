@@ -187,8 +187,7 @@ namespace VALSAFEN.Client.Core.Engine.FS
 
         public string GetRealPath(FileSystemInfo entry)
         {
-            string path = entry.FullName;
-            return path;
+            return entry.FullName;
         }
     }
 }

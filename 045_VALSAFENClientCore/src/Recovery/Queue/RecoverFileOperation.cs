@@ -212,8 +212,7 @@ namespace VALSAFEN.Client.Core.Recovery.Queue
       RecoveryAdditionalInfo basicInfo = additionalInfo[0];
       RecoveryAdditionalInfo deltaInfo = additionalInfo.Length > 1 ? additionalInfo[1] : null;
 
-      RecoveryDownloadInfo modeInfo = new RecoveryDownloadInfo(SavePath, SystemName + '\\' + ServerPath, version.Size * 1024L, basicInfo, deltaInfo);
-      return modeInfo; 
+      return new RecoveryDownloadInfo(SavePath, SystemName + '\\' + ServerPath, version.Size * 1024L, basicInfo, deltaInfo);
     }
 
     private FileVersion GetVersion(FileVersion[] versions)

@@ -96,8 +96,7 @@ namespace VALSAFEN.Client.Core.Tools.Throttling
 
             var throttleFromDateTime = TimeSpan.FromMilliseconds(throttlerSettings.ThrottleFromTime);
             var throttleToDateTime = TimeSpan.FromMilliseconds(throttlerSettings.ThrottleToTime);
-            var isFitByTime = IsFitByTime(throttlerSettings, dateTime, throttleFromDateTime, throttleToDateTime);
-            return isFitByTime;
+            return IsFitByTime(throttlerSettings, dateTime, throttleFromDateTime, throttleToDateTime);
         }
 
         private static bool IsFitByTime(IThrottlerSettings throttlerSettings, DateTime dateTime, TimeSpan from, TimeSpan to)

@@ -288,8 +288,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ShadowCopy
 			if (cacheFile.Exists && DateTime.Now - cacheFile.LastWriteTime < TimeSpan.FromDays(1))
 			{
 				// Guid.Parse throws on any line that is not a valid GUID, including a blank line.
-				var list = File.ReadAllLines(cachePath).Select(Guid.Parse).ToList();
-				return list;
+				return File.ReadAllLines(cachePath).Select(Guid.Parse).ToList();
 			}
 
 			var impl = VssUtils.LoadImplementation();
@@ -479,8 +478,7 @@ namespace VALSAFEN.Client.Core.Engines.Backup.ShadowCopy
 		{
 			if (!IsVssEnabled)
 				return sourceUnits;
-			var result = sourceUnits.Select(ConvertUnit).ToArray();
-			return result;
+			return sourceUnits.Select(ConvertUnit).ToArray();
 		}
 
 
