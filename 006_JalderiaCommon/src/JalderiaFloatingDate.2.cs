@@ -1,5 +1,0 @@
-using Jalderia.Base;
-
-namespace Jalderia.Common
-{
-}
