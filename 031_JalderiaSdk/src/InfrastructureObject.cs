@@ -44,7 +44,6 @@ namespace Jalderia.Sdk
     protected object Latch { get { return SyncRoot; } }
     protected object sync { get { return SyncRoot; } }
     protected object rulesLock { get { return SyncRoot; } }
-    protected object ea { get { return SyncRoot; } }
     protected object LockObject { get { return SyncRoot; } }
     protected object SynchronizerObject { get { return SyncRoot; } }
     protected object Locker { get { return SyncRoot; } }

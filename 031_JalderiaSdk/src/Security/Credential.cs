@@ -11,7 +11,7 @@ namespace Jalderia.Sdk.Security
 {
     /// <summary>
     /// A saved login for a host, backed by the credential storage; every field access is locked on
-    /// ea.
+    /// SyncRoot.
     /// </summary>
     public class Credential : DirectoryObject
     {
@@ -59,7 +59,7 @@ namespace Jalderia.Sdk.Security
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return jalderiaCredential.host;
                 }
@@ -67,14 +67,14 @@ namespace Jalderia.Sdk.Security
 
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     jalderiaCredential.host = value;
                     IsDirty = true;
                 }
 
                 // The change event is raised outside the lock so handlers cannot block other
-                // threads on ea.
+                // threads on SyncRoot.
                 NotifyPropertyChanged("Host");
             }
         }
@@ -84,7 +84,7 @@ namespace Jalderia.Sdk.Security
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return jalderiaCredential.credentialType;
                 }
@@ -96,7 +96,7 @@ namespace Jalderia.Sdk.Security
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return jalderiaCredential.domain;
                 }
@@ -104,7 +104,7 @@ namespace Jalderia.Sdk.Security
 
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     jalderiaCredential.domain = value;
                     IsDirty = true;
@@ -119,7 +119,7 @@ namespace Jalderia.Sdk.Security
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return jalderiaCredential.userName;
                 }
@@ -127,7 +127,7 @@ namespace Jalderia.Sdk.Security
 
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     jalderiaCredential.userName = value;
                     IsDirty = true;
@@ -144,7 +144,7 @@ namespace Jalderia.Sdk.Security
         {
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     jalderiaCredential.password = value;
                     IsDirty = true;
@@ -157,7 +157,7 @@ namespace Jalderia.Sdk.Security
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return jalderiaCredential.modificationTs;
                 }
@@ -168,7 +168,7 @@ namespace Jalderia.Sdk.Security
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return jalderiaCredential;
                 }
@@ -176,7 +176,7 @@ namespace Jalderia.Sdk.Security
 
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     jalderiaCredential = value;
                     // Assigning from storage marks the object clean and then raises changes for
@@ -199,7 +199,7 @@ namespace Jalderia.Sdk.Security
         {
             try
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     // A default modification time means the object was never read from or written
                     // to storage, so there is nothing to reload.
@@ -257,7 +257,7 @@ namespace Jalderia.Sdk.Security
         {
             try
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     // Goes through the property so the dirty flag is cleared and change events are
                     // raised.
@@ -281,7 +281,7 @@ namespace Jalderia.Sdk.Security
         {
             try
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     // Nothing is written when clean, so calling Update twice saves only once.
                     if (IsDirty)

@@ -38,7 +38,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return vInfo.sessionId;
                 }
@@ -53,7 +53,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     if (session == null)
                     {
@@ -70,7 +70,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     if (catalog == null)
                     {
@@ -85,7 +85,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     if (storage == null)
                     {
@@ -103,7 +103,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return Session.SessionInfo.virtualization;
                 }
@@ -114,7 +114,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return vInfo.NfsSessionInfo.StorageId;
                 }
@@ -125,7 +125,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return vInfo.NfsSessionInfo.CatalogId;
                 }
@@ -139,7 +139,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     return vInfo.masterSessionId;
                 }
@@ -161,7 +161,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
         /// </summary>
         public override void Refresh()
         {
-            lock (ea)
+            lock (SyncRoot)
             {
                 var mgr = (INfsVirtualizer)Infrastructure.ComponentManager.GetComponent(JalderiaComponentFlag.Virtualization);
                 var vInfos = mgr.EnumerateSessions();
@@ -181,7 +181,7 @@ namespace Jalderia.Sdk.VirtualizedSessions
 
         internal void Update(VirtualizationInfo info)
         {
-            lock (ea)
+            lock (SyncRoot)
             {
                 this.vInfo = info;
             }

@@ -44,7 +44,7 @@ namespace Jalderia.Sdk.Directory.Policies
 		{
 			get
 			{
-			    lock (ea)
+			    lock (SyncRoot)
 			    {
 			        // The rule stores only the computer id. If no computer with that id is in
 			        // Infrastructure.Computers, the getter returns null, the same as when no rule
@@ -59,7 +59,7 @@ namespace Jalderia.Sdk.Directory.Policies
 
 			set
 			{
-			    lock (ea)
+			    lock (SyncRoot)
 			    {
 			        // A null computer is written as null rather than dereferenced, which clears
 			        // the stored id.
@@ -72,7 +72,7 @@ namespace Jalderia.Sdk.Directory.Policies
 			    }
 
 				// Raised outside the lock so that handlers reading other properties cannot block
-				// on ea.
+				// on SyncRoot.
 				NotifyPropertyChanged("CollectFromComputer");
 			}
 		}
@@ -86,7 +86,7 @@ namespace Jalderia.Sdk.Directory.Policies
 		{
 			get
 			{
-			    lock (ea)
+			    lock (SyncRoot)
 			    {
 			        // When no rule is set the result is null, not DateTime.MinValue, so callers
 			        // can tell an open start from an explicit date.
@@ -98,7 +98,7 @@ namespace Jalderia.Sdk.Directory.Policies
 			}
 			set
 			{
-			    lock (ea)
+			    lock (SyncRoot)
 			    {
 			        // A null value is passed straight through to the rule store.
 			        SetSingleRuleValue(JalderiaPolicyRuleType.LogCollectionFromDateTime, value);
@@ -117,7 +117,7 @@ namespace Jalderia.Sdk.Directory.Policies
 		{
 			get
 			{
-			    lock (ea)
+			    lock (SyncRoot)
 			    {
 			        // Reads the same way as FromDate. No ordering between FromDate and ToDate is
 			        // enforced here.
@@ -129,7 +129,7 @@ namespace Jalderia.Sdk.Directory.Policies
 			}
 			set
 			{
-			    lock (ea)
+			    lock (SyncRoot)
 			    {
 			        SetSingleRuleValue(JalderiaPolicyRuleType.LogCollectionToDateTime, value);
 			        IsDirty = true;

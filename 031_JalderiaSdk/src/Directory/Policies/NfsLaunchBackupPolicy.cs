@@ -41,14 +41,14 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             // Reads whether the network-disable rule is present in the policy; the flag is stored
             // as the rule's existence, not as a value.
-            get { lock (ea) return GetRuleExistence(JalderiaPolicyRuleType.VirtualMachineNetworkDisable); }
+            get { lock (SyncRoot) return GetRuleExistence(JalderiaPolicyRuleType.VirtualMachineNetworkDisable); }
             // Setting true adds the rule and false removes it; either way the policy is marked
             // dirty.
             set
             {
                 // The rule change and the dirty flag are set under one lock so a reader never sees
                 // one without the other.
-                lock (ea) { SetRuleExistence(JalderiaPolicyRuleType.VirtualMachineNetworkDisable, value); IsDirty = true; }
+                lock (SyncRoot) { SetRuleExistence(JalderiaPolicyRuleType.VirtualMachineNetworkDisable, value); IsDirty = true; }
                 // The notification is raised after the lock is released, so handlers that read
                 // other properties do not run while it is held.
                 NotifyPropertyChanged("DisableNetwork");
@@ -63,10 +63,10 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             // The out value is returned as is, so a policy without this rule yields whatever
             // GetSingleRuleValue leaves in it.
-            get { lock (ea) { String value; GetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineName, out value); return value; } }
+            get { lock (SyncRoot) { String value; GetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineName, out value); return value; } }
             set
             {
-                lock (ea) { SetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineName, value); IsDirty = true; }
+                lock (SyncRoot) { SetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineName, value); IsDirty = true; }
                 NotifyPropertyChanged("VirtualMachineName");
             }
         }
@@ -78,10 +78,10 @@ namespace Jalderia.Sdk.Directory.Policies
         public String VirtualMachineNameSuffix
         {
             // Reads the suffix the same way as VirtualMachineName, from its own rule type.
-            get { lock (ea) { String value; GetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineNameSuffix, out value); return value; } }
+            get { lock (SyncRoot) { String value; GetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineNameSuffix, out value); return value; } }
             set
             {
-                lock (ea) { SetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineNameSuffix, value); IsDirty = true; }
+                lock (SyncRoot) { SetSingleRuleValue(JalderiaPolicyRuleType.VirtualMachineNameSuffix, value); IsDirty = true; }
                 NotifyPropertyChanged("VirtualMachineNameSuffix");
             }
         }
@@ -95,10 +95,10 @@ namespace Jalderia.Sdk.Directory.Policies
             // Returns null when the rule is absent; otherwise a new EsxVmLocation is built from
             // the stored rule on every read, so changes to the returned object are not written
             // back.
-            get { lock (ea) { JalderiaEsxVmLocation value; return GetSingleRuleValue(JalderiaPolicyRuleType.EsxVmLocation, out value) ? new EsxVmLocation(value) : null; } }
+            get { lock (SyncRoot) { JalderiaEsxVmLocation value; return GetSingleRuleValue(JalderiaPolicyRuleType.EsxVmLocation, out value) ? new EsxVmLocation(value) : null; } }
             set
             {
-                lock (ea) 
+                lock (SyncRoot) 
                 {
                     // A null location is passed through unchanged rather than converted, so
                     // SetSingleRuleValue receives null for this rule type.

@@ -111,7 +111,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     // This is an iterator, so the lock is held only while the sequence is being
                     // enumerated, not when the getter is called.
@@ -141,7 +141,7 @@ namespace Jalderia.Sdk.Directory.Policies
             }
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     // A null value clears the rule.
                     if (value == null)
@@ -175,7 +175,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     // The mode is stored as the presence or absence of a rule, not as a value.
                     // Setting it to false removes the rule.
@@ -184,7 +184,7 @@ namespace Jalderia.Sdk.Directory.Policies
             }
             set
             {
-                lock (ea)
+                lock (SyncRoot)
                 {
                     SetRuleExistence(JalderiaPolicyRuleType.StorageArchivingMode, value);
                     IsDirty = true;

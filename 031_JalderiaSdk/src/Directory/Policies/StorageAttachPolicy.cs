@@ -33,7 +33,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     JalderiaStorageInfo storageInfo;
 
@@ -47,7 +47,7 @@ namespace Jalderia.Sdk.Directory.Policies
             }
             set
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     // Stores the storage's StorageInfo rather than the Storage object, so the
                     // getter must resolve it again by id.
@@ -68,7 +68,7 @@ namespace Jalderia.Sdk.Directory.Policies
         {
             get
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     JalderiaCheckIntegrityRule rule;
 
@@ -81,7 +81,7 @@ namespace Jalderia.Sdk.Directory.Policies
             }
             set
             {
-                lock(ea)
+                lock(SyncRoot)
                 {
                     // Only the mode comes from the caller; catalog id is Guid.Empty and session
                     // ids are null on every write.
