@@ -582,7 +582,7 @@ namespace Jalderia.Sdk.Notifications
                     // EnumCollectors is enumerated again for every SMTP entry, so the cost grows
                     // with the number of entries times the number of collectors.
                     var objModelCollector = this.Infrastructure.NotificationCollectorManager.EnumCollectors().
-                        FirstOrDefault(c => c.CollectorId.Equals(((Jalderia.ObjectModel.Notifications.NotificationStreamCollector)objectModelCollector).CollectorId)) as 
+                        FirstOrDefault(c => c.CollectorId.Equals(objectModelCollector.CollectorId)) as 
                         Jalderia.ObjectModel.Notifications.SmtpNotificationCollector;
                     if (objModelCollector != null)
                     {

@@ -210,10 +210,10 @@ namespace Jalderia.Sdk.Notifications
         {
             // Called by Refresh while Locker is held, so the fields are assigned directly, with no
             // dirty flag and no notifications.
-            this.filter = ((ObjectModel.Notifications.NotificationStream)stream).Filter == null 
+            this.filter = stream.Filter == null 
                 ? null 
-                : SearchFilterHelper.MapSearchFilter<TSearchFieldId>(((ObjectModel.Notifications.NotificationStream)stream).Filter);
-            this.templates = ObjectModelToSdkStreamTemplates(((ObjectModel.Notifications.NotificationStream)stream).Templates);
+                : SearchFilterHelper.MapSearchFilter<TSearchFieldId>(stream.Filter);
+            this.templates = ObjectModelToSdkStreamTemplates(stream.Templates);
         }
 
         /// <summary>
