@@ -803,26 +803,22 @@ namespace Jalderia.Common
 
 		public IJalderiaStorage GetStorage(Guid storageId)
 		{
-			IJalderiaStorage storage = StorageAttendant.GetStorage(storageId);
-			return storage;
+			return StorageAttendant.GetStorage(storageId);
 		}
 		
 		public IJalderiaDataSessionManager GetDataSessionManager(Guid storageId)
 		{
-			IJalderiaDataSessionManager storage = (IJalderiaDataSessionManager)GetStorage(storageId);
-			return storage;
+			return (IJalderiaDataSessionManager)GetStorage(storageId);
 		}
 
 		public IJalderiaDataItemManager GetDataItemManager(Guid storageId)
 		{
-			IJalderiaDataItemManager storage = (IJalderiaDataItemManager)GetStorage(storageId);
-			return storage;
+			return (IJalderiaDataItemManager)GetStorage(storageId);
 		}
 
 		public IJalderiaDataStreamManager GetDataStreamManager(Guid storageId)
 		{
-			IJalderiaDataStreamManager storage = (IJalderiaDataStreamManager)GetStorage(storageId);
-			return storage;
+			return (IJalderiaDataStreamManager)GetStorage(storageId);
 		}
 
 		public IJalderiaSearchable JalderiaSearchable
