@@ -9,8 +9,7 @@ namespace Jalderia.ObjectModel.Physical.Recovery
     {
         public bool Equals(RecoveryCommand x, RecoveryCommand y)
         {
-            bool result = x.Equals(y);
-            return result;
+            return x.Equals(y);
         }
 
         public int GetHashCode(RecoveryCommand x)

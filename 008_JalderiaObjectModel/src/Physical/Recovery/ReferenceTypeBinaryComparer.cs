@@ -92,9 +92,7 @@ namespace Jalderia.ObjectModel.Physical.Recovery
         public bool Equals(byte x, byte y)
         {
             // Plain byte equality, used by SequenceEqual for each position.
-            var result = x.Equals(y);
-
-            return result;
+            return x.Equals(y);
         }
 
         /// <summary>
