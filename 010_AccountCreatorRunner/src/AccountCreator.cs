@@ -147,7 +147,7 @@ namespace AccountCreatorRunner
 
             if (!result.IsSuccess())
             {
-                // #6850 Backup account already existed for full end guard seat. 
+                // Backup account already existed for full end guard seat. 
                 // User Seat is filled. We must retrieve password for account authentication
                 if (result == ResultCode.UserSeatMappingAlreadyExists) 
                 {
