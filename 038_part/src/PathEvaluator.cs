@@ -13,12 +13,12 @@ internal sealed class PathEvaluator : FilterBase
     bool result;
     object[] args = new object[1];
     args[0] = path;
-    cx(format, args);
-    // Only 'D' selects a directory test; any other value of es tests for a file, so a directory
+    _Trace(format, args);
+    // Only 'D' selects a directory test; any other value of TypeOfTest tests for a file, so a directory
     // path then never matches.
-    result = es == 'D' ? Directory.Exists(path) : File.Exists(path);
+    result = TypeOfTest == 'D' ? Directory.Exists(path) : File.Exists(path);
     // Every operator other than EqualTo inverts the result.
-    if (et != Ionic.ComparisonOperator.EqualTo) {
+    if (Operator != Ionic.ComparisonOperator.EqualTo) {
       result = !result;
     }
     return result;

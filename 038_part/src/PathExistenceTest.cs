@@ -10,12 +10,12 @@ internal sealed class PathExistenceTest : TracingFilterBase
  bool exists;
  object[] args = new object[1];
  args[0] = path;
- cx(message, args);
- // Any value of es other than 'D' tests for a file, so a missing file and a folder both give
+ _Trace(message, args);
+ // Any value of TypeOfTest other than 'D' tests for a file, so a missing file and a folder both give
  // false.
- exists = es == 'D' ? System.IO.Directory.Exists(path) : System.IO.File.Exists(path);
+ exists = TypeOfTest == 'D' ? System.IO.Directory.Exists(path) : System.IO.File.Exists(path);
  // Every operator except EqualTo inverts the result, not only NotEqualTo.
- if (et != Ionic.ComparisonOperator.EqualTo)
+ if (Operator != Ionic.ComparisonOperator.EqualTo)
  {
  exists = !exists;
  }
