@@ -319,7 +319,7 @@ namespace VALSAFEN.SDK
                             case CommunicationState.Opening:
                             case CommunicationState.Opened:
                                 Trace($"Channel state is '{channel.State}'. Closing pipe channel...");
-                                ((ICommunicationObject) channel).Close();
+                                channel.Close();
                                 Trace("Ok");
                                 break;
                             default:
