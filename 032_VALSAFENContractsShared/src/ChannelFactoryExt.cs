@@ -15,7 +15,7 @@ namespace VALSAFEN.Contracts.Shared
             {
                 // An operation may lack the data contract behavior, so one is created and added;
                 // otherwise the limit would silently not apply to that operation.
-                var dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+                var dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                 if (dataContractBehavior == null)
                 {
                     dataContractBehavior = new DataContractSerializerOperationBehavior(op);

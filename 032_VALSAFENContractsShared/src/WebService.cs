@@ -98,7 +98,7 @@ namespace VALSAFEN.Contracts.Shared
             {
                 foreach (var op in channelFactory.Endpoint.Contract.Operations)
                 {
-                    var xmlSerializerBehavior = op.Behaviors.Find<XmlSerializerOperationBehavior>() as XmlSerializerOperationBehavior;
+                    var xmlSerializerBehavior = op.Behaviors.Find<XmlSerializerOperationBehavior>();
                     if (xmlSerializerBehavior == null)
                     {
                         xmlSerializerBehavior = new XmlSerializerOperationBehavior(op);
@@ -115,7 +115,7 @@ namespace VALSAFEN.Contracts.Shared
             }
 
             // The factory itself is never closed or kept; only the channel is held and disposed.
-            _channel = (IClientChannel)((ChannelFactory<T>)channelFactory).CreateChannel();
+            _channel = (IClientChannel)channelFactory.CreateChannel();
             _channel.OperationTimeout = OperationTimeout;
             Channel = (T)_channel;
         }
