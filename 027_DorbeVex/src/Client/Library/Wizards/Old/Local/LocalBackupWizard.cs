@@ -213,7 +213,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 						// A null caption keeps the current caption text; Next is hidden and
 						// disabled because the schedule list uses its own buttons.
 						OnChangeBackButton(new ChangeButtonEventArgs((String)null,true, true));
-						OnChangeNextButton(new ChangeButtonEventArgs((string)null ,(bool)false, (bool)false));
+						OnChangeNextButton(new ChangeButtonEventArgs((string)null ,false, false));
 
 						OnWizardPageChanged(new WizardPageChangedEventArgs(WizardPages.BackupManageSchedules));
 						// Entering the manage page marks the rest of the flow as started from
@@ -1142,7 +1142,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 			// to update.
 			if (wizardButtons == null)
 				return;
-			object _button = (object)wizardButtons[uPos];
+			object _button = wizardButtons[uPos];
 			if (_button == null)
 				return;			// can be 'null', so we mustn't call GetType() for all cases
 			bool visible = true;
@@ -1220,7 +1220,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
             if (_wizardButtons == null)
                 return;
             // buttonID must be 0, 1 or 2, the size of the control's button array.
-            object _Button = (object)_wizardButtons[buttonID];
+            object _Button = _wizardButtons[buttonID];
             if (_Button == null)
                 return;         // can be 'null', so we mustn't call GetType() for all cases
 
