@@ -191,8 +191,7 @@ namespace DorbeVex.Common
             get
             {
                 // Returns the raw setting, which may be relative.
-                string strRetVal = AppSettings.GetSettings("ImagesPath");
-                return strRetVal;
+                return AppSettings.GetSettings("ImagesPath");
             }
         }
 
