@@ -101,8 +101,7 @@ namespace VALSAFEN.SharedContext.Logging
             // calling assembly is used then.
             var currentAssembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
             var name = currentAssembly.GetName();
-            var name2 = string.Format("{0}_v{1}.log", name.Name, name.Version.ToString(3));
-            return name2;
+            return string.Format("{0}_v{1}.log", name.Name, name.Version.ToString(3));
         }
 
     }
