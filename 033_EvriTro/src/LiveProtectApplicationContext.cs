@@ -24,7 +24,7 @@ namespace EvriTro {
       public const int    ExtraTrayTextCharsCount = 2 ; // space + 1char length diff between "…" and "..." texts
 
       /// <inheritdoc />
-      public ILog Log { get; } = ((ILogManager)Context.I.LogManager).GetLog<LiveProtectApplicationContext>() ;
+      public ILog Log { get; } = Context.I.LogManager.GetLog<LiveProtectApplicationContext>() ;
 
       public LiveProtectApplicationContext() {
          InitializeComponent() ;
