@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using VALSAFEN.SDK.Contracts.DataContracts.Jobs;
 using VALSAFEN.SDK.Tools.Listeners;
 
@@ -78,9 +79,8 @@ namespace VALSAFEN.SDK.Tools.Listeners.AggregatedListeners
         /// </summary>
         public void WaitForCompletion()
         {
-            // -1 ms is the infinite timeout, and the result is discarded because an infinite wait
-            // only returns on completion.
-            WaitForCompletion(TimeSpan.FromMilliseconds(-1));
+            // The result is discarded because an infinite wait only returns on completion.
+            WaitForCompletion(Timeout.InfiniteTimeSpan);
         }
 
         /// <summary>
