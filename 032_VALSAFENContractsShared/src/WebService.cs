@@ -49,12 +49,12 @@ namespace VALSAFEN.Contracts.Shared
                 WriteEncoding = Encoding.UTF8,
             };
 
-            // Holds the transport element despite its name; it must be added after the encoder
-            // because a custom binding expects the transport last.
-            BindingElement messageEncoding;
+            // The transport element must be added after the encoder because a custom binding
+            // expects the transport last.
+            BindingElement transport;
             if (isHttps)
             {
-                messageEncoding = new HttpsTransportBindingElement
+                transport = new HttpsTransportBindingElement
                 {
                     MaxReceivedMessageSize = int.MaxValue,
                     MaxBufferPoolSize = int.MaxValue,
@@ -64,7 +64,7 @@ namespace VALSAFEN.Contracts.Shared
             }
             else
             {
-                messageEncoding = new HttpTransportBindingElement
+                transport = new HttpTransportBindingElement
                 {
                     MaxReceivedMessageSize = int.MaxValue,
                     MaxBufferPoolSize = int.MaxValue,
@@ -81,7 +81,7 @@ namespace VALSAFEN.Contracts.Shared
                 SendTimeout = SendTimeout,
             };
             binding.Elements.Add(textEncoding);
-            binding.Elements.Add(messageEncoding);
+            binding.Elements.Add(transport);
 
             var endpointAddress = new EndpointAddress(url);
 
