@@ -223,16 +223,16 @@ namespace CalnoNo.TreeView
         /// </summary>
         protected virtual void OnClickStateIcon(TreeNode node)
         {
-            if (bp != null)
+            if (clickStateIcon != null)
             {
                 var v = new ClickStateIconEventArgs(node);
-                bp(this, v);
+                clickStateIcon(this, v);
             }
         }
 
         #region События и вызов событий
 
-        private DorbeVex.Common.Extensions.Action<object, ClickStateIconEventArgs> bp;
+        private DorbeVex.Common.Extensions.Action<object, ClickStateIconEventArgs> clickStateIcon;
 
         /// <summary>
         /// Handlers are added and removed under a lock on this instance, so that concurrent
@@ -244,14 +244,14 @@ namespace CalnoNo.TreeView
             {
                 lock (this)
                 {
-                    bp += value;
+                    clickStateIcon += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    bp -= value;
+                    clickStateIcon -= value;
                 }
             }
         }

@@ -20,7 +20,7 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
     internal class ScheduleSet : UserControl
     {
         #region Fields and Auto-Properties
-        private ButtonEventHandler jb;
+        private ButtonEventHandler pressButton;
 
         private ColumnHeader colBackupSetName;
         private UI.Controls.ColorButton btnNew;
@@ -74,16 +74,16 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
                 ButtonEventHandler ph;
 
                 do
-                    ph = this.jb;
-                while (ph != System.Threading.Interlocked.CompareExchange(ref this.jb, (ButtonEventHandler)Delegate.Combine(ph, value), ph));
+                    ph = this.pressButton;
+                while (ph != System.Threading.Interlocked.CompareExchange(ref this.pressButton, (ButtonEventHandler)Delegate.Combine(ph, value), ph));
             }
 
             remove
             {
                 ButtonEventHandler ph;
                 do
-                    ph = this.jb;
-                while (ph != System.Threading.Interlocked.CompareExchange(ref this.jb, (ButtonEventHandler)Delegate.Remove(ph, value), ph));
+                    ph = this.pressButton;
+                while (ph != System.Threading.Interlocked.CompareExchange(ref this.pressButton, (ButtonEventHandler)Delegate.Remove(ph, value), ph));
             }
         }
 
@@ -413,9 +413,9 @@ namespace DorbeVex.Client.Library.UI.OldWizards.Local
 
         protected void OnPressButton(TypeButton typeButtom, Task scheduler)
         {
-            if (this.jb != null)
+            if (this.pressButton != null)
             {
-                this.jb(this, new ButtonEventArgs(typeButtom, scheduler));
+                this.pressButton(this, new ButtonEventArgs(typeButtom, scheduler));
             }
         }
 
