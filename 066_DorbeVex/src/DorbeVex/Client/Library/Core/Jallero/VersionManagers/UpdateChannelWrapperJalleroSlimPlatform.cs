@@ -51,7 +51,7 @@ namespace DorbeVex.Client.Library.Core.Jallero.VersionManagers
 				return false;
 			}
 
-			// #115688 полная инициализация Jalleroa делает их неперезапускаемыми.
+			// Полная инициализация Jalleroa делает их неперезапускаемыми.
 			return Ixvetor.SlimPlatform.Wrapper.Tools.LibsWasLoadedIntoCurrentProcess;
 		}
 
