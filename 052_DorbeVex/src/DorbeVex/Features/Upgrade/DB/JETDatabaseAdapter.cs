@@ -47,8 +47,7 @@ namespace DorbeVex.Features.Upgrade.DB
 				parm.OleDbType = OleDbType.BigInt;
 			}
 
-			IDataParameter idp = parm;
-			return idp;
+			return parm;
 		}
 
 		public IDataParameter ParameterWithName(string parameterName, object version)
@@ -60,14 +59,12 @@ namespace DorbeVex.Features.Upgrade.DB
 
 		public bool ColumnExists(string tableName, string columnName)
 		{
-			bool retVal = false;
-			return retVal;
+			return false;
 		}
 
 		public bool TableExists(string tableName)
 		{
-			bool tableExists = false;
-			return tableExists;
+			return false;
 		}
 
 		/// <summary>
