@@ -1972,8 +1972,7 @@ namespace CalnoNo.TordeTro
             {
                 SysLog.LogError(ex, "Error getting computer list in GetComputersList()");
                 // On error an empty array is returned, not null.
-                string[] result = new string[0];
-                return result;
+                return new string[0];
             }
         }
         /// <summary>

@@ -141,8 +141,7 @@ namespace DorbeVex.Client.Library.UI
             if (lst_scnobjects.SelectedIndices.Count == 0)
                 return null;
             // MultiSelect is off, so the first index is the only one.
-            var d = currentAccumulator.Get(lst_scnobjects.SelectedIndices[0]);
-            return d;
+            return currentAccumulator.Get(lst_scnobjects.SelectedIndices[0]);
         }
 
         private void OnDblClick(object sender, MouseEventArgs e)

@@ -326,8 +326,7 @@ namespace DorbeVex.Client.Library.Wizards.Steps
             {
                 IntPtr hwnd = proc.MainWindowHandle;
                 System.Windows.Forms.Control c = System.Windows.Forms.Control.FromHandle(hwnd);
-                var wf = c as Form;
-                return wf;
+                return c as Form;
             }
         }
 
