@@ -190,7 +190,7 @@ namespace CalnoNo.TreeView
 			{
 				try
 				{
-					object tag = (object)objLTV[i];
+					object tag = objLTV[i];
 					ListViewItemData data = DataProvider.GetSubItemsForItem(tag);
 
 					itemsLtv[i] = new System.Windows.Forms.ListViewItem();

@@ -85,10 +85,10 @@ namespace DorbeVex.Library.Core
         public static string SizeOfFile(ulong size, DescSize desc)
         {
             var _sRetVal = new StringBuilder();
-            double kb = (double)(size / (double)(1024));
-            double mb = (double)(size / (double)(1048576));
-            double gb = (double)(size / (double)(1073741824));
-            double tb = (double)(size / (double)(1099511627776));
+            double kb = size / (double)(1024);
+            double mb = size / (double)(1048576);
+            double gb = size / (double)(1073741824);
+            double tb = size / (double)(1099511627776);
 
             if (size < 1024)
                 _sRetVal.Append(FormatNum((double)size) + " " + Resources.size_bytes);
