@@ -134,7 +134,7 @@ namespace PresentationLibW.ViewModel
           if (this._navButtonsEnabled == value)
             return;
           this._navButtonsEnabled = value;
-          this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsEnabled));
+          this.OnPropertyChanged(() => this.NavButtonsEnabled);
         }
       }
 
@@ -169,7 +169,7 @@ namespace PresentationLibW.ViewModel
       /// The environment name is appended in parentheses when set, e.g. "Caption (Staging)"; when
       /// empty, the null interpolates as nothing and the caption stands alone.
       /// </summary>
-      public string WindowCaption => $"{Global.BuildLoader.Build.WizardHomeAppCaption(Global.Account)}{(ApplicationSettings.EnvironmentName.IsNullOrEmpty() ? (string) null : $" ({ApplicationSettings.EnvironmentName})")}";
+      public string WindowCaption => $"{Global.BuildLoader.Build.WizardHomeAppCaption(Global.Account)}{(ApplicationSettings.EnvironmentName.IsNullOrEmpty() ? null : $" ({ApplicationSettings.EnvironmentName})")}";
 
       public bool IsLoginAsAdminButtonVisible => BuildSettings.LoginAsAdminAllowed;
 
@@ -200,8 +200,8 @@ namespace PresentationLibW.ViewModel
         this.SsoViewModel.IsVisible = false;
         // Sign-up visibility may depend on this switch, so its change is raised too.
         this._adminLoginIsShowed = true;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.IsSignUpButtonVisible));
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.IsSignUpButtonVisible);
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       private void ShowProxySettings()
@@ -225,7 +225,7 @@ namespace PresentationLibW.ViewModel
         TotpAuthViewModel.IsVisible = false;
         this._adminLoginIsShowed = false;
         this.SsoViewModel.IsVisible = false;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       private void ShowSignUp()
@@ -237,7 +237,7 @@ namespace PresentationLibW.ViewModel
         MfaAuthViewModel.IsVisible = false;
         TotpAuthViewModel.IsVisible = false;
         this.SsoViewModel.IsVisible = false;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       private void ShowTotp()
@@ -252,7 +252,7 @@ namespace PresentationLibW.ViewModel
         this.ProxySettingsViewModel.IsVisible = false;
         AdminLoginViewModel.IsVisible = false;
         this.SsoViewModel.IsVisible = false;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       private void ShowSso()
@@ -264,7 +264,7 @@ namespace PresentationLibW.ViewModel
         SignInViewModel.IsVisible = false;
         this.ProxySettingsViewModel.IsVisible = false;
         AdminLoginViewModel.IsVisible = false;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       private void ShowMfaRequestPin()
@@ -276,7 +276,7 @@ namespace PresentationLibW.ViewModel
         this.ProxySettingsViewModel.IsVisible = false;
         AdminLoginViewModel.IsVisible = false;
         this.SsoViewModel.IsVisible = false;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       /// <summary>
@@ -294,7 +294,7 @@ namespace PresentationLibW.ViewModel
         this.ProxySettingsViewModel.IsVisible = false;
         AdminLoginViewModel.IsVisible = false;
         this.SsoViewModel.IsVisible = false;
-        this.OnPropertyChanged((System.Linq.Expressions.Expression<Func<bool>>) (() => this.NavButtonsVisible));
+        this.OnPropertyChanged(() => this.NavButtonsVisible);
       }
 
       /// <summary>
@@ -303,8 +303,8 @@ namespace PresentationLibW.ViewModel
       private void LogOut()
       {
         NavButtonsEnabled = true;
-        SignInViewModel.Password = (string) null;
-        AdminLoginViewModel.AdminPassword = (string) null;
+        SignInViewModel.Password = null;
+        AdminLoginViewModel.AdminPassword = null;
         if (_adminLoginIsShowed)
           ShowAdminLogin();
         else
