@@ -311,8 +311,7 @@ namespace PresentationLibW.ViewModel
         public static PropertyTreeItem Import(Stream sourceStream)
         {
             var serializer = new XmlSerializer(typeof(PropertyTreeItem));
-            var item = (PropertyTreeItem)serializer.Deserialize(sourceStream);
-            return item;
+            return (PropertyTreeItem)serializer.Deserialize(sourceStream);
         }
         #endregion
     }
