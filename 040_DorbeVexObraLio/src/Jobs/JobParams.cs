@@ -34,8 +34,7 @@ namespace DorbeVex.ObraLio.Jobs
         {
             // The hash uses only the credentials, matching IsSameRequest; Account must be
             // non-null.
-            int result = Account.Credentials.GetHashCode();
-            return result;
+            return Account.Credentials.GetHashCode();
         }
     }
 }
