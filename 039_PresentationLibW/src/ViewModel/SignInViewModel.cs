@@ -49,17 +49,17 @@ namespace PresentationLibW.ViewModel
 					// Expects an environment name holding a colon and takes the part after the
 					// first one with '-' trimmed off both ends. With no colon the indexing throws,
 					// and the catch below drops the debug login.
-					var text = (ApplicationSettings.EnvironmentName.IsNullOrEmpty() ? "live" : ApplicationSettings.EnvironmentName.Split(new char[1]{':'})[1].Trim(new char[1]{'-'}));
-					var text2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "DebugLogin." + text + ".bin");
-					if (File.Exists(text2))
+					var environmentKey = (ApplicationSettings.EnvironmentName.IsNullOrEmpty() ? "live" : ApplicationSettings.EnvironmentName.Split(new char[1]{':'})[1].Trim(new char[1]{'-'}));
+					var debugLoginFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "DebugLogin." + environmentKey + ".bin");
+					if (File.Exists(debugLoginFile))
 					{
 						// The first line is the login and the second the password. A file with
 						// fewer lines throws and is ignored in the same way.
-						var array = File.ReadAllLines(text2);
-						var text3 = StringEncryptionStrong.Decrypt(array[0], null);
-						var text4 = StringEncryptionStrong.Decrypt(array[1], null);
-						Username = text3;
-						Password = text4;
+						var lines = File.ReadAllLines(debugLoginFile);
+						var login = StringEncryptionStrong.Decrypt(lines[0], null);
+						var password = StringEncryptionStrong.Decrypt(lines[1], null);
+						Username = login;
+						Password = password;
 					}
 				}
 				catch (Exception)

@@ -413,9 +413,9 @@ namespace PresentationLibW.ViewModel
 		{
 			// The flag is read before clearing, so the notification is sent only when a message
 			// was actually removed.
-			bool flag = !string.IsNullOrEmpty(_passwordComplexValidationExceptionMessage);
+			bool hadMessage = !string.IsNullOrEmpty(_passwordComplexValidationExceptionMessage);
 			_passwordComplexValidationExceptionMessage = string.Empty;
-			if (flag)
+			if (hadMessage)
 			{
 				OnPropertyChanged("Password");
 			}
