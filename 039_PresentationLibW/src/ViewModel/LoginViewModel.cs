@@ -31,8 +31,8 @@ namespace PresentationLibW.ViewModel
       {
         SignInViewModel = new SignInViewModel(context);
         SignUpViewModel = new SignUpViewModel(context);
-        this._proxySettingsViewModel = (IProxySettingsViewModel) new ProxySettingsViewModel();
-        AdminLoginViewModel = (IAdminLoginViewModel) new AdminLoginViewModel(context);
+        this._proxySettingsViewModel = new ProxySettingsViewModel();
+        AdminLoginViewModel = new AdminLoginViewModel(context);
         SignInViewModel.ActionStarted += new EventHandler(ActionStarted);
         SignUpViewModel.ActionStarted += new EventHandler(ActionStarted);
         AdminLoginViewModel.ActionStarted += new EventHandler(ActionStarted);
@@ -42,14 +42,14 @@ namespace PresentationLibW.ViewModel
         AdminLoginViewModel.ActionCompleted += new ActionCompletedHandler(ActionCompleted);
         // Proxy settings only re-enable navigation on completion; their outcome never raises
         // errors or closes the window.
-        this._proxySettingsViewModel.ActionCompleted += (ActionCompletedHandler) (d => this.NavButtonsEnabled = true);
+        this._proxySettingsViewModel.ActionCompleted += d => this.NavButtonsEnabled = true;
         MfaAuthViewModel = new MfaAuthViewModel(context);
         MfaAuthViewModel.ActionCompleted += new ActionCompletedHandler(ActionCompleted);
-        TotpAuthViewModel = (ITotpAuthViewModel) new TotpAuthViewModel(context);
+        TotpAuthViewModel = new TotpAuthViewModel(context);
         TotpAuthViewModel.ActionCompleted += new ActionCompletedHandler(ActionCompleted);
         // Logging out from the authenticator step goes through the same path as LogoutCommand.
-        TotpAuthViewModel.LogOut += (EventHandler) ((d,  e) => this.LogOut());
-        this.SsoViewModel = (ISsoViewModel) new SsoAuthViewModel(context);
+        TotpAuthViewModel.LogOut += (d,  e) => this.LogOut();
+        this.SsoViewModel = new SsoAuthViewModel(context);
         this.SsoViewModel.ActionCompleted += new ActionCompletedHandler(ActionCompleted);
         // Admin sessions start on the admin login, with sign-in and sign-up hidden.
         if (Global.LoggedInAsAdmin 
