@@ -18,7 +18,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issues 8, 25 and 21: sign-in through the client's own auth service (as the service's start
+    // Sign-in through the client's own auth service (as the service's start
     // joins it), the edition build it loads, and the SDK.
     public class AccountsSdkEditionsTests
     {

@@ -19,7 +19,7 @@ using VALSAFEN.SharedEverywhere;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk D: the file and folder backup engine (filters, packing small files for upload).
+    // The file and folder backup engine (filters, packing small files for upload).
     public class BackupEngineTests
     {
         private static FileEntry File(string path, long length = 10, DateTime? modifiedUtc = null)

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk D: the backup set filter, the local backup to a folder (one zip copy per file) and
+    // The backup set filter, the local backup to a folder (one zip copy per file) and
     // its restore, and the backup statistics.
     public class ClientBackupTests
     {

@@ -8,8 +8,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk A: the data-unit tree that backup and restore rest on. Rename to .cs once DataUnit
-    // compiles (it waits on Guard/ToSizeString from issue 3 and ProtectRecordBase from chunk B).
+    // The data-unit tree that backup and restore rest on.
     public class ClientCoreDataUnitTests
     {
         private sealed class Folder : ContainerDataUnit

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk A: the path tree, the data-unit tree, events and helpers.
+    // The path tree, the data-unit tree, events and helpers.
     public class ClientCoreDomainTests
     {
         // The file tree that recovery browsing builds: paths create their folders, and can be

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk B: settings, secure storage and the local database.
+    // Settings, secure storage and the local database.
     public class ClientCoreSettingsSecureDbTests
     {
         // UltraSafe Prime: data sealed through the account's envelope key opens with its private key only.

@@ -18,7 +18,7 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Restore (045 chunk F): the recovery database refreshed from the backup server and browsed
+    /// Restore: the recovery database refreshed from the backup server and browsed
     /// (the restore queue itself still waits on its batch processors); the download stream the
     /// restore queue reads through.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // 045 chunk E: the SQL Server database's choice between a full and an incremental backup
+    // The SQL Server database's choice between a full and an incremental backup
     // (from the dates it knows and the history the server reports) and its retention rule; an
     // image-stream folder read from the server's settings, with its retention and schedule.
     public class ClientServerBackupTests

@@ -19,7 +19,7 @@ using CacheLevel = VALSAFEN.Client.Core.AccountManagement.CacheLevel;
 
 namespace VALSAFEN.Tests
 {
-    // Issues 17 and 24: the client's windows as ValleLin opens them for the signed-in account.
+    // The client's windows as ValleLin opens them for the signed-in account.
     public class ClientUiTests
     {
         // The options window as ValleLinContext.ShowOptions opens it: the caching page shows the

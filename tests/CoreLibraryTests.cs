@@ -26,7 +26,7 @@ using RecoveryItemsReader = VALSAFEN.Client.Core.Engines.Recovery.RecoveryItemsR
 
 namespace VALSAFEN.Tests
 {
-    // 066 older core (issue 14): a restore started by the recovery view's RecoveryStarter, the
+    // 066 older core: a restore started by the recovery view's RecoveryStarter, the
     // file tree, the file-level report and the protect-history update that a change of the backup
     // set makes.
     public class CoreLibraryTests

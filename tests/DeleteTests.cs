@@ -19,7 +19,7 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Delete (issue 11): the recovery delete processor, as the recovery view and the retention
+    /// Delete: the recovery delete processor, as the recovery view and the retention
     /// policy create it, deletes a backed-up file's versions on the server stand-in and from the
     /// recovery database.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 25: the edition's forms as the sign-in takes them (BuildLoaderUi, by the build type, from
+    // The edition's forms as the sign-in takes them (BuildLoaderUi, by the build type, from
     // the program folder): the Generic edition gives GenericBuildUi, whose set-up wizard runs the
     // account type and passphrase pages before the scanner, backup set and schedule pages.
     public class EditionUiTests

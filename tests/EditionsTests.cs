@@ -4,7 +4,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 25: the edition builds as BuildLoader finds them by the build type in the program
+    // The edition builds as BuildLoader finds them by the build type in the program
     // folder (VALSAFEN.Build.<type>.dll beside the program, here the output folder).
     public class EditionsTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 17: 066's WinForms home page (FrmNewWizardHomePage on FrmBaseWizardHomePage) on the
+    // 066's WinForms home page (FrmNewWizardHomePage on FrmBaseWizardHomePage) on the
     // edition's BuildUi, as sign-in leaves it (BuildLoaderUi by the build type, Global.Account).
     public class HomePageTests
     {

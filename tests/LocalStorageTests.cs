@@ -177,7 +177,7 @@ namespace VALSAFEN.Tests
             }
         }
 
-        // Issue 52: a set file that is not there fails the restore page (the control's failure
+        // A set file that is not there fails the restore page (the control's failure
         // event; the page stays, and Cancel ends the program) and the scheduled run (its message,
         // exit code 1), where both crashed.
         [Fact]

@@ -12,7 +12,7 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// The background service (issue 22). The service and the SDK console read their addresses
+    /// The background service. The service and the SDK console read their addresses
     /// from build/App.config: the account services at http://127.0.0.1:8780, the agent at
     /// net.tcp://127.0.0.1:18737 and its SDK at net.tcp://127.0.0.1:18738.
     /// </summary>
@@ -102,7 +102,7 @@ namespace VALSAFEN.Tests
             }
         }
 
-        // Issue 52: the idle service's hosts wait for their next client without a loop of caught
+        // The idle service's hosts wait for their next client without a loop of caught
         // errors (Mono's net.tcp listener threw ArgumentOutOfRangeException "timeout", some forty a
         // second, at every wait with a ReceiveTimeout longer than a wait handle takes).
         [Fact]
@@ -130,7 +130,7 @@ namespace VALSAFEN.Tests
                 Assert.DoesNotContain("ArgumentOutOfRangeException", trace.ToString());
         }
 
-        // Issue 44: the service connects each account signed in to it to the remote-control hub
+        // The service connects each account signed in to it to the remote-control hub
         // (UrlRemoteControlHub, the hub stand-in on 8783) at its start; a recovery script the hub
         // sends restores the backed-up file into the script's folder through the service's SDK, the
         // result comes back to the hub, and "stop" closes the connection.

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 15: the backup policies of the account, fetched from the server and kept as one
+    // The backup policies of the account, fetched from the server and kept as one
     // scheduled task per policy (as FileBackupPerformer runs the applier before each backup).
     public class PolicyAppliersTests : IDisposable
     {

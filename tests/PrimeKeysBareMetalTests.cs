@@ -22,7 +22,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issues 14 and 25: 039's Prime key set-up and bare-metal boot media pages, run without their
+    // 039's Prime key set-up and bare-metal boot media pages, run without their
     // windows.
     public class PrimeKeysBareMetalTests
     {

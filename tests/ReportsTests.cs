@@ -27,7 +27,7 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Reports and migration (045 chunk G): the restore and backup CSV reports written from the event
+    /// Reports and migration: the restore and backup CSV reports written from the event
     /// bus, the backup e-mail report sent through the relay, and the rules the migration diff rows
     /// rest on (the migration pass itself: MigrationTests).
     /// </summary>

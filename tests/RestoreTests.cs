@@ -25,7 +25,7 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// Restore (issue 11): the SDK's recovery job, as the service's JobFactory creates it, runs the
+    /// Restore: the SDK's recovery job, as the service's JobFactory creates it, runs the
     /// restore through RecoveryRunner against the server stand-in.
     /// </summary>
     public class RestoreTests

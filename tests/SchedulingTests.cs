@@ -16,7 +16,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 15: the schedule editor, 045's Task Scheduler engine and 036's schedule model.
+    // The schedule editor, 045's Task Scheduler engine and 036's schedule model.
     public class SchedulingTests : IDisposable
     {
         private readonly string tasksFolder = Path.Combine(Path.GetTempPath(), "SchedulingTests-" + Guid.NewGuid().ToString("N"));

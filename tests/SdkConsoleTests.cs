@@ -10,7 +10,7 @@ using Xunit;
 namespace VALSAFEN.Tests
 {
     /// <summary>
-    /// 014's SDK console (issue 21) against the background service started from its exe; the
+    /// 014's SDK console against the background service started from its exe; the
     /// console takes the SDK address from its config (SDKUrl, net.tcp://127.0.0.1:18738).
     /// </summary>
     public class SdkConsoleTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 3 (shared pieces): 060's StringEncryption, which keeps stored passwords (image stream
+    // 060's StringEncryption, which keeps stored passwords (image stream
     // folders, network credentials) and AccountCreator's token passwords.
     public class SharedPiecesStandInsTests
     {

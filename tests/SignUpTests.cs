@@ -16,7 +16,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 25: sign-up on the sign-in window (039 SignUpViewModel) through the edition's account
+    // Sign-up on the sign-in window (039 SignUpViewModel) through the edition's account
     // context (066 OnlineBackupWizardContext), against the server stand-in.
     public class SignUpTests
     {

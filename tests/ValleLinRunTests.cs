@@ -17,7 +17,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issues 24 and 25: ValleLin as its exe starts it (Programm.Main hands on to
+    // ValleLin as its exe starts it (Programm.Main hands on to
     // fmMain.ApplicationStart). Sign-in loads the edition's BuildUi (BuildLoaderUi, by the build type,
     // from the program folder: xunit's shadow copy is off, see xunit.runner.json) and
     // initializes it; the window shown then follows Config.ShowWizard: the home page that the

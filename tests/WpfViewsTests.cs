@@ -17,7 +17,7 @@ using Xunit;
 
 namespace VALSAFEN.Tests
 {
-    // Issue 42: 039's WPF views reach their view models through their XAML bindings. WPF does not run
+    // 039's WPF views reach their view models through their XAML bindings. WPF does not run
     // under Mono, so each link is followed from the element's binding in the XAML to the view model
     // member it names, which runs here.
     public class WpfViewsTests
