@@ -16,7 +16,7 @@ namespace DorbeVex.Common
     /// </summary>
     public class UserSettings : IFilterSettings, IThrottlerSettings, IUserSettings
     {
-        private static readonly ILog Log = ((ILogManager)Context.I.LogManager).GetLog(typeof(UserSettings));
+        private static readonly ILog Log = Context.I.LogManager.GetLog(typeof(UserSettings));
         private const string SettingsFileNameSuffix = "Settings.xml";
         
         /// <summary>

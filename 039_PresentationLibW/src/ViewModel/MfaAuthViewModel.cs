@@ -18,7 +18,7 @@ namespace PresentationLibW.ViewModel
     /// </summary>
     public class MfaAuthViewModel : BaseAuthViewModel, IMfaAuthViewModel, ILoginModuleViewModel
     {
-        private static readonly ILog Log = ((ILogManager)Context.I.LogManager).GetLog<MfaAuthViewModel>();
+        private static readonly ILog Log = Context.I.LogManager.GetLog<MfaAuthViewModel>();
 
         private readonly IAccountContext _context;
 

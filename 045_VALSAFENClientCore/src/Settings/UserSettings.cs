@@ -20,7 +20,7 @@ namespace VALSAFEN.Client.Core.Settings
         /// Files without a Version are migrated and then stamped with this value.
         /// </summary>
         private const string ActualVersion = "6.7";
-        private static readonly ILog Log = ((ILogManager) Context.I.LogManager).GetLog(typeof (UserSettings));
+        private static readonly ILog Log = Context.I.LogManager.GetLog(typeof (UserSettings));
         private string _username;
         private string _folderTemp;
         private string _folderLocalBackup;

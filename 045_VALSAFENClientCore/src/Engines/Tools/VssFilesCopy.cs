@@ -489,7 +489,7 @@ namespace VALSAFEN.Client.Core.Engines.Tools
         {
             private readonly DataUnit _baseline;
             private readonly string _tempFilePath;
-            private static readonly ILog _logger = ((ILogManager)System.Context.I.LogManager).GetLog("TempFile");
+            private static readonly ILog _logger = System.Context.I.LogManager.GetLog("TempFile");
 
             private long _tempFileSize = -1;
 

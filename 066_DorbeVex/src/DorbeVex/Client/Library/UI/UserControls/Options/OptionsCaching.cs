@@ -62,9 +62,9 @@ namespace DorbeVex.Client.Library.UI.UserControls.Options
             // ArgumentOutOfRangeException for a value outside Minimum..Maximum. A stored threshold
             // outside 1..99999 therefore fails here.
             nudFloorThreshold.Minimum = decimal.One;
-            nudFloorThreshold.Maximum = new decimal(99999);
+            nudFloorThreshold.Maximum = new decimal(Account.IntlCacheThresholdMax);
             nudCeilingThreshold.Minimum = decimal.One;
-            nudCeilingThreshold.Maximum = new decimal(99999);
+            nudCeilingThreshold.Maximum = new decimal(Account.IntlCacheThresholdMax);
             nudFloorThreshold.Value = Global.Account.IntlCacheFloorThresholdInMb; 
             nudCeilingThreshold.Value = Global.Account.IntlCacheCeilingThresholdInMb; 
             // Attached after the initial values are assigned, so loading does not run validation
