@@ -62,7 +62,7 @@ namespace PresentationLibW.ViewModel
             // The schedule text is shown only when both intervals are present. Otherwise it is
             // N/A.
             int? fullBackupInterval = ms_Sql_Repository.GetFullBackupInterval();
-            int? differentialBackupInterval = ms_Sql_Repository.GetFullBackupInterval();
+            int? differentialBackupInterval = ms_Sql_Repository.GetIncrementalBackupInterval();
 
             if (differentialBackupInterval != null && fullBackupInterval != null)
             {
