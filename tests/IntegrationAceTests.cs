@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using DorbeVex.Integration.Ace;
 using Xunit;
 
@@ -50,6 +51,10 @@ namespace VALSAFEN.Tests
 
             Record.Exception(() => new AceArchiver().CompressFile(file, archive));
             Assert.Equal("old archive", File.ReadAllText(archive));
+
+            // The add structure's VolumeSize is the native 4-byte int, so SFXName follows 4 bytes on.
+            var add = typeof(AceFnc.sACEAddStruc);
+            Assert.Equal(4, Marshal.OffsetOf(add, "SFXName").ToInt32() - Marshal.OffsetOf(add, "VolumeSize").ToInt32());
         }
     }
 }

@@ -106,9 +106,9 @@ namespace DorbeVex.Integration.Ace
             public bool RecoveryRecord;
             public bool AV;
             /// <summary>
-            /// A C# long is 8 bytes, so this field takes 8 bytes in the layout.
+            /// The native Int takes 4 bytes in the layout, as a C# int does.
             /// </summary>
-            public long VolumeSize;     // Int
+            public int VolumeSize;      // Int
             public string SFXName;
             public uint TimeSet;        // DWord
             public bool SaveNTFSSecurity;
