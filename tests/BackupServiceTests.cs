@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using DorbeVex.ObraLio;
@@ -88,6 +89,14 @@ namespace VALSAFEN.Tests
             agent.CancelBackups("anna");
 
             Assert.Equal(new[] { "ben" }, agent.GetQueue().Select(r => r.Credo.Login));
+
+            // Two requests of one type whose logins differ only in case are equal, and one in a set.
+            var requests = new HashSet<BackupRequest>
+            {
+                new BackupRequest(new Credentials { Login = "Anna" }, BackupType.Online, default(DateTime)),
+                new BackupRequest(new Credentials { Login = "anna" }, BackupType.Online, default(DateTime))
+            };
+            Assert.Single(requests);
         }
 
         // Requests still queued when the service stops are stored and run after the next start.

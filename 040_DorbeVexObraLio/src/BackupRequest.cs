@@ -80,9 +80,8 @@ namespace DorbeVex.ObraLio
 		{
 			unchecked
 			{
-				// The default string hash is case-sensitive, so names that differ only in case can
-				// compare equal yet hash differently.
-				return (backupType.GetHashCode()*397) ^ credentials.Login.GetHashCode();
+				// The login is hashed case-insensitively, as Equals compares it.
+				return (backupType.GetHashCode()*397) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(credentials.Login);
 			}
 		}
 	}
