@@ -18,7 +18,7 @@ namespace DorbeVex.ObraLio
             }
             if ((backupType &  BackupType.BareMetal) ==  BackupType.BareMetal)
             {
-                return RDSS.BackupType.MicrosoftSQL;
+                return RDSS.BackupType.BareMetalBackup;
             }
             if ((backupType &  BackupType.AdvancedBackup) ==  BackupType.AdvancedBackup)
             {
