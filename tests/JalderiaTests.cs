@@ -1,9 +1,15 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Jalderia.Base;
+using Jalderia.Common;
+using Jalderia.ObjectModel;
 using Jalderia.Sdk;
+using Jalderia.Sdk.FileSystem;
 using Jalderia.ServerStandIn;
 using Xunit;
 
@@ -52,6 +58,68 @@ namespace VALSAFEN.Tests
                     infrastructure.CloseConnection();
                 }
             }
+        }
+
+        /// <summary>An agent's file browser: drive root 1 holds Docs (2), which holds Sub (3), which holds Deep (4) with a.txt (5).</summary>
+        private sealed class FileTransferStandIn : IFileTransfer
+        {
+            public readonly Guid VolumeId = Guid.NewGuid();
+
+            private static FileItem Item(ulong parentId, ulong id, string name, JalderiaFileAttributes attrib)
+            {
+                return new FileItem(parentId, new JalderiaFileInfo { id = id, name = name, attrib = attrib });
+            }
+
+            private readonly FileItem[] items =
+            {
+                Item(1, 2, "Docs", JalderiaFileAttributes.Directory), Item(2, 3, "Sub", JalderiaFileAttributes.Directory),
+                Item(3, 4, "Deep", JalderiaFileAttributes.Directory), Item(4, 5, "a.txt", JalderiaFileAttributes.Archive),
+            };
+
+            public Hashtable EnumFiles(FileSearchFilter filter)
+            {
+                var start = filter.SearchingItems[VolumeId] == null ? 1UL : filter.SearchingItems[VolumeId].Single();
+                var found = new List<FileItem>();
+                foreach (var item in items)
+                {
+                    if (item.ParentId == start || (filter.Recursively && found.Any(f => f.Id == item.ParentId)))
+                    {
+                        found.Add(item);
+                    }
+                }
+
+                return new Hashtable { { VolumeId, found.ToArray() } };
+            }
+
+            public bool HasIndexStream(Guid volumeId) { throw new NotSupportedException(); }
+            public Stream GetFileStream(Guid volumeId, string fileName) { throw new NotSupportedException(); }
+            public IEnumerable<VolumeItem> EnumVolumeItems() { throw new NotSupportedException(); }
+            public void EnumFiles(FileSearchFilter filter, IFileTransferChunk chunk) { throw new NotSupportedException(); }
+            public void StopEnumeration() { throw new NotSupportedException(); }
+            public IEnumerable<FileItem> GetDirectoryFiles(Guid volumeId, string[] directoryPath, ulong directoryId) { throw new NotSupportedException(); }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void SessionFoldersOfARecursiveListingSitInTheirOwnFolders()
+        {
+            var transfer = new FileTransferStandIn();
+            var drive = new SessionDriveInfo(new VolumeItem { Id = transfer.VolumeId, Name = "C:", Letter = 'C' }, transfer);
+            var docs = drive.EnumerateDirectories().Single();
+            Assert.Equal("/Docs", docs.Path);
+
+            var below = docs.EnumerateDirectories("*", SearchOption.AllDirectories).ToList();
+            Assert.Equal(new[] { "/Docs/Sub", "/Docs/Sub/Deep" }, below.Select(d => d.Path));
+            Assert.Same(docs, below[0].Parent);
+            Assert.Same(below[0], below[1].Parent);
+            var file = docs.EnumerateFiles("*", SearchOption.AllDirectories).Single();
+            Assert.Equal("/Docs/Sub/Deep/a.txt", file.Path);
+            Assert.Equal("Deep", file.Directory.Name);
+
+            var all = drive.EnumerateDirectories("*", SearchOption.AllDirectories).ToList();
+            Assert.Equal(new[] { "/Docs", "/Docs/Sub", "/Docs/Sub/Deep" }, all.Select(d => d.Path));
+            Assert.Null(all[0].Parent);
+            Assert.Same(all[1], all[2].Parent);
         }
     }
 }

@@ -327,10 +327,12 @@ namespace Jalderia.Sdk.FileSystem
     /// <returns>An enumerable collection of directories.</returns>
     public IEnumerable<IDirectoryInfo> EnumerateFolders(IEnumerable<FileItem> items)
     {
-      // Every item that has the Directory flag is made a child of this folder, even in a recursive
-      // search, so Path and Parent for deeper items say this folder.
+      // Every item that has the Directory flag is made a child of the folder its ParentId names
+      // among those built before it (a recursive search lists a folder before its content), else
+      // of this folder.
+      var folders = new Dictionary<ulong, IDirectoryInfo>();
       var resultItems = items.Where(item => ((item.Attrib & Jalderia.Common.JalderiaFileAttributes.Directory) != 0)).Select(item =>
-        new SessionDirectoryInfo(item, this.LocationBrowser, this));
+        folders[item.Id] = new SessionDirectoryInfo(item, this.LocationBrowser, folders.ContainsKey(item.ParentId) ? folders[item.ParentId] : this));
       return resultItems;
     }
 
@@ -341,10 +343,12 @@ namespace Jalderia.Sdk.FileSystem
     /// <returns>An enumerable collection of files.</returns>
     public IEnumerable<IFileInfo> EnumerateFiles(IEnumerable<FileItem> items)
     {
-      // An item counts as a file only if none of the Drive, Directory or Volume flags is set.
+      // An item counts as a file only if none of the Drive, Directory or Volume flags is set. In a
+      // recursive search a file is in the listed folder its ParentId names, else in this folder.
+      var folders = this.EnumerateFolders(items).ToDictionary(folder => ((SessionDirectoryInfo)folder).Id);
       var resultItems = items
         .Where(item => ((item.Attrib & (Jalderia.Common.JalderiaFileAttributes.Drive | Jalderia.Common.JalderiaFileAttributes.Directory | Jalderia.Common.JalderiaFileAttributes.Volume)) == 0))
-        .Select(item => new SessionFileInfo(item, this.LocationBrowser, this));
+        .Select(item => new SessionFileInfo(item, this.LocationBrowser, folders.ContainsKey(item.ParentId) ? folders[item.ParentId] : this));
       return resultItems;
     }
 

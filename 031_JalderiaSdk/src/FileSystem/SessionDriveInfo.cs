@@ -160,9 +160,11 @@ namespace Jalderia.Sdk.FileSystem
     public IEnumerable<IDirectoryInfo> EnumerateFolders(IEnumerable<FileItem> items)
     {
       // Keeps only items flagged as directories; each is built by the root-folder constructor, so
-      // its drive is this instance.
+      // its drive is this instance, unless a recursive search lists it below a folder built before
+      // it (its ParentId), which is then its parent.
+      var folders = new Dictionary<ulong, IDirectoryInfo>();
       var resultItems = items.Where(item => (0 != (item.Attrib & Jalderia.Common.JalderiaFileAttributes.Directory))).Select(item =>
-        new SessionDirectoryInfo(item, this.LocationBrowser, this));
+        folders[item.Id] = folders.ContainsKey(item.ParentId) ? new SessionDirectoryInfo(item, this.LocationBrowser, folders[item.ParentId]) : new SessionDirectoryInfo(item, this.LocationBrowser, this));
       return resultItems;
     }
   }
