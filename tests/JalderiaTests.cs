@@ -10,6 +10,7 @@ using Jalderia.Common;
 using Jalderia.ObjectModel;
 using Jalderia.Sdk;
 using Jalderia.Sdk.FileSystem;
+using Jalderia.Sdk.Notifications;
 using Jalderia.ServerStandIn;
 using Xunit;
 
@@ -52,6 +53,13 @@ namespace VALSAFEN.Tests
                     Assert.Equal(Jalderia.Base.Storage.DataItemType.Volume, item.ItemType);
                     Assert.True(item.IsFullBackup);
                     Assert.Equal(data.Streams[0].id, item.Streams.Single().Id);
+
+                    // The stand-in serves no notification manager: the first load and the directory
+                    // add fail, and the collections hold nothing that the server does not.
+                    Assert.ThrowsAny<Exception>(() => infrastructure.NotificationCollectors.Count);
+                    var collector = new FileNotificationCollector(infrastructure, "log", "/tmp/jalderia.log");
+                    Assert.ThrowsAny<Exception>(() => infrastructure.NotificationCollectors.Add(collector));
+                    Assert.False(infrastructure.NotificationCollectors.Contains(collector));
                 }
                 finally
                 {

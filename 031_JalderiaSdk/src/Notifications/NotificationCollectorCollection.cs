@@ -24,11 +24,11 @@ namespace Jalderia.Sdk.Notifications
             {
                 lock (Latch)
                 {
-                    // The item is listed before the server add. If collector.Add throws, the item
-                    // stays in the list even though the error is rethrown.
-                    List.Add(collector);
-
+                    // The item is listed only after the server add, so a failed add leaves the
+                    // list as the directory holds it.
                     collector.Add();
+
+                    List.Add(collector);
 
                     Infrastructure.TraceSource.TraceMessage(
                         TraceEventType.Information,
