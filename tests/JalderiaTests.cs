@@ -60,6 +60,10 @@ namespace VALSAFEN.Tests
                     var collector = new FileNotificationCollector(infrastructure, "log", "/tmp/jalderia.log");
                     Assert.ThrowsAny<Exception>(() => infrastructure.NotificationCollectors.Add(collector));
                     Assert.False(infrastructure.NotificationCollectors.Contains(collector));
+                    Assert.ThrowsAny<Exception>(() => infrastructure.NotificationStreams.Count);
+                    var stream = new TaskNotificationStream(infrastructure) { Name = "tasks" };
+                    Assert.ThrowsAny<Exception>(() => infrastructure.NotificationStreams.Add(stream));
+                    Assert.False(infrastructure.NotificationStreams.Contains(stream));
                 }
                 finally
                 {

@@ -24,8 +24,8 @@ namespace Jalderia.Sdk.Notifications
         }
 
         /// <summary>
-        /// Adds locally first, then registers on the server via stream.Add(); if that throws, the
-        /// stream stays in List but no Add event is raised.
+        /// Registers on the server via stream.Add(), then adds locally; if that throws, List stays
+        /// as it was and no Add event is raised.
         /// </summary>
         public override void Add(NotificationStream stream)
         {
@@ -33,8 +33,8 @@ namespace Jalderia.Sdk.Notifications
             {
                 lock (Latch)
                 {
-                    List.Add(stream);
                     stream.Add();
+                    List.Add(stream);
 
                     Infrastructure.TraceSource.TraceMessage(TraceEventType.Information, "new stream has been added to the infrastructure, stream name:{0}, component:{1}", stream.Name, stream.Component);
                 }
