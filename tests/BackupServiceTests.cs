@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using DorbeVex.ObraLio;
@@ -12,6 +13,10 @@ using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Events.EventBus;
 using VALSAFEN.Client.Core.SDK;
 using VALSAFEN.Client.Core.SDK.Jobs;
+using VALSAFEN.Client.Core.Settings;
+using VALSAFEN.SDK.Contracts.DataContracts;
+using VALSAFEN.SDK.Contracts.DataContracts.Requests;
+using VALSAFEN.SDK.Contracts.Faults;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -58,14 +63,17 @@ namespace VALSAFEN.Tests
 
         // The agent as the service hosts it: 030's ObraLioHost opens it at the agent address with
         // the context the service's hosts share and starts its queue; a client connects and
-        // pauses the queue, and the host closes as the service stops.
+        // pauses the queue, and the host closes as the service stops. The SDK server beside it
+        // refuses the internet settings of a caller who has not signed in, and the stored settings
+        // stay as they were.
         [Fact]
         public void ObraLioHostOpensTheAgentForClients()
         {
             BackupRequestQueue.ForgetStored();
             var callbacks = new CallbackManager(new SdkAuthProvider(Global.AuthServiceFactory.Create()));
             var host = new ObraLioHost(new JobRunner(callbacks, null), new NullLogger());
-            using (var service = new Service(host, new CrossHostContext(new EventBus(), callbacks)))
+            var context = new CrossHostContext(new EventBus(), callbacks);
+            using (var service = new Service(host, context))
             {
                 var client = service.Connect();
                 Assert.Equal("StatusChanged Idle", service.Monitor.Next());
@@ -73,6 +81,17 @@ namespace VALSAFEN.Tests
                 client.PauseBackupQueue(0);
                 Assert.Equal("BackupQueuePaused", service.Monitor.NextStartingWith("BackupQueue"));
                 Assert.Equal(AgentStatus.QueuePaused, client.GetStatus());
+
+                string settingsFile = Path.Combine(ApplicationSettings.CommonApplicationDataFolder, "InternetSettings.xml");
+                byte[] stored = File.Exists(settingsFile) ? File.ReadAllBytes(settingsFile) : null;
+                var request = new SetInternetSettingsRequest
+                {
+                    Identity = new IdentityContract { SdkToken = "not-signed-in" },
+                    InternetSettings = new InternetSettingsContract { Address = "proxy.example.test", Port = 3128, User = "user", Password = "secret" }
+                };
+                using (var sdk = new SdkServer(new JobRunner(callbacks, null), context))
+                    Assert.Throws<FaultException<NotSignedIn>>(() => sdk.SetInternetSettings(request));
+                Assert.Equal(stored, File.Exists(settingsFile) ? File.ReadAllBytes(settingsFile) : null);
             }
         }
 

@@ -302,6 +302,7 @@ namespace VALSAFEN.Client.Core.SDK
 
         public void SetInternetSettings(SetInternetSettingsRequest request)
         {
+            GetAccount(request);
             if (IsAgentBusy)
                 FaultTools.ServiceIsBusy();
 
