@@ -50,11 +50,11 @@ namespace VALSAFEN.Client.Core.Engines.Backup.LocalBackup.Impl
                         token.ThrowIfCancellationRequested();
                         stream.Write(buffer, 0, count);
                     }
-                    fileSuccessfullyCopied = true;
-                    // Closing the zip stream writes the archive end; it also closes the target
-                    // stream, so the using block closes it a second time.
+                    // Closing the zip stream writes the archive end into the target stream, which
+                    // it leaves open; the using block closes the target and writes out its last bytes.
                     stream.Close();
                 }
+                fileSuccessfullyCopied = true;
             }
             finally
             {
