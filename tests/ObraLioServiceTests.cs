@@ -90,6 +90,10 @@ namespace VALSAFEN.Tests
                         // cannot read, so only the accepted one is asked here.)
                         Assert.Equal(0, RunOlbConnector("login", "anna", "secret1"));
 
+                        // The proxy command signs in and stores the proxy the agent then uses.
+                        Assert.Equal(0, RunOlbConnector("proxy", "anna", "secret1", "0", "proxy.example.test", "3128", "user", "secret"));
+                        Assert.Contains("<Address>proxy.example.test</Address>", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "VALSAFEN", "InternetSettings.xml")));
+
                         service.StandardInput.WriteLine("stop");
                         Assert.True(service.WaitForExit(30000));
                     }

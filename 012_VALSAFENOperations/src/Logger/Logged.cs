@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Xml.Serialization;
 using JetBrains.Annotations;
 
 namespace Operations.Logger
@@ -7,20 +8,20 @@ namespace Operations.Logger
     /// <summary>
     /// Base of a class that logs: Log is the log of the runtime type, taken from the shared log
     /// manager on first use; OperationOrLog writes into the operation that runs on this thread, or
-    /// into Log when none runs.
+    /// into Log when none runs. Neither is settings data, so the XML serializer skips both.
     /// </summary>
     public abstract class Logged : ILogged
     {
         private ILog _log;
 
-        [NotNull]
+        [NotNull, XmlIgnore]
         public ILog Log
         {
             get { return _log ?? (_log = Context.I.LogManager.GetLog(GetType())); }
             protected set { _log = value; }
         }
 
-        [NotNull]
+        [NotNull, XmlIgnore]
         public ILog OperationOrLog
         {
             get { return (ILog)Operation.Current ?? Log; }
