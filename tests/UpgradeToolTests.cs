@@ -99,6 +99,30 @@ namespace VALSAFEN.Tests
             }, "6.1.1");
         }
 
+        // 5.1 copies the settings files from the data folder of the product named on the command
+        // line into the data folder of the product installed now.
+        [Fact]
+        public void UpgradeFrom51_CopiesTheSettingsOfThePreviousProduct()
+        {
+            InInstall((appDir, dataFolder, db) =>
+            {
+                string oldFolder = dataFolder + "_old";
+                Directory.CreateDirectory(oldFolder);
+                try
+                {
+                    File.WriteAllText(Path.Combine(oldFolder, "AppData.DorbeVex.Config"), "<Config />");
+
+                    new UpgradeScriptTo_5_1(UpgradeCommandLine.Parse(new[] { "/AppDir:" + appDir, "/Version:5.1", "/ProductName:" + Path.GetFileName(oldFolder) })).Run();
+
+                    Assert.Equal("<Config />", File.ReadAllText(Path.Combine(dataFolder, "AppData.DorbeVex.Config")));
+                }
+                finally
+                {
+                    Directory.Delete(oldFolder, true);
+                }
+            }, "5.1");
+        }
+
         [Fact]
         public void Scripts_AreOrderedByVersion_AndOlderOnesAreSkipped()
         {

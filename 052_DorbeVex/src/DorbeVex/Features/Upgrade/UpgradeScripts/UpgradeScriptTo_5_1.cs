@@ -53,7 +53,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         /// </summary>
         private void CopyConfigFileIfNeeded(string oldConfigFileName)
         {
-            var oldFilePath = Path.Combine(CommonApplicationDataFolder, oldConfigFileName);
+            var oldFilePath = Path.Combine(CommonApplicationDataFolderRoot, PreviousProductName ?? CurrentProductName, oldConfigFileName);
             if (!File.Exists(oldFilePath))
             {
                 Program.Log.Warn(string.Format("Configuration File does not exist at {0}", oldFilePath));
