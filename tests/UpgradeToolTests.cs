@@ -123,6 +123,23 @@ namespace VALSAFEN.Tests
             }, "5.1");
         }
 
+        // 5.2.2 keys an unchanged file of SVFile in SvHashes by the hash of its path.
+        [Fact]
+        public void UpgradeFrom521_HashesTheUnchangedFilesOfSVFile()
+        {
+            InInstall((appDir, dataFolder, db) =>
+            {
+                string file = Path.Combine(dataFolder, "a.txt");
+                File.WriteAllText(file, "a");
+                Sql(db, "CREATE TABLE SVFile (SourceVersion TEXT, SourcePath TEXT, SourceTimeStamp DATETIME)");
+                Sql(db, "INSERT INTO SVFile VALUES ('1', @path, '2100-01-01 00:00:00')", file);
+
+                new UpgradeScriptTo_5_2_2(UpgradeCommandLine.Parse(new[] { "/AppDir:" + appDir, "/Version:5.2.2" })).Run();
+
+                Assert.Equal(file, Scalar(db, "SELECT Path FROM SvHashes"));
+            }, "5.2.1");
+        }
+
         [Fact]
         public void Scripts_AreOrderedByVersion_AndOlderOnesAreSkipped()
         {

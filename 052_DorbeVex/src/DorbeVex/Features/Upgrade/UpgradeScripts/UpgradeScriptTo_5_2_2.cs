@@ -80,8 +80,8 @@ PRIMARY KEY ([Hash])
                     // "insert or ignore" skips a row whose Hash already has an entry, so the first
                     // row seen for a hash wins.
                     Cmd.CommandText = @"insert or ignore into SvHashes values (?, ?, ?)";
-                    Cmd.Prepare();
                     Conn.Open();
+                    Cmd.Prepare();
                     using (var Trsn = Conn.BeginTransaction())
                     {
                         foreach (var Row in Rows)
@@ -99,7 +99,7 @@ PRIMARY KEY ([Hash])
                                     // Only files not written since the recorded timestamp get an
                                     // entry.
                                     if (Actual <= LastVolumeTime)
-                                        StorageDb.ExecuteNonQuery(Cmd, Hash(Row["Path"].ToString()), fi.FullName, Actual);
+                                        StorageDb.ExecuteNonQuery(Cmd, Hash(Row["SourcePath"].ToString()), fi.FullName, Actual);
                                 }
                             }
                             catch (Exception ex)
@@ -133,8 +133,8 @@ PRIMARY KEY ([Hash])
             using (var Cmd = Conn.CreateCommand())
             {
                 Cmd.CommandText = @"UPDATE SvHashes SET Path = ? WHERE Path = ?";
-                Cmd.Prepare();
                 Conn.Open();
+                Cmd.Prepare();
                 using (var Trsn = Conn.BeginTransaction())
                 {
                     foreach (var Row in Rows)
