@@ -137,6 +137,9 @@ namespace VALSAFEN.Tests
                 new UpgradeScriptTo_5_2_2(UpgradeCommandLine.Parse(new[] { "/AppDir:" + appDir, "/Version:5.2.2" })).Run();
 
                 Assert.Equal(file, Scalar(db, "SELECT Path FROM SvHashes"));
+
+                // 5.2.3, next in the same upgrade, keys the row again by the hash of the Path it holds.
+                new UpgradeScriptTo_5_2_3(UpgradeCommandLine.Parse(new[] { "/AppDir:" + appDir, "/Version:5.2.3" })).Run();
             }, "5.2.1");
         }
 

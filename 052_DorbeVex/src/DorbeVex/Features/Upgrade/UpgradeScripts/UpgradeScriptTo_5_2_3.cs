@@ -38,14 +38,14 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                     // Each row is matched by Path, so rows that share a path all receive the same
                     // value.
                     Cmd.CommandText = @"UPDATE SvHashes SET Hash = ? WHERE Path = ?";
-                    Cmd.Prepare();
                     Conn.Open();
+                    Cmd.Prepare();
                     using (var Trsn = Conn.BeginTransaction())
                     {
                         foreach (var Row in Rows)
                         {
                             string path = Row["Path"].ToString();
-                            StorageDb.ExecuteNonQuery(Cmd, path, path);
+                            StorageDb.ExecuteNonQuery(Cmd, Hash(path), path);
                         }
 
                         Trsn.Commit();
