@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DorbeVex.Client.Library.Core.Enumerators;
 using DorbeVex.Client.Library.Core.FileSystem;
 using DorbeVex.Library.Core;
@@ -109,6 +110,43 @@ namespace VALSAFEN.Tests
             Assert.False(a.IsRootOf(a));
             Assert.Throws<ArgumentException>(() => volume.RelativePathTo(a));
             Assert.Throws<ArgumentException>(() => volume.RelativePathTo(volume));
+        }
+
+        // The recovery browser's history: after going up a level, Back returns to the folder left.
+        [Fact]
+        public void GoBackAfterLevelUpReturnsToTheFolderLeft()
+        {
+            var storage = new EmptyStorage();
+            var docs = storage.Add(new CoreDirectory("Docs", storage));
+            var sub = docs.Add(new CoreDirectory("Sub", storage));
+            var explorer = new Explorer(storage);
+            explorer.Explore(docs);
+            explorer.Explore(sub);
+
+            explorer.LevelUp();
+            Assert.Same(docs, explorer.CurrentNode);
+            explorer.GoBack();
+            Assert.Same(sub, explorer.CurrentNode);
+        }
+
+        private sealed class EmptyStorage : Storage
+        {
+            public EmptyStorage() : base(new NodeFactoryImpl()) { }
+            public override IEnumerable<Node> Get(Node parent) => new Node[0];
+            public override IEnumerable<Node> GetFiles(Node parent) => new Node[0];
+            public override IEnumerable<Node> GetDirectories(Node parent) => new Node[0];
+            public override bool Exists(Node node) => true;
+            public override ulong SizeOf(Node node) => 0;
+            public override void OnDirectory(Node directory) { }
+            public override void OnFile(Node file) { }
+            public override void OnSystem(Node system) { }
+            public override void OnVolume(Volume volume) { }
+            public override void OnStorage(Node storage) { }
+            public override bool Break => false;
+            public override void Refresh(Node node) { }
+            public override List<NodeVersion> GetVersions(Node node) => new List<NodeVersion>();
+            public override Node Search(SearchRequest searchRequest) => null;
+            protected override Node Clone() => this;
         }
 
         // Versions come with server ids ("FDLIST<n>", "DELT<n>"); a version is taken only by the node

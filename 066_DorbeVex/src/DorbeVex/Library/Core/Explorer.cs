@@ -94,12 +94,11 @@ namespace DorbeVex.Library.Core
         {
             if (!CanLevelUp)
                 return;
-            // Unlike Explore, the parent itself is pushed on the back stack, not the node being
-            // left, unless the parent is the root.
-            currentNode = currentNode.Parent;
+            // Like Explore, the node being left is pushed on the back stack, unless it is the root.
             goForward.Clear();
             if (!ReferenceEquals(currentNode, storage))
                 goBack.Push(currentNode);
+            currentNode = currentNode.Parent;
         }
 
         public bool CanLevelUp
