@@ -331,6 +331,15 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // An account made empty (no login yet) starts on a blank row that takes its values.
+        [Fact]
+        public void EmptyAccountStartsOnABlankRow()
+        {
+            var account = new Account();
+            account.AvialableSpace = 512000;
+            Assert.Equal(512000, account.AvialableSpace);
+        }
+
         // The account as the client keeps it in its dbConfig.mdb row (which OleDb cannot read here).
         private static Account StoredAccount(string login, string password)
         {

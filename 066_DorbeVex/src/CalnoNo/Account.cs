@@ -14,9 +14,10 @@ namespace CalnoNo
 		public Account()
 		{		
 			System.SysLog.Trace("Creat an empty Account");
+			this.row = this.dataTable.Newtbl_configRow();
 			for(int i=0;i<this.dataTable.Columns.Count;i++)
 			{
-				this.row[i]=null;
+				this.row[i]=DBNull.Value;
 			}
 		}
         public override string ToString()
