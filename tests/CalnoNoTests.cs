@@ -340,6 +340,27 @@ namespace VALSAFEN.Tests
             Assert.Equal(512000, account.AvialableSpace);
         }
 
+        // An excluded folder as GetExcludedFolders hands it out (a copied row, no adapter): a Save
+        // that cannot write fails to its caller and leaves the edit pending.
+        [Fact]
+        public void ExcludedFolderSaveThatFailsKeepsTheEdit()
+        {
+            var table = new VALSAFENDatabaseTables.tbl_excludedDirListDataTable();
+            var row = table.Newtbl_excludedDirListRow();
+            row.tdname = @"C:\Temp";
+            row.foldersize = 10;
+            table.Addtbl_excludedDirListRow(row);
+            row.AcceptChanges();
+            var folder = (ExcludedFolder)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ExcludedFolder));
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ExcludedFolder).GetField("row", flags).SetValue(folder, row);
+            typeof(ExcludedFolder).GetField("dataTable", flags).SetValue(folder, table);
+
+            folder.FolderSize = 20;
+            Assert.ThrowsAny<Exception>(() => folder.Save());
+            Assert.Equal(System.Data.DataRowState.Modified, row.RowState);
+        }
+
         // The account as the client keeps it in its dbConfig.mdb row (which OleDb cannot read here).
         private static Account StoredAccount(string login, string password)
         {

@@ -102,8 +102,7 @@ namespace CalnoNo.TordeTro
         }
 
         /// <summary>
-        /// Changes are accepted even when the update fails, so a failed save is logged and then
-        /// dropped.
+        /// A failed update is logged and thrown to the caller; the changes stay pending.
         /// </summary>
         public void Save()
         {
@@ -115,7 +114,7 @@ namespace CalnoNo.TordeTro
             catch(Exception e)
             {
                 System.SysLog.LogError(e, "Error doing too many things at ExcludedFolder.Save()");
-                dataTable.AcceptChanges(); row.AcceptChanges();
+                throw;
             }
             
         }
