@@ -242,7 +242,7 @@ namespace DorbeVex.Library.AuthenticationUser
                     {
                         new OleDbParameter("@login", login),
                         new OleDbParameter("@password", password),
-                        new OleDbParameter("@tsynctime", newBackupTime.ToString("hh:mm")),
+                        new OleDbParameter("@tsynctime", newBackupTime.ToString("HH:mm")),
                         new OleDbParameter("@tsyncfreq", "EveryDay"),
                         new OleDbParameter("@tsyncvalue", "Today"),
                         new OleDbParameter("@imissedevent", 3),
@@ -323,7 +323,7 @@ namespace DorbeVex.Library.AuthenticationUser
                 new OleDbCommand("update tbl_config set tsynctime = ?,tsyncfreq = ?, tsyncvalue = ?, imissedevent = ?, d_path = ?, tSchdComplete = ?, dNextSchdTime = ?, autolog = ?, AutoSync = ?, ProtectView = ?, ipAddressOfServerToUse = ?, haveDisplayedWelcomePopup = ?, bInclusionFilterOn = ?, bExclusionFilterOn = ?, tFilterMaskString = ?, bLiveBackupEnabled = ?, bOpenFileBackupEnabled = ?, bShouldRunAsService = ?, numCachingLevel = ?, numIntelliCacheThreshold = ?, tAccSpace = ?, tUser = ?, tAccNo = ?, tUsedSpace = ?, dAccFromDate = ?, dAccToDate = ?, iTotFiles = ?, bPerformMissedBackups = ?, iHourlyIncrement = ?, bFirstLaunchBackupWizard = ? WHERE tusername = ?", mySqlConnection)
                 { Parameters =
                     {
-                        new OleDbParameter("@tsynctime",newBackupTime.ToString("hh:mm")),
+                        new OleDbParameter("@tsynctime",newBackupTime.ToString("HH:mm")),
                         new OleDbParameter("@tsyncfreq","EveryDay"),
                         new OleDbParameter("@tsyncvalue","Today"),
                         new OleDbParameter("@imissedevent",3),
