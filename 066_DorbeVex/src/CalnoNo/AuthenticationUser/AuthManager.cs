@@ -244,9 +244,7 @@ namespace CalnoNo.AuthenticationUser
                     OleDbCommand command = new OleDbCommand("insert into tbl_config(tusername,tpassword,tsynctime,tsyncfreq,tsyncvalue,imissedevent,d_path,tSchdComplete,dNextSchdTime,autolog,AutoSync,ProtectView, ipAddressOfServerToUse, haveDisplayedWelcomePopup, bInclusionFilterOn,bExclusionFilterOn, tFilterMaskString,bLiveBackupEnabled,bOpenFileBackupEnabled,bShouldRunAsService,numCachingLevel,numIntelliCacheThreshold,tAccSpace,tUser,tAccNo,tUsedSpace,dAccFromDate,dAccToDate,iTotFiles,bPerformMissedBackups,iHourlyIncrement, bFirstLaunchBackupWizard) values(?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?, True)", con);
                     command.Parameters.Add(new OleDbParameter("@login", login));
                     command.Parameters.Add(new OleDbParameter("@password", password));
-                    // "hh" is a 12-hour format, so 23:15 is stored as "11:15" and the AM/PM part
-                    // is lost.
-                    command.Parameters.Add(new OleDbParameter("@tsynctime", randomSyncHour.ToString("hh:mm")));
+                    command.Parameters.Add(new OleDbParameter("@tsynctime", randomSyncHour.ToString("HH:mm")));
                     command.Parameters.Add(new OleDbParameter("@tsyncfreq", "EveryDay"));
                     command.Parameters.Add(new OleDbParameter("@tsyncvalue", "Today"));
                     command.Parameters.Add(new OleDbParameter("@imissedevent", 3));
