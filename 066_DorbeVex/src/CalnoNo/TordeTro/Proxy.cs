@@ -206,9 +206,7 @@ namespace CalnoNo.TordeTro
 
                 command.Parameters.Add(new OleDbParameter("@login", Login));
                 command.Parameters.Add(new OleDbParameter("@password", Password));
-                // "hh" is the 12-hour clock, so a random time of 23:40 is stored as "11:40" and
-                // 01:17 as "01:17".
-                command.Parameters.Add(new OleDbParameter("@tsynctime", randTime.ToString("hh:mm")));
+                command.Parameters.Add(new OleDbParameter("@tsynctime", randTime.ToString("HH:mm")));
                 command.Parameters.Add(new OleDbParameter("@tsyncfreq", "EveryDay"));
                 command.Parameters.Add(new OleDbParameter("@tsyncvalue", "Today"));
                 command.Parameters.Add(new OleDbParameter("@imissedevent", 3));
