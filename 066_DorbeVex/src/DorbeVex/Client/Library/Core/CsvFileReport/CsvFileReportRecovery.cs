@@ -36,7 +36,7 @@ namespace DorbeVex.Client.Library.Core.CsvFileReport
         {
             get
             {
-                return string.Format("\"Path\"{0}\"Size\"{0}\"LastModifDate\"{0}\"FinishDate\"{0}\"Status\"{0}\"Details\"",
+                return string.Format("\"Path\"{0}\"LastModifDate\"{0}\"Size\"{0}\"FinishDate\"{0}\"Status\"{0}\"Details\"",
                     ListSeparator);
             }
         }
