@@ -36,7 +36,6 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.Exchange
 
             try
             {
-                this.currentRunspace = RunspaceFactory.CreateRunspace(connectionInfo);
                 string authMethod = ApplicationSettings.ExchangeAuthMethod;
 
                 AuthenticationMechanism runSpaceAuthMethod;
@@ -47,6 +46,8 @@ namespace DorbeVex.Client.Library.Core.ServerBackup.Exchange
                     connectionInfo.AuthenticationMechanism = runSpaceAuthMethod;
                 }
 
+                // The runspace keeps a copy of the connection info, so it is made once the mechanism is set.
+                this.currentRunspace = RunspaceFactory.CreateRunspace(connectionInfo);
                 this.currentPowerShell = PowerShell.Create();
                 this.currentPowerShell.Runspace = this.currentRunspace;
                 this.currentRunspace.Open();
