@@ -34,12 +34,12 @@ namespace DorbeVex.Client.Library.Core.ShadowCopy
 		}
 
         /// <summary>
-        /// The snapshot is disposed before the stream read from it.
+        /// The stream read from the snapshot is disposed before the snapshot.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (vssBackup != null) vssBackup.Dispose();
             if (stream != null) stream.Dispose();
+            if (vssBackup != null) vssBackup.Dispose();
             base.Dispose(disposing);
         }
 
