@@ -46,6 +46,9 @@ namespace VALSAFEN.Tests
             Assert.Contains(all, e => e.Name.LocalName == "Shortcut" && (string)e.Attribute("Id") == "INSTALLDIR_SHORTCUT");
             Assert.Contains(all, e => e.Name.LocalName == "ServiceInstall" && (string)e.Attribute("Name") == "sagentservice");
             Assert.Contains(all, e => e.Name.LocalName == "CustomAction" && (string)e.Attribute("Id") == "InitAccount");
+            // On an upgrade the new databases go before the protected old ones are put back.
+            Func<string, int> sequence = id => (int)all.Single(e => e.Name.LocalName == "Custom" && (string)e.Attribute("Action") == id).Attribute("Sequence");
+            Assert.True(sequence("RemoveOldConfigs") < sequence("RestoreOldConfigs"));
             Assert.DoesNotContain(all, e => e.Name.LocalName == "File" && ((string)e.Attribute("Source")).Contains("VALSAFEN.Build.Home"));
         }
             private static string RunProgram(string exe, string arguments, string home)

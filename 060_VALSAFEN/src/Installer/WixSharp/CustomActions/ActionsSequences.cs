@@ -48,8 +48,8 @@ namespace VALSAFEN.Installer.WixSharp.CustomActions
         VALSAFEN_UpgradeDatabase = 5888,
 
         //Remove Old Configs -----------
-        SetPropertiesForRemoveOldConfigs = 5889,
-        VALSAFEN_RemoveOldConfigs = 5890,
+        SetPropertiesForRemoveOldConfigs = 5884,
+        VALSAFEN_RemoveOldConfigs = 5885,
 
         //AlphaFS -------------------
         UpdateAlphaFS = 5891,

@@ -52,7 +52,7 @@ namespace VALSAFEN.Installer.WixSharp.CustomActions
 
         /// <summary>
         /// This runs immediately and not impersonated, with sequence number 506, ahead of the
-        /// Remove (5890) and Restore (5887) actions. Backups must exist before either of those
+        /// Remove (5885) and Restore (5887) actions. Backups must exist before either of those
         /// runs.
         /// </summary>
         public static new ManagedAction Create()

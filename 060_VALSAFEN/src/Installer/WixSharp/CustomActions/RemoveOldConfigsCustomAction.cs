@@ -48,14 +48,14 @@ namespace VALSAFEN.Installer.WixSharp.CustomActions
         }
 
         /// <summary>
-        /// Deferred with sequence number 5890, placed after Restore (5887) in the sequence table.
+        /// Deferred with sequence number 5885, placed before Restore (5887) in the sequence table.
         /// </summary>
         public static new ManagedAction Create()
         {
             var action = new ManagedAction(RemoveOldConfigs, Return.ignore,
                 When.Before, Step.InstallInitialize, VALSAFENInstallConditions.UpgradeNotRemove, Sequence.InstallExecuteSequence)
             {
-                SequenceNumber = 5890,
+                SequenceNumber = 5885,
                 Execute = Execute.deferred,
                 Impersonate = false,
                 Id = nameof(RemoveOldConfigs)
