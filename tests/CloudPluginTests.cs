@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Security;
@@ -28,6 +30,7 @@ using VALSAFEN.Plugins.Uploader.Core.Transfer.Calculators;
 using VALSAFEN.Plugins.Uploader.Core.Transfer.ChunkedStream;
 using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer;
 using VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams;
+using VALSAFEN.Contracts.BackupServer.RDSS;
 using VALSAFEN.Contracts.Pelnotia.UserAccount;
 using VALSAFEN.SharedEverywhere;
 using VALSAFEN.Stubs.ServerStandIn;
@@ -336,6 +339,67 @@ namespace VALSAFEN.Tests
                 Assert.Equal(unit.Path(), uploaded.Single().Path);
                 var version = standIn.Store.Read(d => d.Files.Single(f => f.FileName == "a.txt").Versions.Single());
                 Assert.True(new FileInfo(standIn.Store.BlobPath("frank", version.ServerFileName)).Length > 0);
+            }
+        }
+
+        // A connection that drops before the first part goes out; later requests go over HTTP.
+        private sealed class DropFirstRequest : IWebRequestCreate
+        {
+            private int _created;
+
+            public WebRequest Create(Uri uri)
+            {
+                if (_created++ == 0) throw new WebException("dropped", WebExceptionStatus.SendFailure);
+                return WebRequest.Create("http" + uri.AbsoluteUri.Substring(uri.Scheme.Length));
+            }
+        }
+
+        // After a dropped send the GCP resumable upload resends the chunk in smaller parts; a part
+        // the storage refuses ends the upload, and no later part goes out in the refused range.
+        [Fact]
+        public void GcpResumableUploadStopsAtARefusedPart()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            WebRequest.RegisterPrefix("gcpdrop:", new DropFirstRequest());
+            var ranges = new List<string>();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (Exception) { return; }
+                    var body = new MemoryStream();
+                    context.Request.InputStream.CopyTo(body);
+                    if (context.Request.HttpMethod == "POST")
+                        context.Response.Headers["Location"] = "gcpdrop://127.0.0.1:" + port + "/up";
+                    else if (ranges.Count == 0)
+                        context.Response.StatusCode = 503;
+                    else
+                        using (var md5 = MD5.Create())
+                            context.Response.Headers["x-goog-hash"] = "md5=" + Convert.ToBase64String(md5.ComputeHash(body.ToArray()));
+                    if (context.Request.HttpMethod == "PUT") ranges.Add(context.Request.Headers["Content-Range"]);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            var factory = new DataBufferFactory(256 * 1024);
+            var session = Answers.Of<IBackupSession>(("Throttler", new NoThrottle()), ("SessionCancellation", NotCanceled()),
+                ("BackupTerminationToken", CancellationToken.None), ("Bus", new EventBus()));
+            var stream = new GcpTransportStreamResumable(new UploadFileInfoExt(new UploadFileInfo { UploadUrl = "http://127.0.0.1:" + port + "/start" }, "path"),
+                factory, new TwoBuffersLimit(), session, CancellationToken.None, new ManualResetEventSlim(true));
+            try
+            {
+                Assert.Throws<ResumableUploadFailedException>(() => stream.Write(new byte[512 * 1024], 0, 512 * 1024));
+                Assert.Equal(new[] { "bytes 0-262143/*" }, ranges);
+            }
+            finally
+            {
+                listener.Close();
             }
         }
     }

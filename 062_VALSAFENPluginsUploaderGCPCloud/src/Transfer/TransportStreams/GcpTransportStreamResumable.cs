@@ -129,6 +129,11 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
                                 throw we;
                             }
 
+                            // A refused part leaves TotalWritten where it was, so no later part may follow it.
+                            if (!sent)
+                            {
+                                return false;
+                            }
                         }
                         return sent;
                     },
