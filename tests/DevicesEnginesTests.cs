@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.ServiceModel;
 using System.Threading;
+using System.Xml.Serialization;
 using Ixvetor.SlimPlatform.Wrapper.Engines;
 using Ixvetor.SlimPlatform.Wrapper.Shared;
 using Ixvetor.SlimPlatform.Wrapper.Shared.Commands;
@@ -103,6 +104,29 @@ namespace VALSAFEN.Tests
             using (var enumerator = new DataCatalogEnumeratorEngine(new JalleroDataCatalogEnumeratorCommand { DataCatalogPath = catalog }))
                 enumerator.EnumBackupSet(info => { sets++; Assert.True(info.IsFullBackup); Assert.Equal("F", info.Volumes); });
             Assert.Equal(1, sets);
+        }
+
+        // 001: the Restore command restores the backup its command file names, from that file's catalog.
+        [Fact]
+        public void SlimPlatformRestoreCommandReadsItsCommandFile()
+        {
+            var catalog = Path.Combine(Path.GetTempPath(), "restore-" + Guid.NewGuid().ToString("N"));
+            using (var backup = new BackupEngine(new JalleroCommandBackup { DataCatalogPath = catalog, Volumes = new[] { "F" } }))
+                Assert.Equal(ResultStatus.Success, backup.ExecuteAsync(CancellationToken.None).Result);
+            string backupId = null;
+            using (var enumerator = new DataCatalogEnumeratorEngine(new JalleroDataCatalogEnumeratorCommand { DataCatalogPath = catalog }))
+                enumerator.EnumBackupSet(info => backupId = info.BackupId);
+            var commands = Path.Combine(catalog, "restore.xml");
+            using (var file = File.Create(commands))
+                new XmlSerializer(typeof(JalleroCommandRestore)).Serialize(file, new JalleroCommandRestore { DataCatalogPath = catalog, BackupId = backupId, Volumes = new[] { "F" }, RestorePath = catalog });
+
+            var run = StartProgram("Ixvetor.SlimPlatform.Wrapper.exe", "Restore \"" + commands + "\"");
+            run.StandardInput.Close();
+            string output = run.StandardOutput.ReadToEnd();
+            run.WaitForExit(30000);
+
+            Assert.Contains("BackupId: " + backupId, output);
+            Assert.Contains("Complete: Id=1, Status=Success", output);
         }
 
         private class HubLog : VALSAFEN.Utils.Rc.IHubLog

@@ -76,21 +76,8 @@ namespace Ixvetor.SlimPlatform.Wrapper
                             Console.Error.WriteLine("Inconsistent commandline arguments");
                             break;
                         }
-                        var comRestore = new JalleroCommandRestore();
-
-                        // The restore uses fixed paths and a fixed backup id, and ignores args[1].
-                        comRestore.DataCatalogPath = @"D:\Temp\JALDERIA2\WORKSTATION-PC BareMetal Storage";
-                        comRestore.BackupId = "22a58102-078f-4688-ad5a-d2b265d3d86c";
-                        // Files on volume F whose names match *002* are left out, recursively,
-                        // during a selective restore.
-                        comRestore.ExcludeMask= new FileMask("F", "*002*", true);
-                        comRestore.LogFileName= @"D:\log.log";
-                        comRestore.IsFilesRestore= true;
-                        comRestore.Volumes= new[] {"F"};
-                        comRestore.RestorePath = @"V:\";
-                        comRestore.IsSelectiveRestore= true;
-
-                        using (var restorer = new RestoreEngine(comRestore))
+                        // The restore's settings are read from the commands file in args[1].
+                        using (var restorer = new RestoreEngine(args[1]))
                         {
                             SubscribeEngine(restorer);
                             Console.WriteLine("Recovery handle: {0}", restorer.Handle);
