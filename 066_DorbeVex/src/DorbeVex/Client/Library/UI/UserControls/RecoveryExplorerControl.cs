@@ -770,7 +770,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
             }
 
             Func<TreeNode, bool, PopulatedTreeNode> action = this.ExploreStart;
-            action.BeginInvoke(treeNode, onlyContainers, this.ExploreDone, action);
+            action.BeginInvoke(treeNode, onlyContainers, asyncResult => this.ExploreDone(asyncResult, treeNode), action);
 
             // The wait cursor stays until SetDefaultCursors finds no explore still pending.
             this.sTreeViewExplorer.Cursor = Cursors.WaitCursor;
@@ -797,7 +797,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
             return new PopulatedTreeNode(treeNode, onlyContainers);
         }
 
-        private void ExploreDone(IAsyncResult asyncResult)
+        private void ExploreDone(IAsyncResult asyncResult, TreeNode treeNode)
         {
             PopulatedTreeNode result = null;
 
@@ -821,7 +821,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
             }
             catch (Exception ex)
             {
-                SysLog.Error(ex, "Explore failed for [{0}]", result.Node == null ? "SystemsRootNode" : ((Node)result.Node.Tag).Path);
+                SysLog.Error(ex, "Explore failed for [{0}]", treeNode == null ? "SystemsRootNode" : ((Node)treeNode.Tag).Path);
                 return;
             }
             finally
@@ -831,7 +831,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
                 // Finally remove item from "in progress" list.
                 lock (this.sync)
                 {
-                    node = result.Node == null ? this.explorer.Storage : (Node)result.Node.Tag;
+                    node = treeNode == null ? this.explorer.Storage : (Node)treeNode.Tag;
                     this.nodesInProgress.Remove(node);
                 }
 
