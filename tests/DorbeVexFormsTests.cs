@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DorbeVex.Client.Library.Core;
 using DorbeVex.Client.Library.UI;
+using DorbeVex.Client.Library.UI.Tools;
 using DorbeVex.Client.Library.UI.UserControls.Options;
 using VALSAFEN.Client.Core.Engines.Domain;
 using VALSAFEN.Client.Core.Engines.Recovery.Delete;
@@ -168,6 +169,29 @@ namespace VALSAFEN.Tests
 
                 Assert.False(closedByTimer);
                 Assert.False(dialog.FinishedWithError);
+            }
+        }
+
+        // The command binder enables the buttons of a command while it can execute; once the
+        // binder is disposed, a command bound to two buttons no longer drives either of them.
+        [Fact]
+        public void DisposedCommandBinderNoLongerDrivesTheButtons()
+        {
+            var canExecute = false;
+            var command = new DelegateCommand(() => { }, () => canExecute);
+            using (var first = new Button())
+            using (var second = new Button())
+            {
+                var binder = new CommandBinder();
+                binder.Bind(command, first);
+                binder.Bind(command, second);
+                command.InvokeRefreshRequried(EventArgs.Empty);
+                Assert.False(first.Enabled || second.Enabled);
+
+                binder.Dispose();
+                canExecute = true;
+                command.InvokeRefreshRequried(EventArgs.Empty);
+                Assert.False(first.Enabled || second.Enabled);
             }
         }
     }

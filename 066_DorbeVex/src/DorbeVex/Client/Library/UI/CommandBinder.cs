@@ -92,10 +92,10 @@ namespace DorbeVex.Client.Library.UI
                 var command = pair.Key;
                 var components = pair.Value;
                 // Handlers are removed by matching delegates, so each unsubscribe undoes exactly
-                // one subscription made in Bind.
-                command.CanExecuteChanged -= CommandCanExecuteChanged;
+                // one subscription made in Bind, and Bind made one per component.
                 foreach (var component in components)
                 {
+                    command.CanExecuteChanged -= CommandCanExecuteChanged;
                     // GetEvent cannot return null here, because Bind already refused components
                     // without a Click event.
                     component.GetType().GetEvent("Click").RemoveEventHandler(component, new EventHandler(ComponentClick));
