@@ -23,6 +23,10 @@ namespace VALSAFEN.Tests
                 standIn.Start();
                 standIn.CreateAccount("alice", "secret1", "Alice", "alice@example.test", false, true);
                 var web = WebAccess.New(standIn.BaseUrl);
+                // The form with every host binds each service to its own host.
+                var hosts = WebAccess.New(standIn.BaseUrl, standIn.BackupHost, "upload.example", standIn.BaseUrl, null, false).Binding;
+                Assert.Equal("http://upload.example/ResTransferServer/Upload.aspx", hosts.UploadUrl);
+                Assert.StartsWith(standIn.BaseUrl + "/CM/", hosts.Url<VALSAFEN.Contracts.CentralManagement.ServiceContracts.ICentralManagementService>());
 
                 var account = web.GetAccountInfo(new Credentials { Login = "alice", Password = "secret1" }, new TestAppInfo(), null, CancellationToken.None);
 

@@ -45,9 +45,8 @@ namespace VALSAFEN.Client.Core.Web
         public static WebAccess New(string infiniscaleServer, string backupServer, string uploadServer, 
                                     string centralManagementServer, string emailServer, bool uploadViaSsl)
         {
-            // Parameter order differs from the WebBinding constructor: central management and
-            // email come before backup and upload there.
-            return New(new WebBinding(infiniscaleServer, centralManagementServer, emailServer, backupServer, uploadServer, uploadViaSsl));
+            // Same parameter order as the WebBinding constructor.
+            return New(new WebBinding(infiniscaleServer, backupServer, uploadServer, centralManagementServer, emailServer, uploadViaSsl));
         }
 
         public static WebAccess New(IWebBinding binding)
