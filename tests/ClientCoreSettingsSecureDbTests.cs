@@ -125,6 +125,17 @@ namespace VALSAFEN.Tests
             File.Delete(UserSettings.GetFilePath(login));
         }
 
+        // A rebranding file's entry for the product wins over the generic entry of the same name.
+        [Fact]
+        public void RebrandingFileTakesTheProductEntryOverTheGenericOne()
+        {
+            var file = new VALSAFEN.Client.Core.Settings.Xml.RebrandingFile(
+                "<Rebranding><Caption>Generic</Caption><Site>site</Site><PC><Caption>Desktop</Caption></PC></Rebranding>",
+                DorbeVex.Common.Rebrand.RebrandingProduct.PC, new Operations.Logger.NullLogger());
+            Assert.Equal("Desktop", file.GetValue<string>("Caption"));
+            Assert.Equal("site", file.GetValue<string>("Site"));
+        }
+
         // A protect record written to the account's SQLite database is read back by its path; an unknown path gives null.
         [Fact]
         public void ProtectRepositoryRoundTripThroughSqlite()

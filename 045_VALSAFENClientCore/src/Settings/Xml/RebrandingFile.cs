@@ -26,9 +26,9 @@ namespace VALSAFEN.Client.Core.Settings.Xml
             keys = new Dictionary<String, String>(StringComparer.OrdinalIgnoreCase);
             xdoc = XmlDocFromString(xml);
 
-            // Load most generic values first
-            FillValues(xdoc.SelectNodes("//Rebranding"));
+            // Load the product's values first; the generic ones then fill only the names left
             FillValues(xdoc.SelectNodes(String.Format("//Rebranding/{0}", product)));
+            FillValues(xdoc.SelectNodes("//Rebranding"));
         }
 
         private XmlDocument XmlDocFromString(string xml)
