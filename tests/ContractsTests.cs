@@ -97,6 +97,16 @@ namespace VALSAFEN.Tests
             Assert.Equal("Operation succeed.", ResultCode.Succeeded.Description());
         }
 
+        // A backup's kind goes to central management as the event kind of that kind.
+        [Fact]
+        public void BackupKindsGiveTheirEventKinds()
+        {
+            Assert.Equal(VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.ApplianceHyperVBackup,
+                VALSAFEN.Client.Core.Tools.BackupTypeExtensions.ToEventBackupType(BackupType.HyperV));
+            Assert.Equal(VALSAFEN.Contracts.CentralManagement.DataContracts.EventBackupType.LotusNotes,
+                VALSAFEN.Client.Core.Tools.BackupTypeExtensions.ToEventBackupType(BackupType.LotusNotes));
+        }
+
         // Active and Pending count as active at entity level, only Active at account level.
         [Fact]
         public void AccountStatusLevels()

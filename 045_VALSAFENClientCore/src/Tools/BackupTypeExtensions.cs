@@ -29,7 +29,7 @@ namespace VALSAFEN.Client.Core.Tools
                 return EventBackupType.Outlook;
 
             else if (backupType.HasAll(BackupType.HyperV))
-                return EventBackupType.LotusNotes;
+                return EventBackupType.ApplianceHyperVBackup;
 
             else if (backupType.HasAll(BackupType.LotusNotes))
                 return EventBackupType.LotusNotes;
