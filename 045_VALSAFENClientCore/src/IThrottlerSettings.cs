@@ -24,7 +24,7 @@ namespace VALSAFEN.Client.Core
         bool ThrottlingEnabled { get; set; }
 
         /// <summary>
-        /// A daily volume cap in megabytes, separate from the per-second speed cap in kilobytes.
+        /// A daily volume cap in megabytes, separate from the per-second speed cap in kilobits.
         /// </summary>
         long ThrottlingMbPerDay { get; set; }
         bool SpeedThrottlingEnabled { get; set; }
