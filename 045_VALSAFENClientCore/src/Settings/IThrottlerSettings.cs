@@ -27,7 +27,7 @@ namespace VALSAFEN.Client.Core.Settings
         bool SpeedThrottlingEnabled { get; set; }
 
         /// <summary>
-        /// Rate cap in kilobytes per second, used when SpeedThrottlingEnabled is set.
+        /// Rate cap in kilobits per second, used when SpeedThrottlingEnabled is set.
         /// </summary>
         long SpeedThrottlingKbPerSecond { get; set; }
     }
