@@ -59,7 +59,8 @@ namespace VALSAFEN.Client.Core.Engines.Backup
             switch (throttling.LimitUnit)
             {
                 case UploadSpeedUnit.Kilobytes:
-                    // The limit is stored in kilobytes per second, so a Kilobytes limit is used as
+                    // The limit is stored in kilobits per second (Kilobytes and Megabytes are the
+                    // client's names for the wire's Kbit and Mbit), so a Kilobytes limit is used as
                     // is and a Megabytes limit is scaled by 1.KB(); for example a limit of 5 in
                     // Megabytes becomes 5 * 1.KB().
                     throttlerUnit = 1;
