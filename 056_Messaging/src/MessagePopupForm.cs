@@ -27,7 +27,7 @@ public sealed class MessagePopupForm : VALSAFENForm
     this.webBrowser.ScrollBarsEnabled = false;
     this.MinimizeBox = false;
     this.MaximizeBox = false;
-    this.webBrowser.DocumentCompleted += (WebBrowserDocumentCompletedEventHandler) ((sender, e) =>
+    this.webBrowser.DocumentCompleted += (WebBrowserDocumentCompletedEventHandler) (async (sender, e) =>
     {
       try
       {
@@ -74,12 +74,13 @@ public sealed class MessagePopupForm : VALSAFENForm
               if (DateTime.Now.TimeOfDay > this.message.ShowTime.Value.TimeOfDay)
                 timeSpan = timeSpan.Add(new TimeSpan(24, 0, 0));
               Program.GetLogger().Info("WebBrowserDocumentCompleted; Show time specified: {wait}", (object) timeSpan.ToReadableString());
-              // Blocks the UI thread for up to timeSpan. If Program.ExitSignal is signalled first (index
-              // 0), the popup is never shown.
-              if (System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[1]
+              // Waits on a pool thread for up to timeSpan while the UI thread runs on, and goes on
+              // here on the UI thread. If Program.ExitSignal is signalled first (index 0), the popup
+              // is never shown.
+              if (await System.Threading.Tasks.Task.Run(() => System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[1]
               {
                 Program.ExitSignal
-              }, timeSpan) == 0)
+              }, timeSpan)) == 0)
                 return;
             }
             Program.GetLogger().Debug("WebBrowserDocumentCompleted; Full screen window size");
