@@ -25,6 +25,8 @@ namespace VSBackup
         }
         
         private Thread _copyThread;
+        // Reset by Pause and set by Resume; the copy thread waits on it before each file.
+        private ManualResetEvent _resumed = new ManualResetEvent(true);
         private Hashtable _copyFileProcesses = new Hashtable();
         private CopyFileProcess _currentFileProcess;
 
@@ -288,8 +290,9 @@ namespace VSBackup
             
             try
             {
-                // Suspend can stop the thread while it holds a lock or is inside native code.
-                _copyThread.Suspend();
+                // The copy thread holds before its next file; the file in progress holds at its
+                // own pause points.
+                _resumed.Reset();
                 if (_currentFileProcess != null)
                 {
                     _currentFileProcess.Pause();
@@ -309,7 +312,7 @@ namespace VSBackup
             
             try
             {
-                _copyThread.Resume();
+                _resumed.Set();
                 if (_currentFileProcess != null)
                 {
                     _currentFileProcess.Resume();
@@ -334,6 +337,7 @@ namespace VSBackup
                 // were added.
                 foreach (CopyFileProcess cp in _copyFileProcesses.Values)
                 {
+                    _resumed.WaitOne();
                     lock (_copyFileProcesses)
                     {
                         _currentFileProcess = cp;
@@ -359,8 +363,9 @@ namespace VSBackup
             finally
             {
                 // The list is always emptied when the run ends, so a new batch starts from an
-                // empty list.
+                // empty list, and not paused.
                 ClearCopyList();
+                _resumed.Set();
             }
         }
 
