@@ -340,6 +340,15 @@ namespace VALSAFEN.Tests
             Assert.Equal(512000, account.AvialableSpace);
         }
 
+        // The used space (kept in kilobytes, as tbl_Recover sums it) of 3 Gb, in bytes.
+        [Fact]
+        public void UsedSpaceOfThreeGigabytesInBytes()
+        {
+            var account = new Account();
+            typeof(Account).GetField("usedSpace", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(account, 3 * 1024 * 1024);
+            Assert.Equal(3L * 1024 * 1024 * 1024, account.UsedSpace);
+        }
+
         // An excluded folder as GetExcludedFolders hands it out (a copied row, no adapter): a Save
         // that cannot write fails to its caller and leaves the edit pending.
         [Fact]

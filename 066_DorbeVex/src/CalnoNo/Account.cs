@@ -207,12 +207,13 @@ namespace CalnoNo
 		/// <summary>
 		/// Get the UsedSpace for the account
 		/// </summary>
-		public int UsedSpace
+		public long UsedSpace
 		{
 			get
 			{
-				// usedSpace holds kilobytes; this converts it to bytes.
-				return this.usedSpace * 1024;
+				// usedSpace holds kilobytes; this converts it to bytes, in a long, since 2 Gb and
+				// more do not fit an int.
+				return this.usedSpace * 1024L;
 			}
 		}
 		/// <summary>
