@@ -240,6 +240,9 @@ namespace DorbeVex.Client.Library.UI.UserControls
             Node node = this.listViewExplorerNodes[this.sListViewExplorer.SelectedIndices[0]];
             if (typeof(ContainerNode).IsAssignableFrom(node.GetType()) == false)
             {
+                // Clicking a row that was already selected refreshes no command, so the cache
+                // that RecoverSelected reads is refilled from the focused list here.
+                this.SelectedNodes();
                 this.RecoverSelected();
                 return;
             }
@@ -588,7 +591,8 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
         /// <summary>
         /// Runs on the thread pool. The wait box is disposed whether collection succeeds or fails.
-        /// executeAction is then run on the UI thread through Invoke.
+        /// A failure is logged and nothing is run, as ExploreDone does; otherwise executeAction is
+        /// then run on the UI thread through Invoke.
         /// </summary>
         private void EndCollectFiles(IAsyncResult result)
         {
@@ -601,7 +605,7 @@ namespace DorbeVex.Client.Library.UI.UserControls
             catch (Exception ex)
             {
                 SysLog.Error(ex, "Error while collecting files");
-                throw;
+                return;
             }
             finally
             {
@@ -623,10 +627,12 @@ namespace DorbeVex.Client.Library.UI.UserControls
 
         /// <summary>
         /// Same focus rule as SelectedNodes. The menu is cancelled unless the focused control has a
-        /// selection.
+        /// selection. The selectedNodes cache that the menu's Recover and Delete read is refilled
+        /// first, since focus moving to the list refreshes no command.
         /// </summary>
         private void ctxMenu_Opening(object sender, CancelEventArgs e)
         {
+            this.SelectedNodes();
             if (this.sTreeViewExplorer.Focused && this.sTreeViewExplorer.SelectedNode != null)
             {
                 return;
