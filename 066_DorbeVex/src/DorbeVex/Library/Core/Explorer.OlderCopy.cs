@@ -95,12 +95,10 @@ namespace DorbeVex.Library.Core {
 		public void LevelUp() {
 			if(!CanLevelUp) return;
 			
-			// The new current node is pushed onto the back stack, so GoBack right after LevelUp
-			// returns to the same level.
-			currentNode = currentNode.Parent;
-			
+			// Like Explore, the node being left is pushed onto the back stack, unless it is the root.
 			goForward.Clear();
 			if(currentNode != storage) goBack.Push(currentNode);
+			currentNode = currentNode.Parent;
 		}
 
 		public bool CanLevelUp {
