@@ -85,7 +85,7 @@ namespace VALSAFEN.Tests
         }
 
         // Triggers read back from the Task Scheduler: a repeated daily trigger is hourly (whole hours),
-        // a monthly one keeps its first day, a day-of-week one comes back for all months, a one-off is refused.
+        // a monthly one keeps its first day, a day-of-week one keeps its months, a one-off is refused.
         [Fact]
         public void TriggersReadBackAsFrequencies()
         {
@@ -107,7 +107,7 @@ namespace VALSAFEN.Tests
             Assert.Equal(MonthsOfTheYear.March, monthly.Months);
 
             var dow = (TaskTimeMonthlyDow)TaskTimeBase.CreateTaskTime(new MonthlyDOWTrigger(DaysOfTheWeek.Friday, MonthsOfTheYear.June) { StartBoundary = start });
-            Assert.Equal(MonthsOfTheYear.AllMonths, dow.Months);
+            Assert.Equal(MonthsOfTheYear.June, dow.Months);
 
             Assert.Throws<NotSupportedException>(() => TaskTimeBase.CreateTaskTime(new TimeTrigger(start)));
         }

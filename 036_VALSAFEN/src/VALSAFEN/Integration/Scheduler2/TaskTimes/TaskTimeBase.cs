@@ -102,10 +102,10 @@ namespace VALSAFEN.Integration.Scheduler2.TaskTimes {
             if ( trigger.TriggerType == TaskTriggerType.MonthlyDOW ) {
                 var monthlyDowTrigger = (MonthlyDOWTrigger)trigger;
 
-                // The months on the trigger are not read: a monthly day-of-week trigger always
-                // comes back for all months, with no end time taken from taskParameters.
+                // The trigger's months are kept. A monthly day-of-week time has no end time of its
+                // own, so none is taken from taskParameters.
                 return new TaskTimeMonthlyDow(monthlyDowTrigger.StartBoundary.ToUnspecified(),
-                                              monthlyDowTrigger.DaysOfWeek, MonthsOfTheYear.AllMonths) {
+                                              monthlyDowTrigger.DaysOfWeek, monthlyDowTrigger.MonthsOfYear) {
                     RandomDelay = monthlyDowTrigger.RandomDelay
                 };
             }
