@@ -3,9 +3,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using NBitcoin;
+using PresentationLibW.ViewModel;
 using PresentationLibW.ViewModel.AccountTypeSelection;
 using PresentationLibW.ViewModel.KeyRecovery;
 using VALSAFEN.Client.Core.Secure;
+using VALSAFEN.Client.Core.Settings;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -75,6 +77,28 @@ namespace VALSAFEN.Tests
             vm.PassPhrase = "correct horse";
             Assert.Equal("correct horse", ProtectString.Unprotect(await vm.TryConfirmAsync(CancellationToken.None)));
             Assert.False(vm.HasError);
+        }
+
+        // Proxy settings: with the proxy off the form is valid whatever the port field holds, and
+        // saving succeeds and keeps the stored port when the field is not a valid port.
+        [Fact]
+        public void ProxyOffSavesWithoutAnInvalidPort()
+        {
+            System.IO.Directory.CreateDirectory(ApplicationSettings.CommonApplicationDataFolder);
+            int stored = InternetSettings.Instance.Port;
+            foreach (var port in new[] { "abc", "70000" })
+            {
+                var vm = new ProxySettingsViewModel { ProxyEnable = false, Port = port };
+                var completed = new TaskCompletionSource<Exception>();
+                vm.ActionCompleted += e => completed.TrySetResult(e);
+                Assert.True(vm.IsEnabled);
+
+                vm.Save.Execute();
+
+                Assert.True(completed.Task.Wait(10000));
+                Assert.Null(completed.Task.Result);
+                Assert.Equal(stored, InternetSettings.Instance.Port);
+            }
         }
     }
 }

@@ -189,9 +189,9 @@ namespace PresentationLibW.ViewModel
                             _settings.Address = Address;
                             _settings.SecureUser = User.ToSecureString();
                             _settings.SecurePassword = Password.ToSecureString();
-                            // An empty port leaves the stored port unchanged rather than resetting
-                            // it.
-                            if (!string.IsNullOrEmpty(Port))
+                            // An empty or invalid port (possible while the proxy is off) leaves the
+                            // stored port unchanged rather than resetting it.
+                            if (PortIsValid())
                             {
                                 _settings.Port = int.Parse(Port);
                             }
