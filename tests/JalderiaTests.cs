@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Jalderia.Base;
 using Jalderia.Common;
 using Jalderia.ObjectModel;
@@ -13,6 +14,7 @@ using Jalderia.Sdk.FileSystem;
 using Jalderia.Sdk.Notifications;
 using Jalderia.ServerStandIn;
 using Xunit;
+using P = Jalderia.ObjectModel.Notifications;
 
 namespace VALSAFEN.Tests
 {
@@ -64,6 +66,61 @@ namespace VALSAFEN.Tests
                     var stream = new TaskNotificationStream(infrastructure) { Name = "tasks" };
                     Assert.ThrowsAny<Exception>(() => infrastructure.NotificationStreams.Add(stream));
                     Assert.False(infrastructure.NotificationStreams.Contains(stream));
+                }
+                finally
+                {
+                    infrastructure.CloseConnection();
+                }
+            }
+        }
+
+        /// <summary>A notification manager that holds one file collector record.</summary>
+        private sealed class FileCollectorManager : P.INotificationCollectors
+        {
+            public readonly P.FileNotificationCollector Record = new P.FileNotificationCollector
+            {
+                CollectorId = Guid.NewGuid(), Name = "log", Pathname = "/var/log/a.log", Delay = 500, ModificationTime = DateTime.Now
+            };
+
+            public event EventHandler<Jalderia.Common.ChangedEventArgs<P.NotificationCollector>> CollectorChanged { add { } remove { } }
+            public void AddCollector<TCollector>(ref TCollector collector) where TCollector : P.NotificationCollector { throw new NotSupportedException(); }
+            public bool UpdateCollector<TCollector>(ref TCollector collector) where TCollector : P.NotificationCollector { return true; }
+            public bool DeleteCollector(Guid collectorId) { throw new NotSupportedException(); }
+            public P.NotificationCollector GetCollector(Guid collectorId) { return collectorId == Record.CollectorId ? Record : null; }
+            public IEnumerable<P.NotificationCollector> EnumCollectors() { return new[] { Record }; }
+            public void TestCollectorSendingMessage(P.NotificationCollector collector, P.NotificationStreamCollector streamCollector) { throw new NotSupportedException(); }
+        }
+
+        // A file collector read from the directory has its delay; Update writes the local path and
+        // delay, and Refresh takes the directory's path and delay over local edits.
+        [Fact]
+        public void FileCollectorKeepsPathAndDelayWithTheDirectory()
+        {
+            int port = FreePort();
+            using (new JalderiaServer("127.0.0.1", port, SampleData.Create("127.0.0.1", port)))
+            {
+                Infrastructure infrastructure = Infrastructure.Connect("127.0.0.1", port, SecurityMode.None);
+                try
+                {
+                    // The stand-in serves no notification manager, so one is put in its place.
+                    var manager = new FileCollectorManager();
+                    typeof(Infrastructure).GetField("notificationCollectorsManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(infrastructure, manager);
+
+                    var collector = (FileNotificationCollector)infrastructure.NotificationCollectors.Single();
+                    Assert.Equal(500, collector.Delay);
+
+                    collector.Path = "/var/log/b.log";
+                    collector.Delay = 700;
+                    Assert.True(collector.Update());
+                    Assert.Equal("/var/log/b.log", manager.Record.Pathname);
+                    Assert.Equal(700, manager.Record.Delay);
+
+                    manager.Record.Pathname = "/var/log/c.log";
+                    manager.Record.Delay = 900;
+                    collector.Path = "/tmp/local.log";
+                    collector.Refresh();
+                    Assert.Equal("/var/log/c.log", collector.Path);
+                    Assert.Equal(900, collector.Delay);
                 }
                 finally
                 {

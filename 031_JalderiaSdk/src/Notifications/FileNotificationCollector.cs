@@ -28,6 +28,7 @@ namespace Jalderia.Sdk.Notifications
         {
             // The cast assumes the factory passes a file record only for the File type.
             Path = ((P.FileNotificationCollector) collector).Pathname;
+            delay = ((P.FileNotificationCollector) collector).Delay;
         }
 
         public String Path
@@ -98,10 +99,10 @@ namespace Jalderia.Sdk.Notifications
                                       Host, CollectorType));
                 }
 
-                // The record's Pathname is replaced with the local Path before Refresh. Because
-                // Refresh copies Host from the record, the directory value for Host is kept, and
-                // Pathname is not applied.
-                collector.Pathname = Path;
+                // The directory's Pathname and Delay replace the local values; Refresh then copies
+                // the shared fields and marks the object clean.
+                Path = collector.Pathname;
+                Delay = collector.Delay;
 
                 Refresh(collector);
             }
@@ -136,9 +137,9 @@ namespace Jalderia.Sdk.Notifications
             if (collector == null)
                 throw new ApplicationException("Collector cannot be updated, because it isn't registered at infrastructure");
 
-            // The Path setter marks the object dirty and validates the directory's Pathname.
-            // Update then sends Host, which now holds that Pathname.
-            Path = ((P.FileNotificationCollector) collector).Pathname;
+            // The local Path and Delay go onto the fetched record, which Update then sends.
+            ((P.FileNotificationCollector) collector).Pathname = Path;
+            ((P.FileNotificationCollector) collector).Delay = Delay;
             
             return Update(collector);
         }
