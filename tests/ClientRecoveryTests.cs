@@ -84,6 +84,10 @@ namespace VALSAFEN.Tests
                 Assert.Single(versions);
                 Assert.Equal(8, versions[0].FileVersion.SizeBytes / 1024);
 
+                // A folder's size under a name filter counts only its matching files.
+                var filtered = (RecoveryDirectoryContract)reader.GetRecoveryItems(account, "PC1" + Path.DirectorySeparatorChar + "docs", new RecoveryFilterContract { FileName = "b" }, false).Single();
+                Assert.Equal(2 * 1024, filtered.FilesInfo.SizeBytes);
+
                 // A restore item in a folder that was never backed up is dropped, the others kept.
                 string sep = Path.DirectorySeparatorChar.ToString();
                 var units = reader.GetDataUnits(account, new RecoveryItemContract[]

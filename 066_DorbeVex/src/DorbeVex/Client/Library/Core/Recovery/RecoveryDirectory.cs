@@ -341,13 +341,13 @@ GROUP BY f1.folderId, f1.fileName)";
 		private long GetFolderSizeAt(DataUnit rootFolder)
 		{
 			// The list is sysName, relative path plus the grid separator, then filter parameters.
-			// It is appended to itself because the folder match at {0} appears in both the
-			// aggregate and the outer join.
+			// The sysName and path are appended again because the folder match at {0} appears in
+			// both the aggregate and the outer join; the filter at {1} appears once.
 			var parameters = new List<object> { rootFolder.Name, this.PathRelative(rootFolder) + Delimiter.GridPath };
 			parameters.AddRange(this.filter.SqlParams);
 
 			// Expand parameter list for separately added root folder.
-			parameters.AddRange(parameters.ToArray());
+			parameters.AddRange(parameters.Take(2).ToArray());
 
 			string wcondition = GetFileQuery(string.Empty);
 			wcondition = wcondition.IsNullOrEmpty() ? string.Empty : $" AND {wcondition}";
@@ -382,10 +382,10 @@ GROUP BY f1.folderId, f1.fileName)";
 
 				var rcondition = string.Empty;
 
-				rcondition = GetFileQuery(string.Empty);
+				rcondition = GetFileQuery("f.");
 				rcondition = rcondition.IsNullOrEmpty() ? string.Empty : $" AND {rcondition}";
 
-				wcondition = GetFileQuery(" AND f1.");
+				wcondition = GetFileQuery("f1.");
 				wcondition = wcondition.IsNullOrEmpty() ? string.Empty : $" AND {wcondition}";
 
 				sql = string.Format(
