@@ -72,6 +72,7 @@ namespace DorbeVex.Client.Library.Core.ServerBackup
 			// FinishBackup is always called, even after failure, so the shadow-copy service sees
 			// the backup end.
 			var backupCompleteSucceeded = vss.FinishBackup();
+			vss.Dispose();
 
 			if ( backupCompleteSucceeded && backupSucceeded )
 			{
@@ -79,6 +80,7 @@ namespace DorbeVex.Client.Library.Core.ServerBackup
 				// one Exchange recorded.
 				var serverManager = new ServerManager( account );
 				serverManager.SetActualBackupDates( new List<ExchangeDatabase> { database } );
+				serverManager.Dispose();
 
 				if ( IsFullBackup )
 				{
