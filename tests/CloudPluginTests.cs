@@ -342,6 +342,34 @@ namespace VALSAFEN.Tests
             }
         }
 
+        private static int FreePort()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
+        }
+
+        // A local storage on the port: each request gets the answer's headers and status, then is closed.
+        private static HttpListener Serve(int port, Action<HttpListenerContext> answer)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (Exception) { return; }
+                    answer(context);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
         // A connection that drops before the first part goes out; later requests go over HTTP.
         private sealed class DropFirstRequest : IWebRequestCreate
         {
@@ -359,34 +387,22 @@ namespace VALSAFEN.Tests
         [Fact]
         public void GcpResumableUploadStopsAtARefusedPart()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = FreePort();
             WebRequest.RegisterPrefix("gcpdrop:", new DropFirstRequest());
             var ranges = new List<string>();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
+            var listener = Serve(port, context =>
             {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = listener.GetContext(); } catch (Exception) { return; }
-                    var body = new MemoryStream();
-                    context.Request.InputStream.CopyTo(body);
-                    if (context.Request.HttpMethod == "POST")
-                        context.Response.Headers["Location"] = "gcpdrop://127.0.0.1:" + port + "/up";
-                    else if (ranges.Count == 0)
-                        context.Response.StatusCode = 503;
-                    else
-                        using (var md5 = MD5.Create())
-                            context.Response.Headers["x-goog-hash"] = "md5=" + Convert.ToBase64String(md5.ComputeHash(body.ToArray()));
-                    if (context.Request.HttpMethod == "PUT") ranges.Add(context.Request.Headers["Content-Range"]);
-                    context.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
+                var body = new MemoryStream();
+                context.Request.InputStream.CopyTo(body);
+                if (context.Request.HttpMethod == "POST")
+                    context.Response.Headers["Location"] = "gcpdrop://127.0.0.1:" + port + "/up";
+                else if (ranges.Count == 0)
+                    context.Response.StatusCode = 503;
+                else
+                    using (var md5 = MD5.Create())
+                        context.Response.Headers["x-goog-hash"] = "md5=" + Convert.ToBase64String(md5.ComputeHash(body.ToArray()));
+                if (context.Request.HttpMethod == "PUT") ranges.Add(context.Request.Headers["Content-Range"]);
+            });
             var factory = new DataBufferFactory(256 * 1024);
             var session = Answers.Of<IBackupSession>(("Throttler", new NoThrottle()), ("SessionCancellation", NotCanceled()),
                 ("BackupTerminationToken", CancellationToken.None), ("Bus", new EventBus()));
@@ -396,6 +412,48 @@ namespace VALSAFEN.Tests
             {
                 Assert.Throws<ResumableUploadFailedException>(() => stream.Write(new byte[512 * 1024], 0, 512 * 1024));
                 Assert.Equal(new[] { "bytes 0-262143/*" }, ranges);
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
+        // Two files go one after the other to GCP resumable uploads on one host, each in two chunks;
+        // every answer gives its connection back, so the second file does not wait at the host's
+        // connection limit.
+        [Fact]
+        public void GcpResumableUploadsOfTwoFilesToOneHostDoNotStall()
+        {
+            int port = FreePort();
+            var received = new MemoryStream();
+            var listener = Serve(port, context =>
+            {
+                if (context.Request.HttpMethod == "POST")
+                {
+                    received.SetLength(0);
+                    context.Response.Headers["Location"] = "http://127.0.0.1:" + port + "/up";
+                }
+                context.Request.InputStream.CopyTo(received);
+                if (context.Request.HttpMethod == "PUT")
+                    using (var md5 = MD5.Create())
+                        context.Response.Headers["x-goog-hash"] = "md5=" + Convert.ToBase64String(md5.ComputeHash(received.ToArray()));
+            });
+            var session = Answers.Of<IBackupSession>(("Throttler", new NoThrottle()), ("SessionCancellation", NotCanceled()),
+                ("BackupTerminationToken", CancellationToken.None), ("Bus", new EventBus()));
+            try
+            {
+                var upload = System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (var file = 0; file < 2; file++)
+                    {
+                        var stream = new GcpTransportStreamResumable(new UploadFileInfoExt(new UploadFileInfo { UploadUrl = "http://127.0.0.1:" + port + "/start" }, "path"),
+                            new DataBufferFactory(256 * 1024), new TwoBuffersLimit(), session, CancellationToken.None, new ManualResetEventSlim(true));
+                        stream.Write(new byte[2 * 512 * 1024], 0, 2 * 512 * 1024);
+                        Assert.Equal(2 * 512 * 1024, stream.TotalWritten);
+                    }
+                });
+                Assert.True(upload.Wait(TimeSpan.FromSeconds(30)));
             }
             finally
             {

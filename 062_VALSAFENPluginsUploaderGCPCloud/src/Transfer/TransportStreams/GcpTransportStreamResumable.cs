@@ -258,9 +258,12 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
                     }
                 }
 
-                if (!CheckChunkResponse(chunkResponse, chunkSize, md5))
+                using (chunkResponse)
                 {
-                    return false;
+                    if (!CheckChunkResponse(chunkResponse, chunkSize, md5))
+                    {
+                        return false;
+                    }
                 }
 
                 _uploadSizeLimitCalculator.Succeeded(buffersCount * IntExtensions.KB(256));
@@ -393,6 +396,8 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud.Transfer.TransportStreams
                 _resumableResponse = request.GetResponse() as HttpWebResponse;
                 if (_resumableResponse != null)
                 {
+                    // Closing the body gives the connection back; the headers stay readable for UploadLocation.
+                    _resumableResponse.GetResponseStream().Close();
                     return;
                 }
                 var we = new GcpWebException("Cannot get response from GCP. Resumable request is null.");
