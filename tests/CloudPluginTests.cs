@@ -460,5 +460,30 @@ namespace VALSAFEN.Tests
                 listener.Close();
             }
         }
+
+        // Two backups in one process upload through the GCP plug-in at once, and one of them ends:
+        // disposing its cloud leaves the plug-in's shared buffers whole for the other's chunks.
+        [Fact]
+        public void GcpCloudDisposedWhileAnotherUploadsLeavesTheSharedBuffersWhole()
+        {
+            var session = Answers.Of<IBackupSession>(("SessionCancellation", NotCanceled()),
+                ("Batcher", Answers.Of<IBatcher>(("Ceiling", 1L << 20))));
+            var data = new byte[256 * 1024];
+            var stop = DateTime.UtcNow.AddSeconds(2);
+            var otherUpload = System.Threading.Tasks.Task.Run(() =>
+            {
+                while (DateTime.UtcNow < stop)
+                {
+                    var chunk = new DataChunk(VALSAFEN.Plugins.Uploader.GCPCloud.GcpCloud.DataBufferFactory, new TwoBuffersLimit());
+                    chunk.Write(data, 0, data.Length);
+                    Assert.Equal(data.Length, chunk.Size);
+                    chunk.Dispose();
+                }
+            });
+            while (!otherUpload.IsCompleted)
+                new VALSAFEN.Plugins.Uploader.GCPCloud.GcpCloudFactory().Create(session, Answers.Of<IMetaDataCloud>()).Dispose();
+
+            otherUpload.Wait();
+        }
     }
 }

@@ -14,9 +14,8 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud
     public class GcpCloud : CoreCloud
     {
         /// <summary>
-        /// Shared by every GcpCloud instance and sized at 256 KB per buffer, yet each instance
-        /// disposes it in Dispose, so a second cloud in the same process would see a disposed
-        /// factory.
+        /// Shared by every GcpCloud instance and sized at 256 KB per buffer; an instance's Dispose
+        /// only drops the cached buffers, so other clouds in the same process keep a whole factory.
         /// </summary>
         public static readonly DataBufferFactory DataBufferFactory = new DataBufferFactory(256 * 1024);
         public const int MaxPackageFilesCount = 100;
@@ -50,7 +49,7 @@ namespace VALSAFEN.Plugins.Uploader.GCPCloud
             // finalizer path stops after the base cleanup.
             if (!disposing) { return; }
             ((IDisposable)CloudPackageFactory).Dispose();
-            DataBufferFactory.Dispose();
+            DataBufferFactory.ClearCache();
         }
     }
 }
