@@ -145,10 +145,11 @@ namespace DorbeVex.Integration.Ace
     /* ACE Info Callback Procedure */
     public int InfoProc(IntPtr Info)
     {
-      // Reads the same pointer through several layouts. Only Global.Code decides the outcome.
+      // Reads the global layout, and a larger layout only when StructureType names it (1 archive,
+      // 3 real file, as in ErrorProc). Only Global.Code decides the outcome.
       sACECallbackGlobalStruc Global = (sACECallbackGlobalStruc)Marshal.PtrToStructure(Info, typeof(sACECallbackGlobalStruc));
-      sACECallbackArchiveStruc Archive = (sACECallbackArchiveStruc)Marshal.PtrToStructure(Info, typeof(sACECallbackArchiveStruc));
-      sACECallbackRealFileStruc RealFile = (sACECallbackRealFileStruc)Marshal.PtrToStructure(Info, typeof(sACECallbackRealFileStruc));
+      sACECallbackArchiveStruc Archive = Global.StructureType == 1 ? (sACECallbackArchiveStruc)Marshal.PtrToStructure(Info, typeof(sACECallbackArchiveStruc)) : new sACECallbackArchiveStruc();
+      sACECallbackRealFileStruc RealFile = Global.StructureType == 3 ? (sACECallbackRealFileStruc)Marshal.PtrToStructure(Info, typeof(sACECallbackRealFileStruc)) : new sACECallbackRealFileStruc();
       sACECallbackCopyStruc Copy = (sACECallbackCopyStruc)Marshal.PtrToStructure(Info, typeof(sACECallbackCopyStruc));
 
       // Every listed info code falls through to the common return, so all info notifications let
