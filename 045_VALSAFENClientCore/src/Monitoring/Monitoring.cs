@@ -128,9 +128,22 @@ namespace VALSAFEN.Client.Core.Monitoring
                     _infiniscale.LogMonitoringEvent(_token, MakeEvent(EventType.BackupStarted), CancellationToken.None);
 
                     // Item2 is in seconds, so 30 gives a one-shot timer of 30000 ms. The loop
-                    // below re-arms it after each event.
+                    // below re-arms it after each event. A ping due after StopAsync or the cancel
+                    // is dropped.
                     waitingPeriod = settings.Item2 * 1000;
-                    pingTimer = new Timer(_ => _queue.Add(EventType.Ping, _cancel), null, waitingPeriod, -1);
+                    pingTimer = new Timer(_ =>
+                    {
+                        try
+                        {
+                            _queue.Add(EventType.Ping, _cancel);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                        }
+                        catch (InvalidOperationException)
+                        {
+                        }
+                    }, null, waitingPeriod, -1);
                 }
                 else
                 {
