@@ -50,6 +50,20 @@ namespace VALSAFEN.Tests
             public override void ValidateTransportHash() { }
         }
 
+        // The zip checker keeps the tail of what a copy loop writes through one reused array.
+        [Fact]
+        public void ZipCheckerKeepsTheTailWrittenThroughAReusedArray()
+        {
+            var data = Enumerable.Range(0, 1500).Select(i => (byte)(i % 251)).ToArray();
+            var checker = new VALSAFEN.Client.Core.Tools.ZipCheckerStream();
+            var source = new MemoryStream(data);
+            var buffer = new byte[600];
+            int read;
+            while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
+                checker.Write(buffer, 0, read);
+            Assert.Equal(data.Skip(1500 - 1024).ToArray(), checker.ToArray());
+        }
+
         // The CRC32 covers exactly the bytes handed on to the target, also when a write starts
         // inside its buffer.
         [Fact]

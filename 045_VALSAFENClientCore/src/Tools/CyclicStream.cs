@@ -43,14 +43,11 @@ namespace VALSAFEN.Client.Core.Tools
         {
             _output?.Write(buffer, offset, count);
 
-            // A partial slice is copied because the buffer keeps the array reference, and callers
-            // may reuse their array.
-            if (offset > 0 || count < buffer.Length)
-            {
-                var remainer = new byte[count];
-                Array.Copy(buffer, offset, remainer, 0, count);
-                buffer = remainer;
-            }
+            // The written bytes are copied because the buffer keeps the array reference, and
+            // callers may reuse their array, whole or in part.
+            var remainer = new byte[count];
+            Array.Copy(buffer, offset, remainer, 0, count);
+            buffer = remainer;
 
             _buffer.Add(buffer);
         }
