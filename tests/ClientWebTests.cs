@@ -2,7 +2,9 @@ using System;
 using System.Net;
 using System.ServiceModel;
 using System.Threading;
+using System.Threading.Tasks;
 using VALSAFEN.Client.Core.Helpers;
+using VALSAFEN.Client.Core.Web;
 using Xunit;
 
 namespace VALSAFEN.Tests
@@ -78,6 +80,16 @@ namespace VALSAFEN.Tests
             Assert.True(converted.IsCancellationRequested);
             Assert.Throws<OperationCanceledException>(() => converted.Execute("u", null, () => ++calls));
             Assert.Equal(1, calls);
+        }
+
+        // A server-token renewal that no SDK client answers ends with the expiry exception instead
+        // of blocking its caller for good.
+        [Fact]
+        public void RenewalOfAServerTokenNoOneAnswersExpires()
+        {
+            var request = Task.Run(() => WaitingForRenewServerAuthTokenEvent.Request("nobody"));
+            Assert.True(((IAsyncResult)request).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(90)));
+            Assert.IsType<WaitingForRenewServerAuthTokenExpiredException>(request.Exception.InnerException);
         }
     }
 }

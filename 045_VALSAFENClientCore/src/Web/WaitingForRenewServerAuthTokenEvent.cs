@@ -51,9 +51,9 @@ namespace VALSAFEN.Client.Core.Web
 					// not missed.
 					owner.PublishOnCurrentThread();
 
-					// WaitOne without timeout blocks until a matching reply arrives, so the
-					// exception below is never reached.
-					if (owner._mre.WaitOne())
+					// A reply that does not come within the SDK channel's 60-second send
+					// timeout ends the wait with the exception below.
+					if (owner._mre.WaitOne(TimeSpan.FromSeconds(60)))
 						return owner._message.AuthToken;
 
 					throw new WaitingForRenewServerAuthTokenExpiredException();
