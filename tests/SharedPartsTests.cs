@@ -130,6 +130,16 @@ namespace VALSAFEN.Tests
             }
         }
 
+        // 017: the null XML file answers as an empty one: a read by path gives the default and a
+        // write is ignored.
+        [Fact]
+        public void NullXmlFileAnswersAsAnEmptyFile()
+        {
+            var file = new DorbeVex.Common.Xml.XmlFileNull();
+            file.SetValue("Name", "value");
+            Assert.Null(file.GetValue<string>("Name", "Value"));
+        }
+
         // 012: this.Operation() takes its owner's log from Operation.Settings (the SDK puts its own there); null goes back to the default.
         [Fact]
         public void OperationsTakeTheirLogFromTheOperationSettings()

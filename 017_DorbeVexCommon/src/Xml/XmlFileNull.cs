@@ -11,12 +11,22 @@ namespace DorbeVex.Common.Xml
         }
 
         /// <summary>
-        /// The path overload of GetValue and SetValue are not overridden and would dereference the
-        /// null document.
+        /// Every member that reads or writes the document is overridden, so the null document is
+        /// never touched: reads give default(T) and writes are ignored, as for an empty file.
         /// </summary>
         public override T GetValue<T>(string elementName)
         {
             return default(T);
+        }
+
+        public override T GetValue<T>(params string[] elementNames)
+        {
+            return default(T);
+        }
+
+        public override void SetValue(string elementName, string newValue)
+        {
+
         }
 
         public override void Save(string file)
