@@ -136,6 +136,23 @@ namespace VALSAFEN.Tests
             Assert.Equal("site", file.GetValue<string>("Site"));
         }
 
+        // Rebranding of an entity that neither the server nor the cache holds gives no manager URL,
+        // so the settings' URL is used.
+        [Fact]
+        public void RebrandingWithoutServerOrCacheGivesNoManagerUrl()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "rebranding-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var rebranding = new VALSAFEN.Client.Core.Settings.Rebranding.WebRebranding("http://127.0.0.1:9", folder, "Acme Corp");
+                Assert.Null(rebranding.OnlineBackupManagerUrl());
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         // A protect record written to the account's SQLite database is read back by its path; an unknown path gives null.
         [Fact]
         public void ProtectRepositoryRoundTripThroughSqlite()

@@ -16,6 +16,15 @@ namespace VALSAFEN.Client.Core.Settings.Xml
             return default(T);
         }
 
+        public override T GetValue<T>(params string[] elementNames)
+        {
+            return default(T);
+        }
+
+        public override void SetValue(string elementName, string newValue)
+        {
+        }
+
         public override void Save(string file)
         {
         }
