@@ -123,6 +123,24 @@ namespace VALSAFEN.Tests
             }, "5.1");
         }
 
+        // 5.2 adds FilterType and FilterMethod to Backup_Selection and fills them for every row
+        // from its Type and Matching_Type.
+        [Fact]
+        public void UpgradeFrom51_FillsTheFilterColumnsOfEverySelection()
+        {
+            InInstall((appDir, dataFolder, db) =>
+            {
+                Sql(db, @"CREATE TABLE Backup_Selection (Pkey INTEGER, Name TEXT, Type INTEGER, Matching_Type INTEGER, Path TEXT, Selected INTEGER);
+                    INSERT INTO Backup_Selection VALUES (1, 'a', 1, 1, '/a', 1), (2, 'b', 0, 2, '/b', 0);
+                    CREATE TABLE Backup_Options (Pkey INTEGER);
+                    CREATE TABLE imagestream_policy (Pkey INTEGER, Retention_Action INTEGER, Retention_Modifier INTEGER, Retention_Unit INTEGER, Backup_Set_Instance_Pkey INTEGER)");
+
+                new UpgradeScriptTo_5_2(UpgradeCommandLine.Parse(new[] { "/AppDir:" + appDir, "/Version:5.2" })).Run();
+
+                Assert.Equal("1|1,0|2", Scalar(db, "SELECT group_concat(FilterType || '|' || FilterMethod) FROM (SELECT * FROM Backup_Selection ORDER BY Pkey)"));
+            }, "5.1.9");
+        }
+
         // 5.2.2 keys an unchanged file of SVFile in SvHashes by the hash of its path.
         [Fact]
         public void UpgradeFrom521_HashesTheUnchangedFilesOfSVFile()

@@ -42,9 +42,9 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 		{
 			Program.Log.Debug("Check whether need to add FilterType and FilterMethod columns to Backup_Selection");
 
-			// The first row is read to see which columns already exist.
+			// Every row is read for the update below; the first shows which columns already exist.
 			var dbBackupSelectionRows =
-				StorageDb.ExecuteQuery(@"SELECT * FROM Backup_Selection Limit 1");
+				StorageDb.ExecuteQuery(@"SELECT * FROM Backup_Selection");
 			if (dbBackupSelectionRows.Count > 0)
 			{
 				var hasFilterType = dbBackupSelectionRows.First().HasField("FilterType");
@@ -76,8 +76,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 				{
 					foreach (var row in dbBackupSelectionRows)
 					{
-						StorageDb.ExecuteNonQuery(command, row["Name"], row["Type"], row["Matching_Type"],
-							row["Path"], row["Selected"], row["Pkey"]);
+						StorageDb.ExecuteNonQuery(command, row["Type"], row["Matching_Type"], row["Pkey"]);
 
 						// Logs progress every 5000 rows; pkey here is a row counter, not a key
 						// value.
