@@ -245,7 +245,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
         }
 
         /// <summary>
-        /// Pages through Hash by Id, 10000 rows at a time. Each page commits in its own
+        /// Pages through Hash by ROWID, 10000 rows at a time. Each page commits in its own
         /// transaction, so earlier pages stay updated if a later one throws.
         /// </summary>
         private void UpgradeAgentHashesUsingFileSystemInfo(IDatabase database)
@@ -261,7 +261,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
             {
                 var sizeJum = 10000;
 
-                // The window starts at Id > 0, then moves to > 10000, > 20000 and so on, by a
+                // The window starts at ROWID > 0, then moves to > 10000, > 20000 and so on, by a
                 // fixed step whatever the page returned. The loop ends at the first empty page.
                 if (id < 0)
                 {
@@ -272,7 +272,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                     id += sizeJum;
                 }
 
-                string query = string.Format(@"SELECT Hash.Path, Hash.LastWriteTimeUtc FROM Hash WHERE Id > {0} ORDER BY Id LIMIT {1}", id, sizeJum);
+                string query = string.Format(@"SELECT Hash.Path, Hash.LastWriteTimeUtc FROM Hash WHERE ROWID > {0} ORDER BY ROWID LIMIT {1}", id, sizeJum);
                 IReadOnlyCollection<DatabaseRow> selectHashResult = database.ExecuteQuery(query, new object[] { });
 
                 if (selectHashResult.Count == 0)
@@ -290,9 +290,9 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 using (IDbCommand dbCommand = dbConnection.CreateCommand())
                 {
                     dbCommand.CommandText = $"UPDATE Hash SET LastWriteTimeUtc = $LastWriteTimeUtc WHERE Path = $Path ";
+                    dbConnection.Open();
                     // Prepared once; parameters are replaced for each row.
                     dbCommand.Prepare();
-                    dbConnection.Open();
 
                     using (IDbTransaction dbTransaction = dbConnection.BeginTransaction())
                     {
@@ -326,8 +326,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                                     if ((minutesSecondsEqualZero == 0 && range48hours || range1second && range48hours) || rangeLess)
                                     {
                                         dbCommand.Parameters.Clear();
-                                        SQLiteParameter pLastWriteTimeUtc = new SQLiteParameter {Value = fileLastWriteTimeUtc };
-                                        SQLiteParameter pPath = new SQLiteParameter { Value = path };
+                                        SQLiteParameter pLastWriteTimeUtc = new SQLiteParameter { ParameterName = "$LastWriteTimeUtc", Value = fileLastWriteTimeUtc };
+                                        SQLiteParameter pPath = new SQLiteParameter { ParameterName = "$Path", Value = path };
                                         dbCommand.Parameters.Add(pLastWriteTimeUtc);
                                         dbCommand.Parameters.Add(pPath);
                                         dbCommand.ExecuteNonQuery();
