@@ -88,7 +88,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 CopyCachedStateToStorage(credId, externalStorage);
                 CopyStorageDirectoriesToStorage(credId, externalStorage, id);
                 CopyBackupPlanSettingsToStorage(credId, id);
-                CopyBackupPlanToStorage(credId, externalStorage);
+                CopyBackupPlanToStorage(credId, externalStorage, id);
             }
         }
 
@@ -121,9 +121,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                     credential["AccountId"], 
                     credential["DisplayName"] 
                 });
-            // last_insert_rowid() is tracked per connection, so this only returns the new Id if
-            // StorageDb runs this query on the same connection as the INSERT above.
-            var credId = StorageDb.GetRowID<int>("SELECT last_insert_rowid()");
+            // The newest row of Credentials is the one inserted above.
+            var credId = StorageDb.GetRowID<int>("Credentials");
             return credId;
         }
 
@@ -139,11 +138,10 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
             {
                 Program.Log.Debug("Upgrading Cache Rebuild State...");
                 int count = 0;
-                // The command is prepared before its connection is opened.
                 updateCommand.CommandText = "INSERT INTO CacheRebuildState (Location, Path, Status, TotalSize, FileCount, ModificationDate, PlatformVolume, " +
                     "LastRebuildTime, BackupType) VALUES(?, ?, ?, ?, ?, ?, ?, ?, ?)";
-                updateCommand.Prepare();
                 storageDbConnection.Open();
+                updateCommand.Prepare();
                 using (IDbTransaction transaction = storageDbConnection.BeginTransaction())
                 {
                     // CacheRebuildState is read from the protect database; the next two tables
@@ -192,8 +190,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 // CredentialsId is the new storage Id, not the old config Id.
                 updateCommand.CommandText = "INSERT INTO CachedState(CredentialsId, Location, BackupPlanId, Stats, TotalSize, Version) " +
                     "VALUES(?, ?, ?, ?, ?, ?)";
-                updateCommand.Prepare();
                 storageDbConnection.Open();
+                updateCommand.Prepare();
                 using (IDbTransaction transaction = storageDbConnection.BeginTransaction())
                 {
                     foreach (DatabaseRow state in MdbConfig.ExecuteReader("SELECT * FROM CachedState WHERE ExternalStorageType = ?", externalStorage))
@@ -225,8 +223,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 // LastRetentionTimeUtc carries no CredentialsId, so Location alone links these
                 // rows to a storage type.
                 updateCommand.CommandText = "INSERT INTO LastRetentionTimeUtc (SoapId, Location, LastRetentionTimeUtc, PlatformVolume) VALUES(?, ?, ?, ?)";
-                updateCommand.Prepare();
                 storageDbConnection.Open();
+                updateCommand.Prepare();
                 using (IDbTransaction transaction = storageDbConnection.BeginTransaction())
                 {
                     foreach (DatabaseRow lastRet in MdbConfig.ExecuteReader("SELECT * FROM LastRetentionTimeUtc WHERE ExternalStorageType = ?", externalStorage))
@@ -252,8 +250,7 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 
         /// <summary>
         /// id is the old config credential Id and credentialsId is the new storage Id. The
-        /// directories are selected by storage type, while the live-backup settings are selected by
-        /// credential.
+        /// directories and the live-backup settings are both selected by credential.
         /// </summary>
         private void CopyStorageDirectoriesToStorage(int credentialsId, string externalStorage, int id)
         {
@@ -265,11 +262,11 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 var count = 0;
                 command.CommandText = "INSERT INTO StorageDirectories (Location, SoapId, BackupPlanId, EnableCaseInsensitiveMatching, UseExclusionSets, " +
                     "StandaloneBackupDir, PlatformVolume, IsRemoved, CredentialsId) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?);";
-                command.Prepare();
                 storageDbConnection.Open();
+                command.Prepare();
                 using (var transaction = storageDbConnection.BeginTransaction())
                 {
-                    foreach (DatabaseRow storage in MdbConfig.ExecuteReader("SELECT * FROM StorageDirectories WHERE ExternalStorageType = ?", externalStorage))
+                    foreach (DatabaseRow storage in MdbConfig.ExecuteReader("SELECT * FROM StorageDirectories WHERE CredentialsId = ?", id))
                     {
                         // Here the count is increased and logged before the row is inserted, so a
                         // progress message can appear just before its row is written.
@@ -300,8 +297,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 Program.Log.Debug("Upgrading Live Backup settings...");
                 command.CommandText = "INSERT INTO LiveBackup (CredentialsId, LiveBackupDir, LiveBackupDataPath, LiveBackupMaxWaitTimeInMins, EnableComputerSleep) " +
                     "VALUES (?, ?, ?, ?, ?)";
-                command.Prepare();
                 storageDbConnection.Open();
+                command.Prepare();
                 using (var transaction = storageDbConnection.BeginTransaction())
                 {
                     // This inserts one LiveBackup row for each directory row of this credential. A
@@ -336,8 +333,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 Program.Log.Debug("Upgrading Exclusion Set...");
                 cmd.CommandText = "INSERT INTO ExclusionSetItem (CredentialsId, BackupPlanId, OriginalPath, CustomData, IsUnixHiddenFile, IsWindowsHiddenFile) " +
                     "VALUES (?, ?, ?, ?, ?, ?);";
-                cmd.Prepare();
                 storageDbConnection.Open();
+                cmd.Prepare();
                 using (var transaction = storageDbConnection.BeginTransaction())
                 {
                     // The source columns IsDotFile and IsHiddenFile feed IsUnixHiddenFile and
@@ -363,8 +360,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 Program.Log.Debug("Upgrading Plugin Property...");
                 cmd.CommandText = "INSERT INTO PluginProperty (CredentialsId, CliReferenceKey, Description, Label, PluginName, Value, ParentId)" +
                     " VALUES (?, ?, ?, ?, ?, ?, ?)";
-                cmd.Prepare();
                 storageDbConnection.Open();
+                cmd.Prepare();
                 using (var transaction = storageDbConnection.BeginTransaction())
                 {
                     // ParentId is copied as it stands, so it still refers to the ids used in the
@@ -390,8 +387,8 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
             {
                 Program.Log.Debug("Upgrading Saved Sets...");
                 command.CommandText = "INSERT INTO SavedSet (CredentialsId, ProtectMode, Data) VALUES (?, ?, ?)";
-                command.Prepare();
                 storageDbConnection.Open();
+                command.Prepare();
                 using (var transaction = storageDbConnection.BeginTransaction())
                 {
                     foreach (DatabaseRow savedSet in MdbConfig.ExecuteReader("SELECT * FROM SavedSet WHERE CredentialsId = ?", id))
@@ -410,10 +407,9 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
 
         /// <summary>
         /// Unlike the other tables, BackupPlan keeps its old Id in storage. Plans are selected by
-        /// the storage type of their owning credential, not by that credential's Id. Two
-        /// credentials of the same type would copy the same plans twice, which would clash on Id.
+        /// the old credential Id and written with the new storage Id, so each plan is copied once.
         /// </summary>
-        private void CopyBackupPlanToStorage(int credentialsId, string externalStorage)
+        private void CopyBackupPlanToStorage(int credentialsId, string externalStorage, int id)
         {
             Program.Log.Debug("Upgrading {0} Backup Plan...", externalStorage);
             using (IDbConnection storageDbConnection = StorageDb.NewConnection())
@@ -425,13 +421,11 @@ namespace DorbeVex.Features.Upgrade.UpgradeScripts
                 // the new column names ExcludedSetProtectedStatus and ExclusionsEnabled.
                 updateCommand.CommandText = "INSERT INTO BackupPlan (Location, Id, EncryptionPassword, ExcludedSetProtectedStatus, ExclusionsEnabled, CredentialsId)" +
                     " VALUES(?, ?, ?, ?, ?, ?)";
-                updateCommand.Prepare();
                 storageDbConnection.Open();
+                updateCommand.Prepare();
                 using (IDbTransaction transaction = storageDbConnection.BeginTransaction())
                 {
-                    foreach (DatabaseRow backupPlan in MdbConfig.ExecuteReader(
-                        "SELECT BackupPlan.* FROM BackupPlan JOIN Credentials ON BackupPlan.CredentialsId = Credentials.Id WHERE Credentials.ExternalStorageType = ?",
-                        externalStorage))
+                    foreach (DatabaseRow backupPlan in MdbConfig.ExecuteReader("SELECT * FROM BackupPlan WHERE CredentialsId = ?", id))
                     {
                         StorageDb.ExecuteNonQuery(
                             updateCommand,
