@@ -161,6 +161,33 @@ namespace VALSAFEN.Tests
             }, "5.2.1");
         }
 
+        // 5.2.2 writes the marker of each hashed file into the data folder, not beside the file.
+        [Fact]
+        public void UpgradeFrom521_WritesTheHashedMarkersIntoTheDataFolder()
+        {
+            InInstall((appDir, dataFolder, db) =>
+            {
+                string userFolder = dataFolder + "_files";
+                Directory.CreateDirectory(userFolder);
+                try
+                {
+                    string file = Path.Combine(userFolder, "a.txt");
+                    File.WriteAllText(file, "a");
+                    Sql(db, "CREATE TABLE SVFile (SourceVersion TEXT, SourcePath TEXT, SourceTimeStamp DATETIME)");
+                    Sql(db, "INSERT INTO SVFile VALUES ('1', @path, '2100-01-01 00:00:00')", file);
+
+                    new UpgradeScriptTo_5_2_2(UpgradeCommandLine.Parse(new[] { "/AppDir:" + appDir, "/Version:5.2.2" })).Run();
+
+                    Assert.Equal(new[] { "a.txt" }, Directory.GetFiles(userFolder).Select(Path.GetFileName));
+                    Assert.Single(Directory.GetFiles(dataFolder, "*.hashed"));
+                }
+                finally
+                {
+                    Directory.Delete(userFolder, true);
+                }
+            }, "5.2.1");
+        }
+
         [Fact]
         public void Scripts_AreOrderedByVersion_AndOlderOnesAreSkipped()
         {

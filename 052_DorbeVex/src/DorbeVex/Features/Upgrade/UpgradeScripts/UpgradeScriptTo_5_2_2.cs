@@ -118,8 +118,8 @@ PRIMARY KEY ([Hash])
         }
 
         /// <summary>
-        /// Drops rows with no path. It then writes one marker file per remaining row, named after
-        /// the row's Path plus ".hashed".
+        /// Drops rows with no path. It then writes one marker file per remaining row into the data
+        /// folder, named after the hash of the row's Path plus ".hashed".
         /// </summary>
         private void UpgradeData()
         {
@@ -142,7 +142,7 @@ PRIMARY KEY ([Hash])
                         string path = Row["Path"].ToString();
                         StorageDb.ExecuteNonQuery(Cmd, path, path);
 
-                        string markerFile = Path.Combine(CommonApplicationDataFolder, Row["Path"] + ".hashed");
+                        string markerFile = Path.Combine(CommonApplicationDataFolder, Hash(path) + ".hashed");
                         Program.Log.Debug(string.Format("Creating file {0}", markerFile));
                         using (File.Create(markerFile))
                         {
