@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DorbeVex.Library.Core;
+using DorbeVex.Client.Library.Core.FileSystem;
 
 namespace DorbeVex.Library.FileSystem.Enumerators
 {
@@ -59,6 +60,8 @@ namespace DorbeVex.Library.FileSystem.Enumerators
         void INodeEnumerator.OnStorage(Node storage)
         {
         }
+
+        public bool Break { get { return false; } }
 
         public List<Node> Files { get { return files; } }
         public List<Node> Dirs { get { return dirs; } }
