@@ -74,8 +74,7 @@ namespace PresentationLibW.View
                 new Bip39RecoveryPhraseGenerator(),
                 ct => Task.Run(() =>
                 {
-                    // The wizard's token is cast to WebExecutor here, so the view model must pass
-                    // an instance of that type as the token.
+                    // WebExecutor's implicit conversion wraps the wizard's token.
                     var secureKey = account.BackupServer.GetEncKey((WebExecutor)ct);
                     // A null or empty key from the server becomes null for the view model, not an
                     // empty string.
