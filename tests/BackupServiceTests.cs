@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Threading;
+using System.Threading.Tasks;
 using DorbeVex.ObraLio;
 using DorbeVex.ObraLio.Contracts;
 using DorbeVex.ObraLio.Service;
@@ -11,6 +17,7 @@ using Operations.Logger;
 using VALSAFEN.Client.Core;
 using VALSAFEN.Client.Core.Agent;
 using VALSAFEN.Client.Core.Events.EventBus;
+using VALSAFEN.Client.Core.Exceptions;
 using VALSAFEN.Client.Core.SDK;
 using VALSAFEN.Client.Core.SDK.Jobs;
 using VALSAFEN.Client.Core.Settings;
@@ -137,6 +144,44 @@ namespace VALSAFEN.Tests
             started.Uninitialize();
         }
 
+        // The agent takes a pause request and its channel faults before it confirms the pause:
+        // the client's pause then fails as with an offline agent instead of waiting for ever.
+        // The client asks only while a process of the service's name runs, and Mono's WCF
+        // never faults a channel whose peer went away (nothing in it calls Fault), so the test
+        // faults the client's channel as the transport does on .NET.
+        [Fact]
+        public void PauseFailsWhenTheChannelFaultsBeforeTheConfirmation()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy("/bin/sleep", Path.Combine(folder, "ObraLio.Service"));
+            var agent = new UnconfirmingAgent();
+            using (var named = Process.Start(Path.Combine(folder, "ObraLio.Service"), "60"))
+            using (new Service(agent))
+            {
+                try
+                {
+                    var client = new AgentServiceClient();
+                    var pause = Task.Run(() => client.PauseBackupQueue(0));
+                    Assert.True(agent.PauseTaken.WaitOne(Wait));
+
+                    var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                    var proxy = RemotingServices.GetRealProxy(typeof(AgentServiceClient).GetField("_pipe", flags).GetValue(client));
+                    var channel = proxy.GetType().GetField("channel", flags).GetValue(proxy);
+                    typeof(CommunicationObject).GetMethod("Fault", flags).Invoke(channel, null);
+
+                    Assert.True(pause == Task.WhenAny(pause, Task.Delay(Wait)).Result, "the pause still waits");
+                    Assert.IsType<AgentOfflineException>(pause.Exception?.InnerException);
+                }
+                finally
+                {
+                    named.Kill();
+                    named.WaitForExit();
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+
         private static Request Request(string login)
         {
             return new Request
@@ -187,6 +232,16 @@ namespace VALSAFEN.Tests
                 _host?.Abort();
                 _obraLioHost?.CloseHost();
             }
+        }
+
+        // An agent that takes the pause but never calls BackupQueuePaused back.
+        private sealed class UnconfirmingAgent : Agent, IAgent
+        {
+            public UnconfirmingAgent() : base(new EventBus()) { }
+
+            public ManualResetEvent PauseTaken { get; } = new ManualResetEvent(false);
+
+            public new void PauseBackupQueue(long autoResumeTimeMs) => PauseTaken.Set();
         }
 
         [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]

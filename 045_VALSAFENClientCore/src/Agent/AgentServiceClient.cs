@@ -249,9 +249,13 @@ namespace VALSAFEN.Client.Core.Agent
                     _backupQueuePausedAre.Reset();
                     _pipe.PauseBackupQueue(autoResumeTimeMs);
                     operation.Info("Pause request was sent. Waiting for confirmation...");
-                    // Blocks with no timeout until the agent calls BackupQueuePaused back, so a
-                    // pause that is never confirmed leaves the caller waiting.
+                    // Waits until the agent calls BackupQueuePaused back or the channel faults; a
+                    // pause the dropped agent never confirmed is reported as an offline agent.
                     _backupQueuePausedAre.WaitOne();
+                    if (IsDisconnected)
+                    {
+                        throw new AgentOfflineException();
+                    }
                 }
                 else
                 {
@@ -391,6 +395,7 @@ namespace VALSAFEN.Client.Core.Agent
             }
 
             StartCheckTimer();
+            _backupQueuePausedAre.Set();
             OnConnectionLost();
         }
 
