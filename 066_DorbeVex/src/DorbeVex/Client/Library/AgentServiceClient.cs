@@ -31,7 +31,8 @@ namespace DorbeVex.Client.Library
 		private static IAgentServiceClientFactory _factory;
 		private readonly List<Tuple<string, BackupType>> _backups = new List<Tuple<string, BackupType>>();
 		/// <summary>
-		/// PauseBackupQueue blocks on this event until the agent calls back BackupQueuePaused.
+		/// PauseBackupQueue blocks on this event until the agent calls back BackupQueuePaused or
+		/// the channel faults.
 		/// </summary>
 		private readonly AutoResetEvent _queuePausedEvent = new AutoResetEvent( false );
 
@@ -248,6 +249,9 @@ namespace DorbeVex.Client.Library
 				_client.PauseBackupQueue( autoResumeTimeMs );
 				log.Info( "Pause Backup Queue" );
 				_queuePausedEvent.WaitOne();
+				// A pause the dropped agent never confirmed is reported as an offline agent.
+				if( IsDisconnected )
+					throw new AgentOfflineException();
 			}
 		}
 
@@ -329,6 +333,7 @@ namespace DorbeVex.Client.Library
 				channel.Opened -= Channel_Opened;
 			}
 			StartPingChecking();
+			_queuePausedEvent.Set();
 			TriggerEventConnectionLost();
 		}
 
